@@ -1,0 +1,21 @@
+using System;
+
+[SkillAttributes.StatusUp(SkillAttributes.StatusUp.Type.Attack)]
+public class AtkMoveDifferentPassiveSkill : DifferentRatePassiveSkillBase
+{
+	public override Type FirstType
+	{
+		get
+		{
+			return typeof(AttackBuffPassiveSkill);
+		}
+	}
+
+	public override Type SecondType
+	{
+		get
+		{
+			return typeof(MoveBuffPassiveSkill);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no fields or behaviour.
+/// </summary>
+public class Circle : MonoBehaviour {
+
+
+}

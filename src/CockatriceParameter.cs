@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// コカトリスのパラメータ
+/// </summary>
+public class CockatriceParameter : MonsterParameter {
+}

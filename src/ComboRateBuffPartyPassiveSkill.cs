@@ -1,0 +1,9 @@
+using SkillAttributes;
+
+/// <summary>
+/// Party-marked copy that inherits the combo rate buff behaviour unchanged.
+/// </summary>
+[PartyPassiveSkill]
+public class ComboRateBuffPartyPassiveSkill : ComboRateBuffPassiveSkill
+{
+}

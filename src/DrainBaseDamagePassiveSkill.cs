@@ -1,0 +1,15 @@
+public class DrainBaseDamagePassiveSkill : PassiveSkillBase
+{
+	public override void Apply(Player target, SkillModel skill)
+	{
+		// The drain component is reused if present, so several drain skills add onto one
+		// component.
+		BaseDamageDrain component = target.gameObject.GetComponent<BaseDamageDrain>();
+		if (component == null)
+		{
+			component = target.gameObject.AddComponent<BaseDamageDrain>();
+		}
+		// The rate is a percentage, so 15 becomes a recovery rate of 0.15.
+		component.AddRecoveryRate((float)skill.rate / 100f);
+	}
+}

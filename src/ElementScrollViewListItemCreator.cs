@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary> スクロールビューの要素を作る </summary>
+public class ElementScrollViewListItemCreator : ScrollViewListItemCreatorBase<ElementModel>
+{
+}

@@ -1,0 +1,7 @@
+public interface IHasVersion
+{
+    /// <summary>
+    /// Read-only here; how the version gets set is left to implementers.
+    /// </summary>
+    int version { get; }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// リンクスキルのデータを集めたリスト
+/// </summary>
+public class LinkSkillListParameter : ScriptableObject
+{
+
+}

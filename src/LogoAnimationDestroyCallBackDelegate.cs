@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Invoked with no arguments when the logo animation is destroyed.
+/// </summary>
+public delegate void LogoAnimationDestroyCallBack();

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class NoopModel : BaseModel<NoopModel>
+{
+    void Start()
+    {
+		
+    }
+	
+    void Update()
+    {
+		
+    }
+}

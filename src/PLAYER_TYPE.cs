@@ -1,0 +1,8 @@
+public enum PLAYER_TYPE
+{
+	/// <summary>
+	/// FRIEND is 0, so a default-initialized value means a friend.
+	/// </summary>
+	FRIEND = 0,
+	ENEMY,
+}

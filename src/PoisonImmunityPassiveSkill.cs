@@ -1,0 +1,12 @@
+public class PoisonImmunityPassiveSkill : PassiveSkillBase
+{
+	public override void Apply(Player target, SkillModel skill)
+	{
+		// Does nothing when the player has no poison status component.
+		PoisonStatus component = target.ComponentCache.GetComponent<PoisonStatus>(false);
+		if (component)
+		{
+			component.IsImmuneToPoison = true;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+public class ReduceImmunityPassiveSkill : PassiveSkillBase
+{
+	public override void Apply(Player target, SkillModel skill)
+	{
+		// Does nothing when the player has no reduce status component.
+		ReduceStatus component = target.ComponentCache.GetComponent<ReduceStatus>(false);
+		if (component)
+		{
+			component.IsImmuneToReduce = true;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+public class ResponseModel : BaseModel<ResponseModel>
+{
+    public MyExtModel myExt;
+}

@@ -1,0 +1,4 @@
+public class ResultOnlyModel : BaseModel<ResultOnlyModel>
+{
+    public string result;
+}

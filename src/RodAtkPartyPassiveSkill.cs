@@ -1,0 +1,16 @@
+using SkillAttributes;
+
+[PartyPassiveSkill]
+[StatusUp(SkillAttributes.StatusUp.Type.Attack)]
+[WeaponTypeLimitation(WeaponParameter.TYPE.ROD)]
+public class RodAtkPartyPassiveSkill : PassiveSkillBase {
+
+    public override void Apply(Player target, SkillModel skill)
+    {
+        if (target.WeaponControl.Type == WeaponParameter.TYPE.ROD) {
+            // Party skills are added to every player, so this check keeps the attack buff off
+            // anyone not holding a rod.
+            target.Buff.AddPermanentBuff(BUFF_TYPE.ATTACK, skill.rate);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// シールドのスキル情報がになる
+/// </summary>
+[System.Serializable]
+public class ShieldSkillData : SkillData
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker effect type with no members of its own.
+/// </summary>
+public class SleepingBubble : EffectBase
+{
+}

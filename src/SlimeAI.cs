@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class SlimeAI : MonoBehaviour, ICharacterAI
+{
+	private Slime _owner;
+
+	public void Play()
+	{
+		// With no opponent the turn simply ends.
+		CharacterBase characterBase = StageObjectUtils.NearestOpponent(_owner);
+		if (null == characterBase)
+		{
+			_owner.Operator.ExecuteOperations(new CharacterStateOperation(), new FinishTurnOperation());
+			return;
+		}
+		Vector3[] array = StageObjectUtils.FindPath(_owner, characterBase);
+		// Charges toward the first step of the path after the start point; assumes the path has at
+		// least two points.
+		SlimeChargeOperation operation = new SlimeChargeOperation
+		{
+			TargetPoint = array[1]
+		};
+		_owner.Operator.ExecuteOperations(operation);
+	}
+
+	private void Awake()
+	{
+		_owner = UnityUtils.GetComponent<Slime>(this, true);
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SlimeParameter : MonsterParameter
+{
+	/* 大きさ */
+	public Vector3 Scale = Vector3.one;
+}

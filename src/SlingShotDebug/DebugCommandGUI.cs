@@ -1,0 +1,13 @@
+using UnityEngine;
+using DMG_STRUCT;
+
+namespace SlingShotDebug
+{
+	/// <summary>
+	/// Has no members, so it adds no behaviour to its GameObject.
+	/// </summary>
+	public class DebugCommandGUI : MonoBehaviour
+	{
+
+	}
+}

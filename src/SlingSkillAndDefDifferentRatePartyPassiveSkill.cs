@@ -1,0 +1,17 @@
+using System;
+using SkillAttributes;
+
+/// <summary>
+/// None holds the first slot because the sling skill boost has no status flag; defence takes the
+/// second.
+/// </summary>
+[PartyPassiveSkill]
+[MixedStatusUP(StatusUp.Type.None, StatusUp.Type.Defence)]
+public class SlingSkillAndDefDifferentRatePartyPassiveSkill : DifferentRatePassiveSkillBase
+{
+	/// <summary>
+	/// The sling skill boost is first, matching None; defence is second.
+	/// </summary>
+	public override System.Type FirstType { get { return typeof(SlingSkillBuffPassiveSkill); } }
+	public override System.Type SecondType { get { return typeof(DefenceBuffPassiveSkill); } }
+}

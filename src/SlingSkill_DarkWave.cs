@@ -1,0 +1,15 @@
+/// <summary>
+/// Dark variant of the wave. It changes only the effect prefab and the skill sound.
+/// </summary>
+public class SlingSkill_DarkWave : SlingSkill_Wave
+{
+
+    protected override string EFFECT_PATH {
+        get { return "Effects/Sling_Skill/prefab/DarkWave"; }
+    }
+
+    protected override void PlaySkillSE()
+    {
+		Singleton<Sounds>.I.PlaySkillSE(Singleton<Sounds>.I.SkillSE.Skill_Pull_Cosmic);
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// ドレインボールスキルの実装
+/// 敵にダメージを与えつつと自身を回復させます
+/// </summary>
+public class SlingSkill_DrainBall_Five : SlingSkill_DrainBall
+{
+    /// <summary>
+    /// Heals 5% of the damage dealt.
+    /// </summary>
+    protected override float CURE_RATE
+    {
+        get { return 0.05f; }
+    }
+}

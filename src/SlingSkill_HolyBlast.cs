@@ -1,0 +1,9 @@
+/// <summary>
+/// Holy variant that only changes the effect and the background.
+/// </summary>
+public class SlingSkill_HolyBlast : SlingSkill_BlastBase
+{
+	public override string EFFECT_WORLD_PATH { get { return "Effects/Sling_Skill/prefab/back_ground/background_lance_01"; } }
+	
+    protected override string EFFECT_PATH { get { return "Effects/Sling_Skill/prefab/SlingSkill_HolyBlast"; } }
+}

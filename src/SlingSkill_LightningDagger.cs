@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Lightning variant: only the dagger prefab, hit effect and background change; all behaviour comes
+/// from the base.
+/// </summary>
+public class SlingSkill_LightningDagger : SlingSkill_DaggerBase
+{
+    protected override string DAGGER_PATH
+    {
+        get { return "Effects/Sling_Skill/prefab/Lightning_Dagger"; }
+    }
+    protected override string BULLET_PATH
+    {
+        get { return "Effects/bullet/bullet_impact/bullet_impact_thunder"; }
+    }
+    public override string EFFECT_WORLD_PATH
+    {
+        get { return "Effects/Sling_Skill/prefab/back_ground/background_lightning_01"; }
+    }
+
+
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// Lightning variant of the wave. It changes only the effect prefab and the skill sound.
+/// </summary>
+public class SlingSkill_LightningWave : SlingSkill_Wave
+{
+    protected override string EFFECT_PATH {
+        get { return "Effects/Sling_Skill/prefab/LightningWave"; }
+    }
+
+    protected override void PlaySkillSE()
+    {
+		Singleton<Sounds>.I.PlaySkillSE(Singleton<Sounds>.I.SkillSE.SKill_Lightning);
+    }
+}

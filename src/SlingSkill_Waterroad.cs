@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// スキル: ダブルスラッシュ
+/// </summary>
+public class SlingSkill_Waterroad : SlingSkill_RoadBase
+{
+	/// <summary>
+	/// スキルに使われるエフェクト群のパス
+	/// </summary>
+	public override string EFFECT_WORLD_PATH
+	{
+		get
+		{
+			return "Effects/Sling_Skill/prefab/back_ground/background_Snowstorm_01";
+		}
+	}
+	
+	/// <summary>
+	/// スキルに使われるエフェクトのパス
+	/// </summary>
+	protected override string EFFECT_PATH
+	{
+		get
+		{
+			return "Effects/Sling_Skill/prefab/water_shot";
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+// ステージエディタでテストするときの情報を格納する
+[ExecuteInEditMode]
+public class StageEditorSystems : MonoBehaviour {
+	public StageEditorSystems(){}
+
+
+	void Awake(){}
+	void Update(){}
+}

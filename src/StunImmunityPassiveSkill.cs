@@ -1,0 +1,12 @@
+public class StunImmunityPassiveSkill : PassiveSkillBase
+{
+	public override void Apply(Player target, SkillModel skill)
+	{
+		// Does nothing when the player has no stun status component.
+		StunStatus component = target.ComponentCache.GetComponent<StunStatus>(false);
+		if (component)
+		{
+			component.IsImmuneToStun = true;
+		}
+	}
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class UserQuestFriendModel : BaseModel<UserQuestFriendModel>
+{
+	public List<QuestFriendModel> friends;
+    public List<QuestFriendModel> strangers;
+    public QuestFriendRewardModel reward;
+}
+
+/// <summary>
+/// Friend entry offered for a quest; chara is the character brought along.
+/// </summary>
+[Serializable]
+public class QuestFriendModel
+{
+	public int id;
+	public string name;
+	public int lv;
+	public string appeal;
+    public int followStatus;
+	public int atendLimit;
+	public int point;
+	public int lastLoginAt;
+	public CharaModel chara;
+}
+
+/// <summary>
+/// Same shape as a friend entry, without the attend limit or last login time.
+/// </summary>
+[Serializable]
+public class StrangerModel
+{
+    public int id;
+    public string name;
+    public int lv;
+    public int followStatus;
+    public int point;
+    public string appeal;
+    public CharaModel chara;
+}
+
+[Serializable]
+public class QuestFriendRewardModel
+{
+	public int rewardItemId;
+	public int rewardItemType;
+	public int rewardItemCount;
+	public string rewardItemAttributes;
+	public int rewardItemOrder;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to HolyDragonParameter.
+/// </summary>
+public class WindDragonParameter : HolyDragonParameter {
+}
