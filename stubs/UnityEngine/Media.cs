@@ -1,0 +1,217 @@
+// Part of the engine stand-in: audio, animation and particles are not played here; they are plain
+// holders of the values scripts set and read (a played sound or clip reports itself as playing).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length { get; set; }
+		public int samples { get; set; }
+		public int channels { get; set; } = 1;
+		public int frequency { get; set; } = 44100;
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1, pitch = 1, time, pan, minDistance = 1, maxDistance = 500, priority = 128;
+		public bool loop, mute, playOnAwake = true, ignoreListenerVolume;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = clip != null; }
+		public void Play(ulong delay) { Play(); }
+		public void PlayOneShot(AudioClip c, float volumeScale = 1) { }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume = 1) { }
+	}
+	public class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1;
+		public static bool pause { get; set; }
+	}
+
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+	public enum PlayMode { StopSameLayer, StopAll = 4 }
+	public enum QueueMode { CompleteOthers, PlayNow = 2 }
+	public enum AnimationBlendMode { Blend, Additive }
+
+	public sealed class AnimationEvent
+	{
+		public float time, floatParameter;
+		public int intParameter;
+		public string functionName, stringParameter;
+		public Object objectReferenceParameter;
+	}
+
+	public class AnimationClip : Object
+	{
+		public float length { get; set; } = 1;
+		public float frameRate { get; set; } = 30;
+		public WrapMode wrapMode { get; set; }
+		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+		public void AddEvent(AnimationEvent e) { events = events.Concat(new[] { e }).ToArray(); }
+		public void SetCurve(string path, Type type, string property, AnimationCurve curve) { }
+	}
+
+	public class AnimationState
+	{
+		public string name;
+		public AnimationClip clip;
+		public bool enabled;
+		public float weight, time, normalizedTime, speed = 1;
+		public float length { get { return clip == null ? 0 : clip.length; } }
+		public WrapMode wrapMode;
+		public int layer;
+		public AnimationBlendMode blendMode;
+	}
+
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> states = new List<AnimationState>();
+		public AnimationClip clip;
+		public bool playAutomatically = true, animatePhysics;
+		public WrapMode wrapMode;
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState s = states.FirstOrDefault(x => x.name == name);
+				if (s == null && clip != null && clip.name == name) { s = new AnimationState { name = name, clip = clip }; states.Add(s); }
+				return s;
+			}
+		}
+		public bool isPlaying { get { return states.Any(s => s.enabled); } }
+		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
+		public void AddClip(AnimationClip c, string name) { RemoveClip(name); states.Add(new AnimationState { name = name, clip = c }); }
+		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
+		public AnimationClip GetClip(string name) { var s = this[name]; return s == null ? null : s.clip; }
+		public int GetClipCount() { return states.Count; }
+		public bool Play() { return clip != null && Play(clip.name); }
+		public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
+		{
+			AnimationState s = this[name];
+			if (s == null) return false;
+			foreach (AnimationState o in states) o.enabled = false;
+			s.enabled = true; s.time = 0;
+			return true;
+		}
+		public bool Play(PlayMode mode) { return Play(); }
+		public void CrossFade(string name, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(name); }
+		public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers) { Play(name); return this[name]; }
+		public AnimationState CrossFadeQueued(string name, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers) { return PlayQueued(name, queue); }
+		public void Blend(string name, float targetWeight = 1, float fadeLength = 0.3f) { }
+		public void Stop() { foreach (AnimationState s in states) s.enabled = false; }
+		public void Stop(string name) { var s = this[name]; if (s != null) s.enabled = false; }
+		public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0; }
+		public void Sample() { }
+		public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
+	}
+
+	[Serializable]
+	public struct Keyframe
+	{
+		public float time, value, inTangent, outTangent;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
+		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+	}
+
+	/// A curve through its keys (Hermite between neighbours, clamped at the ends).
+	[Serializable]
+	public class AnimationCurve
+	{
+		public Keyframe[] keys;
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
+		public int length { get { return keys.Length; } }
+		public float Evaluate(float t)
+		{
+			if (keys.Length == 0) return 0;
+			if (t <= keys[0].time) return keys[0].value;
+			for (int i = 1; i < keys.Length; i++)
+			{
+				Keyframe a = keys[i - 1], b = keys[i];
+				if (t > b.time) continue;
+				float dt = b.time - a.time, s = dt == 0 ? 0 : (t - a.time) / dt;
+				float s2 = s * s, s3 = s2 * s;
+				return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * dt * a.outTangent + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * dt * b.inTangent;
+			}
+			return keys[keys.Length - 1].value;
+		}
+		public int AddKey(float time, float value) { keys = keys.Concat(new[] { new Keyframe(time, value) }).OrderBy(k => k.time).ToArray(); return Array.FindIndex(keys, k => k.time == time); }
+		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
+		{
+			float slope = t1 == t0 ? 0 : (v1 - v0) / (t1 - t0);
+			return new AnimationCurve(new Keyframe(t0, v0, 0, slope), new Keyframe(t1, v1, slope, 0));
+		}
+		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
+	}
+
+	public class RuntimeAnimatorController : Object { }
+
+	public struct AnimatorStateInfo
+	{
+		public int nameHash { get; set; }
+		public float normalizedTime { get; set; }
+		public float length { get; set; }
+		public bool loop { get; set; }
+		public bool IsName(string name) { return nameHash == Animator.StringToHash(name); }
+		public bool IsTag(string tag) { return false; }
+	}
+
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+		int state;
+		public RuntimeAnimatorController runtimeAnimatorController;
+		public float speed = 1;
+		public bool applyRootMotion;
+		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
+		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) ? (T)v : default(T); }
+		public void SetBool(string name, bool v) { parameters[StringToHash(name)] = v; }
+		public void SetBool(int id, bool v) { parameters[id] = v; }
+		public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
+		public bool GetBool(int id) { return Get<bool>(id); }
+		public void SetFloat(string name, float v) { parameters[StringToHash(name)] = v; }
+		public void SetFloat(int id, float v) { parameters[id] = v; }
+		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
+		public void SetInteger(string name, int v) { parameters[StringToHash(name)] = v; }
+		public void SetInteger(int id, int v) { parameters[id] = v; }
+		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
+		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
+		public void SetTrigger(int id) { parameters[id] = true; }
+		public void ResetTrigger(string name) { parameters.Remove(StringToHash(name)); }
+		public void Play(string name, int layer = -1, float normalizedTime = 0) { state = StringToHash(name); }
+		public void Play(int hash, int layer = -1, float normalizedTime = 0) { state = hash; }
+		public void CrossFade(string name, float duration, int layer = -1, float normalizedTime = 0) { Play(name); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { nameHash = state, length = 1 }; }
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
+		public bool IsInTransition(int layer) { return false; }
+		public void Update(float deltaTime) { }
+		public void Rebind() { }
+	}
+
+	public class ParticleSystem : Component
+	{
+		public float startDelay, startLifetime = 5, startSpeed = 5, startSize = 1, startRotation, duration = 5, playbackSpeed = 1, emissionRate = 10, time, gravityModifier;
+		public Color startColor = Color.white;
+		public bool loop = true, playOnAwake = true, enableEmission = true;
+		public int maxParticles = 1000;
+		bool playing;
+		public bool isPlaying { get { return playing; } }
+		public bool isStopped { get { return !playing; } }
+		public bool isPaused { get; private set; }
+		public int particleCount { get { return 0; } }
+		public bool IsAlive(bool withChildren = true) { return playing && loop; }
+		IEnumerable<ParticleSystem> Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
+		public void Play(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = true; p.isPaused = false; } }
+		public void Stop(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) p.playing = false; }
+		public void Pause(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = false; p.isPaused = true; } }
+		public void Clear(bool withChildren = true) { }
+		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
+		public void Emit(int count) { }
+	}
+	public class ParticleRenderer : Renderer { }
+}

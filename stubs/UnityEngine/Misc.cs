@@ -1,0 +1,69 @@
+// Part of the engine stand-in: asset bundles, debug drawing, settings and device services, as plain holders.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	/// A bundle made from bytes holds no assets here: loads from it give blank placeholders by name.
+	public class AssetBundle : Object
+	{
+		public byte[] bytes;
+		public Object mainAsset { get { return new TextAsset { bytes = bytes ?? new byte[0] }; } }
+		public static AssetBundle CreateFromMemoryImmediate(byte[] data) { return new AssetBundle { bytes = data }; }
+		public static AssetBundleCreateRequest CreateFromMemory(byte[] data)
+		{
+			return new AssetBundleCreateRequest { assetBundle = CreateFromMemoryImmediate(data), isDone = true, progress = 1 };
+		}
+		public Object Load(string name) { return Resources.Load(name); }
+		public Object Load(string name, Type type) { return Resources.Load(name, type); }
+		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type), isDone = true, progress = 1 }; }
+		public bool Contains(string name) { return false; }
+		public void Unload(bool unloadAllLoadedObjects) { }
+	}
+	public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
+	public class AssetBundleRequest : AsyncOperation { public Object asset { get; internal set; } }
+	public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
+
+	public static class Caching
+	{
+		public static bool ready { get { return true; } }
+		public static bool CleanCache() { return true; }
+	}
+
+	public static class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+		public static void DrawLine(Vector3 a, Vector3 b) { }
+		public static void DrawRay(Vector3 from, Vector3 direction) { }
+		public static void DrawSphere(Vector3 center, float radius) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+		public static void DrawCube(Vector3 center, Vector3 size) { }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+	}
+
+	public static class QualitySettings
+	{
+		static int level;
+		public static int antiAliasing { get; set; }
+		public static int GetQualityLevel() { return level; }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = index; }
+	}
+
+	public static class Handheld
+	{
+		public static void Vibrate() { }
+		public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode mode = FullScreenMovieControlMode.Full) { Debug.Log("PlayFullScreenMovie " + path); }
+	}
+	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+
+	public static class SystemInfo
+	{
+		public static string deviceUniqueIdentifier { get; } = Guid.NewGuid().ToString("N");
+		public static string deviceModel { get { return "PC"; } }
+		public static string deviceName { get { return Environment.MachineName; } }
+		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+		public static int systemMemorySize { get { return 2048; } }
+	}
+}

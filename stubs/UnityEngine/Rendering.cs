@@ -1,0 +1,273 @@
+// Part of the engine stand-in: cameras, renderers, materials, shaders, textures and meshes are not
+// drawn here; they are plain holders of the values scripts set and read.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	public class Camera : Behaviour
+	{
+		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth, aspect = (float)16 / 9;
+		public bool orthographic;
+		public int cullingMask = -1;
+		public Color backgroundColor = Color.black;
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public Rect rect = new Rect(0, 0, 1, 1);
+		public RenderTexture targetTexture;
+
+		/// The enabled camera tagged MainCamera.
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in FindObjectsOfType<Camera>()) if (c.enabled && c.CompareTag("MainCamera")) return c;
+				return null;
+			}
+		}
+		public static Camera mainCamera { get { return main; } }
+		public static Camera[] allCameras { get { return Array.FindAll(FindObjectsOfType<Camera>(), c => c.enabled); } }
+		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
+		public float pixelWidth { get { return pixelRect.width; } }
+		public float pixelHeight { get { return pixelRect.height; } }
+
+		/// World to screen pixels (z = distance along the view).
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 v = transform.InverseTransformPoint(p);
+			return ViewToPixels(v);
+		}
+		public Vector3 WorldToViewportPoint(Vector3 p)
+		{
+			Vector3 s = WorldToScreenPoint(p); Rect r = pixelRect;
+			return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 s)
+		{
+			Rect r = pixelRect;
+			float hx = HalfHeight(s.z) * r.width / r.height, hy = HalfHeight(s.z);
+			var local = new Vector3(((s.x - r.x) / r.width * 2 - 1) * hx, ((s.y - r.y) / r.height * 2 - 1) * hy, s.z);
+			return transform.TransformPoint(local);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 v)
+		{
+			Rect r = pixelRect;
+			return ScreenToWorldPoint(new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z));
+		}
+		public Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
+		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
+		public Ray ScreenPointToRay(Vector3 s)
+		{
+			Vector3 near = ScreenToWorldPoint(new Vector3(s.x, s.y, orthographic ? 0 : 1));
+			Vector3 origin = orthographic ? near : transform.position;
+			return new Ray(origin, orthographic ? transform.forward : near - origin);
+		}
+		float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2); }
+		Vector3 ViewToPixels(Vector3 v)
+		{
+			Rect r = pixelRect;
+			float hy = HalfHeight(v.z), hx = hy * r.width / r.height;
+			if (hy == 0) return new Vector3(r.center.x, r.center.y, v.z);
+			return new Vector3(r.x + (v.x / hx + 1) / 2 * r.width, r.y + (v.y / hy + 1) / 2 * r.height, v.z);
+		}
+		public void Render() { }
+		public void ResetAspect() { }
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true, castShadows, receiveShadows;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		Material[] mats = { new Material((Shader)null) };
+		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
+		public Material[] sharedMaterials { get { return mats; } set { materials = value; } }
+		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public void SetPropertyBlock(MaterialPropertyBlock block) { }
+		public void GetPropertyBlock(MaterialPropertyBlock block) { }
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer
+	{
+		public Mesh sharedMesh;
+		public Transform[] bones = new Transform[0];
+		public Transform rootBone;
+	}
+	public class LineRenderer : Renderer
+	{
+		public bool useWorldSpace = true;
+		public readonly List<Vector3> points = new List<Vector3>();
+		public void SetVertexCount(int count)
+		{
+			while (points.Count < count) points.Add(Vector3.zero);
+			if (points.Count > count) points.RemoveRange(count, points.Count - count);
+		}
+		public void SetPosition(int i, Vector3 p) { points[i] = p; }
+		public void SetWidth(float start, float end) { }
+		public void SetColors(Color start, Color end) { }
+	}
+	public class TrailRenderer : Renderer { public float time, startWidth, endWidth; }
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, object> props = new Dictionary<string, object>();
+		public Shader shader;
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { shader = source.shader; props = new Dictionary<string, object>(source.props); name = source.name; }
+		public Material(string contents) { }
+		public int renderQueue { get; set; } = 2000;
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+		T Get<T>(string key, T fallback) { object v; return props.TryGetValue(key, out v) && v is T ? (T)v : fallback; }
+		public bool HasProperty(string name) { return props.ContainsKey(name); }
+		public void SetColor(string name, Color c) { props[name] = c; }
+		public Color GetColor(string name) { return Get(name, Color.white); }
+		public void SetFloat(string name, float f) { props[name] = f; }
+		public float GetFloat(string name) { return Get(name, 0f); }
+		public void SetInt(string name, int i) { props[name] = (float)i; }
+		public int GetInt(string name) { return (int)GetFloat(name); }
+		public void SetVector(string name, Vector4 v) { props[name] = v; }
+		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
+		public void SetMatrix(string name, Matrix4x4 m) { props[name] = m; }
+		public void SetTexture(string name, Texture t) { props[name] = t; }
+		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
+		public void SetTextureOffset(string name, Vector2 v) { props[name + "_ST_offset"] = v; }
+		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_offset", Vector2.zero); }
+		public void SetTextureScale(string name, Vector2 v) { props[name + "_ST_scale"] = v; }
+		public Vector2 GetTextureScale(string name) { return Get(name + "_ST_scale", Vector2.one); }
+		public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.props) props[p.Key] = p.Value; }
+	}
+
+	public class MaterialPropertyBlock
+	{
+		readonly Dictionary<string, object> props = new Dictionary<string, object>();
+		public void Clear() { props.Clear(); }
+		public void SetColor(string name, Color c) { props[name] = c; }
+		public void SetFloat(string name, float f) { props[name] = f; }
+		public void SetTexture(string name, Texture t) { props[name] = t; }
+		public void SetVector(string name, Vector4 v) { props[name] = v; }
+	}
+
+	public class Shader : Object
+	{
+		static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
+		/// Every name finds a shader of that name (the same one each time).
+		public static Shader Find(string name)
+		{
+			Shader s;
+			if (!shaders.TryGetValue(name, out s)) shaders[name] = s = new Shader { name = name };
+			return s;
+		}
+		public static void WarmupAllShaders() { }
+		public bool isSupported { get { return true; } }
+	}
+
+	public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32, RGB565 = 7 }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp }
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode { get; set; }
+		public int anisoLevel { get; set; }
+	}
+
+	/// Pixels are held as colours (white until set); image bytes are kept but not decoded.
+	public class Texture2D : Texture
+	{
+		Color[] pixels;
+		byte[] encoded;
+		public TextureFormat format { get; private set; }
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			this.width = width; this.height = height; this.format = format;
+			pixels = new Color[width * height];
+			for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.white;
+		}
+		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
+		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
+		public Color32[] GetPixels32() { return Array.ConvertAll(pixels, c => (Color32)c); }
+		public void SetPixels32(Color32[] colors) { pixels = Array.ConvertAll(colors, c => (Color)c); }
+		public void Apply() { }
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
+		public bool LoadImage(byte[] data) { encoded = data; return data != null && data.Length > 0; }
+		public byte[] EncodeToPNG() { return encoded ?? new byte[0]; }
+		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
+		public void ReadPixels(Rect source, int destX, int destY) { }
+	}
+
+	public class RenderTexture : Texture
+	{
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+		public static RenderTexture active { get; set; }
+		public bool Create() { return true; }
+		public void Release() { }
+	}
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
+		public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0];
+		public Color[] colors = new Color[0];
+		public Color32[] colors32 = new Color32[0];
+		public int[] triangles = new int[0];
+		public Bounds bounds;
+		public int vertexCount { get { return vertices.Length; } }
+		public void Clear() { vertices = normals = new Vector3[0]; uv = uv2 = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+		public void RecalculateBounds()
+		{
+			if (vertices.Length == 0) { bounds = new Bounds(); return; }
+			bounds = new Bounds(vertices[0], Vector3.zero);
+			foreach (Vector3 v in vertices) bounds.Encapsulate(v);
+		}
+		public void RecalculateNormals() { }
+		public void MarkDynamic() { }
+		public void Optimize() { }
+	}
+	public class MeshFilter : Component
+	{
+		public Mesh mesh = new Mesh(), sharedMesh;
+	}
+
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAlignment { Left, Center, Right }
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+	public class Font : Object { public Material material; }
+
+	public class TextMesh : Component
+	{
+		public string text = "";
+		public Color color = Color.white;
+		public float characterSize = 1, lineSpacing = 1, offsetZ;
+		public int fontSize;
+		public TextAnchor anchor;
+		public TextAlignment alignment;
+		public FontStyle fontStyle;
+		public float tabSize = 4;
+		public bool richText = true;
+		public Font font;
+	}
+
+	public class TextAsset : Object
+	{
+		public TextAsset() { }
+		public TextAsset(string text) { bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+		public byte[] bytes { get; set; } = new byte[0];
+		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+	}
+
+	public class Light : Behaviour { public Color color = Color.white; public float intensity = 1, range = 10; }
+}

@@ -1,0 +1,29 @@
+// Part of the engine stand-in: assets loaded by name. The project holds no asset files, so each
+// load gives a blank placeholder (see Placeholder), the same one for the same path.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path, Type type)
+		{
+			string key = path + "|" + type.FullName;
+			Object o;
+			if (!loaded.TryGetValue(key, out o) || o == null) loaded[key] = o = Placeholder.Asset(path, type);
+			return o;
+		}
+		public static Object LoadAssetAtPath(string path, Type type) { return Load(path, type); }
+		public static ResourceRequest LoadAsync(string path, Type type = null)
+		{
+			return new ResourceRequest { asset = Load(path, type ?? typeof(Object)), isDone = true, progress = 1 };
+		}
+		public static void UnloadAsset(Object asset) { }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
+	}
+}
