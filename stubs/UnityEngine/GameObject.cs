@@ -47,6 +47,16 @@ namespace UnityEngine
 		}
 		public bool CompareTag(string t) { return tag == t; }
 
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public ConstantForce constantForce { get { return GetComponent<ConstantForce>(); } }
+		public Light light { get { return GetComponent<Light>(); } }
+
 		internal Component Add(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type, true);

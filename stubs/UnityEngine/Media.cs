@@ -20,6 +20,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1, pitch = 1, time, pan, minDistance = 1, maxDistance = 500, priority = 128;
 		public bool loop, mute, playOnAwake = true, ignoreListenerVolume;
+		public AudioVelocityUpdateMode velocityUpdateMode;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Play(ulong delay) { Play(); }
@@ -28,6 +29,7 @@ namespace UnityEngine
 		public void Pause() { isPlaying = false; }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume = 1) { }
 	}
+	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
 	public class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1;
@@ -45,6 +47,7 @@ namespace UnityEngine
 		public int intParameter;
 		public string functionName, stringParameter;
 		public Object objectReferenceParameter;
+		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
 	}
 
 	public class AnimationClip : Object
@@ -154,6 +157,7 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		public int nameHash { get; set; }
+		public int tagHash { get; set; }
 		public float normalizedTime { get; set; }
 		public float length { get; set; }
 		public bool loop { get; set; }
@@ -161,10 +165,13 @@ namespace UnityEngine
 		public bool IsTag(string tag) { return false; }
 	}
 
+	/// Keeps the parameters scripts set; a played state runs for one second (its tag is its name).
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
 		int state;
+		float playedAt;
+		bool playback = true;
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1;
 		public bool applyRootMotion;
@@ -183,18 +190,27 @@ namespace UnityEngine
 		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
 		public void SetTrigger(int id) { parameters[id] = true; }
 		public void ResetTrigger(string name) { parameters.Remove(StringToHash(name)); }
-		public void Play(string name, int layer = -1, float normalizedTime = 0) { state = StringToHash(name); }
-		public void Play(int hash, int layer = -1, float normalizedTime = 0) { state = hash; }
+		public void Play(string name, int layer = -1, float normalizedTime = 0) { Play(StringToHash(name), layer, normalizedTime); }
+		public void Play(int hash, int layer = -1, float normalizedTime = 0) { state = hash; playedAt = Time.time - normalizedTime; }
+		public void StartPlayback() { playback = true; }
+		public void StopPlayback() { playback = false; }
 		public void CrossFade(string name, float duration, int layer = -1, float normalizedTime = 0) { Play(name); }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { nameHash = state, length = 1 }; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
+		{
+			float t = playback ? (Time.time - playedAt) * speed : 0;
+			return new AnimatorStateInfo { nameHash = state, tagHash = state, length = 1, normalizedTime = t };
+		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
 		public bool IsInTransition(int layer) { return false; }
 		public void Update(float deltaTime) { }
 		public void Rebind() { }
 	}
 
+	public enum ParticleSystemSimulationSpace { Local, World }
+
 	public class ParticleSystem : Component
 	{
+		public ParticleSystemSimulationSpace simulationSpace;
 		public float startDelay, startLifetime = 5, startSpeed = 5, startSize = 1, startRotation, duration = 5, playbackSpeed = 1, emissionRate = 10, time, gravityModifier;
 		public Color startColor = Color.white;
 		public bool loop = true, playOnAwake = true, enableEmission = true;

@@ -71,6 +71,32 @@ namespace UnityEngine
 			if (hy == 0) return new Vector3(r.center.x, r.center.y, v.z);
 			return new Vector3(r.x + (v.x / hx + 1) / 2 * r.width, r.y + (v.y / hy + 1) / 2 * r.height, v.z);
 		}
+		Matrix4x4? projection;
+		/// The set projection, else one made from the camera's values.
+		public Matrix4x4 projectionMatrix
+		{
+			get
+			{
+				if (projection.HasValue) return projection.Value;
+				float h = orthographicSize, w = h * aspect;
+				return orthographic ? Matrix4x4.Ortho(-w, w, -h, h, nearClipPlane, farClipPlane) : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+			}
+			set { projection = value; }
+		}
+		public void ResetProjectionMatrix() { projection = null; }
+		public Matrix4x4 worldToCameraMatrix { get { return transform.worldToLocalMatrix; } set { } }
+		public void ResetWorldToCameraMatrix() { }
+		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
+		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+		public Ray ViewportPointToRay(Vector3 v) { return ScreenPointToRay(ViewportToScreenPoint(v)); }
+		public void CopyFrom(Camera other)
+		{
+			orthographicSize = other.orthographicSize; fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane;
+			farClipPlane = other.farClipPlane; depth = other.depth; aspect = other.aspect; orthographic = other.orthographic;
+			cullingMask = other.cullingMask; backgroundColor = other.backgroundColor; clearFlags = other.clearFlags; rect = other.rect;
+			projection = other.projection;
+			transform.position = other.transform.position; transform.rotation = other.transform.rotation;
+		}
 		public void Render() { }
 		public void ResetAspect() { }
 	}
@@ -93,6 +119,7 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer
 	{
+		public Bounds localBounds;
 		public Mesh sharedMesh;
 		public Transform[] bones = new Transform[0];
 		public Transform rootBone;
@@ -110,6 +137,8 @@ namespace UnityEngine
 		public void SetWidth(float start, float end) { }
 		public void SetColors(Color start, Color end) { }
 	}
+	public class ClothRenderer : Renderer { }
+	public class SpriteRenderer : Renderer { public bool flipX, flipY; public Color color = Color.white; }
 	public class TrailRenderer : Renderer { public float time, startWidth, endWidth; }
 
 	public class Material : Object
@@ -141,6 +170,7 @@ namespace UnityEngine
 		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_offset", Vector2.zero); }
 		public void SetTextureScale(string name, Vector2 v) { props[name + "_ST_scale"] = v; }
 		public Vector2 GetTextureScale(string name) { return Get(name + "_ST_scale", Vector2.one); }
+		public bool SetPass(int pass) { return true; }
 		public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.props) props[p.Key] = p.Value; }
 	}
 
@@ -152,6 +182,8 @@ namespace UnityEngine
 		public void SetFloat(string name, float f) { props[name] = f; }
 		public void SetTexture(string name, Texture t) { props[name] = t; }
 		public void SetVector(string name, Vector4 v) { props[name] = v; }
+		public void AddFloat(string name, float f) { props[name] = f; }
+		public void AddVector(string name, Vector4 v) { props[name] = v; }
 	}
 
 	public class Shader : Object
@@ -205,6 +237,23 @@ namespace UnityEngine
 		public bool LoadImage(byte[] data) { encoded = data; return data != null && data.Length > 0; }
 		public byte[] EncodeToPNG() { return encoded ?? new byte[0]; }
 		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
+		/// Lays the textures out left to right in one row; returns each one's rect in the atlas (0..1).
+		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize = 2048)
+		{
+			int w = 0, h = 0;
+			foreach (Texture2D t in textures) { w += t.width + padding; h = Mathf.Max(h, t.height); }
+			Resize(Mathf.Max(w, 1), Mathf.Max(h, 1));
+			var rects = new Rect[textures.Length];
+			int x = 0;
+			for (int i = 0; i < textures.Length; i++)
+			{
+				Texture2D t = textures[i];
+				for (int py = 0; py < t.height; py++) for (int px = 0; px < t.width; px++) SetPixel(x + px, py, t.GetPixel(px, py));
+				rects[i] = new Rect((float)x / width, 0, (float)t.width / width, (float)t.height / height);
+				x += t.width + padding;
+			}
+			return rects;
+		}
 		public void ReadPixels(Rect source, int destX, int destY) { }
 	}
 
@@ -219,6 +268,9 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
+		public Vector4[] tangents = new Vector4[0];
+		public BoneWeight[] boneWeights = new BoneWeight[0];
+		public int subMeshCount = 1;
 		public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0];
 		public Color[] colors = new Color[0];
 		public Color32[] colors32 = new Color32[0];
@@ -233,9 +285,26 @@ namespace UnityEngine
 			foreach (Vector3 v in vertices) bounds.Encapsulate(v);
 		}
 		public void RecalculateNormals() { }
+		/// Joins the meshes' vertices and triangles into this one (transforms are applied when useMatrices).
+		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
+		{
+			var verts = new List<Vector3>(); var tris = new List<int>(); var uvs = new List<Vector2>();
+			foreach (CombineInstance c in combine)
+			{
+				if (c.mesh == null) continue;
+				int start = verts.Count;
+				foreach (Vector3 v in c.mesh.vertices) verts.Add(useMatrices ? c.transform.MultiplyPoint(v) : v);
+				uvs.AddRange(c.mesh.uv);
+				foreach (int t in c.mesh.triangles) tris.Add(start + t);
+			}
+			vertices = verts.ToArray(); triangles = tris.ToArray(); uv = uvs.ToArray();
+			subMeshCount = mergeSubMeshes ? 1 : Mathf.Max(1, combine.Length);
+		}
 		public void MarkDynamic() { }
 		public void Optimize() { }
 	}
+	public struct BoneWeight { public int boneIndex0, boneIndex1, boneIndex2, boneIndex3; public float weight0, weight1, weight2, weight3; }
+	public struct CombineInstance { public Mesh mesh; public int subMeshIndex; public Matrix4x4 transform; }
 	public class MeshFilter : Component
 	{
 		public Mesh mesh = new Mesh(), sharedMesh;
@@ -245,7 +314,18 @@ namespace UnityEngine
 	public enum TextAlignment { Left, Center, Right }
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
-	public class Font : Object { public Material material; }
+	public struct CharacterInfo { public int index, size; public float width; public FontStyle style; }
+
+	/// No glyphs are held: every character is reported with a width of half the font size.
+	public class Font : Object
+	{
+		public Material material;
+		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size = 0, FontStyle style = FontStyle.Normal)
+		{
+			info = new CharacterInfo { index = ch, size = size, style = style, width = (size == 0 ? 16 : size) / 2f };
+			return true;
+		}
+	}
 
 	public class TextMesh : Component
 	{

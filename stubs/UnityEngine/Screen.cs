@@ -7,6 +7,8 @@ namespace UnityEngine
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
 
+	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+
 	public static class Screen
 	{
 		public static int width { get; set; } = 1136;
@@ -62,8 +64,11 @@ namespace UnityEngine
 		public static LocationService location { get; } = new LocationService();
 	}
 
+	public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
+
 	public class LocationService
 	{
+		public LocationServiceStatus status { get { return LocationServiceStatus.Stopped; } }
 		public bool isEnabledByUser { get { return false; } }
 		public void Start() { }
 		public void Stop() { }
