@@ -1,0 +1,12 @@
+// The start: the Battle scene's root objects (the managers and cameras its code looks up).
+using UnityEngine;
+
+public static class BattleScene
+{
+	public static void Build()
+	{
+		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
+		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
+		SceneBuilder.Add("BattleManager", "BattleManager");
+	}
+}

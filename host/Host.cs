@@ -1,0 +1,53 @@
+// The start: does the engine's part only. It fills the engine stand-in's scene table with the
+// game's three scenes, loads the first one, runs the frame loop (the game asks for the next scene
+// itself) and ends after a frame budget or once the game has settled.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static class Host
+{
+	public const string FirstScene = "Splash";
+
+	/// Fills the scene table, in the order of SceneManager.Scene.
+	public static void Register()
+	{
+		Assembly.Load("Game"); // the game's classes, looked up by name by the scenes and placeholders
+		Engine.Scenes.Clear();
+		Engine.SceneOrder.Clear();
+		Add("Splash", SplashScene.Build);
+		Add("UIScene", UIScene.Build);
+		Add("Battle", BattleScene.Build);
+	}
+	static void Add(string name, Action build)
+	{
+		Engine.Scenes[name] = build;
+		Engine.SceneOrder.Add(name);
+	}
+
+	/// Starts afresh at the first scene and runs frames until maxFrames have run or, once the game
+	/// has nothing pending (no scene load, coroutine, delayed call or destroy), for settleFrames
+	/// more frames. Returns the number of frames run.
+	public static int Run(int maxFrames, int settleFrames = 30)
+	{
+		Engine.Reset();
+		Register();
+		Engine.LoadScene(FirstScene);
+		int frames = 0, quiet = 0;
+		while (frames < maxFrames && quiet < settleFrames)
+		{
+			string scene = Application.loadedLevelName;
+			Step();
+			frames++;
+			quiet = Engine.Busy || scene != Application.loadedLevelName ? 0 : quiet + 1;
+		}
+		Console.WriteLine("[host] stopped after " + frames + " frames (" + Time.time.ToString("F2") + " s) in scene " + Application.loadedLevelName);
+		return frames;
+	}
+
+	/// Runs one frame of the loop.
+	public static void Step()
+	{
+		Engine.Step();
+	}
+}
