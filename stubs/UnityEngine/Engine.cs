@@ -107,6 +107,7 @@ namespace UnityEngine
 				if (routine != null && target is MonoBehaviour) StartCoroutine((MonoBehaviour)target, routine, name);
 			}
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+			catch (ArgumentException e) { Debug.LogException(e); }
 			return true;
 		}
 
@@ -252,8 +253,8 @@ namespace UnityEngine
 			var go = original as GameObject ?? (original as Component)?.go;
 			if (go == null)
 			{
-				Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-				CopyFields(original, copy, new Dictionary<Object, Object>());
+				Object copy = original is Material ? new Material((Material)original) : (Object)Activator.CreateInstance(original.GetType(), true);
+				if (!(original is Material)) CopyFields(original, copy, new Dictionary<Object, Object>());
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
@@ -294,6 +295,7 @@ namespace UnityEngine
 		{
 			for (Type type = from.GetType(); type != typeof(Component) && type != typeof(Object); type = type.BaseType)
 			{
+				if (type == typeof(MonoBehaviour)) continue; // its lifecycle state starts afresh
 				bool engine = type.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
