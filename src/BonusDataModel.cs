@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Dead.TypeDefine;
 
 /// <summary>
 /// Root of the bonus reward payload; the model name and version travel together so a cached asset

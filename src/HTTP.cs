@@ -15,9 +15,14 @@ public class HTTP : Singleton<HTTP> {
         set{ m_HttpHostType = value; }
     }
 
+	/// <summary>
+	/// The API host of the LOCAL rows ("127.0.0.1:port"), from the GAME_API_HOST setting.
+	/// </summary>
+	public static string LocalHost { get { return Environment.GetEnvironmentVariable("GAME_API_HOST") ?? string.Empty; } }
+
 	//Android sage
 	private string[] m_HostList = new string[]{
-		"",									// 端末ローカル
+		LocalHost,							// 端末ローカル
 		"",									// ietestでの開発時に外部から使用
 		"",									// NodeServerLocal
 		"",									// NodeServerStoging
@@ -30,7 +35,7 @@ public class HTTP : Singleton<HTTP> {
 	public string HostName = string.Empty;
 
 	private string[] m_AssetHostList = new string[]{
-		"",									// 端末ローカル
+		LocalHost,							// 端末ローカル
 		"",									// ietestでの開発時に外部から使用
 		"",									// NodeServerLocal
 		"",									// NodeServerStoging

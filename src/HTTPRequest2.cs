@@ -34,7 +34,7 @@ public class HTTPRequest2 : Singleton<HTTPRequest2>
 	private int MAX_RETRY = 10;	// キャッシュができれば戻す予定
 	// GameWebAPIで定義しているHTTP_HOSTのなるべく同じ順番にして
 	private readonly string[] API_HOSTS = new string[]{
-		"",
+		"http://" + HTTP.LocalHost,
 		"",
 		"",//local
 		"",	//192.168.0.101
@@ -45,7 +45,7 @@ public class HTTPRequest2 : Singleton<HTTPRequest2>
 		"http://api.game.example",
 	};
 	private readonly string[] SSL_API_HOSTS = new string[]{
-		"",
+		"http://" + HTTP.LocalHost,
 		"",
 		"",//local
 		"",	//192.168.0.101
@@ -56,7 +56,7 @@ public class HTTPRequest2 : Singleton<HTTPRequest2>
 		"https://secure.game.example",
 	};
 	private readonly string[] IMG_HOSTS = new string[]{
-		"",
+		"http://" + HTTP.LocalHost,
 		"",
 		"",
 		"",	//192.168.0.101

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using CommonRequestModel;
-using CommonResponseModel;
 
 public class Menu_AdvancedLogin : EX2D_GUIController
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Network;
-using Network.ResponseCheck;
 
 public class Menu_AreaPointContinueDialog : EX2D_GUIController, IGUIMenu, IContinueRetireDialog
 {

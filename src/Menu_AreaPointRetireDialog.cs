@@ -1,5 +1,3 @@
-using Network;
-using Network.ResponseCheck;
 
 /// <summary>
 /// Same behaviour as the continue dialog; only the prefab it is attached to differs.

@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using UnityEngine;
-using Network;
-using Network.ResponseCheck;
 
 public class Menu_BAN : EX2D_GUIController
 {

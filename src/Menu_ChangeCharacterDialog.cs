@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Network;
-using Network.ResponseCheck;
 using System.Collections.Generic;
 
 public class Menu_ChangeCharacterDialog : EX2D_GUIController

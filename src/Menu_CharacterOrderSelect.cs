@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Message;
-using Network;
-using Network.ResponseCheck;
 
 public class Menu_CharacterOrderSelect : EX2D_GUIController
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Network;
 
 public class Menu_Movie : EX2D_GUIController
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using SmoothMoves;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
-using OptimizeCommunication;
 
 /// <summary>
 /// Title screen. On open it either forwards straight to the panel named by the scene setting,

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Message;
-using Network;
 
 public class Menu_Registration : EX2D_GUIController
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ErrorCode = ApiModels.ErrorResponse.ErrorCode;
 
 /// <summary>
 /// Store screen reached from the menus: lists currency packs, gates a purchase on age and the

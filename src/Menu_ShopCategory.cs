@@ -1,7 +1,5 @@
 using System;
-using ApiModels;
 using UnityEngine;
-using ErrorCode = ApiModels.ErrorResponse.ErrorCode;
 
 /// <summary>
 /// Shop entry screen: routes to the currency store and spends currency to refill stamina.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ErrorCode = ApiModels.ErrorResponse.ErrorCode;
 
 /// <summary>
 /// Store shown over a battle. Taps are blocked while a request runs or the web view is open, and it

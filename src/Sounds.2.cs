@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Network;
 
 /// <summary>
 /// Singleton that owns background music playback, a pool of sound-effect channels and the saved

@@ -13,7 +13,7 @@ public delegate void WWWAllRequestCompleted<T> ( List<T> results );
 public delegate void WWWFailed ( string errorMessage );
 public delegate void WWWFatalHandler ();
 public delegate void WWWImageResponce ( WWW www, byte[] responce );
-public delegate void WWWJSONResponce<T> ( WWW www, T data ) where T : ICollection, new();
+public delegate void WWWJSONResponce<T> ( WWW www, T data );
 public delegate void WWWMultiRequestProgress ( float progress );
 public delegate void WWWProgressChanged ( float progress );
 public delegate void WWWRequestIndexChanged ( int index );

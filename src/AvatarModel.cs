@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// A character's look.
+/// </summary>
+[Serializable]
+public class AvatarModel
+{
+}

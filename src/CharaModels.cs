@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The user's characters, as "/chara/list" answers them.
+/// </summary>
+[Serializable]
+public class CharaModels : BaseModel<CharaModels>
+{
+	public List<CharaModel> charas;
+
+	public CharaModels()
+	{
+	}
+
+	public CharaModels(List<CharaModel> charas)
+	{
+		this.charas = charas;
+	}
+}

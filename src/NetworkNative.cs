@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Stand-in for the game's bridge to the phone's native side (version, device id, push
+/// registration, the achievements service). There is no device here: it answers plain values and
+/// reports the achievements service as unavailable.
+/// </summary>
+public static class NetworkNative
+{
+	public static string getNativeVersionName()
+	{
+		return Application.version;
+	}
+
+	public static string getUniqueDeviceId()
+	{
+		return SystemInfo.deviceUniqueIdentifier;
+	}
+
+	public static string getDefaultUserAgent()
+	{
+		return "Mozilla/5.0 (Linux; Android)";
+	}
+
+	public static GoogleAccountsModel getGoogleAccounts()
+	{
+		return null;
+	}
+
+	public static void setHost()
+	{
+	}
+
+	public static void setSidToken(string token)
+	{
+	}
+
+	public static void createRegistrationId()
+	{
+	}
+
+	public static bool isGooglePlayServicesAvailable()
+	{
+		return false;
+	}
+
+	public static bool isAchievementServiceAvailable()
+	{
+		return false;
+	}
+
+	public static bool isAchievementServicesConnected()
+	{
+		return false;
+	}
+
+	public static void showAchievementsList()
+	{
+	}
+
+	public static void unlockAchievement(AchievementModel achievement)
+	{
+	}
+
+	public static void unlockAchievements(List<AchievementModel> achievements)
+	{
+	}
+}

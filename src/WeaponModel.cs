@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The weapon a character wears, as EquipmentModel.ToWeaponModel makes it.
+/// </summary>
+[Serializable]
+public class WeaponModel
+{
+	public int id;
+	public int equipmentId;
+	public string model;
+	public int modelVersion;
+	public int atk;
+	public int material;
+	public int rapidity;
+	public int rarity;
+	public int cost;
+	public int addedParamByAwake;
+	public bool haveSling;
+	public bool hasTrans;
+	public int transReqSp;
+	public List<SkillModel> skills;
+
+	public WeaponParameter ToWeaponParameter()
+	{
+		return new WeaponParameter(this);
+	}
+}

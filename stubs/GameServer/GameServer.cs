@@ -1,0 +1,88 @@
+// Stand-in for the game's API server (not rebuilt): a plain HTTP listener on 127.0.0.1 that
+// answers the routes the game sends under "/ajax" from the request and one small in-memory user
+// (UserState). Point the game at it with the GAME_API_HOST setting (its Host value).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServer
+{
+	public sealed class ApiServer : IDisposable
+	{
+		public const string HostSetting = "GAME_API_HOST";
+		const string Cookie = "slingshotpt";
+
+		readonly HttpListener listener = new HttpListener();
+		readonly UserState user = new UserState();
+		public int Port { get; private set; }
+		public string Host { get { return "127.0.0.1:" + Port; } }
+		public Action<string> Log = Console.WriteLine;
+
+		/// Starts on a free loopback port and sets GAME_API_HOST for this process.
+		public static ApiServer Start()
+		{
+			var server = new ApiServer();
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			server.Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			server.listener.Prefixes.Add("http://127.0.0.1:" + server.Port + "/");
+			server.listener.Start();
+			new Thread(server.Serve) { IsBackground = true, Name = "GameServer" }.Start();
+			Environment.SetEnvironmentVariable(HostSetting, server.Host);
+			return server;
+		}
+
+		void Serve()
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext context;
+				try { context = listener.GetContext(); } catch (Exception) { return; }
+				try { Answer(context); } catch (Exception e) { Log("[GameServer] " + e.Message); context.Response.StatusCode = 500; context.Response.Close(); }
+			}
+		}
+
+		void Answer(HttpListenerContext context)
+		{
+			HttpListenerRequest request = context.Request;
+			var fields = new Dictionary<string, string>();
+			foreach (string key in request.QueryString.AllKeys) if (key != null) fields[key] = request.QueryString[key];
+			if (request.HasEntityBody)
+				using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+					foreach (string pair in reader.ReadToEnd().Split('&'))
+					{
+						string[] kv = pair.Split(new[] { '=' }, 2);
+						if (kv[0].Length > 0) fields[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+					}
+			string path = request.Url.AbsolutePath;
+			if (path.StartsWith("/ajax")) path = path.Substring(5);
+			string session = request.Headers["Cookie"] ?? "";
+			JsonObject answer;
+			lock (user)
+			{
+				if (path == "/user/create" || path == "/user/login" || session.Contains(Cookie + "=" + user.Token))
+					answer = user.Handle(path, fields);
+				else
+					answer = UserState.Error(UserState.ERR_FRIEND_NOT_EXIST_USER, "Not registered.");
+				answer["serverTime"] = UserState.Now;
+			}
+			Log("[GameServer] " + path + (answer.ContainsKey("error") ? " -> error " + answer["error"].ToJsonString() : " -> ok"));
+			context.Response.ContentType = "application/json";
+			if (path == "/user/create" || path == "/user/login") context.Response.AddHeader("Set-Cookie", Cookie + "=" + user.Token + "; path=/");
+			byte[] body = Encoding.UTF8.GetBytes(answer.ToJsonString());
+			context.Response.OutputStream.Write(body, 0, body.Length);
+			context.Response.Close();
+		}
+
+		public void Dispose()
+		{
+			listener.Close();
+		}
+	}
+}

@@ -1,0 +1,228 @@
+// Part of the API server stand-in: the one user's data kept in memory, and each route's answer
+// built from it in the shape the game's model of that route reads.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed class UserState
+	{
+		// Error numbers as the game's ErrorCode (Message.error_msg) counts them.
+		public const int ERR_GOLD_LACK_GOLD = 12, ERR_EQUIPMENT_NOT_EXIST = 18, ERR_FRIEND_NOT_EXIST_USER = 44,
+			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_LACK_ACTION = 80,
+			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
+			ERR_PRESENT_NOT_EXIST_PRESENT = 169;
+
+		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+		public readonly string Token = Guid.NewGuid().ToString("N");
+
+		readonly JsonObject my, myExt, setting;
+		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>();
+		readonly List<JsonObject> others = new List<JsonObject>();
+		readonly HashSet<int> following = new HashSet<int>();
+		readonly Dictionary<int, JsonObject> lobbies = new Dictionary<int, JsonObject>();
+		int tutorialFlag, nextId = 100;
+		string battleToken;
+
+		public UserState()
+		{
+			my = new JsonObject { ["id"] = 1, ["name"] = "Player", ["lv"] = 1, ["experience"] = 0, ["requiredExperience"] = 100,
+				["action"] = 20, ["maxAction"] = 20, ["refActionAt"] = Now, ["recoveryMin"] = 5, ["ticketNum"] = 3, ["maxTicket"] = 3,
+				["refTicketAt"] = Now, ["boxCount"] = 100, ["money"] = 5000, ["friendPoint"] = 0, ["maxFollowCnt"] = 30,
+				["maxFollowerCnt"] = 30, ["maxCost"] = 60, ["appeal"] = "", ["language"] = "en", ["locale"] = "en",
+				["updatingLastPlayInterval"] = 300 };
+			myExt = new JsonObject { ["gold"] = 50, ["friCnt"] = 0, ["inviteCode"] = "PLAYER1", ["customInviteCode"] = "" };
+			setting = new JsonObject { ["bgm"] = "on", ["sound"] = "on", ["stopper"] = "off", ["safety"] = "off",
+				["autorotation"] = "off", ["highquality"] = "on" };
+			string[][] starters = { new[] { "w_0001", "0" }, new[] { "h_0001", "1" }, new[] { "b_0001", "2" }, new[] { "ac_0001", "3" } };
+			foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), 1));
+			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 1, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001" });
+			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" });
+			for (int i = 2; i <= 3; i++)
+				others.Add(new JsonObject { ["id"] = i, ["name"] = "Friend" + i, ["lv"] = i * 5, ["appeal"] = "", ["lastLoginAt"] = Now, ["inviteCode"] = "FRIEND" + i });
+		}
+
+		JsonObject Equipment(string model, int position, int chara)
+		{
+			return new JsonObject { ["id"] = nextId++, ["equipmentId"] = nextId, ["name"] = model, ["model"] = model, ["position"] = position,
+				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 1, ["material"] = 1,
+				["cost"] = 5, ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
+				["evolveMaterials"] = new JsonArray() };
+		}
+
+		public static JsonObject Error(int code, string message)
+		{
+			return new JsonObject { ["error"] = new JsonArray(code.ToString(), message) };
+		}
+
+		static JsonArray List(IEnumerable<JsonObject> list)
+		{
+			return new JsonArray(list.Select(o => (JsonNode)o.DeepClone()).ToArray());
+		}
+
+		JsonObject Chara()
+		{
+			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == p).DeepClone();
+			return new JsonObject { ["id"] = 1, ["name"] = (string)my["name"], ["avatar"] = new JsonObject(),
+				["weapon"] = part(0), ["head"] = part(1), ["body"] = part(2), ["accessory"] = part(3) };
+		}
+
+		JsonObject Friend(JsonObject other)
+		{
+			JsonObject f = (JsonObject)other.DeepClone();
+			f["followStatus"] = following.Contains((int)other["id"]) ? 1 : 0;
+			f["chara"] = Chara();
+			return f;
+		}
+
+		JsonObject With(params (string, JsonNode)[] pairs)
+		{
+			var o = new JsonObject();
+			foreach (var (key, value) in pairs) o[key] = value;
+			return o;
+		}
+
+		JsonNode My() { return my.DeepClone(); }
+		JsonNode MyExt() { return myExt.DeepClone(); }
+
+		public JsonObject Handle(string path, Dictionary<string, string> f)
+		{
+			string Field(string key) { string v; return f.TryGetValue(key, out v) ? v : ""; }
+			int Id(string key) { int v; return int.TryParse(Field(key), out v) ? v : 0; }
+			JsonObject other;
+			switch (path)
+			{
+			case "/user/create":
+				if (Field("name").Length > 0) my["name"] = Field("name");
+				return With(("my", My()));
+			case "/user/login":
+				return With(("my", My()), ("myext", MyExt()), ("charas", new JsonArray(Chara())), ("equipments", List(equipments)),
+					("items", List(items)), ("consumables", new JsonArray()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
+					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
+					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
+					("loadTips", new JsonArray()), ("faceId", 1));
+			case "/user/my": case "/user/updatecomment": case "/ticket/recover":
+				if (path == "/user/updatecomment") my["appeal"] = Field("comment");
+				return With(("my", My()), ("success", true));
+			case "/user/myext":
+				return With(("myExt", MyExt()));
+			case "/user/home":
+				return With(("my", My()), ("myExt", MyExt()), ("charas", new JsonArray(Chara())), ("count", presents.Count),
+					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()));
+			case "/user/updatetutorialflag":
+				tutorialFlag |= Id("flag");
+				return With(("tutorialFlag", tutorialFlag));
+			case "/user/assetlist":
+				return With(("downloadAssetList", new JsonArray()));
+			case "/user/status":
+				other = others.FirstOrDefault(o => (int)o["id"] == Id("id"));
+				return other == null ? Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.") : With(("status", Friend(other)));
+			case "/chara/list":
+				return With(("charas", new JsonArray(Chara())));
+			case "/equipment/list":
+				return With(("equipments", List(equipments)), ("synergyRate", new JsonArray()), ("compoRates", new JsonArray()),
+					("synergyCombinations", new JsonArray()));
+			case "/equipment/detail": case "/equipment/favorite":
+				JsonObject equipment = equipments.FirstOrDefault(e => (int)e["id"] == Id("id"));
+				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_EXIST, "No such equipment.");
+				if (path == "/equipment/favorite") equipment["favoriteStatus"] = Id("status");
+				return With(("equip", equipment.DeepClone()), ("result", "ok"));
+			case "/item/list":
+				return With(("items", List(items)));
+			case "/recipe/list": case "/element/list": case "/element/categorylist":
+				return With(("recipes", new JsonArray()), ("elements", new JsonArray()), ("categories", new JsonArray()));
+			case "/usersetting/my": case "/usersetting/replace":
+				foreach (string key in new[] { "bgm", "sound", "stopper", "safety", "autorotation", "highquality" })
+					if (f.ContainsKey(key)) setting[key] = f[key];
+				return With(("setting", setting.DeepClone()), ("result", "ok"));
+			case "/quest/normallist": case "/quest/speciallist":
+				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = 3,
+					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["balloons"] = new JsonArray(),
+					["quests"] = new JsonArray(quest) })));
+			case "/quest/multilist":
+				return With(("dungeons", new JsonArray()));
+			case "/quest/friendlist":
+				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
+					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
+			case "/quest/battle": case "/coop/battle":
+				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
+				my["action"] = (int)my["action"] - 5;
+				battleToken = Field("token");
+				return With(("deck", new JsonArray(Chara())), ("battle", new JsonObject { ["questId"] = Id("questId") }),
+					("tutorialFlag", tutorialFlag), ("tutorials", new JsonArray()));
+			case "/quest/result": case "/coop/result":
+				if (Field("result") == "clear") { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
+				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
+					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag));
+			case "/gacha/items":
+				return With(("ft", false), ("items", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5 })));
+			case "/gacha/watch":
+				return With(("success", true));
+			case "/gacha/get":
+				if ((int)myExt["gold"] < 5) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
+				myExt["gold"] = (int)myExt["gold"] - 5;
+				equipments.Add(Equipment("w_0002", 0, 0));
+				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", new JsonArray(equipments.Last().DeepClone())));
+			case "/gold/purchaseitemlist":
+				return With(("goldItems", new JsonArray(new JsonObject { ["productId"] = "gem10", ["goldCount"] = 10, ["price"] = 0.99 })), ("myExt", MyExt()));
+			case "/gold/canpurchase":
+				return With(("result", "ok"));
+			case "/gold/use": case "/gold/useaction": case "/gold/useextendbox":
+				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
+				myExt["gold"] = (int)myExt["gold"] - 1;
+				my["action"] = my["maxAction"].DeepClone();
+				return With(("my", My()), ("myext", MyExt()), ("myExt", MyExt()));
+			case "/friend/list": case "/friend/followerlist": case "/friend/mutuallist":
+				IEnumerable<JsonObject> shown = path == "/friend/list" ? others.Where(o => following.Contains((int)o["id"])) : others;
+				return With(("friends", new JsonArray(shown.Select(o => (JsonNode)Friend(o)).ToArray())), ("page", 1), ("pages", 1),
+					("followCount", following.Count), ("followerCount", others.Count), ("mutualCount", following.Count));
+			case "/friend/info":
+				return With(("followCount", following.Count), ("followerCount", others.Count), ("newFollowerCount", 0));
+			case "/friend/search":
+				other = others.FirstOrDefault(o => (string)o["inviteCode"] == Field("code"));
+				if (other == null) return Error(ERR_FRIEND_NOT_EXIST_INVITE_CODE, "No user has this invite code.");
+				return With(("user", other.DeepClone()), ("chara", Chara()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", true));
+			case "/friend/follow": case "/friend/unfollow": case "/friend/deletefollower":
+				if (!others.Any(o => (int)o["id"] == Id("id"))) return Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.");
+				if (path != "/friend/follow" && !following.Contains(Id("id"))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not followed.");
+				if (path == "/friend/follow") following.Add(Id("id")); else following.Remove(Id("id"));
+				return With(("result", "ok"), ("my", My()));
+			case "/present/list":
+				return With(("page", 1), ("pages", 1), ("presents", List(presents)));
+			case "/present/accept":
+				var ids = Field("ids").Split(',');
+				var taken = presents.Where(p => ids.Contains((string)p["id"])).ToList();
+				if (taken.Count == 0) return Error(ERR_PRESENT_NOT_EXIST_PRESENT, "No such present.");
+				presents.RemoveAll(taken.Contains);
+				myExt["gold"] = (int)myExt["gold"] + 5 * taken.Count;
+				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
+			case "/coop/create":
+				lobbies[1] = new JsonObject { ["userId"] = 1, ["isOwner"] = true, ["status"] = 1, ["questId"] = Id("questId"),
+					["expiredAt"] = Now + 600, ["ownerUser"] = Friend(new JsonObject { ["id"] = 1, ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
+				return With(("userLobby", lobbies[1].DeepClone()));
+			case "/coop/search": case "/coop/searchnear":
+				return With(("lobbies", new JsonArray(lobbies.Values.Where(l => Id("questId") == 0 || (int)l["questId"] == Id("questId")).Select(l => l.DeepClone()).ToArray())));
+			case "/coop/apply":
+				if (!lobbies.ContainsKey(Id("targetUserId"))) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
+				JsonObject lobby = lobbies[Id("targetUserId")];
+				lobby["guestUser"] = Friend(others[0]);
+				lobby["partnerUserId"] = (int)others[0]["id"];
+				return With(("userLobby", lobby.DeepClone()));
+			case "/coop/cancelhost": case "/coop/cancelguest":
+				lobbies.Remove(1);
+				return With(("result", "ok"), ("charas", new JsonArray(Chara())));
+			case "/coop/charas":
+				return With(("charas", new JsonArray(Chara())), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
+			case "/serial/list":
+				return With(("serials", new JsonArray()));
+			case "/serial/input":
+				return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
+			default:
+				return With(("result", "ok"), ("my", My()), ("myExt", MyExt()));
+			}
+		}
+	}
+}
