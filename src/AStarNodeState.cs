@@ -1,0 +1,9 @@
+/// <summary>
+/// Where a node stands in an A* search.
+/// </summary>
+public enum AStarNodeState
+{
+    Unknown,
+    Open,
+    Closed,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A character's AI; CharacterBase.PlayAI calls Play once a turn.
+/// </summary>
+public interface ICharacterAI
+{
+    void Play();
+}

@@ -1,0 +1,98 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of everything that stands on the stage and can be hit: characters and gimmicks.
+/// It holds the stage object id, the cached transform and collider, the operator that runs
+/// operations on it, and the stats that the damage calculation reads.
+/// </summary>
+public abstract class StageObjectBase : MonoBehaviour, IBattleCharacter
+{
+    private ComponentCache _componentCache;
+    private Transform _cacheTrans;
+    private SphereCollider _cacheCollider;
+
+    /// <summary>Id given by StageObjectManager.AddStageObject.</summary>
+    public int Id { get; set; }
+
+    public virtual PLAYER_TYPE PlayerType { get { return PLAYER_TYPE.ENEMY; } }
+
+    public bool IsEnemy { get { return PlayerType == PLAYER_TYPE.ENEMY; } }
+
+    public bool IsFriend { get { return PlayerType == PLAYER_TYPE.FRIEND; } }
+
+    public virtual bool IsDead { get { return false; } }
+
+    public virtual bool CanKnockBack { get { return true; } }
+
+    public virtual float KnockBackWeight { get { return 1f; } }
+
+    /// <summary>How much a player bouncing off this object keeps its own direction (0..1).</summary>
+    public virtual float PlayerReflectionWeight { get { return 0f; } }
+
+    /// <summary>Resistance added to a link attack's DownResist.</summary>
+    public virtual int LinkSkillResist { get { return 0; } }
+
+    public ComponentCache ComponentCache
+    {
+        get { return _componentCache ?? (_componentCache = new ComponentCache(gameObject)); }
+    }
+
+    public Transform CacheTrans
+    {
+        get { return _cacheTrans ? _cacheTrans : (_cacheTrans = transform); }
+    }
+
+    public SphereCollider CacheCollider
+    {
+        get { return _cacheCollider ? _cacheCollider : (_cacheCollider = GetComponent<SphereCollider>()); }
+    }
+
+    /// <summary>Radius of the hit sphere in world units.</summary>
+    public float Radius
+    {
+        get { return CacheCollider ? CacheCollider.radius * CacheTrans.lossyScale.x : 0f; }
+    }
+
+    public Operator Operator { get; private set; }
+
+    /// <summary>
+    /// Finds the operator on this object, or adds the default one: a GimmickOperator for gimmicks,
+    /// a CharacterOperator for characters. Calling it again keeps the first one.
+    /// </summary>
+    protected void InitOperator(bool isGimmick = false)
+    {
+        if (Operator) return;
+        Operator = GetComponent<Operator>();
+        if (!Operator)
+        {
+            Operator = isGimmick ? (Operator)gameObject.AddComponent<GimmickOperator>() : gameObject.AddComponent<CharacterOperator>();
+        }
+    }
+
+    public int GetRandomSeed()
+    {
+        return Random.Range(0, int.MaxValue);
+    }
+
+    public Sphere GetSphere()
+    {
+        return new Sphere(CacheTrans.position, Radius);
+    }
+
+    /// <summary>Top of the hit sphere, where UI above the object is placed.</summary>
+    public Vector3 GetMaxBounds()
+    {
+        return CacheTrans.position + Vector3.up * (Radius * 2f);
+    }
+
+    public virtual BattleCharacterStats GetStats()
+    {
+        var stats = BattleCharacterStats.Default;
+        stats.Direction = CacheTrans.forward;
+        return stats;
+    }
+
+    public abstract long Damage(CharacterBase attacker, int attackNumber);
+
+    public abstract long DamageWithAttack(CharacterBase attacker, int attack);
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// A character's death: it stops, plays its death motion, and an enemy leaves the field once the
+/// motion has ended. A dead player stays where it fell until revived.
+/// </summary>
+[StationaryState]
+public class State_Character_Die : StateWithSession
+{
+    public override void OnEnter()
+    {
+        base.OnEnter();
+        Owner.StopRigidbody();
+        Owner.FreezeRigidbody();
+        Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("Dead"), true);
+
+        if (Owner.PlayerType == PLAYER_TYPE.ENEMY)
+        {
+            InvokeAfterCoroutineWithinSession(
+                UnityUtils.WaitUntilOrTimeout(this, () => Owner.CacheAnimator.GetCurrentAnimatorStateInfo(0).tagHash == AnimatorHashes.GetHash("DEAD"), 2f, null),
+                () => Owner.gameObject.SetActive(false));
+        }
+    }
+}
