@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 using System.Reflection;
-using DMG_STRUCT;
 
 /// <summary>
 /// Finds static methods marked with DebugCommandAttribute in every loaded assembly and runs them by

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using DMG_STRUCT;
 #if UNITY_EDITOR
 	using DMG_STRUCT_EDITOR;
 #endif

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using B = OnBoarding;
-using OnBoarding;
 
 
 public class ResultSubQuestAchievement : MonoBehaviour {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using App;
 
 /// <summary>
 /// Lists the first reward of each sub quest, laid out along m_Dir and centered on the anchor.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using App;
 
 /// <summary>
 /// Shows one icon per field synergy, laid out right to left, and widens the background to fit them.

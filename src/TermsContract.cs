@@ -1,5 +1,4 @@
 using UnityEngine;
-using App;
 
 /// <summary>
 /// Maps button names to web pages, each opened with a localized title. Any other name does nothing.

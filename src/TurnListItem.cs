@@ -139,7 +139,7 @@ public class TurnListItem : MonoBehaviour {
 			
 			// Only monster parameters show a level, and friendly humans are excluded even when
 			// they have one.
-			if (Atb.Owner.Parameter is MonsterParameter && Atb.Owner.characterType != OnBoarding.CharacterType.FriendlyHuman) {
+			if (Atb.Owner.Parameter is MonsterParameter && Atb.Owner.characterType != CharacterType.FriendlyHuman) {
 				var monster = (MonsterParameter)Atb.Owner.Parameter;
 				levelLabel.text = "Lv" + monster.Level;
 				levelLabel.Commit();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DMG_STRUCT;
 
 namespace SlingShotDebug
 {

@@ -1,0 +1,8 @@
+/// <summary>
+/// Where an AutoSet field looks for its object.
+/// </summary>
+public enum AutoSetSearchType
+{
+	Parent,
+	SceneAll,
+}
