@@ -1,7 +1,4 @@
 using UnityEngine;
-using DataDefine;
-using UserDataModel;
-using SgLib;
 
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ExcelNS;
 using System.Collections.Generic;
 
 public class ModelHolder{
