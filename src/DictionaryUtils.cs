@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+public static class DictionaryUtils
+{
+	/// <summary>
+	/// The value under the key, or the type's default (null for classes) when the key is absent.
+	/// </summary>
+	public static TValue GetValueOrDefault<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key)
+	{
+		TValue value;
+		return dictionary.TryGetValue(key, out value) ? value : default(TValue);
+	}
+}
