@@ -1,4 +1,7 @@
 using UnityEngine;
+using DataDefine;
+using UserDataModel;
+using SgLib;
 
 
 /// <summary>
