@@ -1,0 +1,7 @@
+public enum ELEMENT_FILTER_TYPE
+{
+    ALL,
+    CAN_EQUIP,
+    CAN_EVOLVE,
+    NOT_HAVE,
+}

@@ -1,0 +1,9 @@
+public enum ELEMENT_SORT_TYPE
+{
+    NONE,
+    ELEM_TYPE,
+    CATEGORY_TYPE,
+    HAVING_COUNT,
+    SLOT_ASC,
+    SLOT_DESC,
+}

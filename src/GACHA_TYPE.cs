@@ -1,0 +1,5 @@
+public enum GACHA_TYPE
+{
+    MATE,
+    GOLD,
+}

@@ -1,0 +1,5 @@
+public enum GOUSEI_ITEM
+{
+    EQUIPMENT,
+    ITEM,
+}

@@ -1,0 +1,6 @@
+public enum GOUSEI_MODE
+{
+    ENHANCE,
+    EVOLVE,
+    POWERUP,
+}
