@@ -1,4 +1,3 @@
-using coin;
 using System;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Popup;
 
 /// <summary>
 /// プレゼント受け取り時のアクション

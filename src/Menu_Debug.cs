@@ -1,7 +1,5 @@
 using UnityEngine;
-using DataDefine;
 using UserDataModel;
-using SgLib;
 
 
 /// <summary>

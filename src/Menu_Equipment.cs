@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CallbackDef;
-using Http;
-using Success;
-using WebAPI.Response;
 
 public class Menu_Equipment : EX2D_GUIController
 {

@@ -1,5 +1,4 @@
 using System;
-using ApiModels;
 using UnityEngine;
 using ErrorCode = ApiModels.ErrorResponse.ErrorCode;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Neko;
 
 public class OrientationManager : Singleton<OrientationManager>
 {
