@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Util.Common;
 using System;
 using System.Linq;
 
@@ -904,7 +903,7 @@ public class Dialog : EX2D_GUILayer
 			{
 				// On success the cached user data is cleared and fetched again, so the over-13
 				// decision comes from the server's is13thOver flag, not from the local check.
-				Singleton<HTTPRequest2>.I.RequestAPI<Util.Common.ResponseModel>( "/user/updateage", HTTP.MakePostParams2("birthYear", InputY, "birthMonth", InputM),
+				Singleton<HTTPRequest2>.I.RequestAPI<ResponseModel>( "/user/updateage", HTTP.MakePostParams2("birthYear", InputY, "birthMonth", InputM),
 				(res) => {
 					if (!res.IsError()) {
 						Singleton<LocalCacheManager>.I.MyExt.Clear();
