@@ -1,6 +1,4 @@
 using UnityEngine;
-using DataDefine;
-using SgLib;
 
 
 /// <summary>
