@@ -4,7 +4,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor = 7, IPhonePlayer, Android = 11, LinuxPlayer = 13 }
 	public enum SystemLanguage { Japanese = 22, English = 10, Chinese = 6, Korean = 23, Unknown = 43 }
 
 	public static class Application
@@ -18,13 +17,8 @@ namespace UnityEngine
 		public static int loadedLevel { get; internal set; } = -1;
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static string version { get; set; } = "1.0.0";
-		public static string unityVersion { get { return "4.6.0"; } }
 
 		/// Local data folder; the GAME_DATA_DIR environment variable may point it elsewhere.
 		static string Root
@@ -39,18 +33,11 @@ namespace UnityEngine
 		static string Dir(string name) { string d = Path.Combine(Root, name); Directory.CreateDirectory(d); return d; }
 		public static string persistentDataPath { get { return Dir("persistent"); } }
 		public static string temporaryCachePath { get { return Dir("cache"); } }
-		public static string dataPath { get { return Dir("data"); } }
-		public static string streamingAssetsPath { get { return Dir("streaming"); } }
 
-		public static void LoadLevel(string name) { Engine.RequestLoad(name, false).progress = 0.9f; }
-		public static void LoadLevel(int index) { LoadLevel(Engine.SceneOrder[index]); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(name, false); }
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.SceneOrder[index]); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLoad(name, true); }
-		public static void LoadLevelAdditive(string name) { Engine.RequestLoad(name, true).progress = 0.9f; }
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-		public static void Quit() { Debug.Log("Application.Quit"); }
 		public static void RegisterLogCallback(LogCallback handler) { logHandler = handler; }
 		internal static void Report(string text, string stack, LogType type)
 		{

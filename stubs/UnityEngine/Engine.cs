@@ -28,7 +28,6 @@ namespace UnityEngine
 		internal static bool MakingAsset;
 
 		internal static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed).ToArray(); } }
-		public static int ObjectCount { get { return objects.Count; } }
 		/// True while a coroutine, delayed call, scene load or delayed destroy is still pending.
 		public static bool Busy { get { return coroutines.Count > 0 || invokes.Count > 0 || loads.Count > 0 || doomed.Count > 0; } }
 
@@ -178,28 +177,22 @@ namespace UnityEngine
 			}
 		}
 
-		class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
+		class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, rate = rate });
+			invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time });
 		}
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
 		}
 		static void RunInvokes()
 		{
 			foreach (Invocation i in invokes.ToArray())
 			{
 				if (i.owner.destroyed) { invokes.Remove(i); continue; }
-				if (Time.time < i.at || !invokes.Contains(i)) continue;
-				if (i.rate < 0) invokes.Remove(i); else i.at += Mathf.Max(i.rate, 0.0001f);
-				if (!i.owner.isActiveAndEnabled && i.rate >= 0) continue;
+				if (Time.time < i.at || !invokes.Remove(i)) continue;
 				Send(i.owner, i.method);
 			}
 		}

@@ -36,9 +36,8 @@ namespace UnityEngine
 		public static void End() { }
 		public static void Color(Color c) { }
 		public static void Vertex(Vector3 v) { }
-		public static void Vertex3(float x, float y, float z) { }
 	}
 
-	public sealed class LightmapData { public Texture2D lightmapFar, lightmapNear; }
+	public sealed class LightmapData { public Texture2D lightmapFar; }
 	public static class LightmapSettings { public static LightmapData[] lightmaps { get; set; } = new LightmapData[0]; }
 }

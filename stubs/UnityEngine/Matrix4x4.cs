@@ -92,16 +92,7 @@ namespace UnityEngine
 			Vector4 r = this * new Vector4(p.x, p.y, p.z, 1);
 			return r.w == 0 || r.w == 1 ? (Vector3)r : (Vector3)r / r.w;
 		}
-		public Vector3 MultiplyPoint3x4(Vector3 p) { return this * new Vector4(p.x, p.y, p.z, 1); }
 		public Vector3 MultiplyVector(Vector3 v) { return this * new Vector4(v.x, v.y, v.z, 0); }
-		public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-		public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-		public void SetColumn(int i, Vector4 v) { for (int r = 0; r < 4; r++) this[r, i] = v[r]; }
-		public void SetRow(int i, Vector4 v) { for (int c = 0; c < 4; c++) this[i, c] = v[c]; }
-		public Matrix4x4 transpose
-		{
-			get { var r = new Matrix4x4(); for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) r[i, j] = this[j, i]; return r; }
-		}
 		/// Gauss-Jordan inverse; zero when singular.
 		public Matrix4x4 inverse
 		{

@@ -18,16 +18,14 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1, time, pan, minDistance = 1, maxDistance = 500, priority = 128;
-		public bool loop, mute, playOnAwake = true, ignoreListenerVolume;
+		public float volume = 1, pitch = 1, time;
+		public bool loop;
 		public AudioVelocityUpdateMode velocityUpdateMode;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayOneShot(AudioClip c, float volumeScale = 1) { }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume = 1) { }
 	}
 	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
 	public class AudioListener : Behaviour
@@ -36,28 +34,20 @@ namespace UnityEngine
 		public static bool pause { get; set; }
 	}
 
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 	public enum PlayMode { StopSameLayer, StopAll = 4 }
-	public enum QueueMode { CompleteOthers, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend, Additive }
 
 	public sealed class AnimationEvent
 	{
-		public float time, floatParameter;
-		public int intParameter;
-		public string functionName, stringParameter;
-		public Object objectReferenceParameter;
+		public float time;
+		public string functionName;
 		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
 	}
 
 	public class AnimationClip : Object
 	{
 		public float length { get; set; } = 1;
-		public float frameRate { get; set; } = 30;
-		public WrapMode wrapMode { get; set; }
 		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 		public void AddEvent(AnimationEvent e) { events = events.Concat(new[] { e }).ToArray(); }
-		public void SetCurve(string path, Type type, string property, AnimationCurve curve) { }
 	}
 
 	public class AnimationState
@@ -67,17 +57,12 @@ namespace UnityEngine
 		public bool enabled;
 		public float weight, time, normalizedTime, speed = 1;
 		public float length { get { return clip == null ? 0 : clip.length; } }
-		public WrapMode wrapMode;
-		public int layer;
-		public AnimationBlendMode blendMode;
 	}
 
 	public class Animation : Behaviour, IEnumerable
 	{
 		readonly List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip;
-		public bool playAutomatically = true, animatePhysics;
-		public WrapMode wrapMode;
 		public AnimationState this[string name]
 		{
 			get
@@ -89,10 +74,7 @@ namespace UnityEngine
 		}
 		public bool isPlaying { get { return states.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
-		public void AddClip(AnimationClip c, string name) { RemoveClip(name); states.Add(new AnimationState { name = name, clip = c }); }
-		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
 		public AnimationClip GetClip(string name) { var s = this[name]; return s == null ? null : s.clip; }
-		public int GetClipCount() { return states.Count; }
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
 		{
@@ -104,13 +86,8 @@ namespace UnityEngine
 		}
 		public bool Play(PlayMode mode) { return Play(); }
 		public void CrossFade(string name, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(name); }
-		public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers) { Play(name); return this[name]; }
-		public AnimationState CrossFadeQueued(string name, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers) { return PlayQueued(name, queue); }
-		public void Blend(string name, float targetWeight = 1, float fadeLength = 0.3f) { }
 		public void Stop() { foreach (AnimationState s in states) s.enabled = false; }
 		public void Stop(string name) { var s = this[name]; if (s != null) s.enabled = false; }
-		public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0; }
-		public void Sample() { }
 		public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
 	}
 
@@ -143,13 +120,11 @@ namespace UnityEngine
 			}
 			return keys[keys.Length - 1].value;
 		}
-		public int AddKey(float time, float value) { keys = keys.Concat(new[] { new Keyframe(time, value) }).OrderBy(k => k.time).ToArray(); return Array.FindIndex(keys, k => k.time == time); }
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
 		{
 			float slope = t1 == t0 ? 0 : (v1 - v0) / (t1 - t0);
 			return new AnimationCurve(new Keyframe(t0, v0, 0, slope), new Keyframe(t1, v1, slope, 0));
 		}
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
 	}
 
 	public class RuntimeAnimatorController : Object { }
@@ -162,7 +137,6 @@ namespace UnityEngine
 		public float length { get; set; }
 		public bool loop { get; set; }
 		public bool IsName(string name) { return nameHash == Animator.StringToHash(name); }
-		public bool IsTag(string tag) { return false; }
 	}
 
 	/// Keeps the parameters scripts set; a played state runs for one second (its tag is its name).
@@ -186,7 +160,6 @@ namespace UnityEngine
 		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
 		public void SetInteger(string name, int v) { parameters[StringToHash(name)] = v; }
 		public void SetInteger(int id, int v) { parameters[id] = v; }
-		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
 		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
 		public void SetTrigger(int id) { parameters[id] = true; }
 		public void ResetTrigger(string name) { parameters.Remove(StringToHash(name)); }
@@ -202,8 +175,6 @@ namespace UnityEngine
 		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
 		public bool IsInTransition(int layer) { return false; }
-		public void Update(float deltaTime) { }
-		public void Rebind() { }
 	}
 
 	public enum ParticleSystemSimulationSpace { Local, World }
@@ -211,20 +182,18 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public ParticleSystemSimulationSpace simulationSpace;
-		public float startDelay, startLifetime = 5, startSpeed = 5, startSize = 1, startRotation, duration = 5, playbackSpeed = 1, emissionRate = 10, time, gravityModifier;
+		public float startLifetime = 5, startSize = 1, duration = 5, emissionRate = 10, time;
 		public Color startColor = Color.white;
-		public bool loop = true, playOnAwake = true, enableEmission = true;
+		public bool loop = true, enableEmission = true;
 		public int maxParticles = 1000;
 		bool playing;
 		public bool isPlaying { get { return playing; } }
 		public bool isStopped { get { return !playing; } }
-		public bool isPaused { get; private set; }
-		public int particleCount { get { return 0; } }
 		public bool IsAlive(bool withChildren = true) { return playing && loop; }
 		IEnumerable<ParticleSystem> Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
-		public void Play(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = true; p.isPaused = false; } }
+		public void Play(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = true; } }
 		public void Stop(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) p.playing = false; }
-		public void Pause(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = false; p.isPaused = true; } }
+		public void Pause(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = false; } }
 		public void Clear(bool withChildren = true) { }
 		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
 		public void Emit(int count) { }

@@ -10,14 +10,13 @@ namespace UnityEngine
 	{
 		public byte[] bytes;
 		public Object mainAsset { get { return new TextAsset { bytes = bytes ?? new byte[0] }; } }
-		public static AssetBundle CreateFromMemoryImmediate(byte[] data) { return new AssetBundle { bytes = data }; }
+		internal static AssetBundle CreateFromMemoryImmediate(byte[] data) { return new AssetBundle { bytes = data }; }
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] data)
 		{
 			return new AssetBundleCreateRequest { assetBundle = CreateFromMemoryImmediate(data), isDone = true, progress = 1 };
 		}
 		public Object Load(string name) { return Resources.Load(name); }
 		public Object Load(string name, Type type) { return Resources.Load(name, type); }
-		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type), isDone = true, progress = 1 }; }
 		public bool Contains(string name) { return false; }
 		public Object[] LoadAll() { return new Object[0]; }
 		public Object[] LoadAll(Type type) { return new Object[0]; }
@@ -25,12 +24,10 @@ namespace UnityEngine
 	}
 	public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
 	public class AssetBundleRequest : AsyncOperation { public Object asset { get; internal set; } }
-	public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
 	public static class Caching
 	{
 		public static bool ready { get { return true; } }
-		public static bool CleanCache() { return true; }
 	}
 
 	public static class Gizmos
@@ -41,7 +38,6 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 from, Vector3 direction) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 
@@ -56,16 +52,6 @@ namespace UnityEngine
 	public static class Handheld
 	{
 		public static void Vibrate() { }
-		public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode mode = FullScreenMovieControlMode.Full) { Debug.Log("PlayFullScreenMovie " + path); }
 	}
-	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
 
-	public static class SystemInfo
-	{
-		public static string deviceUniqueIdentifier { get; } = Guid.NewGuid().ToString("N");
-		public static string deviceModel { get { return "PC"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static int systemMemorySize { get { return 2048; } }
-	}
 }

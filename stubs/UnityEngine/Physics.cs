@@ -8,27 +8,21 @@ namespace UnityEngine
 	{
 		public bool enabled = true, isTrigger;
 		public PhysicMaterial material, sharedMaterial;
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		public Vector3 ClosestPointOnBounds(Vector3 p)
-		{
-			Bounds b = bounds;
-			return Vector3.Min(Vector3.Max(p, b.min), b.max);
-		}
 		public bool Raycast(Ray ray, out RaycastHit hit, float distance) { hit = new RaycastHit(); return false; }
 	}
 	public class BoxCollider : Collider { public Vector3 center = Vector3.zero, size = Vector3.one; }
 	public class SphereCollider : Collider { public Vector3 center = Vector3.zero; public float radius = 0.5f; }
 	public class CapsuleCollider : Collider { public Vector3 center = Vector3.zero; public float radius = 0.5f, height = 2; public int direction = 1; }
-	public class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
-	public class PhysicMaterial : Object { public float bounciness, dynamicFriction, staticFriction; }
+	public class MeshCollider : Collider { public Mesh sharedMesh; }
+	public class PhysicMaterial : Object { public float bounciness; }
 
 	public enum ForceMode { Force, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 	[Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity, centerOfMass;
+		public Vector3 velocity, angularVelocity;
 		public float mass = 1, drag, angularDrag = 0.05f, maxAngularVelocity = 7;
 		public bool useGravity = true, isKinematic, freezeRotation, detectCollisions = true;
 		public RigidbodyConstraints constraints;
@@ -41,23 +35,14 @@ namespace UnityEngine
 		}
 		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
-		public void AddExplosionForce(float force, Vector3 position, float radius) { }
 		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion q) { transform.rotation = q; }
-		public void Sleep() { }
-		public void WakeUp() { }
-		public bool IsSleeping() { return false; }
 	}
-	public class ConstantForce : Behaviour { public Vector3 force, relativeForce, torque, relativeTorque; }
-	public class Joint : Component { public Rigidbody connectedBody; }
-	public class FixedJoint : Joint { }
-	public class HingeJoint : Joint { }
+	public class ConstantForce : Behaviour { public Vector3 force; }
 
 	public struct ContactPoint
 	{
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
-		public Collider thisCollider { get; set; }
 		public Collider otherCollider { get; set; }
 	}
 
@@ -65,10 +50,8 @@ namespace UnityEngine
 	{
 		public Collider collider { get; set; }
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-		public Vector3 relativeVelocity { get; set; }
 		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public struct RaycastHit
@@ -78,7 +61,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public Collider collider { get; set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public struct LayerMask
@@ -88,7 +70,6 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 		public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
 	}
 
 	public static class Physics
@@ -104,8 +85,5 @@ namespace UnityEngine
 		public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return 0; }
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1) { return new Collider[0]; }
-		public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { }
-		public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { }
 	}
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Color = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
@@ -22,15 +22,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (Camera c in FindObjectsOfType<Camera>()) if (c.enabled && c.CompareTag("MainCamera")) return c;
+				foreach (Camera c in FindObjectsOfType<Camera>()) if (c.enabled && c.tag == "MainCamera") return c;
 				return null;
 			}
 		}
 		public static Camera mainCamera { get { return main; } }
-		public static Camera[] allCameras { get { return Array.FindAll(FindObjectsOfType<Camera>(), c => c.enabled); } }
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
 
 		/// World to screen pixels (z = distance along the view).
 		public Vector3 WorldToScreenPoint(Vector3 p)
@@ -55,7 +52,6 @@ namespace UnityEngine
 			Rect r = pixelRect;
 			return ScreenToWorldPoint(new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z));
 		}
-		public Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
 		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
 		public Ray ScreenPointToRay(Vector3 s)
 		{
@@ -84,7 +80,6 @@ namespace UnityEngine
 			set { projection = value; }
 		}
 		public void ResetProjectionMatrix() { projection = null; }
-		public Matrix4x4 worldToCameraMatrix { get { return transform.worldToLocalMatrix; } set { } }
 		public void ResetWorldToCameraMatrix() { }
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
@@ -104,17 +99,13 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true, castShadows, receiveShadows;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		Material[] mats = { new Material((Shader)null) };
 		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
 		public Material[] sharedMaterials { get { return mats; } set { materials = value; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public void SetPropertyBlock(MaterialPropertyBlock block) { }
-		public void GetPropertyBlock(MaterialPropertyBlock block) { }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer
@@ -122,11 +113,9 @@ namespace UnityEngine
 		public Bounds localBounds;
 		public Mesh sharedMesh;
 		public Transform[] bones = new Transform[0];
-		public Transform rootBone;
 	}
 	public class LineRenderer : Renderer
 	{
-		public bool useWorldSpace = true;
 		public readonly List<Vector3> points = new List<Vector3>();
 		public void SetVertexCount(int count)
 		{
@@ -138,7 +127,7 @@ namespace UnityEngine
 		public void SetColors(Color start, Color end) { }
 	}
 	public class ClothRenderer : Renderer { }
-	public class SpriteRenderer : Renderer { public bool flipX, flipY; public Color color = Color.white; }
+	public class SpriteRenderer : Renderer { public bool flipX; public Color color = Color.white; }
 	public class TrailRenderer : Renderer { public float time, startWidth, endWidth; }
 
 	public class Material : Object
@@ -151,8 +140,8 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 2000;
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+		public Vector2 mainTextureOffset { get { return Get("_MainTex_Offset", Vector2.zero); } set { SetTextureOffset("_MainTex", value); } }
+		public Vector2 mainTextureScale { get { return Get("_MainTex_Scale", Vector2.one); } set { props["_MainTex_Scale"] = value; } }
 		T Get<T>(string key, T fallback) { object v; return props.TryGetValue(key, out v) && v is T ? (T)v : fallback; }
 		public bool HasProperty(string name) { return props.ContainsKey(name); }
 		public void SetColor(string name, Color c) { props[name] = c; }
@@ -161,17 +150,11 @@ namespace UnityEngine
 		public float GetFloat(string name) { return Get(name, 0f); }
 		public void SetInt(string name, int i) { props[name] = (float)i; }
 		public int GetInt(string name) { return (int)GetFloat(name); }
-		public void SetVector(string name, Vector4 v) { props[name] = v; }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetMatrix(string name, Matrix4x4 m) { props[name] = m; }
 		public void SetTexture(string name, Texture t) { props[name] = t; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public void SetTextureOffset(string name, Vector2 v) { props[name + "_ST_offset"] = v; }
-		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_offset", Vector2.zero); }
-		public void SetTextureScale(string name, Vector2 v) { props[name + "_ST_scale"] = v; }
-		public Vector2 GetTextureScale(string name) { return Get(name + "_ST_scale", Vector2.one); }
+		public void SetTextureOffset(string name, Vector2 v) { props[name + "_Offset"] = v; }
 		public bool SetPass(int pass) { return true; }
-		public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.props) props[p.Key] = p.Value; }
 	}
 
 	public class MaterialPropertyBlock
@@ -181,7 +164,6 @@ namespace UnityEngine
 		public void SetColor(string name, Color c) { props[name] = c; }
 		public void SetFloat(string name, float f) { props[name] = f; }
 		public void SetTexture(string name, Texture t) { props[name] = t; }
-		public void SetVector(string name, Vector4 v) { props[name] = v; }
 		public void AddFloat(string name, float f) { props[name] = f; }
 		public void AddVector(string name, Vector4 v) { props[name] = v; }
 	}
@@ -197,10 +179,9 @@ namespace UnityEngine
 			return s;
 		}
 		public static void WarmupAllShaders() { }
-		public bool isSupported { get { return true; } }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32, RGB565 = 7 }
+	public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32, RGB565 = 7, RGBA4444 = 13 }
 	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 
@@ -210,7 +191,6 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
 	}
 
 	/// Pixels are held as colours (white until set); image bytes are kept but not decoded.
@@ -228,10 +208,6 @@ namespace UnityEngine
 		}
 		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
-		public Color32[] GetPixels32() { return Array.ConvertAll(pixels, c => (Color32)c); }
-		public void SetPixels32(Color32[] colors) { pixels = Array.ConvertAll(colors, c => (Color)c); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 		public bool LoadImage(byte[] data) { encoded = data; return data != null && data.Length > 0; }
@@ -273,7 +249,6 @@ namespace UnityEngine
 		public int subMeshCount = 1;
 		public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0];
 		public Color[] colors = new Color[0];
-		public Color32[] colors32 = new Color32[0];
 		public int[] triangles = new int[0];
 		public Bounds bounds;
 		public int vertexCount { get { return vertices.Length; } }
@@ -284,7 +259,6 @@ namespace UnityEngine
 			bounds = new Bounds(vertices[0], Vector3.zero);
 			foreach (Vector3 v in vertices) bounds.Encapsulate(v);
 		}
-		public void RecalculateNormals() { }
 		/// Joins the meshes' vertices and triangles into this one (transforms are applied when useMatrices).
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
 		{
@@ -300,10 +274,8 @@ namespace UnityEngine
 			vertices = verts.ToArray(); triangles = tris.ToArray(); uv = uvs.ToArray();
 			subMeshCount = mergeSubMeshes ? 1 : Mathf.Max(1, combine.Length);
 		}
-		public void MarkDynamic() { }
-		public void Optimize() { }
 	}
-	public struct BoneWeight { public int boneIndex0, boneIndex1, boneIndex2, boneIndex3; public float weight0, weight1, weight2, weight3; }
+	public struct BoneWeight { public int boneIndex0; }
 	public struct CombineInstance { public Mesh mesh; public int subMeshIndex; public Matrix4x4 transform; }
 	public class MeshFilter : Component
 	{
@@ -336,7 +308,6 @@ namespace UnityEngine
 		public TextAnchor anchor;
 		public TextAlignment alignment;
 		public FontStyle fontStyle;
-		public float tabSize = 4;
 		public bool richText = true;
 		public Font font;
 	}

@@ -19,10 +19,6 @@ namespace UnityEngine
 			return o;
 		}
 		public static Object LoadAssetAtPath(string path, Type type) { return Load(path, type); }
-		public static ResourceRequest LoadAsync(string path, Type type = null)
-		{
-			return new ResourceRequest { asset = Load(path, type ?? typeof(Object)), isDone = true, progress = 1 };
-		}
 		public static void UnloadAsset(Object asset) { }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
 	}

@@ -13,8 +13,6 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.33333334f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 
 		internal static void Advance(float seconds)
 		{

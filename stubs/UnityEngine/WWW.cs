@@ -73,9 +73,8 @@ namespace UnityEngine
 		}
 		public AssetBundle assetBundle { get { return AssetBundle.CreateFromMemoryImmediate(bytes); } }
 		public void Dispose() { }
-
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
+
 	}
 
 	/// Form fields, sent url-encoded.
@@ -85,7 +84,6 @@ namespace UnityEngine
 		public Hashtable headers { get { return new Hashtable { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
 		public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value ?? "")); }
 		public void AddField(string name, int value) { AddField(name, value.ToString()); }
-		public void AddBinaryData(string name, byte[] contents, string fileName = null, string mimeType = null) { AddField(name, Convert.ToBase64String(contents)); }
 		public byte[] data
 		{
 			get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); }
