@@ -1,4 +1,3 @@
-using ex2D;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using exGUIEvent;
 
 /// <summary>
 /// 汎用ボタン

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EX2D.SimpleTween;
 
 public enum EX2D_ScrollView_ScrollType
 {

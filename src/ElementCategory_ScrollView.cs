@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using exGUIEvent;
 using UnityEngine;
 
 public class ElementCategory_ScrollView : MonoBehaviour

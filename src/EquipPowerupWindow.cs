@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using utage;
 
 /// <summary>
 /// Panel for the chosen base item: current and next level, stat, awakening and skill icons, plus

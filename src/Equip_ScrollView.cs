@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using fastJSON;
-using ExSpriteSheetForTexture2D;
 
 /// <summary>
 /// Scrollable equipment and item list. Equipment goes through the sorter and list item creator,

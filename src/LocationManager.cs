@@ -1,4 +1,3 @@
-using JsonFx.Json;
 using MiniJSON;
 
 using UnityEngine;

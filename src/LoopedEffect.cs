@@ -1,5 +1,4 @@
 using System;
-using ex2D;
 
 /// <summary>
 /// ループエフェクトを表すクラスです。

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SmoothMoves;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using OptimizeCommunication;
 
 /// <summary>

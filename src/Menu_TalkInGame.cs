@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ExServiceStack.Text;
 
 /// <summary>
 /// Dialogue box that shows queued messages one at a time; each tap while idle shows the next, and a

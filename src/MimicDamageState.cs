@@ -1,4 +1,3 @@
-using DG.Tweening;
 using ObjectState.ExtensionMethods;
 using System;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using UnityEngine;
 
 public class MimicChargeOperation : Operation

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
-using JetBrains.Annotations;
 using ObjectState.ExtensionMethods;
 using ObjectState.Pluggables;
 

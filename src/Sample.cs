@@ -98,8 +98,8 @@ public class WolfSoul : StageGimmickBase, IGlobalTurnEndHandler
 		Model.transform.parent = ((Component)this).transform;
 		// Stops any running tween on the model so the fall and scale tweens do not fight it.
 		iTween.Stop(Model);
-		iTween.MoveTo(Model, iTween.Hash(new object[10] { "isLocal", true, "x", 0f, "y", 0.75f, "z", 0f, "time", 0.4f, "easetype", iTween.EaseType.easeInOutCirc }));
-		iTween.ScaleTo(Model, iTween.Hash(new object[10] { "isLocal", true, "x", 1f, "y", 1f, "z", 1f, "time", 0.4f, "easetype", iTween.EaseType.easeInOutCirc }));
+		iTween.MoveTo(Model, iTween.Hash(new object[12] { "isLocal", true, "x", 0f, "y", 0.75f, "z", 0f, "time", 0.4f, "easetype", iTween.EaseType.easeInOutCirc }));
+		iTween.ScaleTo(Model, iTween.Hash(new object[12] { "isLocal", true, "x", 1f, "y", 1f, "z", 1f, "time", 0.4f, "easetype", iTween.EaseType.easeInOutCirc }));
 	}
 }
 public class BallistaMetalParameter : MonsterParameter

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Linq;
-using DeltaDNA;
 using System.Collections;
 using brameren.Device;
 using brameren.extensions;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using DeltaDNA;
 
 /// <summary>
 /// The beam flies straight for DURATION seconds at SPEED. Each hit bends its course halfway toward

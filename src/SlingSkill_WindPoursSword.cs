@@ -1,5 +1,4 @@
 using UnityEngine;
-using DeltaDNA;
 using brameren.Device;
 
 /// <summary>
