@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SmoothMoves;
-using OptimizeCommunication;
 
 /// <summary>
 /// Title screen. On open it either forwards straight to the panel named by the scene setting,

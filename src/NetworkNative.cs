@@ -1,20 +1,16 @@
-// Stand-in for the app's native network plug-in (app version, user agent, device id, push
-// registration, Google accounts and Google Play Games achievements). This machine has no Google
-// accounts; the games service can be signed in to, and reports achievements only after that.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Stand-in for the game's bridge to the phone's native side (version, device id, push
+/// registration, the achievements service). There is no device here: it answers plain values, and
+/// the achievements service reports connected only once the player has signed in (Native).
+/// </summary>
 public static class NetworkNative
 {
 	public static string getNativeVersionName()
 	{
-		return typeof(NetworkNative).Assembly.GetName().Version.ToString(3);
-	}
-
-	public static string getDefaultUserAgent()
-	{
-		return "Mozilla/5.0 (" + Environment.OSVersion + ")";
+		return Application.version;
 	}
 
 	public static string getUniqueDeviceId()
@@ -22,15 +18,26 @@ public static class NetworkNative
 		return SystemInfo.deviceUniqueIdentifier;
 	}
 
-	public static void setHost() { }
-
-	public static void setSidToken(string token) { }
-
-	public static void createRegistrationId() { }
+	public static string getDefaultUserAgent()
+	{
+		return "Mozilla/5.0 (Linux; Android)";
+	}
 
 	public static GoogleAccountsModel getGoogleAccounts()
 	{
 		return null;
+	}
+
+	public static void setHost()
+	{
+	}
+
+	public static void setSidToken(string token)
+	{
+	}
+
+	public static void createRegistrationId()
+	{
 	}
 
 	public static bool isGooglePlayServicesAvailable()
@@ -48,25 +55,15 @@ public static class NetworkNative
 		return Native.GooglePlayGamesSignedIn;
 	}
 
-	public static void showAchievementsList() { }
+	public static void showAchievementsList()
+	{
+	}
 
 	public static void unlockAchievement(AchievementModel achievement)
 	{
-		if (achievement != null && isAchievementServicesConnected())
-		{
-			Debug.Log("[NetworkNative] achievement unlocked");
-		}
 	}
 
 	public static void unlockAchievements(List<AchievementModel> achievements)
 	{
-		if (achievements == null)
-		{
-			return;
-		}
-		foreach (AchievementModel achievement in achievements)
-		{
-			unlockAchievement(achievement);
-		}
 	}
 }
