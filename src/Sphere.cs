@@ -14,6 +14,11 @@ public struct Sphere
         this.radius = radius;
     }
 
+    public bool Contains(Vector3 point)
+    {
+        return (point - center).sqrMagnitude <= radius * radius;
+    }
+
     public bool Intersects(Sphere other)
     {
         float r = radius + other.radius;

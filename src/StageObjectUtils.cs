@@ -74,6 +74,11 @@ public static class StageObjectUtils
             .ToArray();
     }
 
+    public static IEnumerable<StageObjectBase> StageObjectsIntersectsWith(this AreaBase area)
+    {
+        return area.StageObjectsIntersectsWith();
+    }
+
     public static IEnumerable<GameObject> GameObjectsIntersectsWith(Sphere sphere, int layerMask)
     {
         return Physics.OverlapSphere(sphere.center, sphere.radius, layerMask).Select(c => c.gameObject).Distinct();

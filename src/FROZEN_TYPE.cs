@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a freeze.
+/// </summary>
+public enum FROZEN_TYPE
+{
+    DEFAULT,
+}
