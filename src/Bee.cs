@@ -1,5 +1,4 @@
 using UnityEngine;
-using Street;
 
 /// <summary>
 /// Bee boss: builds its body, a queen mounted above it and a pool of inactive workers.

@@ -1,4 +1,3 @@
-using ColorCon;
 using UnityEngine;
 
 

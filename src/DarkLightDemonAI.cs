@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DorreTo;
 /// <summary>
 /// 闇属性光魔族AI。
 /// </summary>

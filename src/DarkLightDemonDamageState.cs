@@ -1,6 +1,4 @@
 using UnityEngine;
-using DorreTo.ExceptionHandling;
-using DorreTo.Mobile.ExceptionHandling;
 /// <summary>
 /// 闇光魔族ダメージ状態クラス
 /// </summary>

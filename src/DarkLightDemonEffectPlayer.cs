@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DorreTo;
-using DorreTo.Mobile;
 /// <summary>
 /// <see cref="DarkLightDemon"/>で使用するエフェクトの制御を行います。
 /// </summary>

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections;
 
 using UnityEngine;
+using SRPG;
 
 /// <summary>
 /// A player-side NPC that uses the human enemy base. Its AI is chosen from the parameters.

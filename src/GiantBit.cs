@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Consts;
 using System.Collections;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Consts;
 
 /// <summary>
 /// チャージ状態オペレーション
