@@ -95,7 +95,7 @@ public class CockatricePeckState : State<CharacterBase>
             flags: DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE,
             knockBackSpeed: KNOCK_BACK_SPEED,
             knockBackDuration: KNOCK_BACK_DURATION,
-            elementAttacks: new AttackInfo[] {elementAttack});
+            sub_attack_info: new AttackInfo[] {elementAttack});
         
         HitEffectOperation hitEffectOperation = Owner.Effect.CreateHitEffectParameter();
         

@@ -102,7 +102,7 @@ public class CockatricePetrifyExecuteState : StateWithSession
             flags: DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER,
             knockBackSpeed: KNOCK_BACK_SPEED,
             knockBackDuration: KNOCK_BACK_DURATION,
-            elementAttacks: new AttackInfo[] {elementAttack});
+            sub_attack_info: new AttackInfo[] {elementAttack});
         
         HitEffectOperation hitEffectOperation = Owner.Effect.CreateHitEffectParameter();
         

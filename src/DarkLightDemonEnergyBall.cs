@@ -107,8 +107,8 @@ public class DarkLightDemonEnergyBall : State<CharacterBase>
                                     v,
                                     attack,
                                     DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER,
-                                    kncokBackTime: 3f, force: 0.8f,
-                                    elements: elem);
+                                    knockBackSpeed: 3f, knockBackDuration: 0.8f,
+                                    sub_attack_info: elem);
                                 v.Operator.ExecuteOperations(dmg);
                             }
                         }) }

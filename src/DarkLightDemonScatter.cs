@@ -130,8 +130,8 @@ public class DarkLightDemonScatter : State<CharacterBase>
                 _target,
                 attack,
                 DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER,
-                kncokBackTime: 0f, force: 0f,
-                elements: elem);
+                knockBackSpeed: 0f, knockBackDuration: 0f,
+                sub_attack_info: elem);
         _target.Operator.ExecuteOperations(dmg);
     }
 

@@ -100,9 +100,9 @@ public class DarkLightDemonStunBall : State<CharacterBase>
                                     v,
                                     attack,
                                     DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER,
-                                    kncokBackTime: 3f, 
-                                    force: 0.8f,
-                                    elements: elem);
+                                    knockBackSpeed: 3f, 
+                                    knockBackDuration: 0.8f,
+                                    sub_attack_info: elem);
                                 // Damage and stun are queued together in this order.
                                 v.Operator.ExecuteOperations(dmg,stunOP);
                             }

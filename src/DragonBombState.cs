@@ -160,7 +160,7 @@ public class DragonBombState : State<CharacterBase>
 
 												Owner.PlayAttrEffect(new[] { attrInfo, elemAttackInfo }, nearTarget);
 
-												var op = Owner.CreateDamageOperation(nearTarget, attrInfo, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER, otherAttackInfos: new[] { elemAttackInfo });
+												var op = Owner.CreateDamageOperation(nearTarget, attrInfo, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER, sub_attack_info: new[] { elemAttackInfo });
 
 												nearTarget.Operator.ExecuteOperations(op);
 											}

@@ -229,7 +229,7 @@ public class DragonMeteorState : State<CharacterBase>
 			Owner.PlayAttrEffect(new[] { damiAttackInfo, elemAttackInfo }, target);
 
 			// Counters are disabled so targets cannot strike back at a dragon that is in the air.
-			var op = Owner.CreateDamageOperation(target, damiAttackInfo, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER, otherAttackInfos: new[] { elemAttackInfo });
+			var op = Owner.CreateDamageOperation(target, damiAttackInfo, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER, sub_attack_info: new[] { elemAttackInfo });
 			target.Operator.ExecuteOperations(op);
 		}
 	}

@@ -35,7 +35,7 @@ public class DragonRoarState : State<CharacterBase>
 
 				Owner.PlayAttrEffect(new[] { attrInfo, elemAttackInfo }, target);
 
-				var op = Owner.CreateDamageOperation(target, attrInfo, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER, knockBackRange: 1.5f, knockBackDuration: 1f, otherAttackInfos: new[] { elemAttackInfo });
+				var op = Owner.CreateDamageOperation(target, attrInfo, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER, knockBackSpeed: 1.5f, knockBackDuration: 1f, sub_attack_info: new[] { elemAttackInfo });
 				// Stun lasts for turns taken from parameter 24, default 2; it runs in the same
 				// batch after the damage.
 				var op2 = new ToBeStunStatusOperation() { turn_count = Owner.GetParameter(24, 2) };

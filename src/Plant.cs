@@ -259,7 +259,7 @@ public class Plant : Monster
                 Status.EatingTarget,
                     GetPhysicalAttack(),
                     DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE,
-                    attackInfos: new[] { GetElementAttack() }).Damage
+                    sub_attack_info: new[] { GetElementAttack() }).Damage
             };
     }
 
