@@ -108,7 +108,7 @@ public class DarkLightDemonEnergyBall : State<CharacterBase>
                                     attack,
                                     DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER,
                                     knockBackSpeed: 3f, knockBackDuration: 0.8f,
-                                    sub_attack_info: elem);
+                                    sub_attack_info: new[] { elem });
                                 v.Operator.ExecuteOperations(dmg);
                             }
                         }) }

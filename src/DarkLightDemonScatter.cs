@@ -131,7 +131,7 @@ public class DarkLightDemonScatter : State<CharacterBase>
                 attack,
                 DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER,
                 knockBackSpeed: 0f, knockBackDuration: 0f,
-                sub_attack_info: elem);
+                sub_attack_info: new[] { elem });
         _target.Operator.ExecuteOperations(dmg);
     }
 

@@ -102,7 +102,7 @@ public class DarkLightDemonStunBall : State<CharacterBase>
                                     DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER,
                                     knockBackSpeed: 3f, 
                                     knockBackDuration: 0.8f,
-                                    sub_attack_info: elem);
+                                    sub_attack_info: new[] { elem });
                                 // Damage and stun are queued together in this order.
                                 v.Operator.ExecuteOperations(dmg,stunOP);
                             }
