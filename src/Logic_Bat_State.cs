@@ -9,7 +9,7 @@ public class Logic_Bat_State : Logic_Character_State
 	{
 		m_StateManager = new StateManager<STATE, CharacterBase>();
 		m_StateManager.AddState(STATE.WAIT, typeof(BatWaitState), Owner);
-		m_StateManager.AddState(STATE.DAMAGE, typeof(State_Character_Damage), Owner);
+		m_StateManager.AddState(STATE.DAMAGE, typeof(CharacterDamageState), Owner);
 		m_StateManager.AddState(STATE.DIE, typeof(BatDieState), Owner);
 		m_StateManager.AddState(STATE.BAT_MOVE, typeof(BatMoveState), Owner);
 		m_StateManager.AddState(STATE.BAT_ATTACK, typeof(BatAttackState), Owner);

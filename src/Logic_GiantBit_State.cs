@@ -14,7 +14,7 @@ public class Logic_GiantBit_State : Logic_Character_State
         // 待機状態
 		m_StateManager.AddState(STATE.WAIT, typeof(GiantBitWaitState), Owner);
         // ダメージ受け状態
-        m_StateManager.AddState(STATE.DAMAGE, typeof(State_Character_Damage), Owner);
+        m_StateManager.AddState(STATE.DAMAGE, typeof(CharacterDamageState), Owner);
         // 死亡状態
         m_StateManager.AddState(STATE.DIE, typeof(State_Character_Die), Owner);
         // チャージ状態

@@ -7,7 +7,7 @@ public class Logic_IronGiant_State : Logic_Character_State
 	{
 		this.m_StateManager = new StateManager<Logic_Character_State.STATE, CharacterBase>();
 		this.m_StateManager.AddState( Logic_Character_State.STATE.WAIT, typeof( State_Character_Wait ), this.Owner );
-		this.m_StateManager.AddState( Logic_Character_State.STATE.DAMAGE, typeof( State_Character_Damage ), this.Owner );
+		this.m_StateManager.AddState( Logic_Character_State.STATE.DAMAGE, typeof( CharacterDamageState ), this.Owner );
 		this.m_StateManager.AddState( Logic_Character_State.STATE.DIE, typeof( State_Character_Die ), this.Owner );
 		this.m_StateManager.AddState( Logic_Character_State.STATE.IRON_GIANT_SWORD, typeof( IronGiantSwordState ), this.Owner );
 		this.m_StateManager.AddState( Logic_Character_State.STATE.IRON_GIANT_MAGIC, typeof( IronGiantMagicState ), this.Owner );

@@ -6,7 +6,7 @@ public class Logic_MiniDragon_State : Logic_Character_State
 		m_StateManager = new StateManager<STATE, CharacterBase>();
 
 		m_StateManager.AddState(STATE.WAIT, typeof(MiniDragonWaitState), Owner);
-		m_StateManager.AddState(STATE.DAMAGE, typeof(State_Character_Damage), Owner);
+		m_StateManager.AddState(STATE.DAMAGE, typeof(CharacterDamageState), Owner);
 		m_StateManager.AddState(STATE.DIE, typeof(MiniDragonDieState), Owner);
 		m_StateManager.AddState(STATE.MINI_DRAGON_CHARGE_MOVE, typeof(MiniDragonChargeMoveState), Owner);
 		m_StateManager.AddState(STATE.MINI_DRAGON_CHARGE_ATTACK, typeof(MiniDragonChargeAttackState), Owner);

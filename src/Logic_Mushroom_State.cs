@@ -23,7 +23,7 @@ public class Logic_Mushroom_State : Logic_Character_State
             Logic_Character_State.STATE.MUSHROOM_EXPLOSION_ATTACK,
             typeof( MushroomExplosionAttackState ),
             Owner );
-        m_StateManager.AddState( Logic_Character_State.STATE.DAMAGE, typeof( State_Character_Damage ), Owner );
+        m_StateManager.AddState( Logic_Character_State.STATE.DAMAGE, typeof( CharacterDamageState ), Owner );
         m_StateManager.AddState( Logic_Character_State.STATE.DIE, typeof( State_Character_Die ), Owner );
 
         // Starts in WAIT so the character is idle until an operation arrives.

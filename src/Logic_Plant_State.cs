@@ -13,7 +13,7 @@ public class Logic_Plant_State : Logic_Character_State
 
         m_StateManager.AddState(STATE.WAIT, typeof(State_Character_Wait), Owner);
         m_StateManager.AddState(STATE.SKILL_ATTACK, typeof(State_Plant_SkillAttack), Owner);
-        m_StateManager.AddState(STATE.DAMAGE, typeof(State_Character_Damage), Owner);
+        m_StateManager.AddState(STATE.DAMAGE, typeof(CharacterDamageState), Owner);
         m_StateManager.AddState(STATE.DIE, typeof(State_Character_Die), Owner);
 
         m_StateManager.Change(STATE.WAIT);

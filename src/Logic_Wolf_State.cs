@@ -12,7 +12,7 @@ public class Logic_Wolf_State : Logic_Character_State {
 		m_StateManager.AddState(STATE.WOLF_BITE_WAIT, typeof(State_Wolf_BiteWait), Owner);
 		m_StateManager.AddState(STATE.WOLF_BITE_MOVE, typeof(State_Wolf_BiteMove), Owner);
 		m_StateManager.AddState(STATE.WOLF_BITE, typeof(State_Wolf_Bite), Owner);
-		m_StateManager.AddState(STATE.DAMAGE, typeof(State_Character_Damage), Owner);
+		m_StateManager.AddState(STATE.DAMAGE, typeof(CharacterDamageState), Owner);
 		m_StateManager.AddState(STATE.DIE, typeof(State_Character_Die), Owner);
 		m_StateManager.AddState(STATE.WOLF_HOWL, typeof(State_Wolf_Howl), Owner);
 		

@@ -1,0 +1,6 @@
+/// <summary>
+/// The freeze mini dragon's turn: the same flow as the blue one (charge or breath at even odds).
+/// </summary>
+public class MiniDragonFreezeAI : MiniDragonBlueAI
+{
+}
