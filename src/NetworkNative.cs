@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Stand-in for the game's bridge to the phone's native side (version, device id, push
-/// registration, the achievements service). There is no device here: it answers plain values and
-/// reports the achievements service as unavailable.
+/// registration, the achievements service). There is no device here: it answers plain values, and
+/// the achievements service reports connected only once the player has signed in (Native).
 /// </summary>
 public static class NetworkNative
 {
@@ -42,17 +42,17 @@ public static class NetworkNative
 
 	public static bool isGooglePlayServicesAvailable()
 	{
-		return false;
+		return true;
 	}
 
 	public static bool isAchievementServiceAvailable()
 	{
-		return false;
+		return true;
 	}
 
 	public static bool isAchievementServicesConnected()
 	{
-		return false;
+		return Native.GooglePlayGamesSignedIn;
 	}
 
 	public static void showAchievementsList()
