@@ -25,9 +25,9 @@ public static class Host
 		Engine.SceneOrder.Add(name);
 	}
 
-	/// Starts afresh at the first scene and runs frames until maxFrames have run or, once the game
-	/// has nothing pending (no scene load, coroutine, delayed call or destroy), for settleFrames
-	/// more frames. Returns the number of frames run.
+	/// Starts afresh at the first scene and runs frames until maxFrames have run, the game quits or,
+	/// once the game has nothing pending (no scene load, coroutine, delayed call or destroy), for
+	/// settleFrames more frames. Returns the number of frames run.
 	public static int Run(int maxFrames, int settleFrames = 30)
 	{
 		GameServerStart.Run();
@@ -35,7 +35,7 @@ public static class Host
 		Register();
 		Engine.LoadScene(FirstScene);
 		int frames = 0, quiet = 0;
-		while (frames < maxFrames && quiet < settleFrames)
+		while (frames < maxFrames && quiet < settleFrames && !Engine.QuitRequested)
 		{
 			string scene = Application.loadedLevelName;
 			Step();

@@ -18,6 +18,7 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
+		public static string version { get; set; } = "1.0.0";
 		public static int targetFrameRate { get; set; } = -1;
 
 		/// Local data folder; the GAME_DATA_DIR environment variable may point it elsewhere.
@@ -38,6 +39,7 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLoad(name, true); }
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+		public static void Quit() { Debug.Log("Application.Quit"); Engine.QuitRequested = true; }
 		public static void RegisterLogCallback(LogCallback handler) { logHandler = handler; }
 		internal static void Report(string text, string stack, LogType type)
 		{

@@ -26,6 +26,8 @@ namespace UnityEngine
 		/// Seconds each frame lasts (scaled by Time.timeScale).
 		public static float FrameTime = 1f / 30f;
 		internal static bool MakingAsset;
+		/// Set when the game asks to quit; the host ends its loop.
+		public static bool QuitRequested;
 
 		internal static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed).ToArray(); } }
 		/// True while a coroutine, delayed call, scene load or delayed destroy is still pending.
@@ -399,6 +401,7 @@ namespace UnityEngine
 			foreach (GameObject go in Objects.Where(o => o.transform.parent == null)) DestroyNow(go);
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear(); loads.Clear();
 			Time.Restart();
+			QuitRequested = false;
 		}
 	}
 }

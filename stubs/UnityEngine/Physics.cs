@@ -1,22 +1,42 @@
-// Part of the engine stand-in: colliders and rigidbodies hold their values; nothing is simulated,
-// so the scene queries find no hits.
+// Part of the engine stand-in: colliders and rigidbodies hold their values; nothing is simulated.
+// The scene queries (rays, sphere casts, overlaps) test the colliders' boxes.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
+	/// A collider is seen by the scene queries as its axis-aligned box (rotation is not taken into account).
 	public class Collider : Component
 	{
 		public bool enabled = true, isTrigger;
 		public PhysicMaterial material, sharedMaterial;
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		public bool Raycast(Ray ray, out RaycastHit hit, float distance) { hit = new RaycastHit(); return false; }
+		public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Physics.Cast(this, ray, 0, distance, out hit); }
 	}
-	public class BoxCollider : Collider { public Vector3 center = Vector3.zero, size = Vector3.one; }
-	public class SphereCollider : Collider { public Vector3 center = Vector3.zero; public float radius = 0.5f; }
+	public class BoxCollider : Collider
+	{
+		public Vector3 center = Vector3.zero, size = Vector3.one;
+		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+	}
+	public class SphereCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				return new Bounds(transform.TransformPoint(center), Vector3.one * 2 * radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			}
+		}
+	}
 	public class CapsuleCollider : Collider { public Vector3 center = Vector3.zero; public float radius = 0.5f, height = 2; public int direction = 1; }
 	public class MeshCollider : Collider { public Mesh sharedMesh; }
 	public class PhysicMaterial : Object { public float bounciness; }
 
+	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
 	public enum ForceMode { Force, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 	[Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
@@ -25,6 +45,7 @@ namespace UnityEngine
 		public Vector3 velocity, angularVelocity;
 		public float mass = 1, drag, angularDrag = 0.05f, maxAngularVelocity = 7;
 		public bool useGravity = true, isKinematic, freezeRotation, detectCollisions = true;
+		public CollisionDetectionMode collisionDetectionMode;
 		public RigidbodyConstraints constraints;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
@@ -72,18 +93,84 @@ namespace UnityEngine
 		public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
 	}
 
+	/// Scene queries against the colliders' boxes; no bodies are moved.
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
 		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = new RaycastHit(); return false; }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-		public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return 0; }
-		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
+
+		static IEnumerable<Collider> Colliders(int layerMask)
+		{
+			return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0);
+		}
+
+		/// Sweeps a sphere of the radius along the ray against the collider's box grown by the radius.
+		internal static bool Cast(Collider c, Ray ray, float radius, float maxDistance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Bounds b = c.bounds;
+			b.extents += Vector3.one * radius;
+			Vector3 o = ray.origin, d = ray.direction, min = b.min, max = b.max;
+			float near = 0, far = maxDistance;
+			int axis = -1;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Mathf.Abs(d[i]) < 1e-8f)
+				{
+					if (o[i] < min[i] || o[i] > max[i]) return false;
+					continue;
+				}
+				float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
+				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+				if (t1 > near) { near = t1; axis = i; }
+				far = Mathf.Min(far, t2);
+				if (near > far) return false;
+			}
+			var normal = Vector3.zero;
+			if (axis >= 0) normal[axis] = -Mathf.Sign(d[axis]);
+			hit = new RaycastHit { collider = c, distance = near, point = ray.GetPoint(near) - normal * radius, normal = normal };
+			return true;
+		}
+
+		static RaycastHit[] CastAll(Ray ray, float radius, float maxDistance, int layerMask)
+		{
+			var hits = new List<RaycastHit>();
+			foreach (Collider c in Colliders(layerMask))
+			{
+				RaycastHit h;
+				if (Cast(c, ray, radius, maxDistance, out h)) hits.Add(h);
+			}
+			return hits.OrderBy(h => h.distance).ToArray();
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(origin, direction, maxDistance, layerMask).Length > 0; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask); }
+		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(ray, maxDistance, layerMask).Length > 0; }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
+			hit = hits.FirstOrDefault();
+			return hits.Length > 0;
+		}
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return CastAll(ray, 0, maxDistance, layerMask); }
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(new Ray(origin, direction), maxDistance, layerMask); }
+		public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
+			int n = Mathf.Min(hits.Length, results.Length);
+			Array.Copy(hits, results, n);
+			return n;
+		}
+		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return CastAll(new Ray(origin, direction), radius, maxDistance, layerMask); }
+		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return CastAll(ray, radius, maxDistance, layerMask); }
+		/// Colliders whose box comes within the radius of the position.
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
+		{
+			return Colliders(layerMask).Where(c =>
+			{
+				Bounds b = c.bounds;
+				return (Vector3.Min(Vector3.Max(position, b.min), b.max) - position).sqrMagnitude <= radius * radius;
+			}).ToArray();
+		}
 	}
 }
