@@ -25,5 +25,12 @@ public class exPlane : MonoBehaviour
         }
     }
 
+    // Whether the sprite's object is active (the engine's old shortcut, as callers use it on sprites).
+    public bool active
+    {
+        get { return gameObject.activeSelf; }
+        set { gameObject.SetActive(value); }
+    }
+
     public void Commit() { }
 }
