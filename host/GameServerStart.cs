@@ -1,5 +1,6 @@
-// The start's part for the game's API server stand-in: starts it in this process before the first
-// scene, unless GAME_API_HOST already points the game at a server.
+// The start's part for the network: starts the game's API server stand-in in this process before
+// the first scene (unless GAME_API_HOST already points the game at a server), and creates the
+// network root objects of the UI scene.
 using System;
 
 static class GameServerStart
@@ -11,5 +12,13 @@ static class GameServerStart
 		if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting))) return;
 		Server = GameServer.ApiServer.Start();
 		Console.WriteLine("[host] API server stand-in at " + Server.Host);
+	}
+
+	/// The managers the title and login look up: the HTTP layers, the cookie, the caches and the
+	/// login itself.
+	public static void Build()
+	{
+		foreach (string name in new[] { "HTTP", "HTTPRequest2", "CookieManager", "LocalCacheManager", "TextureMemcacheManager", "LoginManager" })
+			SceneBuilder.Add(name, name);
 	}
 }

@@ -6,6 +6,7 @@ public static class UIScene
 	public static void Build()
 	{
 		SceneBuilder.Add("SceneManager", "SceneManager");
+		GameServerStart.Build();
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUIClip").orthographic = true;

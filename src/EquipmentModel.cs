@@ -373,7 +373,7 @@ public class EquipmentModel
   /// </summary>
   public string GetImagePath()
   {
-    if ( gender == (int)GENDER_TYPE.MALE )
+    if ( gender == (int)GENDER.MALE )
     {
       return model.Replace ( "%s", "m1" );
     }

@@ -10,6 +10,7 @@ public class HeadModel
 	public int id;
 	public int equipmentId;
 	public string model;
+	public int modelVersion;
 	public int hp;
 	public int def;
 	public int material;
