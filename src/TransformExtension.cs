@@ -1,0 +1,70 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Helpers over transforms and game objects: reset to the parent's origin, set one coordinate,
+/// put a whole hierarchy on a layer, and collect components through a hierarchy.
+/// </summary>
+public static class TransformExtension
+{
+	/// <summary>
+	/// Local position and rotation to zero, local scale to one.
+	/// </summary>
+	public static void ClearLocal(this Transform transform)
+	{
+		transform.localPosition = Vector3.zero;
+		transform.localRotation = Quaternion.identity;
+		transform.localScale = Vector3.one;
+	}
+
+	public static void SetX(this Transform transform, float x)
+	{
+		Vector3 p = transform.position;
+		p.x = x;
+		transform.position = p;
+	}
+
+	public static void SetY(this Transform transform, float y)
+	{
+		Vector3 p = transform.position;
+		p.y = y;
+		transform.position = p;
+	}
+
+	public static void SetZ(this Transform transform, float z)
+	{
+		Vector3 p = transform.position;
+		p.z = z;
+		transform.position = p;
+	}
+
+	public static void SetLocalY(this Transform transform, float y)
+	{
+		Vector3 p = transform.localPosition;
+		p.y = y;
+		transform.localPosition = p;
+	}
+
+	/// <summary>
+	/// The object and all its children, at any depth, go on the layer.
+	/// </summary>
+	public static void SetLayer(this GameObject gameObject, int layer)
+	{
+		gameObject.layer = layer;
+		foreach (Transform child in gameObject.transform)
+			child.gameObject.SetLayer(layer);
+	}
+
+	public static void SetLayer(this GameObject gameObject, LayerMaskDef layer)
+	{
+		gameObject.SetLayer((int)layer);
+	}
+
+	/// <summary>
+	/// The T components of the transform and of every transform under it, inactive ones too.
+	/// </summary>
+	public static List<T> GetAllComponents<T>(Transform transform) where T : Component
+	{
+		return new List<T>(transform.GetComponentsInChildren<T>(true));
+	}
+}
