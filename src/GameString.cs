@@ -9,7 +9,7 @@ using System.Text;
 /// the text, and for error messages a second tab and the description. A key with no text gives
 /// the key itself.
 /// </summary>
-public static class GameString
+public class GameString : Singleton<GameString>
 {
 	private const string TablePath = "Message/";
 
@@ -37,6 +37,18 @@ public static class GameString
 	public static string GetString(string key)
 	{
 		return Lookup(typeof(Message.Common_msg).Name, key, -1)[0];
+	}
+
+	protected override void Initialize()
+	{
+	}
+
+	/// <summary>
+	/// Length of the message in the base table, which labels compare with to shrink longer texts.
+	/// </summary>
+	public int GetBaseCommonMessageStringLength(Message.Common_msg id)
+	{
+		return Lookup(typeof(Message.Common_msg).Name, id.ToString(), -1)[0].Length;
 	}
 
 	public static string GetStringInGame(string key)
