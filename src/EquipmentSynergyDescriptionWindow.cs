@@ -25,7 +25,7 @@ public class EquipmentSynergyDescriptionWindow : MonoBehaviour
         // 必要な解体素材が何もない場合、
         // 超越素材を求めているので、
         // 「石」を設定しておく
-        if (materialType == MATERIAL_TYPE.NONE) {
+        if (materialType == MATERIAL_TYPE.UNKNOWN) {
             materialType = MATERIAL_TYPE.STONE;
         }
 

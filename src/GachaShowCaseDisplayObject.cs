@@ -84,7 +84,7 @@ public class GachaShowCaseDisplayObject : MonoBehaviour {
 		void StartScaleFrom(GachaShowCaseDisplayObject owner, Vector3 from, iTween.EaseType easeType, System.Action onFinished = null) {
 			// Any Rotater is paused while the scale tween runs and is re-enabled when it
 			// completes.
-			Rotater rotater = owner.GetComponent<Rotater>();
+			YRotater rotater = owner.GetComponent<YRotater>();
 			if(rotater != null) {
 				rotater.enabled = false;
 			}

@@ -16,6 +16,22 @@ public class ItemMaterial : MonoBehaviour
 	public ItemModel itemModel { get; private set; }
 
 	/// <summary>
+	/// Shows the model greyed out, for items that can't be used; applied again by Commit once the
+	/// model has loaded.
+	/// </summary>
+	public bool grayScale
+	{
+		get { return m_GrayScale; }
+		set
+		{
+			m_GrayScale = value;
+			foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
+				r.material.color = value ? Color.gray : Color.white;
+		}
+	}
+	private bool m_GrayScale;
+
+	/// <summary>
 	/// An empty model (material and rarity 0), which marks an empty slot.
 	/// </summary>
 	public void Reset()
@@ -44,6 +60,7 @@ public class ItemMaterial : MonoBehaviour
 	{
 		gameObject.SetActive(true);
 		gameObject.SetLayer(m_Layer);
+		grayScale = m_GrayScale;
 	}
 
 	void OnCollisionEnter(Collision collision)

@@ -234,8 +234,8 @@ public class ItemsScrollView : MonoBehaviour
 		{
 			// 所持個数が0ならリストに入れない
             if (item.count <= 0 ||
-                item.GetMaterialType() == MATERIAL_TYPE.NONE ||
-                item.GetRarity() == RARITY.NONE)
+                item.GetMaterialType() == MATERIAL_TYPE.UNKNOWN ||
+                item.GetRarity() == RARITY_TYPE.UNKNOWN)
 			{
 				continue;
 			}

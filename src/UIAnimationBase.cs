@@ -6,7 +6,14 @@ using System.Collections;
 /// </summary>
 public abstract class UIAnimationBase : MonoBehaviour
 {
-	protected float deltaTime { get { return Time.deltaTime; } }
+	/// <summary>
+	/// Playback speed; 1 is normal.
+	/// </summary>
+	public float speed = 1.0f;
+
+	private Coroutine m_Routine;
+
+	protected float deltaTime { get { return Time.deltaTime * speed; } }
 
 	protected virtual void Initialize() { }
 
@@ -15,6 +22,14 @@ public abstract class UIAnimationBase : MonoBehaviour
 	public Coroutine Play()
 	{
 		Initialize();
-		return StartCoroutine(AnimationRoutine());
+		m_Routine = StartCoroutine(AnimationRoutine());
+		return m_Routine;
+	}
+
+	public void Stop()
+	{
+		if (m_Routine != null)
+			StopCoroutine(m_Routine);
+		m_Routine = null;
 	}
 }
