@@ -1,16 +1,26 @@
 /// <summary>
-/// Texts of times as the screens show them.
+/// How long ago a server time (unix seconds) was, as the lists show it: minutes, hours, days,
+/// weeks or months ago.
 /// </summary>
 public static class TimeUtil
 {
-	/// <summary>
-	/// How long ago a server time (unix seconds) was: "5 min ago", "3 hours ago", "2 days ago".
-	/// </summary>
+	private const int Minute = 60;
+	private const int Hour = 60 * Minute;
+	private const int Day = 24 * Hour;
+	private const int Week = 7 * Day;
+	private const int Month = 30 * Day;
+
 	public static string GetElapsedTimeText(int unixTime)
 	{
-		int seconds = UnixTime.Now - unixTime;
-		if (seconds < 3600) return System.Math.Max(seconds / 60, 1) + " min ago";
-		if (seconds < 86400) return seconds / 3600 + " hours ago";
-		return seconds / 86400 + " days ago";
+		int elapsed = System.Math.Max(0, UnixTime.Now - unixTime);
+		if (elapsed < Hour)
+			return (elapsed / Minute) + GameString.GetString(Message.Common_msg.FRIEND_TIME_M);
+		if (elapsed < Day)
+			return (elapsed / Hour) + GameString.GetString(Message.Common_msg.FRIEND_TIME_H);
+		if (elapsed < Week)
+			return (elapsed / Day) + GameString.GetString(Message.Common_msg.FRIEND_TIME_D);
+		if (elapsed < Month)
+			return (elapsed / Week) + GameString.GetString(Message.Common_msg.FRIEND_TIME_W);
+		return (elapsed / Month) + GameString.GetString(Message.Common_msg.FRIEND_TIME_C);
 	}
 }
