@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using System.Linq;
-using Network;
 
 /// <summary>
 /// Pairs a music track with the track to play in its place, for example when downloaded music is
