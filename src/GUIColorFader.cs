@@ -1,7 +1,9 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
-/// Sets one colour on the materials of every renderer under this GUI object.
+/// Sets one colour on the materials of every renderer under this GUI object, at once or as a
+/// tween.
 /// </summary>
 public class GUIColorFader : MonoBehaviour
 {
@@ -17,5 +19,17 @@ public class GUIColorFader : MonoBehaviour
 				r.material.color = value;
 			}
 		}
+	}
+
+	public void Fade(Color from, Color to, float time, iTween.EaseType easeType)
+	{
+		iTween.ValueTo(gameObject,
+			new Hashtable {
+				{"from", from},
+				{"to", to},
+				{"time", time},
+				{"easetype", easeType},
+				{"onupdate", new System.Action<Color>(c => Color = c)},
+			});
 	}
 }

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using SO;
 
 /// <summary>
 /// Charged sling skill: a short pull fires a fire bolt along the aim line, and a pull held past

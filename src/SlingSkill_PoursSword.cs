@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using System.Collections;
-using brameren.Device;
-using brameren.extensions;
 
 /// <summary>
 /// Base for the charge-and-release sword skill: a hold past EMERGE_SWORD_TIME summons a sword at

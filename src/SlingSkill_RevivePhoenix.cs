@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Linq;
-using brameren.extensions;
 
 /// <summary>
 /// The fire bird flies for ROAD_TIME seconds. Launching it also reserves a revival for the user

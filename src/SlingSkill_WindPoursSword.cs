@@ -1,5 +1,4 @@
 using UnityEngine;
-using brameren.Device;
 
 /// <summary>
 /// Same behaviour as the base sword skill. Only the four effect paths change.
