@@ -221,7 +221,7 @@ public class iTween : MonoBehaviour
             case Kind.RotateTo:
                 Vector3 e = local ? t.localEulerAngles : t.eulerAngles;
                 Vector3 to = Target("rotation", e);
-                to = new Vector3(e.x + Mathf.DeltaAngle(e.x, to.x), e.y + Mathf.DeltaAngle(e.y, to.y), e.z + Mathf.DeltaAngle(e.z, to.z));
+                to = new Vector3(e.x + Turn(e.x, to.x), e.y + Turn(e.y, to.y), e.z + Turn(e.z, to.z));
                 apply = Lerp(e, to, v => SetEuler(t, local, v));
                 break;
             case Kind.RotateBy:
@@ -296,6 +296,13 @@ public class iTween : MonoBehaviour
         object value = args[key];
         Vector3 v = value is Transform tr ? (key == "rotation" ? tr.eulerAngles : key == "scale" ? tr.localScale : tr.position) : Vec(value, current);
         return new Vector3(Number(args["x"], v.x), Number(args["y"], v.y), Number(args["z"], v.z));
+    }
+
+    // The shortest turn from one angle to another, in degrees.
+    static float Turn(float from, float to)
+    {
+        float d = (to - from) % 360f;
+        return d > 180f ? d - 360f : d < -180f ? d + 360f : d;
     }
 
     static object SetPosition(Transform t, bool local, Vector3 v)
