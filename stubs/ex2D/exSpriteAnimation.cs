@@ -52,9 +52,8 @@ public class exSpriteAnimation : MonoBehaviour
     }
 }
 
-// The kit's animation clip: its frames, each an atlas element shown for a length of time.
-[Serializable]
-public class exSpriteAnimClip
+// The kit's animation clip asset: its frames, each an atlas element shown for a length of time.
+public class exSpriteAnimClip : ScriptableObject
 {
     [Serializable]
     public class FrameInfo
@@ -64,6 +63,5 @@ public class exSpriteAnimClip
         public float length = 0.1f;
     }
 
-    public string name = "";
     public List<FrameInfo> frameInfos = new List<FrameInfo>();
 }
