@@ -6,7 +6,6 @@ static class Program
 	static int Main(string[] args)
 	{
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 1800;
-		GameServerStart.Run();
 		Host.Run(frames);
 		return 0;
 	}

@@ -7,4 +7,5 @@ using System.Collections.Generic;
 public class ElementParameter
 {
     public List<SkillModel> Skills;
+    public List<ElementModel> Elements;
 }

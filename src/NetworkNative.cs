@@ -15,7 +15,14 @@ public static class NetworkNative
 
 	public static string getUniqueDeviceId()
 	{
-		return SystemInfo.deviceUniqueIdentifier;
+		string id = PlayerPrefs.GetString("deviceId", string.Empty);
+		if (id.Length == 0)
+		{
+			id = System.Guid.NewGuid().ToString("N");
+			PlayerPrefs.SetString("deviceId", id);
+			PlayerPrefs.Save();
+		}
+		return id;
 	}
 
 	public static string getDefaultUserAgent()

@@ -7,6 +7,7 @@ public enum RARITY_TYPE
 	C         = 10,
 	B         = 20,
 	A         = 30,
+	AS        = 35,
 	S         = 40,
 	SS        = 50,
     LE        = 60,
