@@ -1,4 +1,7 @@
 // The start: the UI scene's root objects (the managers and cameras its code looks up).
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class UIScene
@@ -13,6 +16,37 @@ public static class UIScene
 		SceneBuilder.Add("GUI/Mask", null);
 		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager");
 		SceneBuilder.Add("GUIAtlasManager", "GUIAtlasManager");
-		SceneBuilder.Add("GUI", "GUIManager");
+		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
+		SceneBuilder.Add("GUI/Menu", null);
+		// GUIManager loads every menu by its class name from the menu list of its one group "Menu";
+		// the prefab is the stand-in's placeholder carrying that class. The common dialog is made
+		// from its prefab in Initialize and drawn by its own camera. The first panel is the movie,
+		// which hands on to the title (Menu_Opening).
+		SceneBuilder.Add("GUI", "GUIManager",
+			"m_MenuPrefabs", MenuGroups("Menu"),
+			"m_URLSetList", Activator.CreateInstance(typeof(List<>).MakeGenericType(Placeholder.GameType("URLSet") ?? typeof(object))),
+			"m_DefaultPanelName", "Menu_Movie",
+			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
+			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+		SceneBuilder.Add("OrientationManager", "OrientationManager");
+		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
+		SceneBuilder.Add("GameString", "GameString");
+	}
+
+	/// One group holding the name of every menu class of the game.
+	static Array MenuGroups(string name)
+	{
+		Type manager = Placeholder.GameType("GUIManager");
+		Type menu = Placeholder.GameType("EX2D_GUIController");
+		if (manager == null || menu == null) return null;
+		Type groupType = manager.GetNestedType("MenuGroup");
+		string[] names = menu.Assembly.GetTypes().Where(t => menu.IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType).Select(t => t.Name).OrderBy(n => n).ToArray();
+		object group = Activator.CreateInstance(groupType);
+		SceneBuilder.Set(group, "m_Name", name);
+		SceneBuilder.Set(group, "m_PrefabNames", names);
+		SceneBuilder.Set(group, "m_Prefabs", new GameObject[names.Length]);
+		Array groups = Array.CreateInstance(groupType, 1);
+		groups.SetValue(group, 0);
+		return groups;
 	}
 }

@@ -99,7 +99,7 @@ public class GUIBgManager : Singleton<GUIBgManager>
         ChangeBg(name, null);
     }
 
-	public void Transition(EX2D_GUIController from, EX2D_GUIController to, Action OnCompleteFadeOut, Action OnCompleteFadeIn, string bgName = null, bool zoom = false, bool req_my = true)
+	public void Transition(EX2D_GUIController from, EX2D_GUIController to, Action OnCompleteFadeOut = null, Action OnCompleteFadeIn = null, string bgName = null, bool zoom = false, bool req_my = true)
 	{
 		Debug.Log("Transition");
 		// Fades from the foreground's current alpha, so a transition started mid-fade does not
@@ -147,7 +147,7 @@ public class GUIBgManager : Singleton<GUIBgManager>
 			"oncomplete", (Action<Color>)((color) =>
 				{
 
-					if (OrientationManager.I.CurrentMode == OrientationManager.Mode.PORTRAIT)
+					if (OrientationManager.I.CurrentMode == OrientationManager.Orientation.PORTRAIT)
 					{
 						// The size is reset from orientation every time, so a zoom from an earlier
 						// transition never builds up.

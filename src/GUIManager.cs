@@ -212,7 +212,7 @@ public class GUIManager : Singleton<GUIManager>
 	{
 		// This forces the movie menu to be created and registered before the loop below, so it is
 		// hidden along with the other menus.
-		this.GetMenu<Menu_Movie> (false);
+		GetMenu<Menu_Movie> (false);
 		foreach(EX2D_GUIController menu in m_MenuDict.Values)
 		{
 			if(menu == InitPanel)

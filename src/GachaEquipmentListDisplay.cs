@@ -112,4 +112,33 @@ public partial class GachaEquipmentListDisplay : GachaDisplayObjectHandlerBase
 		listItem.transform.localPosition = localPosition;
 		listItem.transform.localScale = localScale;
 	}
+
+	/// <summary>
+	/// The stand steps take their rowCount items each, in order; an item sits on its step's
+	/// offsetY, centred in the row at intervalX apart, at the step's scale. Items past the last
+	/// step share the last step's places.
+	/// </summary>
+	private void CalculateListItemTransform(int index, out Vector3 localPosition, out Vector3 localScale)
+	{
+		localPosition = Vector3.zero;
+		localScale = Vector3.one;
+		if (standStepDefaultDefinitions == null || standStepDefaultDefinitions.Count == 0)
+		{
+			return;
+		}
+		int first = 0;
+		GachaDisplayStandStepDefinition step = standStepDefaultDefinitions[0];
+		foreach (GachaDisplayStandStepDefinition definition in standStepDefaultDefinitions)
+		{
+			step = definition;
+			if (index < first + definition.rowCount)
+			{
+				break;
+			}
+			first += definition.rowCount;
+		}
+		int column = Mathf.Min(index - first, step.rowCount - 1);
+		localPosition = new Vector3((column - (step.rowCount - 1) / 2f) * step.intervalX, step.offsetY, 0f);
+		localScale = Vector3.one * step.itemScale;
+	}
 }

@@ -33,7 +33,7 @@ public class ListItemCategory : MonoBehaviour {
 	private int LineCount{
 		get{
 			// The number of items per line depends on the current screen orientation.
-			return Singleton<OrientationManager>.I.CurrentMode == ORIENTATION_MODE.PORTRAIT ? m_LineCount_Portrait : m_LineCount_Landscape;
+			return Singleton<OrientationManager>.I.CurrentMode == OrientationManager.Orientation.PORTRAIT ? m_LineCount_Portrait : m_LineCount_Landscape;
 		}
 	}
 	

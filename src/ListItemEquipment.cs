@@ -176,7 +176,7 @@ public class ListItemEquipment : MonoBehaviour
 		}
 		
 		if (m_Material != null) {
-			if(equipment.GetMaterialType() != MATERIAL_TYPE.NON
+			if(equipment.GetMaterialType() != MATERIAL_TYPE.UNKNOWN
 				&& equipment.GetMaterialType() != MATERIAL_TYPE.NO_MATERIAL) {
 				m_Material.SetMaterialIcon(equipment.material);
 				m_Material.gameObject.SetActive(bOnBackGround);
@@ -232,7 +232,7 @@ public class ListItemEquipment : MonoBehaviour
 		}
 	 
 		if (m_Material != null) {
-			if(target.GetMaterialType() != MATERIAL_TYPE.NON
+			if(target.GetMaterialType() != MATERIAL_TYPE.UNKNOWN
 				&& target.GetMaterialType() != MATERIAL_TYPE.NO_MATERIAL) {
 				m_Material.SetMaterialIcon(target.material);
 				m_Material.gameObject.SetActive(true);

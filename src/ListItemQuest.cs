@@ -301,7 +301,7 @@ public class ListItemQuest : MonoBehaviour
 		ScaleOrientationHandler component = GetComponent<ScaleOrientationHandler>();
 		if (component != null)
 		{
-			if (Singleton<OrientationManager>.I.CurrentMode == OrientationManager.ORIENTATION_MODE.PORTRAIT)
+			if (Singleton<OrientationManager>.I.CurrentMode == OrientationManager.Orientation.PORTRAIT)
 			{
 				base.transform.localScale = component.portraitLocalScale;
 			}

@@ -227,7 +227,7 @@ public class Menu_Home : EX2D_GUIController
 								}
 								else
 								{
-                                    if (OrientationManager.I.CurrentMode == OrientationManager.Orientation.Portrait)
+                                    if (OrientationManager.I.CurrentMode == OrientationManager.Orientation.PORTRAIT)
                                     {
 										// ボタンを歯車ボタンの下に固定
 										PositionOrientationHandler positionHandler = m_ButtonBattleInvite.GetComponent<PositionOrientationHandler>();
@@ -264,7 +264,7 @@ public class Menu_Home : EX2D_GUIController
 											// This only fires when the invite button was made
 											// active above, so the order of the two blocks
 											// matters.
-											if (button.gameObject.name.Contains("Coop") && m_ButtonBattleInvite.activeSelf && OrientationManager.I.CurrentMode == OrientationManager.Orientation.Portrait)
+											if (button.gameObject.name.Contains("Coop") && m_ButtonBattleInvite.activeSelf && OrientationManager.I.CurrentMode == OrientationManager.Orientation.PORTRAIT)
 											{
 											    // ボタンを歯車ボタンの下に固定
 											    PositionOrientationHandler positionHandler = m_ButtonBattleInvite.GetComponent<PositionOrientationHandler>();

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Helpers over transforms and game objects: reset to the parent's origin, set one coordinate,
-/// put a whole hierarchy on a layer, and collect components through a hierarchy.
+/// Helpers over transforms: reset to the parent's origin, set one coordinate, and collect
+/// components through a hierarchy.
 /// </summary>
 public static class TransformExtension
 {
@@ -43,21 +43,6 @@ public static class TransformExtension
 		Vector3 p = transform.localPosition;
 		p.y = y;
 		transform.localPosition = p;
-	}
-
-	/// <summary>
-	/// The object and all its children, at any depth, go on the layer.
-	/// </summary>
-	public static void SetLayer(this GameObject gameObject, int layer)
-	{
-		gameObject.layer = layer;
-		foreach (Transform child in gameObject.transform)
-			child.gameObject.SetLayer(layer);
-	}
-
-	public static void SetLayer(this GameObject gameObject, LayerMaskDef layer)
-	{
-		gameObject.SetLayer((int)layer);
 	}
 
 	/// <summary>

@@ -11,7 +11,7 @@ public abstract class UIAnimationBase : MonoBehaviour
 	/// </summary>
 	public float speed = 1.0f;
 
-	private Coroutine m_Routine;
+	private IEnumerator m_Routine;
 
 	protected float deltaTime { get { return Time.deltaTime * speed; } }
 
@@ -22,8 +22,8 @@ public abstract class UIAnimationBase : MonoBehaviour
 	public Coroutine Play()
 	{
 		Initialize();
-		m_Routine = StartCoroutine(AnimationRoutine());
-		return m_Routine;
+		m_Routine = AnimationRoutine();
+		return StartCoroutine(m_Routine);
 	}
 
 	public void Stop()
