@@ -596,7 +596,7 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 		}
 	}
 
-	public void AddItemAnimated (GameObject item, float delay, float distance, bool updateContentSize = false)
+	public void AddItemAnimated (GameObject item, float delay, float distance = 1000f, bool updateContentSize = false)
 	{
 		Vector3 nextItemPosition = GetNextItemPosition ();
 		ScrollView.Add (item);

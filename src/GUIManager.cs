@@ -579,7 +579,7 @@ public class GUIManager : Singleton<GUIManager>
 	/// When no indicator is assigned, it is looked up once under the GUI camera, including inactive
 	/// children, and then cached.
 	/// </summary>
-	public void DispConnecting (bool show, bool withBgMaskCollider=false, LayerMaskDef colliderLayer=LayerMaskDef.Default) 
+	public void DispConnecting (bool show=true, bool withBgMaskCollider=false, LayerMaskDef colliderLayer=LayerMaskDef.Default) 
 	{
 		if (m_SlimeConnectingDisp == null) {
 			ConnectingAnimationController[] getInstances = null;

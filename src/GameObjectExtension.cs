@@ -19,4 +19,13 @@ public static class GameObjectExtension
 	{
 		gameObject.SetLayer((int)layer);
 	}
+
+	/// <summary>
+	/// The layer by its name in LayerMaskDef, else by the engine's layer names.
+	/// </summary>
+	public static void SetLayer(this GameObject gameObject, string layerName)
+	{
+		LayerMaskDef layer;
+		gameObject.SetLayer(System.Enum.TryParse(layerName, out layer) ? (int)layer : LayerMask.NameToLayer(layerName));
+	}
 }

@@ -20,6 +20,11 @@ public class GameString : Singleton<GameString>
 		return Lookup(typeof(Message.Common_msg).Name, id.ToString(), language)[0];
 	}
 
+	public static string GetString(Message.Ingame_msg id)
+	{
+		return GetStringInGame(id.ToString());
+	}
+
 	public static string GetString(Message.Client_error_msg id)
 	{
 		return Lookup(typeof(Message.Client_error_msg).Name, id.ToString(), -1)[0];

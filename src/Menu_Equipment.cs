@@ -71,7 +71,7 @@ public class Menu_Equipment : EX2D_GUIController
 
 		// Keeps the home menu's selected index matching this character, so returning home shows
 		// the same one. Nothing changes until the character list has loaded.
-		var home = GUIManager.GetMenu<Menu_Home>(visible:false);
+		var home = GUIManager.GetMenu<Menu_Home>(false);
 		if (home != null && m_CharaModels != null) {
 			foreach (CharaModel chara in m_CharaModels.charas) {
 				if (chara.charaId == id) {
@@ -303,8 +303,8 @@ public class Menu_Equipment : EX2D_GUIController
 		base.OnOpened();
 		UpdateViews();
 		PlayTweenToCenter(()=>{});
-		GUIManager.GetMenu<Menu_Face>(visible:false).Open("None");
-		GUIManager.GetMenu<Menu_Title>(visible:false).Open("None");
+		GUIManager.GetMenu<Menu_Face>(false).Open("None");
+		GUIManager.GetMenu<Menu_Title>(false).Open("None");
 		GUIManager.OpenFooter(this, OnEscape, GoHome);
 		GUIManager.SetFooterKey("Equipment");
 
@@ -394,7 +394,7 @@ public class Menu_Equipment : EX2D_GUIController
 
 	private void OnEquipmentTypeSelected(EQUIPMENT_TYPE equipmentType)
 	{
-		var menu = GUIManager.GetMenu<Menu_EquipmentChangeList>(visible:false);
+		var menu = GUIManager.GetMenu<Menu_EquipmentChangeList>(false);
 
 		// During a tutorial, only the body or head plate named by the current step opens the
 		// change list, and it opens in tutorial mode. Any other tutorial state blocks the tap.
@@ -427,7 +427,7 @@ public class Menu_Equipment : EX2D_GUIController
 
 	private void OnEquipmentChanged()
 	{
-		var equipmentChangeList = GUIManager.GetMenu<Menu_EquipmentChangeList>(visible:false);
+		var equipmentChangeList = GUIManager.GetMenu<Menu_EquipmentChangeList>(false);
 
 		equipmentChangeList.CloseEquipmentChangeList();
 		// Input stays blocked until the reload finishes and the views are rebuilt from fresh

@@ -141,7 +141,7 @@ public class Menu_GenderChangeDialog : EX2D_GUIController
 	private void PressChange(EX2D_Button button)
 	{
 		string API_PATH = "/equipment/gender";
-		Singleton<GUIManager>.I.DispConnecting(flag: true);
+		Singleton<GUIManager>.I.DispConnecting(true);
 		Dictionary<string, string> parameters = new Dictionary<string, string>
 		{
 			{
@@ -222,7 +222,7 @@ public class Menu_GenderChangeDialog : EX2D_GUIController
 						}
 						// The connecting indicator is hidden only on this path. An error in an
 						// earlier step leaves it to the title return.
-						Singleton<GUIManager>.I.DispConnecting(flag: false);
+						Singleton<GUIManager>.I.DispConnecting(false);
 						Singleton<Sounds>.I.PlayUISE(Singleton<Sounds>.I.UISE.Get_Reward);
 						Dialog.Open("ScaleIn", GameString.GetString(Message.Common_msg.CHANGE_GENDER_COMPLETE), EX2D_DialogType.OK, delegate
 						{

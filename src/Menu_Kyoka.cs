@@ -616,7 +616,7 @@ public partial class Menu_Kyoka : EX2D_GUIController
         // being blocked.
         if (equipmentModel.level == equipmentModel.maxLevel)
         {
-            Dialog.Open(Dialog.Unique.None, GameString.GetString(Message.Common_msg.SELECTED_MAXLEV_EQUIP),
+            Dialog.Open("None", GameString.GetString(Message.Common_msg.SELECTED_MAXLEV_EQUIP),
                 EX2D_DialogType.YESNO,
                 (ret) =>
                 {
@@ -950,13 +950,13 @@ public partial class Menu_Kyoka : EX2D_GUIController
 
         if (baseModel == null)
         {
-            Dialog.Open(Dialog.Unique.None, GameString.GetString(Message.error_msg.ERR_UNKNOWN)[0], EX2D_DialogType.OK, null);
+            Dialog.Open("None", GameString.GetString(Message.error_msg.ERR_UNKNOWN)[0], EX2D_DialogType.OK, null);
             return;
         }
 
         if (selectedItems.Count == 0)
         {
-            Dialog.Open(Dialog.Unique.None, GameString.GetString(Message.Common_msg.MSG_UNSELECT_COMPO_ITEM), EX2D_DialogType.OK, null);
+            Dialog.Open("None", GameString.GetString(Message.Common_msg.MSG_UNSELECT_COMPO_ITEM), EX2D_DialogType.OK, null);
             return;
         }
 

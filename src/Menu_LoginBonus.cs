@@ -169,13 +169,12 @@ public class Menu_LoginBonus : EX2D_GUIController
             // counts four connections: user, bonus, background and character.
             m_ConnectCount ++;
             Singleton<HTTPRequest2>.I.RequestAPI<UserMyModel>("/user/my",
-                onSuccess: (mymodel) =>
+                (mymodel) =>
                 {
                     m_LoadSuccessCount ++;
                     m_UserCache = mymodel.my;
                     RequestLoginBonus();
-                },
-                retry: false
+                }
             );
     }
 
@@ -183,7 +182,7 @@ public class Menu_LoginBonus : EX2D_GUIController
     {
         m_ConnectCount ++;
         Singleton<HTTPRequest2>.I.RequestAPI<ENLoginBonusModel>("/user/loginbonus",
-            onSuccess: (ENLoginBonusModel model) =>
+            (ENLoginBonusModel model) =>
             {
                 m_LoadSuccessCount ++;
                 // Clear the cache before any check, so an error or non-OK reply leaves it null.
@@ -224,8 +223,7 @@ public class Menu_LoginBonus : EX2D_GUIController
                 {
                     onResult(model);
                 }
-            },
-            retry: false
+            }
         );
     }
 

@@ -148,7 +148,7 @@ public class Menu_Opening : EX2D_GUIController
 		// A NextPanel other than NONE or OPENING_WITH_FADEIN means a scene is coming back here
 		// only to forward elsewhere. The title is closed unseen and the buttons stay locked.
 		if(iSceneSetting != null
-		   && iSceneSetting.NextPanel != SCENE_PANEL_NAME.NONE
+		   && iSceneSetting.NextPanel != SCENE_PANEL_NAME.NON
 		   && iSceneSetting.NextPanel != SCENE_PANEL_NAME.OPENING_WITH_FADEIN) {	// バトル外に遷移する場合
 			m_IsButtonLocked = true;
 			Singleton<Sounds>.I.PrepareUIBGM();

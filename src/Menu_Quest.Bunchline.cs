@@ -354,7 +354,7 @@ using System.Collections.Generic;
                         RequestConsumables(consumables => {
                             RecoverStaminaOrGuideToPurchaseGoldIfNeeded(questData.qst, userMyExtModel.myExt, consumables.consumables, onRecovered);
                         });
-                    }, hideRedundantModal: false);
+                    });
                     m_QuestStartLock = false;
                 }
                 break;

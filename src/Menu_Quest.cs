@@ -1711,7 +1711,7 @@ public partial class Menu_Quest : EX2D_GUIController
 
                     GetBattleData(quest, userMyModel.my, userMyExtModel.myExt, consumables.consumables);
                 });
-            }, hideRedundantModal: false);
+            });
         });
     }
 
@@ -3433,7 +3433,7 @@ public partial class Menu_Quest : EX2D_GUIController
                                                 }
                                             );
                                    });
-                               }, hideRedundantModal: false);
+                               });
                                
                                
                                m_QuestStartLock = false;

@@ -218,9 +218,9 @@ public class Menu_ResultInGame : EX2D_GUIController
         if (resultData.totalRank != null) {
             if (!rankupUI.isShowable)
             {
-                Singleton<GUIManager>.I.DispConnecting(isOn: true, useGray: false, connectLayer: LayerMaskDef.Default);
+                Singleton<GUIManager>.I.DispConnecting(true, false, LayerMaskDef.Default);
                 yield return rankupUI.LoadPrefab();
-                Singleton<GUIManager>.I.DispConnecting(isOn: false, useGray: false, connectLayer: LayerMaskDef.Default);
+                Singleton<GUIManager>.I.DispConnecting(false, false, LayerMaskDef.Default);
             }
             CloseEmoteWindow();
             yield return new WaitForSeconds(0.3f);

@@ -143,7 +143,7 @@ public class Menu_WebView : EX2D_GUIController
 	{
 		DestroyWebview();
 		Sounds.I.FadeInBGM(m_CurrentBGMId, 0.5f);
-		ClosePanel( POP_BGM.None );
+		ClosePanel( "None" );
 		OnCloseCallback = null;
     }
 
@@ -307,7 +307,7 @@ public class Menu_WebView : EX2D_GUIController
 							var menu = GUIManager.GetMenu<Menu_FriendDetail>();
 							
 							menu.SetFriendInfo(friend, isFollowing, isFollowed);
-							menu.OpenPanel(POP_BGM.None, true);
+							menu.OpenPanel("None", true);
 							menu.SetDelegates(AgeCheckWrapperForOnSendMessageRequested, OnFollowRequested, OnUnfollowRequested, () => 
 							{
 								if (OnDetailMenuClosed != null)	
@@ -370,7 +370,7 @@ public class Menu_WebView : EX2D_GUIController
 									
 									menu.SetEquipmentInfoAsMaxLevel(this, equipment);
 									
-									menu.OpenPanel(POP_BGM.None, true);
+									menu.OpenPanel("None", true);
 									menu.OnCloseCallback = () => 
 									{
 										OnCloseAction();
@@ -396,7 +396,7 @@ public class Menu_WebView : EX2D_GUIController
 	{
 		T menu = GUIManager.GetMenu<T>();
 		if (menu != null)
-			menu.ClosePanel( POP_BGM.None );
+			menu.ClosePanel( "None" );
 	}
 
     private void CheckInputAge(string limitMessage, MyExtModel myExtModel, System.Action successCallback)

@@ -329,7 +329,7 @@ public class QuestListDialog : MonoBehaviour
         // The message is decoded before wrapping, so line breaks are worked out on the final
         // displayed text.
         msg = wrapper.WrapText(GameString.DecodeString(msg));
-        m_SpeechDescription.SetText(msg);
+        m_SpeechDescription.SetText(msg, null);
     }
 
 

@@ -177,7 +177,7 @@ public class Recipe_ScrollView : MonoBehaviour
                             var resolutionSize = new Vector2();
 
                             //横の場合
-                            if (Singleton<OrientationManager>.I.CurrentMode == OrientationMode.LANDSCAPE_LEFT)
+                            if (Singleton<OrientationManager>.I.CurrentMode == OrientationManager.Orientation.LANDSCAPE)
                             {
                                 resolutionSize.x = Screen.width;
                                 resolutionSize.y = Screen.height;

@@ -53,6 +53,6 @@ public class ScrollViewSizeFitter : OrientationHandler {
         scrollView.Helper.UpdateScrollContentSize(0.0f, 0.0f);
         scrollView.Helper.UpdateColliderSize();
 
-        UnityUtils.InvokeAfterSeconds(this, 0.0f, scrollView.Helper.UpdateClipper);
+        UnityUtils.InvokeAfterSeconds(this, 0.0f, () => scrollView.Helper.UpdateClipper());
     }
 }

@@ -29,6 +29,6 @@ public class ScrollViewSizeOrientationHandler : OrientationHandler
         scrollView.Helper.UpdateColliderSize();
 
         // Runs UpdateClipper again after a zero delay, so it happens later than this call.
-        UnityUtils.InvokeAfterSeconds(this, 0.0f, scrollView.Helper.UpdateClipper);
+        UnityUtils.InvokeAfterSeconds(this, 0.0f, () => scrollView.Helper.UpdateClipper());
     }
 }

@@ -289,7 +289,7 @@ public class UITutorialManager : Singleton<UITutorialManager>
     /// <summary>
     /// ユーザーの進行状況チェック
     /// </summary>
-    public void CheckUserState(EX2D_GUIController controller, MyModel userData, CharaModels characters, EquipmentsModel equipments)
+    public void CheckUserState(EX2D_GUIController controller, MyModel userData = null, CharaModels characters = null, EquipmentsModel equipments = null)
     {
         if (!IsUIScene()) { return; }
 
