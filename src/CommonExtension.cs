@@ -9,7 +9,7 @@ public static class CommonExtension
     /// <summary>
     ///  オブジェクトを深くコピーする拡張メソッド
     /// </summary>
-    public static T Clone<T>(this object item)
+    public static T Clone<T>(this T item)
     {
         // Uses BinaryFormatter, so item and everything it references must be [Serializable] or
         // Serialize throws. A null item gives default(T).

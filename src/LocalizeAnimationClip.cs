@@ -14,7 +14,7 @@ public class LocalizeAnimationClip : MonoBehaviour {
 	/// </summary>
 	public void Localize() {
 		Language language = LocalizationManager.I.GetSystemLanguage();
-		if( Language.japanese == language ) {
+		if( Language.JA == language ) {
 			return;
 		}
 		exSpriteAnimation animation = GetComponent<exSpriteAnimation>();

@@ -23,7 +23,10 @@ public class OrientationManager : Singleton<OrientationManager>
         UNKNOWN = -1,
         PORTRAIT,   // 縦画面
         LANDSCAPE,  // 横画面
-        MAX
+        MAX,
+        // As later files name them.
+        Portrait = PORTRAIT,
+        Landscape = LANDSCAPE,
     }
 
     /// <summary>

@@ -5,4 +5,7 @@ public enum PLAYER_TYPE
 	/// </summary>
 	FRIEND = 0,
 	ENEMY,
+	// The player's side, as later files name it.
+	PLAYER = FRIEND,
+	USER = FRIEND,
 }

@@ -6,7 +6,12 @@ using System.Collections;
 /// </summary>
 public abstract class UIAnimationBase : MonoBehaviour
 {
-	protected float deltaTime { get { return Time.deltaTime; } }
+	/// <summary>
+	/// How fast the animation runs, e.g. 2 plays it at double speed.
+	/// </summary>
+	public float speed = 1f;
+
+	protected float deltaTime { get { return Time.deltaTime * speed; } }
 
 	protected virtual void Initialize() { }
 

@@ -15,6 +15,11 @@ public static class UnityUtils
         return behaviour.InvokeAfterCoroutine(new WaitForSeconds(seconds), action);
     }
 
+    public static Coroutine InvokeAfterSeconds(this MonoBehaviour behaviour, Action action, float seconds)
+    {
+        return behaviour.InvokeAfterSeconds(seconds, action);
+    }
+
     public static Coroutine InvokeAfterCoroutine(this MonoBehaviour behaviour, object wait, Action action)
     {
         return behaviour.StartCoroutine(AfterCoroutine(wait, action));

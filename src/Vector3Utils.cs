@@ -13,6 +13,7 @@ public static class Vector3Utils
     public static Vector3 AddX(this Vector3 v, float x) { v.x += x; return v; }
     public static Vector3 AddY(this Vector3 v, float y) { v.y += y; return v; }
     public static Vector3 AddZ(this Vector3 v, float z) { v.z += z; return v; }
+    public static Vector3 Add(this Vector3 v, Vector3 w) { return v + w; }
 
     public static Vector3 ProjectOnPlane(this Vector3 v, Vector3 planeNormal)
     {

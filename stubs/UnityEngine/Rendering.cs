@@ -230,7 +230,7 @@ namespace UnityEngine
 			}
 			return rects;
 		}
-		public void ReadPixels(Rect source, int destX, int destY) { }
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
 	}
 
 	public class RenderTexture : Texture
