@@ -7,9 +7,17 @@ using System.Collections;
 public abstract class UIAnimationBase : MonoBehaviour
 {
 	/// <summary>
+<<<<<<< HEAD
 	/// How fast the animation runs, e.g. 2 plays it at double speed.
 	/// </summary>
 	public float speed = 1f;
+=======
+	/// Playback speed; 1 is normal.
+	/// </summary>
+	public float speed = 1.0f;
+
+	private Coroutine m_Routine;
+>>>>>>> main
 
 	protected float deltaTime { get { return Time.deltaTime * speed; } }
 
@@ -20,6 +28,14 @@ public abstract class UIAnimationBase : MonoBehaviour
 	public Coroutine Play()
 	{
 		Initialize();
-		return StartCoroutine(AnimationRoutine());
+		m_Routine = StartCoroutine(AnimationRoutine());
+		return m_Routine;
+	}
+
+	public void Stop()
+	{
+		if (m_Routine != null)
+			StopCoroutine(m_Routine);
+		m_Routine = null;
 	}
 }
