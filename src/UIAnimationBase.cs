@@ -7,17 +7,11 @@ using System.Collections;
 public abstract class UIAnimationBase : MonoBehaviour
 {
 	/// <summary>
-<<<<<<< HEAD
-	/// How fast the animation runs, e.g. 2 plays it at double speed.
-	/// </summary>
-	public float speed = 1f;
-=======
 	/// Playback speed; 1 is normal.
 	/// </summary>
 	public float speed = 1.0f;
 
 	private Coroutine m_Routine;
->>>>>>> main
 
 	protected float deltaTime { get { return Time.deltaTime * speed; } }
 
