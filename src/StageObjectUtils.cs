@@ -132,6 +132,12 @@ public static class StageObjectUtils
         }
     }
 
+    /// <summary>Turns the object to the rotation over the time.</summary>
+    public static YieldInstruction RotateTo(this StageObjectBase target, Quaternion rotation, float time)
+    {
+        return target.StartCoroutine(AIUtil.RotateToAngle(target.CacheTrans, target.CacheTrans.rotation, rotation, time, 0f, null));
+    }
+
     private static IEnumerator KnockBack(StageObjectBase target, KnockBackParameter parameter)
     {
         Vector3 direction = parameter.Direction;

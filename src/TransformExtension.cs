@@ -46,6 +46,24 @@ public static class TransformExtension
 	}
 
 	/// <summary>
+	/// The first transform of the name under this one, at any depth (breadth first), or null.
+	/// </summary>
+	public static Transform FindChildByName(this Transform transform, string name)
+	{
+		var queue = new Queue<Transform>();
+		queue.Enqueue(transform);
+		while (queue.Count > 0)
+		{
+			foreach (Transform child in queue.Dequeue())
+			{
+				if (child.name == name) return child;
+				queue.Enqueue(child);
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
 	/// The object and all its children, at any depth, go on the layer.
 	/// </summary>
 	public static void SetLayer(this GameObject gameObject, int layer)
