@@ -46,6 +46,24 @@ public static class TransformExtension
 	}
 
 	/// <summary>
+	/// The first transform of the name under this one, at any depth (breadth first), or null.
+	/// </summary>
+	public static Transform FindChildByName(this Transform transform, string name)
+	{
+		var queue = new Queue<Transform>();
+		queue.Enqueue(transform);
+		while (queue.Count > 0)
+		{
+			foreach (Transform child in queue.Dequeue())
+			{
+				if (child.name == name) return child;
+				queue.Enqueue(child);
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
 	/// The T components of the transform and of every transform under it, inactive ones too.
 	/// </summary>
 	public static List<T> GetAllComponents<T>(Transform transform) where T : Component
