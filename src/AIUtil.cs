@@ -12,7 +12,7 @@ public static class AIUtil
 {
     public static int PLAYER_LAYER_MASK { get { return 1 << Layers.GetLayer("StageObject"); } }
 
-    public static Coroutine InvokeAfterSeconds(MonoBehaviour behaviour, Action action, float seconds)
+    public static Coroutine InvokeAfterSeconds(this MonoBehaviour behaviour, Action action, float seconds)
     {
         return behaviour.InvokeAfterSeconds(seconds, action);
     }
@@ -73,7 +73,7 @@ public static class AIUtil
         if (onComplete != null) onComplete();
     }
 
-    public static float NextFloat(System.Random random, float min, float max)
+    public static float NextFloat(this System.Random random, float min, float max)
     {
         return min + (float)random.NextDouble() * (max - min);
     }

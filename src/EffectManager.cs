@@ -105,7 +105,7 @@ public class EffectManager : Singleton<EffectManager>
     /// <summary>
     /// エフェクトを登録する
     /// </summary>
-    public bool RegisterEffect(GameObject effectPrefab, string path, int cache_num)
+    public bool RegisterEffect(GameObject effectPrefab, string path, int cache_num = 1)
     {
 		if (null == effectPrefab)
 		{

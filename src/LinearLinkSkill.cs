@@ -88,7 +88,7 @@ public class LinearLinkSkill : LinkSkillBase
             var character = hit.transform.GetComponent<CharacterBase>();
             // Player characters are skipped so the skill never damages them; other characters and
             // gimmicks go on.
-            if (character != null && character.PlayerType == PLAYER_TYPE.PLAYER)
+            if (character != null && character.PlayerType == PLAYER_TYPE.FRIEND)
             {
                 continue;
             }

@@ -19,7 +19,7 @@ public static class PassiveSkillUtils
 
         // With the party attribute the target is ignored and the skill goes to every player on the
         // stage.
-        if (AttributeUtils.HasAttribute<SkillAttributes.PartyPassiveSkill>(passiveSkillType)) {
+        if (AttributeUtils.HasAttribute<SkillAttributes.PartyPassiveSkill>(passiveSkillType, false)) {
             ApplyPartyPassiveSkill(passiveSkillType, skill);
         } else {
             ApplySelfPassiveSkill(passiveSkillType, target, skill);

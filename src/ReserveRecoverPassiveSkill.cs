@@ -10,8 +10,7 @@ public class ReserveRecoverPassiveSkill : PassiveSkillBase
     /// </summary>
     override public void Apply(Player target, SkillModel skill)
     {
-        // Uses a non-permanent buff, unlike the permanent stat buffs of the party skills.
-        Buff buf = new Buff(skill.rate);
+        Buff buf = new Buff(skill.rate, 1, true, -1);
         target.Buff.AddBuff(BUFF_TYPE.RESERVE_RECOVERY_RATE, buf);
     }
 }

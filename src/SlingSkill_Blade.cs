@@ -92,7 +92,7 @@ public class SlingSkill_Blade : SlingSkillBase
 
 	protected virtual bool JudgeTargetFriend(StageObjectBase character)
 	{
-		return( character.PlayerType == eStagePlayerType.MINE && !character.IsDead );
+		return( character.PlayerType == PLAYER_TYPE.FRIEND && !character.IsDead );
 	}
 
 	protected virtual EffectBase CreateShootBall(Vector3 pos)

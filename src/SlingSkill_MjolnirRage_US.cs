@@ -133,7 +133,7 @@ public class SlingSkill_MjolnirRage_US : SlingSkill_PoursSword
             target.y = TARGET_HEIGHT;
 
             // Arc height also scales with power: power 0.5 gives 0.75.
-            _curve = new BounceCurve(top, target, MAX_HEIGHT * User.Sling.Power);
+            _curve = new BounceCurve(top, target, MAX_HEIGHT * User.Sling.Power, 1, 0f);
 
             User.Effect.BladePulling.Begin();
 

@@ -6,5 +6,5 @@ using UnityEngine;
 public class SlingSkill_MoveDestruction : SlingSkill_StatusDestruction
 {
     protected override string EFFECT_PATH { get { return "Effects/Sling_Skill/prefab/SlingSkill_MoveDestruction"; } }
-    protected override int REDUCE_TYPE { get { return (int)eStatusReduceType.MOVE; } }
+    protected override int REDUCE_TYPE { get { return (int)REDUCED_PARAM_TYPE.MOV; } }
 }

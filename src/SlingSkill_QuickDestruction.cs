@@ -6,5 +6,5 @@ using UnityEngine;
 public class SlingSkill_QuickDestruction : SlingSkill_StatusDestruction
 {
 	protected override string EFFECT_PATH { get { return "Effects/Sling_Skill/prefab/SlingSkill_QuickDestruction"; } }
-    protected override int REDUCE_TYPE { get { return (int)eStatusReduceType.SPEED_UP; } }
+    protected override int REDUCE_TYPE { get { return (int)REDUCED_PARAM_TYPE.SPD; } }
 }

@@ -37,6 +37,12 @@ public static class StageObjectUtils
         return objects.Where(o => o.PlayerType != owner.PlayerType);
     }
 
+    /// <summary>The objects nearest to the position first.</summary>
+    public static IEnumerable<T> OrderByDistanceFrom<T>(this IEnumerable<T> objects, Vector3 position) where T : StageObjectBase
+    {
+        return objects.OrderBy(o => (o.CacheTrans.position - position).sqrMagnitude);
+    }
+
     public static IEnumerable<CharacterBase> GetOpponents(this StageObjectBase owner)
     {
         return StageObjectManager.I.Characters.Opponents(owner);
