@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// The body part a character wears, as EquipmentModel.ToBodyModel makes it.
 /// </summary>
 [Serializable]
-public class BodyModel
+public class BodyModel : IHasSkillList
 {
 	public int id;
 	public string name;
@@ -16,6 +16,11 @@ public class BodyModel
 	public int cost;
 	public int addedParamByAwake;
 	public List<SkillModel> skills;
+
+	public List<SkillModel> GetSkillModels()
+	{
+		return skills;
+	}
 
 	public BodyParameter ToBodyParameter()
 	{

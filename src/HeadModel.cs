@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// The head part a character wears, as EquipmentModel.ToHeadModel makes it.
 /// </summary>
 [Serializable]
-public class HeadModel
+public class HeadModel : IHasSkillList
 {
 	public int id;
 	public int equipmentId;
@@ -19,4 +19,9 @@ public class HeadModel
 	public int cost;
 	public int addedParamByAwake;
 	public List<SkillModel> skills;
+
+	public List<SkillModel> GetSkillModels()
+	{
+		return skills;
+	}
 }

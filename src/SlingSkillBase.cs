@@ -291,9 +291,9 @@ public abstract class SlingSkillBase : MonoBehaviour {
             flag = 1
         },
             flag,
-            attackerInvincibleDuration: 0f,
-            KnockbackDuration: 0f,
-            addinitionalAttacks: AttackInfolist.ToArray());
+            0f,
+            0f,
+            AttackInfolist.ToArray());
     }
 	#endregion
 

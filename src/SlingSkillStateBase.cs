@@ -85,7 +85,7 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
 
         // Input stays locked from here until OnExit unlocks it with the same key, including when
         // entry bails out early below.
-        GUIManager.GetMenu<Menu_FaceInGame>(isCached: false).InputLocker.Lock(this);
+        GUIManager.GetMenu<Menu_FaceInGame>(false).InputLocker.Lock(this);
 
         // Only Skills[0] is used below, so a weapon with no skills cannot enter this state.
         if (Owner.Parameter.WeaponParam.Skills == null || !Owner.Parameter.WeaponParam.Skills.Any())
@@ -95,7 +95,7 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
 
         // Reset so the first pull of this session starts the finish timer.
         _firstPulling = false;
-        GUIManager.GetMenu<Menu_TurnList>(isCached: false).CloseTurnList();
+        GUIManager.GetMenu<Menu_TurnList>(false).CloseTurnList(null);
 
         if (!_trajectory)
         {
@@ -106,8 +106,8 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
         _trajectory.SetColor(Color.white, Color.white);
 
         Owner.Status.ConvertSkillPointToTime();
-        GUIManager.GetMenu<Menu_FaceInGame>(isCached: false).EnableSlingMode(Owner);
-        GUIManager.GetMenu<Menu_DestructGauge>(isCached: false).Hide(isInstant: false);
+        GUIManager.GetMenu<Menu_FaceInGame>(false).EnableSlingMode(Owner);
+        GUIManager.GetMenu<Menu_DestructGauge>(false).Hide(false);
         Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingWait"), true);
 
         // In this mode the weapon moves to the left-hand null. OnExit moves it back under the same
@@ -157,7 +157,7 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
             return;
         }
         // The normal stage goes inactive while the skill world is shown; OnExit reactivates it.
-        Singleton<Stage>.I.SetActiveStage(isActive: false);
+        Singleton<Stage>.I.SetActiveStage(false);
         if (AllSlingSkillHelper.IsAllSlingSkillActive(Owner))
         {
             // In all-sling mode only the host builds the shared world and changes the music, so
@@ -184,15 +184,15 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
         // remote co-op players get no helper.
         if (Singleton<DataTransferManager>.I.CoopMode && Singleton<CoopManager>.I.IsControllablePlayer(Owner.Id))
         {
-            GUIManager.GetMenu<Menu_SkillLaunchHelper>(isCached: false).Open("None");
+            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).Open("None");
             SlingSkillBase component = Owner.GetComponent<SlingSkillBase>();
-            GUIManager.GetMenu<Menu_SkillLaunchHelper>(isCached: false).SetLaunchType(component.LaunchType, component.EffectType);
+            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).SetLaunchType(component.LaunchType, component.EffectType);
         }
         else if (!Singleton<DataTransferManager>.I.CoopMode)
         {
-            GUIManager.GetMenu<Menu_SkillLaunchHelper>(isCached: false).Open("None");
+            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).Open("None");
             SlingSkillBase component2 = Owner.GetComponent<SlingSkillBase>();
-            GUIManager.GetMenu<Menu_SkillLaunchHelper>(isCached: false).SetLaunchType(component2.LaunchType, component2.EffectType);
+            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).SetLaunchType(component2.LaunchType, component2.EffectType);
         }
 
         Owner.StopRigidbody();
@@ -223,16 +223,16 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
             Singleton<Sounds>.I.PlayBGM(_oldBgm);
         }
 
-        GUIManager.GetMenu<Menu_FaceInGame>(isCached: false).InputLocker.Unlock(this);
+        GUIManager.GetMenu<Menu_FaceInGame>(false).InputLocker.Unlock(this);
 
         // Set before the cleanup below so any pull or release arriving during exit is ignored or
         // cancelled.
         _finished = true;
         base.OnExit();
         StopFinishTimer();
-        GUIManager.GetMenu<Menu_FaceInGame>(isCached: false).DisableSlingMode();
-        GUIManager.GetMenu<Menu_SkillLaunchHelper>(isCached: false).Close("None");
-        GUIManager.GetMenu<Menu_DestructGauge>(isCached: false).Show(isInstant: false);
+        GUIManager.GetMenu<Menu_FaceInGame>(false).DisableSlingMode();
+        GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).Close("None");
+        GUIManager.GetMenu<Menu_DestructGauge>(false).Show(false);
 
         if (Owner.PrimaryHand == Owner.RightHand)
         {
@@ -241,15 +241,15 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
         }
 
         // The tutorial result depends on whether any enemy is still alive at exit time.
-        if (Owner.ComponentCache.GetComponent<Logic_Player_SlingSkillTutorial>(isCached: false))
+        if (Owner.ComponentCache.GetComponent<Logic_Player_SlingSkillTutorial>(false))
         {
             if (!StageObjectUtils.Alive<CharacterBase>(StageObjectUtils.Enemies<CharacterBase>(StageObjectManager.I.Characters)).Any())
             {
-                Owner.ComponentCache.GetComponent<Logic_Player_SlingSkillTutorial>(isCached: false).OnSuccess.Invoke();
+                Owner.ComponentCache.GetComponent<Logic_Player_SlingSkillTutorial>(false).OnSuccess.Invoke();
             }
             else
             {
-                Owner.ComponentCache.GetComponent<Logic_Player_SlingSkillTutorial>(isCached: false).OnFailed.Invoke();
+                Owner.ComponentCache.GetComponent<Logic_Player_SlingSkillTutorial>(false).OnFailed.Invoke();
             }
         }
         Owner.WeaponControl.IsDrawingBowstring = false;
@@ -269,7 +269,7 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
             _slingSkill.DestroyWorld();
         }
 
-        Singleton<Stage>.I.SetActiveStage(isActive: true);
+        Singleton<Stage>.I.SetActiveStage(true);
         // _slingSkill may be null if entry failed before AddComponent.
         Destroy(_slingSkill);
     }
@@ -301,8 +301,8 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
             }
             _pulling = true;
             Owner.WeaponControl.IsDrawingBowstring = true;
-            Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingShot"), value: false);
-            Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingPull"), value: true);
+            Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingShot"), false);
+            Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingPull"), true);
             _slingSkill.Pull();
             _trajectory.Curve = _slingSkill.Curve;
             _trajectory.ShowTrajectoryPoints = true;
@@ -353,8 +353,8 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
                 }
             }
             Owner.WeaponControl.IsDrawingBowstring = false;
-            Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingPull"), value: false);
-            Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingShot"), value: true);
+            Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingPull"), false);
+            Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingShot"), true);
             // Starts the RubberPullingTime delay checked in Update.
             _lastReleaseTime = Time.time;
         }
@@ -369,7 +369,7 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
         _pulling = false;
         _trajectory.Curve = null;
         _slingSkill.Cancel();
-        Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingPull"), value: false);
+        Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingPull"), false);
     }
 
     protected override void Update()

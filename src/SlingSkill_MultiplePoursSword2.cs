@@ -182,7 +182,7 @@ public class SlingSkill_MultiplePoursSword2 : SlingSkillBase
 
 		// Up to 10 sword instances may exist at once, because quick releases can overlap while
 		// earlier swords are still flying.
-		if (!Singleton<EffectManager>.I.RegisterEffect(swordEffect, SWORD_PATH, max_instance: 10))
+		if (!Singleton<EffectManager>.I.RegisterEffect(swordEffect, SWORD_PATH, 10))
 		{
 			UnprepareAssets();
 			return false;

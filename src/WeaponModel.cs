@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// The weapon a character wears, as EquipmentModel.ToWeaponModel makes it.
 /// </summary>
 [Serializable]
-public class WeaponModel
+public class WeaponModel : IHasSkillList
 {
 	public int id;
 	public int equipmentId;
@@ -21,6 +21,11 @@ public class WeaponModel
 	public bool hasTrans;
 	public int transReqSp;
 	public List<SkillModel> skills;
+
+	public List<SkillModel> GetSkillModels()
+	{
+		return skills;
+	}
 
 	public WeaponParameter ToWeaponParameter()
 	{
