@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// and the server's clock.
 /// </summary>
 [Serializable]
-public class BaseModel<T> : IErrorResponseModel where T : BaseModel<T>
+public partial class BaseModel<T> : IErrorResponseModel where T : BaseModel<T>
 {
 	public List<string> error = new List<string>();
 	public string uhkey;
@@ -58,20 +58,5 @@ public class BaseModel<T> : IErrorResponseModel where T : BaseModel<T>
 	/// </summary>
 	public virtual void Remove(int id)
 	{
-	}
-
-	/// <summary>
-	/// Sends the API request and hands the answer to onSucceeded, or on an error to onFailed,
-	/// after the error dialog when needShowError is set.
-	/// </summary>
-	protected static void Request<S>(string apiString, Dictionary<string, string> parameters, Action<S> onSucceeded, Action<S> onFailed, bool needShowError = true) where S : BaseModel<S>, new()
-	{
-		Singleton<HTTPRequest2>.I.RequestAPI<S>(apiString, parameters, (S result) => {
-			Action<S> next = result.IsError() ? onFailed : onSucceeded;
-			if (result.IsError() && needShowError)
-				Dialog.ErrorDialog(result, (ErrorCode code) => { if (next != null) next(result); });
-			else if (next != null)
-				next(result);
-		});
 	}
 }

@@ -10,6 +10,7 @@ public class BodyModel
 	public int id;
 	public string name;
 	public string model;
+	public int modelVersion;
 	public int def;
 	public int material;
 	public int rarity;
