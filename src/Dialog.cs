@@ -306,7 +306,7 @@ public class Dialog : EX2D_GUILayer
 		sInstance.SubDescription.text = tww.WrapText(GameString.DecodeString(msg));
 	}
 	
-	public static Dialog OpenNetworkError( EX2D_DialogCallback callback )
+	public static Dialog OpenNetworkError( EX2D_DialogCallback callback = null )
 	{
 		return Dialog.Open("None", GameString.GetString(Message.Common_msg.NETWORK_ERROR_OK), EX2D_DialogType.OK, callback, null);
     }

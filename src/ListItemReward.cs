@@ -45,7 +45,7 @@ public class ListItemReward : MonoBehaviour {
 		}
 	}
 	
-	public virtual void SetEquipmentData(EquipmentModel equipment, string avator, int count){
+	public virtual void SetEquipmentData(EquipmentModel equipment, string avator = null, int count = 1){
 
 		// A count of one or less hides the badge; the badge is never re-enabled here, so a reused
 		// cell keeps it hidden until something else shows it.

@@ -93,7 +93,7 @@ public class ListItemTreasureBox : ListItemReward
     }), (ImageFail)null, 0.0f, false);
   }
 
-  public override void SetEquipmentData(EquipmentModel equipment, string avator, int count)
+  public override void SetEquipmentData(EquipmentModel equipment, string avator = null, int count = 1)
   {
     base.SetEquipmentData(equipment, avator, count);
     Texture texture = (Texture) new Texture();

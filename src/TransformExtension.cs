@@ -46,6 +46,21 @@ public static class TransformExtension
 	}
 
 	/// <summary>
+	/// The first transform of that name under the transform, at any depth, or null.
+	/// </summary>
+	public static Transform FindChildByName(this Transform transform, string name)
+	{
+		foreach (Transform child in transform) {
+			if (child.name == name)
+				return child;
+			Transform found = child.FindChildByName(name);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	/// <summary>
 	/// The T components of the transform and of every transform under it, inactive ones too.
 	/// </summary>
 	public static List<T> GetAllComponents<T>(Transform transform) where T : Component
