@@ -17,7 +17,7 @@ public class Menu_ChatRoom : EX2D_GUIController
 
 	private CharaModel m_FriendChara;
 	private int m_FriendId;
-	private Type m_MenuToBack;
+	private System.Type m_MenuToBack;
 	private int m_MyUserId;
 	private List<MessageModel> m_Messages = new List<MessageModel>();
 
@@ -27,7 +27,7 @@ public class Menu_ChatRoom : EX2D_GUIController
 		m_FriendId = friendId;
 	}
 
-	public void SetMenuToBack(Type menuType)
+	public void SetMenuToBack(System.Type menuType)
 	{
 		m_MenuToBack = menuType;
 	}
