@@ -5,11 +5,12 @@ using System.Collections.Generic;
 /// The head part a character wears, as EquipmentModel.ToHeadModel makes it.
 /// </summary>
 [Serializable]
-public class HeadModel
+public class HeadModel : IHasSkillList
 {
 	public int id;
 	public int equipmentId;
 	public string model;
+	public int modelVersion;
 	public int hp;
 	public int def;
 	public int material;
@@ -18,4 +19,9 @@ public class HeadModel
 	public int cost;
 	public int addedParamByAwake;
 	public List<SkillModel> skills;
+
+	public List<SkillModel> GetSkillModels()
+	{
+		return skills;
+	}
 }

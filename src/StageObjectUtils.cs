@@ -37,6 +37,12 @@ public static class StageObjectUtils
         return objects.Where(o => o.PlayerType != owner.PlayerType);
     }
 
+    /// <summary>The objects nearest to the position first.</summary>
+    public static IEnumerable<T> OrderByDistanceFrom<T>(this IEnumerable<T> objects, Vector3 position) where T : StageObjectBase
+    {
+        return objects.OrderBy(o => (o.CacheTrans.position - position).sqrMagnitude);
+    }
+
     public static IEnumerable<CharacterBase> GetOpponents(this StageObjectBase owner)
     {
         return StageObjectManager.I.Characters.Opponents(owner);
@@ -130,6 +136,12 @@ public static class StageObjectUtils
             _knockBacks.Remove(target);
             if (target) target.StopCoroutine(coroutine);
         }
+    }
+
+    /// <summary>Turns the object to the rotation over the time.</summary>
+    public static YieldInstruction RotateTo(this StageObjectBase target, Quaternion rotation, float time)
+    {
+        return target.StartCoroutine(AIUtil.RotateToAngle(target.CacheTrans, target.CacheTrans.rotation, rotation, time, 0f, null));
     }
 
     private static IEnumerator KnockBack(StageObjectBase target, KnockBackParameter parameter)

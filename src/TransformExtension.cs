@@ -46,16 +46,19 @@ public static class TransformExtension
 	}
 
 	/// <summary>
-	/// The first transform of that name under the transform, at any depth, or null.
+	/// The first transform of the name under this one, at any depth (breadth first), or null.
 	/// </summary>
 	public static Transform FindChildByName(this Transform transform, string name)
 	{
-		foreach (Transform child in transform) {
-			if (child.name == name)
-				return child;
-			Transform found = child.FindChildByName(name);
-			if (found != null)
-				return found;
+		var queue = new Queue<Transform>();
+		queue.Enqueue(transform);
+		while (queue.Count > 0)
+		{
+			foreach (Transform child in queue.Dequeue())
+			{
+				if (child.name == name) return child;
+				queue.Enqueue(child);
+			}
 		}
 		return null;
 	}
