@@ -35,7 +35,7 @@ public class CockatricePetrifyExecuteState : StateWithSession
             // The wait glow is ended before the breath effect starts, so the two never show
             // together.
             Owner.Effect.EndPetrifyWait();
-            var effect = Owner.Effect.ActivateEffect(Owner.Effect.Parameter.Cockatrice_PetrifyExecute, Vector3.zero, isWorldSpace: true);
+            var effect = Owner.Effect.ActivateEffect(Owner.Effect.Parameter.Cockatrice_PetrifyExecute, Vector3.zero);
             var chaser = effect.GetComponent<Chaser>();
             // The breath follows the jaw only when both the Chaser and the jaw exist. Otherwise it
             // stays at the world origin.

@@ -11,7 +11,7 @@ public class CockatricePetrifyPrepareOperation : Operation
     public override void Execute(Operator op)
     {
         var cockatrice = ((CharacterOperator)op).Owner as Cockatrice;
-        var state = cockatrice.ComponentCache.GetComponent<CockatricePetrifyPrepareState>(includeInactive: true);
+        var state = cockatrice.ComponentCache.GetComponent<CockatricePetrifyPrepareState>(true);
         state.AttackPoint = AttackPoint;
         cockatrice.State.Change(Logic_Character_State.STATE.COCKATRICE_PETRIFY_PREPARE);
     }
@@ -27,7 +27,7 @@ public class CockatricePetrifyExecuteOperation : Operation
     public override void Execute(Operator op)
     {
         var cockatrice = ((CharacterOperator)op).Owner as Cockatrice;
-        var state = cockatrice.ComponentCache.GetComponent<CockatricePetrifyExecuteState>(includeInactive: true);
+        var state = cockatrice.ComponentCache.GetComponent<CockatricePetrifyExecuteState>(true);
         state.AttackTargetArray = AttackTargetArray;
         cockatrice.State.Change(Logic_Character_State.STATE.COCKATRICE_PETRIFY_EXECUTE);
     }

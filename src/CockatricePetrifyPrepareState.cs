@@ -26,7 +26,7 @@ public class CockatricePetrifyPrepareState : StateWithSession
             timing = EFFECT_DELAY,
             action = () =>
             {
-                Owner.Effect.ActivateEffect(Owner.Effect.Parameter.Cockatrice_PetrifyPrepare, Owner.CacheTrans.position, isWorldSpace: true);
+                Owner.Effect.ActivateEffect(Owner.Effect.Parameter.Cockatrice_PetrifyPrepare, Owner.CacheTrans.position);
                 Owner.Effect.BeginPetrifyWait();
             }
         };

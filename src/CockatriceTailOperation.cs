@@ -7,7 +7,7 @@ public class CockatriceTailOperation : Operation
     public override void Execute(Operator op)
     {
         var cockatrice = ((CharacterOperator)op).Owner as Cockatrice;
-        var state = cockatrice.ComponentCache.GetComponent<CockatriceTailState>(includeInactive: true);
+        var state = cockatrice.ComponentCache.GetComponent<CockatriceTailState>(true);
         // The array is stored by reference. The tail state walks it only when its damage timing
         // fires.
         state.AttackTargetArray = AttackTargetArray;

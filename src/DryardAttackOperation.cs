@@ -13,8 +13,8 @@ public class DryardAttackOperation : Operation
     public override void Execute (Operator opr)
     {
         var owner = ((CharacterOperator)opr).Owner;
-        var attack = owner.ComponentCache.GetComponent<DryardAttackState>(force: true);
+        var attack = owner.ComponentCache.GetComponent<DryardAttackState>(true);
         attack.SetAttackTarget(AttackTarget);
-        owner.State.Change(Logic_Character_State.STATE.ATTACK, force: true);
+        owner.State.Change(Logic_Character_State.STATE.ATTACK, true);
     }
 }

@@ -28,7 +28,7 @@ public class DryardAttackState : State<CharacterBase>
         if(!_attackTarget)
         {
             Debug.Log("DryardAttackState has no attack target!", this);
-            Owner.State.Change(Logic_Character_State.STATE.WAIT, force: true);
+            Owner.State.Change(Logic_Character_State.STATE.WAIT, true);
             Owner.Operator.ExecuteOperations(new FinishTurnOperation());
             Owner.Animation.StopMove();
 
@@ -61,7 +61,7 @@ public class DryardAttackState : State<CharacterBase>
         AIUtil.InvokeAfterCoroutine(this, () => {
             DealDamage(_attackTarget);
             Owner.Animation.StopAttack();
-            Owner.State.Change(Logic_Character_State.STATE.WAIT, force: true);
+            Owner.State.Change(Logic_Character_State.STATE.WAIT, true);
             Owner.Operator.ExecuteOperations(new FinishTurnOperation());
         }, coroutine);
     }

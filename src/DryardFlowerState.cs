@@ -69,7 +69,7 @@ public class DryardFlowerState : State<CharacterBase>
         });
 
         AIUtil.InvokeAfterCoroutine(this, () => {
-            Owner.State.Change(Logic_Character_State.STATE.WAIT, force: true);
+            Owner.State.Change(Logic_Character_State.STATE.WAIT, true);
             Owner.Operator.ExecuteOperations(new FinishTurnOperation());
         }, coroutine);
     }

@@ -68,7 +68,7 @@ public class DryardGuardState : State<CharacterBase>
             Owner.Animation.StopGuard ();
             Owner.Effect.PlayWindGuardWave ();
             UnityUtils.InvokeAfterSeconds (this, 2f, () => {
-                Owner.State.Change(Logic_Character_State.STATE.WAIT, force: true);
+                Owner.State.Change(Logic_Character_State.STATE.WAIT, true);
                 Owner.Operator.ExecuteOperations(new FinishTurnOperation());
             });
         });

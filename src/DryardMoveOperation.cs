@@ -12,8 +12,8 @@ public class DryardMoveOperation : Operation {
     public override void Execute (Operator opr)
     {
         Dryard owner = ((CharacterOperator) opr).Owner as Dryard;
-        var move = owner.ComponentCache.GetComponent<DryardMoveState> (force: true);
+        var move = owner.ComponentCache.GetComponent<DryardMoveState> (true);
         move.TargetPoint = TargetPoint;
-        owner.State.Change (Logic_Character_State.STATE.DRYARD_MOVE, force: true);
+        owner.State.Change (Logic_Character_State.STATE.DRYARD_MOVE, true);
     }
 }

@@ -10,8 +10,8 @@ public class DryardRangeAttackOperation : Operation
     public override void Execute (Operator opr)
     {
         var owner = ((CharacterOperator)opr).Owner;
-        var attack = owner.ComponentCache.GetComponent<DryardRangeAttackState>(force: true);
+        var attack = owner.ComponentCache.GetComponent<DryardRangeAttackState>(true);
         attack.SetAttackTarget(AttackTarget);
-        owner.State.Change(Logic_Character_State.STATE.DRYARD_RANGE_ATTACK, force: true);
+        owner.State.Change(Logic_Character_State.STATE.DRYARD_RANGE_ATTACK, true);
     }
 }

@@ -9,8 +9,8 @@ public class DryardRecallOperation : Operation
     public override void Execute (Operator opr)
     {
         var owner = ((CharacterOperator)opr).Owner;
-        var Recall = owner.ComponentCache.GetComponent<DryardRecallState>(force: true);
+        var Recall = owner.ComponentCache.GetComponent<DryardRecallState>(true);
         Recall.slimePosition = RecallPos;
-        owner.State.Change(Logic_Character_State.STATE.DRYARD_RECALL, force: true);
+        owner.State.Change(Logic_Character_State.STATE.DRYARD_RECALL, true);
     }
 }

@@ -10,8 +10,8 @@ public class DryardStraightAttackOperation : Operation
     public override void Execute (Operator opr)
     {
         var owner = ((CharacterOperator)opr).Owner;
-        var attack = owner.ComponentCache.GetComponent<DryardStraightAttackState>(force: true);
+        var attack = owner.ComponentCache.GetComponent<DryardStraightAttackState>(true);
         attack.SetAttackTarget(AttackTarget);
-        owner.State.Change(Logic_Character_State.STATE.DRYARD_STRAIGHT_ATTACK, force: true);
+        owner.State.Change(Logic_Character_State.STATE.DRYARD_STRAIGHT_ATTACK, true);
     }
 }

@@ -46,7 +46,7 @@ public class Logic_Cockatrice_Effect : Logic_Character_Effect
     {
         // Spawned half a radius above the base, roughly at body height.
         var p = Owner.CacheTrans.position + Vector3.up * Owner.Radius * 0.5f;
-        ActivateEffect(Parameter.Cockatrice_Damage, p, isWorldSpace: true);
+        ActivateEffect(Parameter.Cockatrice_Damage, p);
     }
     
     

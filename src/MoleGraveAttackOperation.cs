@@ -10,6 +10,6 @@ public class MoleGraveAttackOperation : Operation
 		CharacterBase owner = ((CharacterOperator)opr).Owner;
 		var state = owner.ComponentCache.GetComponent<MoleGraveAttackState>( true );
 		state.SetAttackTarget( AttackTarget );
-		owner.State.Change( Logic_Character_State.STATE.MOLE_GRAVE_ATTACK, sendEvent: true );
+		owner.State.Change( Logic_Character_State.STATE.MOLE_GRAVE_ATTACK, true );
     }
 }

@@ -25,7 +25,7 @@ public class MoleGraveAttackState : StateWithSession
 		if( _attackTarget == null ){		// 念のため。
 			Debug.Log( "MoleGraveAttackState has no attack target!", this );
 			Owner.Animation.StopMove();
-			Owner.State.Change( Logic_Character_State.STATE.WAIT, sendEvent: true );
+			Owner.State.Change( Logic_Character_State.STATE.WAIT, true );
 			Owner.Operator.ExecuteOperations( new FinishTurnOperation() );
 			Owner.CacheAnimator.Play( AnimatorHashes.GetHash( "Idle" ) ); //スキル発動しない時はIDLEに戻す。
 			return;
@@ -60,7 +60,7 @@ public class MoleGraveAttackState : StateWithSession
 			this.InvokeAfterSeconds( 2.0f, () => {
 				Owner.Animation.StopGraveAttack();
 				Owner.Animation.StopMove();
-				Owner.State.Change( Logic_Character_State.STATE.WAIT, sendEvent: true );
+				Owner.State.Change( Logic_Character_State.STATE.WAIT, true );
 				Owner.Operator.ExecuteOperations( new FinishTurnOperation() );
 			} );
 		}, coroutine );

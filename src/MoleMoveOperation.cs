@@ -14,6 +14,6 @@ public class MoleMoveOperation : Operation
         var state = owner.ComponentCache.GetComponent<MoleMoveState>( true );
         
 		state.TargetPoint = TargetPoint;
-        owner.State.Change( Logic_Character_State.STATE.MOLE_MOVE, sendEvent: true );
+        owner.State.Change( Logic_Character_State.STATE.MOLE_MOVE, true );
     }
 }

@@ -10,6 +10,6 @@ public class MoleScratchAttackOperation : Operation
 		CharacterBase owner = ((CharacterOperator)opr).Owner;
 		var state = owner.ComponentCache.GetComponent<MoleScratchAttackState>( true );
 		state.SetAttackTarget( AttackTarget );
-		owner.State.Change( Logic_Character_State.STATE.MOLE_SCRATCH_ATTACK, sendEvent: true );
+		owner.State.Change( Logic_Character_State.STATE.MOLE_SCRATCH_ATTACK, true );
 	}
 }

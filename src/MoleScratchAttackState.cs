@@ -20,7 +20,7 @@ public class MoleScratchAttackState : StateWithSession
 		if( _attackTarget == null ){		// 念のため。
 			Debug.Log( "MinotaurAttackState has no attack target!", this );
 			Owner.Animation.StopMove();
-			Owner.State.Change( Logic_Character_State.STATE.WAIT, sendEvent: true );
+			Owner.State.Change( Logic_Character_State.STATE.WAIT, true );
 			Owner.Operator.ExecuteOperations( new FinishTurnOperation() );
 			Owner.CacheAnimator.Play( AnimatorHashes.GetHash( "Idle" ) ); //スキル発動しない時はIDLEに戻す。
 			return;
@@ -40,7 +40,7 @@ public class MoleScratchAttackState : StateWithSession
 			DealDamage( _attackTarget );
 			Owner.Animation.StopScratchAttack();
 			Owner.Animation.StopMove();
-			Owner.State.Change( Logic_Character_State.STATE.WAIT, sendEvent: true );
+			Owner.State.Change( Logic_Character_State.STATE.WAIT, true );
 			Owner.Operator.ExecuteOperations( new FinishTurnOperation() );
 		}, coroutine );
 	}

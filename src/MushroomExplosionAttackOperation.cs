@@ -9,6 +9,6 @@ public class MushroomExplosionAttackOperation : Operation
         
 		// The list is passed to the state before entry; OnEnter ends the turn if it is empty.
 		state.SmallMushrooms = SmallMushrooms;
-        owner.State.Change( Logic_Character_State.STATE.MUSHROOM_EXPLOSION_ATTACK, sendEvent: true );
+        owner.State.Change( Logic_Character_State.STATE.MUSHROOM_EXPLOSION_ATTACK, true );
     }
 }

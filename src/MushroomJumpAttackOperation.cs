@@ -9,6 +9,6 @@ public class MushroomJumpAttackOperation : Operation
         var state = owner.GetComponent<MushroomJumpAttackState>();
         
 		state.Target = Target;
-        owner.State.Change( Logic_Character_State.STATE.MUSHROOM_JUMP_ATTACK, sendEvent: true );
+        owner.State.Change( Logic_Character_State.STATE.MUSHROOM_JUMP_ATTACK, true );
     }
 }

@@ -12,6 +12,6 @@ public class MushroomScatterAttackOperation : Operation
         // The seed and points are set before the state change so the scatter state uses them.
         owner.SmallMushroomScatter.RandomSeed = RandomSeed;
         owner.SmallMushroomScatter.Points = points;
-        owner.State.Change( Logic_Character_State.STATE.MUSHROOM_SCATTER_ATTACK, sendEvent: true );
+        owner.State.Change( Logic_Character_State.STATE.MUSHROOM_SCATTER_ATTACK, true );
     }
 }
