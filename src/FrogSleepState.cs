@@ -272,7 +272,7 @@ public partial class FrogSleepState : State<CharacterBase>, ICharacterStatusObse
         yield return new WaitForSeconds(1f);
 
         // State change comes before finishing the turn so the next turn sees the new state.
-        Owner.State.Change(nextState, init: true);
+        Owner.State.Change(nextState, true);
         Owner.Operator.ExecuteOperations(new Operation[]
         {
                new FinishTurnOperation(),

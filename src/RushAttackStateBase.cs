@@ -99,7 +99,7 @@ public class RushAttackStateBase : State_Monster_SkillAttack
             Debug.LogWarning("ChargeAttackState OnEnter has no target point!", this);
             // Without a target the skill ends the turn at once, so the turn never stalls in this
             // state.
-            Owner.State.Change(Logic_Character_State.STATE.WAIT, forceChange: true);
+            Owner.State.Change(Logic_Character_State.STATE.WAIT, true);
             Owner.Operator.ExecuteOperations(new FinishTurnOperation());
             return;
         }
@@ -327,7 +327,7 @@ public class RushAttackStateBase : State_Monster_SkillAttack
 
         // The state change and turn finish come last so that every rotation above has completed
         // before the turn ends.
-        Owner.State.Change(Logic_Character_State.STATE.WAIT, forceChange: true);
+        Owner.State.Change(Logic_Character_State.STATE.WAIT, true);
         Owner.Operator.ExecuteOperations(new FinishTurnOperation());
     }
 
