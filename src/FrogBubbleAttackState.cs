@@ -54,7 +54,7 @@ public class FrogBubbleAttackState : State<CharacterBase>
             case FrogBubbleAttackState.SUB_STATE.FINAL:
                 // Switching to WAIT before finishing the turn leaves the frog idle when the next
                 // turn begins.
-                Owner.State.Change(Logic_Character_State.STATE.WAIT, init: true);
+                Owner.State.Change(Logic_Character_State.STATE.WAIT, true);
                 Owner.Operator.ExecuteOperations(new Operation[]
                 {
                     new FinishTurnOperation(),

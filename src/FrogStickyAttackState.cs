@@ -44,7 +44,7 @@ public class FrogStickyAttackState : State<CharacterBase>
             new FinishTurnOperation(),
         });
         // Here the turn finishes before the state change, the reverse of the bubble attack.
-        Owner.State.Change(STATE.WAIT, init: true);
+        Owner.State.Change(STATE.WAIT, true);
     }
 
     public override void OnExit()
