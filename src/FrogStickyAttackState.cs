@@ -1,3 +1,4 @@
+using STATE = Logic_Character_State.STATE;
 using System.Collections;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using STATE = Logic_Character_State.STATE;
 using UnityEngine;
 
 public class State_Wolf_Damage : StateWithSession, ICharacterDamageState {
