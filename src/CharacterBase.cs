@@ -609,7 +609,7 @@ public abstract class CharacterBase : StageObjectBase, ITurnMainHandler
     /// and every sub_attack_info entry are mutated in place, so reusing the same AttackInfo objects
     /// across calls compounds the changes.
     /// </summary>
-    public DirectDamageOperation CreateDamageOperation(StageObjectBase target, AttackInfo main_attack_info, DAMAGE_FLAGS flags = DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, float knockBackSpeed = 0.0f, float knockBackDuration = 0.0f, AttackInfo[] sub_attack_info = null)
+    public DirectDamageOperation CreateDamageOperation(StageObjectBase target, AttackInfo main_attack_info, DAMAGE_FLAGS flags = DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, float knockBackSpeed = 0.0f, float knockBackDuration = 0.0f, params AttackInfo[] sub_attack_info)
     {
         // ダメージの計算
         // 各補正による通常ダメージ、コンボによるダメージを計算する
