@@ -1029,7 +1029,7 @@ public class BattleManager : Singleton<BattleManager>
     {
         // Network mode is used only when coop is on and the socket is connected. Otherwise every
         // helper is forced offline, and queued packets are kept.
-        if (Singleton<CoopManager>.I.IsCoop && Singleton<KtbWebSocket>.I.IsConnected()){
+        if (Singleton<CoopManager>.I.IsCoop && Singleton<ValnetixWebSocket>.I.IsConnected()){
             // 通信可能状態にする。
 
             foreach (CharacterBase character in this.StageObjectManager.Characters) {

@@ -141,7 +141,7 @@ public class Coop_Helper :MonoBehaviour{
 					packet.time = BattleManager.I.TurnTime;
 					packet.dest_object_id = Owner.Id;
 					packet.turn_no = BattleManager.I.TurnNo;
-					KtbWebSocket.I.Send(packet);
+					ValnetixWebSocket.I.Send(packet);
 				} else {
 					_logger.LogDebug("Packet REJECTED: {0}", packet);
 				}

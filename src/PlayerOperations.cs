@@ -8,6 +8,10 @@ public class PlayerRubberStateOperation : Operation
 public	RUBBER_STATE	RubberState;
 public	Vector3	Direction;
 public	float	Power;
+/// <summary>
+/// Set on operations that arrive from the co-op partner.
+/// </summary>
+public	bool	Force;
 
 	public override void Execute(Operator opr)
 	{

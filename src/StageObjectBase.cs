@@ -56,6 +56,30 @@ public abstract class StageObjectBase : MonoBehaviour, IBattleCharacter
     public Operator Operator { get; private set; }
 
     /// <summary>
+    /// Operator that runs the operations received from the co-op partner; the network AI adds it.
+    /// </summary>
+    public Operator NetworkOperator { get; set; }
+
+    PacketReceiver m_PacketReceiver;
+
+    /// <summary>Co-op packets received for this object.</summary>
+    public PacketReceiver PacketReceiver
+    {
+        get
+        {
+            if (!m_PacketReceiver)
+            {
+                m_PacketReceiver = GetComponent<PacketReceiver>();
+            }
+            if (!m_PacketReceiver)
+            {
+                m_PacketReceiver = gameObject.AddComponent<PacketReceiver>();
+            }
+            return m_PacketReceiver;
+        }
+    }
+
+    /// <summary>
     /// Finds the operator on this object, or adds the default one: a GimmickOperator for gimmicks,
     /// a CharacterOperator for characters. Calling it again keeps the first one.
     /// </summary>

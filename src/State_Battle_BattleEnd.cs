@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using UnityEngine;
-using ValnetixWebSocket;
 using StatusRing;
 
 /// <summary>
@@ -164,7 +163,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
                         StartCoroutine(RetireForMulti());
                     }
                 } else {
-                    Singleton<ValnetixWebSocket.ValnetixWebSocket>.I.Close();
+                    Singleton<ValnetixWebSocket>.I.Close();
                     Singleton<CoopManager>.I.ChangeSingleMode();
                     if(isMyContinue) {
                         if(IsContinuedSuccess){
@@ -218,7 +217,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
             yield return new WaitForSeconds(1.0f);
         }
         Debug.LogError("elapse 60 second host continue timeout");
-        Singleton<ValnetixWebSocket.ValnetixWebSocket>.I.Close();
+        Singleton<ValnetixWebSocket>.I.Close();
         Singleton<CoopManager>.I.ChangeSingleMode();
         ShowDialog(() => {
             OpenContinueDialog();
@@ -399,7 +398,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
         }
         // The socket is closed before the dialog, so no further partner packets arrive while the
         // player reads it.
-        Singleton<ValnetixWebSocket.ValnetixWebSocket>.I.Close();
+        Singleton<ValnetixWebSocket>.I.Close();
         string body;
         if(Singleton<CoopManager>.I.IsHost()) {
             body = GameString.GetString(Message.Common_msg.COOP_LEAVE_BATTLE);
@@ -617,7 +616,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
 
     void ExitScene() {
         if(Singleton<CoopManager>.I.IsCoop) {
-            Singleton<ValnetixWebSocket.ValnetixWebSocket>.I.Close();
+            Singleton<ValnetixWebSocket>.I.Close();
         }
         // A server error forces the menu scene even when isContinuous is set.
         if(needMoveToOpening) {
@@ -687,7 +686,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
         // Packet inspection data is sent only when a real partner took part, not when the partner
         // is AI.
         if(IsMulti() && !Singleton<CoopManager>.I.IsAI) {
-            parameters.Add("packets",Singleton<ValnetixWebSocket.ValnetixWebSocket>.I.GeneratePacketInspection());
+            parameters.Add("packets",Singleton<ValnetixWebSocket>.I.GeneratePacketInspection());
         }
 
         if (IsMulti())
@@ -737,7 +736,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
                     case ErrorCode.SUCCESS:{
                         // On a failed co-op run the partner is told this side has retired.
                         if(IsMulti() && !Singleton<CoopManager>.I.IsAI && clearStatus == "fail") {
-                            Singleton<ValnetixWebSocket.ValnetixWebSocket>.I.Send(new Coop_Model_Retire());
+                            Singleton<ValnetixWebSocket>.I.Send(new Coop_Model_Retire());
                         }
 
                         needMoveToOpening = false;

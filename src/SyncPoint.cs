@@ -83,7 +83,7 @@ public class SyncPoint<T> where T:Coop_Model_SyncPoint
             var model = createmodel();
             // Stamps the send time, which the reply echoes back so the round trip can be measured.
             model.time = BattleManager.I.TurnTime;
-			packet_no = KtbWebSocket.I.Send(model);
+			packet_no = ValnetixWebSocket.I.Send(model);
 		}
         CoopManager.I.StartCoroutine(
 			FinishSync(onreceived, oncomplete, is_sender, packet_no, timeout_time, ondisconnect)
@@ -127,14 +127,14 @@ public class SyncPoint<T> where T:Coop_Model_SyncPoint
 			timer+=Time.deltaTime;
 			// On a timeout or a lost connection, oncomplete is still called, so callers must check
 			// the connection state themselves.
-			if( timeout_time<=timer || KtbWebSocket.I.IsConnected()==false)
+			if( timeout_time<=timer || ValnetixWebSocket.I.IsConnected()==false)
 			{
 				// 強制終了
 				_logger.LogDebug("SyncPoint (#{0}) disconnected.", packet_no);
 				ondisconnect();
 				oncomplete();
-				KtbWebSocket.I.DetectFault();
-				KtbWebSocket.I.Close();
+				ValnetixWebSocket.I.DetectFault();
+				ValnetixWebSocket.I.Close();
 				yield break;
 			}
 			// 同期ポイント発見
@@ -178,7 +178,7 @@ public class SyncPoint<T> where T:Coop_Model_SyncPoint
 						sync.dest_object_id = 1000;
 						sync.turn_no = BattleManager.I.TurnNo;
 						sync.time = packet.time;
-						KtbWebSocket.I.Send(sync);
+						ValnetixWebSocket.I.Send(sync);
 						onreceived(packet);
 						// Matched packets go into the delete queue rather than being removed here,
 						// because the list is still being enumerated.
