@@ -1,5 +1,4 @@
 using UnityEngine;
-using TcpClientImplementation;
 
 /// <summary>
 /// Only one error kind exists, and it is zero, so a default value reads as CONNECT_FAILED.

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Utility;
 using System.Xml.Serialization;
 using System.Collections;
 using System.Linq;

@@ -1,4 +1,3 @@
-using coin;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Event;
 using Calc = BE.Calc;
 
 /// <summary>

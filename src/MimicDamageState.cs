@@ -1,4 +1,3 @@
-using ObjectState.ExtensionMethods;
 using System;
 using UnityEngine;
 

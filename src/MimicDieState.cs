@@ -1,4 +1,3 @@
-using ObjectState.ExtensionMethods;
 
 [StationaryState]
 public class MimicDieState : StateWithSession

@@ -1,6 +1,4 @@
 using UnityEngine;
-using ObjectState.ExtensionMethods;
-using ObjectState.Pluggables;
 
 public class MimicWaitState : State_Character_Wait
 {	

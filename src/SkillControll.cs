@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CommonData;
 
 public class EventParameter : ScriptableObject
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System;
-using System.Runtime.Remoting.Messaging;
 using BRAROVIK;
 
 /// <summary>
