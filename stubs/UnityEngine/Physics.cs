@@ -59,6 +59,7 @@ namespace UnityEngine
 		public void MovePosition(Vector3 p) { transform.position = p; }
 	}
 	public class ConstantForce : Behaviour { public Vector3 force; }
+	public class Joint : Component { public Rigidbody connectedBody; }
 
 	public struct ContactPoint
 	{
