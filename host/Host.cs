@@ -42,6 +42,7 @@ public static class Host
 			frames++;
 			quiet = Engine.Busy || scene != Application.loadedLevelName ? 0 : quiet + 1;
 		}
+		Engine.Quit();
 		Console.WriteLine("[host] stopped after " + frames + " frames (" + Time.time.ToString("F2") + " s) in scene " + Application.loadedLevelName);
 		return frames;
 	}

@@ -395,6 +395,9 @@ namespace UnityEngine
 				if (Time.time >= d.Value) { doomed.Remove(d); DestroyNow(d.Key); }
 		}
 
+		/// Tells every running behaviour that the application ends.
+		public static void Quit() { Each("OnApplicationQuit"); }
+
 		/// Destroys every scene object and forgets every pending job (a fresh start, for a new run).
 		public static void Reset()
 		{
