@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Common part of every API answer: the error pair [code, message] that the server (or
-/// HTTPRequest2 for a failed connection) fills, the user key, the caches the server asks to drop
-/// and the server's clock.
+/// HTTPRequest2 for a failed connection) fills, the user key, the caches the server asks to drop,
+/// the server's clock and the help page a screen may link to.
 /// </summary>
 [Serializable]
 public partial class BaseModel<T> : IErrorResponseModel where T : BaseModel<T>
@@ -13,6 +13,8 @@ public partial class BaseModel<T> : IErrorResponseModel where T : BaseModel<T>
 	public string uhkey;
 	public List<string> clearCache;
 	public int serverTime;
+	public string tipsURL;
+	public string tipsTitle;
 
 	public bool IsError()
 	{

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public class BodyModel : IHasSkillList
 {
 	public int id;
+	public int equipmentId;
 	public string name;
 	public string model;
 	public int modelVersion;
@@ -26,5 +27,20 @@ public class BodyModel : IHasSkillList
 	public BodyParameter ToBodyParameter()
 	{
 		return new BodyParameter(this);
+	}
+
+	public List<SkillModel> GetSkillModels()
+	{
+		return skills;
+	}
+
+	/// <summary>
+	/// The equipment form of the body part (position BODY).
+	/// </summary>
+	public EquipmentModel ToEquipmentModel()
+	{
+		return new EquipmentModel { id = id, position = (int)EQUIPMENT_TYPE.BODY, equipmentId = equipmentId, name = name,
+			model = model, modelVersion = modelVersion, def = def - addedParamByAwake, material = material, rarity = rarity,
+			cost = cost, skills = skills, addedParamByAwake = addedParamByAwake };
 	}
 }

@@ -17,4 +17,12 @@ public class CharaModels : BaseModel<CharaModels>
 	{
 		this.charas = charas;
 	}
+
+	/// <summary>
+	/// The leader of the party, or the first character when none is marked.
+	/// </summary>
+	public CharaModel GetLeader()
+	{
+		return charas.Find(c => c.leader) ?? charas[0];
+	}
 }

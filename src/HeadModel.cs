@@ -24,4 +24,24 @@ public class HeadModel : IHasSkillList
 	{
 		return skills;
 	}
+
+	public List<SkillModel> GetSkillModels()
+	{
+		return skills;
+	}
+
+	public HeadParameter ToHeadParameter()
+	{
+		return new HeadParameter { Skills = skills, Material = material };
+	}
+
+	/// <summary>
+	/// The equipment form of the head part (position HEAD).
+	/// </summary>
+	public EquipmentModel ToEquipmentModel()
+	{
+		return new EquipmentModel { id = id, position = (int)EQUIPMENT_TYPE.HEAD, equipmentId = equipmentId, model = model,
+			modelVersion = modelVersion, hp = hp - addedParamByAwake, def = def, material = material, rapidity = rapidity,
+			rarity = rarity, cost = cost, skills = skills, addedParamByAwake = addedParamByAwake };
+	}
 }

@@ -31,4 +31,19 @@ public class WeaponModel : IHasSkillList
 	{
 		return new WeaponParameter(this);
 	}
+
+	public List<SkillModel> GetSkillModels()
+	{
+		return skills;
+	}
+
+	/// <summary>
+	/// The equipment form of the weapon (position WEAPON).
+	/// </summary>
+	public EquipmentModel ToEquipmentModel()
+	{
+		return new EquipmentModel { id = id, position = (int)EQUIPMENT_TYPE.WEAPON, equipmentId = equipmentId, model = model,
+			modelVersion = modelVersion, atk = atk - addedParamByAwake, material = material, rapidity = rapidity, rarity = rarity,
+			cost = cost, skills = skills, addedParamByAwake = addedParamByAwake };
+	}
 }

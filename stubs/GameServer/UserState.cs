@@ -24,7 +24,6 @@ namespace GameServer
 		readonly HashSet<int> following = new HashSet<int>();
 		readonly Dictionary<int, JsonObject> lobbies = new Dictionary<int, JsonObject>();
 		int tutorialFlag, nextId = 100;
-		string battleToken;
 
 		public UserState()
 		{
@@ -36,7 +35,7 @@ namespace GameServer
 			myExt = new JsonObject { ["gold"] = 50, ["friCnt"] = 0, ["inviteCode"] = "PLAYER1", ["customInviteCode"] = "" };
 			setting = new JsonObject { ["bgm"] = "on", ["sound"] = "on", ["stopper"] = "off", ["safety"] = "off",
 				["autorotation"] = "off", ["highquality"] = "on" };
-			string[][] starters = { new[] { "w_0001", "0" }, new[] { "h_0001", "1" }, new[] { "b_0001", "2" }, new[] { "ac_0001", "3" } };
+			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
 			foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), 1));
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 1, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001" });
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" });
@@ -65,8 +64,9 @@ namespace GameServer
 		JsonObject Chara()
 		{
 			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == p).DeepClone();
-			return new JsonObject { ["id"] = 1, ["name"] = (string)my["name"], ["avatar"] = new JsonObject(),
-				["weapon"] = part(0), ["head"] = part(1), ["body"] = part(2), ["accessory"] = part(3) };
+			return new JsonObject { ["id"] = 1, ["charaId"] = 1, ["leader"] = true, ["name"] = (string)my["name"],
+				["avatar"] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
+				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4) };
 		}
 
 		JsonObject Friend(JsonObject other)
@@ -150,7 +150,6 @@ namespace GameServer
 			case "/quest/battle": case "/coop/battle":
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
-				battleToken = Field("token");
 				return With(("deck", new JsonArray(Chara())), ("battle", new JsonObject { ["questId"] = Id("questId") }),
 					("tutorialFlag", tutorialFlag), ("tutorials", new JsonArray()));
 			case "/quest/result": case "/coop/result":
@@ -158,13 +157,13 @@ namespace GameServer
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag));
 			case "/gacha/items":
-				return With(("ft", false), ("items", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5 })));
+				return With(("ft", false), ("si", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5, ["sAt"] = Now, ["eAt"] = Now + 86400 })));
 			case "/gacha/watch":
 				return With(("success", true));
 			case "/gacha/get":
 				if ((int)myExt["gold"] < 5) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 5;
-				equipments.Add(Equipment("w_0002", 0, 0));
+				equipments.Add(Equipment("w_0002", 1, 0));
 				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", new JsonArray(equipments.Last().DeepClone())));
 			case "/gold/purchaseitemlist":
 				return With(("goldItems", new JsonArray(new JsonObject { ["productId"] = "gem10", ["goldCount"] = 10, ["price"] = 0.99 })), ("myExt", MyExt()));
