@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// An asset bundle the server lists for download: its name and version.
+/// One asset bundle of the server's download list: its name (path) and version.
 /// </summary>
 [Serializable]
 public class AssetBundleModel
