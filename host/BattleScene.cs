@@ -7,6 +7,20 @@ public static class BattleScene
 	{
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
+		SceneBuilder.Add("BuffUIRoot", null);
+		// The battle's singletons; BattleManager finds the stage object manager and the screen
+		// wipe on its own object.
+		SceneBuilder.Add("BattleManager", "StageObjectManager");
+		SceneBuilder.Add("BattleManager", "ScreenWipe");
+		SceneBuilder.Add("Stage", "Stage");
+		SceneBuilder.Add("InputManager", "InputManager");
+		SceneBuilder.Add("EffectManager", "EffectManager");
+		SceneBuilder.Add("DropItemManager", "DropItemManager");
+		SceneBuilder.Add("TutorialManager", "TutorialManager");
+		SceneBuilder.Add("CoopManager", "CoopManager");
+		SceneBuilder.Add("AllSlingSkillManager", "AllSlingSkillManager");
+		SceneBuilder.Add("UIEventEffectPlayer", "UIEventEffectPlayer");
+		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("BattleManager", "BattleManager");
 	}
 }

@@ -208,7 +208,7 @@ public class BladeAttackState : WeaponAttackState
 			if (target is CharacterBase) {
 				var opponent = (CharacterBase)target;
 				var damage = Owner.CreateDamageOperation(target, attackInfo,
-				                                         CharacterBase.DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, testPower, damageDuration, subAttackInfoList.ToArray());
+				                                         DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, testPower, damageDuration, subAttackInfoList.ToArray());
 				opponent.Operator.ExecuteOperations(damage);
 
 				// エフェクト再生

@@ -10,4 +10,18 @@ public static class DictionaryUtils
 		TValue value;
 		return dictionary.TryGetValue(key, out value) ? value : default(TValue);
 	}
+
+	/// <summary>
+	/// The value under the key; when absent, the factory's value is added and returned.
+	/// </summary>
+	public static TValue GetValueOrAddDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, System.Func<TKey, TValue> factory)
+	{
+		TValue value;
+		if (!dictionary.TryGetValue(key, out value))
+		{
+			value = factory(key);
+			dictionary.Add(key, value);
+		}
+		return value;
+	}
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CommonData;
-using Utility;
 
 /// <summary>
 /// Pools instantiated drop-item models per item id; each id gets one cache whose prefab loads

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Linq;
 using System;
+using STATE = Logic_Character_State.STATE;
 
 /// <summary>
 /// カエルのSleepState

@@ -23,7 +23,7 @@ public class HomingBullet : SlingSkillBullet
 
 	private float limit_time = 2.3f ;
 
-	[SerializeField]
+	[field: SerializeField]
 	public Vector3 target { get; set; }
 
 	public float Speed

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using GameStatus;
 
 /// <summary>
 /// Charge attack state for the lance: speed, range and trail effect follow the weapon level, and

@@ -1,17 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Looks up layer numbers by name, failing loudly on a name the project does not define.
+/// Layer numbers by name, from the engine's layer table (-1 for a name it does not hold).
 /// </summary>
 public static class Layers
 {
     public static int GetLayer(string name)
     {
-        int layer = LayerMask.NameToLayer(name);
-        if (layer < 0)
-        {
-            throw new System.ArgumentException(string.Format("The layer `{0}' is not defined.", name));
-        }
-        return layer;
+        return LayerMask.NameToLayer(name);
     }
 }

@@ -1,14 +1,19 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
 /// A character's run after a shot or a charge: it goes along MoveDir at CurrentSpeed until it has
-/// covered TargetDistance, one step each physics update.
+/// covered TargetDistance, one step each physics update. The run moves the body itself, so each
+/// step also reports the contacts it makes with stage objects and the stage walls to the
+/// character, as the engine's collision messages.
 /// </summary>
 public class Logic_Character_Move : Logic_Character_Base
 {
     private bool _moving;
     private float _movedDistance;
     private Vector3? _previousPosition;
+    private readonly HashSet<Collider> _touching = new HashSet<Collider>();
 
     public Vector3 MoveDir { get; set; }
 
@@ -65,6 +70,45 @@ public class Logic_Character_Move : Logic_Character_Base
         Vector3 dir = MoveDir;
         dir.y = 0f;
         Owner.CacheTrans.position = position + dir.normalized * step;
+        ReportContacts();
         return _moving;
+    }
+
+    /// <summary>Sends OnCollisionEnter for each new contact and OnCollisionExit for each ended one.</summary>
+    private void ReportContacts()
+    {
+        var contacts = new Dictionary<Collider, ContactPoint>();
+        Vector3 center = Owner.CacheTrans.position;
+        foreach (var other in StageObjectManager.I.StageObjects)
+        {
+            if (other == Owner || !other.gameObject.activeInHierarchy || !other.CacheCollider || !other.CacheCollider.enabled) continue;
+            if (!Owner.GetSphere().Intersects(other.GetSphere())) continue;
+            Vector3 normal = (center - other.CacheTrans.position).ProjectOnPlane(Vector3.up).normalized;
+            contacts[other.CacheCollider] = Contact(other.CacheCollider, center - normal * Owner.Radius, normal);
+        }
+        var stage = Singleton<Stage>.I;
+        var wall = stage && stage.WallObject ? stage.WallObject.GetComponentInChildren<Collider>() : null;
+        if (wall && stage.ClampPosition(center, Owner.Radius) != center)
+        {
+            Vector3 normal = (stage.ClampPosition(center, Owner.Radius) - center).ProjectOnPlane(Vector3.up).normalized;
+            contacts[wall] = Contact(wall, center - normal * Owner.Radius, normal);
+        }
+        foreach (var ended in _touching.Where(c => !contacts.ContainsKey(c)).ToArray())
+        {
+            _touching.Remove(ended);
+            Owner.SendMessage("OnCollisionExit", new Collision { collider = ended }, SendMessageOptions.DontRequireReceiver);
+        }
+        foreach (var contact in contacts)
+        {
+            if (_touching.Add(contact.Key))
+            {
+                Owner.SendMessage("OnCollisionEnter", new Collision { collider = contact.Key, contacts = new[] { contact.Value } }, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+    }
+
+    private ContactPoint Contact(Collider other, Vector3 point, Vector3 normal)
+    {
+        return new ContactPoint { point = point, normal = normal, thisCollider = Owner.CacheCollider, otherCollider = other };
     }
 }

@@ -57,6 +57,7 @@ public abstract class Logic_Character_State : Logic_Character_Base
         FROG_JUMP_ATTACK,
         FROG_SLEEP,
         FROG_SLEEP_WAIT,
+        SLEEP_WAIT = FROG_SLEEP_WAIT,
         FROG_STICKY_ATTACK,
         FROG_TONGUE_ATTACK,
         FROG_TONGUE_ATTACK_WARNING,

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using STATE = Logic_Character_State.STATE;
 
 /// <summary>
 /// カエルのState毎に決められたエフェクトの再生を行うロジック

@@ -1,7 +1,5 @@
 using UnityEngine;
-using OperationLogic;
 using System.Linq;
-using Event;
 /// <summary>
 /// プレイヤーキャラの攻撃入力処理機能
 /// </summary>	

@@ -1,4 +1,3 @@
-using Calc = BE.Calc;
 
 /// <summary>
 /// シールド機能

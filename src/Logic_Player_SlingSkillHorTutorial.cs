@@ -1,5 +1,4 @@
 using UnityEngine;
-using Calc = BE.Calc;
 
 /// <summary>
 /// Tutorial check that raises OnSuccess and removes itself once the movement direction comes within

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Calc = BE.Calc;
 
 public class Logic_Player_SlingSkillVertTutorial : Logic_Character_Base {
     //シューティングスター発動方向

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Event;
 
 public class Logic_Player_Sound : Logic_Character_Sound
 {   

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Event;
-using Calc = BE.Calc;
 
 /// <summary>
 /// プレイヤーの状態の変設機能

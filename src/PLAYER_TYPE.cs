@@ -5,4 +5,7 @@ public enum PLAYER_TYPE
 	/// </summary>
 	FRIEND = 0,
 	ENEMY,
+	// The player side under the names other versions of the code use.
+	PLAYER = FRIEND,
+	USER = FRIEND,
 }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System;
-using System.Runtime.Remoting.Messaging;
-using BRAROVIK;
 
 /// <summary>
 /// Base for stage gimmicks: holds HP and max HP, takes damage, and saves and restores its position,

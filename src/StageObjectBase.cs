@@ -14,6 +14,9 @@ public abstract class StageObjectBase : MonoBehaviour, IBattleCharacter
     /// <summary>Id given by StageObjectManager.AddStageObject.</summary>
     public int Id { get; set; }
 
+    /// <summary>The name shown for the object.</summary>
+    public virtual string DisplayName { get { return name; } }
+
     public virtual PLAYER_TYPE PlayerType { get { return PLAYER_TYPE.ENEMY; } }
 
     public bool IsEnemy { get { return PlayerType == PLAYER_TYPE.ENEMY; } }
@@ -22,12 +25,18 @@ public abstract class StageObjectBase : MonoBehaviour, IBattleCharacter
 
     public virtual bool IsDead { get { return false; } }
 
+    /// <summary>A flying object is above the others' reach on the ground.</summary>
+    public virtual bool IsFlying { get { return false; } }
+
     public virtual bool CanKnockBack { get { return true; } }
 
     public virtual float KnockBackWeight { get { return 1f; } }
 
     /// <summary>How much a player bouncing off this object keeps its own direction (0..1).</summary>
     public virtual float PlayerReflectionWeight { get { return 0f; } }
+
+    /// <summary>How far the battle camera stands from the object when it follows it.</summary>
+    public virtual float CameraDistance { get { return 10f; } }
 
     /// <summary>Resistance added to a link attack's DownResist.</summary>
     public virtual int LinkSkillResist { get { return 0; } }
@@ -80,7 +89,7 @@ public abstract class StageObjectBase : MonoBehaviour, IBattleCharacter
     }
 
     /// <summary>Top of the hit sphere, where UI above the object is placed.</summary>
-    public Vector3 GetMaxBounds()
+    public virtual Vector3 GetMaxBounds()
     {
         return CacheTrans.position + Vector3.up * (Radius * 2f);
     }

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using ValnetixWebSocket;
-using StatusRing;
 
 /// <summary>
 /// Battle state that ends a quest: plays the win or defeat flow, offers a paid continue (synced
@@ -54,7 +53,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
         if(talk.GetState() == EX2D_GUIController.State.Opened) {
             talk.Close();
         }
-        foreach(CharacterBase friend in Singleton<BattleManager>.I.GetCharacters(BattleManager.GetCharactersPlayerType.Player, BattleManager.GetCharactersTeamType.Friend, BattleManager.GetCharactersLifeState.Alive)) {
+        foreach(CharacterBase friend in Singleton<BattleManager>.I.GetCharacters(GetCharactersPlayerType.Player, GetCharactersTeamType.Friend, GetCharactersLifeState.Alive)) {
             friend.UI.ComboUI.Hide();
         }
         // The first battle skips result, continue and rewards entirely; GetSceneSetting then sends
@@ -538,7 +537,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
     /// priority and the others bottom; with none, all get top.
     /// </summary>
     protected virtual void ReviveMyCharacter(Player nextPlayer = null) {
-        List<Player> players = GUIManager.GetMenu<Menu_FaceInGame>(false).CurrentNonReserveRings.Select((StatusRing.StatusRingController r) => { return r.Player; }).ToList();
+        List<Player> players = GUIManager.GetMenu<Menu_FaceInGame>(false).CurrentNonReserveRings.Select((StatusRingController r) => { return r.Player; }).ToList();
         foreach(CharacterBase chara in StageObjectUtils.Friends(StageObjectManager.I.Characters)) {
             Player player = chara as Player;
             if(player != null) {

@@ -190,7 +190,7 @@ public class State_Battle_TurnSetup : State_Battle_Base
 			this.InvokeAfterCoroutine(() => {
 				// The pan runs only for the owner's own uneaten character when a distinct nearest
 				// opponent exists; otherwise it finishes right after the dolly.
-				if (nextTarget.PlayerType == CharacterPlayerType.PLAYER_OWNER
+				if (nextTarget.PlayerType == PLAYER_TYPE.FRIEND
 				    && !nextTarget.Status.IsEatenByMonster
 				    && panTarget != null && panTarget != nextTarget) {
 					this.InvokeAfterCoroutine(() => {

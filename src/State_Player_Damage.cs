@@ -15,7 +15,7 @@ public class State_Player_Damage : CharacterDamageState
         base.OnEnter();
 
         // ダメージボイス再生
-        if (Owner.PlayerType == PlayerType.HUMAN)
+        if (Owner.PlayerType == PLAYER_TYPE.FRIEND)
         {
             // The voice only plays for human-controlled players.
             Owner.Sound.PlayVoice(Singleton<Sounds>.I.VoiceParameter.damage);

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Places the current phase's monsters on the stage, groups those that share a turn, and starts
+/// the phase.
+/// </summary>
+public class State_Battle_EnemySetup : State_Battle_Base
+{
+	public override void OnEnter()
+	{
+		base.OnEnter();
+		var phase = Owner.CurrentPhaseData;
+		foreach (var monster in phase.GetMonsterList())
+		{
+			var parameter = Owner.ParameterIndex.GetMonsterParameter(monster.Monster, phase.MonsterLevel + monster.LevelOffset, monster.VariationNo);
+			var resource = StageObjectResourceProvider.GetCharacterResource((int)monster.Monster, monster.VariationNo);
+			var prefab = resource.GetPrefab<CharacterBase>();
+			var character = (CharacterBase)Instantiate(prefab, monster.Position, Quaternion.Euler(0f, monster.Rotation, 0f));
+			character.Init(parameter, PLAYER_TYPE.ENEMY, resource);
+			Owner.StageObjectManager.AddStageObject(character);
+		}
+		Owner.StageObjectManager.MakeGroups();
+		Owner.ChangeState(BATTLE_STATE.PHASE_START);
+	}
+}

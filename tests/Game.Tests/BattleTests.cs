@@ -1,0 +1,106 @@
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	static BattleCharacterStats Stats(float defense = 0f, float hp = 100f)
+	{
+		var stats = BattleCharacterStats.Default;
+		stats.Defense = defense;
+		stats.HP = hp;
+		stats.Direction = Vector3.forward;
+		return stats;
+	}
+
+	/// The physical formula: max(attack - defense / 2, attack / 5 * min(attack / defense, 1), 1),
+	/// with the combo part as the extra damage of the combo-scaled attack.
+	[Fact]
+	public void PhysicalDamageFollowsTheDefenseAndComboRules()
+	{
+		var attacker = Stats();
+		var hit = new AttackInfo { Attack = 100, Attributes = AttackAttributes.Slash, Direction = Vector3.back };
+		Assert.Equal(75L, DamageUtils.CalculateDamage(attacker, Stats(defense: 50f), hit).BaseDamage);
+		Assert.Equal(5L, DamageUtils.CalculateDamage(attacker, Stats(defense: 400f), hit).BaseDamage);
+
+		attacker.ComboMultiplier = 2f;
+		var combo = DamageUtils.CalculateDamage(attacker, Stats(defense: 50f), hit);
+		// 200 against defense 50 gives 175, of which 100 is above the base hit.
+		Assert.Equal(75L, combo.BaseDamage);
+		Assert.Equal(100L, combo.ComboDamage);
+	}
+
+	/// A hit travelling the way the defender faces comes from behind: critical, and the only kind
+	/// an OnlyCritical defender takes (Thrust aside); a NoDamage defender takes none.
+	[Fact]
+	public void CriticalHitsComeFromBehind()
+	{
+		var attacker = Stats();
+		attacker.CriticalMultiplier = 2f;
+		var front = new AttackInfo { Attack = 100, Attributes = AttackAttributes.Blow, Direction = Vector3.back };
+		var behind = new AttackInfo { Attack = 100, Attributes = AttackAttributes.Blow, Direction = Vector3.forward };
+
+		var fromFront = DamageUtils.CalculateDamage(attacker, Stats(), front);
+		var fromBehind = DamageUtils.CalculateDamage(attacker, Stats(), behind);
+		Assert.False(fromFront.IsCritical);
+		Assert.Equal(100L, fromFront.BaseDamage);
+		Assert.True(fromBehind.IsCritical);
+		Assert.Equal(200L, fromBehind.BaseDamage);
+
+		var guarded = Stats();
+		guarded.OnlyCritical = true;
+		Assert.Equal(0L, DamageUtils.CalculateDamage(attacker, guarded, front).BaseDamage);
+		Assert.Equal(200L, DamageUtils.CalculateDamage(attacker, guarded, behind).BaseDamage);
+		Assert.Equal(100L, DamageUtils.CalculateDamage(attacker, guarded, new AttackInfo { Attack = 100, Attributes = AttackAttributes.Thrust, Direction = Vector3.back }).BaseDamage);
+
+		var immune = Stats();
+		immune.NoDamage = true;
+		Assert.Equal(0L, DamageUtils.CalculateDamage(attacker, immune, behind).BaseDamage);
+	}
+
+	/// Attribute resistances scale the attack in percent, lowered by the hit's DownResist; an
+	/// elemental hit ignores defense; a final multiplier scales the result.
+	[Fact]
+	public void ResistancesAndMultipliersScaleTheHit()
+	{
+		var defender = Stats(defense: 1000f);
+		defender.resistance = ScriptableObject.CreateInstance<ResistAttributesParameter>();
+		defender.resistance.SetResistance(AttackAttributes.Fire, 50);
+
+		var fire = new AttackInfo { Attack = 200, Attributes = AttackAttributes.Fire };
+		Assert.Equal(100L, DamageUtils.CalculateDamage(Stats(), defender, fire).BaseDamage);
+
+		fire.DownResist = 50;
+		Assert.Equal(200L, DamageUtils.CalculateDamage(Stats(), defender, fire).BaseDamage);
+
+		fire.FinalDamageMultiplier = 1.5;
+		Assert.Equal(300L, DamageUtils.CalculateDamage(Stats(), defender, fire).BaseDamage);
+
+		defender.resistance.SetResistance(AttackAttributes.Fire, 100);
+		fire.DownResist = 0;
+		Assert.Equal(0L, DamageUtils.CalculateDamage(Stats(), defender, fire).BaseDamage);
+	}
+
+	/// Gravity takes a share of the defender's current HP, nothing from a fully resistant
+	/// defender or one at 1 HP, unless the hit's flag bits allow it.
+	[Fact]
+	public void GravityTakesAShareOfCurrentHP()
+	{
+		var defender = Stats(hp: 800f);
+		defender.resistance = ScriptableObject.CreateInstance<ResistAttributesParameter>();
+		var gravity = new AttackInfo { Attributes = AttackAttributes.Gravity, AttackAttributesValue = 0.25f, defMaxHP = 1000 };
+		Assert.Equal(200L, DamageUtils.CalculateDamage(Stats(), defender, gravity).BaseDamage);
+
+		gravity.flag = 1 << 29;
+		Assert.Equal(250L, DamageUtils.CalculateDamage(Stats(), defender, gravity).BaseDamage);
+
+		defender.resistance.SetResistance(AttackAttributes.Gravity, 100);
+		Assert.Equal(0L, DamageUtils.CalculateDamage(Stats(), defender, gravity).BaseDamage);
+		gravity.flag |= int.MinValue;
+		Assert.Equal(250L, DamageUtils.CalculateDamage(Stats(), defender, gravity).BaseDamage);
+
+		defender.HP = 1f;
+		gravity.flag = 0;
+		defender.resistance.SetResistance(AttackAttributes.Gravity, 0);
+		Assert.Equal(0L, DamageUtils.CalculateDamage(Stats(), defender, gravity).BaseDamage);
+	}
+}
