@@ -35,7 +35,7 @@ public class CockatricePetrifyExecuteState : StateWithSession
             // The wait glow is ended before the breath effect starts, so the two never show
             // together.
             Owner.Effect.EndPetrifyWait();
-            var effect = Owner.Effect.ActivateEffect(Owner.Effect.Parameter.Cockatrice_PetrifyExecute, Vector3.zero, isWorldSpace: true);
+            var effect = Owner.Effect.ActivateEffect(Owner.Effect.Parameter.Cockatrice_PetrifyExecute, Vector3.zero);
             var chaser = effect.GetComponent<Chaser>();
             // The breath follows the jaw only when both the Chaser and the jaw exist. Otherwise it
             // stays at the world origin.
@@ -102,7 +102,7 @@ public class CockatricePetrifyExecuteState : StateWithSession
             flags: DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER,
             knockBackSpeed: KNOCK_BACK_SPEED,
             knockBackDuration: KNOCK_BACK_DURATION,
-            elementAttacks: new AttackInfo[] {elementAttack});
+            sub_attack_info: new AttackInfo[] {elementAttack});
         
         HitEffectOperation hitEffectOperation = Owner.Effect.CreateHitEffectParameter();
         

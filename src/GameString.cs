@@ -9,7 +9,7 @@ using System.Text;
 /// the text, and for error messages a second tab and the description. A key with no text gives
 /// the key itself.
 /// </summary>
-public static class GameString
+public class GameString : Singleton<GameString>
 {
 	private const string TablePath = "Message/";
 
@@ -18,6 +18,11 @@ public static class GameString
 	public static string GetString(Message.Common_msg id, int language = -1)
 	{
 		return Lookup(typeof(Message.Common_msg).Name, id.ToString(), language)[0];
+	}
+
+	public static string GetString(Message.Ingame_msg id)
+	{
+		return GetStringInGame(id.ToString());
 	}
 
 	public static string GetString(Message.Client_error_msg id)
@@ -37,6 +42,18 @@ public static class GameString
 	public static string GetString(string key)
 	{
 		return Lookup(typeof(Message.Common_msg).Name, key, -1)[0];
+	}
+
+	protected override void Initialize()
+	{
+	}
+
+	/// <summary>
+	/// Length of the message in the base table, which labels compare with to shrink longer texts.
+	/// </summary>
+	public int GetBaseCommonMessageStringLength(Message.Common_msg id)
+	{
+		return Lookup(typeof(Message.Common_msg).Name, id.ToString(), -1)[0].Length;
 	}
 
 	public static string GetStringInGame(string key)

@@ -5,7 +5,7 @@ public enum PLAYER_TYPE
 	/// </summary>
 	FRIEND = 0,
 	ENEMY,
-	// The player side under the names other versions of the code use.
+	// The player's side, as later files name it.
 	PLAYER = FRIEND,
 	USER = FRIEND,
 }

@@ -1,3 +1,4 @@
+using STATE = Logic_Character_State.STATE;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -259,7 +260,7 @@ public class Plant : Monster
                 Status.EatingTarget,
                     GetPhysicalAttack(),
                     DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE,
-                    attackInfos: new[] { GetElementAttack() }).Damage
+                    sub_attack_info: new[] { GetElementAttack() }).Damage
             };
     }
 

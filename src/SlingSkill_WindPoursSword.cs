@@ -1,6 +1,4 @@
 using UnityEngine;
-using DeltaDNA;
-using brameren.Device;
 
 /// <summary>
 /// Same behaviour as the base sword skill. Only the four effect paths change.

@@ -1,7 +1,7 @@
 namespace SkillAttributes
 {
 	/// <summary>
-	/// Names the stats (attack, HP, defence) that a passive skill raises by its rate.
+	/// Names the equipment stats a passive skill raises, as flags (for example Attack | Defence).
 	/// </summary>
 	[System.AttributeUsage(System.AttributeTargets.Class)]
 	public class StatusUp : System.Attribute
@@ -10,21 +10,21 @@ namespace SkillAttributes
 		public enum Type
 		{
 			None = 0,
-			Attack = 1 << 0,
-			HP = 1 << 1,
-			Defence = 1 << 2,
+			Attack = 1,
+			HP = 2,
+			Defence = 4,
 		}
 
-		readonly Type types;
+		readonly Type type;
 
-		public StatusUp(Type types)
+		public StatusUp(Type type)
 		{
-			this.types = types;
+			this.type = type;
 		}
 
 		public bool IsEffective(Type type)
 		{
-			return (types & type) != 0;
+			return (this.type & type) != 0;
 		}
 	}
 }

@@ -26,9 +26,10 @@ namespace UnityEngine
 		/// Seconds each frame lasts (scaled by Time.timeScale).
 		public static float FrameTime = 1f / 30f;
 		internal static bool MakingAsset;
+		/// Set when the game asks to quit; the host ends its loop.
+		public static bool QuitRequested;
 
 		internal static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed).ToArray(); } }
-		public static int ObjectCount { get { return objects.Count; } }
 		/// True while a coroutine, delayed call, scene load or delayed destroy is still pending.
 		public static bool Busy { get { return coroutines.Count > 0 || invokes.Count > 0 || loads.Count > 0 || doomed.Count > 0; } }
 
@@ -178,28 +179,22 @@ namespace UnityEngine
 			}
 		}
 
-		class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
+		class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, rate = rate });
+			invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time });
 		}
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
 		}
 		static void RunInvokes()
 		{
 			foreach (Invocation i in invokes.ToArray())
 			{
 				if (i.owner.destroyed) { invokes.Remove(i); continue; }
-				if (Time.time < i.at || !invokes.Contains(i)) continue;
-				if (i.rate < 0) invokes.Remove(i); else i.at += Mathf.Max(i.rate, 0.0001f);
-				if (!i.owner.isActiveAndEnabled && i.rate >= 0) continue;
+				if (Time.time < i.at || !invokes.Remove(i)) continue;
 				Send(i.owner, i.method);
 			}
 		}
@@ -406,6 +401,7 @@ namespace UnityEngine
 			foreach (GameObject go in Objects.Where(o => o.transform.parent == null)) DestroyNow(go);
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear(); loads.Clear();
 			Time.Restart();
+			QuitRequested = false;
 		}
 	}
 }
