@@ -1,5 +1,4 @@
 using UnityEngine;
-using Calc = BE.Calc;
 
 /// <summary>
 /// プレイヤーの状態の変設機能

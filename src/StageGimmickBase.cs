@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System;
-using BRAROVIK;
 
 /// <summary>
 /// Base for stage gimmicks: holds HP and max HP, takes damage, and saves and restores its position,
