@@ -3,4 +3,5 @@ using System;
 [Serializable]
 public class SynergyModel
 {
+	public int material;
 }
