@@ -14,12 +14,4 @@ public class CharaModel
 	public HeadModel head;
 	public BodyModel body;
 	public AccessoryModel accessory;
-	public int charaId;
-	public bool leader;
-	public int hp;
-	public int cost;
-	public int maxCost;
-	public int freeCount;
-	public List<SkillModel> skills = new List<SkillModel>();
-	public SynergyModel synergy;
 }

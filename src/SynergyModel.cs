@@ -3,5 +3,4 @@ using System;
 [Serializable]
 public class SynergyModel
 {
-	public int material;
 }
