@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Helpers over transforms and game objects: reset to the parent's origin, set one coordinate,
-/// put a whole hierarchy on a layer, and collect components through a hierarchy.
+/// Helpers over transforms: reset to the parent's origin, set one coordinate, and collect
+/// components through a hierarchy.
 /// </summary>
 public static class TransformExtension
 {
@@ -46,18 +46,21 @@ public static class TransformExtension
 	}
 
 	/// <summary>
-	/// The object and all its children, at any depth, go on the layer.
+	/// The first transform of the name under this one, at any depth (breadth first), or null.
 	/// </summary>
-	public static void SetLayer(this GameObject gameObject, int layer)
+	public static Transform FindChildByName(this Transform transform, string name)
 	{
-		gameObject.layer = layer;
-		foreach (Transform child in gameObject.transform)
-			child.gameObject.SetLayer(layer);
-	}
-
-	public static void SetLayer(this GameObject gameObject, LayerMaskDef layer)
-	{
-		gameObject.SetLayer((int)layer);
+		var queue = new Queue<Transform>();
+		queue.Enqueue(transform);
+		while (queue.Count > 0)
+		{
+			foreach (Transform child in queue.Dequeue())
+			{
+				if (child.name == name) return child;
+				queue.Enqueue(child);
+			}
+		}
+		return null;
 	}
 
 	/// <summary>
