@@ -231,7 +231,7 @@ public class ResourceManager : Singleton<ResourceManager>
 
     // Load Listに入ったLoadCommandを処理する
     public YieldInstruction
-    Load(List<LoadCommand> commands, Action<Dictionary<string, ResourceHolder>> oncomplete, Action<int> load_progress = null,  Action<float> file_progress = null)
+    Load(List<LoadCommand> commands, Action<Dictionary<string, ResourceHolder>> oncomplete = null, Action<int> load_progress = null,  Action<float> file_progress = null)
     {
 
         foreach (LoadCommand command in commands) {
