@@ -30,6 +30,7 @@ public static class Host
 	/// settleFrames more frames. Returns the number of frames run.
 	public static int Run(int maxFrames, int settleFrames = 30)
 	{
+		CoopServerStart.Run();
 		GameServerStart.Run();
 		Engine.Reset();
 		Register();

@@ -201,7 +201,7 @@ namespace GameServer
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
 				lobbies[1] = new JsonObject { ["userId"] = 1, ["isOwner"] = true, ["status"] = 1, ["questId"] = Id("questId"),
-					["expiredAt"] = Now + 600, ["ownerUser"] = Friend(new JsonObject { ["id"] = 1, ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
+					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/1", ["ownerUser"] = Friend(new JsonObject { ["id"] = 1, ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
 				return With(("userLobby", lobbies[1].DeepClone()));
 			case "/coop/search": case "/coop/searchnear":
 				return With(("lobbies", new JsonArray(lobbies.Values.Where(l => Id("questId") == 0 || (int)l["questId"] == Id("questId")).Select(l => l.DeepClone()).ToArray())));
