@@ -327,6 +327,7 @@ namespace UnityEngine
 		{
 			var op = new AsyncOperation { scene = scene, additive = additive };
 			loads.Add(op);
+			Console.WriteLine("[engine] frame " + Time.frameCount + ": the game asks for scene " + scene);
 			return op;
 		}
 
@@ -341,7 +342,7 @@ namespace UnityEngine
 			}
 			if (!additive)
 				foreach (GameObject go in Objects.Where(o => o.transform.parent == null && !o.keep)) DestroyNow(go);
-			Console.WriteLine("[engine] load scene " + scene);
+			Console.WriteLine("[engine] frame " + Time.frameCount + ": load scene " + scene);
 			Application.loadedLevelName = scene;
 			Application.loadedLevel = SceneOrder.IndexOf(scene);
 			Time.levelStart = Time.time;
