@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// the server's clock and the help page a screen may link to.
 /// </summary>
 [Serializable]
-public partial class BaseModel<T> : IErrorResponseModel where T : BaseModel<T>
+public partial class BaseModel<T> where T : BaseModel<T>
 {
 	public List<string> error = new List<string>();
 	public string uhkey;
@@ -36,11 +36,6 @@ public partial class BaseModel<T> : IErrorResponseModel where T : BaseModel<T>
 	public string GetErrorMessage()
 	{
 		return error != null && error.Count > 1 ? error[1] : string.Empty;
-	}
-
-	public bool IsErrorHarmless()
-	{
-		return APIModelErrorDefinition.IsHarmlessError(GetErrorCode());
 	}
 
 	/// <summary>

@@ -2,10 +2,16 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The request helper of the models, apart from BaseModel.cs because it opens the error dialog.
+/// The models' side of the game's error handling (the error dialog and which errors are harmless),
+/// apart from BaseModel.cs so that the answers' data stands without the dialog.
 /// </summary>
-public partial class BaseModel<T>
+public partial class BaseModel<T> : IErrorResponseModel
 {
+	public bool IsErrorHarmless()
+	{
+		return APIModelErrorDefinition.IsHarmlessError(GetErrorCode());
+	}
+
 	/// <summary>
 	/// Sends the API request and hands the answer to onSucceeded, or on an error to onFailed,
 	/// after the error dialog when needShowError is set.
