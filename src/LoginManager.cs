@@ -226,8 +226,8 @@ public class LoginManager : Singleton<LoginManager>
 
 				        var menu = GUIManager.GetMenu<Menu_ConfigPasswordDialog>();
 				        menu.BootMode = (!settingModel.safety.Equals("off"))
-				            ? Menu_ConfigPasswordDialog.BOOT_MODE.InputPassword
-				                : Menu_ConfigPasswordDialog.BOOT_MODE.InputNumSetting;
+				            ? Menu_ConfigPasswordDialog.BOOT_MODE.TO_OFF
+				                : Menu_ConfigPasswordDialog.BOOT_MODE.TO_ON;
 
 				        Singleton<GUIManager>.I.m_LoadingTipsWindow.SetMessageLists(result.LoadTipMessageList);
 

@@ -439,7 +439,7 @@ public class Menu_Equipment : EX2D_GUIController
 			ControllerEnabled = true;
 
 			
-			var menu = GUIManager.GetMenu<Menu_EquipmentChangeList>(visible: false);
+			var menu = GUIManager.GetMenu<Menu_EquipmentChangeList>(false);
 
 			// 設定台の装着時チュートリアルチェック
 			if (UITutorialManager.I.Current != null &&
@@ -676,7 +676,7 @@ public class Menu_Equipment : EX2D_GUIController
 
 	private void GoMenu<T>(string bgName = "bg_party") where T : EX2D_GUIController
 	{
-		EX2D_GUIController menu = GUIManager.GetMenu<T>(visible:false);
+		EX2D_GUIController menu = GUIManager.GetMenu<T>(false);
 
 		GUIBgManager.I.Transition(this, menu, background:bgName, fading:false);
 	}
