@@ -30,6 +30,7 @@ public static class Host
 	/// settleFrames more frames. Returns the number of frames run.
 	public static int Run(int maxFrames, int settleFrames = 30)
 	{
+		CoopServerStart.Run();
 		GameServerStart.Run();
 		Engine.Reset();
 		Register();
@@ -42,6 +43,7 @@ public static class Host
 			frames++;
 			quiet = Engine.Busy || scene != Application.loadedLevelName ? 0 : quiet + 1;
 		}
+		Engine.Quit();
 		Console.WriteLine("[host] stopped after " + frames + " frames (" + Time.time.ToString("F2") + " s) in scene " + Application.loadedLevelName);
 		return frames;
 	}
