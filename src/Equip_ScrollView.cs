@@ -247,7 +247,7 @@ public class Equip_ScrollView : MonoBehaviour {
 			listItemEquipment.ButtonEnable(true);
 			listItemEquipment.GetComponent<EX2D_Button>().RemovelAllDelegate();
 			listItemEquipment.GetComponent<EX2D_Button>().SetOnPressedDelegate(icon_tapped_event);
-			scrollView.Helper.AddItem(listItemEquipment.gameObject, useMask:false);
+			scrollView.Helper.AddItem(listItemEquipment.gameObject);
 
 			// The first 22 items (i = 0..21) are created in one frame. After that the coroutine
 			// yields once per item to spread out the instantiation cost.
@@ -290,7 +290,7 @@ public class Equip_ScrollView : MonoBehaviour {
 			listItemEquipment.ButtonEnable(true);
 			listItemEquipment.RemoveAllDelegate();
 			listItemEquipment.SetOnPressedDelegate(onPressed);
-			scrollView.Helper.AddItem(listItemEquipment.gameObject, useMask:false);
+			scrollView.Helper.AddItem(listItemEquipment.gameObject);
 
 			if(i > 20) {
 				yield return null;

@@ -575,7 +575,7 @@ public class LoginManager : Singleton<LoginManager>
 
 
 		if (Application.loadedLevelName == "Battle") {
-			if (Singleton<DataTransferManager>.I.BattleType == Global.BATTLE_TYPE.ONLY) {
+			if (Singleton<DataTransferManager>.I.BattleType == DataTransferManager.BATTLE_TYPE.NORMAL) {
 				ShowDialog(
 					null,
 					GameString.GetString(Message.Common_msg.COOP_LINE_CAN_NOT_MOVE_LOBBY_IN_BATTLE) 
