@@ -7,6 +7,10 @@ public static class BattleScene
 	{
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
+		// Sound, tutorial and effects first: the battle manager reaches them as it wakes.
+		SceneBuilder.Add("Sounds", "Sounds");
+		SceneBuilder.Add("TutorialManager", "TutorialManager");
+		SceneBuilder.Add("EffectManager", "EffectManager");
 		SceneBuilder.Add("BattleManager", "BattleManager");
 	}
 }

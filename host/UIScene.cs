@@ -9,6 +9,8 @@ public static class UIScene
 	public static void Build()
 	{
 		SceneBuilder.Add("SceneManager", "SceneManager");
+		SceneBuilder.Add("Sounds", "Sounds");
+		SceneBuilder.Add("ResourceManager", "ResourceManager");
 		GameServerStart.Build();
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");

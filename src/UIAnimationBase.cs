@@ -22,8 +22,28 @@ public abstract class UIAnimationBase : MonoBehaviour
 	public Coroutine Play()
 	{
 		Initialize();
-		m_Routine = AnimationRoutine();
+		m_Routine = Playing(AnimationRoutine());
 		return StartCoroutine(m_Routine);
+	}
+
+	public bool IsPlaying { get; private set; }
+
+	IEnumerator Playing(IEnumerator routine)
+	{
+		IsPlaying = true;
+		yield return routine;
+		IsPlaying = false;
+	}
+
+	/// <summary>
+	/// Yields until the animation that Play started has finished; at once when none runs.
+	/// </summary>
+	public IEnumerator WaitToFinish()
+	{
+		while (IsPlaying)
+		{
+			yield return null;
+		}
 	}
 
 	public void Stop()
@@ -31,5 +51,6 @@ public abstract class UIAnimationBase : MonoBehaviour
 		if (m_Routine != null)
 			StopCoroutine(m_Routine);
 		m_Routine = null;
+		IsPlaying = false;
 	}
 }
