@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using UnityEngine;
-using StatusRing;
 
 /// <summary>
 /// Battle state that ends a quest: plays the win or defeat flow, offers a paid continue (synced
@@ -53,7 +52,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
         if(talk.GetState() == EX2D_GUIController.State.Opened) {
             talk.Close();
         }
-        foreach(CharacterBase friend in Singleton<BattleManager>.I.GetCharacters(BattleManager.GetCharactersPlayerType.Player, BattleManager.GetCharactersTeamType.Friend, BattleManager.GetCharactersLifeState.Alive)) {
+        foreach(CharacterBase friend in Singleton<BattleManager>.I.GetCharacters(GetCharactersPlayerType.Player, GetCharactersTeamType.Friend, GetCharactersLifeState.Alive)) {
             friend.UI.ComboUI.Hide();
         }
         // The first battle skips result, continue and rewards entirely; GetSceneSetting then sends
@@ -537,7 +536,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
     /// priority and the others bottom; with none, all get top.
     /// </summary>
     protected virtual void ReviveMyCharacter(Player nextPlayer = null) {
-        List<Player> players = GUIManager.GetMenu<Menu_FaceInGame>(false).CurrentNonReserveRings.Select((StatusRing.StatusRingController r) => { return r.Player; }).ToList();
+        List<Player> players = GUIManager.GetMenu<Menu_FaceInGame>(false).CurrentNonReserveRings.Select((StatusRingController r) => { return r.Player; }).ToList();
         foreach(CharacterBase chara in StageObjectUtils.Friends(StageObjectManager.I.Characters)) {
             Player player = chara as Player;
             if(player != null) {
