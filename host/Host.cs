@@ -15,6 +15,9 @@ public static class Host
 		Assembly.Load("Game"); // the game's classes, looked up by name by the scenes and placeholders
 		Engine.Scenes.Clear();
 		Engine.SceneOrder.Clear();
+		// Folders of Resources that hold sounds rather than prefabs.
+		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
+		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);

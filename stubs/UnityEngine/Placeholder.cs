@@ -24,10 +24,16 @@ namespace UnityEngine
 			return types[name] = t;
 		}
 
+		/// The asset type of an untyped load under a top folder that holds no prefabs (e.g. "BGM"
+		/// holds audio clips), as the host describes the project's folders.
+		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
+
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			Type game = GameType(name);
+			Type folder;
+			if (type == typeof(Object) && game == null && path.Contains("/") && FolderTypes.TryGetValue(path.Substring(0, path.IndexOf('/')), out folder)) type = folder;
 			if (type == typeof(Object)) type = game != null && !typeof(Component).IsAssignableFrom(game) ? game : typeof(GameObject);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
@@ -42,7 +48,8 @@ namespace UnityEngine
 				}
 				finally { Engine.MakingAsset = outer; }
 			}
-			if (type.IsAbstract) type = game != null && type.IsAssignableFrom(game) ? game : null;
+			if (game != null && type.IsAssignableFrom(game)) type = game;
+			else if (type.IsAbstract) type = null;
 			if (type == null) return null;
 			return Blank(type, name, null, 0);
 		}
