@@ -7,6 +7,7 @@ public static class BattleScene
 	{
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
+		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("BuffUIRoot", null);
 		// The battle's singletons; BattleManager finds the stage object manager and the screen
 		// wipe on its own object.
