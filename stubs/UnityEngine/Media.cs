@@ -139,20 +139,48 @@ namespace UnityEngine
 		public bool IsName(string name) { return nameHash == Animator.StringToHash(name); }
 	}
 
-	/// Keeps the parameters scripts set; a played state runs for one second (its tag is its name).
+	/// Keeps the parameters scripts set. There is no controller asset, so states follow a plain rule:
+	/// setting a bool or trigger parameter on enters the state of that name in capitals
+	/// ("BreathAttack" enters "BREATH_ATTACK"), setting it off again returns to "IDLE", and Play
+	/// enters the named state. A state's tag is its name and it lasts one second.
 	public class Animator : Behaviour
 	{
+		static readonly Dictionary<int, string> names = new Dictionary<int, string>();
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
-		int state;
+		int state, enteredBy;
 		float playedAt;
 		bool playback = true;
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1;
 		public bool applyRootMotion;
-		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
+
+		/// A stable hash of the name (FNV-1a).
+		public static int StringToHash(string name)
+		{
+			if (name == null) return 0;
+			uint h = 2166136261;
+			foreach (char c in name) h = (h ^ c) * 16777619;
+			lock (names) names[(int)h] = name;
+			return (int)h;
+		}
+		static int StateFor(int parameter)
+		{
+			string name;
+			lock (names) if (!names.TryGetValue(parameter, out name)) return 0;
+			return StringToHash(System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", "_").ToUpperInvariant());
+		}
+		void Switch(int id, bool on)
+		{
+			if (on) { Play(StateFor(id)); enteredBy = id; }
+			else if (enteredBy == id) { Play(StringToHash("IDLE")); enteredBy = 0; }
+		}
 		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) ? (T)v : default(T); }
-		public void SetBool(string name, bool v) { parameters[StringToHash(name)] = v; }
-		public void SetBool(int id, bool v) { parameters[id] = v; }
+		public void SetBool(string name, bool v) { SetBool(StringToHash(name), v); }
+		public void SetBool(int id, bool v)
+		{
+			if (Get<bool>(id) != v) Switch(id, v);
+			parameters[id] = v;
+		}
 		public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
 		public bool GetBool(int id) { return Get<bool>(id); }
 		public void SetFloat(string name, float v) { parameters[StringToHash(name)] = v; }
@@ -160,9 +188,9 @@ namespace UnityEngine
 		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
 		public void SetInteger(string name, int v) { parameters[StringToHash(name)] = v; }
 		public void SetInteger(int id, int v) { parameters[id] = v; }
-		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
-		public void SetTrigger(int id) { parameters[id] = true; }
-		public void ResetTrigger(string name) { parameters.Remove(StringToHash(name)); }
+		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+		public void SetTrigger(int id) { Switch(id, true); }
+		public void ResetTrigger(string name) { }
 		public void Play(string name, int layer = -1, float normalizedTime = 0) { Play(StringToHash(name), layer, normalizedTime); }
 		public void Play(int hash, int layer = -1, float normalizedTime = 0) { state = hash; playedAt = Time.time - normalizedTime; }
 		public void StartPlayback() { playback = true; }
