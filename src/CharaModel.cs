@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// The model files of head and body hold "%s" where the face ("m1", "f1") goes.
 /// </summary>
 [Serializable]
-public class CharaModel
+public partial class CharaModel
 {
 	public int id;
 	public int charaId;
@@ -62,52 +62,5 @@ public class CharaModel
 			new LoadCommand(GetBodyModelPath(), body.modelVersion),
 			new LoadCommand(GetWeaponModelPath(), weapon.modelVersion),
 		};
-	}
-
-	/// <summary>
-	/// The status with the passive skills applied; the party skills of friends count only while
-	/// the character is in the squad with them.
-	/// </summary>
-	PassiveSkillUtils.SkillAppliedStatus GetAppliedStatus(CharaModel[] friends, bool inSquad)
-	{
-		return PassiveSkillUtils.ApplyPassiveSkill(this, inSquad ? friends : null, synergy == null ? 0 : synergy.upRate);
-	}
-
-	public int GetAtkIncludingPassiveSkill(CharaModel[] friends = null, bool inSquad = true)
-	{
-		return GetAppliedStatus(friends, inSquad).atk;
-	}
-
-	public int GetHpIncludingPassiveSkill(CharaModel[] friends = null, bool inSquad = true)
-	{
-		return GetAppliedStatus(friends, inSquad).hp;
-	}
-
-	public int GetDefIncludingPassiveSkill(CharaModel[] friends = null, bool inSquad = true)
-	{
-		return GetAppliedStatus(friends, inSquad).def;
-	}
-
-	/// <summary>
-	/// The battle parameters of the character in deck slot index.
-	/// </summary>
-	public PlayerParameter ToPlayerParameter(int index)
-	{
-		PlayerParameter param = new PlayerParameter();
-		param.PlayerCharacterName = name;
-		param.WeaponParam = weapon.ToWeaponParameter();
-		param.HeadParam = head.ToHeadParameter();
-		param.BodyParam = body.ToBodyParameter();
-		param.AccessoryParam = new AccessoryParameter();
-		param.ElementParam = new ElementParameter { Skills = new List<SkillModel>() };
-		param.HeadPath = GetHeadModelPath();
-		param.HeadVersion = head.modelVersion;
-		param.BodyPath = GetBodyModelPath();
-		param.BodyVersion = body.modelVersion;
-		param.MaxHP = head.hp;
-		param.Defense = body.def;
-		param.EyeType = avatar.eye;
-		param.IsMan = IsMan();
-		return param;
 	}
 }
