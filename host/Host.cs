@@ -15,6 +15,9 @@ public static class Host
 		Assembly.Load("Game"); // the game's classes, looked up by name by the scenes and placeholders
 		Engine.Scenes.Clear();
 		Engine.SceneOrder.Clear();
+		// Folders of Resources that hold sounds rather than prefabs.
+		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
+		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
@@ -30,6 +33,7 @@ public static class Host
 	/// settleFrames more frames. Returns the number of frames run.
 	public static int Run(int maxFrames, int settleFrames = 30)
 	{
+		CoopServerStart.Run();
 		GameServerStart.Run();
 		Engine.Reset();
 		Register();
@@ -42,6 +46,7 @@ public static class Host
 			frames++;
 			quiet = Engine.Busy || scene != Application.loadedLevelName ? 0 : quiet + 1;
 		}
+		Engine.Quit();
 		Console.WriteLine("[host] stopped after " + frames + " frames (" + Time.time.ToString("F2") + " s) in scene " + Application.loadedLevelName);
 		return frames;
 	}

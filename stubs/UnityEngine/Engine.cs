@@ -327,6 +327,7 @@ namespace UnityEngine
 		{
 			var op = new AsyncOperation { scene = scene, additive = additive };
 			loads.Add(op);
+			Console.WriteLine("[engine] frame " + Time.frameCount + ": the game asks for scene " + scene);
 			return op;
 		}
 
@@ -341,7 +342,7 @@ namespace UnityEngine
 			}
 			if (!additive)
 				foreach (GameObject go in Objects.Where(o => o.transform.parent == null && !o.keep)) DestroyNow(go);
-			Console.WriteLine("[engine] load scene " + scene);
+			Console.WriteLine("[engine] frame " + Time.frameCount + ": load scene " + scene);
 			Application.loadedLevelName = scene;
 			Application.loadedLevel = SceneOrder.IndexOf(scene);
 			Time.levelStart = Time.time;
@@ -394,6 +395,9 @@ namespace UnityEngine
 			foreach (var d in doomed.ToArray())
 				if (Time.time >= d.Value) { doomed.Remove(d); DestroyNow(d.Key); }
 		}
+
+		/// Tells every running behaviour that the application ends.
+		public static void Quit() { Each("OnApplicationQuit"); }
 
 		/// Destroys every scene object and forgets every pending job (a fresh start, for a new run).
 		public static void Reset()

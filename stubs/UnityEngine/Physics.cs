@@ -59,11 +59,13 @@ namespace UnityEngine
 		public void MovePosition(Vector3 p) { transform.position = p; }
 	}
 	public class ConstantForce : Behaviour { public Vector3 force; }
+	public class Joint : Component { public Rigidbody connectedBody; }
 
 	public struct ContactPoint
 	{
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
+		public Collider thisCollider { get; set; }
 		public Collider otherCollider { get; set; }
 	}
 
