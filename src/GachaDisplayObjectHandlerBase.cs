@@ -14,7 +14,7 @@ public class GachaDisplayObjectHandlerBase : MonoBehaviour
 	/// StartCoroutine needs an active object, so the animated path runs only when the object is
 	/// active in the hierarchy; otherwise onFinished is never called.
 	/// </summary>
-	public void StartOpen(Action onFinished, bool withAnimation)
+	public void StartOpen(Action onFinished, bool withAnimation = true)
 	{
 		gameObject.SetActive(true);
 

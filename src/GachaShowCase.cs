@@ -210,7 +210,7 @@ public class GachaShowCase : MonoBehaviour {
 	/// Coroutines can only start on an active object. When it is inactive, the opening animation
 	/// and its onFinished callback, and the ad rotation, are all skipped.
 	/// </summary>
-	public void StartOpen(Action onFinished, bool withAnimation) {
+	public void StartOpen(Action onFinished, bool withAnimation = true) {
 		displayObjectsRoot.gameObject.SetActive(true);
 		if (withAnimation) {
 			if (gameObject.activeInHierarchy) {

@@ -20,6 +20,7 @@ public class ENLoginBonusModel : BaseModel<ENLoginBonusModel>
     public List<PresentModel> distributed;
     public ENLoginBonusPreview preview;
     public int nextReward;
+    public int sd;
 }
 
 public class ENLoginBonusPreview

@@ -485,7 +485,7 @@ using System.Collections.Generic;
             // 会話があったら Menu_Talk に送る
             if (userBattle.pretalkevent != 0) {
                 Menu_Talk talkmenu = GUIManager.GetMenu<Menu_Talk>();
-                talkmenu.SetExtendValue(userBattle.pretalkevent, userBattle.pretalkeventVersion);
+                talkmenu.SetExtendValue(new int[] { userBattle.pretalkevent, userBattle.pretalkeventVersion });
                 talkmenu.NextMenu = Menu_Talk.NEXT_MENU.BATTLE;
                 ClosePanel("None");
                 Menu_Face face = GUIManager.GetMenu<Menu_Face>();
