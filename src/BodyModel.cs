@@ -29,11 +29,6 @@ public class BodyModel : IHasSkillList
 		return new BodyParameter(this);
 	}
 
-	public List<SkillModel> GetSkillModels()
-	{
-		return skills;
-	}
-
 	/// <summary>
 	/// The equipment form of the body part (position BODY).
 	/// </summary>

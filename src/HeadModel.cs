@@ -25,11 +25,6 @@ public class HeadModel : IHasSkillList
 		return skills;
 	}
 
-	public List<SkillModel> GetSkillModels()
-	{
-		return skills;
-	}
-
 	public HeadParameter ToHeadParameter()
 	{
 		return new HeadParameter { Skills = skills, Material = material };

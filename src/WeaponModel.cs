@@ -32,11 +32,6 @@ public class WeaponModel : IHasSkillList
 		return new WeaponParameter(this);
 	}
 
-	public List<SkillModel> GetSkillModels()
-	{
-		return skills;
-	}
-
 	/// <summary>
 	/// The equipment form of the weapon (position WEAPON).
 	/// </summary>
