@@ -12,7 +12,7 @@ public static class AIUtil
 {
     public static int PLAYER_LAYER_MASK { get { return 1 << Layers.GetLayer("StageObject"); } }
 
-    public static Coroutine InvokeAfterSeconds(this MonoBehaviour behaviour, Action action, float seconds)
+    public static Coroutine InvokeAfterSeconds(MonoBehaviour behaviour, Action action, float seconds)
     {
         return behaviour.InvokeAfterSeconds(seconds, action);
     }

@@ -116,7 +116,7 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
         {
             Owner.WeaponControl.Weapon.transform.parent = Owner.CharacterGenerator.LeftWeaponNull;
             Owner.WeaponControl.Weapon.transform.ClearLocal();
-            if (Owner.Parameter.WeaponParam.GetWeaponType() == WeaponParameter.TYPE.SPEAR)
+            if (Owner.Parameter.WeaponParam.GetWeaponType() == WeaponParameter.TYPE.LANCE)
             {
                 Owner.WeaponControl.Weapon.transform.localRotation = Quaternion.Euler(180f, 0f, 0f);
             }
