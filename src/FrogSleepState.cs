@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Linq;
 using System;
-using STATE = Logic_Character_State.STATE;
 
 /// <summary>
 /// カエルのSleepState

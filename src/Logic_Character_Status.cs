@@ -93,6 +93,8 @@ public class Logic_Character_Status : Logic_Character_Base, ILived, IRestorable,
 
     #region Bad statuses
 
+    public bool IsStun { get { return StatusOf<StunStatus>(s => s.IsStun); } }
+
     public bool IsPetrified { get { return StatusOf<PetrifiedStatus>(s => s.IsPetrified); } }
 
     public bool IsFrozen { get { return StatusOf<FrozenStatus>(s => s.IsFrozen); } }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -105,6 +106,19 @@ public abstract class StageObjectBase : MonoBehaviour, IBattleCharacter
     public int GetRandomSeed()
     {
         return Random.Range(0, int.MaxValue);
+    }
+
+    /// <summary>A ray from the object along the way it faces.</summary>
+    public Ray GetRay()
+    {
+        return new Ray(CacheTrans.position, CacheTrans.forward);
+    }
+
+    /// <summary>The eight corners of the box around the hit sphere.</summary>
+    public IEnumerable<Vector3> GetCubeVertices()
+    {
+        var r = Vector3.one * Radius;
+        return GeometryUtils.CreateAABBVertices(new Bounds(CacheTrans.position, r * 2f));
     }
 
     public Sphere GetSphere()

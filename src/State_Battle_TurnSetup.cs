@@ -461,4 +461,21 @@ public class State_Battle_TurnSetup : State_Battle_Base
 		}
 		return statuses.ToArray();
 	}
+
+	private void InputLock(bool locked)
+	{
+		if (locked) {
+			Singleton<InputManager>.I.InputLock.Lock(this);
+		} else {
+			Singleton<InputManager>.I.InputLock.Unlock(this);
+		}
+	}
+
+	private void SetActiveUI(bool active)
+	{
+		var menu = GUIManager.GetMenu<Menu_FaceInGame>(false);
+		if (menu) {
+			menu.gameObject.SetActive(active);
+		}
+	}
 }

@@ -179,7 +179,7 @@ public static class UnityUtils
     }
 
     /// <summary>The components of the object that implement the interface T.</summary>
-    public static IEnumerable<T> Interfaces<T>(Component component) where T : class
+    public static IEnumerable<T> Interfaces<T>(this Component component) where T : class
     {
         return component.GetComponents(typeof(T)).Cast<T>();
     }
