@@ -914,7 +914,7 @@ public class EX2D_GUIController : MonoBehaviour, IGUIMenu {
     /// Opens the stamina dialog: with enough gold for the refill it spends it at once, otherwise it
     /// offers to open the shop.
     /// </summary>
-    protected void RecoverStaminaOrGuideToPurchaseGoldIfNeeded(MyExtModel myExtModel, List<ConsumableModel> consumables, Action preOpenDialog, Action onShowShop, Action onPurchased, Action onCompleteFadeoutReturnTitle, bool isStamina=true)
+    protected void RecoverStaminaOrGuideToPurchaseGoldIfNeeded(MyExtModel myExtModel, List<ConsumableModel> consumables, Action preOpenDialog, Action onShowShop, Action onPurchased, Action onCompleteFadeoutReturnTitle = null, bool isStamina=true)
     {
         var dialogCall = GUIManager.GetMenu<Menu_FacebookStaminaDialog>();
 

@@ -360,7 +360,7 @@ public class EX2D_ScrollView : MonoBehaviour {
 			velocity = m_CurrentLocatorVelocity.y;
 
 		float baseLength = 450.0f;
-		baseLength = (Singleton<OrientationManager>.I.CurrentMode == Orientation.PORTRAIT) ? 800.0f : 450.0f;
+		baseLength = (Singleton<OrientationManager>.I.CurrentMode == OrientationManager.Orientation.PORTRAIT) ? 800.0f : 450.0f;
 
 		// Divide velocity to equalize all orientation because tablet has smaller screen so it move a lot faster.
 		float sensitivity = Mathf.Max(Screen.width / baseLength, 1) * 10;

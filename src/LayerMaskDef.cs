@@ -11,6 +11,7 @@ public enum LayerMaskDef
     GUI             = 9,
     Wall            = 10,
     Player          = 11,
+    GUI3D           = 12,
     GUIBG           = 13,
     GUIClip         = 14,
     GUIOverClip     = 15,

@@ -74,7 +74,7 @@ public class ListItemDailyBonus : MonoBehaviour
 		this.m_CoinIconTexture.gameObject.SetActive(false);
 	}
 
-	public void SetDailyBonusInfo(PresentModel model, Action<EquipmentModel> onPressedDelegate)
+	public void SetDailyBonusInfo(PresentModel model, Action<EquipmentModel> onPressedDelegate = null)
 	{
 		this.Init();
 		this.m_rewardModel = model;

@@ -678,7 +678,7 @@ public class Menu_Equipment : EX2D_GUIController
 	{
 		EX2D_GUIController menu = GUIManager.GetMenu<T>(false);
 
-		GUIBgManager.I.Transition(this, menu, background:bgName, fading:false);
+		GUIBgManager.I.Transition(this, menu, null, null, bgName);
 	}
 
 	private void GoHome()

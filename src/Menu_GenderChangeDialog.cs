@@ -254,7 +254,7 @@ public class Menu_GenderChangeDialog : EX2D_GUIController
 			Menu_EquipmentDetail menu = GUIManager.GetMenu<Menu_EquipmentDetail>();
 			menu.SetNextOpenAnimationSkip();
 			menu.ClosePanel();
-			GUIManager.GetMenu<Menu_EquipmentDetail>().SetEquipmentInfo(GUIManager.GetMenu<Menu_EquipmentList>(), changedModel, isChangeOrArchive: true, isChangeButton: true, isOpenEqpmntChangeListFromDetail: true);
+			GUIManager.GetMenu<Menu_EquipmentDetail>().SetEquipmentInfo(GUIManager.GetMenu<Menu_EquipmentList>(), changedModel);
 			GUIManager.GetMenu<Menu_EquipmentDetail>().OpenPanel();
 			GUIManager.GetMenu<Menu_EquipmentList>().UpdateScrollView(equipmentsModel);
 		}

@@ -801,7 +801,7 @@ public class Menu_Home : EX2D_GUIController
 			break;
 
 		case "GachaButton":			
-			Singleton<GUIBgManager>.I.Transition(this, GUIManager.GetMenu<Menu_Gacha>(false),OnCompleteFadeOut, bg_asset_name: GUIBgManager.GachaScene);
+			Singleton<GUIBgManager>.I.Transition(this, GUIManager.GetMenu<Menu_Gacha>(false),OnCompleteFadeOut, null, GUIBgManager.GachaScene);
 			break;
 		case "SoubiButton":
 			charaId = 0;
@@ -874,7 +874,7 @@ public class Menu_Home : EX2D_GUIController
 		
 		Singleton<GUIBgManager>.I.Transition (this
 		                                      , GUIManager.GetMenu<Menu_LobbySelect>(false)
-		                                      , OnCompleteFadeOut, bg_asset_name: "bg_02");
+		                                      , OnCompleteFadeOut, null, "bg_02");
 	}
 
 	void PressBattleInviteButton()
@@ -986,7 +986,7 @@ public class Menu_Home : EX2D_GUIController
 			case HomeBannerLinkType.GACHA:
 				Singleton<GUIBgManager>.I.Transition (this
 				                                      , GUIManager.GetMenu<Menu_Gacha>(false)
-				                                      ,OnCompleteFadeOut, bg_asset_name: GUIBgManager.GachaScene);
+				                                      ,OnCompleteFadeOut, null, GUIBgManager.GachaScene);
 				break;
 			case HomeBannerLinkType.SHOP:
 				var menu_shop = GUIManager.GetMenu<Menu_Shop>(false);
@@ -1039,7 +1039,7 @@ public class Menu_Home : EX2D_GUIController
 			if (t != null) {
 				var uiPlayer = t.GetComponent<UIPlayer>();
 				if (uiPlayer != null) {
-					uiPlayer.Init(chara, LayerMaskDef.GUIScene, () => {}, () => {
+					uiPlayer.Init(chara, LayerMaskDef.GUI, () => {}, () => {
                         Dialog.ErrorDialog(Message.Client_error_msg.ERR_CONNECTION_TIMEOUT);
                     });
 					uiPlayer.CacheTrans.localScale = Vector3.one;

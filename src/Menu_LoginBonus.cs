@@ -799,11 +799,11 @@ public class LBState_Close : State<Menu_LoginBonus>
         Owner.Change(Menu_LoginBonus.LB_STATE.INIT);
 
         Singleton<GUIBgManager>.I.Transition(
-            from: Owner,
-            to: GUIManager.GetMenu<Menu_Home>(),
-            callbackBeforeNextIn: null,
-            callbackWhenShadowOut: null,
-            sourceName: "bg_02"
+            Owner,
+            GUIManager.GetMenu<Menu_Home>(),
+            null,
+            null,
+            "bg_02"
         );
 
         GUIManager.GetMenu<Menu_Home>().ResetBanner();

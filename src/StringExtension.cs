@@ -13,4 +13,12 @@ public static class StringExtension
 		Color32 c = color;
 		return string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>{4}</color>", c.r, c.g, c.b, c.a, text);
 	}
+
+	/// <summary>
+	/// Whether the text is from min to max characters long.
+	/// </summary>
+	public static bool CheckLength(this string text, int min, int max)
+	{
+		return text != null && min <= text.Length && text.Length <= max;
+	}
 }
