@@ -22,6 +22,22 @@ public class CharaModel
 	public AccessoryModel accessory;
 	public SynergyModel synergy;
 
+	/// <summary>
+	/// The character equipment of that gender is shown on (see CharaModels).
+	/// </summary>
+	public static CharaModel GetMannequinModel(GENDER gender, CharaModels charas)
+	{
+		return charas.GetCharaForEquipmentDetail(gender);
+	}
+
+	/// <summary>
+	/// Sets the face, whose first letter gives the gender ("m2" to "f2").
+	/// </summary>
+	public void ChangeGender(string face)
+	{
+		avatar.face = face;
+	}
+
 	public bool IsMan()
 	{
 		return avatar != null && avatar.face != null && avatar.face.StartsWith("m");
