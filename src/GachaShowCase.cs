@@ -286,7 +286,8 @@ public class GachaShowCase : MonoBehaviour {
 			detailModel.SetModelInfo(CharaModel.GetMannequinModel(adDefinition.Gender, charaModels),
 				weaponModel == null ? null : weaponModel.ToWeaponModel(),
 				headModel == null ? null : headModel.ToHeadModel(),
-				bodyModel == null ? null : bodyModel.ToBodyModel());
+				bodyModel == null ? null : bodyModel.ToBodyModel(),
+				weaponModel == null ? WeaponParameter.TYPE.NONE : weaponModel.ToWeaponModel().ToWeaponParameter().GetWeaponType());
 
 			EQUIPMENT_TYPE defaultType= EQUIPMENT_TYPE.UNKNOWN;
 

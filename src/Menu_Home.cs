@@ -957,7 +957,7 @@ public class Menu_Home : EX2D_GUIController
 	void RecoverStaminaOrGuideToPurchase(MyExtModel myExtModel, List<ConsumableModel> consumables, bool isStamina)
 	{
 		RecoverStaminaOrGuideToPurchaseGoldIfNeeded (myExtModel, consumables
-		                                            , ShowShop
+		                                            , () => ShowShop()
 		                                            , PressBattleInviteButton
 		                                            , () => {}
 		                                            , isStamina: isStamina);
