@@ -38,6 +38,11 @@ public class CharaModels : BaseModel<CharaModels>
 		return charas.Find(c => c.TestGender(gender)) ?? leader;
 	}
 
+	public CharaModel GetCharaForEquipmentDetail(EquipmentModel equipment)
+	{
+		return GetCharaForEquipmentDetail((GENDER)equipment.gender);
+	}
+
 	public CharaModel GetCharaForId(int charaId)
 	{
 		return charas.Find(c => c.charaId == charaId);
