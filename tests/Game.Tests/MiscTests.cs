@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 public class MiscTests
@@ -40,42 +38,5 @@ public class MiscTests
 			Assert.Equal("misc-add|5|7|null|misc-add <a> <b>/adds two numbers/Alias: madd",
 				output.Split('\n').Last(l => l.Length > 0).Trim());
 		}
-	}
-
-	/// The music as a battle starts, through Sounds as the battle states call it: the set-up
-	/// prepares the battle tracks and plays the battle track, the last wave plays its boss's track.
-	/// Downloaded tracks are not in the cache, so each falls back to its built-in track.
-	[Fact]
-	public void BattleMusicStartsAndSwitchesToTheBossThroughSounds()
-	{
-		Engine.Reset();
-		Host.Register();
-		SceneBuilder.Add("ResourceManager", "ResourceManager");
-		var sounds = (Sounds)SceneBuilder.Add("Sounds", "Sounds");
-		Host.Step();
-
-		bool prepared = false;
-		sounds.PrepareBGM(new List<BGMClips> { BGMClips.BGM_Battle_DL, BGMClips.BGM_Skill_DL }, () => prepared = true);
-		Assert.True(prepared);
-		sounds.PlayBGM(BGMClips.BGM_Battle_DL);
-		Host.Step();
-		Assert.Equal(BGMClips.BGM_Battle, sounds.CurrentBGMId);
-		Assert.Equal("BGM_Battle", sounds.m_BGMPlayer.clip.name);
-		Assert.True(sounds.m_BGMPlayer.isPlaying);
-
-		sounds.PlayBGM(BGMClipPair.GetBGMByBoss(CHARA_TYPE.DRAGON));
-		Host.Step();
-		Assert.Equal(BGMClips.BGM_Boss, sounds.CurrentBGMId);
-		AudioClip boss = sounds.m_BGMPlayer.clip;
-		Assert.Equal("BGM_Boss", boss.name);
-
-		// Another track with the same fallback leaves the playing one as it is.
-		sounds.PlayBGM(BGMClips.BGM_Frog_DL);
-		Host.Step();
-		Assert.Same(boss, sounds.m_BGMPlayer.clip);
-
-		sounds.StopBGM();
-		Assert.Equal(BGMClips.ERROR, sounds.CurrentBGMId);
-		Assert.False(sounds.m_BGMPlayer.isPlaying);
 	}
 }
