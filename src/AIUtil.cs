@@ -90,7 +90,24 @@ public static class AIUtil
     /// Points of a grid over the stage floor, gridSize apart and at least margin inside the walls;
     /// each is moved by up to randomness times half a cell.
     /// </summary>
-    public static IEnumerable<Vector3> GridPoints(Stage stage, float gridSize = 1f, float margin = 0f, float randomness = 0f, System.Random random = null)
+    /// <summary>
+    /// Rows of points one unit apart covering the field's bounding rectangle, inside the walls or
+    /// not.
+    /// </summary>
+    public static IEnumerable<Vector3[]> GridPoints(Stage stage)
+    {
+        var polygon = stage.CalculateFoldWallPoints();
+        if (polygon.Length == 0) yield break;
+        for (float z = Mathf.Ceil(polygon.Min(p => p.z)); z <= polygon.Max(p => p.z); z += 1f)
+        {
+            var row = new List<Vector3>();
+            for (float x = Mathf.Ceil(polygon.Min(p => p.x)); x <= polygon.Max(p => p.x); x += 1f)
+                row.Add(new Vector3(x, 0f, z));
+            yield return row.ToArray();
+        }
+    }
+
+    public static IEnumerable<Vector3> GridPoints(Stage stage, float gridSize, float margin = 0f, float randomness = 0f, System.Random random = null)
     {
         var polygon = stage.CalculateFoldWallPoints(margin);
         if (polygon.Length == 0) yield break;

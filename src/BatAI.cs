@@ -13,7 +13,7 @@ public class BatAI : MonoBehaviour, ICharacterAI
 	float currentHP;
 	void Awake()
 	{
-		_owner = GetComponent<Bat>(true);
+		_owner = this.GetComponent<Bat>(true);
 		SonicAttackThreshold = _owner.Parameter.SonicAttackThreshold;
 		// Squared threshold, so it can be compared with sqrMagnitude without taking a square root.
 		SonicAttackThresholdP2 = SonicAttackThreshold * SonicAttackThreshold;

@@ -17,7 +17,7 @@ public class DragonAI : MonoBehaviour, ICharacterAI
 
 	private Dragon _owner = null;
 	private bool _tailAttackNextTurn = false;
-	private int _prevSpeed = 0;
+	private float _prevSpeed = 0;
 
 	public TailAttackTrigger TailAttackTrigger
 	{

@@ -89,7 +89,7 @@ public class DryardAI : MonoBehaviour, ICharacterAI
 
     void Awake()
     {
-        _owner = GetComponent<Dryard>(true);
+        _owner = this.GetComponent<Dryard>(true);
     }
 
     void SkipState()

@@ -26,7 +26,7 @@ public class FrogAI : MonoBehaviour, ICharacterAI, IRestorationHandler
     /// </summary>
     public void Play()
     {
-        var state = GetComponent<FrogSleepState>(true);
+        var state = this.GetComponent<FrogSleepState>(true);
 
         // A non-null remaining turn count means the frog is still asleep and only continues
         // sleeping.
@@ -177,7 +177,7 @@ public class FrogAI : MonoBehaviour, ICharacterAI, IRestorationHandler
 
     protected void Awake()
     {
-        _owner = GetComponent<Frog>(true);
+        _owner = this.GetComponent<Frog>(true);
     }
 }
 

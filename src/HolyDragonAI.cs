@@ -21,7 +21,7 @@ public class HolyDragonAI : MonoBehaviour, ICharacterAI, ICharacterDeathHandler
 	private HolyDragon _owner;
 	private bool _tailAttackNextTurn = false;
 
-	private int _prevSpeed;
+	private float _prevSpeed;
 
 	public TailAttackTrigger TailAttackTrigger
 	{

@@ -99,7 +99,7 @@ public class MiniDryardAI : MonoBehaviour, ICharacterAI
 
     protected void Awake()
     {
-        _owner = GetComponent<MiniDryard>(true);
+        _owner = this.GetComponent<MiniDryard>(true);
     }
 
     void SkipState() {

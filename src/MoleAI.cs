@@ -85,6 +85,6 @@ public class MoleAI : MonoBehaviour, ICharacterAI
 
     void Awake()
     {
-        _owner = GetComponent<Mole>(true);
+        _owner = this.GetComponent<Mole>(true);
     }
 }

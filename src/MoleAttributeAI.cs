@@ -83,6 +83,6 @@ public class MoleAttributeAI : MonoBehaviour, ICharacterAI
 
     void Awake()
     {
-        _owner = GetComponent<MoleAttribute>(true);
+        _owner = this.GetComponent<MoleAttribute>(true);
     }
 }

@@ -45,6 +45,6 @@ public class PlantAI : MonoBehaviour, ICharacterAI
 
     private void Awake()
     {
-        _owner = GetComponent<Plant>(true);
+        _owner = this.GetComponent<Plant>(true);
     }
 }

@@ -39,7 +39,7 @@ public class WindDragonAI : MonoBehaviour, ICharacterAI, ICharacterDeathHandler
 
 	private bool _tailAttackNextTurn;
 
-	private int _prevSpeed;
+	private float _prevSpeed;
 
 	public TailAttackTrigger TailAttackTrigger
 	{

@@ -168,6 +168,7 @@ namespace UnityEngine
 		public void StartPlayback() { playback = true; }
 		public void StopPlayback() { playback = false; }
 		public void CrossFade(string name, float duration, int layer = -1, float normalizedTime = 0) { Play(name); }
+		public void CrossFade(int hash, float duration, int layer = -1, float normalizedTime = 0) { Play(hash); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
 			float t = playback ? (Time.time - playedAt) * speed : 0;
