@@ -49,7 +49,7 @@ public class BubblePoison : Bubble
             {
                 new ToBePosionStatusOperation()
                 {
-                    type = (int)POISON_TYPE.PERCENT,
+                    type = (int)POISON_DAMAGE_TYPE.PERCENT,
                     damage = BubblePoison.POISON_PERCENT_DAMAGE,
                     turn_count = BubblePoison.POISON_TURN_COUNT
                 },

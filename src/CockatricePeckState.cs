@@ -80,12 +80,12 @@ public class CockatricePeckState : State<CharacterBase>
     {
         AttackInfo basicAttack = new AttackInfo()
         {
-            Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault((int)ATK_COLUMN.BASIC),
+            Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Cockatrice.ATTACK_NUMBERS.PECK),
         };
         
         AttackInfo elementAttack = new AttackInfo()
         {
-            Attack = Owner.GetElementAttackPower(ELEMENT_BOOK.ENPT_COLUMN.YONEKAL),
+            Attack = Owner.GetElementAttackPower(Cockatrice.ATTACK_NUMBERS.PECK),
             Attributes = Owner.attributes[0]
         };
         

@@ -87,12 +87,12 @@ public class CockatricePetrifyExecuteState : StateWithSession
     {
         AttackInfo basicAttack = new AttackInfo()
         {
-            Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault((int)ATK_COLUMN.MAGIC),
+            Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Cockatrice.ATTACK_NUMBERS.PETRIFY),
         };
         
         AttackInfo elementAttack = new AttackInfo()
         {
-            Attack = Owner.GetElementAttackPower(ELEMENT_BOOK.ENPT_COLUMN.WATOBAILL),
+            Attack = Owner.GetElementAttackPower(Cockatrice.ATTACK_NUMBERS.PETRIFY),
             Attributes = Owner.attributes[0]
         };
         

@@ -87,12 +87,12 @@ public class CockatriceTailState : State<CharacterBase>
     {
         AttackInfo basicAttack = new AttackInfo()
         {
-            Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault((int)ATK_COLUMN.MAGIC),
+            Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Cockatrice.ATTACK_NUMBERS.TAIL),
         };
         
         AttackInfo elementAttack = new AttackInfo()
         {
-            Attack = Owner.GetElementAttackPower(ELEMENT_BOOK.ENPT_COLUMN.WATOBAILL),
+            Attack = Owner.GetElementAttackPower(Cockatrice.ATTACK_NUMBERS.TAIL),
             Attributes = Owner.attributes[0]
         };
         
@@ -108,7 +108,7 @@ public class CockatriceTailState : State<CharacterBase>
         
         ToBePosionStatusOperation toBePoisonStatusOperation = new ToBePosionStatusOperation()
         {
-            type = STATUS.POISON_TYPE.POISON,
+            type = (int)POISON_DAMAGE_TYPE.ABSOLUTE,
             damage = Owner.GetTailPoisonDamage(),
             turn_count = Owner.GetTailPoisonTurn()
         };

@@ -10,6 +10,11 @@ public class SkillPoints : WeaponRarityValuesSet
     {
     }
 
+    public SkillPoints(int weapon, int rarity, float[] points)
+        : base(weapon, rarity, points.ToArray())
+    {
+    }
+
     public float[] GetPoints()
     {
         return values;

@@ -7,8 +7,12 @@ public class SkillPointsList
 {
     private readonly SkillPoints[] _points;
 
-    public SkillPointsList(WeaponSkillPointsModel[] models)
+    public SkillPointsList(SkillPoints[] points)
     {
-        _points = Array.ConvertAll(models, m => new SkillPoints(m));
+        _points = points;
+    }
+
+    public SkillPointsList(WeaponSkillPointsModel[] models) : this(Array.ConvertAll(models, m => new SkillPoints(m)))
+    {
     }
 }
