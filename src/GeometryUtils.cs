@@ -36,4 +36,24 @@ public static class GeometryUtils
             yield return new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z);
         }
     }
+
+    public struct Line
+    {
+        public Vector3 point1;
+        public Vector3 point2;
+    }
+
+    /// <summary>The segments joining the points in order.</summary>
+    public static IEnumerable<Line> GetLines(Vector3[] points)
+    {
+        for (int i = 0; i + 1 < points.Length; i++)
+            yield return new Line { point1 = points[i], point2 = points[i + 1] };
+    }
+
+    /// <summary>The curve as that many segments, over t from 0 to 1.</summary>
+    public static IEnumerable<Line> GetLines(ICurve curve, int segments)
+    {
+        for (int i = 0; i < segments; i++)
+            yield return new Line { point1 = curve.Evaluate((float)i / segments), point2 = curve.Evaluate((float)(i + 1) / segments) };
+    }
 }

@@ -144,6 +144,65 @@ public static class StageObjectUtils
         return target.StartCoroutine(AIUtil.RotateToAngle(target.CacheTrans, target.CacheTrans.rotation, rotation, time, 0f, null));
     }
 
+    /// <summary>Turns the object on the ground plane to face the point over the time.</summary>
+    public static YieldInstruction LookAtPoint(this StageObjectBase target, Vector3 point, float time)
+    {
+        Vector3 v = point - target.CacheTrans.position;
+        v.y = 0f;
+        return target.RotateTo(v == Vector3.zero ? target.CacheTrans.rotation : Quaternion.LookRotation(v), time);
+    }
+
+    /// <summary>
+    /// Moves the object straight to the point at the speed; gives the distance and the time the
+    /// move takes.
+    /// </summary>
+    public static YieldInstruction MoveTo(this StageObjectBase target, Vector3 point, float speed, out float distance, out float time)
+    {
+        Vector3 start = target.CacheTrans.position;
+        float d = distance = Vector3.Distance(start, point);
+        float t = time = speed > 0f ? d / speed : 0f;
+        return target.StartCoroutine(Move(target.CacheTrans, start, point, t));
+    }
+
+    public static YieldInstruction MoveTo(this StageObjectBase target, Vector3 point, float speed)
+    {
+        float distance, time;
+        return MoveTo(target, point, speed, out distance, out time);
+    }
+
+    private static IEnumerator Move(Transform transform, Vector3 start, Vector3 end, float time)
+    {
+        for (float t = 0f; t < time; t += Time.deltaTime)
+        {
+            transform.position = Vector3.Lerp(start, end, t / time);
+            yield return null;
+        }
+        transform.position = end;
+    }
+
+    /// <summary>The ray from the object along its facing.</summary>
+    public static Ray GetRay(this StageObjectBase target)
+    {
+        return new Ray(target.CacheTrans.position, target.CacheTrans.forward);
+    }
+
+    /// <summary>Whether the point lies on the object's left, seen along its facing.</summary>
+    public static bool IsPointInLeft(this StageObjectBase target, Vector3 point)
+    {
+        return Vector3.Cross(target.CacheTrans.forward, point - target.CacheTrans.position).y < 0f;
+    }
+
+    public static bool IsCharacterInLeft(this StageObjectBase target, StageObjectBase other)
+    {
+        return target.IsPointInLeft(other.CacheTrans.position);
+    }
+
+    /// <summary>Whether the other object's surface is within the range of this one's.</summary>
+    public static bool IsCharacterInRange(this StageObjectBase target, StageObjectBase other, float range)
+    {
+        return target.DistanceFromTarget(other) <= range;
+    }
+
     private static IEnumerator KnockBack(StageObjectBase target, KnockBackParameter parameter)
     {
         Vector3 direction = parameter.Direction;

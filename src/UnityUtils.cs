@@ -48,6 +48,19 @@ public static class UnityUtils
     }
 
     /// <summary>Waits until the condition holds or the timeout passes; on timeout, calls onTimeout.</summary>
+    /// <summary>
+    /// Calls the action once the character's animator is in a state with the tag and at least that
+    /// far (normalized time) through it.
+    /// </summary>
+    public static Coroutine InvokeAfterCharaAnimGE(this MonoBehaviour behaviour, CharacterAnimation animation, string tag, float normalizedTime, Action action)
+    {
+        return behaviour.InvokeAfterCoroutine(behaviour.WaitUntil(() =>
+        {
+            var info = animation.AnimatorStateInfo;
+            return info.tagHash == AnimatorHashes.GetHash(tag) && info.normalizedTime >= normalizedTime;
+        }), action);
+    }
+
     public static Coroutine WaitUntilOrTimeout(this MonoBehaviour behaviour, Func<bool> condition, float timeout, Action onTimeout)
     {
         return behaviour.StartCoroutine(WaitUntilOrTimeoutImpl(condition, timeout, onTimeout));
