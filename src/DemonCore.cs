@@ -20,7 +20,7 @@ public class DemonCore : StageGimmickBase, IRestorationHandler
         var stats = Owner.GetStats();
         // Uses the owner's defense scaled by a percentage parameter; for example, defense 100 at
         // 50 becomes 50.
-        stats.Defense = stats.Defense * (Owner.GetParameter((int)PARAMETER_TABLE.LIGHTNING_ROD_DEFENCE_RATE) / 100.0f);
+        stats.Defense = stats.Defense * (Owner.GetParameter(DarkLightDemon.ATTACK_NUMBERS.CORE_DAMAGE_RATE) / 100.0f);
         return stats;
     }
 

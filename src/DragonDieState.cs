@@ -25,7 +25,6 @@ public class DragonDieState : State_Character_Die
 	{
 		// The looping idle effect is stopped first so it does not keep playing on a dead body.
 		Owner.EffectPlayer.GetLoopedEffect("IDLE").End();
-		timer = 0;
 		Owner.StopRigidbody();
 		Owner.FreezeRigidbody();
 

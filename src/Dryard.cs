@@ -371,7 +371,7 @@ public class Dryard : Monster, IRestorationHandler
 		this._fanArea.Hide();
 		// Slime stats are built here from rate parameters; for example SlimeRate 1.5 gives 15000
 		// HP, 7500 defense and 600 attack.
-		if (this.MonsterType == MonsterType.DEFAULT)
+		if (this.MonsterType == MONSTER_TYPE.NORMAL)
 		{
 			CharacterResource dependentCharactersResource = this.resource.GetDependentCharactersResource(0);
 			this.slimeparameter = ScriptableObject.CreateInstance<SlimeParameter>();

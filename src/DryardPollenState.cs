@@ -84,14 +84,14 @@ public class DryardPollenState : State<CharacterBase>
         {
             var attackInfo = new AttackInfo()
             {
-                Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault((int)SkillAttr.POLLEN),
+                Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Dryard.ATTACK_NUMBERS.POLLEN),
             };
             // The wind part is scaled by WindGuardElementMultiplier, which DryardResistChanger
             // sets back to 1 when the guard runs out.
             var attributeInfo = new AttackInfo()
             {
-                Attack = Owner.GetElementAttackPower((int)SkillAttr.POLLEN) * Owner.WindGuardElementMultiplier,
-                Attributes = Owner.attributes[(int)MInfo.ATTRTYPE.WIND],
+                Attack = Owner.GetElementAttackPower(Dryard.ATTACK_NUMBERS.POLLEN) * Owner.WindGuardElementMultiplier,
+                Attributes = Owner.attributes[0],
             };
             var damageOperation = Owner.CreateDamageOperation(
                  target,

@@ -121,12 +121,12 @@ public class DryardRangeAttackState : State<CharacterBase>
         {
             var attackInfo = new AttackInfo()
             {
-                Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault((int)SkillAttr.RANGE),
+                Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Dryard.ATTACK_NUMBERS.RANGE_ATTACK),
             };
             var attributeInfo = new AttackInfo()
             {
-                Attack = Owner.GetElementAttackPower((int)SkillAttr.RANGE) * Owner.WindGuardElementMultiplier,
-                Attributes = Owner.attributes[(int)MInfo.ATTRTYPE.WIND],
+                Attack = Owner.GetElementAttackPower(Dryard.ATTACK_NUMBERS.RANGE_ATTACK) * Owner.WindGuardElementMultiplier,
+                Attributes = Owner.attributes[0],
             };
             var damageOperation = Owner.CreateDamageOperation(
                 target,

@@ -91,7 +91,7 @@ public class DryardStraightAttackState : State<CharacterBase>
     /// </summary>
     private void DealDamage()
     {
-        // The filter used here is Friends(Owner), not Opponents as in the other attacks.
+        // The filter keeps the players' side (Friends), where the other attacks keep Opponents.
         CharacterBase[] targets = Owner
                                  ._fanArea
                                  .StageObjectsIntersectsWith()
@@ -99,20 +99,20 @@ public class DryardStraightAttackState : State<CharacterBase>
                                  .Where(go => go.activeInHierarchy)
                                  .Components<CharacterBase>()
                                  .Alive()
-                                 .Friends(Owner)
+                                 .Friends()
                                  .ToArray();
 
         // The same attack objects are shared by every target in this attack; they are made once
         // outside the loop.
         var attackInfo = new AttackInfo()
         {
-            Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault((int)SkillAttr.STRAIGHT),
+            Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Dryard.ATTACK_NUMBERS.STRAIGHT_ATTACK),
             Attributes = AttackAttributes.Thrust,
         };
         var attributeInfo = new AttackInfo()
         {
-            Attack = Owner.GetElementAttackPower((int)SkillAttr.STRAIGHT) * Owner.WindGuardElementMultiplier,
-            Attributes = Owner.attributes[(int)MInfo.ATTRTYPE.WIND],
+            Attack = Owner.GetElementAttackPower(Dryard.ATTACK_NUMBERS.STRAIGHT_ATTACK) * Owner.WindGuardElementMultiplier,
+            Attributes = Owner.attributes[0],
         };
 
         foreach (var target in targets)
