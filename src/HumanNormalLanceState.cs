@@ -184,8 +184,8 @@ public class HumanNormalLanceState : WeaponAttackState
 				});
 			}
 			if (this.EffectPlayer) {
-				this.EffectPlayer.PlayEffectOneShot (WeaponAttackEffectID.LanceHit, current.CacheTrans.position, 0f);
-				this.EffectPlayer.PlayEffectOneShot (WeaponAttackEffectID.GloveHitMoji, current.CacheTrans.position, 0f);
+				this.EffectPlayer.PlayEffectOneShot (WeaponAttackEffectID.LanceHit, current.CacheTrans.position);
+				this.EffectPlayer.PlayEffectOneShot (WeaponAttackEffectID.GloveHitMoji, current.CacheTrans.position);
 			}
 		}
 		if (this.ComboCounter) {

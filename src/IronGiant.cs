@@ -168,7 +168,7 @@ public class IronGiant : Monster, ICharacterDeathHandler, IRestorationHandler
 
     public override Vector3 GetMaxBounds()
     {
-        maxBound = new Vector3(5f, 5f, 5f);
+        var maxBound = new Vector3(5f, 5f, 5f);
         return maxBound;
     }
 

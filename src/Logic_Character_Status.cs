@@ -68,7 +68,7 @@ public class Logic_Character_Status : Logic_Character_Base, ILived, IRestorable,
 
     public virtual bool IsUndead { get { return false; } }
 
-    public int Defense { get { return Owner.Parameter.GetDefense(); } }
+    public int Defense { get { return Owner.Parameter.GetDefense(); } set { Owner.Parameter.Defense = value; } }
 
     public float AttackMultiplier { get { return 1f + Owner.Buff.GetBuffValue(BUFF_TYPE.ATTACK) / 100f; } }
 

@@ -64,7 +64,7 @@ public class Logic_Frog_Effect : Logic_Character_Effect
         // Only one sleeping bubble may exist; a second call while one is active does nothing.
         if (_sleepingBubble)
             return;
-        _sleepingBubble = Owner.Effect.ActivateEffect<SleepingBubble>(Parameter.Frog_SleepingBubble, bringToFront: false);
+        _sleepingBubble = Owner.Effect.ActivateEffect<SleepingBubble>(Parameter.Frog_SleepingBubble);
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ public class Logic_MoleAttribute_Effect : Logic_Mole_Effect
 
     public override void GraveAttack()
     {
-        var effect = ActivateEffect(GetEffectPath(graveKey), Owner.CacheTrans.position, unscaledDeltaTime: false);
+        var effect = ActivateEffect(GetEffectPath(graveKey), Owner.CacheTrans.position);
 
         PlayGraveAttack(effect);
     }

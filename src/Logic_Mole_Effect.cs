@@ -93,7 +93,7 @@ public class Logic_Mole_Effect : Logic_Character_Effect {
     }
 
     public virtual void GraveAttack() {
-        var effect = ActivateEffect(Parameter.Mole_Grave, Owner.CacheTrans.position, unscaledDeltaTime: false);
+        var effect = ActivateEffect(Parameter.Mole_Grave, Owner.CacheTrans.position);
         PlayGraveAttack(effect);
     }
 

@@ -1,3 +1,4 @@
+using UnityEngine;
 using System.Linq;
 
 /// <summary>
@@ -86,7 +87,7 @@ public class QueenAttackState : StateWithSession
 
         // Normal attacks use the plain hit effect; elemental ones play an effect built from the
         // base and elemental attack.
-        if (Owner.attributes[Queen.ATTACK_NUMBERS.ATTACK] == RogueDefine.ATTRIBUTE_KIND.NORMAL)
+        if (Owner.attributes[Queen.ATTACK_NUMBERS.ATTACK] == AttackAttributes.None)
         {
             // 既存エフェクトを再生
             HitEffectOperation hitEffectOperation = Owner.Effect.CreateHitEffectParameter();

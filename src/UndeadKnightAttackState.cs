@@ -74,7 +74,7 @@ public class UndeadKnightAttackState : StateWithSession
 		};
 
 		// Attacks without an element use the plain hit effect, the others use the element effect.
-		if( Owner.attributes [ 0 ] == BattleParameter.AttributeType.NULL){
+		if( Owner.attributes [ 0 ] == AttackAttributes.None){
 			var hitEffose = Owner.Effect.CreateHitEffectParameter ();
 			target.Operator.ExecuteOperations ( hitEffose );
 		}else {
