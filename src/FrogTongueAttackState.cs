@@ -51,7 +51,7 @@ public class FrogTongueAttackState : State<CharacterBase>
 
         if (Owner.FanArea)
         {
-            StageObjectBase[] hit_results = AIUtil.StageObjectsIntersectsWith(Owner.FanArea);
+            StageObjectBase[] hit_results = AIUtil.StageObjectsIntersectsWith(Owner.FanArea).ToArray();
             // Only active, living characters friendly to the caller are hit.
             var targets = hit_results
                 .GameObjects()
@@ -77,7 +77,7 @@ public class FrogTongueAttackState : State<CharacterBase>
                     Owner.CreateDamageOperation(target, physicalAttack, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, 0f, 0f, elementAttack),
 					new ToBePosionStatusOperation()
 					{
-						type = (int)CharaEnum.STATUS_NO.POISON,
+						type = (int)POISON_DAMAGE_TYPE.PERCENT,
 						damage = POISON_PERCENT_DAMAGE,
 						turn_count = POISON_TURN_COUNT,
 					}

@@ -73,7 +73,7 @@ public class State_Wolf_Charge : State<CharacterBase> {
 				Owner.CacheTrans.position += Owner.CacheTrans.forward * (ChargeSpeed * Time.deltaTime);
 					
 				var hits = new RaycastHit[10];
-				var hitCount = Physics.RaycastNonAlloc(ray, hits, 0.1f, Flags.CharacterLayerMask);
+				var hitCount = Physics.RaycastNonAlloc(ray, hits, 0.1f, AIUtil.PLAYER_LAYER_MASK);
 					
 				var charas = hits.Take(hitCount).Select(hit => new {
 					hit = hit,
