@@ -226,8 +226,8 @@ public class LoginManager : Singleton<LoginManager>
 
 				        var menu = GUIManager.GetMenu<Menu_ConfigPasswordDialog>();
 				        menu.BootMode = (!settingModel.safety.Equals("off"))
-				            ? Menu_ConfigPasswordDialog.BOOT_MODE.InputPassword
-				                : Menu_ConfigPasswordDialog.BOOT_MODE.InputNumSetting;
+				            ? Menu_ConfigPasswordDialog.BOOT_MODE.TO_OFF
+				                : Menu_ConfigPasswordDialog.BOOT_MODE.TO_ON;
 
 				        Singleton<GUIManager>.I.m_LoadingTipsWindow.SetMessageLists(result.LoadTipMessageList);
 
@@ -575,7 +575,7 @@ public class LoginManager : Singleton<LoginManager>
 
 
 		if (Application.loadedLevelName == "Battle") {
-			if (Singleton<DataTransferManager>.I.BattleType == Global.BATTLE_TYPE.ONLY) {
+			if (Singleton<DataTransferManager>.I.BattleType == DataTransferManager.BATTLE_TYPE.NORMAL) {
 				ShowDialog(
 					null,
 					GameString.GetString(Message.Common_msg.COOP_LINE_CAN_NOT_MOVE_LOBBY_IN_BATTLE) 
