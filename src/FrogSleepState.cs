@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Linq;
 using System;
-using STATE = Logic_Character_State.STATE;
 
 /// <summary>
 /// カエルのSleepState
@@ -82,7 +81,7 @@ public partial class FrogSleepState : State<CharacterBase>, ICharacterStatusObse
 
             if (_bubbleHPRing == null)
             {
-                _bubbleHPRing = HPRing.Create(Owner.CacheTrans, Vector3.zero, color: Color.green);
+                _bubbleHPRing = HPRing.Create(Owner.CacheTrans, Vector3.zero, 1f, Color.green);
                 // シャボン内に基本形象作りため
                 _bubbleHPRing.FitForCollider = false;
             }
@@ -146,7 +145,7 @@ public partial class FrogSleepState : State<CharacterBase>, ICharacterStatusObse
             // Fresh sleep: two turns, a full bubble and a full ring.
             _remainingTurns = 2;
             _bubble = true;
-            _bubbleHPRing = HPRing.Create(Owner.CacheTrans, Vector3.zero, color: Color.green);
+            _bubbleHPRing = HPRing.Create(Owner.CacheTrans, Vector3.zero, 1f, Color.green);
             // シャボン内に基本形象作りため
             _bubbleHPRing.FitForCollider = false;
             Owner.Effect.BeginSleepingBubble();
@@ -256,6 +255,16 @@ public partial class FrogSleepState : State<CharacterBase>, ICharacterStatusObse
     }
 
     /// <summary>
+    /// Plays the frog's falling-asleep motion, then calls onComplete once it has had its time.
+    /// </summary>
+    private IEnumerator PlaySleepAnimation(Action onComplete)
+    {
+        Owner.Animation.BeginSleep();
+        yield return new WaitForSeconds(1f);
+        onComplete();
+    }
+
+    /// <summary>
     /// 隔離状態で回復して次の状態に進むステート
     /// 親隔離状態でReturnを使ってしまうと次の状態の宣言を行う暇もなくReturnしてしまうことになるので確認
     /// </summary>
@@ -266,7 +275,7 @@ public partial class FrogSleepState : State<CharacterBase>, ICharacterStatusObse
         if (_bubble)
         {
             // バブルが残っている場合は回復する
-            Owner.Status.Recover(Mathf.RoundToInt(Owner.GetStats().AttackPowers.ElementAtOrDefault((int)Frog.ATTACK_NUMBERS.SLEEP)), isAutoCalc: true);
+            Owner.Status.Recover(Mathf.RoundToInt(Owner.GetStats().AttackPowers.ElementAtOrDefault((int)Frog.ATTACK_NUMBERS.SLEEP)), true);
 
             Owner.Effect.RecoverEffect();
         }
