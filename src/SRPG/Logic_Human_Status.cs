@@ -47,8 +47,8 @@ namespace SRPG
 			}
 
 			if (!ignore_equip && equip != null) {
-				// Gold rarity or higher, and Unknown, are only logged and never dropped as a box.
-				if (equip.rarity >= (int)RARITY_TYPE.Gold || equip.rarity == (int)RARITY_TYPE.Unknown) {
+				// Rarities above LE, which have no box, and UNKNOWN are only logged, never dropped.
+				if (equip.rarity > (int)RARITY_TYPE.LE || equip.rarity == (int)RARITY_TYPE.UNKNOWN) {
 					Debug.LogWarning ("********** Unknown Rarity Equipment:" + equip.id + " **********\nRarity:" + equip.rarity);
 				} else {
 					Singleton<DropItemManager>.I.DropBox ((RARITY_TYPE)equip.rarity, transform.position);
