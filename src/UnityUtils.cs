@@ -48,6 +48,19 @@ public static class UnityUtils
     }
 
     /// <summary>Waits until the condition holds or the timeout passes; on timeout, calls onTimeout.</summary>
+    /// <summary>
+    /// Calls the action once the character's animator is in a state with the tag and at least that
+    /// far (normalized time) through it.
+    /// </summary>
+    public static Coroutine InvokeAfterCharaAnimGE(this MonoBehaviour behaviour, CharacterAnimation animation, string tag, float normalizedTime, Action action)
+    {
+        return behaviour.InvokeAfterCoroutine(behaviour.WaitUntil(() =>
+        {
+            var info = animation.AnimatorStateInfo;
+            return info.tagHash == AnimatorHashes.GetHash(tag) && info.normalizedTime >= normalizedTime;
+        }), action);
+    }
+
     public static Coroutine WaitUntilOrTimeout(this MonoBehaviour behaviour, Func<bool> condition, float timeout, Action onTimeout)
     {
         return behaviour.StartCoroutine(WaitUntilOrTimeoutImpl(condition, timeout, onTimeout));
@@ -196,12 +209,12 @@ public static class UnityUtils
         return list.Count == 0 ? default(T) : list[random.Next(list.Count)];
     }
 
-    public static IEnumerable<T> Shuffle<T>(IEnumerable<T> items)
+    public static IEnumerable<T> Shuffle<T>(this IEnumerable<T> items, System.Random random = null)
     {
         var list = items.ToList();
         for (int i = list.Count - 1; i > 0; i--)
         {
-            int j = UnityEngine.Random.Range(0, i + 1);
+            int j = random != null ? random.Next(i + 1) : UnityEngine.Random.Range(0, i + 1);
             var t = list[i]; list[i] = list[j]; list[j] = t;
         }
         return list;
