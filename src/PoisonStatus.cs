@@ -34,6 +34,17 @@ public class PoisonStatus : BadStatusBase, ITurnStartHandler, ICharacterDeathHan
 
 	public bool IsPoisoned { get { return _poisonTurnCount >= 1; } }
 
+	bool _immuneToPoison;
+
+	/// <summary>
+	/// Set by a passive skill; setting it either way also ends any current poison.
+	/// </summary>
+	public bool IsImmuneToPoison
+	{
+		get { return _immuneToPoison; }
+		set { _immuneToPoison = value; _poisonTurnCount = 0; }
+	}
+
 	public override bool IsCancelableOnDualSkill { get { return true; } }
 
 	public override void ClearStatus()
@@ -43,7 +54,7 @@ public class PoisonStatus : BadStatusBase, ITurnStartHandler, ICharacterDeathHan
 
 	public void MakePoisoned(POISON_DAMAGE_TYPE type, float damage, int turnCount)
 	{
-		if (_owner.IsDead) return;
+		if (_owner.IsDead || _immuneToPoison) return;
 		_damageType = type;
 		_damage = damage;
 		_poisonTurnCount = turnCount;

@@ -18,6 +18,11 @@ public class ReduceStatus : BadStatusBase, ITurnStartHandler, ICharacterDeathHan
 		set { _enabledCount = value; }
 	}
 
+	/// <summary>
+	/// Set by a passive skill: no reduction takes hold while it is set.
+	/// </summary>
+	public bool IsImmuneToReduce { get; set; }
+
 	public override bool IsCancelableOnDualSkill { get { return true; } }
 
 	public override void ClearStatus()
@@ -31,7 +36,7 @@ public class ReduceStatus : BadStatusBase, ITurnStartHandler, ICharacterDeathHan
 
 	public void MakeReduce(REDUCED_PARAM_TYPE type, REDUCED_ID rid, REDUCED_OP_TYPE rop, float reduceRate, int turnCount)
 	{
-		if (_owner.IsDead) return;
+		if (_owner.IsDead || IsImmuneToReduce) return;
 		var buffType = BuffTypeOf(type);
 		// A move reduction is a positive REDUCE_MOVE value; the others are negative buffs.
 		float value = buffType == BUFF_TYPE.REDUCE_MOVE ? reduceRate : -reduceRate;
