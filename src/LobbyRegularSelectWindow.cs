@@ -46,7 +46,7 @@ public class LobbyRegularSelectWindow : MonoBehaviour
 			return this.__lobbySelectCountIcons;
 		}
 	}
-  public void Init(Action<LobbyRegularSelectWindow, int> onCharacterPressed)
+  public void Init(Action<LobbyRegularSelectWindow, int> onCharacterPressed = null)
   {
     this.characterSelectTween.Init();
     this.playerNameTween.Init();

@@ -720,7 +720,7 @@ public class Menu_Lobby : EX2D_GUIController
 			// The wait comes first, so the first update is sent 60 seconds after opening, and only
 			// while the lobby is WAITING.
 			yield return new WaitForSeconds(60f);
-			if (m_UserLobby != null && m_UserLobby.status == UserLobby.Status.WAITING)
+			if (m_UserLobby != null && m_UserLobby.status == (int)UserLobbyStatus.WATING)
 			{
 				PostUpdateLobbyData();
 			}

@@ -130,4 +130,10 @@ public class Menu_LobbyMutualFollowerList : Menu_FriendListBase
 		this.lobbyToken = lobbyToken;
 	}
 
+	// Debug print of the menu's steps.
+	static void printd(object message)
+	{
+		UnityEngine.Debug.Log(message);
+	}
+
 }

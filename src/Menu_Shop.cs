@@ -123,7 +123,7 @@ public class Menu_Shop : EX2D_GUIController
 		ShowTipsWebviewIfNeeded();
 	}
 
-	public void EnableBackground(bool enable)
+	public void EnableBackground(bool enable = true)
 	{
 		background.SetActive(enable);
 	}
