@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 /// <summary>
 /// Turns the server's and the co-op packets' JSON into models and back (public fields and
@@ -11,7 +14,25 @@ public static class JSONSerializer
 		MissingMemberHandling = MissingMemberHandling.Ignore,
 		NullValueHandling = NullValueHandling.Ignore,
 		ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+		ContractResolver = new EngineValueFieldsResolver(),
 	};
+
+	/// <summary>
+	/// Engine value types (Vector3, Quaternion, Color, ...) travel as their fields only, as the
+	/// engine writes them; their derived properties (normalized, eulerAngles) stay out.
+	/// </summary>
+	class EngineValueFieldsResolver : DefaultContractResolver
+	{
+		protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+		{
+			var members = base.GetSerializableMembers(objectType);
+			if (objectType.IsValueType && objectType.Namespace == "UnityEngine")
+			{
+				members.RemoveAll(m => m is PropertyInfo);
+			}
+			return members;
+		}
+	}
 
 	public static T Deserialize<T>(string json)
 	{
