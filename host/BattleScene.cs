@@ -18,8 +18,11 @@ public static class BattleScene
 		SceneBuilder.Add("EffectManager", "EffectManager");
 		SceneBuilder.Add("DropItemManager", "DropItemManager");
 		SceneBuilder.Add("TutorialManager", "TutorialManager");
+		// The co-op manager finds the all-sling skill manager on its own object, and the realtime
+		// client by its singleton lookup.
+		SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");
+		SceneBuilder.Add("CoopManager", "AllSlingSkillManager");
 		SceneBuilder.Add("CoopManager", "CoopManager");
-		SceneBuilder.Add("AllSlingSkillManager", "AllSlingSkillManager");
 		SceneBuilder.Add("UIEventEffectPlayer", "UIEventEffectPlayer");
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("BattleManager", "BattleManager");

@@ -83,6 +83,7 @@ public class CoopManager : Singleton<CoopManager>
         m_CoopState.AddState(COOP_STATE.INIT, typeof(State_Coop_Init), this);
         m_CoopState.AddState(COOP_STATE.PLAYER_SELECT, typeof(State_Coop_SelectCharacter), this);
         m_CoopState.AddState(COOP_STATE.BATTLE, typeof(State_Coop_Battle), this);
+        RegisterPacketRecieveAction();
     }
 
     public void RegisterPacketRecieveAction()
