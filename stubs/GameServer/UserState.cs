@@ -199,7 +199,7 @@ namespace GameServer
 				myExt["gold"] = (int)myExt["gold"] + 5 * taken.Count;
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
-				lobbies[1] = new JsonObject { ["userId"] = 1, ["isOwner"] = true, ["status"] = 1, ["questId"] = Id("questId"),
+				lobbies[1] = new JsonObject { ["userId"] = 1, ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
 					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/1", ["ownerUser"] = Friend(new JsonObject { ["id"] = 1, ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
 				return With(("userLobby", lobbies[1].DeepClone()));
 			case "/coop/search": case "/coop/searchnear":
