@@ -4,9 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in keeps one scene for the whole process, so tests that run it take turns.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 /// The UI scene started from the host, logged in against the API server stand-in; screens are
 /// opened through GUIManager the game's own way (GetMenu, OpenPanel) and the routes each asked
 /// the server for are read from the server's log.
