@@ -943,14 +943,6 @@ public abstract class CharacterBase : StageObjectBase, ITurnMainHandler
     }
 
     /// <summary>
-    /// Operation that heals this character by the value, with the number shown.
-    /// </summary>
-    public RecoverOperation CreateRecoverOperation(int value)
-    {
-        return new RecoverOperation { RecieverId = Id, RecoverValue = value, ShowNumber = true };
-    }
-
-    /// <summary>
     /// Uses a fixed damage value with no multipliers, skills or flags from this class, and always
     /// draws a random seed.
     /// </summary>
