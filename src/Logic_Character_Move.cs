@@ -109,6 +109,6 @@ public class Logic_Character_Move : Logic_Character_Base
 
     private ContactPoint Contact(Collider other, Vector3 point, Vector3 normal)
     {
-        return new ContactPoint { point = point, normal = normal, thisCollider = Owner.CacheCollider, otherCollider = other };
+        return new ContactPoint { point = point, normal = normal, otherCollider = other };
     }
 }

@@ -63,6 +63,14 @@ public abstract class StageObjectBase : MonoBehaviour, IBattleCharacter
         get { return CacheCollider ? CacheCollider.radius * CacheTrans.lossyScale.x : 0f; }
     }
 
+    /// <summary>The point the camera frames for this object.</summary>
+    public CachedPoint CachedPoint
+    {
+        get { return _cachedPoint ?? (_cachedPoint = new CachedPoint(CacheTrans)); }
+    }
+
+    private CachedPoint _cachedPoint;
+
     public Operator Operator { get; private set; }
 
     /// <summary>
@@ -101,6 +109,12 @@ public abstract class StageObjectBase : MonoBehaviour, IBattleCharacter
         {
             Operator = isGimmick ? (Operator)gameObject.AddComponent<GimmickOperator>() : gameObject.AddComponent<CharacterOperator>();
         }
+    }
+
+    /// <summary>Turns the object to the rotation over the duration.</summary>
+    public Coroutine RotateTo(Quaternion rotation, float duration)
+    {
+        return StartCoroutine(AIUtil.RotateToAngle(CacheTrans, CacheTrans.rotation, rotation, duration, 0f, null));
     }
 
     public int GetRandomSeed()

@@ -26,6 +26,12 @@ public static class StageObjectUtils
         return objects.Where(o => o.PlayerType == PLAYER_TYPE.FRIEND);
     }
 
+    /// <summary>The objects on the same side as the owner.</summary>
+    public static IEnumerable<T> Friends<T>(this IEnumerable<T> objects, StageObjectBase owner) where T : StageObjectBase
+    {
+        return objects.Where(o => o.PlayerType == owner.PlayerType);
+    }
+
     /// <summary>The objects on the same side as the owner, the owner left out.</summary>
     public static IEnumerable<T> Allies<T>(this IEnumerable<T> objects, StageObjectBase owner) where T : StageObjectBase
     {

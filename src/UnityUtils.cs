@@ -196,12 +196,13 @@ public static class UnityUtils
         return list.Count == 0 ? default(T) : list[random.Next(list.Count)];
     }
 
-    public static IEnumerable<T> Shuffle<T>(IEnumerable<T> items)
+    /// <summary>The items in random order, drawn from the generator when one is given.</summary>
+    public static IEnumerable<T> Shuffle<T>(this IEnumerable<T> items, System.Random random = null)
     {
         var list = items.ToList();
         for (int i = list.Count - 1; i > 0; i--)
         {
-            int j = UnityEngine.Random.Range(0, i + 1);
+            int j = random != null ? random.Next(i + 1) : UnityEngine.Random.Range(0, i + 1);
             var t = list[i]; list[i] = list[j]; list[j] = t;
         }
         return list;

@@ -384,7 +384,7 @@ public abstract class WeaponAttackState : State<CharacterBase>, ICollisionDetect
                     parryMoveDir = Quaternion.Euler(attribueParry.ParryRot) * Owner.CacheTrans.forward;
                 }
                 float changeSpeedRate = 1f;
-                if (attribueParry.m_velocityType == AttributeParry.ParryVelType.Rate)
+                if (attribueParry.m_velocityType == AttributeParry.ParryVelType.Multiply)
                 {
                     //倍率で変更する
                     changeSpeedRate = attribueParry.SpeedRate;
