@@ -7,6 +7,7 @@ public static class BattleScene
 	{
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
+		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("BuffUIRoot", null);
 		// The battle's singletons; BattleManager finds the stage object manager and the screen
 		// wipe on its own object.
@@ -17,8 +18,11 @@ public static class BattleScene
 		SceneBuilder.Add("EffectManager", "EffectManager");
 		SceneBuilder.Add("DropItemManager", "DropItemManager");
 		SceneBuilder.Add("TutorialManager", "TutorialManager");
+		// The co-op manager finds the all-sling skill manager on its own object, and the realtime
+		// client by its singleton lookup.
+		SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");
+		SceneBuilder.Add("CoopManager", "AllSlingSkillManager");
 		SceneBuilder.Add("CoopManager", "CoopManager");
-		SceneBuilder.Add("AllSlingSkillManager", "AllSlingSkillManager");
 		SceneBuilder.Add("UIEventEffectPlayer", "UIEventEffectPlayer");
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("BattleManager", "BattleManager");

@@ -3,16 +3,18 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Common part of every API answer: the error pair [code, message] that the server (or
-/// HTTPRequest2 for a failed connection) fills, the user key, the caches the server asks to drop
-/// and the server's clock.
+/// HTTPRequest2 for a failed connection) fills, the user key, the caches the server asks to drop,
+/// the server's clock and the help page a screen may link to.
 /// </summary>
 [Serializable]
-public partial class BaseModel<T> : IErrorResponseModel where T : BaseModel<T>
+public partial class BaseModel<T> where T : BaseModel<T>
 {
 	public List<string> error = new List<string>();
 	public string uhkey;
 	public List<string> clearCache;
 	public int serverTime;
+	public string tipsURL;
+	public string tipsTitle;
 
 	public bool IsError()
 	{
@@ -34,11 +36,6 @@ public partial class BaseModel<T> : IErrorResponseModel where T : BaseModel<T>
 	public string GetErrorMessage()
 	{
 		return error != null && error.Count > 1 ? error[1] : string.Empty;
-	}
-
-	public bool IsErrorHarmless()
-	{
-		return APIModelErrorDefinition.IsHarmlessError(GetErrorCode());
 	}
 
 	/// <summary>

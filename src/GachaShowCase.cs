@@ -210,7 +210,7 @@ public class GachaShowCase : MonoBehaviour {
 	/// Coroutines can only start on an active object. When it is inactive, the opening animation
 	/// and its onFinished callback, and the ad rotation, are all skipped.
 	/// </summary>
-	public void StartOpen(Action onFinished, bool withAnimation) {
+	public void StartOpen(Action onFinished, bool withAnimation = true) {
 		displayObjectsRoot.gameObject.SetActive(true);
 		if (withAnimation) {
 			if (gameObject.activeInHierarchy) {
@@ -286,7 +286,8 @@ public class GachaShowCase : MonoBehaviour {
 			detailModel.SetModelInfo(CharaModel.GetMannequinModel(adDefinition.Gender, charaModels),
 				weaponModel == null ? null : weaponModel.ToWeaponModel(),
 				headModel == null ? null : headModel.ToHeadModel(),
-				bodyModel == null ? null : bodyModel.ToBodyModel());
+				bodyModel == null ? null : bodyModel.ToBodyModel(),
+				weaponModel == null ? WeaponParameter.TYPE.NONE : weaponModel.ToWeaponModel().ToWeaponParameter().GetWeaponType());
 
 			EQUIPMENT_TYPE defaultType= EQUIPMENT_TYPE.UNKNOWN;
 
