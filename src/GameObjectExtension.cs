@@ -28,4 +28,14 @@ public static class GameObjectExtension
 		LayerMaskDef layer;
 		gameObject.SetLayer(System.Enum.TryParse(layerName, out layer) ? (int)layer : LayerMask.NameToLayer(layerName));
 	}
+
+	/// <summary>
+	/// Particles don't follow the transform's scale, so each system's start size is multiplied by
+	/// the scale its object is drawn at.
+	/// </summary>
+	public static void ResizeParticleSize(this GameObject gameObject)
+	{
+		foreach (ParticleSystem particle in gameObject.GetComponentsInChildren<ParticleSystem>(true))
+			particle.startSize *= particle.transform.lossyScale.x;
+	}
 }

@@ -471,6 +471,24 @@ public partial class Menu_GouseiMain : EX2D_GUIController
         });;
     }
 
+    /// <summary>
+    /// Shows the evolved equipment on the character like a synthesis result; input returns when
+    /// the result display is up.
+    /// </summary>
+    IEnumerator EvolveEvent(CharaModel chara_model, Dictionary<string, ResourceHolder> holders)
+    {
+        bool shown = false;
+        Singleton<GUIBgManager>.I.GetGachaController().DispResult(chara_model, m_EvolveModel.evolve, () => {
+            Singleton<Sounds>.I.PlayUISE(Singleton<Sounds>.I.UISE.Gacha02, 1.0f, 1.0f);
+            ControllerEnabled = true;
+            shown = true;
+        }, () => { isPlayingCameraAnimation = false; }, false);
+        while (!shown)
+        {
+            yield return null;
+        }
+    }
+
     IEnumerator GouseiEvent()
     {
         GoseiResult.SetActive(true);
