@@ -628,7 +628,7 @@ public class BattleManager : Singleton<BattleManager>
 
         // 配置可能なグリッド点のうち、最も近い位置を指定する。
         var candidates = AIUtil.GridPointsSpherePlacable(Stage.I, 0.5f, character.Radius, 0).Select(point =>
-            new xy<Vector3, float>(point, (point - character.CacheTrans.position).sqrMagnitude));
+            new { point = point, sqrDistance = (point - character.CacheTrans.position).sqrMagnitude });
 
         // If no grid point is free, FirstOrDefault yields Vector3.zero, the world origin.
         var min_distance_point =

@@ -1762,7 +1762,7 @@ public class Menu_LobbySelect : EX2D_GUIController
 	public override void ShowShop(Action complete_fade_out = null)
 	{
 		var menu_shop = GUIManager.GetMenu<Menu_Shop>();
-		menu_shop.EnableBackground();
+		menu_shop.EnableBackground(true);
 		menu_shop.OpenPanel();
 		GUIManager.CloseFooter();
 		GUIManager.OpenFooter(menu_shop, LayerMaskDef.GUIOverClip, () => menu_shop.OnEscape());
