@@ -14,6 +14,9 @@ public static class JSONSerializer
 		MissingMemberHandling = MissingMemberHandling.Ignore,
 		NullValueHandling = NullValueHandling.Ignore,
 		ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+		// A list read under a field and again under the property that aliases it is set, not
+		// added to twice.
+		ObjectCreationHandling = ObjectCreationHandling.Replace,
 		ContractResolver = new EngineValueFieldsResolver(),
 	};
 
