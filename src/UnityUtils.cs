@@ -47,7 +47,6 @@ public static class UnityUtils
         while (!condition()) yield return null;
     }
 
-    /// <summary>Waits until the condition holds or the timeout passes; on timeout, calls onTimeout.</summary>
     /// <summary>
     /// Calls the action once the character's animator is in a state with the tag and at least that
     /// far (normalized time) through it.
@@ -61,6 +60,7 @@ public static class UnityUtils
         }), action);
     }
 
+    /// <summary>Waits until the condition holds or the timeout passes; on timeout, calls onTimeout.</summary>
     public static Coroutine WaitUntilOrTimeout(this MonoBehaviour behaviour, Func<bool> condition, float timeout, Action onTimeout)
     {
         return behaviour.StartCoroutine(WaitUntilOrTimeoutImpl(condition, timeout, onTimeout));
@@ -209,6 +209,7 @@ public static class UnityUtils
         return list.Count == 0 ? default(T) : list[random.Next(list.Count)];
     }
 
+    /// <summary>The items in random order, drawn from the generator when one is given.</summary>
     public static IEnumerable<T> Shuffle<T>(this IEnumerable<T> items, System.Random random = null)
     {
         var list = items.ToList();
