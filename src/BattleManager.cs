@@ -954,7 +954,7 @@ public class BattleManager : Singleton<BattleManager>
     {
         var key = "battle/ui/LogoAnimation";
         var commands = new List<LoadCommand>();
-        commands.Add(new LoadCommand(key, false));
+        commands.Add(new LoadCommand(key, 1, false));
 
         Singleton<ResourceManager>.I.Load(commands,
             result => { this.m_HoldAnimationResource = result[key]; });

@@ -122,12 +122,6 @@ public abstract class StageObjectBase : MonoBehaviour, IBattleCharacter
         return Random.Range(0, int.MaxValue);
     }
 
-    /// <summary>A ray from the object along the way it faces.</summary>
-    public Ray GetRay()
-    {
-        return new Ray(CacheTrans.position, CacheTrans.forward);
-    }
-
     /// <summary>The eight corners of the box around the hit sphere.</summary>
     public IEnumerable<Vector3> GetCubeVertices()
     {
