@@ -21,6 +21,9 @@ public partial class CharaModel
 	public BodyModel body;
 	public AccessoryModel accessory;
 	public SynergyModel synergy;
+	public int cost;
+	public int maxCost;
+	public List<SkillModel> skills;
 
 	/// <summary>
 	/// The character equipment of that gender is shown on (see CharaModels).

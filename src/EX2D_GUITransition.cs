@@ -15,7 +15,7 @@ public static class EX2D_GUITransition
     public static string OnOpened = "OnOpened";
     public static string OnClosed = "OnClosed";
 
-    public static void ExecAnimation(GameObject aObject, string iAnimation)
+    public static void ExecAnimation(this GameObject aObject, string iAnimation)
     {
         try
         {

@@ -28,4 +28,17 @@ public static class GameObjectExtension
 		LayerMaskDef layer;
 		gameObject.SetLayer(System.Enum.TryParse(layerName, out layer) ? (int)layer : LayerMask.NameToLayer(layerName));
 	}
+
+	/// <summary>
+	/// Each particle system under the object sizes its particles by the average x and y scale it
+	/// is shown at, as CharacterGenerator.ResizeEffect does for a character's effects.
+	/// </summary>
+	public static void ResizeParticleSize(this GameObject gameObject)
+	{
+		foreach (ParticleSystem particle in gameObject.GetComponentsInChildren<ParticleSystem>(true))
+		{
+			Vector3 scale = particle.transform.lossyScale;
+			particle.startSize *= (scale.x + scale.y) / 2;
+		}
+	}
 }

@@ -66,7 +66,7 @@ public static class TransformExtension
 	/// <summary>
 	/// The T components of the transform and of every transform under it, inactive ones too.
 	/// </summary>
-	public static List<T> GetAllComponents<T>(Transform transform) where T : Component
+	public static List<T> GetAllComponents<T>(this Transform transform) where T : Component
 	{
 		return new List<T>(transform.GetComponentsInChildren<T>(true));
 	}

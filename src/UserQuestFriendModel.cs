@@ -24,6 +24,16 @@ public class QuestFriendModel
 	public int point;
 	public int lastLoginAt;
 	public CharaModel chara;
+
+	/// <summary>
+	/// The follow states of followStatus under the map's names.
+	/// </summary>
+	public enum FOLLOW_STATUS
+	{
+		NOTHING = (int)global::FOLLOW_STATUS.NONE_FOLLOW,
+		FOLLOW_A = (int)global::FOLLOW_STATUS.SINGLE_FOLLOW,
+		MUTUALITY = (int)global::FOLLOW_STATUS.RERATION_FOLLOW,
+	}
 }
 
 /// <summary>

@@ -66,7 +66,8 @@ namespace GameServer
 			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == p).DeepClone();
 			return new JsonObject { ["id"] = 1, ["charaId"] = 1, ["leader"] = true, ["name"] = (string)my["name"],
 				["avatar"] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
-				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4) };
+				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4),
+				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
 
 		JsonObject Friend(JsonObject other)
