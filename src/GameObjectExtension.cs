@@ -30,15 +30,12 @@ public static class GameObjectExtension
 	}
 
 	/// <summary>
-	/// Each particle system under the object sizes its particles by the average x and y scale it
-	/// is shown at, as CharacterGenerator.ResizeEffect does for a character's effects.
+	/// Particles don't follow the transform's scale, so each system's start size is multiplied by
+	/// the scale its object is drawn at.
 	/// </summary>
 	public static void ResizeParticleSize(this GameObject gameObject)
 	{
 		foreach (ParticleSystem particle in gameObject.GetComponentsInChildren<ParticleSystem>(true))
-		{
-			Vector3 scale = particle.transform.lossyScale;
-			particle.startSize *= (scale.x + scale.y) / 2;
-		}
+			particle.startSize *= particle.transform.lossyScale.x;
 	}
 }
