@@ -1104,6 +1104,12 @@ public abstract class CharacterBase : StageObjectBase, ITurnMainHandler
 
 #endregion 
 
+    /// <summary>An operation that heals this character by the value, showing the number.</summary>
+    public RecoverOperation CreateRecoverOperation(int value)
+    {
+        return new RecoverOperation { RecieverId = Id, RecoverValue = value, ShowNumber = true };
+    }
+
     public virtual ICharacterAI AddAI()
     {
         return null;
