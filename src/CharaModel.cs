@@ -26,11 +26,15 @@ public partial class CharaModel
 	public List<SkillModel> skills;
 
 	/// <summary>
-	/// The character equipment of that gender is shown on (see CharaModels).
+	/// The character equipment of that gender is shown on (see CharaModels); without the user's
+	/// characters, a bare figure of that gender wearing no models.
 	/// </summary>
-	public static CharaModel GetMannequinModel(GENDER gender, CharaModels charas)
+	public static CharaModel GetMannequinModel(GENDER gender, CharaModels charas = null)
 	{
-		return charas.GetCharaForEquipmentDetail(gender);
+		if (charas != null)
+			return charas.GetCharaForEquipmentDetail(gender);
+		return new CharaModel { avatar = new AvatarModel { face = gender == GENDER.FEMALE ? "f1" : "m1" },
+			weapon = new WeaponModel { model = "" }, head = new HeadModel { model = "" }, body = new BodyModel { model = "" } };
 	}
 
 	/// <summary>
