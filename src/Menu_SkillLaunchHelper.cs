@@ -117,7 +117,7 @@ public class Menu_SkillLaunchHelper : EX2D_GUIController
 		switch(launchType)
 		{
 			case SKILL_LAUNCH_TYPE.CONTINUOUS:
-				if(effectType == SKILL_EFFECT_TYPE.ATTACK)
+				if(effectType == SKILL_EFFECT_TYPE.DAMAGE)
 				{
 					instructText.color = Color.white;
 					instructText.text = GameString.GetStringInGame(Message.Ingame_msg.SKILL_INSTRUCT_CONTINUOUS.ToString());
@@ -130,7 +130,7 @@ public class Menu_SkillLaunchHelper : EX2D_GUIController
 				break;
 				
 			case SKILL_LAUNCH_TYPE.CHARGE_WAIT:
-				if(normalizedValue >= 1f && effectType == SKILL_EFFECT_TYPE.ATTACK)
+				if(normalizedValue >= 1f && effectType == SKILL_EFFECT_TYPE.DAMAGE)
 				{
 					instructText.color = Color.red;
 					instructText.text = GameString.GetStringInGame(Message.Ingame_msg.SKILL_INSTRUCT_FOCUS.ToString());
@@ -148,7 +148,7 @@ public class Menu_SkillLaunchHelper : EX2D_GUIController
 				break;
 				
 			case SKILL_LAUNCH_TYPE.CHARGE_BONUS:
-				if(normalizedValue >= 1f && effectType == SKILL_EFFECT_TYPE.ATTACK)
+				if(normalizedValue >= 1f && effectType == SKILL_EFFECT_TYPE.DAMAGE)
 				{
 					instructText.color = Color.red;
 					instructText.text = GameString.GetStringInGame(Message.Ingame_msg.SKILL_INSTRUCT_CHARGE_BONUS_MAX.ToString());
@@ -187,7 +187,7 @@ public class Menu_SkillLaunchHelper : EX2D_GUIController
 				break;
 			
 			case SKILL_LAUNCH_TYPE.CONTINUOUS_PULL:
-				if(effectType == SKILL_EFFECT_TYPE.ATTACK)
+				if(effectType == SKILL_EFFECT_TYPE.DAMAGE)
 				{
 					instructText.color = Color.white;
 					instructText.text = GameString.GetStringInGame(Message.Ingame_msg.SKILL_INSTRUCT_CONTINUOUS_PULL.ToString());
@@ -200,7 +200,7 @@ public class Menu_SkillLaunchHelper : EX2D_GUIController
 				break;
 			
 			case SKILL_LAUNCH_TYPE.CANT_TARGET:
-				if(normalizedValue >= 1f && effectType == SKILL_EFFECT_TYPE.ATTACK)
+				if(normalizedValue >= 1f && effectType == SKILL_EFFECT_TYPE.DAMAGE)
 				{
 					instructText.color = Color.red;
 					instructText.text = GameString.GetStringInGame(Message.Ingame_msg.SKILL_INSTRUCT_TARGET.ToString());
@@ -220,7 +220,7 @@ public class Menu_SkillLaunchHelper : EX2D_GUIController
 			case SKILL_LAUNCH_TYPE.MOVE_GAUGE:
 				// Driven by the isMoveGauge flag rather than the fill amount, so a full gauge
 				// still shows the wait text unless the caller passes true.
-				if(isMoveGauge && effectType == SKILL_EFFECT_TYPE.ATTACK)
+				if(isMoveGauge && effectType == SKILL_EFFECT_TYPE.DAMAGE)
 				{
 					instructText.color = Color.red;
 					instructText.text = GameString.GetStringInGame(Message.Ingame_msg.SKILL_INSTRUCT_CHARGE_MOVE.ToString());
