@@ -143,8 +143,8 @@ public class DarkLightDemonLighting : State<CharacterBase>
                         v,
                         attack,
                         DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_COUNTER,
-                        kncokBackTime: 0f, force: 0f,
-                        elements: elem);
+                        knockBackDuration: 0f, knockBackSpeed: 0f,
+                        sub_attack_info: new[] { elem });
                 v.Operator.ExecuteOperations(dmg);
             }
             // Turn ends 3.5 s after the damage, with the boss marked exhausted.
