@@ -29,7 +29,6 @@ public class RodAttackState : WeaponAttackState
 			long finalDamage = target.DamageWithAttack(Owner, Convert.ToInt32(atkInfo.Attack), true);
 			target.Operator.ExecuteOperations(target.CreateaDamageOperation(Owner, finalDamage));
 		}
-		Sounds.I.PlayBattleSE(Sounds.I.BattleSE.Player_Attack);
 
 		var rebound = new PlayerStartRunningReboundOperation();
 		rebound.NewDirection = Vector3.Reflect(Owner.Move.MoveDir, hitNormal);
