@@ -418,7 +418,7 @@ public class EX2D_GUIController : MonoBehaviour, IGUIMenu {
         currentState = State.Opening;
     }
 
-    protected virtual void PlayCloseAnimation( string animationName ) {
+    protected virtual void PlayCloseAnimation( string animationName = "None" ) {
         currentState = State.Closing;
     }
 

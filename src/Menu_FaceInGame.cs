@@ -598,7 +598,7 @@ public class Menu_FaceInGame : EX2D_GUIController
 				skillCounter.transform.localPosition = Vector3.forward * 10f;
 				ring.OrientationHandler.Show();
 				StatusRingOrientationHandler targetHandler;
-				if (OrientationManager.I.CurrentMode == BattleOrientation.Landscape)
+				if (OrientationManager.I.CurrentMode == OrientationManager.Orientation.Landscape)
 				{
 					//横画面時は左が先
 					targetHandler = StatusRings.OrderBy(r => r.transform.position.x).FirstOrDefault().OrientationHandler;

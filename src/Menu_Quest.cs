@@ -1692,7 +1692,7 @@ public partial class Menu_Quest : EX2D_GUIController
                     Dialog.Open(
                         "ScaleIn",
                         GameString.GetString(Message.Common_msg.ERROR_012004),
-                        buttonTypes: EX2D_DialogType.OK
+                        DialogType: EX2D_DialogType.OK
                     );
                     return;
                 }
@@ -1704,7 +1704,7 @@ public partial class Menu_Quest : EX2D_GUIController
                         Dialog.Open(
                             "ScaleIn",
                             GameString.GetString(Message.Common_msg.ERROR_012004),
-                            buttonTypes: EX2D_DialogType.OK
+                            DialogType: EX2D_DialogType.OK
                         );
                         return;
                     }
@@ -2074,8 +2074,8 @@ public partial class Menu_Quest : EX2D_GUIController
             Dialog.Open(
                 "ScaleIn",
                 GameString.GetString(Message.Common_msg.COMING_SOON_MSG),
-                buttonTypes: EX2D_DialogType.OK,
-               callback: (EX2D_DialogButtonType type) => { }
+                DialogType: EX2D_DialogType.OK,
+               callBack: (EX2D_DialogButtonType type) => { }
             );
             return;
         }
@@ -2087,8 +2087,8 @@ public partial class Menu_Quest : EX2D_GUIController
             Dialog.Open(
                 "None",
                 GameString.GetString(Message.Common_msg.QUEST_VERSION_NOT_AVAILABLE),
-                buttonTypes: EX2D_DialogType.YESNO,
-                callback: (EX2D_DialogButtonType ret) =>
+                DialogType: EX2D_DialogType.YESNO,
+                callBack: (EX2D_DialogButtonType ret) =>
                 {
                     if (ret == EX2D_DialogButtonType.YES)
                     {
@@ -2238,7 +2238,7 @@ public partial class Menu_Quest : EX2D_GUIController
             case HomeBannerLinkType.GACHA:
                 {
                     Singleton<GUIBgManager>.I.Transition(this, GUIManager.GetMenu<Menu_Gacha>(), OnCompleteFadeOut, null,
-                                                         channel:GUIBgManager.GachaScene);
+                                                         bgName:GUIBgManager.GachaScene);
                     break;
                 }
             case HomeBannerLinkType.SHOP:
@@ -2248,7 +2248,7 @@ public partial class Menu_Quest : EX2D_GUIController
 
                     GUIManager.CloseFooter();
                     shop_menu.EscapeEvent = () => {
-                        Singleton<GUIBgManager>.I.Transition(shop_menu, this, () => { }, null, "bg_02", bgoverwrite: true);
+                        Singleton<GUIBgManager>.I.Transition(shop_menu, this, () => { }, null, "bg_02");
                     };
                     Singleton<GUIBgManager>.I.Transition(this, shop_menu, () => 
                     {
@@ -2259,7 +2259,7 @@ public partial class Menu_Quest : EX2D_GUIController
                             LayerMaskDef.GUIOverClip, 
                             () => shop_menu.OnEscape(), 
                             null);
-                    }, null, "bg_02", bgoverwrite: true);
+                    }, null, "bg_02");
                     break;
                 }
             case HomeBannerLinkType.MULTIQUEST:
@@ -2289,8 +2289,8 @@ public partial class Menu_Quest : EX2D_GUIController
             Dialog.Open(
                     "None",
                     GameString.GetString(Message.Common_msg.COOP_MIN_STABLE_VERSION_DIALOG_MSG),
-                    buttonTypes: EX2D_DialogType.YESNO,
-                    callback: (EX2D_DialogButtonType ret) =>
+                    DialogType: EX2D_DialogType.YESNO,
+                    callBack: (EX2D_DialogButtonType ret) =>
                     {
                         if (ret == EX2D_DialogButtonType.YES)
                         {
@@ -3594,8 +3594,8 @@ public partial class Menu_Quest : EX2D_GUIController
                 Dialog.Open(
                                 "FadeIn",
                                 message,
-                                buttonTypes: EX2D_DialogType.YESNO,
-                                callback: (button) =>
+                                DialogType: EX2D_DialogType.YESNO,
+                                callBack: (button) =>
                                 {
                                     if (button == EX2D_DialogButtonType.YES)
                                     {
@@ -3618,8 +3618,8 @@ public partial class Menu_Quest : EX2D_GUIController
         Dialog.Open(
                    "None",
                    string.Format(GameString.GetString(Message.Common_msg.CONFIRM_USE_CONSUMABLE), consumable.name, 1),
-                   buttonTypes: EX2D_DialogType.YESNO,
-                   callback: (EX2D_DialogButtonType buttonType) => {
+                   DialogType: EX2D_DialogType.YESNO,
+                   callBack: (EX2D_DialogButtonType buttonType) => {
                        if (buttonType == EX2D_DialogButtonType.YES)
                        {
                            UseConsumableForStamina(questData, consumable.id, onPurchased);
@@ -3696,8 +3696,8 @@ public partial class Menu_Quest : EX2D_GUIController
                                 Dialog.Open(
                                 "None",
                                 GameString.GetString(Message.Common_msg.RESULT_LVUP_CHARGE),
-                                buttonTypes: EX2D_DialogType.OK,
-                                callback: (EX2D_DialogButtonType buttonType) =>
+                                DialogType: EX2D_DialogType.OK,
+                                callBack: (EX2D_DialogButtonType buttonType) =>
                                 {
                                     if (onPurchased != null) onPurchased();
                                 }
@@ -3757,8 +3757,8 @@ public partial class Menu_Quest : EX2D_GUIController
                                 Dialog.Open(
                                 "None",
                                 GameString.GetString(Message.Common_msg.RESULT_LVUP_CHARGE),
-                                buttonTypes: EX2D_DialogType.OK,
-                                callback: (EX2D_DialogButtonType buttonType) =>
+                                DialogType: EX2D_DialogType.OK,
+                                callBack: (EX2D_DialogButtonType buttonType) =>
                                 {
                                     if (onPurchased != null) onPurchased();
                                 });
@@ -3866,7 +3866,7 @@ public partial class Menu_Quest : EX2D_GUIController
                     if (userBattle.pretalkevent != 0)
                     {
                         Menu_Talk talkmenu = GUIManager.GetMenu<Menu_Talk>();
-                        talkmenu.SetExtendValue(userBattle.pretalkevent, userBattle.pretalkeventVersion);
+                        talkmenu.SetExtendValue(new[] { userBattle.pretalkevent, userBattle.pretalkeventVersion });
                         talkmenu.NextMenu = Menu_Talk.NEXT_MENU.BATTLE;
                         ClosePanel("None");
                         Menu_Face face = GUIManager.GetMenu<Menu_Face>();

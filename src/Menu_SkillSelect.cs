@@ -37,7 +37,7 @@ public class Menu_SkillSelect : EX2D_GUIController
 		}
 	}
 
-    public override void Open (string animationName)
+    public override void Open (string animationName = "None")
     {
 	    // Lock is taken before opening; Close releases it right away, not when the slide-out
 	    // finishes.

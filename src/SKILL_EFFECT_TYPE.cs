@@ -7,4 +7,5 @@ public enum SKILL_EFFECT_TYPE
     /// </summary>
     DAMAGE = 0,	// ダメージ
     RECOVER,	// 回復
+    ATTACK = DAMAGE,	// as later files name it
 }
