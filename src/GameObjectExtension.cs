@@ -6,12 +6,12 @@ using UnityEngine;
 public static class GameObjectExtension
 {
 	/// <summary>
-	/// The object and, unless recursive is false, all its children, at any depth, go on the layer.
+	/// The object and all its children, at any depth, go on the layer.
 	/// </summary>
-	public static void SetLayer(this GameObject gameObject, int layer, bool recursive = true)
+	public static void SetLayer(this GameObject gameObject, int layer)
 	{
 		gameObject.layer = layer;
-		if (recursive) foreach (Transform child in gameObject.transform)
+		foreach (Transform child in gameObject.transform)
 			child.gameObject.SetLayer(layer);
 	}
 

@@ -7,5 +7,4 @@ public enum SKILL_EFFECT_TYPE
     /// </summary>
     DAMAGE = 0,	// ダメージ
     RECOVER,	// 回復
-    ATTACK = DAMAGE,	// as later files name it
 }
