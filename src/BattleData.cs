@@ -20,4 +20,5 @@ public class BattleData
 	public BonusDataModel BonusData;
 	public QuestType QuestType;
 	public List<BonusEnemyModel> BonusEnemy;
+	public List<FieldSynergy> FieldSynergy;
 }

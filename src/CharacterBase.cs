@@ -212,6 +212,7 @@ public abstract class CharacterBase : StageObjectBase, ITurnMainHandler
 
         _collisionDetector = GetComponent<CollisionDetector>();
         _speedCounter = gameObject.AddComponent<SpeedCounter>();
+        Sync = gameObject.AddComponent<Logic_Character_Sync>();
 
         if (CameraController == null)
         {
@@ -366,6 +367,8 @@ public abstract class CharacterBase : StageObjectBase, ITurnMainHandler
     public CollisionDetector CollisionDetector { get { return _collisionDetector; } }
 
     public SpeedCounter SpeedCounter { get { return _speedCounter; } }
+
+    public Logic_Character_Sync Sync { get; private set; }
 
     public Logic_Character_Sound Sound { get; private set; }
 

@@ -613,7 +613,7 @@ public class CharacterGenerator : MonoBehaviour
         smr.sharedMesh.CombineMeshes(instances.ToArray(), false, false);
         smr.bones = bones.ToArray();
         smr.sharedMaterials = materials.ToArray();
-        smr.gameObject.SetLayer((int)Layer.UI_Base);
+        smr.gameObject.SetLayer((int)LayerMaskDef.GUIModel);
 
         //Shaderを強制的に割り当てる
         foreach (var material in smr.sharedMaterials)

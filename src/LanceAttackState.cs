@@ -345,7 +345,7 @@ public class LanceAttackState : WeaponAttackState
         // 味方ヒットが無い時はスフィア判定に切り替えてみる
         if (hitObjects.Where(c => c.PlayerType == Owner.PlayerType).Count() == 0)
         {
-            foundCharacters = StageObjectUtils.StageObjectsIntersectsWith( Owner.GetSphere() );
+            foundCharacters = StageObjectUtils.StageObjectsIntersectsWith( Owner.GetSphere() ).ToArray();
             alive = foundCharacters.Alive<StageObjectBase>();
             hitObjects = alive.ToArray();
         }

@@ -74,7 +74,7 @@ public class Menu_DestructGauge : EX2D_GUIController
 	}
 
     //非表示
-    public override void Close( string animationName )
+    public override void Close( string animationName = "None" )
     {
         base.Close( animationName );
     }

@@ -11,7 +11,7 @@ public class Menu_MonsterList : EX2D_GUIController {
 	List<GameObject> listItems = new List<GameObject>();
 	float margin = 50f;
 
-	public override void Open(string animationName)
+	public override void Open(string animationName = "None")
 	{
 		base.Open(animationName);
 		Initialize();
@@ -19,7 +19,7 @@ public class Menu_MonsterList : EX2D_GUIController {
 		if(infoDialog != null && infoDialog.CurrentState != State.Closed) infoDialog.CloseTrasition("None");
 	}
 
-	public override void Close(string animationName)
+	public override void Close(string animationName = "None")
 	{
 		// Rows are destroyed on close because Open builds a fresh set each time.
 		ClearListItems();

@@ -97,7 +97,7 @@ public class Menu_TurnList : EX2D_GUIController
 		OpenTurnList();
     }
 
-	public override void Close(string animationName)
+	public override void Close(string animationName = "None")
 	{
 		_logger.LogDebug("Close(animationName = {0})", animationName);
 		if (GetState() == State.Closed || GetState() == State.Closing)

@@ -75,7 +75,7 @@ public class PlayerEmoteHandler : Singleton<PlayerEmoteHandler> {
         // Created well off screen; the balloon helper positions it when Play runs.
         var balloon = Singleton<EffectManager>.I.CreateEffect(Singleton<EffectManager>.I.EffectParam.EmotionBalloon, Vector3.down * 1000f) as EmotionBalloon;
 
-        balloon.Play(helper, GetEmoteMessage(messageNo), GetSpriteName(messageNo));
+        balloon.Play(helper, GetEmoteMessage(messageNo), GetSpriteName(messageNo), 0.5f);
     }
 
     // 画像IDを渡すと吹き出しセリフ文面のキーが取れる

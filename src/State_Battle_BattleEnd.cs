@@ -308,7 +308,7 @@ public class State_Battle_BattleEnd : State_Battle_Base {
         Singleton<Sounds>.I.PlayBGM(BGMClips.BGM_Result_DL);
         yield return null;
         CharacterBase voice_chara = Owner.CurrentPlayer;
-        if(voice_chara != null && voice_chara.PlayerType == CharacterBase.Player_Type.MAIN) {
+        if(voice_chara != null && voice_chara.PlayerType == PLAYER_TYPE.PLAYER) {
             ((Player)voice_chara).Sound.PlayVoice(Singleton<Sounds>.I.VoiceParameter.victory);
         }
         RequestResultModel((QuestResultModel resultModel) => {

@@ -145,6 +145,19 @@ public static class UnityUtils
         }
     }
 
+    /// <summary>
+    /// The first T on the transform or on one of its parents, looking at most depth levels up.
+    /// </summary>
+    public static T GetComponentTreeUp<T>(this Transform transform, int depth) where T : Component
+    {
+        for (var t = transform; t != null && depth >= 0; t = t.parent, depth--)
+        {
+            var found = t.GetComponent<T>();
+            if (found != null) return found;
+        }
+        return null;
+    }
+
     public static T GetComponent<T>(this Component component, bool enforceExisting) where T : Component
     {
         return GetComponent<T>(component.gameObject, enforceExisting);

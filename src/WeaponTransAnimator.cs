@@ -25,6 +25,11 @@ public class WeaponTransAnimator : MonoBehaviour
 	[SerializeField]
 	float m_UntransTime = 1f;
 
+	[SerializeField]
+	AnimationEventReceiver m_EventReciever;
+
+	public AnimationEventReceiver EventReciever { get { return m_EventReciever; } }
+
 	public IEnumerator PlayTrans()
 	{
 		m_Animator.Play(m_TransState);
