@@ -6,13 +6,15 @@ using UnityEngine;
 public static class GameObjectExtension
 {
 	/// <summary>
-	/// The object and all its children, at any depth, go on the layer.
+	/// The object and all its children, at any depth, go on the layer; with includeInactive false,
+	/// inactive children (and theirs) keep their own.
 	/// </summary>
-	public static void SetLayer(this GameObject gameObject, int layer)
+	public static void SetLayer(this GameObject gameObject, int layer, bool includeInactive = true)
 	{
 		gameObject.layer = layer;
 		foreach (Transform child in gameObject.transform)
-			child.gameObject.SetLayer(layer);
+			if (includeInactive || child.gameObject.activeSelf)
+				child.gameObject.SetLayer(layer, includeInactive);
 	}
 
 	public static void SetLayer(this GameObject gameObject, LayerMaskDef layer)

@@ -20,13 +20,23 @@ public class InputCameraController : MonoBehaviour
 
 	void OnEnable()
 	{
-		Gesture.onDraggingE += this.OnDragging;
+		Singleton<InputManager>.I.HorizenDrag += this.OnDrag;
+		Singleton<InputManager>.I.VerticalDrag += this.OnDrag;
 	}
 
 
 	void OnDisable()
 	{
-		Gesture.onDraggingE -= this.OnDragging;
+		Singleton<InputManager>.I.HorizenDrag -= this.OnDrag;
+		Singleton<InputManager>.I.VerticalDrag -= this.OnDrag;
+	}
+
+
+	// The battle's input raises a drag as horizontal or vertical; the camera takes both while they move.
+	void OnDrag(InputManager.DRAG_STATE state, DragInfo info)
+	{
+		if (state != InputManager.DRAG_STATE.END)
+			this.OnDragging(info);
 	}
 
 
