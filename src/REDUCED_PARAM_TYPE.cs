@@ -9,4 +9,6 @@ public enum REDUCED_PARAM_TYPE
     DEF,    // 防御力
     MOV,    // ムーブ上限値
     SPD,    // 速度
+    MAGIC,  // magic power, which the iron giant lowers
+    BRAVE,  // brave, which the bull lowers
 }

@@ -45,10 +45,11 @@ public class SpeedCounter : MonoBehaviour
             foreach (var m in Members) m.CurrentSpeed = 0f;
         }
 
-        public float GetCurrentSpeedForSync()
+        /// <summary>Speed of the group's first member as the save data holds it (whole units).</summary>
+        public int GetCurrentSpeedForSync()
         {
             var first = Members.FirstOrDefault();
-            return first ? first.CurrentSpeed : 0f;
+            return first ? Mathf.RoundToInt(first.CurrentSpeed) : 0;
         }
     }
 

@@ -75,12 +75,12 @@ public class State_Bull_SkillAttack : RushAttackStateBase {
 			// AttackPowers[4].
 			var stateDowneOp = new ToBeReducedStatusOperation()
 			{
-				type = (int)ToBeReducedStatusOperation.REDUCED_PARAM_TYPE.BRAVE,
+				type = (int)REDUCED_PARAM_TYPE.BRAVE,
 				reduceRate = Owner.Parameter.AttackPowers.ElementAtOrDefault(3),
 				turnCount = Owner.Parameter.AttackPowers.ElementAtOrDefault(4),
 			};	
 
-			Debug.LogError ("[BullSkillAttack]" + (ToBeReducedStatusOperation.REDUCED_PARAM_TYPE)stateDowneOp.type + "  rate=" + stateDowneOp.reduceRate + "  turn=" + stateDowneOp.turnCount);
+			Debug.LogError ("[BullSkillAttack]" + (REDUCED_PARAM_TYPE)stateDowneOp.type + "  rate=" + stateDowneOp.reduceRate + "  turn=" + stateDowneOp.turnCount);
 			
 			chara.Operator.ExecuteOperations(stateDowneOp);
 		}

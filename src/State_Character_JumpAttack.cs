@@ -81,8 +81,7 @@ public abstract class State_Character_JumpAttack : State<CharacterBase> {
 		// The outer finally clears Target even if the coroutine is stopped part way through.
 		try {
 			// 回転
-			var rotateCo = this.Owner.CharaMover.RotateToDirectionSmoothly(this.Owner.CacheTrans.position + Vector3.forward);
-			yield return this.StartCoroutine(rotateCo);
+			yield return this.Owner.RotateTo(Quaternion.LookRotation(Vector3.forward), 0.5f);
 
 			this.OnRotate();
 
@@ -91,28 +90,26 @@ public abstract class State_Character_JumpAttack : State<CharacterBase> {
 			this.JumpAttacker.FirstJumpAttack.Drop += this.FirstDrop;
 			try {
 				// 最初のジャンプ
-				yield return this.StartCoroutine(this.JumpAttacker.FirstJumpAttack.JumpAndWaitForDrop());
+				var firstJump = this.JumpAttacker.FirstJumpAttack.ThrowAt(this.Target.CacheTrans.position);
 
 				this.OnJump(1);
 
 				// 1回目の着弾
-				yield return this.StartCoroutine(this.JumpAttacker.FirstJumpAttack.DropPositions
-					.Those(p => (p - this.Owner.CacheTrans.position).sqrMagnitude >= this.SecondJumpMinRange * this.SecondJumpMinRange)
-					.WaitNext());
+				yield return firstJump;
 			}
 			finally {
 				this.JumpAttacker.FirstJumpAttack.Drop -= this.FirstDrop;
 			}
 
 			// 2回目のジャンプ
-			yield return this.StartCoroutine(this.JumpAttacker.SecondJumpAttack.JumpAndWaitForDrop());
-			
-			this.OnJump(2);
-
-			// 2回目の着弾
 			this.JumpAttacker.SecondJumpAttack.Drop += this.SecondDrop;
 			try {
-				yield return this.StartCoroutine(this.JumpAttacker.SecondJumpAttack.DropPositions.WaitNext());
+				var secondJump = this.JumpAttacker.SecondJumpAttack.ThrowAt(this.Target.CacheTrans.position);
+
+				this.OnJump(2);
+
+				// 2回目の着弾
+				yield return secondJump;
 			}
 			finally {
 				this.JumpAttacker.SecondJumpAttack.Drop -= this.SecondDrop;
