@@ -27,7 +27,7 @@ public static class UIScene
 		// which hands on to the title (Menu_Opening).
 		SceneBuilder.Add("GUI", "GUIManager",
 			"m_MenuPrefabs", MenuGroups("Menu"),
-			"m_URLSetList", Activator.CreateInstance(typeof(List<>).MakeGenericType(Placeholder.GameType("URLSet") ?? typeof(object))),
+			"m_URLSetList", new List<URLSet>(),
 			"m_DefaultPanelName", "Menu_Movie",
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
 			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
