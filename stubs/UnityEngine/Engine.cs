@@ -145,7 +145,7 @@ namespace UnityEngine
 				bool more;
 				try { more = e.MoveNext(); }
 				catch (Exception ex) { Debug.LogException(ex); Finish(c); return; }
-				if (!more) { c.stack.Pop(); continue; }
+				if (!more) { if (c.stack.Count > 0 && c.stack.Peek() == e) c.stack.Pop(); continue; }
 				object y = e.Current;
 				var nested = y as IEnumerator;
 				if (nested != null) { c.stack.Push(nested); continue; }
