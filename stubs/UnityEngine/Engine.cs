@@ -402,7 +402,7 @@ namespace UnityEngine
 		/// Destroys every scene object and forgets every pending job (a fresh start, for a new run).
 		public static void Reset()
 		{
-			foreach (GameObject go in Objects.Where(o => o.transform.parent == null)) DestroyNow(go);
+			foreach (GameObject go in Objects.Where(o => o.components.Count > 0 && o.transform.parent == null)) DestroyNow(go);
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear(); loads.Clear();
 			Time.Restart();
 			QuitRequested = false;
