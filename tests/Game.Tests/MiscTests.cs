@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.Linq;
 using Xunit;
 
 public class MiscTests
@@ -9,34 +7,21 @@ public class MiscTests
 	static int Add(int a, int b) { return a + b; }
 
 	/// The debug console's steps: find every command by its attribute, then run one by name or
-	/// alias. Called in a process of its own (see TestProgram), as the test runner's own assemblies
-	/// carry attributes that cannot be read.
-	public static string RunDebugCommands()
+	/// alias. Run in a process of its own, as the test runner's own assemblies carry attributes
+	/// that cannot be read.
+	static void RunDebugCommands()
 	{
 		DebugCommand.Initialize_DebugCommand();
-		return string.Join("|", new object[] {
-			string.Join(",", DebugCommand.GetCommands()),
-			DebugCommand.RunCommand("misc-add", new[] { "2", "3" }),
-			DebugCommand.RunCommand("madd", new[] { "3", "4" }),
-			DebugCommand.RunCommand("no-such-command", new string[0]) ?? "null",
-			DebugCommand.GetCommandString("misc-add").Replace("\n", "/").Replace("\t", ""),
-		});
+		Assert.Contains("misc-add", DebugCommand.GetCommands());
+		Assert.Equal(5, DebugCommand.RunCommand("misc-add", new[] { "2", "3" }));
+		Assert.Equal(7, DebugCommand.RunCommand("madd", new[] { "3", "4" }));
+		Assert.Null(DebugCommand.RunCommand("no-such-command", new string[0]));
+		Assert.Equal("misc-add <a> <b>/adds two numbers/Alias: madd", DebugCommand.GetCommandString("misc-add").Replace("\n", "/").Replace("\t", ""));
 	}
 
 	[Fact]
 	public void DebugCommandIsFoundByItsAttributeAndRunByNameOrAlias()
 	{
-		var start = new ProcessStartInfo("dotnet", "exec \"" + typeof(MiscTests).Assembly.Location + "\" debug-commands")
-		{
-			RedirectStandardOutput = true,
-			UseShellExecute = false,
-		};
-		using (var process = Process.Start(start))
-		{
-			string output = process.StandardOutput.ReadToEnd();
-			process.WaitForExit();
-			Assert.Equal("misc-add|5|7|null|misc-add <a> <b>/adds two numbers/Alias: madd",
-				output.Split('\n').Last(l => l.Length > 0).Trim());
-		}
+		Isolated.Run(typeof(MiscTests), nameof(RunDebugCommands));
 	}
 }

@@ -1,0 +1,35 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using Xunit;
+
+/// Runs a static test body in a process of its own (see TestProgram), as the game runs: the
+/// engine, its scenes and singletons, and the server stand-ins are each one per process.
+public static class Isolated
+{
+	/// Runs type.method and fails with its output unless it passed. Returns the lines it printed.
+	public static string[] Run(Type type, string method, int timeoutSeconds = 180)
+	{
+		var start = new ProcessStartInfo("dotnet", "exec \"" + type.Assembly.Location + "\" run " + type.FullName + " " + method)
+		{
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+		};
+		using (var process = Process.Start(start))
+		{
+			var error = process.StandardError.ReadToEndAsync();
+			var output = process.StandardOutput.ReadToEndAsync();
+			if (!process.WaitForExit(timeoutSeconds * 1000)) process.Kill(true);
+			string text = output.Result + error.Result;
+			Assert.True(process.HasExited && process.ExitCode == 0, method + " did not pass:\n" + Tail(text));
+			return text.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+		}
+	}
+
+	static string Tail(string text)
+	{
+		string[] lines = text.Split('\n');
+		return string.Join("\n", lines.Skip(Math.Max(0, lines.Length - 60)));
+	}
+}
