@@ -8,6 +8,7 @@ public static class UIScene
 {
 	public static void Build()
 	{
+		UIPrefabs.Register();
 		SceneBuilder.Add("SceneManager", "SceneManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
@@ -31,6 +32,9 @@ public static class UIScene
 			"m_DefaultPanelName", "Menu_Movie",
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
 			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");
+		SceneBuilder.Add("UserSettings", "UserSettings");
+		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");

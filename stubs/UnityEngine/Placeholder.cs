@@ -18,11 +18,28 @@ namespace UnityEngine
 		{
 			Type t;
 			if (types.TryGetValue(name, out t)) return t;
-			t = AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
-				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
-				.FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+			t = GameTypes().FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
 			return types[name] = t;
 		}
+
+		static IEnumerable<Type> GameTypes()
+		{
+			return AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
+				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } });
+		}
+
+		/// The game class a prefab field is named after ("m_EquipScrollView_Prefab": Equip_ScrollView), or null.
+		static Type Named(string name)
+		{
+			Func<string, string> plain = n => n.Replace("_", "").ToLowerInvariant();
+			string key = plain(name.StartsWith("m_") ? name.Substring(2) : name);
+			Type t;
+			if (named.TryGetValue(key, out t)) return t;
+			if (key.Length == 0) return null;
+			t = GameTypes().FirstOrDefault(x => plain(x.Name) == key && typeof(Component).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+			return named[key] = t;
+		}
+		static readonly Dictionary<string, Type> named = new Dictionary<string, Type>();
 
 		/// The asset type of an untyped load under a top folder that holds no prefabs (e.g. "BGM"
 		/// holds audio clips), as the host describes the project's folders.
@@ -60,18 +77,40 @@ namespace UnityEngine
 		static Component Fill(Component c, int depth)
 		{
 			if (depth > 2) return c;
-			for (Type type = c.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+			FillFields(c, c.GetType(), c.transform, depth);
+			Action<Component> rule;
+			for (Type type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+				if (Rules.TryGetValue(type.Name, out rule)) rule(c);
+			if (Rules.TryGetValue("*", out rule)) rule(c);
+			return c;
+		}
+
+		/// What a prefab of the project would carry beside its class's fields (child objects,
+		/// companion components), by class name ("*": every class), as the host describes the
+		/// project's prefabs.
+		public static readonly Dictionary<string, Action<Component>> Rules = new Dictionary<string, Action<Component>>();
+
+		/// Serialized fields come back as the engine loads them: object fields blank objects,
+		/// arrays and lists empty, and plain serializable classes made with their own fields filled.
+		static void FillFields(object o, Type top, Transform parent, int depth)
+		{
+			for (Type type = top; type != null && type.Assembly != typeof(Object).Assembly && type != typeof(object); type = type.BaseType)
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
-					if (f.GetValue(c) != null) continue;
+					if (f.GetValue(o) != null) continue;
 					Type ft = f.FieldType;
-					if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType())) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
-						f.SetValue(c, Activator.CreateInstance(ft));
-					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.transform, depth));
+					if (ft == typeof(string)) f.SetValue(o, "");
+					else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(o, Blank(ft, f.Name, parent, depth));
+					else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && !typeof(Delegate).IsAssignableFrom(ft) && ft.Assembly != typeof(object).Assembly && depth < 3 && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object plain = Activator.CreateInstance(ft);
+						FillFields(plain, ft, parent, depth + 1);
+						f.SetValue(o, plain);
+					}
 				}
-			return c;
 		}
 
 		/// A blank object of the type: a child object for a GameObject or component, else a bare instance.
@@ -80,6 +119,8 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || type == typeof(Transform) || typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract && type != typeof(Component)) return null;
+				Type named = type == typeof(GameObject) && name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) ? Named(name.Substring(0, name.Length - 6)) : null;
+				if (named != null) return Asset(named.Name, typeof(GameObject));
 				var go = new GameObject(name);
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (type == typeof(GameObject)) return go;

@@ -1,0 +1,97 @@
+// The start: what the UI scene's prefabs carry beside their class's fields (child objects and
+// companion components that the code finds by name or type), given to the engine stand-in's
+// placeholders. No prefab files are written.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class UIPrefabs
+{
+	public static void Register()
+	{
+		// A text helper sits on the text mesh it sets.
+		Rule("TextMeshHelper", c => Companion<TextMesh>(c.gameObject));
+		// A colour tweener's two named colours, hidden and shown (the names its callers play).
+		Rule("ToggleColorTweener", c => {
+			var colors = new ToggleColorTweener.NamedColors();
+			SceneBuilder.Set(colors, "list", new[] { new ToggleColorTweener.NamedColor { name = "Hide", color = Color.clear }, new ToggleColorTweener.NamedColor { name = "Show", color = Color.white } });
+			SceneBuilder.Set(c, "colors", colors);
+		});
+		// What the code asks of an object field, that object's prefab carries: a locator's prefab
+		// the class its instance is asked for, any object the components it is asked for.
+		Rule("*", c => {
+			foreach (KeyValuePair<FieldInfo, Type> asked in Asked(c.GetType()))
+			{
+				object value = asked.Key.GetValue(c);
+				GameObject go = value is Component ? ((Component)value).gameObject : value as GameObject;
+				if (go == null || asked.Value.IsAbstract) continue;
+				if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
+				else if (go.GetComponent(asked.Value) == null) go.AddComponent(asked.Value);
+			}
+		});
+		// The header's menu turns with the screen.
+		Rule("HeaderMenu", c => Companion<PositionOrientationHandler>(c.gameObject));
+		// The footer's two buttons, its tips text and the tips' start and end points.
+		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd", "Tips").Companion<TextMesh>());
+	}
+
+	static List<KeyValuePair<FieldInfo, Type>> asks;
+	static HashSet<KeyValuePair<FieldInfo, Type>> instanceAsks;
+
+	/// The components the game's code asks of the type's object fields (field.GetComponent<T>(),
+	/// locator.GetInstance<T>()), found once in the game's code.
+	static IEnumerable<KeyValuePair<FieldInfo, Type>> Asked(Type owner)
+	{
+		if (asks == null)
+		{
+			asks = new List<KeyValuePair<FieldInfo, Type>>();
+			instanceAsks = new HashSet<KeyValuePair<FieldInfo, Type>>();
+			foreach (Type type in typeof(PrefabLocator).Assembly.GetTypes())
+				foreach (MethodBase m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					byte[] il = null;
+					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
+					for (int i = 0; il != null && i + 10 <= il.Length; i++)
+					{
+						if (il[i] != 0x7B || (il[i + 5] != 0x6F && il[i + 5] != 0x28)) continue; // ldfld, then call(virt)
+						try
+						{
+							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
+							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
+							if (call == null || !call.IsGenericMethod || (call.Name != "GetInstance" && call.Name != "GetComponent")) continue;
+							var ask = new KeyValuePair<FieldInfo, Type>(field, call.GetGenericArguments()[0]);
+							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
+							asks.Add(ask);
+							if (call.Name == "GetInstance") instanceAsks.Add(ask);
+						}
+						catch (Exception) { }
+					}
+				}
+		}
+		return asks.Where(a => a.Key.DeclaringType.IsAssignableFrom(owner));
+	}
+
+	static void Rule(string gameClass, Action<Component> rule) { Placeholder.Rules[gameClass] = rule; }
+
+	static T Companion<T>(this GameObject go) where T : Component { return go.GetComponent<T>() ?? go.AddComponent<T>(); }
+
+	/// Makes the child objects at the paths (below the component's object); returns the last.
+	static GameObject Children(Component c, params string[] paths)
+	{
+		Transform last = null;
+		foreach (string path in paths)
+		{
+			Transform parent = c.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform child = parent.Find(name);
+				if (child == null) { child = new GameObject(name).transform; child.SetParent(parent, false); }
+				parent = child;
+			}
+			last = parent;
+		}
+		return last.gameObject;
+	}
+}
