@@ -28,11 +28,19 @@ public static class UIPrefabs
 				GameObject go = value is Component ? ((Component)value).gameObject : value as GameObject;
 				if (go == null || asked.Value.IsAbstract) continue;
 				if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
-				else if (go.GetComponent(asked.Value) == null) go.AddComponent(asked.Value);
+				else go.Companion(asked.Value);
 			}
 		});
 		// The header's menu turns with the screen.
 		Rule("HeaderMenu", c => Companion<PositionOrientationHandler>(c.gameObject));
+		// A scroll view helper sits on its scroll view.
+		Rule("EX2D_ScrollView_Helper", c => Companion<EX2D_ScrollView>(c.gameObject));
+		// Each setting's switch: the on and off halves, active and not, each a button.
+		Rule("Menu_Config", c => {
+			foreach (string name in new[] { "ButtonBgm", "ButtonSound", "ButtonStopper", "ButtonSafety", "ButtonRotation", "ButtonQuality" })
+				foreach (string half in new[] { "ActiveOn", "DeactiveOn", "ActiveOff", "DeactiveOff" })
+					Children(c, "ConfigSwitchesParent/ConfigSwitches/" + name + "/" + half).Companion<EX2D_Button>();
+		});
 		// The footer's two buttons, its tips text and the tips' start and end points.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd", "Tips").Companion<TextMesh>());
 	}
@@ -75,7 +83,8 @@ public static class UIPrefabs
 
 	static void Rule(string gameClass, Action<Component> rule) { Placeholder.Rules[gameClass] = rule; }
 
-	static T Companion<T>(this GameObject go) where T : Component { return go.GetComponent<T>() ?? go.AddComponent<T>(); }
+	static T Companion<T>(this GameObject go) where T : Component { return (T)go.Companion(typeof(T)); }
+	static Component Companion(this GameObject go, Type type) { return go.GetComponent(type) ?? Placeholder.Fill(go.AddComponent(type)); }
 
 	/// Makes the child objects at the paths (below the component's object); returns the last.
 	static GameObject Children(Component c, params string[] paths)

@@ -9,6 +9,7 @@ public static class UIScene
 	public static void Build()
 	{
 		UIPrefabs.Register();
+		LightmapSettings.lightmaps = new[] { new LightmapData() };
 		SceneBuilder.Add("SceneManager", "SceneManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");

@@ -158,7 +158,11 @@ namespace GameServer
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag));
 			case "/gacha/items":
-				return With(("ft", false), ("si", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5, ["sAt"] = Now, ["eAt"] = Now + 86400 })));
+				return With(("ft", false), ("si", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5, ["sAt"] = Now, ["eAt"] = Now + 86400,
+					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray() })));
+			case "/user/loginbonus":
+				return With(("day", 1), ("asset", new JsonArray("bg_loginbonus", "chara_loginbonus")), ("distributed", new JsonArray()), ("nextReward", 0),
+					("loginBonusList", new JsonArray(new JsonObject { ["id"] = "lb1", ["text"] = "Day 1: 5 gems", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" })));
 			case "/gacha/watch":
 				return With(("success", true));
 			case "/gacha/get":

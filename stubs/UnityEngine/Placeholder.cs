@@ -103,6 +103,8 @@ namespace UnityEngine
 					if (ft == typeof(string)) f.SetValue(o, "");
 					else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					// A component field is the object's own component of that type where it carries one.
+					else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && parent != null && parent.GetComponent(ft) != null && parent.GetComponent(ft) != o) f.SetValue(o, parent.GetComponent(ft));
 					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(o, Blank(ft, f.Name, parent, depth));
 					else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && !typeof(Delegate).IsAssignableFrom(ft) && ft.Assembly != typeof(object).Assembly && depth < 3 && ft.GetConstructor(Type.EmptyTypes) != null)
 					{

@@ -39,7 +39,7 @@ public class UiTests
 		Assert.NotNull(menu);
 		faults.Clear();
 		menu.OpenPanel();
-		Until(() => menu.CurrentState == EX2D_GUIController.State.Opened);
+		Until(() => menu.CurrentState == EX2D_GUIController.State.Opened, 5);
 		for (int i = 0; i < 10; i++) Engine.Step();
 		Console.WriteLine("[ui] " + typeof(T).Name + " " + menu.CurrentState + " faults " + faults.Count + (faults.Count > 0 ? ": " + string.Join(" | ", faults.Select(f => string.Join(" < ", f.Split('\n').Where(l => l.Contains("/src/")).Select(l => l.Trim().Replace("/work/wt-ui/src/", "")).Take(4))).Distinct().Take(3)) : ""));
 		return menu;
