@@ -30,6 +30,9 @@ public static class UIPrefabs
 				if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
 				else go.Companion(asked.Value);
 			}
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+				if (selfAsks.ContainsKey(t))
+					foreach (Type own in selfAsks[t]) c.gameObject.Companion(own);
 		});
 		// The header's menu turns with the screen.
 		Rule("HeaderMenu", c => Companion<PositionOrientationHandler>(c.gameObject));
@@ -41,12 +44,15 @@ public static class UIPrefabs
 				foreach (string half in new[] { "ActiveOn", "DeactiveOn", "ActiveOff", "DeactiveOff" })
 					Children(c, "ConfigSwitchesParent/ConfigSwitches/" + name + "/" + half).Companion<EX2D_Button>();
 		});
+		// The login bonus's day items are buttons.
+		Rule("ListItemDailyBonus", c => { Companion<BoxCollider>(c.gameObject); Companion<EX2D_Button>(c.gameObject); });
 		// The footer's two buttons, its tips text and the tips' start and end points.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd", "Tips").Companion<TextMesh>());
 	}
 
 	static List<KeyValuePair<FieldInfo, Type>> asks;
 	static HashSet<KeyValuePair<FieldInfo, Type>> instanceAsks;
+	static Dictionary<Type, HashSet<Type>> selfAsks;
 
 	/// The components the game's code asks of the type's object fields (field.GetComponent<T>(),
 	/// locator.GetInstance<T>()), found once in the game's code.
@@ -56,6 +62,7 @@ public static class UIPrefabs
 		{
 			asks = new List<KeyValuePair<FieldInfo, Type>>();
 			instanceAsks = new HashSet<KeyValuePair<FieldInfo, Type>>();
+			selfAsks = new Dictionary<Type, HashSet<Type>>();
 			foreach (Type type in typeof(PrefabLocator).Assembly.GetTypes())
 				foreach (MethodBase m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
@@ -63,6 +70,7 @@ public static class UIPrefabs
 					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
 					for (int i = 0; il != null && i + 10 <= il.Length; i++)
 					{
+						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28)) SelfAsk(type, m, BitConverter.ToInt32(il, i + 2)); // ldarg.0, then call(virt)
 						if (il[i] != 0x7B || (il[i + 5] != 0x6F && il[i + 5] != 0x28)) continue; // ldfld, then call(virt)
 						try
 						{
@@ -79,6 +87,19 @@ public static class UIPrefabs
 				}
 		}
 		return asks.Where(a => a.Key.DeclaringType.IsAssignableFrom(owner));
+	}
+
+	/// A component that asks its own object for a component (GetComponent<T>(), collider) sits on
+	/// an object carrying it.
+	static void SelfAsk(Type type, MethodBase m, int token)
+	{
+		MethodInfo call = null;
+		try { call = m.Module.ResolveMethod(token) as MethodInfo; } catch (Exception) { }
+		if (call == null || m.IsStatic || !typeof(Component).IsAssignableFrom(type)) return;
+		Type own = call.Name == "get_collider" ? typeof(BoxCollider) : call.Name == "GetComponent" && call.IsGenericMethod ? call.GetGenericArguments()[0] : null;
+		if (own == null || own.IsAbstract || !typeof(Component).IsAssignableFrom(own)) return;
+		if (!selfAsks.ContainsKey(type)) selfAsks[type] = new HashSet<Type>();
+		selfAsks[type].Add(own);
 	}
 
 	static void Rule(string gameClass, Action<Component> rule) { Placeholder.Rules[gameClass] = rule; }

@@ -36,6 +36,7 @@ public static class UIScene
 		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");
 		SceneBuilder.Add("UserSettings", "UserSettings");
 		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
+		SceneBuilder.Add("ShopReceiver", "ShopReceiver");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");

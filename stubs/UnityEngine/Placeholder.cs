@@ -76,8 +76,7 @@ namespace UnityEngine
 
 		static Component Fill(Component c, int depth)
 		{
-			if (depth > 2) return c;
-			FillFields(c, c.GetType(), c.transform, depth);
+			if (depth <= 2) FillFields(c, c.GetType(), c.transform, depth);
 			Action<Component> rule;
 			for (Type type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				if (Rules.TryGetValue(type.Name, out rule)) rule(c);
@@ -121,8 +120,11 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || type == typeof(Transform) || typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract && type != typeof(Component)) return null;
-				Type named = type == typeof(GameObject) && name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) ? Named(name.Substring(0, name.Length - 6)) : null;
+				// A field named after a prefab holds the prefab (an asset), not a child object.
+				bool prefab = name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase);
+				Type named = prefab && type == typeof(GameObject) ? Named(name.Substring(0, name.Length - 6)) : null;
 				if (named != null) return Asset(named.Name, typeof(GameObject));
+				if (prefab && type != typeof(GameObject) && type != typeof(Transform)) return Asset(type.Name, type);
 				var go = new GameObject(name);
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (type == typeof(GameObject)) return go;

@@ -45,6 +45,76 @@ public class UiTests
 		return menu;
 	}
 
+	static T Field<T>(object target, string name)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(target);
+		}
+		throw new MissingFieldException(target.GetType().Name, name);
+	}
+
+	static T[] Shown<T>(Component menu) where T : Component
+	{
+		return menu.GetComponentsInChildren<T>(true).Where(c => c.gameObject.activeInHierarchy).ToArray();
+	}
+
+	/// Presents, mail and the login bonus: the present box lists the user's present and the login
+	/// bonus shows the day the server counts.
+	static void Presents()
+	{
+		LogIn();
+		Menu_Present presents = Open<Menu_Present>();
+		Assert.Equal(EX2D_GUIController.State.Opened, presents.CurrentState);
+		ListItemPresent present = Assert.Single(Shown<ListItemPresent>(presents));
+		Assert.Contains("Welcomegift", string.Concat((Field<TextMesh>(present, "textPresentDescription").text + Field<TextMesh>(present, "textMessage").text).Where(ch => !char.IsWhiteSpace(ch))));
+
+		Menu_LoginBonus bonus = Open<Menu_LoginBonus>();
+		Assert.Equal("1", bonus.TextRoundNum.text);
+	}
+
+	[Fact]
+	public void PresentsAndLoginBonusShowTheUsersData() { Isolated.Run(typeof(UiTests), nameof(Presents)); }
+
+	/// Config: each switch shows the user's setting from the server (sound on, stopper off).
+	static void Config()
+	{
+		LogIn();
+		Menu_Config config = Open<Menu_Config>();
+		Assert.Equal(EX2D_GUIController.State.Opened, config.CurrentState);
+		Func<string, bool> shown = path => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/" + path).gameObject.activeSelf;
+		Assert.True(shown("ButtonBgm/ActiveOn"));
+		Assert.False(shown("ButtonBgm/ActiveOff"));
+		Assert.False(shown("ButtonStopper/ActiveOn"));
+		Assert.True(shown("ButtonStopper/ActiveOff"));
+	}
+
+	[Fact]
+	public void ConfigShowsTheUsersSettings() { Isolated.Run(typeof(UiTests), nameof(Config)); }
+
+	/// Registration refuses an empty name with its own dialog and stays on the name entry.
+	static void EmptyName()
+	{
+		LogIn();
+		Menu_Registration registration = Open<Menu_Registration>();
+		var button = new GameObject("ButtonRegistration").AddComponent<EX2D_Button>();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		registration.KeyboardUserName.InputText = "   ";
+		registration.OnButtonPressed(button);
+		Engine.Step();
+		Assert.True(Field<GameObject>(registration, "RegistGrp").activeSelf);
+		Assert.True(dialog.gameObject.activeSelf);
+		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Field<TextMesh>(dialog, "Description").text.Trim());
+
+		registration.KeyboardUserName.InputText = "Hero";
+		registration.OnButtonPressed(button);
+		Assert.False(Field<GameObject>(registration, "RegistGrp").activeSelf);
+	}
+
+	[Fact]
+	public void RegistrationRefusesAnEmptyName() { Isolated.Run(typeof(UiTests), nameof(EmptyName)); }
+
 	static void Scratch()
 	{
 		LogIn();
@@ -53,7 +123,4 @@ public class UiTests
 		Open<Menu_GouseiMain>(); Open<Menu_Recipe>(); Open<Menu_Gacha>(); Open<Menu_Shop>(); Open<Menu_Friend>(); Open<Menu_Present>();
 		Open<Menu_LoginBonus>(); Open<Menu_EventTowerList>(); Open<Menu_Config>();
 	}
-
-	[Fact]
-	public void ScratchRun() { Isolated.Run(typeof(UiTests), nameof(Scratch)); }
 }
