@@ -46,6 +46,11 @@ public static class UIPrefabs
 		});
 		// The login bonus's day items are buttons.
 		Rule("ListItemDailyBonus", c => { Companion<BoxCollider>(c.gameObject); Companion<EX2D_Button>(c.gameObject); });
+		// An equipment item's frames and backgrounds, one for each rarity.
+		Rule("ListItemEquipment", c => {
+			foreach (exSpriteAnimClip clip in new[] { ((ListItemEquipment)c).BorderPattern, ((ListItemEquipment)c).BackgroundPattern })
+				while (clip != null && clip.frameInfos.Count < 10) clip.frameInfos.Add(new exSpriteAnimClip.FrameInfo { index = clip.frameInfos.Count });
+		});
 		// The footer's two buttons, its tips text and the tips' start and end points.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd", "Tips").Companion<TextMesh>());
 	}

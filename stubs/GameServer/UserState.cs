@@ -159,7 +159,14 @@ namespace GameServer
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag));
 			case "/gacha/items":
 				return With(("ft", false), ("si", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5, ["sAt"] = Now, ["eAt"] = Now + 86400,
-					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray() })));
+					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray(),
+					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 })));
+			case "/eventtower/list":
+				var floors = Enumerable.Range(1, 2).Select(n => (JsonNode)new JsonObject { ["bid"] = n, ["ssid"] = n, ["ss"] = n, ["isloc"] = n > 1, ["iscur"] = n == 1,
+					["isclr"] = false, ["bi"] = "boss_" + n, ["biv"] = 1, ["rwd"] = new JsonArray(),
+					["qst"] = new JsonObject { ["id"] = 100 + n, ["name"] = "Tower " + n, ["requiredAction"] = 5 } });
+				return With(("lst", new JsonArray(floors.ToArray())), ("bi", "tower_title"), ("biv", 1), ("ba", "tower_bg"), ("bav", 1), ("ca", "tower_clear"),
+					("cav", 1), ("liab", "ListItemEventTowerStage"), ("liabv", 1), ("hnbp", "tower_help"), ("rnbp", "tower_ranking"), ("unit", "F"), ("maxStage", false));
 			case "/user/loginbonus":
 				return With(("day", 1), ("asset", new JsonArray("bg_loginbonus", "chara_loginbonus")), ("distributed", new JsonArray()), ("nextReward", 0),
 					("loginBonusList", new JsonArray(new JsonObject { ["id"] = "lb1", ["text"] = "Day 1: 5 gems", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" })));
