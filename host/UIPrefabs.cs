@@ -11,8 +11,11 @@ public static class UIPrefabs
 {
 	public static void Register()
 	{
-		// A text helper sits on the text mesh it sets.
-		Rule("TextMeshHelper", c => Companion<TextMesh>(c.gameObject));
+		// A text helper sits on the text mesh it sets; one with no key shows the text the code gives.
+		Rule("TextMeshHelper", c => {
+			Companion<TextMesh>(c.gameObject);
+			if (string.IsNullOrEmpty(((TextMeshHelper)c).KeyString)) ((TextMeshHelper)c).IsDynamic = true;
+		});
 		// A colour tweener's two named colours, hidden and shown (the names its callers play).
 		Rule("ToggleColorTweener", c => {
 			var colors = new ToggleColorTweener.NamedColors();
@@ -51,6 +54,18 @@ public static class UIPrefabs
 			foreach (exSpriteAnimClip clip in new[] { ((ListItemEquipment)c).BorderPattern, ((ListItemEquipment)c).BackgroundPattern })
 				while (clip != null && clip.frameInfos.Count < 10) clip.frameInfos.Add(new exSpriteAnimClip.FrameInfo { index = clip.frameInfos.Count });
 		});
+		// The shop's item places, each a locator of a shop item.
+		Rule("Menu_Shop", c => {
+			for (int i = ((Menu_Shop)c).ListItemShopList.Count; i < 3; i++)
+			{
+				var locator = Children(c, "ListItemShop" + i).Companion<PrefabLocator>();
+				SceneBuilder.Set(locator, "prefab", Resources.Load("ListItemShop", typeof(GameObject)));
+				((Menu_Shop)c).ListItemShopList.Add(locator);
+				locator.gameObject.SetActive(false);
+			}
+		});
+		// The friend list's item is a character item.
+		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
 		// The footer's two buttons, its tips text and the tips' start and end points.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd", "Tips").Companion<TextMesh>());
 	}
@@ -75,13 +90,13 @@ public static class UIPrefabs
 					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
 					for (int i = 0; il != null && i + 10 <= il.Length; i++)
 					{
-						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28)) SelfAsk(type, m, BitConverter.ToInt32(il, i + 2)); // ldarg.0, then call(virt)
+						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && UsedAtOnce(il, i + 6)) SelfAsk(type, m, BitConverter.ToInt32(il, i + 2)); // ldarg.0, then call(virt)
 						if (il[i] != 0x7B || (il[i + 5] != 0x6F && il[i + 5] != 0x28)) continue; // ldfld, then call(virt)
 						try
 						{
 							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
 							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
-							if (call == null || !call.IsGenericMethod || (call.Name != "GetInstance" && call.Name != "GetComponent")) continue;
+							if (call == null || !call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))) continue;
 							var ask = new KeyValuePair<FieldInfo, Type>(field, call.GetGenericArguments()[0]);
 							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
 							asks.Add(ask);
@@ -92,6 +107,17 @@ public static class UIPrefabs
 				}
 		}
 		return asks.Where(a => a.Key.DeclaringType.IsAssignableFrom(owner));
+	}
+
+	/// An answer that is not kept to be checked for null first (stloc, ldloc, then ldnull, a branch
+	/// or an operator call) nor kept in a field: what is asked so is not optional.
+	static bool UsedAtOnce(byte[] il, int next)
+	{
+		if (next >= il.Length || il[next] == 0x7D) return false;
+		int load = il[next] >= 0x0A && il[next] <= 0x0D ? next + 1 : il[next] == 0x13 ? next + 2 : -1;
+		if (load < 0) return true;
+		int test = load < il.Length && il[load] >= 0x06 && il[load] <= 0x09 ? load + 1 : load < il.Length && il[load] == 0x11 ? load + 2 : -1;
+		return test < 0 || test >= il.Length || (il[test] != 0x14 && il[test] != 0x28 && il[test] != 0x2C && il[test] != 0x2D && il[test] != 0x39 && il[test] != 0x3A);
 	}
 
 	/// A component that asks its own object for a component (GetComponent<T>(), collider) sits on

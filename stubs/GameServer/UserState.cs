@@ -75,6 +75,7 @@ namespace GameServer
 			JsonObject f = (JsonObject)other.DeepClone();
 			f["followStatus"] = following.Contains((int)other["id"]) ? 1 : 0;
 			f["chara"] = Chara();
+			f["chara"]["name"] = (string)other["name"];
 			return f;
 		}
 

@@ -45,20 +45,75 @@ public class UiTests
 		return menu;
 	}
 
-	static T Field<T>(object target, string name)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(target);
-		}
-		throw new MissingFieldException(target.GetType().Name, name);
-	}
+	static T Field<T>(object target, string name) { return SceneBuilder.Get<T>(target, name); }
+
+	/// The text without the line breaks and spaces that word wrapping puts in.
+	static string Plain(string text) { return string.Concat(text.Where(ch => !char.IsWhiteSpace(ch))); }
 
 	static T[] Shown<T>(Component menu) where T : Component
 	{
 		return menu.GetComponentsInChildren<T>(true).Where(c => c.gameObject.activeInHierarchy).ToArray();
 	}
+
+	/// Equipment: the list shows every piece the user holds, and synthesis opens on the user's
+	/// items.
+	static void Equipment()
+	{
+		LogIn();
+		Menu_EquipmentList list = Open<Menu_EquipmentList>();
+		Assert.Equal(EX2D_GUIController.State.Opened, list.CurrentState);
+		Assert.Equal(Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count, Shown<ListItemEquipment>(list).Length);
+		Assert.Equal(4, Shown<ListItemEquipment>(list).Length);
+
+		Menu_GouseiMain gousei = Open<Menu_GouseiMain>();
+		Assert.Equal(EX2D_GUIController.State.Opened, gousei.CurrentState);
+	}
+
+	[Fact]
+	public void EquipmentScreensShowTheUsersEquipment() { Isolated.Run(typeof(UiTests), nameof(Equipment)); }
+
+	/// Shop (unpaid): the gem packs the server sells are shown, one item each.
+	static void Shop()
+	{
+		LogIn();
+		Menu_Shop shop = Open<Menu_Shop>();
+		Assert.Equal(EX2D_GUIController.State.Opened, shop.CurrentState);
+		ListItemShop item = Assert.Single(Shown<ListItemShop>(shop));
+		Assert.Equal("10", Field<TextMesh>(item, "m_Num").text);
+	}
+
+	[Fact]
+	public void ShopShowsTheGemPacksOnSale() { Isolated.Run(typeof(UiTests), nameof(Shop)); }
+
+	/// Friends: after following a user through the game's request, the friend list shows them.
+	static void Friends()
+	{
+		LogIn();
+		FollowModel followed = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<FollowModel>("/friend/follow", HTTP.MakePostParams2("id", "2"), m => followed = m);
+		Until(() => followed != null);
+		Menu_Friend friends = Open<Menu_Friend>();
+		Assert.Equal(EX2D_GUIController.State.Opened, friends.CurrentState);
+		ListItemCharacter friend = Assert.Single(Shown<ListItemCharacter>(friends));
+		Assert.Equal("Friend2", Field<TextMesh>(friend, "m_TextName").text);
+	}
+
+	[Fact]
+	public void FriendListShowsTheFollowedUser() { Isolated.Run(typeof(UiTests), nameof(Friends)); }
+
+	/// Events: the tower lists its floors from the server, each with its quest.
+	static void Events()
+	{
+		LogIn();
+		Menu_EventTowerList tower = Open<Menu_EventTowerList>();
+		Assert.Equal(EX2D_GUIController.State.Opened, tower.CurrentState);
+		ListItemEventTowerStage[] floors = Shown<ListItemEventTowerStage>(tower);
+		Assert.Equal(2, floors.Length);
+		Assert.Equal(new[] { "StartingF:1", "StartingF:2" }, floors.Select(f => Plain(Field<TextMeshHelper>(f, "textButtonQuest").text)).OrderBy(n => n));
+	}
+
+	[Fact]
+	public void EventTowerListsItsFloors() { Isolated.Run(typeof(UiTests), nameof(Events)); }
 
 	/// Presents, mail and the login bonus: the present box lists the user's present and the login
 	/// bonus shows the day the server counts.
@@ -68,7 +123,7 @@ public class UiTests
 		Menu_Present presents = Open<Menu_Present>();
 		Assert.Equal(EX2D_GUIController.State.Opened, presents.CurrentState);
 		ListItemPresent present = Assert.Single(Shown<ListItemPresent>(presents));
-		Assert.Contains("Welcomegift", string.Concat((Field<TextMesh>(present, "textPresentDescription").text + Field<TextMesh>(present, "textMessage").text).Where(ch => !char.IsWhiteSpace(ch))));
+		Assert.Contains("Welcomegift", Plain(Field<TextMesh>(present, "textPresentDescription").text + Field<TextMesh>(present, "textMessage").text));
 
 		Menu_LoginBonus bonus = Open<Menu_LoginBonus>();
 		Assert.Equal("1", bonus.TextRoundNum.text);
@@ -105,7 +160,7 @@ public class UiTests
 		Engine.Step();
 		Assert.True(Field<GameObject>(registration, "RegistGrp").activeSelf);
 		Assert.True(dialog.gameObject.activeSelf);
-		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Field<TextMesh>(dialog, "Description").text.Trim());
+		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Plain(Field<TextMesh>(dialog, "Description").text));
 
 		registration.KeyboardUserName.InputText = "Hero";
 		registration.OnButtonPressed(button);
