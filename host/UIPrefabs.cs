@@ -66,6 +66,14 @@ public static class UIPrefabs
 		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
+		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh.
+		Rule("GameObject", c => {
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+		});
+		// A UI player generates its character.
+		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));
+		// The quest banner is touched through its collider.
+		Rule("Menu_Quest", c => Companion<BoxCollider>(((Menu_Quest)c).BannerLocator));
 		// The footer's two buttons, its tips text and the tips' start and end points.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd", "Tips").Companion<TextMesh>());
 	}

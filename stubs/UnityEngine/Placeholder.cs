@@ -59,7 +59,9 @@ namespace UnityEngine
 				try
 				{
 					var go = new GameObject(name);
+					Action<Component> rule;
 					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(go.AddComponent(game));
+					else if (Rules.TryGetValue("GameObject", out rule)) rule(go.transform);
 					if (type == typeof(GameObject)) return go;
 					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(go.AddComponent(type)));
 				}
@@ -85,8 +87,8 @@ namespace UnityEngine
 		}
 
 		/// What a prefab of the project would carry beside its class's fields (child objects,
-		/// companion components), by class name ("*": every class), as the host describes the
-		/// project's prefabs.
+		/// companion components), by class name ("*": every class; "GameObject": a prefab with no
+		/// class, given its transform), as the host describes the project's prefabs.
 		public static readonly Dictionary<string, Action<Component>> Rules = new Dictionary<string, Action<Component>>();
 
 		/// Serialized fields come back as the engine loads them: object fields blank objects,
@@ -140,7 +142,7 @@ namespace UnityEngine
 		static Object BlankWithArgs(Type type, string name)
 		{
 			Object o = null;
-			if (type == typeof(Material)) o = new Material((Shader)null);
+			if (type == typeof(Material)) o = new Material(Shader.Find("Default-Material"));
 			else if (type == typeof(Texture2D) || type == typeof(Texture)) o = new Texture2D(2, 2);
 			if (o != null) o.name = name;
 			return o;
