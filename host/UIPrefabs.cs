@@ -74,6 +74,16 @@ public static class UIPrefabs
 		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));
 		// The quest banner is touched through its collider.
 		Rule("Menu_Quest", c => Companion<BoxCollider>(((Menu_Quest)c).BannerLocator));
+		// A button is touched through its collider.
+		Rule("EX2D_Button", c => Companion<BoxCollider>(c.gameObject));
+		// Home's buttons.
+		Rule("Menu_Home", c => {
+			foreach (FieldInfo f in typeof(Menu_Home).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.StartsWith("m_Button") && f.FieldType == typeof(GameObject)))
+				((GameObject)f.GetValue(c))?.Companion<EX2D_Button>();
+		});
+		// One animator controller for each weapon type.
+		Rule("CharacterManager", c => SceneBuilder.Set(c, "m_WeaponAnimatorController",
+			Enumerable.Range(0, (int)WeaponParameter.TYPE.MAX_NUM).Select(i => new RuntimeAnimatorController()).ToArray()));
 		// The footer's two buttons, its tips text and the tips' start and end points.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd", "Tips").Companion<TextMesh>());
 	}

@@ -37,6 +37,7 @@ public static class UIScene
 		SceneBuilder.Add("UserSettings", "UserSettings");
 		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 		SceneBuilder.Add("ShopReceiver", "ShopReceiver");
+		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");

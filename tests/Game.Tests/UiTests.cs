@@ -55,6 +55,30 @@ public class UiTests
 		return menu.GetComponentsInChildren<T>(true).Where(c => c.gameObject.activeInHierarchy).ToArray();
 	}
 
+	/// Home: from the login's end the title moves to Home as the game does (a background
+	/// transition, then the model and the face with the user's status); Home opens its header, and
+	/// the face shows the money and gems the server holds.
+	static void Home()
+	{
+		LogIn();
+		Menu_Home home = GUIManager.GetMenu<Menu_Home>();
+		Singleton<GUIBgManager>.I.Transition(GUIManager.GetMenu<Menu_Opening>(), home, () => {
+			GUIManager.GetMenu<Menu_Model>().OpenPanel("None", false);
+			GUIManager.GetMenu<Menu_Face>().OpenPanel("None", true);
+		}, null, "bg_02", false, true);
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.Equal(EX2D_GUIController.State.Opened, home.CurrentState);
+		Assert.True(GUIManager.GetMenu<Menu_Header>().gameObject.activeSelf);
+		Menu_Face face = GUIManager.GetMenu<Menu_Face>();
+		Until(() => face.CurrentState == EX2D_GUIController.State.Opened);
+		FaceStatus status = Field<FaceStatus>(face, "m_Status_Portlait");
+		Assert.Equal("5000", status.m_LabelMoney.text);
+		Assert.Equal("50", status.m_LabelCrystal.text);
+	}
+
+	[Fact]
+	public void LoginEndsAtHomeShowingTheUsersStatus() { Isolated.Run(typeof(UiTests), nameof(Home)); }
+
 	/// Equipment: the list shows every piece the user holds, and synthesis opens on the user's
 	/// items.
 	static void Equipment()
