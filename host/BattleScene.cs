@@ -1,12 +1,16 @@
 // The start: the Battle scene's root objects (the managers and cameras its code looks up).
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class BattleScene
 {
 	public static void Build()
 	{
+		BattlePrefabs.Build();
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
+		// The in-game menus (the face, turn list and skill helpers) load by class name, as in UIScene.
+		SceneBuilder.Add("GUI", "GUIManager", "m_MenuPrefabs", UIScene.MenuGroups("InGame"), "m_URLSetList", new List<URLSet>());
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("BuffUIRoot", null);
 		// The battle's singletons; BattleManager finds the stage object manager and the screen
