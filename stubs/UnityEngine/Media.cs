@@ -127,7 +127,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class RuntimeAnimatorController : Object { }
+	/// The controller asset's transitions that scripts rely on, as a host describes them: the state a
+	/// bool or trigger parameter enters when set on (by parameter name).
+	public class RuntimeAnimatorController : Object
+	{
+		public readonly Dictionary<string, string> States = new Dictionary<string, string>();
+	}
 
 	public struct AnimatorStateInfo
 	{
@@ -140,9 +145,10 @@ namespace UnityEngine
 	}
 
 	/// Keeps the parameters scripts set. There is no controller asset, so states follow a plain rule:
-	/// setting a bool or trigger parameter on enters the state of that name in capitals
-	/// ("BreathAttack" enters "BREATH_ATTACK"), setting it off again returns to "IDLE", and Play
-	/// enters the named state. A state's tag is its name and it lasts one second.
+	/// setting a bool or trigger parameter on enters the state the controller names for it, else the
+	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"), setting it off again
+	/// returns to "IDLE", and Play enters the named state. A state's tag is its name and it lasts one
+	/// second.
 	public class Animator : Behaviour
 	{
 		static readonly Dictionary<int, string> names = new Dictionary<int, string>();
@@ -163,10 +169,11 @@ namespace UnityEngine
 			lock (names) names[(int)h] = name;
 			return (int)h;
 		}
-		static int StateFor(int parameter)
+		int StateFor(int parameter)
 		{
-			string name;
+			string name, state;
 			lock (names) if (!names.TryGetValue(parameter, out name)) return 0;
+			if (runtimeAnimatorController != null && runtimeAnimatorController.States.TryGetValue(name, out state)) return StringToHash(state);
 			return StringToHash(System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", "_").ToUpperInvariant());
 		}
 		void Switch(int id, bool on)
