@@ -54,7 +54,8 @@ namespace UnityEngine
 			return Blank(type, name, null, 0);
 		}
 
-		/// Fills the component's unset serialized object fields with blank objects; returns it.
+		/// Fills the component's unset serialized object fields with blank objects and its unset strings
+		/// with empty ones, as a loaded asset has them; returns it.
 		public static Component Fill(Component c) { Fill(c, 0); return c; }
 
 		static Component Fill(Component c, int depth)
@@ -66,6 +67,7 @@ namespace UnityEngine
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
 					if (f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(c, "");
 					if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType())) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
 						f.SetValue(c, Activator.CreateInstance(ft));
@@ -90,6 +92,11 @@ namespace UnityEngine
 				return BlankWithArgs(type, name);
 			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
+			// An asset's serialized strings load as empty, never null.
+			for (Type t = type; t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.FieldType == typeof(string) && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(o) == null)
+						f.SetValue(o, "");
 			return o;
 		}
 		static Object BlankWithArgs(Type type, string name)
