@@ -1,8 +1,10 @@
 // Stand-in for the ex2D sprite kit's plane, the base of its sprites: drawing is a renderer's work,
 // so it holds the size, anchor, offset and camera that callers set, and works out the rectangle
-// they cover; Commit (which rebuilds the mesh in the kit) has nothing to do.
+// they cover; Commit (which rebuilds the mesh in the kit) has nothing to do. A plane is drawn by
+// the mesh renderer on its object.
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer))]
 public class exPlane : MonoBehaviour
 {
     public enum Anchor { TopLeft, TopCenter, TopRight, MidLeft, MidCenter, MidRight, BotLeft, BotCenter, BotRight }
