@@ -38,6 +38,7 @@ public partial class CharaModel
 		PlayerParameter param = new PlayerParameter();
 		param.PlayerCharacterName = name;
 		param.WeaponParam = weapon.ToWeaponParameter();
+		param.WeaponComboRate = BattleMasterDataCache.equipTypeParam.comboRates.GetRateData(param.WeaponParam.GetWeaponType(), param.WeaponParam.Rarity);
 		param.HeadParam = head.ToHeadParameter();
 		param.BodyParam = body.ToBodyParameter();
 		param.AccessoryParam = new AccessoryParameter();
