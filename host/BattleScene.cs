@@ -11,6 +11,7 @@ public static class BattleScene
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		// The in-game menus (the face, turn list and skill helpers) load by class name, as in UIScene.
 		SceneBuilder.Add("GUI", "GUIManager", "m_MenuPrefabs", UIScene.MenuGroups("InGame"), "m_URLSetList", new List<URLSet>());
+		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("BuffUIRoot", null);
 		// The battle's singletons; BattleManager finds the stage object manager and the screen
