@@ -30,14 +30,15 @@ public static class Host
 
 	/// Starts afresh at the first scene and runs frames until maxFrames have run, the game quits or,
 	/// once the game has nothing pending (no scene load, coroutine, delayed call or destroy), for
-	/// settleFrames more frames. Returns the number of frames run.
-	public static int Run(int maxFrames, int settleFrames = 30)
+	/// settleFrames more frames. Returns the number of frames run. A start at Battle enters it as a
+	/// quest start leaves it.
+	public static int Run(int maxFrames, int settleFrames = 30, string firstScene = FirstScene)
 	{
 		CoopServerStart.Run();
 		GameServerStart.Run();
 		Engine.Reset();
 		Register();
-		Engine.LoadScene(FirstScene);
+		if (firstScene == "Battle") BattleScene.Enter(); else Engine.LoadScene(firstScene);
 		int frames = 0, quiet = 0;
 		while (frames < maxFrames && quiet < settleFrames && !Engine.QuitRequested)
 		{

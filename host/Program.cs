@@ -1,12 +1,15 @@
-// The start: `dotnet run --project host [frames]` runs the game from its first scene.
+// The start: `dotnet run --project host [Battle] [frames]` runs the game from its first scene, or
+// from a quest's battle.
 using System;
 
 static class Program
 {
 	static int Main(string[] args)
 	{
-		int frames = args.Length > 0 ? int.Parse(args[0]) : 1800;
-		Host.Run(frames);
+		bool battle = args.Length > 0 && args[0] == "Battle";
+		int skip = battle ? 1 : 0;
+		int frames = args.Length > skip ? int.Parse(args[skip]) : 1800;
+		Host.Run(frames, 30, battle ? "Battle" : Host.FirstScene);
 		return 0;
 	}
 }

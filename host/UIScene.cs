@@ -34,10 +34,11 @@ public static class UIScene
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");
+		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 	}
 
 	/// One group holding the name of every menu class of the game.
-	static Array MenuGroups(string name)
+	internal static Array MenuGroups(string name)
 	{
 		Type manager = Placeholder.GameType("GUIManager");
 		Type menu = Placeholder.GameType("EX2D_GUIController");

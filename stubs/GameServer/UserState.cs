@@ -15,6 +15,9 @@ namespace GameServer
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169;
 
+		/// The main monster of every quest, as the game numbers its kinds (the slime).
+		public const int QuestMonster = 202;
+
 		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 		public readonly string Token = Guid.NewGuid().ToString("N");
 
@@ -151,7 +154,16 @@ namespace GameServer
 			case "/quest/battle": case "/coop/battle":
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
-				return With(("deck", new JsonArray(Chara())), ("battle", new JsonObject { ["questId"] = Id("questId") }),
+				// One phase of the quest's main monster (the game's CHARA_TYPE number), its layout
+				// and rewards, on one map; the layouts are in the parameter index asset.
+				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
+					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray() } };
+				return With(("deck", new JsonArray(Chara())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
+					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
+					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
+					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
+						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
+					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),
 					("tutorialFlag", tutorialFlag), ("tutorials", new JsonArray()));
 			case "/quest/result": case "/coop/result":
 				if (Field("result") == "clear") { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
