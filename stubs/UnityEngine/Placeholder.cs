@@ -57,7 +57,9 @@ namespace UnityEngine
 		/// Fills the component's unset serialized object fields with blank objects; returns it.
 		public static Component Fill(Component c) { Fill(c, 0); return c; }
 
-		static Component Fill(Component c, int depth)
+		/// Fills unset serialized fields: object fields with blank objects, arrays and lists empty (as
+		/// the engine never leaves a serialized array or list null).
+		static T Fill<T>(T c, int depth) where T : Object
 		{
 			if (depth > 2) return c;
 			for (Type type = c.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType)
@@ -66,10 +68,9 @@ namespace UnityEngine
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
 					if (f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
-					if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType())) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
-						f.SetValue(c, Activator.CreateInstance(ft));
-					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.transform, depth));
+					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c is Component ? (c as Component).transform : null, depth));
 				}
 			return c;
 		}
@@ -88,7 +89,7 @@ namespace UnityEngine
 			}
 			if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				return BlankWithArgs(type, name);
-			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? Fill(ScriptableObject.CreateInstance(type), depth + 1) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			return o;
 		}
