@@ -13,6 +13,10 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type type)
 		{
+			// A prefab is one asset whatever type it is asked for.
+			var prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) ? Load(path) as GameObject : null;
+			Object found = prefab == null || type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
+			if (found != null) return found;
 			string key = path + "|" + type.FullName;
 			Object o;
 			if (!loaded.TryGetValue(key, out o) || o == null) loaded[key] = o = Placeholder.Asset(path, type);
