@@ -9,6 +9,7 @@ public static class BattleScene
 {
 	public static void Build()
 	{
+		Placeholder.Assets(Prefabs);
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		// BattleManager's cameras under the camera root, each with its camera; the black one shows
 		// first.
@@ -39,6 +40,8 @@ public static class BattleScene
 		// wipe on its own object.
 		SceneBuilder.Add("BattleManager", "StageObjectManager");
 		SceneBuilder.Add("BattleManager", "ScreenWipe");
+		// The stage's lightmap (the scene is baked with one), whose far map the stage swaps.
+		LightmapSettings.lightmaps = new[] { new LightmapData() };
 		SceneBuilder.Add("Stage", "LightMapController");
 		SceneBuilder.Add("Stage", "Stage");
 		SceneBuilder.Add("InputManager", "InputManager");
@@ -53,6 +56,56 @@ public static class BattleScene
 		SceneBuilder.Add("UIEventEffectPlayer", "UIEventEffectPlayer");
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("BattleManager", "BattleManager", cameras);
+	}
+
+	/// What the battle's prefabs hold that their placeholders lack: the four status rings of the
+	/// face menu, the two outlooks of a wall.
+	static void Prefabs()
+	{
+		var face = ((GameObject)Resources.Load("Prefabs/UI/Menu/Menu_FaceInGame")).GetComponent<Menu_FaceInGame>();
+		var rings = new StatusRingController[PlayerConstants.RESERVER_ID_2nd + 1];
+		for (int i = 0; i < rings.Length; i++)
+		{
+			GameObject go = Child(face.transform, "StatusRing" + i), thumbnail = Child(go.transform, "Thumbnail");
+			thumbnail.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Thumbnail"));
+			rings[i] = go.AddComponent<StatusRingController>();
+			SceneBuilder.Set(rings[i], "thumbnail", thumbnail);
+			Placeholder.Fill(rings[i]);
+		}
+		SceneBuilder.Set(face, "singleStatusRings", rings);
+		Placeholder.Fill(face.gameObject.AddComponent<ComboNumbersHelper>());
+		Prefab("Prefabs/Battle/Player/Player", "Player", "Logic_Player_State", "Logic_Player_Status", "Logic_Character_Move",
+			"Logic_Player_Input", "Logic_Player_Effect", "Logic_Player_Sound", "Logic_Player_Shield", "Logic_Player_WeaponTrans",
+			"Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector", "Sling", "ComboCounter",
+			"WeaponControl", "AttackTrajectoryController", "PlayerEffectPlayer", "SoloSlingSkillState");
+		var model = Child(((GameObject)Resources.Load("Prefabs/Battle/Player/Player")).transform, "Model");
+		model.AddComponent<Animator>();
+		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
+		Prefab("Prefabs/Battle/Monster/Slime/Slime", "Slime", "Logic_Slime_State", "Logic_Character_Status", "Logic_Character_Move",
+			"Logic_Slime_Effect", "Logic_Slime_Sound", "Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector");
+		var ring = Placeholder.Fill(((GameObject)Resources.Load("Prefabs/Battle/UI/HpRing")).AddComponent<HPRing>());
+		Child(ring.transform, "Ring").AddComponent<MeshRenderer>().material = new Material(Shader.Find("Ring"));
+		SceneBuilder.Set(ring, "m_RingObject", ring.transform.Find("Ring").gameObject);
+		var wall = (GameObject)Resources.Load("wall_square");
+		Child(wall.transform, "DefaultOutlook");
+		Child(wall.transform, "ExtendedOutlook");
+	}
+
+	/// A character prefab: its collider and its game components, in order.
+	static void Prefab(string path, params string[] classes)
+	{
+		var prefab = (GameObject)Resources.Load(path);
+		prefab.AddComponent<SphereCollider>().radius = 0.5f;
+		prefab.AddComponent<Rigidbody>();
+		if (prefab.GetComponentInChildren<Animator>() == null) prefab.AddComponent<Animator>();
+		foreach (string name in classes) Placeholder.Fill(prefab.GetComponent(Placeholder.GameType(name)) ?? prefab.AddComponent(Placeholder.GameType(name)));
+	}
+
+	static GameObject Child(Transform parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go;
 	}
 
 	/// Loads UIScene (its kept managers), logs in and asks the API server for the quest's battle, puts
@@ -104,6 +157,17 @@ public static class BattleScene
 			resources.Add(resource);
 		}
 		SceneBuilder.Set(characters, "resources", resources.ToArray());
+		// Each party member's body and head models: a skinned mesh each.
+		Placeholder.Assets(() =>
+		{
+			foreach (CharaModel chara in battle.deck)
+				foreach (string path in new[] { chara.GetBodyModelPath(), chara.GetHeadModelPath() })
+				{
+					var skin = Child(((GameObject)Resources.Load(path)).transform, "Mesh").AddComponent<SkinnedMeshRenderer>();
+					skin.sharedMesh = new Mesh();
+					skin.sharedMaterials = new[] { new Material(Shader.Find("Diffuse")) };
+				}
+		});
 		return index;
 	}
 

@@ -54,6 +54,16 @@ namespace UnityEngine
 			return Blank(type, name, null, 0);
 		}
 
+		/// Runs body making assets: the objects it creates are prefab contents, not scene objects
+		/// (for a host that carries what a prefab the project lacks would hold).
+		public static void Assets(Action body)
+		{
+			bool outer = Engine.MakingAsset;
+			Engine.MakingAsset = true;
+			try { body(); }
+			finally { Engine.MakingAsset = outer; }
+		}
+
 		/// Fills the component's unset serialized object fields with blank objects; returns it.
 		public static Component Fill(Component c) { Fill(c, 0); return c; }
 
