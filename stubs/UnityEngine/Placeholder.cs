@@ -90,6 +90,16 @@ namespace UnityEngine
 				return BlankWithArgs(type, name);
 			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
+			// A loaded asset's serialized strings, lists and arrays are empty, never null.
+			if (o is ScriptableObject)
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(o) == null)
+					{
+						Type ft = f.FieldType;
+						if (ft == typeof(string)) f.SetValue(o, "");
+						else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					}
 			return o;
 		}
 		static Object BlankWithArgs(Type type, string name)
