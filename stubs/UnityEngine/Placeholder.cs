@@ -28,6 +28,11 @@ namespace UnityEngine
 		/// holds audio clips), as the host describes the project's folders.
 		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
 
+		/// The components that a placeholder object carrying the class of that name also carries
+		/// (e.g. the camera a camera controller draws through), as the host describes the
+		/// project's prefabs; they are added first, as the class's required components are.
+		public static readonly Dictionary<string, Type[]> Carries = new Dictionary<string, Type[]>();
+
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
@@ -42,9 +47,9 @@ namespace UnityEngine
 				try
 				{
 					var go = new GameObject(name);
-					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(go.AddComponent(game));
+					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(AddCarrying(go, game));
 					if (type == typeof(GameObject)) return go;
-					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(go.AddComponent(type)));
+					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(AddCarrying(go, type)));
 				}
 				finally { Engine.MakingAsset = outer; }
 			}
@@ -74,6 +79,14 @@ namespace UnityEngine
 			return c;
 		}
 
+		static Component AddCarrying(GameObject go, Type type)
+		{
+			Type[] carried;
+			if (Carries.TryGetValue(type.Name, out carried))
+				foreach (Type t in carried) if (go.GetComponent(t) == null) go.AddComponent(t);
+			return go.AddComponent(type);
+		}
+
 		/// A blank object of the type: a child object for a GameObject or component, else a bare instance.
 		static Object Blank(Type type, string name, Transform parent, int depth)
 		{
@@ -84,7 +97,7 @@ namespace UnityEngine
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (type == typeof(GameObject)) return go;
 				if (type == typeof(Transform) || type == typeof(Component)) return go.transform;
-				return Fill(go.AddComponent(type), depth + 1);
+				return Fill(AddCarrying(go, type), depth + 1);
 			}
 			if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				return BlankWithArgs(type, name);

@@ -309,7 +309,7 @@ namespace UnityEngine
 		public TextAlignment alignment;
 		public FontStyle fontStyle;
 		public bool richText = true;
-		public Font font;
+		public Font font = new Font(); // every text mesh of the project's prefabs has a font
 	}
 
 	public class TextAsset : Object
