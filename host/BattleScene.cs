@@ -1,4 +1,5 @@
 // The start: the Battle scene's root objects (the managers and cameras its code looks up).
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class BattleScene
@@ -7,6 +8,16 @@ public static class BattleScene
 	{
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
+		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
+		SceneBuilder.Add("GUI/Menu", null);
+		// The battle's menus (face, talk, phase dialogs) load by their class names, as in UIScene.
+		SceneBuilder.Add("GUI", "GUIManager",
+			"m_MenuPrefabs", UIScene.MenuGroups("Menu"),
+			"m_URLSetList", new List<URLSet>(),
+			"m_DefaultPanelName", "",
+			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
+			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("BuffUIRoot", null);
 		// The battle's singletons; BattleManager finds the stage object manager and the screen

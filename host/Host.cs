@@ -18,6 +18,13 @@ public static class Host
 		// Folders of Resources that hold sounds rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		// What the prefabs carry beside their class: the battle's cameras draw through a camera,
+		// the battle talk menu's frame turns with the screen (the battle tutorial sets its type), and
+		// its speech text is wrapped to its width.
+		foreach (string camera in new[] { "NewBattleCamera", "EffectCamera", "SkillCamera", "LoadingCamera" })
+			Placeholder.Carries[camera] = new[] { typeof(Camera) };
+		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
+		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
