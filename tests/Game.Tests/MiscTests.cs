@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using Xunit;
 
 public class MiscTests
@@ -23,5 +24,75 @@ public class MiscTests
 	public void DebugCommandIsFoundByItsAttributeAndRunByNameOrAlias()
 	{
 		Isolated.Run(typeof(MiscTests), nameof(RunDebugCommands));
+	}
+
+	/// Starts a battle as the UI scene does: its lasting managers hand the battle on, and the scene
+	/// manager loads the Battle scene from the host's table; runs until the battle leaves SET_UP.
+	static void StartBattle(bool firstBattle)
+	{
+		Host.Register();
+		SceneBuilder.Add("SceneManager", "SceneManager");
+		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
+		SceneBuilder.Add("ResourceManager", "ResourceManager");
+		Engine.Step();
+		DataTransferManager.I.IsFirstBattle = firstBattle;
+		SceneManager.I.Load(SceneManager.Scene.Battle);
+		for (int i = 0; i < 300 && (BattleManager.I == null || BattleManager.I.State.CurrentStateNo == BATTLE_STATE.SET_UP); i++) Engine.Step();
+		Assert.Equal(SceneManager.Scene.Battle, SceneManager.I.m_CurrentScene);
+	}
+
+	/// The battle's set-up prepares its music and switches the battle scene's Sounds to the battle
+	/// track; the downloadable track is absent, so its built-in fallback plays on the BGM source.
+	static void BattleStartSwitchesTheMusic()
+	{
+		StartBattle(false);
+		Assert.Equal(BGMClips.BGM_Battle, Sounds.I.CurrentBGMId);
+		Assert.Equal("BGM_Battle", Sounds.I.m_BGMPlayer.clip.name);
+		Assert.True(Sounds.I.m_BGMPlayer.isPlaying);
+	}
+
+	[Fact]
+	public void BattleStartSwitchesToTheBattleMusic()
+	{
+		Isolated.Run(typeof(MiscTests), nameof(BattleStartSwitchesTheMusic));
+	}
+
+	/// The first battle queues the opening tutorial; its first step, when the battle reaches the
+	/// step's state, suspends the battle and talks; a tap after the talk passes the step and the
+	/// battle resumes in that state.
+	static void FirstBattleRunsTheOpeningTutorialStep()
+	{
+		var step = ScriptableObject.CreateInstance<TutorialParam>();
+		step.targetBattleState = "PHASE_START";
+		step.talkTextsStr.Add("Pull back and let go to attack.");
+		step.autoCloseTalk = true;
+		(Resources.Load("Data/TutorialParam/TutorialParamIndex") as TutorialParamIndex).TutorialOpParams.Add(step);
+		StartBattle(true);
+		Assert.Equal(BGMClips.BGM_Boss, Sounds.I.CurrentBGMId);
+		Assert.True(TutorialManager.I.TutorialEnabled);
+		Assert.Same(step, TutorialManager.I.CurrentQueue);
+
+		// The battle's state change as BattleManager.ChangeState makes it.
+		Assert.True(TutorialManager.I.IsAvailable(BATTLE_STATE.PHASE_START));
+		TutorialManager.I.StartTutorial(BATTLE_STATE.PHASE_START);
+		var talk = GUIManager.GetMenu<Menu_TalkInGame>();
+		Assert.Equal(BATTLE_STATE.SUSPEND, BattleManager.I.State.CurrentStateNo);
+		Assert.Equal(EX2D_GUIController.State.Opened, talk.GetState());
+		for (int i = 0; i < 600 && talk.IsTalking; i++) Engine.Step();
+		Assert.False(talk.IsTalking);
+
+		Input.ButtonsHeld.Add(0);
+		Engine.Step();
+		Input.ButtonsHeld.Clear();
+		for (int i = 0; i < 5; i++) Engine.Step();
+		Assert.False(TutorialManager.I.IsRunning);
+		Assert.Empty(TutorialManager.I.TutorialParams);
+		Assert.Equal(BATTLE_STATE.PHASE_START, BattleManager.I.State.CurrentStateNo);
+	}
+
+	[Fact]
+	public void FirstBattleRunsTheFirstTutorialStep()
+	{
+		Isolated.Run(typeof(MiscTests), nameof(FirstBattleRunsTheOpeningTutorialStep));
 	}
 }
