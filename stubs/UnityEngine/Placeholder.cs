@@ -33,10 +33,16 @@ namespace UnityEngine
 		/// project's prefabs; they are added first, as the class's required components are.
 		public static readonly Dictionary<string, Type[]> Carries = new Dictionary<string, Type[]>();
 
+		/// The class that a prefab under a top folder carries when no game class has its name (e.g.
+		/// every effect carries an effect component), as the host describes the project's folders.
+		public static readonly Dictionary<string, string> FolderClasses = new Dictionary<string, string>();
+
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			Type game = GameType(name);
+			string folderClass;
+			if (game == null && path.Contains("/") && FolderClasses.TryGetValue(path.Substring(0, path.IndexOf('/')), out folderClass)) game = GameType(folderClass);
 			Type folder;
 			if (type == typeof(Object) && game == null && path.Contains("/") && FolderTypes.TryGetValue(path.Substring(0, path.IndexOf('/')), out folder)) type = folder;
 			if (type == typeof(Object)) type = game != null && !typeof(Component).IsAssignableFrom(game) ? game : typeof(GameObject);
