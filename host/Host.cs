@@ -18,6 +18,8 @@ public static class Host
 		// Folders of Resources that hold sounds rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		// Every effect prefab carries an effect, which the effect manager pools and plays.
+		Placeholder.FolderClasses["Effects"] = "EffectBase";
 		// What the prefabs carry beside their class: the battle's cameras draw through a camera,
 		// the battle talk menu's frame turns with the screen (the battle tutorial sets its type), and
 		// its speech text is wrapped to its width.
