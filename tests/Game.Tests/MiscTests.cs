@@ -34,6 +34,7 @@ public class MiscTests
 		SceneBuilder.Add("SceneManager", "SceneManager");
 		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
+		SceneBuilder.Add("UserSettings", "UserSettings");
 		Engine.Step();
 		DataTransferManager.I.IsFirstBattle = firstBattle;
 		SceneManager.I.Load(SceneManager.Scene.Battle);
