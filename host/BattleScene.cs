@@ -24,6 +24,7 @@ public static class BattleScene
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
+		SceneBuilder.Add("GUI/Menu", null);
 		// The battle's own GUI: the in-game menus by their class names, as in the UI scene.
 		SceneBuilder.Add("GUI", "GUIManager",
 			"m_MenuPrefabs", UIScene.MenuGroups("Menu"),

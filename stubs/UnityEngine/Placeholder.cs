@@ -28,10 +28,21 @@ namespace UnityEngine
 		/// holds audio clips), as the host describes the project's folders.
 		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
 
+		/// The components that a placeholder object carrying the class of that name also carries
+		/// (e.g. the camera a camera controller draws through), as the host describes the
+		/// project's prefabs; they are added first, as the class's required components are.
+		public static readonly Dictionary<string, Type[]> Carries = new Dictionary<string, Type[]>();
+
+		/// The class that a prefab under a top folder carries when no game class has its name (e.g.
+		/// every effect carries an effect component), as the host describes the project's folders.
+		public static readonly Dictionary<string, string> FolderClasses = new Dictionary<string, string>();
+
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			Type game = GameType(name);
+			string folderClass;
+			if (game == null && path.Contains("/") && FolderClasses.TryGetValue(path.Substring(0, path.IndexOf('/')), out folderClass)) game = GameType(folderClass);
 			Type folder;
 			if (type == typeof(Object) && game == null && path.Contains("/") && FolderTypes.TryGetValue(path.Substring(0, path.IndexOf('/')), out folder)) type = folder;
 			if (type == typeof(Object)) type = game != null && !typeof(Component).IsAssignableFrom(game) ? game : typeof(GameObject);
@@ -42,9 +53,9 @@ namespace UnityEngine
 				try
 				{
 					var go = new GameObject(name);
-					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(go.AddComponent(game));
+					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(AddCarrying(go, game));
 					if (type == typeof(GameObject)) return go;
-					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(go.AddComponent(type)));
+					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(AddCarrying(go, type)));
 				}
 				finally { Engine.MakingAsset = outer; }
 			}
@@ -85,6 +96,14 @@ namespace UnityEngine
 			return c;
 		}
 
+		static Component AddCarrying(GameObject go, Type type)
+		{
+			Type[] carried;
+			if (Carries.TryGetValue(type.Name, out carried))
+				foreach (Type t in carried) if (go.GetComponent(t) == null) go.AddComponent(t);
+			return go.AddComponent(type);
+		}
+
 		/// A blank object of the type: a child object for a GameObject or component, else a bare instance.
 		static Object Blank(Type type, string name, Transform parent, int depth)
 		{
@@ -95,12 +114,22 @@ namespace UnityEngine
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (type == typeof(GameObject)) return go;
 				if (type == typeof(Transform) || type == typeof(Component)) return go.transform;
-				return Fill(go.AddComponent(type), depth + 1);
+				return Fill(AddCarrying(go, type), depth + 1);
 			}
 			if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				return BlankWithArgs(type, name);
 			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? Fill(ScriptableObject.CreateInstance(type), depth + 1) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
+			// A loaded asset's serialized strings, lists and arrays are empty, never null.
+			if (o is ScriptableObject)
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(o) == null)
+					{
+						Type ft = f.FieldType;
+						if (ft == typeof(string)) f.SetValue(o, "");
+						else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					}
 			return o;
 		}
 		static Object BlankWithArgs(Type type, string name)
