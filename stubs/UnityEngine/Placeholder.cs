@@ -13,20 +13,26 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-		/// The game class of that name from the loaded assemblies, or null.
+		/// The game class of that name from the loaded assemblies (else one whose name differs only in
+		/// case, as the editor's file names do), or null.
 		public static Type GameType(string name)
 		{
 			Type t;
 			if (types.TryGetValue(name, out t)) return t;
 			t = AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
 				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
-				.FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+				.Where(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition)
+				.OrderBy(x => x.Name == name ? 0 : 1).FirstOrDefault();
 			return types[name] = t;
 		}
 
 		/// The asset type of an untyped load under a top folder that holds no prefabs (e.g. "BGM"
 		/// holds audio clips), as the host describes the project's folders.
 		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
+
+		/// Adds to a prefab of a game class (given its filled component) what the project's prefab
+		/// holds beside it, as the host describes the prefabs (nothing unless it does).
+		public static Action<Component> Complete = main => { };
 
 		internal static Object Asset(string path, Type type)
 		{
@@ -42,7 +48,7 @@ namespace UnityEngine
 				try
 				{
 					var go = new GameObject(name);
-					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(go.AddComponent(game));
+					if (game != null && typeof(Component).IsAssignableFrom(game)) Complete(Fill(go.AddComponent(game)));
 					if (type == typeof(GameObject)) return go;
 					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(go.AddComponent(type)));
 				}
