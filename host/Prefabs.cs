@@ -1,0 +1,51 @@
+// The start: what the project's prefabs hold beside their class, as it holds no prefab files (see
+// Placeholder.Complete). A character carries a body, collider and animator, its collision
+// detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
+// base class's (Logic_Monster_*, Logic_Character_*). The HP ring's ring object is drawn by a
+// renderer; the in-game face holds a status ring for each of the four players.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Prefabs
+{
+	static readonly string[] Roles = { "State", "Status", "Effect", "Sound", "Animation", "StateEffect", "Move", "Buff", "UI" };
+
+	public static void Complete(Component main)
+	{
+		if (main is HPRing) ((GameObject)Field(main, "m_RingObject").GetValue(main)).AddComponent<MeshRenderer>();
+		if (main is Menu_FaceInGame)
+			foreach (string rings in new[] { "singleStatusRings", "multiStatusRings" })
+				Field(main, rings).SetValue(main, Enumerable.Range(0, PlayerConstants.RESERVER_ID_2nd + 1).Select(i => (StatusRingController)Child(main, rings + i, typeof(StatusRingController))).ToArray());
+		if (!(main is CharacterBase)) return;
+		Add(main, typeof(Rigidbody));
+		Add(main, typeof(SphereCollider));
+		Add(main, typeof(Animator));
+		Add(main, typeof(CollisionDetector));
+		foreach (string role in Roles)
+		{
+			Type part = null;
+			for (Type t = main.GetType(); part == null && typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType)
+				part = Placeholder.GameType("Logic_" + (t == typeof(CharacterBase) ? "Character" : t.Name) + "_" + role);
+			Add(main, part ?? (role == "Animation" ? typeof(CharacterAnimation) : null));
+		}
+	}
+
+	static void Add(Component main, Type part)
+	{
+		if (part != null && main.GetComponent(part) == null) Placeholder.Fill(main.gameObject.AddComponent(part));
+	}
+
+	static Component Child(Component main, string name, Type type)
+	{
+		var child = new GameObject(name);
+		child.transform.SetParent(main.transform, false);
+		return Placeholder.Fill(child.AddComponent(type));
+	}
+
+	static FieldInfo Field(object target, string name)
+	{
+		return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+	}
+}
