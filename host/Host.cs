@@ -27,6 +27,7 @@ public static class Host
 			Placeholder.Carries[camera] = new[] { typeof(Camera) };
 		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
 		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
+		Placeholder.Complete = Prefabs.Complete;
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
