@@ -28,6 +28,10 @@ namespace UnityEngine
 		/// holds audio clips), as the host describes the project's folders.
 		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
 
+		/// What a prefab of that name holds beyond its class (child objects, engine components, set
+		/// fields), as the host describes the project's prefabs; run on the blank before it is handed out.
+		public static readonly Dictionary<string, Action<GameObject>> Contents = new Dictionary<string, Action<GameObject>>();
+
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
@@ -43,6 +47,8 @@ namespace UnityEngine
 				{
 					var go = new GameObject(name);
 					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(go.AddComponent(game));
+					Action<GameObject> contents;
+					if (Contents.TryGetValue(name, out contents)) contents(go);
 					if (type == typeof(GameObject)) return go;
 					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(go.AddComponent(type)));
 				}
@@ -60,18 +66,31 @@ namespace UnityEngine
 		static Component Fill(Component c, int depth)
 		{
 			if (depth > 2) return c;
-			for (Type type = c.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+			FillFields(c, c.transform, depth);
+			return c;
+		}
+
+		/// As the engine loads serialized data: arrays, lists, strings and serializable classes are
+		/// never null; object fields get blank objects.
+		static void FillFields(object target, Transform parent, int depth)
+		{
+			for (Type type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
-					if (f.GetValue(c) != null) continue;
+					if (f.GetValue(target) != null) continue;
 					Type ft = f.FieldType;
-					if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType())) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
-						f.SetValue(c, Activator.CreateInstance(ft));
-					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.transform, depth));
+					if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+					else if (ft == typeof(string)) f.SetValue(target, "");
+					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(target, Blank(ft, f.Name, parent, depth));
+					else if (depth < 3 && ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object o = Activator.CreateInstance(ft);
+						f.SetValue(target, o);
+						FillFields(o, parent, depth + 1);
+					}
 				}
-			return c;
 		}
 
 		/// A blank object of the type: a child object for a GameObject or component, else a bare instance.
