@@ -14,11 +14,11 @@ static class GameServerStart
 		Console.WriteLine("[host] API server stand-in at " + Server.Host);
 	}
 
-	/// The managers the title and login look up: the HTTP layers, the cookie, the caches and the
-	/// login itself.
+	/// The managers the title and login look up: the HTTP layers, the cookie, the caches, the user's
+	/// settings, the data handed between scenes and the login itself.
 	public static void Build()
 	{
-		foreach (string name in new[] { "HTTP", "HTTPRequest2", "CookieManager", "LocalCacheManager", "TextureMemcacheManager", "LoginManager" })
+		foreach (string name in new[] { "HTTP", "HTTPRequest2", "CookieManager", "LocalCacheManager", "TextureMemcacheManager", "UserSettings", "DataTransferManager", "LoginManager" })
 			SceneBuilder.Add(name, name);
 	}
 }

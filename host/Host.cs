@@ -18,6 +18,7 @@ public static class Host
 		// Folders of Resources that hold sounds rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		TitlePrefabs.Register();
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);

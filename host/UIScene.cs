@@ -17,7 +17,7 @@ public static class UIScene
 		SceneBuilder.AddEngine<Camera>("GUIClip").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUI/GUIBGManager").orthographic = true;
 		SceneBuilder.Add("GUI/Mask", null);
-		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager");
+		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager", "m_Background", SceneBuilder.Add("GUI/GUIBGManager/Background", "exSprite"));
 		SceneBuilder.Add("GUIAtlasManager", "GUIAtlasManager");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
 		SceneBuilder.Add("GUI/Menu", null);
@@ -31,6 +31,7 @@ public static class UIScene
 			"m_DefaultPanelName", "Menu_Movie",
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
 			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+		TitlePrefabs.Scene(GameObject.Find("GUI").GetComponent("GUIManager"));
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");
