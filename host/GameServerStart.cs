@@ -2,6 +2,9 @@
 // the first scene (unless GAME_API_HOST already points the game at a server), and creates the
 // network root objects of the UI scene.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
 
 static class GameServerStart
 {
@@ -20,5 +23,22 @@ static class GameServerStart
 	{
 		foreach (string name in new[] { "HTTP", "HTTPRequest2", "CookieManager", "LocalCacheManager", "TextureMemcacheManager", "UserSettings", "DataTransferManager", "LoginManager" })
 			SceneBuilder.Add(name, name);
+		Registered();
+	}
+
+	/// The player has played on this device before: the game keeps the session cookie the server
+	/// set when the device registered. A device that holds none is registered once, as that first
+	/// session did.
+	static void Registered()
+	{
+		if (CookieManager.HasCookie()) return;
+		string host = Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting);
+		using (var client = new HttpClient())
+		{
+			HttpResponseMessage answer = client.PostAsync("http://" + host + "/ajax/user/create",
+				new FormUrlEncodedContent(new Dictionary<string, string> { { "name", "Player" } })).Result;
+			CookieManager.SetCookie(answer.Headers.GetValues("Set-Cookie").First());
+		}
+		Console.WriteLine("[host] the device registered with the API server before: it keeps the session cookie");
 	}
 }

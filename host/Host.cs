@@ -55,6 +55,7 @@ public static class Host
 	/// Runs one frame of the loop.
 	public static void Step()
 	{
+		Player.Step();
 		Engine.Step();
 	}
 }
