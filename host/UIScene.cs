@@ -31,10 +31,11 @@ public static class UIScene
 			"m_DefaultPanelName", "Menu_Movie",
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
 			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
-		TitlePrefabs.Scene(GameObject.Find("GUI").GetComponent("GUIManager"));
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");
+		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");
+		TitlePrefabs.Scene();
 	}
 
 	/// One group holding the name of every menu class of the game.
