@@ -1,29 +1,27 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// The models' requests through HTTPRequest2 against the API server stand-in.
-[Collection("engine")]
-public class ModelsTests : IDisposable
+/// The models' requests through HTTPRequest2 against the API server stand-in, and the login from
+/// the title. Each body runs in a process of its own, on a device of its own.
+public class ModelsTests
 {
-	readonly GameServer.ApiServer server;
-
-	public ModelsTests()
+	static void FreshDevice()
 	{
-		Engine.Reset();
-		server = GameServer.ApiServer.Start();
-		new GameObject("HTTP").AddComponent<HTTP>();
-		new GameObject("HTTPRequest2").AddComponent<HTTPRequest2>();
-		new GameObject("CookieManager").AddComponent<CookieManager>();
-		new GameObject("LocalCacheManager").AddComponent<LocalCacheManager>();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
 	}
 
-	public void Dispose()
+	/// The network managers on a fresh device, with the API server stand-in.
+	static void Network()
 	{
-		server.Dispose();
-		Engine.Reset();
+		FreshDevice();
+		GameServer.ApiServer.Start();
+		foreach (string name in new[] { "HTTP", "HTTPRequest2", "CookieManager", "LocalCacheManager" })
+			new GameObject(name).AddComponent(Placeholder.GameType(name));
 	}
 
 	static T Answer<T>(string api, params string[] fields) where T : BaseModel<T>, new()
@@ -36,9 +34,12 @@ public class ModelsTests : IDisposable
 		return answer;
 	}
 
-	[Fact]
-	public void ARequestFillsItsModelFromTheServersAnswerAndTheCache()
+	/// A request fills its model from the server's answer, and the caches from it; an error answer
+	/// gives the game's error code.
+	static void RoundTrip()
 	{
+		Network();
+
 		LoginModel login = Answer<LoginModel>("/user/login");
 		Assert.False(login.IsError());
 		Assert.Equal("Player", login.my.name);
@@ -47,24 +48,61 @@ public class ModelsTests : IDisposable
 		Assert.Equal("w_0001", charas.charas[0].weapon.model);
 		Assert.Equal("Player", LocalCacheManager.I.UserChara.GetClone().charas[0].name);
 		Assert.True(LocalCacheManager.I.ServerDate.CurrentUnixTime() > 0);
-	}
 
-	[Fact]
-	public void AnErrorAnswerReachesTheRequesterAsTheGamesErrorCode()
-	{
-		Answer<LoginModel>("/user/login");
 		FriendSearchModel search = Answer<FriendSearchModel>("/friend/search", "code", "NOBODY");
-		Assert.True(search.IsError());
 		Assert.Equal(ErrorCode.ERR_FRIEND_NOT_EXIST_INVITE_CODE, search.GetErrorCode());
 		Assert.Equal("No user has this invite code.", search.GetErrorMessage());
 		Assert.True(search.IsErrorHarmless());
 	}
 
 	[Fact]
-	public void NoServerGivesTheUnconnectedError()
+	public void ARequestFillsItsModelFromTheServersAnswerOrItsErrorCode()
 	{
+		Isolated.Run(typeof(ModelsTests), nameof(RoundTrip));
+	}
+
+	/// The host's run: the title finds the device registered, the player declines the account
+	/// transfer question, and the title logs in and keeps the user's data.
+	static void HostLogsIn()
+	{
+		FreshDevice();
+		Host.Run(450);
+
+		Assert.True(LoginManager.I.Logined);
+		LocalCacheManager cache = LocalCacheManager.I;
+		Assert.Equal("Player", cache.My.GetClone().my.name);
+		Assert.Equal("PLAYER1", cache.MyExt.GetClone().myExt.inviteCode);
+		Assert.Equal("Player", cache.UserChara.GetClone().charas[0].name);
+		Assert.Equal(4, cache.Equipments.GetClone().equipments.Count);
+		Assert.Equal("Potion", cache.Items.GetClone().items[0].name);
+	}
+
+	[Fact]
+	public void TheHostRunLogsInFromTheTitleAndLoadsTheUsersData()
+	{
+		Isolated.Run(typeof(ModelsTests), nameof(HostLogsIn));
+	}
+
+	/// A login that reaches no server takes the title's error path: the error dialog, then the
+	/// title asks again.
+	static void LoginWithoutServer()
+	{
+		FreshDevice();
+		GameServer.ApiServer server = GameServer.ApiServer.Start();
+		Host.Run(60);
 		server.Dispose();
-		UserMyModel my = Answer<UserMyModel>("/user/my");
-		Assert.Equal(ErrorCode.ERR_UNCONNECTED, my.GetErrorCode());
+		for (int i = 0; i < 300; i++) Host.Step();
+		Assert.False(LoginManager.I.Logined);
+	}
+
+	[Fact]
+	public void ALoginWithoutServerShowsTheErrorAndReturnsToTheTitle()
+	{
+		string[] answered = Isolated.Run(typeof(ModelsTests), nameof(LoginWithoutServer))
+			.Where(l => l.StartsWith("[host] the player presses back on the dialog")).ToArray();
+		Assert.True(answered.Length >= 3, string.Join("\n", answered));
+		Assert.Contains("ADVANCED_INFO_0003", answered[0]);
+		Assert.Contains("ERR_UNCONNECTED", answered[1]);
+		Assert.Contains("ADVANCED_INFO_0003", answered[2]);
 	}
 }
