@@ -18,10 +18,10 @@ static class GameServerStart
 	}
 
 	/// The managers the title and login look up: the HTTP layers, the cookie, the caches, the user's
-	/// settings, the data handed between scenes and the login itself.
+	/// settings and the login itself.
 	public static void Build()
 	{
-		foreach (string name in new[] { "HTTP", "HTTPRequest2", "CookieManager", "LocalCacheManager", "TextureMemcacheManager", "UserSettings", "DataTransferManager", "LoginManager" })
+		foreach (string name in new[] { "HTTP", "HTTPRequest2", "CookieManager", "LocalCacheManager", "TextureMemcacheManager", "UserSettings", "LoginManager" })
 			SceneBuilder.Add(name, name);
 		Registered();
 	}

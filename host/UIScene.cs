@@ -8,6 +8,7 @@ public static class UIScene
 {
 	public static void Build()
 	{
+		Placeholder.Assets(TitlePrefabs.Prefabs);
 		SceneBuilder.Add("SceneManager", "SceneManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
@@ -34,12 +35,13 @@ public static class UIScene
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");
+		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");
 		TitlePrefabs.Scene();
 	}
 
 	/// One group holding the name of every menu class of the game.
-	static Array MenuGroups(string name)
+	internal static Array MenuGroups(string name)
 	{
 		Type manager = Placeholder.GameType("GUIManager");
 		Type menu = Placeholder.GameType("EX2D_GUIController");

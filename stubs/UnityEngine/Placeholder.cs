@@ -28,10 +28,6 @@ namespace UnityEngine
 		/// holds audio clips), as the host describes the project's folders.
 		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
 
-		/// What a prefab of that name holds beyond its class (child objects, engine components, set
-		/// fields), as the host describes the project's prefabs; run on the blank before it is handed out.
-		public static readonly Dictionary<string, Action<GameObject>> Contents = new Dictionary<string, Action<GameObject>>();
-
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
@@ -47,8 +43,6 @@ namespace UnityEngine
 				{
 					var go = new GameObject(name);
 					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(go.AddComponent(game));
-					Action<GameObject> contents;
-					if (Contents.TryGetValue(name, out contents)) contents(go);
 					if (type == typeof(GameObject)) return go;
 					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(go.AddComponent(type)));
 				}
@@ -60,18 +54,27 @@ namespace UnityEngine
 			return Blank(type, name, null, 0);
 		}
 
+		/// Runs body making assets: the objects it creates are prefab contents, not scene objects
+		/// (for a host that carries what a prefab the project lacks would hold).
+		public static void Assets(Action body)
+		{
+			bool outer = Engine.MakingAsset;
+			Engine.MakingAsset = true;
+			try { body(); }
+			finally { Engine.MakingAsset = outer; }
+		}
+
 		/// Fills the component's unset serialized object fields with blank objects; returns it.
 		public static Component Fill(Component c) { Fill(c, 0); return c; }
 
-		static Component Fill(Component c, int depth)
+		/// Fills unset serialized fields: object fields with blank objects; arrays, lists, strings and
+		/// serializable classes as the engine loads them, never null.
+		static T Fill<T>(T c, int depth) where T : Object
 		{
 			if (depth > 2) return c;
-			FillFields(c, c.transform, depth);
+			FillFields(c, c is Component ? (c as Component).transform : null, depth);
 			return c;
 		}
-
-		/// As the engine loads serialized data: arrays, lists, strings and serializable classes are
-		/// never null; object fields get blank objects.
 		static void FillFields(object target, Transform parent, int depth)
 		{
 			for (Type type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
@@ -107,7 +110,7 @@ namespace UnityEngine
 			}
 			if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				return BlankWithArgs(type, name);
-			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? Fill(ScriptableObject.CreateInstance(type), depth + 1) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			return o;
 		}
