@@ -61,7 +61,10 @@ namespace GameServer
 						if (kv[0].Length > 0) fields[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
 					}
 			string path = request.Url.AbsolutePath;
-			if (path.StartsWith("/ajax")) path = path.Substring(5);
+			// Outside the API the host serves the game's art (images, bundles): the project holds
+			// none, so each file is blank.
+			if (!path.StartsWith("/ajax")) { context.Response.Close(); return; }
+			path = path.Substring(5);
 			string session = request.Headers["Cookie"] ?? "";
 			JsonObject answer;
 			lock (user)

@@ -106,7 +106,7 @@ namespace GameServer
 					("items", List(items)), ("consumables", new JsonArray()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
-					("loadTips", new JsonArray()), ("faceId", 1));
+					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()));
 			case "/user/my": case "/user/updatecomment": case "/ticket/recover":
 				if (path == "/user/updatecomment") my["appeal"] = Field("comment");
 				return With(("my", My()), ("success", true));
