@@ -8,6 +8,7 @@ public static class UIScene
 {
 	public static void Build()
 	{
+		Placeholder.Assets(TitlePrefabs.Prefabs);
 		SceneBuilder.Add("SceneManager", "SceneManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
@@ -17,7 +18,7 @@ public static class UIScene
 		SceneBuilder.AddEngine<Camera>("GUIClip").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUI/GUIBGManager").orthographic = true;
 		SceneBuilder.Add("GUI/Mask", null);
-		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager");
+		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager", "m_Background", SceneBuilder.Add("GUI/GUIBGManager/Background", "exSprite"));
 		SceneBuilder.Add("GUIAtlasManager", "GUIAtlasManager");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
 		SceneBuilder.Add("GUI/Menu", null);
@@ -35,6 +36,8 @@ public static class UIScene
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");
 		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
+		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");
+		TitlePrefabs.Scene();
 	}
 
 	/// One group holding the name of every menu class of the game.
