@@ -20,11 +20,8 @@ public static class Host
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
 		// Every effect prefab carries an effect, which the effect manager pools and plays.
 		Placeholder.FolderClasses["Effects"] = "EffectBase";
-		// What the prefabs carry beside their class: the battle's cameras draw through a camera,
-		// the battle talk menu's frame turns with the screen (the battle tutorial sets its type), and
-		// its speech text is wrapped to its width.
-		foreach (string camera in new[] { "NewBattleCamera", "EffectCamera", "SkillCamera", "LoadingCamera" })
-			Placeholder.Carries[camera] = new[] { typeof(Camera) };
+		// What the prefabs carry beside their class: the battle talk menu's frame turns with the
+		// screen (the battle tutorial sets its type), and its speech text is wrapped to its width.
 		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
 		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
 		Add("Splash", SplashScene.Build);
@@ -39,14 +36,15 @@ public static class Host
 
 	/// Starts afresh at the first scene and runs frames until maxFrames have run, the game quits or,
 	/// once the game has nothing pending (no scene load, coroutine, delayed call or destroy), for
-	/// settleFrames more frames. Returns the number of frames run.
-	public static int Run(int maxFrames, int settleFrames = 30)
+	/// settleFrames more frames. Returns the number of frames run. A start at Battle enters it as a
+	/// quest start leaves it.
+	public static int Run(int maxFrames, int settleFrames = 30, string firstScene = FirstScene)
 	{
 		CoopServerStart.Run();
 		GameServerStart.Run();
 		Engine.Reset();
 		Register();
-		Engine.LoadScene(FirstScene);
+		if (firstScene == "Battle") BattleScene.Enter(); else Engine.LoadScene(firstScene);
 		int frames = 0, quiet = 0;
 		while (frames < maxFrames && quiet < settleFrames && !Engine.QuitRequested)
 		{

@@ -65,10 +65,22 @@ namespace UnityEngine
 			return Blank(type, name, null, 0);
 		}
 
+		/// Runs body making assets: the objects it creates are prefab contents, not scene objects
+		/// (for a host that carries what a prefab the project lacks would hold).
+		public static void Assets(Action body)
+		{
+			bool outer = Engine.MakingAsset;
+			Engine.MakingAsset = true;
+			try { body(); }
+			finally { Engine.MakingAsset = outer; }
+		}
+
 		/// Fills the component's unset serialized object fields with blank objects; returns it.
 		public static Component Fill(Component c) { Fill(c, 0); return c; }
 
-		static Component Fill(Component c, int depth)
+		/// Fills unset serialized fields: object fields with blank objects, arrays and lists empty (as
+		/// the engine never leaves a serialized array or list null).
+		static T Fill<T>(T c, int depth) where T : Object
 		{
 			if (depth > 2) return c;
 			for (Type type = c.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType)
@@ -77,10 +89,9 @@ namespace UnityEngine
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
 					if (f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
-					if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType())) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
-						f.SetValue(c, Activator.CreateInstance(ft));
-					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.transform, depth));
+					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c is Component ? (c as Component).transform : null, depth));
 				}
 			return c;
 		}
@@ -107,18 +118,8 @@ namespace UnityEngine
 			}
 			if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				return BlankWithArgs(type, name);
-			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? Fill(ScriptableObject.CreateInstance(type), depth + 1) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
-			// A loaded asset's serialized strings, lists and arrays are empty, never null.
-			if (o is ScriptableObject)
-				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(o) == null)
-					{
-						Type ft = f.FieldType;
-						if (ft == typeof(string)) f.SetValue(o, "");
-						else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
-						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
-					}
 			return o;
 		}
 		static Object BlankWithArgs(Type type, string name)
