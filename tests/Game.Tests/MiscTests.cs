@@ -58,9 +58,10 @@ public class MiscTests
 		Isolated.Run(typeof(MiscTests), nameof(BattleStartSwitchesTheMusic));
 	}
 
-	/// The first battle queues the opening tutorial; its first step, when the battle reaches the
-	/// step's state, suspends the battle and talks; a tap after the talk passes the step and the
-	/// battle resumes in that state.
+	/// The first battle queues the opening tutorial (its first step here is the test's, as the index
+	/// asset would hold it); when the battle moves to the step's state (asked here, as the first
+	/// battle's set-up stops before it), the step suspends the battle and talks; a tap after the
+	/// talk passes the step and the battle resumes in that state.
 	static void FirstBattleRunsTheOpeningTutorialStep()
 	{
 		var step = ScriptableObject.CreateInstance<TutorialParam>();
@@ -73,9 +74,7 @@ public class MiscTests
 		Assert.True(TutorialManager.I.TutorialEnabled);
 		Assert.Same(step, TutorialManager.I.CurrentQueue);
 
-		// The battle's state change as BattleManager.ChangeState makes it.
-		Assert.True(TutorialManager.I.IsAvailable(BATTLE_STATE.PHASE_START));
-		TutorialManager.I.StartTutorial(BATTLE_STATE.PHASE_START);
+		BattleManager.I.ChangeState(BATTLE_STATE.PHASE_START);
 		var talk = GUIManager.GetMenu<Menu_TalkInGame>();
 		Assert.Equal(BATTLE_STATE.SUSPEND, BattleManager.I.State.CurrentStateNo);
 		Assert.Equal(EX2D_GUIController.State.Opened, talk.GetState());
