@@ -11,6 +11,7 @@ public static class UIScene
 		SceneBuilder.Add("SceneManager", "SceneManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
+		SceneBuilder.Add("UserSettings", "UserSettings");
 		GameServerStart.Build();
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
