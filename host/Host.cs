@@ -24,6 +24,7 @@ public static class Host
 		// screen (the battle tutorial sets its type), and its speech text is wrapped to its width.
 		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
 		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
+		Placeholder.Complete = Prefabs.Complete;
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);

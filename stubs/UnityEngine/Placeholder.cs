@@ -13,14 +13,16 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-		/// The game class of that name from the loaded assemblies, or null.
+		/// The game class of that name from the loaded assemblies (else one whose name differs only in
+		/// case, as the editor's file names do), or null.
 		public static Type GameType(string name)
 		{
 			Type t;
 			if (types.TryGetValue(name, out t)) return t;
 			t = AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
 				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
-				.FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+				.Where(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition)
+				.OrderBy(x => x.Name == name ? 0 : 1).FirstOrDefault();
 			return types[name] = t;
 		}
 
@@ -36,6 +38,10 @@ namespace UnityEngine
 		/// The class that a prefab under a top folder carries when no game class has its name (e.g.
 		/// every effect carries an effect component), as the host describes the project's folders.
 		public static readonly Dictionary<string, string> FolderClasses = new Dictionary<string, string>();
+
+		/// Adds to a prefab of a game class (given its filled component) what the project's prefab
+		/// holds beside it, as the host describes the prefabs (nothing unless it does).
+		public static Action<Component> Complete = main => { };
 
 		internal static Object Asset(string path, Type type)
 		{
@@ -53,7 +59,7 @@ namespace UnityEngine
 				try
 				{
 					var go = new GameObject(name);
-					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(AddCarrying(go, game));
+					if (game != null && typeof(Component).IsAssignableFrom(game)) Complete(Fill(AddCarrying(go, game)));
 					if (type == typeof(GameObject)) return go;
 					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(AddCarrying(go, type)));
 				}
