@@ -18,6 +18,13 @@ public static class Host
 		// Folders of Resources that hold sounds rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		// Every effect prefab carries an effect, which the effect manager pools and plays.
+		Placeholder.FolderClasses["Effects"] = "EffectBase";
+		// What the prefabs carry beside their class: the battle talk menu's frame turns with the
+		// screen (the battle tutorial sets its type), and its speech text is wrapped to its width.
+		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
+		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
+		Placeholder.Complete = Prefabs.Complete;
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
@@ -30,14 +37,15 @@ public static class Host
 
 	/// Starts afresh at the first scene and runs frames until maxFrames have run, the game quits or,
 	/// once the game has nothing pending (no scene load, coroutine, delayed call or destroy), for
-	/// settleFrames more frames. Returns the number of frames run.
-	public static int Run(int maxFrames, int settleFrames = 30)
+	/// settleFrames more frames. Returns the number of frames run. A start at Battle enters it as a
+	/// quest start leaves it.
+	public static int Run(int maxFrames, int settleFrames = 30, string firstScene = FirstScene)
 	{
 		CoopServerStart.Run();
 		GameServerStart.Run();
 		Engine.Reset();
 		Register();
-		Engine.LoadScene(FirstScene);
+		if (firstScene == "Battle") BattleScene.Enter(); else Engine.LoadScene(firstScene);
 		int frames = 0, quiet = 0;
 		while (frames < maxFrames && quiet < settleFrames && !Engine.QuitRequested)
 		{
@@ -54,6 +62,7 @@ public static class Host
 	/// Runs one frame of the loop.
 	public static void Step()
 	{
+		Player.Step();
 		Engine.Step();
 	}
 }

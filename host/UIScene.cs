@@ -8,17 +8,17 @@ public static class UIScene
 {
 	public static void Build()
 	{
+		Placeholder.Assets(TitlePrefabs.Prefabs);
 		SceneBuilder.Add("SceneManager", "SceneManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
-		SceneBuilder.Add("UserSettings", "UserSettings");
 		GameServerStart.Build();
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUIClip").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUI/GUIBGManager").orthographic = true;
 		SceneBuilder.Add("GUI/Mask", null);
-		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager");
+		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager", "m_Background", SceneBuilder.Add("GUI/GUIBGManager/Background", "exSprite"));
 		SceneBuilder.Add("GUIAtlasManager", "GUIAtlasManager");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
 		SceneBuilder.Add("GUI/Menu", null);
@@ -35,6 +35,9 @@ public static class UIScene
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");
+		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
+		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");
+		TitlePrefabs.Scene();
 	}
 
 	/// One group holding the name of every menu class of the game.

@@ -13,14 +13,16 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-		/// The game class of that name from the loaded assemblies, or null.
+		/// The game class of that name from the loaded assemblies (else one whose name differs only in
+		/// case, as the editor's file names do), or null.
 		public static Type GameType(string name)
 		{
 			Type t;
 			if (types.TryGetValue(name, out t)) return t;
 			t = AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
 				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
-				.FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+				.Where(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition)
+				.OrderBy(x => x.Name == name ? 0 : 1).FirstOrDefault();
 			return types[name] = t;
 		}
 
@@ -28,10 +30,25 @@ namespace UnityEngine
 		/// holds audio clips), as the host describes the project's folders.
 		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
 
+		/// The components that a placeholder object carrying the class of that name also carries
+		/// (e.g. the camera a camera controller draws through), as the host describes the
+		/// project's prefabs; they are added first, as the class's required components are.
+		public static readonly Dictionary<string, Type[]> Carries = new Dictionary<string, Type[]>();
+
+		/// The class that a prefab under a top folder carries when no game class has its name (e.g.
+		/// every effect carries an effect component), as the host describes the project's folders.
+		public static readonly Dictionary<string, string> FolderClasses = new Dictionary<string, string>();
+
+		/// Adds to a prefab of a game class (given its filled component) what the project's prefab
+		/// holds beside it, as the host describes the prefabs (nothing unless it does).
+		public static Action<Component> Complete = main => { };
+
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			Type game = GameType(name);
+			string folderClass;
+			if (game == null && path.Contains("/") && FolderClasses.TryGetValue(path.Substring(0, path.IndexOf('/')), out folderClass)) game = GameType(folderClass);
 			Type folder;
 			if (type == typeof(Object) && game == null && path.Contains("/") && FolderTypes.TryGetValue(path.Substring(0, path.IndexOf('/')), out folder)) type = folder;
 			if (type == typeof(Object)) type = game != null && !typeof(Component).IsAssignableFrom(game) ? game : typeof(GameObject);
@@ -42,9 +59,9 @@ namespace UnityEngine
 				try
 				{
 					var go = new GameObject(name);
-					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(go.AddComponent(game));
+					if (game != null && typeof(Component).IsAssignableFrom(game)) Complete(Fill(AddCarrying(go, game)));
 					if (type == typeof(GameObject)) return go;
-					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(go.AddComponent(type)));
+					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(AddCarrying(go, type)));
 				}
 				finally { Engine.MakingAsset = outer; }
 			}
@@ -54,26 +71,54 @@ namespace UnityEngine
 			return Blank(type, name, null, 0);
 		}
 
-		/// Fills the component's unset serialized object fields with blank objects and its unset strings
-		/// with empty ones, as a loaded asset has them; returns it.
+		/// Runs body making assets: the objects it creates are prefab contents, not scene objects
+		/// (for a host that carries what a prefab the project lacks would hold).
+		public static void Assets(Action body)
+		{
+			bool outer = Engine.MakingAsset;
+			Engine.MakingAsset = true;
+			try { body(); }
+			finally { Engine.MakingAsset = outer; }
+		}
+
+		/// Fills the component's unset serialized object fields with blank objects; returns it.
 		public static Component Fill(Component c) { Fill(c, 0); return c; }
 
-		static Component Fill(Component c, int depth)
+		/// Fills unset serialized fields: object fields with blank objects; arrays, lists, strings and
+		/// serializable classes as the engine loads them, never null.
+		static T Fill<T>(T c, int depth) where T : Object
 		{
 			if (depth > 2) return c;
-			for (Type type = c.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+			FillFields(c, c is Component ? (c as Component).transform : null, depth);
+			return c;
+		}
+		static void FillFields(object target, Transform parent, int depth)
+		{
+			for (Type type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
-					if (f.GetValue(c) != null) continue;
+					if (f.GetValue(target) != null) continue;
 					Type ft = f.FieldType;
-					if (ft == typeof(string)) f.SetValue(c, "");
-					if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType())) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
-						f.SetValue(c, Activator.CreateInstance(ft));
-					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.transform, depth));
+					if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+					else if (ft == typeof(string)) f.SetValue(target, "");
+					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(target, Blank(ft, f.Name, parent, depth));
+					else if (depth < 3 && ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object o = Activator.CreateInstance(ft);
+						f.SetValue(target, o);
+						FillFields(o, parent, depth + 1);
+					}
 				}
-			return c;
+		}
+
+		static Component AddCarrying(GameObject go, Type type)
+		{
+			Type[] carried;
+			if (Carries.TryGetValue(type.Name, out carried))
+				foreach (Type t in carried) if (go.GetComponent(t) == null) go.AddComponent(t);
+			return go.AddComponent(type);
 		}
 
 		/// A blank object of the type: a child object for a GameObject or component, else a bare instance.
@@ -86,17 +131,12 @@ namespace UnityEngine
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (type == typeof(GameObject)) return go;
 				if (type == typeof(Transform) || type == typeof(Component)) return go.transform;
-				return Fill(go.AddComponent(type), depth + 1);
+				return Fill(AddCarrying(go, type), depth + 1);
 			}
 			if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				return BlankWithArgs(type, name);
-			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? Fill(ScriptableObject.CreateInstance(type), depth + 1) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
-			// An asset's serialized strings load as empty, never null.
-			for (Type t = type; t.Assembly != typeof(Object).Assembly; t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (f.FieldType == typeof(string) && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(o) == null)
-						f.SetValue(o, "");
 			return o;
 		}
 		static Object BlankWithArgs(Type type, string name)
