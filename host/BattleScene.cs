@@ -79,8 +79,14 @@ public static class BattleScene
 			"Logic_Player_Input", "Logic_Player_Effect", "Logic_Player_Sound", "Logic_Player_Shield", "Logic_Player_WeaponTrans",
 			"Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector", "Sling", "ComboCounter",
 			"WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController", "PlayerEffectPlayer", "SoloSlingSkillState");
-		var model = Child(((GameObject)Resources.Load("Prefabs/Battle/Player/Player")).transform, "Model");
-		model.AddComponent<Animator>();
+		var player = (GameObject)Resources.Load("Prefabs/Battle/Player/Player");
+		// A player makes its own resistances (its prefab names none, so passive skills stay its own).
+		SceneBuilder.Set(player.GetComponent("Player"), "attack_resist_param", null);
+		var model = Child(player.transform, "Model");
+		// The player's motions: waiting with the sling skill and pulling it hold the sling.
+		var motions = new RuntimeAnimatorController();
+		motions.States["SlingWait"] = motions.States["SlingPull"] = "Base Layer.SlingHold";
+		model.AddComponent<Animator>().runtimeAnimatorController = motions;
 		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
 		Prefab("Prefabs/Battle/Monster/Slime/Slime", "Slime", "Logic_Slime_State", "Logic_Character_Status", "Logic_Character_Move",
 			"Logic_Slime_Effect", "Logic_Slime_Sound", "Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector");

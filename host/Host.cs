@@ -24,6 +24,8 @@ public static class Host
 		// screen (the battle tutorial sets its type), and its speech text is wrapped to its width.
 		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
 		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
+		// A text helper sets the text mesh it sits on (the sling skill helper's instruction).
+		Placeholder.Carries["TextMeshHelper"] = new[] { typeof(TextMesh) };
 		Placeholder.Complete = Prefabs.Complete;
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
