@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// Skills in a battle, each picked up the game's way: from the skills of the party's equipment (as
+/// the server's deck names them) through the skill classes, their attributes and the battle's
+/// player setup and sling skill state.
+public class SkillsTests
+{
+	static T Make<T>(params object[] fields) where T : new()
+	{
+		var o = new T();
+		for (int i = 0; i + 1 < fields.Length; i += 2) SceneBuilder.Set(o, (string)fields[i], fields[i + 1]);
+		return o;
+	}
+
+	static SkillModel Skill(string classname, SkillType type, float rate)
+	{
+		return new SkillModel { classname = classname, skillType = (int)type, rate = rate };
+	}
+
+	/// A party member as the deck names it: a blade, head and body, each with its skills.
+	static CharaModel Member(SkillModel[] weapon, params SkillModel[] head)
+	{
+		return new CharaModel { name = "P", avatar = new AvatarModel { face = "m1" },
+			weapon = new WeaponModel { model = "w_b_0001", atk = 100, skills = weapon.ToList() },
+			head = new HeadModel { model = "h_0001_%s", hp = 300, skills = head.ToList() },
+			body = new BodyModel { model = "b_0001_%s", def = 50, skills = new List<SkillModel>() } };
+	}
+
+	/// A battle of the party against a slime two units ahead of the first member, set up by the
+	/// battle's own player and enemy setup from the stage data; returns once the phase starts.
+	static BattleManager StartBattle(params CharaModel[] party)
+	{
+		Engine.Reset();
+		Host.Register();
+		Engine.LoadScene("UIScene");
+		Engine.Step();
+		// The bundled player data: no combo bonus and one skill point a hit, for every weapon.
+		var bundled = (PlayerParameter)Resources.Load("Data/Character/Player/Player", typeof(PlayerParameter));
+		bundled.BladeComboDamageUpRate = bundled.HammerComboDamageUpRate = bundled.LanceComboDamageUpRate = bundled.RodComboDamageUpRate = bundled.GloveComboDamageUpRate = new[] { 1f };
+		Engine.LoadScene("Battle");
+		var battle = BattleManager.I;
+		for (int i = 0; i < 100 && battle.State.CurrentStateNo == BATTLE_STATE.SET_UP; i++) Engine.Step();
+
+		var slime = ScriptableObject.CreateInstance<SlimeParameter>();
+		slime.CharaType = CHARA_TYPE.SLIME;
+		slime.Level = 1;
+		slime.MaxHP = 100000;
+		slime.Defense = 100;
+		slime.AttackPowers = new[] { 10 };
+		var phase = ScriptableObject.CreateInstance<PhaseParameter>();
+		phase.MonsterList = new List<Character> { new Character { Monster = CHARA_TYPE.SLIME, Position = new Vector3(0f, 0f, 2f), Rotation = 180 } };
+		phase.PlayerLocation = party.Select((c, i) => new LocationParameter { Position = new Vector3(i * 3f, 0f, 0f) }).ToArray();
+		battle.ParameterIndex = ScriptableObject.CreateInstance<ParameterIndex>();
+		battle.ParameterIndex.MonsterList = new List<MonsterParameter> { slime };
+		battle.ParameterIndex.PhaseList = new List<PhaseParameter> { phase };
+		var resources = Resources.Load("resource/CharacterResourceList");
+		SceneBuilder.Set(resources, "resources", new[] { Make<CharacterResource>("m_Id", (int)CHARA_TYPE.SLIME, "prefabPath", CharacterParameter.GetPrefabPath(CHARA_TYPE.SLIME), "name", "SLIME") });
+		battle.BattleData = Make<BattleData>("Phases", new List<PhaseData> { Make<PhaseData>("m_MainMonster", phase.MainMonster, "m_MonsterLevel", 1) });
+		battle.SetOffsetResist(new int[0], new int[0]);
+		// The party's parameters as the parameter setup makes them from the deck.
+		battle.PlayerParamList = party.Select((c, i) => c.ToPlayerParameter(i)).ToList();
+		// The models the loads would bring: a skinned mesh each.
+		Placeholder.Assets(() =>
+		{
+			foreach (var p in battle.PlayerParamList)
+				foreach (string path in new[] { p.BodyPath, p.HeadPath, p.WeaponParam.Name })
+				{
+					var mesh = ((GameObject)Resources.Load(path)).AddComponent<SkinnedMeshRenderer>();
+					mesh.sharedMesh = new Mesh();
+					mesh.sharedMaterials = new Material[0];
+				}
+		});
+		battle.ChangeState(BATTLE_STATE.SET_UP_PLAYER);
+		for (int i = 0; i < 20 && battle.State.CurrentStateNo != BATTLE_STATE.PHASE_START; i++) Engine.Step();
+		Assert.Equal(BATTLE_STATE.PHASE_START, battle.State.CurrentStateNo);
+		return battle;
+	}
+
+	/// Passive skills: the player setup applies each equipment's passive skill once every player
+	/// stands; a skill with the party attribute raises the whole party, any other its owner alone.
+	static void PassiveSkillsApply()
+	{
+		var battle = StartBattle(
+			Member(new[] { Skill("AtkDefPassiveSkill", SkillType.Passive, 20) }, Skill("FireResistancePassiveSkill", SkillType.Passive, 30)),
+			Member(new[] { Skill("AttackBuffPartyPassiveSkill", SkillType.Passive, 10) }));
+		var players = battle.StageObjectManager.Players.OrderBy(p => p.Id).ToArray();
+
+		// The first member's own skills: attack and defence (its status attribute), fire resistance.
+		Assert.Equal(1.3f, players[0].Status.AttackMultiplier, 3);
+		Assert.Equal(1.2f, players[0].Status.DefenseMultiplier, 3);
+		Assert.Equal(30, players[0].AttackResistPatam.GetResistance(AttackAttributes.Fire));
+		// The second member's party skill reaches both members; the first member's skills stay its own.
+		Assert.Equal(1.1f, players[1].Status.AttackMultiplier, 3);
+		Assert.Equal(1f, players[1].Status.DefenseMultiplier, 3);
+		Assert.Equal(0, players[1].AttackResistPatam.GetResistance(AttackAttributes.Fire));
+	}
+
+	[Fact]
+	public void PassiveSkillsApplyToTheirOwnerOrWithThePartyAttributeToTheParty()
+	{
+		Isolated.Run(typeof(SkillsTests), nameof(PassiveSkillsApply));
+	}
+
+	/// A sling skill: on the player's turn, with a full skill gauge, the skill button's operation
+	/// puts the player in sling skill mode with its weapon's sling skill; pulling and releasing the
+	/// sling fires it, and the burst around the player damages the slime.
+	static void SlingSkillHits()
+	{
+		var battle = StartBattle(Member(new[] { Skill("SlingSkill_CosmicBurst", SkillType.Sling, 10) }));
+		var player = battle.StageObjectManager.Players.Single();
+		var enemy = battle.StageObjectManager.NonPlayers.Single();
+		battle.ActivePlayerId = player.Id;
+		battle.TakeNextTurn();
+		battle.ChangeState(BATTLE_STATE.TURN_MAIN);
+		Engine.Step();
+		Assert.Equal(Logic_Character_State.STATE.ATTACK_HOLD, player.State.Current);
+
+		player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
+		player.Operator.ExecuteOperations(new PlayerSlingSkillStartOperation { SkillMode = PLAYER_SKILL_MODE.SLING_SKILL });
+		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
+		Assert.IsType<SlingSkill_CosmicBurst>(player.GetComponent<SlingSkillBase>());
+
+		player.Sling.ShootAutomatically(Vector3.forward, 0.5f, 0.3f);
+		for (int i = 0; i < 30; i++) Engine.Step();
+		// A quick release bursts at 80% of attack 100 times the skill's rate 10, less half the
+		// slime's defence of 100.
+		Assert.Equal(100000 - 750, enemy.Status.HP);
+	}
+
+	[Fact]
+	public void SlingSkillOfTheWeaponHitsAndDamagesAnEnemy()
+	{
+		Isolated.Run(typeof(SkillsTests), nameof(SlingSkillHits));
+	}
+}
