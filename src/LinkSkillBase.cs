@@ -41,6 +41,26 @@ public class LinkSkillBase : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// Adds the link skill of the player's equipment (its skill of type Link, by class name) with
+    /// the parameters of its loaded asset; a player without one gets none.
+    /// </summary>
+    public static LinkSkillBase Attach(Player player)
+    {
+        var skill = player.Parameter.Skills.FirstOrDefault(s => s.GetSkillType() == SkillType.Link);
+        var type = skill == null ? null : TypeHelper.GetType(skill.classname, false);
+        ResourceHolder asset;
+        if (type == null || !type.IsSubclassOf(typeof(LinkSkillBase)) || !Singleton<BattleManager>.I.LoadedResources.TryGetValue(skill.path ?? "", out asset))
+        {
+            return null;
+        }
+        var link = (LinkSkillBase)player.gameObject.AddComponent(type);
+        link.className = skill.classname;
+        link.AssetMap = asset.Resource as AssetMap;
+        link.SetParameter(skill.id);
+        return link;
+    }
+
     public virtual void SetParameter(int id)
     {
         // Extra per-skill values; AddParameter stays null when the asset or the id entry is

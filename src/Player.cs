@@ -400,6 +400,7 @@ public class Player : CharacterBase, ITurnMainHandler
         }
 
         m_AttributeParam = gameObject.AddComponent<AttackAttributeParam>();
+        LinkSkillBase.Attach(this);
 
         // Relies on Awake having cached WeaponTrans.
         WeaponTrans.Init(Parameter);
