@@ -21,25 +21,30 @@ public class SkillsTests
 	}
 
 	/// A party member as the deck names it: a blade, head and body, each with its skills.
-	static CharaModel Member(SkillModel[] weapon, params SkillModel[] head)
+	static CharaModel Member(SkillModel[] weapon, SkillModel[] head = null, SkillModel[] body = null)
 	{
 		return new CharaModel { name = "P", avatar = new AvatarModel { face = "m1" },
 			weapon = new WeaponModel { model = "w_b_0001", atk = 100, skills = weapon.ToList() },
-			head = new HeadModel { model = "h_0001_%s", hp = 300, skills = head.ToList() },
-			body = new BodyModel { model = "b_0001_%s", def = 50, skills = new List<SkillModel>() } };
+			head = new HeadModel { model = "h_0001_%s", hp = 300, skills = (head ?? new SkillModel[0]).ToList() },
+			body = new BodyModel { model = "b_0001_%s", def = 50, skills = (body ?? new SkillModel[0]).ToList() } };
 	}
 
 	/// A battle of the party against a slime two units ahead of the first member, set up by the
 	/// battle's own player and enemy setup from the stage data; returns once the phase starts.
 	static BattleManager StartBattle(params CharaModel[] party)
 	{
+		return StartBattle(party, () => { });
+	}
+
+	static BattleManager StartBattle(CharaModel[] party, System.Action loaded)
+	{
 		Engine.Reset();
 		Host.Register();
 		Engine.LoadScene("UIScene");
 		Engine.Step();
-		// The bundled player data: no combo bonus and one skill point a hit, for every weapon.
+		// The bundled player data: no combo bonus for any weapon.
 		var bundled = (PlayerParameter)Resources.Load("Data/Character/Player/Player", typeof(PlayerParameter));
-		bundled.BladeComboDamageUpRate = bundled.HammerComboDamageUpRate = bundled.LanceComboDamageUpRate = bundled.RodComboDamageUpRate = bundled.GloveComboDamageUpRate = new[] { 1f };
+		bundled.BladeComboDamageUpRate = bundled.HammerComboDamageUpRate = bundled.LanceComboDamageUpRate = bundled.RodComboDamageUpRate = bundled.GloveComboDamageUpRate = new[] { 0f };
 		Engine.LoadScene("Battle");
 		var battle = BattleManager.I;
 		for (int i = 0; i < 100 && battle.State.CurrentStateNo == BATTLE_STATE.SET_UP; i++) Engine.Step();
@@ -73,6 +78,7 @@ public class SkillsTests
 					mesh.sharedMaterials = new Material[0];
 				}
 		});
+		loaded();
 		battle.ChangeState(BATTLE_STATE.SET_UP_PLAYER);
 		for (int i = 0; i < 20 && battle.State.CurrentStateNo != BATTLE_STATE.PHASE_START; i++) Engine.Step();
 		Assert.Equal(BATTLE_STATE.PHASE_START, battle.State.CurrentStateNo);
@@ -84,7 +90,7 @@ public class SkillsTests
 	static void PassiveSkillsApply()
 	{
 		var battle = StartBattle(
-			Member(new[] { Skill("AtkDefPassiveSkill", SkillType.Passive, 20) }, Skill("FireResistancePassiveSkill", SkillType.Passive, 30)),
+			Member(new[] { Skill("AtkDefPassiveSkill", SkillType.Passive, 20) }, new[] { Skill("FireResistancePassiveSkill", SkillType.Passive, 30) }),
 			Member(new[] { Skill("AttackBuffPartyPassiveSkill", SkillType.Passive, 10) }));
 		var players = battle.StageObjectManager.Players.OrderBy(p => p.Id).ToArray();
 
@@ -134,5 +140,57 @@ public class SkillsTests
 	public void SlingSkillOfTheWeaponHitsAndDamagesAnEnemy()
 	{
 		Isolated.Run(typeof(SkillsTests), nameof(SlingSkillHits));
+	}
+
+	/// A link skill: the second member's body carries a circle link skill (its parameters in the
+	/// skill's loaded asset); when the first member's blade attack runs into it, the link skill
+	/// fires around it and damages the slime nearby.
+	static void LinkSkillTriggers()
+	{
+		var link = new SkillModel { classname = "CircleLinkSkill", skillType = (int)SkillType.Link, id = 7, path = "link_circle" };
+		BattleManager battle = null;
+		battle = StartBattle(new[] { Member(new SkillModel[0]), Member(new SkillModel[0], null, new[] { link }) }, () =>
+		{
+			// The skill's asset as the battle's loads bring it: the circle's parameters and effect.
+			var circles = ScriptableObject.CreateInstance<CircleLinkSkillListParameter>();
+			circles.LinkSkillList = new List<CircleLinkSkillParameter> { new CircleLinkSkillParameter { Id = 7, Power = 500, Radius = 4f,
+				EffectSize = 1f, EffectNameKey = "circle", StopTime = 0.5f, Attribute = new List<AttackAttributes>(), Status = new List<StatusAttributes>() } };
+			GameObject effect = null;
+			Placeholder.Assets(() => { effect = new GameObject("circle"); effect.AddComponent<EffectBase>(); });
+			var map = ScriptableObject.CreateInstance<AssetMap>();
+			map.Keys = new[] { "parameter", "circle" };
+			map.Assets = new UnityEngine.Object[] { circles, effect };
+			var asset = new ResourceManager.ReferenceCountingAsset();
+			asset.SetResource(map);
+			battle = BattleManager.I;
+			battle.LoadedResources[link.path] = new ResourceHolder(asset);
+		});
+		var players = battle.StageObjectManager.Players.OrderBy(p => p.Id).ToArray();
+		var enemy = battle.StageObjectManager.NonPlayers.Single();
+		Assert.Null(players[0].GetComponent<LinkSkillBase>());
+		Assert.IsType<CircleLinkSkill>(players[1].GetComponent<LinkSkillBase>());
+
+		battle.ActivePlayerId = players[0].Id;
+		battle.TakeNextTurn();
+		battle.ChangeState(BATTLE_STATE.TURN_MAIN);
+		Engine.Step();
+		players[0].Sling.ShootAutomatically(Vector3.right, 1f, 0.3f);
+		for (int i = 0; i < 30 && players[0].State.Current != Logic_Character_State.STATE.PLAYER_ATTACK_BLADE; i++) Engine.Step();
+		Assert.Equal(Logic_Character_State.STATE.PLAYER_ATTACK_BLADE, players[0].State.Current);
+		// The engine stand-in simulates no bodies: the contact the physics engine reports when the
+		// attacker runs into its ally.
+		var contact = new ContactPoint { point = players[1].transform.position + Vector3.left * 0.5f, normal = Vector3.left,
+			thisCollider = players[0].CacheCollider, otherCollider = players[1].CacheCollider };
+		players[0].gameObject.SendMessage("OnCollisionEnter", new Collision { collider = players[1].CacheCollider, contacts = new[] { contact } });
+		for (int i = 0; i < 60; i++) Engine.Step();
+		// The circle around the ally reaches the slime: the skill's power 500, which as a link (not
+		// a physical) attack its defence does not lower.
+		Assert.Equal(100000 - 500, enemy.Status.HP);
+	}
+
+	[Fact]
+	public void LinkSkillOfAnAllyIsTriggeredByRunningIntoIt()
+	{
+		Isolated.Run(typeof(SkillsTests), nameof(LinkSkillTriggers));
 	}
 }
