@@ -39,6 +39,6 @@ static class GameServerStart
 				new FormUrlEncodedContent(new Dictionary<string, string> { { "name", "Player" } })).Result;
 			CookieManager.SetCookie(answer.Headers.GetValues("Set-Cookie").First());
 		}
-		Console.WriteLine("[host] the device registered with the API server before: it keeps the session cookie");
+		Console.WriteLine("[host] the device registers with the API server once; the game keeps its session cookie");
 	}
 }
