@@ -24,6 +24,7 @@ public static class BattleScene
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
+		SceneBuilder.Add("GUI/Menu", null);
 		// The battle's own GUI: the in-game menus by their class names, as in the UI scene.
 		SceneBuilder.Add("GUI", "GUIManager",
 			"m_MenuPrefabs", UIScene.MenuGroups("Menu"),
@@ -95,8 +96,8 @@ public static class BattleScene
 	static void Prefab(string path, params string[] classes)
 	{
 		var prefab = (GameObject)Resources.Load(path);
-		prefab.AddComponent<SphereCollider>().radius = 0.5f;
-		prefab.AddComponent<Rigidbody>();
+		(prefab.GetComponent<SphereCollider>() ?? prefab.AddComponent<SphereCollider>()).radius = 0.5f;
+		if (prefab.GetComponent<Rigidbody>() == null) prefab.AddComponent<Rigidbody>();
 		if (prefab.GetComponentInChildren<Animator>() == null) prefab.AddComponent<Animator>();
 		foreach (string name in classes) Placeholder.Fill(prefab.GetComponent(Placeholder.GameType(name)) ?? prefab.AddComponent(Placeholder.GameType(name)));
 	}
