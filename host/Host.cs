@@ -27,7 +27,9 @@ public static class Host
 			Placeholder.Carries[camera] = new[] { typeof(Camera) };
 		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
 		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
-		Placeholder.Complete = Prefabs.Complete;
+		// A text helper sits on its text mesh.
+		Placeholder.Carries["TextMeshHelper"] = new[] { typeof(TextMesh) };
+		Placeholder.Complete = main => { Prefabs.Complete(main); TitlePrefabs.Complete(main); };
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);

@@ -8,7 +8,6 @@ public static class UIScene
 {
 	public static void Build()
 	{
-		Placeholder.Assets(TitlePrefabs.Prefabs);
 		SceneBuilder.Add("SceneManager", "SceneManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
