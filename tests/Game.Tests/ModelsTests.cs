@@ -1,7 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -24,13 +24,19 @@ public class ModelsTests
 			new GameObject(name).AddComponent(Placeholder.GameType(name));
 	}
 
+	/// Runs the host's frames until done, for at most 30 seconds.
+	static void Until(Func<bool> done)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done() && clock.Elapsed < TimeSpan.FromSeconds(30)) { Host.Step(); Thread.Sleep(1); }
+		Assert.True(done());
+	}
+
 	static T Answer<T>(string api, params string[] fields) where T : BaseModel<T>, new()
 	{
 		T answer = null;
 		HTTPRequest2.I.RequestAPI<T>(api, HTTP.MakePostParams2(fields), m => answer = m);
-		var clock = Stopwatch.StartNew();
-		while (answer == null && clock.Elapsed < TimeSpan.FromSeconds(20)) { Engine.Step(); Thread.Sleep(1); }
-		Assert.NotNull(answer);
+		Until(() => answer != null);
 		return answer;
 	}
 
@@ -66,9 +72,8 @@ public class ModelsTests
 	static void HostLogsIn()
 	{
 		FreshDevice();
-		Host.Run(450);
-
-		Assert.True(LoginManager.I.Logined);
+		Host.Run(60);
+		Until(() => LoginManager.I.Logined);
 		LocalCacheManager cache = LocalCacheManager.I;
 		Assert.Equal("Player", cache.My.GetClone().my.name);
 		Assert.Equal("PLAYER1", cache.MyExt.GetClone().myExt.inviteCode);
@@ -91,18 +96,21 @@ public class ModelsTests
 		GameServer.ApiServer server = GameServer.ApiServer.Start();
 		Host.Run(60);
 		server.Dispose();
-		for (int i = 0; i < 300; i++) Host.Step();
+		var asked = new List<string>();
+		Until(() =>
+		{
+			Dialog dialog = Dialog.sInstance;
+			string text = dialog != null && dialog.gameObject.activeInHierarchy ? dialog.transform.Find("Description").GetComponent<TextMesh>().text.Trim() : null;
+			if (text != null && (asked.Count == 0 || asked[asked.Count - 1] != text)) asked.Add(text);
+			return asked.Count >= 3;
+		});
+		Assert.Equal(new[] { "ADVANCED_INFO_0003", "ERR_UNCONNECTED", "ADVANCED_INFO_0003" }, asked);
 		Assert.False(LoginManager.I.Logined);
 	}
 
 	[Fact]
 	public void ALoginWithoutServerShowsTheErrorAndReturnsToTheTitle()
 	{
-		string[] answered = Isolated.Run(typeof(ModelsTests), nameof(LoginWithoutServer))
-			.Where(l => l.StartsWith("[host] the player presses back on the dialog")).ToArray();
-		Assert.True(answered.Length >= 3, string.Join("\n", answered));
-		Assert.Contains("ADVANCED_INFO_0003", answered[0]);
-		Assert.Contains("ERR_UNCONNECTED", answered[1]);
-		Assert.Contains("ADVANCED_INFO_0003", answered[2]);
+		Isolated.Run(typeof(ModelsTests), nameof(LoginWithoutServer));
 	}
 }
