@@ -78,7 +78,7 @@ public static class BattleScene
 		Prefab("Prefabs/Battle/Player/Player", "Player", "Logic_Player_State", "Logic_Player_Status", "Logic_Character_Move",
 			"Logic_Player_Input", "Logic_Player_Effect", "Logic_Player_Sound", "Logic_Player_Shield", "Logic_Player_WeaponTrans",
 			"Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector", "Sling", "ComboCounter",
-			"WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController", "PlayerEffectPlayer", "SoloSlingSkillState");
+			"WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController", "PlayerEffectPlayer");
 		var player = (GameObject)Resources.Load("Prefabs/Battle/Player/Player");
 		// A player makes its own resistances (its prefab names none, so passive skills stay its own).
 		SceneBuilder.Set(player.GetComponent("Player"), "attack_resist_param", null);
