@@ -3,6 +3,7 @@
 // they cover; Commit (which rebuilds the mesh in the kit) has nothing to do.
 using UnityEngine;
 
+[RequireComponent(typeof(MeshFilter), typeof(MeshRenderer))]
 public class exPlane : MonoBehaviour
 {
     public enum Anchor { TopLeft, TopCenter, TopRight, MidLeft, MidCenter, MidRight, BotLeft, BotCenter, BotRight }
