@@ -21,6 +21,13 @@ public static class BattleScene
 			Camera camera = SceneBuilder.AddEngine<Camera>(path);
 			cameras[i + 1] = cameras[i + 1] == null ? camera : SceneBuilder.Add(path, (string)cameras[i + 1]);
 		}
+		// The effect camera's phase move: its path and its target's.
+		foreach (string path in new[] { "paths", "targetPaths" })
+		{
+			var move = SceneBuilder.AddEngine<iTweenPath>("Camera/EffectCamera/" + path);
+			move.nodes.AddRange(new[] { new Vector3(0, 8, -12), new Vector3(0, 6, -8) });
+			SceneBuilder.Set(cameras[3], path, new System.Collections.Generic.List<iTweenPath> { move });
+		}
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
@@ -86,9 +93,21 @@ public static class BattleScene
 		var ring = Placeholder.Fill(((GameObject)Resources.Load("Prefabs/Battle/UI/HpRing")).AddComponent<HPRing>());
 		Child(ring.transform, "Ring").AddComponent<MeshRenderer>().material = new Material(Shader.Find("Ring"));
 		SceneBuilder.Set(ring, "m_RingObject", ring.transform.Find("Ring").gameObject);
+		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
+		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
 		var wall = (GameObject)Resources.Load("wall_square");
 		Child(wall.transform, "DefaultOutlook");
 		Child(wall.transform, "ExtendedOutlook");
+	}
+
+	/// Gives the object in a menu prefab's field the components that the prefab has there.
+	static GameObject Give(string menu, string field, params Type[] components)
+	{
+		var prefab = ((GameObject)Resources.Load("Prefabs/UI/Menu/" + menu)).GetComponent(Placeholder.GameType(menu));
+		object part = prefab.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(prefab);
+		GameObject go = part as GameObject ?? ((Component)part).gameObject;
+		foreach (Type type in components) Placeholder.Fill(go.AddComponent(type));
+		return go;
 	}
 
 	/// A character prefab: its collider and its game components, in order.
@@ -154,6 +173,7 @@ public static class BattleScene
 			var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster };
 			SceneBuilder.Set(resource, "m_Id", (int)kind);
 			SceneBuilder.Set(resource, "prefabPath", CharacterParameter.GetPrefabPath(kind));
+			SceneBuilder.Set(resource, "thumbnailPath", "Textures/Thumbnail/" + kind);
 			resources.Add(resource);
 		}
 		SceneBuilder.Set(characters, "resources", resources.ToArray());
