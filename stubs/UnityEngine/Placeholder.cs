@@ -67,8 +67,8 @@ namespace UnityEngine
 		/// Fills the component's unset serialized object fields with blank objects; returns it.
 		public static Component Fill(Component c) { Fill(c, 0); return c; }
 
-		/// Fills unset serialized fields: object fields with blank objects, arrays and lists empty (as
-		/// the engine never leaves a serialized array or list null).
+		/// Fills unset serialized fields: object fields with blank objects, arrays and lists empty and
+		/// serializable classes with new ones (as the engine never leaves those null).
 		static T Fill<T>(T c, int depth) where T : Object
 		{
 			if (depth > 2) return c;
@@ -81,6 +81,8 @@ namespace UnityEngine
 					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
 					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c is Component ? (c as Component).transform : null, depth));
+					else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && ft != typeof(string) && ft.GetConstructor(Type.EmptyTypes) != null)
+						f.SetValue(c, Activator.CreateInstance(ft));
 				}
 			return c;
 		}
