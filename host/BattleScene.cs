@@ -21,6 +21,8 @@ public static class BattleScene
 			Camera camera = SceneBuilder.AddEngine<Camera>(path);
 			cameras[i + 1] = cameras[i + 1] == null ? camera : SceneBuilder.Add(path, (string)cameras[i + 1]);
 		}
+		SceneBuilder.Add("Camera/BattleCamera", "ChaseCameraController");
+		SceneBuilder.Add("Camera/BattleCamera", "InputCameraController");
 		// The effect camera's phase move: its path and its target's.
 		foreach (string path in new[] { "paths", "targetPaths" })
 		{
@@ -84,7 +86,7 @@ public static class BattleScene
 		Prefab("Prefabs/Battle/Player/Player", "Player", "Logic_Player_State", "Logic_Player_Status", "Logic_Character_Move",
 			"Logic_Player_Input", "Logic_Player_Effect", "Logic_Player_Sound", "Logic_Player_Shield", "Logic_Player_WeaponTrans",
 			"Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector", "Sling", "ComboCounter",
-			"WeaponControl", "AttackTrajectoryController", "PlayerEffectPlayer", "SoloSlingSkillState");
+			"WeaponControl", "AttackTrajectoryController", "PlayerEffectPlayer");
 		var model = Child(((GameObject)Resources.Load("Prefabs/Battle/Player/Player")).transform, "Model");
 		model.AddComponent<Animator>();
 		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
@@ -95,9 +97,23 @@ public static class BattleScene
 		SceneBuilder.Set(ring, "m_RingObject", ring.transform.Find("Ring").gameObject);
 		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
 		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
+		Give("Menu_TurnList", "itemPrefab", typeof(TurnListItem));
 		var wall = (GameObject)Resources.Load("wall_square");
 		Child(wall.transform, "DefaultOutlook");
 		Child(wall.transform, "ExtendedOutlook");
+		// The wall's shape: a square 16 wide, each corner a bottom and a top vertex, normals
+		// facing in (down out of the way of the casts, which test boxes).
+		var collider = Child(wall.transform, "Collider");
+		collider.transform.localPosition = Vector3.down * 50;
+		var corners = new[] { new Vector3(-8, 0, -8), new Vector3(8, 0, -8), new Vector3(8, 0, 8), new Vector3(-8, 0, 8) };
+		var shape = new Mesh { vertices = new Vector3[8], normals = new Vector3[8] };
+		for (int i = 0; i < 8; i++)
+		{
+			shape.vertices[i] = corners[i / 2] + Vector3.up * 2 * (i % 2);
+			shape.normals[i] = -corners[i / 2] - corners[(i / 2 + 1) % 4];
+			shape.normals[i].Normalize();
+		}
+		collider.AddComponent<MeshCollider>().sharedMesh = shape;
 	}
 
 	/// Gives the object in a menu prefab's field the components that the prefab has there.
@@ -127,12 +143,15 @@ public static class BattleScene
 		return go;
 	}
 
-	/// Loads UIScene (its kept managers), logs in and asks the API server for the quest's battle, puts
+	/// Loads UIScene (its kept managers), logs in (past the quest lessons) and asks the API server for the quest's battle, puts
 	/// it in DataTransferManager as the quest menu does, and loads Battle the game's way.
-	public static void Enter(int questId = 1)
+	/// Quests 1 to 4 open with a help page; the default is past them.
+	public static void Enter(int questId = 5)
 	{
 		Engine.LoadScene("UIScene");
 		Answer<LoginModel>("/user/login");
+		// A player past the beginners' quest lessons.
+		Answer<TutorialFlagModel>("/user/updatetutorialflag", "flag", ((int)TUTORIAL_FLAG.QUEST).ToString());
 		string token = LoginManager.I.GenerateToken();
 		DataTransferManager.I.BattleToken = token;
 		DataTransferManager.I.BattleType = DataTransferManager.BATTLE_TYPE.NORMAL;

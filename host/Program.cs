@@ -9,7 +9,8 @@ static class Program
 		bool battle = args.Length > 0 && args[0] == "Battle";
 		int skip = battle ? 1 : 0;
 		int frames = args.Length > skip ? int.Parse(args[skip]) : 1800;
-		Host.Run(frames, 30, battle ? "Battle" : Host.FirstScene);
+		// A battle waits on its players' turns, so it runs its whole frame budget.
+		Host.Run(frames, battle ? frames : 30, battle ? "Battle" : Host.FirstScene);
 		return 0;
 	}
 }
