@@ -544,6 +544,8 @@ public class BattleManager : Singleton<BattleManager>
         this.DoCrossFadeCamera(from_camera, to_camera, time, delay);
         // CurrentCamera is set right away, before the fade coroutine finishes.
         this.CurrentCamera = to;
+        if (to == CAMERA.BATTLE)
+            Singleton<InputManager>.I.InputLock.Unlock("BATTLE_INITIAL_LOCK");
     }
 
     public void DoCrossFadeCamera(Camera from, Camera to, float time = 0.25f, float delay = 0.0f)
@@ -826,8 +828,8 @@ public class BattleManager : Singleton<BattleManager>
     /// </summary>
     private void InitCamera()
     {
-        // The black camera is the starting view, and input stays locked until some later step
-        // releases BATTLE_INITIAL_LOCK.
+        // The black camera is the starting view, and input stays locked until the first fade to
+        // the battle camera releases BATTLE_INITIAL_LOCK.
         this.m_CameraRoot = GameObject.Find("/Camera").transform;
 
         var camera = GetCamera(BattleManager.CAMERA.BLACK);
