@@ -196,9 +196,21 @@ public static class BattleScene
 			resources.Add(resource);
 		}
 		SceneBuilder.Set(characters, "resources", resources.ToArray());
-		// Each party member's body and head models: a skinned mesh each.
+		// The players' combo damage rates and skill points of each weapon type.
+		var player = Resources.Load("Data/Character/Player/Player", typeof(PlayerParameter));
+		foreach (string weapon in new[] { "Blade", "Hammer", "Lance", "Rod", "Glove" })
+		{
+			SceneBuilder.Set(player, weapon + "ComboDamageUpRate", new[] { 1f, 1.1f, 1.2f, 1.3f });
+			SceneBuilder.Set(player, weapon + "SkillPoints", new[] { 1f, 2f, 3f });
+		}
+		// Each party member's body and head models: a skinned mesh each; the map's floor.
 		Placeholder.Assets(() =>
 		{
+			var floor = Child(((GameObject)Resources.Load(battle.environment.modelName)).transform, "Floor");
+			floor.layer = LayerMask.NameToLayer("Floor");
+			var box = floor.AddComponent<BoxCollider>();
+			box.center = Vector3.down * 0.5f;
+			box.size = new Vector3(40, 1, 40);
 			foreach (CharaModel chara in battle.deck)
 				foreach (string path in new[] { chara.GetBodyModelPath(), chara.GetHeadModelPath() })
 				{

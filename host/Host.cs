@@ -34,11 +34,7 @@ public static class Host
 	/// quest start leaves it.
 	public static int Run(int maxFrames, int settleFrames = 30, string firstScene = FirstScene)
 	{
-		CoopServerStart.Run();
-		GameServerStart.Run();
-		Engine.Reset();
-		Register();
-		if (firstScene == "Battle") BattleScene.Enter(); else Engine.LoadScene(firstScene);
+		Start(firstScene);
 		int frames = 0, quiet = 0;
 		while (frames < maxFrames && quiet < settleFrames && !Engine.QuitRequested)
 		{
@@ -50,6 +46,16 @@ public static class Host
 		Engine.Quit();
 		Console.WriteLine("[host] stopped after " + frames + " frames (" + Time.time.ToString("F2") + " s) in scene " + Application.loadedLevelName);
 		return frames;
+	}
+
+	/// Starts the servers' stand-ins and the engine afresh at the first scene.
+	public static void Start(string firstScene = FirstScene)
+	{
+		CoopServerStart.Run();
+		GameServerStart.Run();
+		Engine.Reset();
+		Register();
+		if (firstScene == "Battle") BattleScene.Enter(); else Engine.LoadScene(firstScene);
 	}
 
 	/// Runs one frame of the loop.

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -102,5 +105,64 @@ public class BattleTests
 		gravity.flag = 0;
 		defender.resistance.SetResistance(AttackAttributes.Gravity, 0);
 		Assert.Equal(0L, DamageUtils.CalculateDamage(Stats(), defender, gravity).BaseDamage);
+	}
+
+	/// Collects the battle states the battle manager reports changing into.
+	class StateLog : LogHandler
+	{
+		public readonly List<string> States = new List<string>();
+		public override void Write(Logger logger, Level level, string message)
+		{
+			if (message.StartsWith("Changing battle state into ")) States.Add(message.Substring(27));
+		}
+	}
+
+	/// One solo battle from the quest the UI scene leaves: each shot is a touch on the current
+	/// player, dragged away from the slime and let go, as Logic_Player_Input reads it.
+	static void SoloBattle()
+	{
+		var log = new StateLog();
+		Logging.GetLogger("root.battlemanager").AddHandler(log);
+		Host.Start("Battle");
+		int shots = 0;
+		long firstShotDamage = 0;
+		for (int frame = 0; frame < 6000 && !log.States.Contains("BATTLE_END"); frame++)
+		{
+			Engine.Step();
+			var manager = BattleManager.I;
+			if (manager == null || manager.State == null || manager.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN || shots > 20) continue;
+			var player = manager.CurrentPlayer;
+			var slime = manager.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
+			if (player == null || slime == null || player.State.Current != Logic_Character_State.STATE.ATTACK_HOLD) continue;
+			float hp = slime.Status.HP;
+			Shoot(player, slime);
+			shots++;
+			var holders = (System.Collections.IEnumerable)typeof(Locker).GetField("_holders", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(InputManager.I.InputLock);
+			Console.WriteLine("[dbg] locks " + string.Join(",", holders.Cast<object>()) + " rubber " + ((Player)player).Sling.RubberState);
+			Console.WriteLine("[test] shot " + shots + ": slime HP " + hp + " -> " + slime.Status.HP);
+			if (shots == 1) firstShotDamage = (long)(hp - slime.Status.HP);
+		}
+		Console.WriteLine("[test] states: " + string.Join(" ", log.States));
+		Assert.True(firstShotDamage > 0);
+		Assert.Contains("BATTLE_END", log.States);
+	}
+
+	static void Shoot(CharacterBase player, CharacterBase target)
+	{
+		Camera camera = BattleManager.I.BattleCamera.camera;
+		Vector3 from = player.CacheTrans.position, back = from + (from - target.CacheTrans.position).normalized * 2f;
+		foreach (Vector3 at in new[] { from, back, back, back, back })
+		{
+			Input.touches = new[] { new Touch { position = camera.WorldToScreenPoint(at) } };
+			Engine.Step();
+		}
+		Input.touches = new Touch[0];
+		for (int i = 0; i < 150; i++) Engine.Step();
+	}
+
+	[Fact]
+	public void ASoloBattleRunsFromSetupToItsEnd()
+	{
+		Isolated.Run(typeof(BattleTests), nameof(SoloBattle), 300);
 	}
 }
