@@ -21,6 +21,15 @@ public static class BattleScene
 			Camera camera = SceneBuilder.AddEngine<Camera>(path);
 			cameras[i + 1] = cameras[i + 1] == null ? camera : SceneBuilder.Add(path, (string)cameras[i + 1]);
 		}
+		SceneBuilder.Add("Camera/BattleCamera", "ChaseCameraController");
+		SceneBuilder.Add("Camera/BattleCamera", "InputCameraController");
+		// The effect camera's phase move: its path and its target's.
+		foreach (string path in new[] { "paths", "targetPaths" })
+		{
+			var move = SceneBuilder.AddEngine<iTweenPath>("Camera/EffectCamera/" + path);
+			move.nodes.AddRange(new[] { new Vector3(0, 8, -12), new Vector3(0, 6, -8) });
+			SceneBuilder.Set(cameras[3], path, new System.Collections.Generic.List<iTweenPath> { move });
+		}
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
@@ -90,12 +99,38 @@ public static class BattleScene
 		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
 		Prefab("Prefabs/Battle/Monster/Slime/Slime", "Slime", "Logic_Slime_State", "Logic_Character_Status", "Logic_Character_Move",
 			"Logic_Slime_Effect", "Logic_Slime_Sound", "Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector");
-		var ring = Placeholder.Fill(((GameObject)Resources.Load("Prefabs/Battle/UI/HpRing")).AddComponent<HPRing>());
+		var ring = Placeholder.Fill(((GameObject)Resources.Load("Prefabs/Battle/UI/HpRing")).GetComponent<HPRing>());
 		Child(ring.transform, "Ring").AddComponent<MeshRenderer>().material = new Material(Shader.Find("Ring"));
 		SceneBuilder.Set(ring, "m_RingObject", ring.transform.Find("Ring").gameObject);
+		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
+		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
+		Give("Menu_TurnList", "itemPrefab", typeof(TurnListItem));
 		var wall = (GameObject)Resources.Load("wall_square");
 		Child(wall.transform, "DefaultOutlook");
 		Child(wall.transform, "ExtendedOutlook");
+		// The wall's shape: a square 16 wide, each corner a bottom and a top vertex, normals
+		// facing in (down out of the way of the casts, which test boxes).
+		var collider = Child(wall.transform, "Collider");
+		collider.transform.localPosition = Vector3.down * 50;
+		var corners = new[] { new Vector3(-8, 0, -8), new Vector3(8, 0, -8), new Vector3(8, 0, 8), new Vector3(-8, 0, 8) };
+		var shape = new Mesh { vertices = new Vector3[8], normals = new Vector3[8] };
+		for (int i = 0; i < 8; i++)
+		{
+			shape.vertices[i] = corners[i / 2] + Vector3.up * 2 * (i % 2);
+			shape.normals[i] = -corners[i / 2] - corners[(i / 2 + 1) % 4];
+			shape.normals[i].Normalize();
+		}
+		collider.AddComponent<MeshCollider>().sharedMesh = shape;
+	}
+
+	/// Gives the object in a menu prefab's field the components that the prefab has there.
+	static GameObject Give(string menu, string field, params Type[] components)
+	{
+		var prefab = ((GameObject)Resources.Load("Prefabs/UI/Menu/" + menu)).GetComponent(Placeholder.GameType(menu));
+		object part = prefab.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(prefab);
+		GameObject go = part as GameObject ?? ((Component)part).gameObject;
+		foreach (Type type in components) Placeholder.Fill(go.AddComponent(type));
+		return go;
 	}
 
 	/// A character prefab: its collider and its game components, in order.
@@ -115,12 +150,15 @@ public static class BattleScene
 		return go;
 	}
 
-	/// Loads UIScene (its kept managers), logs in and asks the API server for the quest's battle, puts
+	/// Loads UIScene (its kept managers), logs in (past the quest lessons) and asks the API server for the quest's battle, puts
 	/// it in DataTransferManager as the quest menu does, and loads Battle the game's way.
-	public static void Enter(int questId = 1)
+	/// Quests 1 to 4 open with a help page; the default is past them.
+	public static void Enter(int questId = 5)
 	{
 		Engine.LoadScene("UIScene");
 		Answer<LoginModel>("/user/login");
+		// A player past the beginners' quest lessons.
+		Answer<TutorialFlagModel>("/user/updatetutorialflag", "flag", ((int)TUTORIAL_FLAG.QUEST).ToString());
 		string token = LoginManager.I.GenerateToken();
 		DataTransferManager.I.BattleToken = token;
 		DataTransferManager.I.BattleType = DataTransferManager.BATTLE_TYPE.NORMAL;
@@ -161,12 +199,25 @@ public static class BattleScene
 			var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster };
 			SceneBuilder.Set(resource, "m_Id", (int)kind);
 			SceneBuilder.Set(resource, "prefabPath", CharacterParameter.GetPrefabPath(kind));
+			SceneBuilder.Set(resource, "thumbnailPath", "Textures/Thumbnail/" + kind);
 			resources.Add(resource);
 		}
 		SceneBuilder.Set(characters, "resources", resources.ToArray());
-		// Each party member's body and head models: a skinned mesh each.
+		// The players' combo damage rates and skill points of each weapon type.
+		var player = Resources.Load("Data/Character/Player/Player", typeof(PlayerParameter));
+		foreach (string weapon in new[] { "Blade", "Hammer", "Lance", "Rod", "Glove" })
+		{
+			SceneBuilder.Set(player, weapon + "ComboDamageUpRate", new[] { 1f, 1.1f, 1.2f, 1.3f });
+			SceneBuilder.Set(player, weapon + "SkillPoints", new[] { 1f, 2f, 3f });
+		}
+		// Each party member's body and head models: a skinned mesh each; the map's floor.
 		Placeholder.Assets(() =>
 		{
+			var floor = Child(((GameObject)Resources.Load(battle.environment.modelName)).transform, "Floor");
+			floor.layer = LayerMask.NameToLayer("Floor");
+			var box = floor.AddComponent<BoxCollider>();
+			box.center = Vector3.down * 0.5f;
+			box.size = new Vector3(40, 1, 40);
 			foreach (CharaModel chara in battle.deck)
 				foreach (string path in new[] { chara.GetBodyModelPath(), chara.GetHeadModelPath() })
 				{

@@ -14,10 +14,6 @@ public static class Prefabs
 
 	public static void Complete(Component main)
 	{
-		if (main is HPRing) ((GameObject)Field(main, "m_RingObject").GetValue(main)).AddComponent<MeshRenderer>();
-		if (main is Menu_FaceInGame)
-			foreach (string rings in new[] { "singleStatusRings", "multiStatusRings" })
-				Field(main, rings).SetValue(main, Enumerable.Range(0, PlayerConstants.RESERVER_ID_2nd + 1).Select(i => (StatusRingController)Child(main, rings + i, typeof(StatusRingController))).ToArray());
 		if (!(main is CharacterBase)) return;
 		Add(main, typeof(Rigidbody));
 		Add(main, typeof(SphereCollider));

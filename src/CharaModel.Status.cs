@@ -38,7 +38,6 @@ public partial class CharaModel
 		PlayerParameter param = new PlayerParameter();
 		param.PlayerCharacterName = name;
 		param.WeaponParam = weapon.ToWeaponParameter();
-		param.WeaponComboRate = BattleMasterDataCache.equipTypeParam.comboRates.GetRateData(param.WeaponParam.GetWeaponType(), param.WeaponParam.Rarity);
 		param.HeadParam = head.ToHeadParameter();
 		param.BodyParam = body.ToBodyParameter();
 		param.AccessoryParam = new AccessoryParameter();
@@ -51,6 +50,9 @@ public partial class CharaModel
 		param.Defense = body.def;
 		param.EyeType = avatar.eye;
 		param.IsMan = IsMan();
+		// The combo rate and skill points of the weapon's type and rarity.
+		param.WeaponComboRate = BattleMasterDataCache.equipTypeParam.comboRates.GetRateData(param.WeaponParam.GetWeaponType(), param.WeaponParam.Rarity);
+		param.WeaponSkillPoints = BattleMasterDataCache.equipTypeParam.skillPointsList.GetPointsData(param.WeaponParam.GetWeaponType(), param.WeaponParam.Rarity);
 		return param;
 	}
 }
