@@ -26,8 +26,9 @@ namespace UnityEngine
 			return types[name] = t;
 		}
 
-		/// The asset type of an untyped load under a top folder that holds no prefabs (e.g. "BGM"
-		/// holds audio clips), as the host describes the project's folders.
+		/// The asset type of an untyped load under a folder (or at a path) that holds no prefabs
+		/// (e.g. "BGM" holds audio clips), or the class that its prefabs carry when they are not
+		/// named after one, as the host describes the project's folders.
 		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
 
 		/// Adds to a prefab of a game class (given its filled component) what the project's prefab
@@ -38,8 +39,9 @@ namespace UnityEngine
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			Type game = GameType(name);
-			Type folder;
-			if (type == typeof(Object) && game == null && path.Contains("/") && FolderTypes.TryGetValue(path.Substring(0, path.IndexOf('/')), out folder)) type = folder;
+			string key = FolderTypes.Keys.Where(k => path.StartsWith(k + "/") || path == k).OrderByDescending(k => k.Length).FirstOrDefault();
+			if (key != null && typeof(Component).IsAssignableFrom(FolderTypes[key])) game = game ?? FolderTypes[key];
+			else if (key != null && type == typeof(Object)) { type = FolderTypes[key]; game = null; }
 			if (type == typeof(Object)) type = game != null && !typeof(Component).IsAssignableFrom(game) ? game : typeof(GameObject);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
@@ -65,19 +67,25 @@ namespace UnityEngine
 
 		static Component Fill(Component c, int depth)
 		{
-			if (depth > 2) return c;
+			if (depth <= 2) Fill((Object)c, c.transform, depth);
+			return c;
+		}
+
+		/// Sets the object's unset serialized fields as the engine's serializer leaves them: strings
+		/// empty, arrays and lists empty, and (on a component) object fields blank objects.
+		static void Fill(Object c, Transform parent, int depth)
+		{
 			for (Type type = c.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
 					if (f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
-					if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType())) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
-						f.SetValue(c, Activator.CreateInstance(ft));
-					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.transform, depth));
+					if (ft == typeof(string)) f.SetValue(c, "");
+					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (typeof(Object).IsAssignableFrom(ft) && parent != null) f.SetValue(c, Blank(ft, f.Name, parent, depth));
 				}
-			return c;
 		}
 
 		/// A blank object of the type: a child object for a GameObject or component, else a bare instance.
@@ -90,12 +98,15 @@ namespace UnityEngine
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (type == typeof(GameObject)) return go;
 				if (type == typeof(Transform) || type == typeof(Component)) return go.transform;
-				return Fill(go.AddComponent(type), depth + 1);
+				Component blank = Fill(go.AddComponent(type), depth + 1);
+				Complete(blank);
+				return blank;
 			}
 			if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				return BlankWithArgs(type, name);
 			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
+			Fill(o, null, depth);
 			return o;
 		}
 		static Object BlankWithArgs(Type type, string name)
