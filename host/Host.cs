@@ -15,9 +15,13 @@ public static class Host
 		Assembly.Load("Game"); // the game's classes, looked up by name by the scenes and placeholders
 		Engine.Scenes.Clear();
 		Engine.SceneOrder.Clear();
-		// Folders of Resources that hold sounds rather than prefabs.
+		// Folders of Resources that hold sounds or models rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		Placeholder.FolderTypes["Model"] = typeof(GameObject);
+		// Prefabs not named after the class they carry.
+		Placeholder.FolderTypes["Effects"] = typeof(EffectBase);
+		Placeholder.FolderTypes["Prefabs/Camera/BattleCamera"] = typeof(NewBattleCamera);
 		Placeholder.Complete = Prefabs.Complete;
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);

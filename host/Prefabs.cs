@@ -1,8 +1,10 @@
 // The start: what the project's prefabs hold beside their class, as it holds no prefab files (see
 // Placeholder.Complete). A character carries a body, collider and animator, its collision
 // detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
-// base class's (Logic_Monster_*, Logic_Character_*). The HP ring's ring object is drawn by a
-// renderer; the in-game face holds a status ring for each of the four players.
+// base class's (Logic_Monster_*, Logic_Character_*), and its <Class>EffectPlayer; a monster holds
+// its <Class>SEParameter. The HP ring's ring object is drawn by a renderer; the in-game face holds
+// a status ring for each of the four players; the battle camera carries its camera and its chase
+// and input controllers.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -18,6 +20,15 @@ public static class Prefabs
 		if (main is Menu_FaceInGame)
 			foreach (string rings in new[] { "singleStatusRings", "multiStatusRings" })
 				Field(main, rings).SetValue(main, Enumerable.Range(0, PlayerConstants.RESERVER_ID_2nd + 1).Select(i => (StatusRingController)Child(main, rings + i, typeof(StatusRingController))).ToArray());
+		if (main is NewBattleCamera)
+		{
+			Add(main, typeof(Camera));
+			Add(main, typeof(ChaseCameraController));
+			Add(main, typeof(InputCameraController));
+		}
+		if (main is Monster)
+			for (Type t = main.GetType(); t != typeof(Monster) && Field(main, "monster_separameter").GetValue(main).GetType() == typeof(SEParameter); t = t.BaseType)
+				if (Placeholder.GameType(t.Name + "SEParameter") != null) Field(main, "monster_separameter").SetValue(main, Resources.Load(t.Name + "SEParameter", typeof(SEParameter)));
 		if (!(main is CharacterBase)) return;
 		Add(main, typeof(Rigidbody));
 		Add(main, typeof(SphereCollider));
@@ -30,6 +41,7 @@ public static class Prefabs
 				part = Placeholder.GameType("Logic_" + (t == typeof(CharacterBase) ? "Character" : t.Name) + "_" + role);
 			Add(main, part ?? (role == "Animation" ? typeof(CharacterAnimation) : null));
 		}
+		for (Type t = main.GetType(); typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType) Add(main, Placeholder.GameType(t.Name + "EffectPlayer"));
 	}
 
 	static void Add(Component main, Type part)
