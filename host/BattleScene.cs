@@ -7,6 +7,8 @@ public static class BattleScene
 	{
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
+		// The battle's menus (the in-game face, dialogs), loaded by class name as in the UI scene.
+		SceneBuilder.Add("GUI", "GUIManager", "m_MenuPrefabs", UIScene.MenuGroups("Menu"), "m_URLSetList", new System.Collections.Generic.List<URLSet>());
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("BuffUIRoot", null);
 		// The battle's singletons; BattleManager finds the stage object manager and the screen

@@ -37,7 +37,7 @@ public static class UIScene
 	}
 
 	/// One group holding the name of every menu class of the game.
-	static Array MenuGroups(string name)
+	public static Array MenuGroups(string name)
 	{
 		Type manager = Placeholder.GameType("GUIManager");
 		Type menu = Placeholder.GameType("EX2D_GUIController");
