@@ -1,20 +1,49 @@
-// The start: the Battle scene's root objects (the managers and cameras its code looks up).
+// The start: the Battle scene's root objects (the managers and cameras its code looks up), and a
+// start at Battle as a quest start in the UI scene leaves it.
+using System;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 
 public static class BattleScene
 {
 	public static void Build()
 	{
+		Placeholder.Assets(Prefabs);
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
+		// BattleManager's cameras under the camera root, each with its camera; the black one shows
+		// first.
+		var cameras = new object[] { "m_BattleCamera", "NewBattleCamera", "m_EffectCamera", "EffectCamera",
+			"m_LoadingCamera", "LoadingCamera", "m_SkillCamera", "SkillCamera", "m_BlackCamera", null };
+		for (int i = 0; i < cameras.Length; i += 2)
+		{
+			string path = "Camera/" + ((string)cameras[i]).Substring(2);
+			Camera camera = SceneBuilder.AddEngine<Camera>(path);
+			cameras[i + 1] = cameras[i + 1] == null ? camera : SceneBuilder.Add(path, (string)cameras[i + 1]);
+		}
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
-		// The battle's menus (the in-game face, dialogs), loaded by class name as in the UI scene.
-		SceneBuilder.Add("GUI", "GUIManager", "m_MenuPrefabs", UIScene.MenuGroups("Menu"), "m_URLSetList", new System.Collections.Generic.List<URLSet>());
+		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
+		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
+		SceneBuilder.Add("GUI/Menu", null);
+		// The battle's own GUI: the in-game menus by their class names, as in the UI scene.
+		SceneBuilder.Add("GUI", "GUIManager",
+			"m_MenuPrefabs", UIScene.MenuGroups("Menu"),
+			"m_URLSetList", new System.Collections.Generic.List<URLSet>(),
+			"m_DefaultPanelName", "",
+			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
+			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+		SceneBuilder.Add("OrientationManager", "OrientationManager");
+		SceneBuilder.Add("HTTPRequest2", "HTTPRequest2");
+		SceneBuilder.Add("CookieManager", "CookieManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("BuffUIRoot", null);
 		// The battle's singletons; BattleManager finds the stage object manager and the screen
 		// wipe on its own object.
 		SceneBuilder.Add("BattleManager", "StageObjectManager");
 		SceneBuilder.Add("BattleManager", "ScreenWipe");
+		// The stage's lightmap (the scene is baked with one), whose far map the stage swaps.
+		LightmapSettings.lightmaps = new[] { new LightmapData() };
+		SceneBuilder.Add("Stage", "LightMapController");
 		SceneBuilder.Add("Stage", "Stage");
 		SceneBuilder.Add("InputManager", "InputManager");
 		SceneBuilder.Add("EffectManager", "EffectManager");
@@ -27,6 +56,129 @@ public static class BattleScene
 		SceneBuilder.Add("CoopManager", "CoopManager");
 		SceneBuilder.Add("UIEventEffectPlayer", "UIEventEffectPlayer");
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
-		SceneBuilder.Add("BattleManager", "BattleManager");
+		SceneBuilder.Add("BattleManager", "BattleManager", cameras);
+	}
+
+	/// What the battle's prefabs hold that their placeholders lack: the four status rings of the
+	/// face menu, the two outlooks of a wall.
+	static void Prefabs()
+	{
+		var face = ((GameObject)Resources.Load("Prefabs/UI/Menu/Menu_FaceInGame")).GetComponent<Menu_FaceInGame>();
+		var rings = new StatusRingController[PlayerConstants.RESERVER_ID_2nd + 1];
+		for (int i = 0; i < rings.Length; i++)
+		{
+			GameObject go = Child(face.transform, "StatusRing" + i), thumbnail = Child(go.transform, "Thumbnail");
+			thumbnail.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Thumbnail"));
+			rings[i] = go.AddComponent<StatusRingController>();
+			SceneBuilder.Set(rings[i], "thumbnail", thumbnail);
+			Placeholder.Fill(rings[i]);
+		}
+		SceneBuilder.Set(face, "singleStatusRings", rings);
+		Placeholder.Fill(face.gameObject.AddComponent<ComboNumbersHelper>());
+		Prefab("Prefabs/Battle/Player/Player", "Player", "Logic_Player_State", "Logic_Player_Status", "Logic_Character_Move",
+			"Logic_Player_Input", "Logic_Player_Effect", "Logic_Player_Sound", "Logic_Player_Shield", "Logic_Player_WeaponTrans",
+			"Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector", "Sling", "ComboCounter",
+			"WeaponControl", "AttackTrajectoryController", "PlayerEffectPlayer", "SoloSlingSkillState");
+		var model = Child(((GameObject)Resources.Load("Prefabs/Battle/Player/Player")).transform, "Model");
+		model.AddComponent<Animator>();
+		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
+		Prefab("Prefabs/Battle/Monster/Slime/Slime", "Slime", "Logic_Slime_State", "Logic_Character_Status", "Logic_Character_Move",
+			"Logic_Slime_Effect", "Logic_Slime_Sound", "Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector");
+		var ring = Placeholder.Fill(((GameObject)Resources.Load("Prefabs/Battle/UI/HpRing")).AddComponent<HPRing>());
+		Child(ring.transform, "Ring").AddComponent<MeshRenderer>().material = new Material(Shader.Find("Ring"));
+		SceneBuilder.Set(ring, "m_RingObject", ring.transform.Find("Ring").gameObject);
+		var wall = (GameObject)Resources.Load("wall_square");
+		Child(wall.transform, "DefaultOutlook");
+		Child(wall.transform, "ExtendedOutlook");
+	}
+
+	/// A character prefab: its collider and its game components, in order.
+	static void Prefab(string path, params string[] classes)
+	{
+		var prefab = (GameObject)Resources.Load(path);
+		(prefab.GetComponent<SphereCollider>() ?? prefab.AddComponent<SphereCollider>()).radius = 0.5f;
+		if (prefab.GetComponent<Rigidbody>() == null) prefab.AddComponent<Rigidbody>();
+		if (prefab.GetComponentInChildren<Animator>() == null) prefab.AddComponent<Animator>();
+		foreach (string name in classes) Placeholder.Fill(prefab.GetComponent(Placeholder.GameType(name)) ?? prefab.AddComponent(Placeholder.GameType(name)));
+	}
+
+	static GameObject Child(Transform parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	/// Loads UIScene (its kept managers), logs in and asks the API server for the quest's battle, puts
+	/// it in DataTransferManager as the quest menu does, and loads Battle the game's way.
+	public static void Enter(int questId = 1)
+	{
+		Engine.LoadScene("UIScene");
+		Answer<LoginModel>("/user/login");
+		string token = LoginManager.I.GenerateToken();
+		DataTransferManager.I.BattleToken = token;
+		DataTransferManager.I.BattleType = DataTransferManager.BATTLE_TYPE.NORMAL;
+		DataTransferManager.I.BattleData = Answer<UserBattleModel>("/quest/battle", "token", token, "questId", questId.ToString(), "partnerId", "0");
+		DataTransferManager.I.QuestInfo = new QuestInfo { PartnerId = string.Empty, QuestId = questId.ToString() };
+		DataTransferManager.I.ParameterIndex = QuestAssets(DataTransferManager.I.BattleData);
+		SceneManager.I.Load(SceneManager.Scene.Battle);
+	}
+
+	/// The quest's data assets, which the project does not hold: the parameter index (each phase's
+	/// monsters and player places, the monsters' stats) and the character list entry of each main
+	/// monster (its prefab, named after its class).
+	static ParameterIndex QuestAssets(UserBattleModel battle)
+	{
+		var index = (ParameterIndex)Resources.Load(battle.parameterIndexPath);
+		var characters = Resources.Load("resource/CharacterResourceList");
+		index.MonsterList = new System.Collections.Generic.List<MonsterParameter>();
+		index.PhaseList = new System.Collections.Generic.List<PhaseParameter>();
+		var resources = new System.Collections.Generic.List<CharacterResource>();
+		foreach (BattleDataModel model in battle.battle.battle)
+		{
+			var kind = (CHARA_TYPE)model.mainEnemy;
+			var monster = ScriptableObject.CreateInstance<SlimeParameter>();
+			monster.CharaType = kind;
+			monster.Level = model.level;
+			monster.MaxHP = 300;
+			monster.Defense = 50;
+			monster.AttackPowers = new[] { 30, 30, 30 };
+			monster.AttackRatios = new[] { new MonsterAttackRatio { MinHP = 0, MaxHP = 100, Ratio = new[] { 1f } } };
+			index.MonsterList.Add(monster);
+			var phase = ScriptableObject.CreateInstance<PhaseParameter>();
+			phase.MainMonster = kind;
+			phase.Difficulty = model.layoutNo;
+			phase.No = model.no;
+			phase.MonsterList = new System.Collections.Generic.List<Character> { new Character { Monster = kind, Position = new Vector3(0, 0, 4), Rotation = 180 } };
+			phase.PlayerLocation = new[] { new LocationParameter { Position = new Vector3(-2, 0, -4) }, new LocationParameter { Position = new Vector3(2, 0, -4) } };
+			index.PhaseList.Add(phase);
+			var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster };
+			SceneBuilder.Set(resource, "m_Id", (int)kind);
+			SceneBuilder.Set(resource, "prefabPath", CharacterParameter.GetPrefabPath(kind));
+			resources.Add(resource);
+		}
+		SceneBuilder.Set(characters, "resources", resources.ToArray());
+		// Each party member's body and head models: a skinned mesh each.
+		Placeholder.Assets(() =>
+		{
+			foreach (CharaModel chara in battle.deck)
+				foreach (string path in new[] { chara.GetBodyModelPath(), chara.GetHeadModelPath() })
+				{
+					var skin = Child(((GameObject)Resources.Load(path)).transform, "Mesh").AddComponent<SkinnedMeshRenderer>();
+					skin.sharedMesh = new Mesh();
+					skin.sharedMaterials = new[] { new Material(Shader.Find("Diffuse")) };
+				}
+		});
+		return index;
+	}
+
+	static T Answer<T>(string api, params string[] fields) where T : BaseModel<T>, new()
+	{
+		T answer = null;
+		HTTPRequest2.I.RequestAPI<T>(api, HTTP.MakePostParams2(fields), m => answer = m);
+		var clock = Stopwatch.StartNew();
+		while (answer == null && clock.Elapsed < TimeSpan.FromSeconds(20)) { Engine.Step(); Thread.Sleep(1); }
+		if (answer == null || answer.IsError()) throw new InvalidOperationException(api + " got no answer");
+		return answer;
 	}
 }

@@ -3,8 +3,7 @@
 // detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
 // base class's (Logic_Monster_*, Logic_Character_*), and its <Class>EffectPlayer; a monster holds
 // its <Class>SEParameter. The HP ring's ring object is drawn by a renderer; the in-game face holds
-// a status ring for each of the four players; the battle camera carries its camera and its chase
-// and input controllers.
+// a status ring for each of the four players.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -20,12 +19,6 @@ public static class Prefabs
 		if (main is Menu_FaceInGame)
 			foreach (string rings in new[] { "singleStatusRings", "multiStatusRings" })
 				Field(main, rings).SetValue(main, Enumerable.Range(0, PlayerConstants.RESERVER_ID_2nd + 1).Select(i => (StatusRingController)Child(main, rings + i, typeof(StatusRingController))).ToArray());
-		if (main is NewBattleCamera)
-		{
-			Add(main, typeof(Camera));
-			Add(main, typeof(ChaseCameraController));
-			Add(main, typeof(InputCameraController));
-		}
 		if (main is Monster)
 			for (Type t = main.GetType(); t != typeof(Monster) && Field(main, "monster_separameter").GetValue(main).GetType() == typeof(SEParameter); t = t.BaseType)
 				if (Placeholder.GameType(t.Name + "SEParameter") != null) Field(main, "monster_separameter").SetValue(main, Resources.Load(t.Name + "SEParameter", typeof(SEParameter)));

@@ -26,10 +26,18 @@ namespace UnityEngine
 			return types[name] = t;
 		}
 
-		/// The asset type of an untyped load under a folder (or at a path) that holds no prefabs
-		/// (e.g. "BGM" holds audio clips), or the class that its prefabs carry when they are not
-		/// named after one, as the host describes the project's folders.
+		/// The asset type of an untyped load under a top folder that holds no prefabs (e.g. "BGM"
+		/// holds audio clips), as the host describes the project's folders.
 		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
+
+		/// The components that a placeholder object carrying the class of that name also carries
+		/// (e.g. the camera a camera controller draws through), as the host describes the
+		/// project's prefabs; they are added first, as the class's required components are.
+		public static readonly Dictionary<string, Type[]> Carries = new Dictionary<string, Type[]>();
+
+		/// The class that a prefab under a top folder carries when no game class has its name (e.g.
+		/// every effect carries an effect component), as the host describes the project's folders.
+		public static readonly Dictionary<string, string> FolderClasses = new Dictionary<string, string>();
 
 		/// Adds to a prefab of a game class (given its filled component) what the project's prefab
 		/// holds beside it, as the host describes the prefabs (nothing unless it does).
@@ -39,9 +47,10 @@ namespace UnityEngine
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			Type game = GameType(name);
-			string key = FolderTypes.Keys.Where(k => path.StartsWith(k + "/") || path == k).OrderByDescending(k => k.Length).FirstOrDefault();
-			if (key != null && typeof(Component).IsAssignableFrom(FolderTypes[key])) game = game ?? FolderTypes[key];
-			else if (key != null && type == typeof(Object)) { type = FolderTypes[key]; game = null; }
+			string folderClass;
+			if (game == null && path.Contains("/") && FolderClasses.TryGetValue(path.Substring(0, path.IndexOf('/')), out folderClass)) game = GameType(folderClass);
+			Type folder;
+			if (type == typeof(Object) && game == null && path.Contains("/") && FolderTypes.TryGetValue(path.Substring(0, path.IndexOf('/')), out folder)) type = folder;
 			if (type == typeof(Object)) type = game != null && !typeof(Component).IsAssignableFrom(game) ? game : typeof(GameObject);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
@@ -50,9 +59,9 @@ namespace UnityEngine
 				try
 				{
 					var go = new GameObject(name);
-					if (game != null && typeof(Component).IsAssignableFrom(game)) Complete(Fill(go.AddComponent(game)));
+					if (game != null && typeof(Component).IsAssignableFrom(game)) Complete(Fill(AddCarrying(go, game)));
 					if (type == typeof(GameObject)) return go;
-					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(go.AddComponent(type)));
+					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(AddCarrying(go, type)));
 				}
 				finally { Engine.MakingAsset = outer; }
 			}
@@ -62,30 +71,43 @@ namespace UnityEngine
 			return Blank(type, name, null, 0);
 		}
 
+		/// Runs body making assets: the objects it creates are prefab contents, not scene objects
+		/// (for a host that carries what a prefab the project lacks would hold).
+		public static void Assets(Action body)
+		{
+			bool outer = Engine.MakingAsset;
+			Engine.MakingAsset = true;
+			try { body(); }
+			finally { Engine.MakingAsset = outer; }
+		}
+
 		/// Fills the component's unset serialized object fields with blank objects; returns it.
 		public static Component Fill(Component c) { Fill(c, 0); return c; }
 
-		static Component Fill(Component c, int depth)
+		/// Fills unset serialized fields: object fields with blank objects, arrays and lists empty (as
+		/// the engine never leaves a serialized array or list null).
+		static T Fill<T>(T c, int depth) where T : Object
 		{
-			if (depth <= 2) Fill((Object)c, c.transform, depth);
-			return c;
-		}
-
-		/// Sets the object's unset serialized fields as the engine's serializer leaves them: strings
-		/// empty, arrays and lists empty, and (on a component) object fields blank objects.
-		static void Fill(Object c, Transform parent, int depth)
-		{
+			if (depth > 2) return c;
 			for (Type type = c.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
 					if (f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
-					if (ft == typeof(string)) f.SetValue(c, "");
-					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-					else if (typeof(Object).IsAssignableFrom(ft) && parent != null) f.SetValue(c, Blank(ft, f.Name, parent, depth));
+					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c is Component ? (c as Component).transform : null, depth));
 				}
+			return c;
+		}
+
+		static Component AddCarrying(GameObject go, Type type)
+		{
+			Type[] carried;
+			if (Carries.TryGetValue(type.Name, out carried))
+				foreach (Type t in carried) if (go.GetComponent(t) == null) go.AddComponent(t);
+			return go.AddComponent(type);
 		}
 
 		/// A blank object of the type: a child object for a GameObject or component, else a bare instance.
@@ -98,15 +120,22 @@ namespace UnityEngine
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (type == typeof(GameObject)) return go;
 				if (type == typeof(Transform) || type == typeof(Component)) return go.transform;
-				Component blank = Fill(go.AddComponent(type), depth + 1);
-				Complete(blank);
-				return blank;
+				return Fill(AddCarrying(go, type), depth + 1);
 			}
 			if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				return BlankWithArgs(type, name);
-			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? Fill(ScriptableObject.CreateInstance(type), depth + 1) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
-			Fill(o, null, depth);
+			// A loaded asset's serialized strings, lists and arrays are empty, never null.
+			if (o is ScriptableObject)
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(o) == null)
+					{
+						Type ft = f.FieldType;
+						if (ft == typeof(string)) f.SetValue(o, "");
+						else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					}
 			return o;
 		}
 		static Object BlankWithArgs(Type type, string name)
