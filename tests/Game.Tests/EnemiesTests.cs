@@ -9,6 +9,7 @@ public class EnemiesTests
 	const string KindVariable = "ENEMIES_TEST_KIND";
 
 	const string Model = "its setup reads its model's bones or sub-model colliders, downloaded asset bundles that nothing prepares here (no caller of CharacterResource.Prepare) and that the project lacks";
+	const string Camera = "its opening landing reads the battle camera's chase controller, which the battle scene's camera does not carry";
 	const string EffectData = "its effects' paths come from the effect parameter asset or the downloaded effect map, which the project lacks, so its effect instance is null";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
@@ -19,8 +20,8 @@ public class EnemiesTests
 		{ "MINI_DRYARD", Model }, { "MINOTAUR", Model }, { "MOLE", Model }, { "PLANT", Model }, { "SLIME_FLOWER", Model },
 		{ "STICKY_FROG", Model }, { "WOLF_BLUE", Model },
 		{ "BOMB", EffectData }, { "DARK_LIGHT_DEMON", EffectData }, { "MUSHROOM", EffectData }, { "QUEEN", EffectData },
-		{ "DRAGON", "its move picks points inside the stage's wall polygon, read from the map's wall mesh that the stage setup loads" },
-		{ "HOLY_DRAGON", "its move picks points inside the stage's wall polygon, read from the map's wall mesh that the stage setup loads" },
+		{ "DRAGON", Camera + "; past that, its move picks points inside the stage's wall polygon, read from the wall's mesh collider, which the wall placeholder lacks" },
+		{ "HOLY_DRAGON", Camera },
 		{ "IRON_GIANT", "its magic waits on its animation's progress, which the animator stand-in does not play" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
@@ -61,62 +62,46 @@ public class EnemiesTests
 		return o;
 	}
 
-	/// One battle with one monster of the kind, set up by the battle's enemy setup from the stage
-	/// data, and a slime on the player's side ten units away; then the monster's turn.
+	/// A quest battle entered as the quest menu enters it, its phase holding one monster of the
+	/// kind (from the stage data: its resource and its parameter class) beside the party; once the
+	/// battle's own setup has placed players and monster, the monster's turn.
 	static void MonsterTurn()
 	{
 		var kind = (CHARA_TYPE)Enum.Parse(typeof(CHARA_TYPE), Environment.GetEnvironmentVariable(KindVariable));
+		foreach (string server in new[] { "CoopServerStart", "GameServerStart" }) // the host's servers, as Host.Run starts them
+			typeof(Host).Assembly.GetType(server).GetMethod("Run").Invoke(null, null);
 		Engine.Reset();
 		Host.Register();
-		UnityEngine.Random.seed = 1; // the AIs' choices, repeatable
-		// The managers the UI scene leaves standing for the battle.
-		SceneBuilder.Add("SceneManager", "SceneManager");
-		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
-		SceneBuilder.Add("ResourceManager", "ResourceManager");
-		SceneBuilder.Add("UserSettings", "UserSettings");
-		// The stage data: the kinds' resources, and the index of monster and phase parameters.
+		BattleScene.Enter();
+		var index = DataTransferManager.I.ParameterIndex;
+		var monster = (MonsterParameter)ScriptableObject.CreateInstance(ParameterClass(MonsterClass(kind)));
+		monster.CharaType = kind;
+		monster.Level = index.MonsterList[0].Level;
+		monster.MaxHP = 1000;
+		monster.AttackPowers = new int[0];
+		index.MonsterList.Add(monster);
+		index.PhaseList[0].MonsterList[0].Monster = kind;
 		var resources = (CharacterResourceList)Resources.Load("resource/CharacterResourceList");
-		SceneBuilder.Set(resources, "resources", new[] { kind, CHARA_TYPE.SLIME }.Distinct().Select(k =>
-			Make<CharacterResource>("m_Id", (int)k, "prefabPath", CharacterParameter.GetPrefabPath(k), "name", k.ToString())).ToArray());
-		var index = ScriptableObject.CreateInstance<ParameterIndex>();
-		index.MonsterList = new[] { kind, CHARA_TYPE.SLIME }.Distinct().Select(k =>
-		{
-			var monster = (MonsterParameter)ScriptableObject.CreateInstance(ParameterClass(MonsterClass(k)));
-			monster.CharaType = k;
-			monster.Level = 1;
-			monster.MaxHP = 1000;
-			monster.AttackPowers = new int[0];
-			return monster;
-		}).ToList();
-		var phase = ScriptableObject.CreateInstance<PhaseParameter>();
-		phase.MainMonster = kind;
-		phase.MonsterList = new List<Character> { new Character { Monster = kind, Position = new Vector3(0f, 0f, 10f), Rotation = 180 } };
-		phase.PlayerLocation = new[] { new LocationParameter() };
-		index.PhaseList = new List<PhaseParameter> { phase };
+		var list = ((CharacterResource[])typeof(StageObjectResourceList<CharacterResource>).GetField("resources", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(resources)).ToList();
+		list.Add(Make<CharacterResource>("m_Id", (int)kind, "prefabPath", CharacterParameter.GetPrefabPath(kind), "name", kind.ToString()));
+		SceneBuilder.Set(resources, "resources", list.ToArray());
 
-		Engine.LoadScene("Battle");
-		var battle = Singleton<BattleManager>.I;
-		for (int i = 0; i < 100 && battle.State.CurrentStateNo == BATTLE_STATE.SET_UP; i++) Engine.Step();
-		battle.ParameterIndex = index;
-		battle.SetOffsetResist(new int[0], new int[0]);
-		battle.BattleData = Make<BattleData>("Phases", new List<PhaseData> { Make<PhaseData>("m_MainMonster", kind, "m_MonsterLevel", 1) });
-		var slime = StageObjectResourceProvider.GetCharacterResource((int)CHARA_TYPE.SLIME);
-		var target = (CharacterBase)UnityEngine.Object.Instantiate(slime.GetPrefab<CharacterBase>(), Vector3.zero, Quaternion.identity);
-		target.Init(index.GetMonsterParameter(CHARA_TYPE.SLIME, 1), PLAYER_TYPE.FRIEND, slime);
-		battle.StageObjectManager.AddStageObject(target);
-		battle.State.Change(BATTLE_STATE.ENEMY_SETUP);
-		// The phase's opening (a landing, say) plays out before the turn.
-		for (int i = 0; i < 300; i++) Engine.Step();
+		BattleManager battle = null;
+		for (int i = 0; i < 2000 && (battle == null || battle.State == null || battle.State.CurrentStateNo < BATTLE_STATE.PHASE_START); i++) { Engine.Step(); battle = Singleton<BattleManager>.I; }
+		for (int i = 0; i < 300; i++) Engine.Step(); // the phase's opening (a landing, say) plays out
+		Console.WriteLine("[test] state " + battle.State.CurrentStateNo);
 		var enemy = battle.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY);
+		var target = battle.StageObjectManager.NonReservePlayers.First();
 		Assert.IsAssignableFrom(MonsterClass(kind), enemy);
 
 		Vector3 enemyAt = enemy.transform.position, targetAt = target.transform.position;
 		int hp = target.Status.HP;
+		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
 		battle.ActivePlayerId = enemy.Id;
 		battle.TakeNextTurn();
 		battle.State.Change(BATTLE_STATE.TURN_MAIN);
 		for (int i = 0; i < 600 && enemy.transform.position == enemyAt && target.transform.position == targetAt && target.Status.HP == hp; i++) Engine.Step();
-		Console.WriteLine("[test] " + kind + ": moved " + (enemy.transform.position - enemyAt).magnitude + ", opponent moved " + (target.transform.position - targetAt).magnitude + ", opponent HP " + hp + " -> " + target.Status.HP);
+		Console.WriteLine("[test] " + kind + ": moved " + (enemy.transform.position - enemyAt).magnitude + ", player moved " + (target.transform.position - targetAt).magnitude + ", player HP " + hp + " -> " + target.Status.HP);
 		Assert.True(enemy.LastTurnAIPlayed == battle.TurnNo, "its AI did not play");
 		Assert.True(enemy.transform.position != enemyAt || target.transform.position != targetAt || target.Status.HP != hp, "its turn moved nobody and hurt nobody");
 	}
