@@ -20,14 +20,13 @@ public static class Host
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
 		// Every effect prefab carries an effect, which the effect manager pools and plays.
 		Placeholder.FolderClasses["Effects"] = "EffectBase";
-		// What the prefabs carry beside their class: the battle's cameras draw through a camera,
-		// the battle talk menu's frame turns with the screen (the battle tutorial sets its type), and
-		// its speech text is wrapped to its width.
-		foreach (string camera in new[] { "NewBattleCamera", "EffectCamera", "SkillCamera", "LoadingCamera" })
-			Placeholder.Carries[camera] = new[] { typeof(Camera) };
+		// What the prefabs carry beside their class: the battle talk menu's frame turns with the
+		// screen (the battle tutorial sets its type), and its speech text is wrapped to its width.
 		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
 		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
-		Placeholder.Complete = Prefabs.Complete;
+		// A text helper sits on its text mesh.
+		Placeholder.Carries["TextMeshHelper"] = new[] { typeof(TextMesh) };
+		Placeholder.Complete = main => { Prefabs.Complete(main); TitlePrefabs.Complete(main); };
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
@@ -65,6 +64,7 @@ public static class Host
 	/// Runs one frame of the loop.
 	public static void Step()
 	{
+		Player.Step();
 		Engine.Step();
 	}
 }

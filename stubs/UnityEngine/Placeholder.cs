@@ -84,22 +84,33 @@ namespace UnityEngine
 		/// Fills the component's unset serialized object fields with blank objects; returns it.
 		public static Component Fill(Component c) { Fill(c, 0); return c; }
 
-		/// Fills unset serialized fields: object fields with blank objects, arrays and lists empty (as
-		/// the engine never leaves a serialized array or list null).
+		/// Fills unset serialized fields: object fields with blank objects; arrays, lists, strings and
+		/// serializable classes as the engine loads them, never null.
 		static T Fill<T>(T c, int depth) where T : Object
 		{
 			if (depth > 2) return c;
-			for (Type type = c.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+			FillFields(c, c is Component ? (c as Component).transform : null, depth);
+			return c;
+		}
+		static void FillFields(object target, Transform parent, int depth)
+		{
+			for (Type type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
-					if (f.GetValue(c) != null) continue;
+					if (f.GetValue(target) != null) continue;
 					Type ft = f.FieldType;
-					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c is Component ? (c as Component).transform : null, depth));
+					if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+					else if (ft == typeof(string)) f.SetValue(target, "");
+					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(target, Blank(ft, f.Name, parent, depth));
+					else if (depth < 3 && ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object o = Activator.CreateInstance(ft);
+						f.SetValue(target, o);
+						FillFields(o, parent, depth + 1);
+					}
 				}
-			return c;
 		}
 
 		static Component AddCarrying(GameObject go, Type type)
@@ -126,16 +137,6 @@ namespace UnityEngine
 				return BlankWithArgs(type, name);
 			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? Fill(ScriptableObject.CreateInstance(type), depth + 1) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
-			// A loaded asset's serialized strings, lists and arrays are empty, never null.
-			if (o is ScriptableObject)
-				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(o) == null)
-					{
-						Type ft = f.FieldType;
-						if (ft == typeof(string)) f.SetValue(o, "");
-						else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
-						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
-					}
 			return o;
 		}
 		static Object BlankWithArgs(Type type, string name)
