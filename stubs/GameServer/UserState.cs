@@ -157,7 +157,7 @@ namespace GameServer
 				// One phase of the quest's main monster (the game's CHARA_TYPE number), its layout
 				// and rewards, on one map; the layouts are in the parameter index asset.
 				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
-					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray() } };
+					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
 				return With(("deck", new JsonArray(Chara())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
