@@ -93,6 +93,8 @@ namespace GameServer
 			string Field(string key) { string v; return f.TryGetValue(key, out v) ? v : ""; }
 			int Id(string key) { int v; return int.TryParse(Field(key), out v) ? v : 0; }
 			JsonObject other;
+			int questAt = path.IndexOf("/questId/");
+			if (questAt > 0) { f["questId"] = path.Substring(questAt + 9); path = path.Substring(0, questAt); }
 			switch (path)
 			{
 			case "/user/create":
@@ -210,7 +212,12 @@ namespace GameServer
 				JsonObject lobby = lobbies[Id("targetUserId")];
 				lobby["guestUser"] = Friend(others[0]);
 				lobby["partnerUserId"] = (int)others[0]["id"];
-				return With(("userLobby", lobby.DeepClone()));
+				// The guest's view: the applying user is the guest (the first other user).
+				JsonObject guestView = (JsonObject)lobby.DeepClone();
+				guestView["userId"] = lobby["partnerUserId"].DeepClone();
+				guestView["partnerUserId"] = Id("targetUserId");
+				guestView["isOwner"] = false;
+				return With(("userLobby", guestView));
 			case "/coop/cancelhost": case "/coop/cancelguest":
 				lobbies.Remove(1);
 				return With(("result", "ok"), ("charas", new JsonArray(Chara())));

@@ -1,3 +1,8 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Text;
+using System.Threading;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -31,5 +36,142 @@ public class CoopTests
 		Assert.Equal(sent.rot.w, got.rot.w);
 		Assert.Equal(2.5f, got.time);
 		Assert.Equal(new[] { 4, 7 }, got.CharacterIds);
+	}
+}
+
+/// Two game clients, each in a process of its own, against the co-op realtime stand-in and the
+/// API stand-in of this process.
+[Collection("engine")]
+public class CoopTwoClientTests
+{
+	const string RoleSetting = "GAME_TEST_COOP_ROLE";
+
+	static T Answer<T>(string api, params string[] fields) where T : BaseModel<T>, new()
+	{
+		T answer = null;
+		HTTPRequest2.I.RequestAPI<T>(api, HTTP.MakePostParams2(fields), m => answer = m);
+		StepUntil(() => answer != null, api);
+		return answer;
+	}
+
+	static void StepUntil(Func<bool> done, string what, int seconds = 30)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			Assert.True(clock.Elapsed < TimeSpan.FromSeconds(seconds), "timed out waiting for " + what);
+			Engine.Step();
+			Thread.Sleep(5);
+		}
+	}
+
+	/// One client: the owner creates the lobby, the guest finds it and applies; both enter the
+	/// co-op INIT state with a wolf on stage. The owner's wolf moves, the guest's follows from the
+	/// packet; then both see the server go away.
+	static void Client()
+	{
+		bool owner = Environment.GetEnvironmentVariable(RoleSetting) == "owner";
+		Engine.Reset();
+		Host.Register();
+		Engine.Build(() =>
+		{
+			foreach (string name in new[] { "HTTP", "HTTPRequest2", "CookieManager", "LocalCacheManager", "LoginManager", "DataTransferManager" })
+				SceneBuilder.Add(name, name);
+		});
+		Answer<LoginModel>("/user/login");
+		UserLobby lobby;
+		if (owner)
+			lobby = Answer<UserLobbyModel>("/coop/create", "questId", "1", "wf", "0").userLobby;
+		else
+		{
+			UserLobbyListModel list = null;
+			StepUntil(() => (list = Answer<UserLobbyListModel>("/coop/search/questId/1", "type", "1")).lobbies.Count > 0, "the owner's lobby");
+			lobby = Answer<UserLobbyApplyModel>("/coop/apply", "targetUserId", list.lobbies[0].userId.ToString()).userLobby;
+		}
+		Assert.Equal(owner, lobby.isOwner);
+		DataTransferManager.I.BattleType = DataTransferManager.BATTLE_TYPE.MULTI;
+		DataTransferManager.I.LobbyModel = lobby;
+
+		Engine.Build(() =>
+		{
+			SceneBuilder.Add("BattleManager", "StageObjectManager");
+			SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");
+			SceneBuilder.Add("CoopManager", "AllSlingSkillManager");
+			SceneBuilder.Add("CoopManager", "CoopManager");
+			SceneBuilder.Add("BattleManager", "BattleManager");
+			SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
+			SceneBuilder.Add("GUI/Menu", null);
+			SceneBuilder.Add("GUI", "GUIManager",
+				"m_MenuPrefabs", typeof(UIScene).GetMethod("MenuGroups", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { "Menu" }),
+				"m_URLSetList", new List<URLSet>(), "m_DefaultPanelName", "None");
+		});
+		var wolf = new GameObject("Wolf");
+		StageObjectManager.I.AddStageObject(wolf.AddComponent<Wolf>());
+		wolf.AddComponent<CharacterOperator>();
+		wolf.AddComponent<Coop_Helper>();
+		wolf.AddComponent<Logic_Character_NetworkAI>();
+
+		bool faulted = false;
+		ValnetixWebSocket.I.FaultDetected += (sender, e) => faulted = true;
+		CoopManager.I.Change(COOP_STATE.INIT);
+		StepUntil(() => ValnetixWebSocket.I.IsConnected(), "the socket");
+		BattleManager.I.UpdateNetworkMode();
+		var moved = new Vector3(3f, 0f, -2f);
+		if (owner)
+		{
+			StepUntil(() => CoopManager.I.ToId == "2", "the guest's Init");
+			wolf.transform.position = moved;
+			wolf.GetComponent<CharacterOperator>().ExecuteOperations(new SyncTransformOperation(wolf.transform));
+		}
+		else
+		{
+			StepUntil(() => wolf.transform.position == moved, "the owner's wolf move");
+		}
+		Console.WriteLine("[coop] ready");
+		StepUntil(() => faulted, "the fault", 120);
+		Assert.NotEqual(System.Net.WebSockets.WebSocketState.Open, ValnetixWebSocket.I.CurrentConnectionStatus);
+	}
+
+	static Process Start(string role, StringBuilder output, CountdownEvent ready)
+	{
+		var start = new ProcessStartInfo("dotnet", "exec \"" + typeof(CoopTwoClientTests).Assembly.Location + "\" run " + typeof(CoopTwoClientTests).FullName + " " + nameof(Client))
+		{
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+		};
+		start.Environment[RoleSetting] = role;
+		var process = new Process { StartInfo = start };
+		DataReceivedEventHandler read = (sender, e) =>
+		{
+			if (e.Data == null) return;
+			lock (output) output.AppendLine(role + ": " + e.Data);
+			if (e.Data == "[coop] ready") ready.Signal();
+		};
+		process.OutputDataReceived += read;
+		process.ErrorDataReceived += read;
+		process.Start();
+		process.BeginOutputReadLine();
+		process.BeginErrorReadLine();
+		return process;
+	}
+
+	[Fact]
+	public void TheGuestJoinsTheOwnersRoomFollowsItsOperationsAndSeesTheServerGo()
+	{
+		var relay = new CoopServer.CoopRealtimeServer();
+		Environment.SetEnvironmentVariable("GAME_COOP_HOST", relay.Url);
+		var output = new StringBuilder();
+		using (var api = GameServer.ApiServer.Start())
+		using (var ready = new CountdownEvent(2))
+		{
+			Process owner = Start("owner", output, ready), guest = Start("guest", output, ready);
+			bool bothReady = ready.Wait(TimeSpan.FromSeconds(120));
+			relay.Dispose();
+			foreach (Process p in new[] { owner, guest })
+				if (!p.WaitForExit(60000)) { p.Kill(true); p.WaitForExit(); }
+			string[] lines = output.ToString().Split('\n').Where(l => !l.Contains("   at ") && !l.Contains("[Exception]") && !l.Contains("stackTrace")).ToArray();
+			Assert.True(bothReady && owner.ExitCode == 0 && guest.ExitCode == 0, string.Join("\n", lines.Skip(Math.Max(0, lines.Length - 60))));
+		}
 	}
 }
