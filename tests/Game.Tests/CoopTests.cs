@@ -67,7 +67,7 @@ public class CoopTwoClientTests
 
 	/// One client: the owner creates the lobby, the guest finds it and applies; both enter the
 	/// co-op INIT state with a wolf on stage. The owner's wolf moves, the guest's follows from the
-	/// packet; then both see the server go away.
+	/// packet at the owner's turn time; then both see the server go away.
 	static void Client()
 	{
 		bool owner = Environment.GetEnvironmentVariable(RoleSetting) == "owner";
@@ -116,6 +116,14 @@ public class CoopTwoClientTests
 		CoopManager.I.Change(COOP_STATE.INIT);
 		StepUntil(() => ValnetixWebSocket.I.IsConnected(), "the socket");
 		BattleManager.I.UpdateNetworkMode();
+		// Turn 1 on both sides, the owner's turn clock 10 s ahead: the guest replays the owner's
+		// operation once its own clock reaches the turn time the packet carries.
+		BattleManager.I.TakeNextTurn(owner ? 10f : 0f);
+		float sentAt = -1f;
+		ValnetixWebSocket.I.ReceivePacketAction += (type, id, json) =>
+		{
+			if (type == PACKET_TYPE.SYNC_TRANSFORM) sentAt = JSONSerializer.Deserialize<Coop_Model_SyncTransform>(json).time;
+		};
 		var moved = new Vector3(3f, 0f, -2f);
 		if (owner)
 		{
@@ -126,13 +134,14 @@ public class CoopTwoClientTests
 		else
 		{
 			StepUntil(() => wolf.transform.position == moved, "the owner's wolf move");
+			Assert.True(sentAt >= 10f && BattleManager.I.TurnTime >= sentAt, "sent at " + sentAt + ", replayed at " + BattleManager.I.TurnTime);
 		}
 		Console.WriteLine("[coop] ready");
 		StepUntil(() => faulted, "the fault", 120);
 		Assert.NotEqual(System.Net.WebSockets.WebSocketState.Open, ValnetixWebSocket.I.CurrentConnectionStatus);
 	}
 
-	static Process Start(string role, StringBuilder output, CountdownEvent ready)
+	static Process Start(string role, string apiHost, StringBuilder output, CountdownEvent ready)
 	{
 		var start = new ProcessStartInfo("dotnet", "exec \"" + typeof(CoopTwoClientTests).Assembly.Location + "\" run " + typeof(CoopTwoClientTests).FullName + " " + nameof(Client))
 		{
@@ -141,11 +150,12 @@ public class CoopTwoClientTests
 			UseShellExecute = false,
 		};
 		start.Environment[RoleSetting] = role;
+		start.Environment[GameServer.ApiServer.HostSetting] = apiHost;
 		var process = new Process { StartInfo = start };
 		DataReceivedEventHandler read = (sender, e) =>
 		{
 			if (e.Data == null) return;
-			lock (output) output.AppendLine(role + ": " + e.Data);
+			lock (output) output.AppendLine(e.Data);
 			if (e.Data == "[coop] ready") ready.Signal();
 		};
 		process.OutputDataReceived += read;
@@ -156,22 +166,43 @@ public class CoopTwoClientTests
 		return process;
 	}
 
+	/// The last lines a client printed, stack traces and logged exceptions left out.
+	static string Tail(string role, StringBuilder output)
+	{
+		string[] lines = output.ToString().Split('\n').Where(l => !l.StartsWith(" ") && !l.Contains("[Exception]") && !l.Contains("Error") && !l.StartsWith("Response:")).ToArray();
+		return role + ":\n" + string.Join("\n", lines.Skip(Math.Max(0, lines.Length - 25)));
+	}
+
+	/// The stand-ins run here; the settings that point at them are handed to the two clients and
+	/// taken back from this process (other tests start games of their own meanwhile), save the
+	/// relay's, which the API stand-in reads when it makes a lobby.
 	[Fact]
 	public void TheGuestJoinsTheOwnersRoomFollowsItsOperationsAndSeesTheServerGo()
 	{
+		string apiBefore = Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting);
+		string coopBefore = Environment.GetEnvironmentVariable("GAME_COOP_HOST");
 		var relay = new CoopServer.CoopRealtimeServer();
-		Environment.SetEnvironmentVariable("GAME_COOP_HOST", relay.Url);
-		var output = new StringBuilder();
-		using (var api = GameServer.ApiServer.Start())
-		using (var ready = new CountdownEvent(2))
+		StringBuilder ownerOutput = new StringBuilder(), guestOutput = new StringBuilder();
+		try
 		{
-			Process owner = Start("owner", output, ready), guest = Start("guest", output, ready);
-			bool bothReady = ready.Wait(TimeSpan.FromSeconds(120));
+			Environment.SetEnvironmentVariable("GAME_COOP_HOST", relay.Url);
+			using (var api = GameServer.ApiServer.Start())
+			using (var ready = new CountdownEvent(2))
+			{
+				Environment.SetEnvironmentVariable(GameServer.ApiServer.HostSetting, apiBefore);
+				Process owner = Start("owner", api.Host, ownerOutput, ready), guest = Start("guest", api.Host, guestOutput, ready);
+				var clock = Stopwatch.StartNew();
+				while (!ready.Wait(100) && !owner.HasExited && !guest.HasExited && clock.Elapsed < TimeSpan.FromSeconds(120)) { }
+				relay.Dispose();
+				foreach (Process p in new[] { owner, guest })
+					if (!p.WaitForExit(60000)) { p.Kill(true); p.WaitForExit(); }
+				Assert.True(owner.ExitCode == 0 && guest.ExitCode == 0, Tail("owner", ownerOutput) + "\n" + Tail("guest", guestOutput));
+			}
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_COOP_HOST", coopBefore);
 			relay.Dispose();
-			foreach (Process p in new[] { owner, guest })
-				if (!p.WaitForExit(60000)) { p.Kill(true); p.WaitForExit(); }
-			string[] lines = output.ToString().Split('\n').Where(l => !l.Contains("   at ") && !l.Contains("[Exception]") && !l.Contains("stackTrace")).ToArray();
-			Assert.True(bothReady && owner.ExitCode == 0 && guest.ExitCode == 0, string.Join("\n", lines.Skip(Math.Max(0, lines.Length - 60))));
 		}
 	}
 }
