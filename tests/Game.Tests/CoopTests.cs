@@ -141,6 +141,35 @@ public class CoopTwoClientTests
 		Assert.NotEqual(System.Net.WebSockets.WebSocketState.Open, ValnetixWebSocket.I.CurrentConnectionStatus);
 	}
 
+	/// The game closes the socket itself at the battle's end and on leaving the lobby: that is no
+	/// fault (a fault would turn the partner into an AI), and nothing is sent afterwards.
+	static void ClosingIsNoFault()
+	{
+		using (var relay = new CoopServer.CoopRealtimeServer())
+		{
+			Engine.Build(() =>
+			{
+				SceneBuilder.Add("DataTransferManager", "DataTransferManager");
+				SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");
+			});
+			DataTransferManager.I.LobbyModel = new UserLobby { userId = 1, wsHost = relay.Url + "lobby/1" };
+			bool faulted = false;
+			ValnetixWebSocket.I.FaultDetected += (sender, e) => faulted = true;
+			ValnetixWebSocket.I.Connect();
+			StepUntil(() => ValnetixWebSocket.I.IsConnected(), "the socket");
+			ValnetixWebSocket.I.Close();
+			for (int i = 0; i < 30; i++) { Engine.Step(); Thread.Sleep(5); }
+			Assert.False(faulted);
+			Assert.Equal(-1, ValnetixWebSocket.I.Send(new Coop_Model_Init()));
+		}
+	}
+
+	[Fact]
+	public void ClosingTheSocketOnPurposeRaisesNoFault()
+	{
+		Isolated.Run(typeof(CoopTwoClientTests), nameof(ClosingIsNoFault));
+	}
+
 	static Process Start(string role, string apiHost, StringBuilder output, CountdownEvent ready)
 	{
 		var start = new ProcessStartInfo("dotnet", "exec \"" + typeof(CoopTwoClientTests).Assembly.Location + "\" run " + typeof(CoopTwoClientTests).FullName + " " + nameof(Client))
