@@ -84,13 +84,13 @@ namespace CoopServer
 		/// <summary>Stops the server: every client's socket goes away.</summary>
 		public void Dispose()
 		{
-			listener.Stop();
 			lock (rooms)
 			{
 				foreach (var list in rooms.Values)
 					foreach (var ws in list) ws.Abort();
 				rooms.Clear();
 			}
+			listener.Stop();
 		}
 	}
 }
