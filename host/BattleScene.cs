@@ -49,7 +49,8 @@ public static class BattleScene
 		SceneBuilder.Add("DropItemManager", "DropItemManager");
 		SceneBuilder.Add("TutorialManager", "TutorialManager");
 		// The co-op manager finds the all-sling skill manager on its own object, and the realtime
-		// client by its singleton lookup.
+		// client by its singleton lookup; the all-sling skill manager finds its UI by path.
+		SceneBuilder.Add("GUI/AllSlingUI", "AllSlingUI");
 		SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");
 		SceneBuilder.Add("CoopManager", "AllSlingSkillManager");
 		SceneBuilder.Add("CoopManager", "CoopManager");
