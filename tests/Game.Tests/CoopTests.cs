@@ -92,6 +92,8 @@ public class CoopTwoClientTests
 		DataTransferManager.I.BattleType = DataTransferManager.BATTLE_TYPE.MULTI;
 		DataTransferManager.I.LobbyModel = lobby;
 
+		// The Battle scene's co-op roots as the host builds them (its setup does not reach the co-op
+		// lobby state yet), and the GUI whose lobby menu the co-op states open.
 		Engine.Build(() =>
 		{
 			SceneBuilder.Add("BattleManager", "StageObjectManager");
@@ -105,6 +107,8 @@ public class CoopTwoClientTests
 				"m_MenuPrefabs", typeof(UIScene).GetMethod("MenuGroups", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { "Menu" }),
 				"m_URLSetList", new List<URLSet>(), "m_DefaultPanelName", "None");
 		});
+		// A monster as its prefab carries it: the character, its operator, the co-op helper and the
+		// network AI.
 		var wolf = new GameObject("Wolf");
 		StageObjectManager.I.AddStageObject(wolf.AddComponent<Wolf>());
 		wolf.AddComponent<CharacterOperator>();
