@@ -24,6 +24,7 @@ public static class BattleScene
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
+		SceneBuilder.Add("GUI/Menu", null);
 		// The battle's own GUI: the in-game menus by their class names, as in the UI scene.
 		SceneBuilder.Add("GUI", "GUIManager",
 			"m_MenuPrefabs", UIScene.MenuGroups("Menu"),
@@ -78,7 +79,7 @@ public static class BattleScene
 		Prefab("Prefabs/Battle/Player/Player", "Player", "Logic_Player_State", "Logic_Player_Status", "Logic_Character_Move",
 			"Logic_Player_Input", "Logic_Player_Effect", "Logic_Player_Sound", "Logic_Player_Shield", "Logic_Player_WeaponTrans",
 			"Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector", "Sling", "ComboCounter",
-			"WeaponControl", "AttackTrajectoryController", "PlayerEffectPlayer", "SoloSlingSkillState");
+			"WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController", "PlayerEffectPlayer", "SoloSlingSkillState");
 		var model = Child(((GameObject)Resources.Load("Prefabs/Battle/Player/Player")).transform, "Model");
 		model.AddComponent<Animator>();
 		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
@@ -96,8 +97,8 @@ public static class BattleScene
 	static void Prefab(string path, params string[] classes)
 	{
 		var prefab = (GameObject)Resources.Load(path);
-		prefab.AddComponent<SphereCollider>().radius = 0.5f;
-		prefab.AddComponent<Rigidbody>();
+		(prefab.GetComponent<SphereCollider>() ?? prefab.AddComponent<SphereCollider>()).radius = 0.5f;
+		if (prefab.GetComponent<Rigidbody>() == null) prefab.AddComponent<Rigidbody>();
 		if (prefab.GetComponentInChildren<Animator>() == null) prefab.AddComponent<Animator>();
 		foreach (string name in classes) Placeholder.Fill(prefab.GetComponent(Placeholder.GameType(name)) ?? prefab.AddComponent(Placeholder.GameType(name)));
 	}

@@ -18,6 +18,13 @@ public static class Host
 		// Folders of Resources that hold sounds rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		// Every effect prefab carries an effect, which the effect manager pools and plays.
+		Placeholder.FolderClasses["Effects"] = "EffectBase";
+		// What the prefabs carry beside their class: the battle talk menu's frame turns with the
+		// screen (the battle tutorial sets its type), and its speech text is wrapped to its width.
+		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
+		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
+		Placeholder.Complete = Prefabs.Complete;
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
@@ -55,6 +62,7 @@ public static class Host
 	/// Runs one frame of the loop.
 	public static void Step()
 	{
+		Player.Step();
 		Engine.Step();
 	}
 }
