@@ -65,19 +65,16 @@ public class CoopTwoClientTests
 		}
 	}
 
-	/// One client: the owner creates the lobby, the guest finds it and applies; both enter the
-	/// co-op INIT state with a wolf on stage. The owner's wolf moves, the guest's follows from the
-	/// packet at the owner's turn time; then both see the server go away.
+	/// One client: from the UI scene the owner creates the lobby, the guest finds it and applies;
+	/// the lobby menu loads Battle, whose lobby state starts co-op. With a wolf on stage, the
+	/// owner's wolf moves and the guest's follows from the packet at the owner's turn time; then
+	/// both see the server go away.
 	static void Client()
 	{
 		bool owner = Environment.GetEnvironmentVariable(RoleSetting) == "owner";
 		Engine.Reset();
 		Host.Register();
-		Engine.Build(() =>
-		{
-			foreach (string name in new[] { "HTTP", "HTTPRequest2", "CookieManager", "LocalCacheManager", "LoginManager", "DataTransferManager" })
-				SceneBuilder.Add(name, name);
-		});
+		Engine.LoadScene("UIScene");
 		Answer<LoginModel>("/user/login");
 		UserLobby lobby;
 		if (owner)
@@ -89,24 +86,9 @@ public class CoopTwoClientTests
 			lobby = Answer<UserLobbyApplyModel>("/coop/apply", "targetUserId", list.lobbies[0].userId.ToString()).userLobby;
 		}
 		Assert.Equal(owner, lobby.isOwner);
-		DataTransferManager.I.BattleType = DataTransferManager.BATTLE_TYPE.MULTI;
-		DataTransferManager.I.LobbyModel = lobby;
+		GUIManager.GetMenu<Menu_LobbySelect>().LoadCoopBattleScene(lobby);
+		StepUntil(() => CoopManager.I != null && CoopManager.I.IsCoop, "the co-op INIT state");
 
-		// The Battle scene's co-op roots as the host builds them (its setup does not reach the co-op
-		// lobby state yet), and the GUI whose lobby menu the co-op states open.
-		Engine.Build(() =>
-		{
-			SceneBuilder.Add("BattleManager", "StageObjectManager");
-			SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");
-			SceneBuilder.Add("CoopManager", "AllSlingSkillManager");
-			SceneBuilder.Add("CoopManager", "CoopManager");
-			SceneBuilder.Add("BattleManager", "BattleManager");
-			SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
-			SceneBuilder.Add("GUI/Menu", null);
-			SceneBuilder.Add("GUI", "GUIManager",
-				"m_MenuPrefabs", typeof(UIScene).GetMethod("MenuGroups", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { "Menu" }),
-				"m_URLSetList", new List<URLSet>(), "m_DefaultPanelName", "None");
-		});
 		// A monster as its prefab carries it: the character, its operator, the co-op helper and the
 		// network AI.
 		var wolf = new GameObject("Wolf");
@@ -117,7 +99,6 @@ public class CoopTwoClientTests
 
 		bool faulted = false;
 		ValnetixWebSocket.I.FaultDetected += (sender, e) => faulted = true;
-		CoopManager.I.Change(COOP_STATE.INIT);
 		StepUntil(() => ValnetixWebSocket.I.IsConnected(), "the socket");
 		BattleManager.I.UpdateNetworkMode();
 		// Turn 1 on both sides, the owner's turn clock 10 s ahead: the guest replays the owner's
