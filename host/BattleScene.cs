@@ -51,7 +51,12 @@ public static class BattleScene
 		SceneBuilder.Add("TutorialManager", "TutorialManager");
 		// The co-op manager finds the all-sling skill manager on its own object, and the realtime
 		// client by its singleton lookup; the all-sling skill manager finds its UI by path.
-		SceneBuilder.Add("GUI/AllSlingUI", "AllSlingUI");
+		var allSling = (AllSlingUI)SceneBuilder.Add("GUI/AllSlingUI", "AllSlingUI");
+		// Its gems, frame and start button are anchored to the screen's edges; its time bar is drawn.
+		AllSlingLowerUI lower = allSling.LowerUI;
+		foreach (GameObject part in new[] { lower.HandGem1, lower.HandGem2, lower.Frame, lower.StartButton.gameObject, allSling.UpperUI.HandshakeGem })
+			part.AddComponent<GUIAnchor>();
+		allSling.UpperUI.TimeBar.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
 		SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");
 		SceneBuilder.Add("CoopManager", "AllSlingSkillManager");
 		SceneBuilder.Add("CoopManager", "CoopManager");
