@@ -18,6 +18,15 @@ public static class Host
 		// Folders of Resources that hold sounds rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		// Every effect prefab carries an effect, which the effect manager pools and plays.
+		Placeholder.FolderClasses["Effects"] = "EffectBase";
+		// What the prefabs carry beside their class: the battle talk menu's frame turns with the
+		// screen (the battle tutorial sets its type), and its speech text is wrapped to its width.
+		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
+		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
+		// A text helper sits on its text mesh.
+		Placeholder.Carries["TextMeshHelper"] = new[] { typeof(TextMesh) };
+		Placeholder.Complete = main => { Prefabs.Complete(main); TitlePrefabs.Complete(main); };
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
@@ -30,14 +39,11 @@ public static class Host
 
 	/// Starts afresh at the first scene and runs frames until maxFrames have run, the game quits or,
 	/// once the game has nothing pending (no scene load, coroutine, delayed call or destroy), for
-	/// settleFrames more frames. Returns the number of frames run.
-	public static int Run(int maxFrames, int settleFrames = 30)
+	/// settleFrames more frames. Returns the number of frames run. A start at Battle enters it as a
+	/// quest start leaves it.
+	public static int Run(int maxFrames, int settleFrames = 30, string firstScene = FirstScene)
 	{
-		CoopServerStart.Run();
-		GameServerStart.Run();
-		Engine.Reset();
-		Register();
-		Engine.LoadScene(FirstScene);
+		Start(firstScene);
 		int frames = 0, quiet = 0;
 		while (frames < maxFrames && quiet < settleFrames && !Engine.QuitRequested)
 		{
@@ -51,9 +57,20 @@ public static class Host
 		return frames;
 	}
 
+	/// Starts the servers' stand-ins and the engine afresh at the first scene.
+	public static void Start(string firstScene = FirstScene)
+	{
+		CoopServerStart.Run();
+		GameServerStart.Run();
+		Engine.Reset();
+		Register();
+		if (firstScene == "Battle") BattleScene.Enter(); else Engine.LoadScene(firstScene);
+	}
+
 	/// Runs one frame of the loop.
 	public static void Step()
 	{
+		Player.Step();
 		Engine.Step();
 	}
 }

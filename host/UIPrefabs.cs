@@ -11,15 +11,12 @@ public static class UIPrefabs
 {
 	public static void Register()
 	{
-		// A text helper sits on the text mesh it sets; one with no key shows the text the code gives.
-		Rule("TextMeshHelper", c => {
-			Companion<TextMesh>(c.gameObject);
-			if (string.IsNullOrEmpty(((TextMeshHelper)c).KeyString)) ((TextMeshHelper)c).IsDynamic = true;
-		});
-		// A colour tweener's two named colours, hidden and shown (the names its callers play).
+		// A text helper with no key shows the text the code gives.
+		Rule("TextMeshHelper", c => { if (string.IsNullOrEmpty(((TextMeshHelper)c).KeyString)) ((TextMeshHelper)c).IsDynamic = true; });
+		// A colour tweener's two named colours, shown and hidden (the names its callers play).
 		Rule("ToggleColorTweener", c => {
 			var colors = new ToggleColorTweener.NamedColors();
-			SceneBuilder.Set(colors, "list", new[] { new ToggleColorTweener.NamedColor { name = "Hide", color = Color.clear }, new ToggleColorTweener.NamedColor { name = "Show", color = Color.white } });
+			SceneBuilder.Set(colors, "list", new[] { new ToggleColorTweener.NamedColor { name = "Show", color = Color.white }, new ToggleColorTweener.NamedColor { name = "Hide", color = Color.clear } });
 			SceneBuilder.Set(c, "colors", colors);
 		});
 		// What the code asks of an object field, that object's prefab carries: a locator's prefab
@@ -84,8 +81,8 @@ public static class UIPrefabs
 		// One animator controller for each weapon type.
 		Rule("CharacterManager", c => SceneBuilder.Set(c, "m_WeaponAnimatorController",
 			Enumerable.Range(0, (int)WeaponParameter.TYPE.MAX_NUM).Select(i => new RuntimeAnimatorController()).ToArray()));
-		// The footer's two buttons, its tips text and the tips' start and end points.
-		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd", "Tips").Companion<TextMesh>());
+		// The footer's two buttons and the start and end points of its tips.
+		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}
 
 	static List<KeyValuePair<FieldInfo, Type>> asks;

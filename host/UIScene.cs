@@ -19,7 +19,7 @@ public static class UIScene
 		SceneBuilder.AddEngine<Camera>("GUIClip").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUI/GUIBGManager").orthographic = true;
 		SceneBuilder.Add("GUI/Mask", null);
-		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager");
+		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager", "m_Background", SceneBuilder.Add("GUI/GUIBGManager/Background", "exSprite"));
 		SceneBuilder.Add("GUIAtlasManager", "GUIAtlasManager");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
 		SceneBuilder.Add("GUI/Menu", null);
@@ -33,18 +33,19 @@ public static class UIScene
 			"m_DefaultPanelName", "Menu_Movie",
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
 			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
-		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");
 		SceneBuilder.Add("UserSettings", "UserSettings");
-		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 		SceneBuilder.Add("ShopReceiver", "ShopReceiver");
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");
+		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
+		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");
+		TitlePrefabs.Scene();
 	}
 
 	/// One group holding the name of every menu class of the game.
-	static Array MenuGroups(string name)
+	internal static Array MenuGroups(string name)
 	{
 		Type manager = Placeholder.GameType("GUIManager");
 		Type menu = Placeholder.GameType("EX2D_GUIController");

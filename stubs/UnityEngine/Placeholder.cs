@@ -13,12 +13,14 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-		/// The game class of that name from the loaded assemblies, or null.
+		/// The game class of that name from the loaded assemblies (else one whose name differs only in
+		/// case, as the editor's file names do), or null.
 		public static Type GameType(string name)
 		{
 			Type t;
 			if (types.TryGetValue(name, out t)) return t;
-			t = GameTypes().FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+			t = GameTypes().Where(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition)
+				.OrderBy(x => x.Name == name ? 0 : 1).FirstOrDefault();
 			return types[name] = t;
 		}
 
@@ -45,10 +47,25 @@ namespace UnityEngine
 		/// holds audio clips), as the host describes the project's folders.
 		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
 
+		/// The components that a placeholder object carrying the class of that name also carries
+		/// (e.g. the camera a camera controller draws through), as the host describes the
+		/// project's prefabs; they are added first, as the class's required components are.
+		public static readonly Dictionary<string, Type[]> Carries = new Dictionary<string, Type[]>();
+
+		/// The class that a prefab under a top folder carries when no game class has its name (e.g.
+		/// every effect carries an effect component), as the host describes the project's folders.
+		public static readonly Dictionary<string, string> FolderClasses = new Dictionary<string, string>();
+
+		/// Adds to a prefab of a game class (given its filled component) what the project's prefab
+		/// holds beside it, as the host describes the prefabs (nothing unless it does).
+		public static Action<Component> Complete = main => { };
+
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			Type game = GameType(name);
+			string folderClass;
+			if (game == null && path.Contains("/") && FolderClasses.TryGetValue(path.Substring(0, path.IndexOf('/')), out folderClass)) game = GameType(folderClass);
 			Type folder;
 			if (type == typeof(Object) && game == null && path.Contains("/") && FolderTypes.TryGetValue(path.Substring(0, path.IndexOf('/')), out folder)) type = folder;
 			if (type == typeof(Object)) type = game != null && !typeof(Component).IsAssignableFrom(game) ? game : typeof(GameObject);
@@ -60,10 +77,10 @@ namespace UnityEngine
 				{
 					var go = new GameObject(name);
 					Action<Component> rule;
-					if (game != null && typeof(Component).IsAssignableFrom(game)) Fill(go.AddComponent(game));
+					if (game != null && typeof(Component).IsAssignableFrom(game)) Complete(Fill(AddCarrying(go, game)));
 					else if (Rules.TryGetValue("GameObject", out rule)) rule(go.transform);
 					if (type == typeof(GameObject)) return go;
-					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(go.AddComponent(type)));
+					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(AddCarrying(go, type)));
 				}
 				finally { Engine.MakingAsset = outer; }
 			}
@@ -73,16 +90,29 @@ namespace UnityEngine
 			return Blank(type, name, null, 0);
 		}
 
+		/// Runs body making assets: the objects it creates are prefab contents, not scene objects
+		/// (for a host that carries what a prefab the project lacks would hold).
+		public static void Assets(Action body)
+		{
+			bool outer = Engine.MakingAsset;
+			Engine.MakingAsset = true;
+			try { body(); }
+			finally { Engine.MakingAsset = outer; }
+		}
+
 		/// Fills the component's unset serialized object fields with blank objects; returns it.
 		public static Component Fill(Component c) { Fill(c, 0); return c; }
 
-		static Component Fill(Component c, int depth)
+		/// Fills unset serialized fields: object fields with blank objects; arrays, lists, strings and
+		/// serializable classes as the engine loads them, never null.
+		static T Fill<T>(T c, int depth) where T : Object
 		{
-			if (depth <= 2) FillFields(c, c.GetType(), c.transform, depth);
+			if (depth <= 2) FillFields(c, c is Component ? (c as Component).transform : null, depth);
+			var component = c as Component;
 			Action<Component> rule;
-			for (Type type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
-				if (Rules.TryGetValue(type.Name, out rule)) rule(c);
-			if (Rules.TryGetValue("*", out rule)) rule(c);
+			for (Type type = c.GetType(); component != null && type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+				if (Rules.TryGetValue(type.Name, out rule)) rule(component);
+			if (component != null && Rules.TryGetValue("*", out rule)) rule(component);
 			return c;
 		}
 
@@ -91,29 +121,35 @@ namespace UnityEngine
 		/// class, given its transform), as the host describes the project's prefabs.
 		public static readonly Dictionary<string, Action<Component>> Rules = new Dictionary<string, Action<Component>>();
 
-		/// Serialized fields come back as the engine loads them: object fields blank objects,
-		/// arrays and lists empty, and plain serializable classes made with their own fields filled.
-		static void FillFields(object o, Type top, Transform parent, int depth)
+		static void FillFields(object target, Transform parent, int depth)
 		{
-			for (Type type = top; type != null && type.Assembly != typeof(Object).Assembly && type != typeof(object); type = type.BaseType)
+			for (Type type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
-					if (f.GetValue(o) != null) continue;
+					if (f.GetValue(target) != null) continue;
 					Type ft = f.FieldType;
-					if (ft == typeof(string)) f.SetValue(o, "");
-					else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+					else if (ft == typeof(string)) f.SetValue(target, "");
 					// A component field is the object's own component of that type where it carries one.
-					else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && parent != null && parent.GetComponent(ft) != null && parent.GetComponent(ft) != o) f.SetValue(o, parent.GetComponent(ft));
-					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(o, Blank(ft, f.Name, parent, depth));
-					else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && !typeof(Delegate).IsAssignableFrom(ft) && ft.Assembly != typeof(object).Assembly && depth < 3 && ft.GetConstructor(Type.EmptyTypes) != null)
+					else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && parent != null && parent.GetComponent(ft) != null && parent.GetComponent(ft) != target) f.SetValue(target, parent.GetComponent(ft));
+					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(target, Blank(ft, f.Name, parent, depth));
+					else if (depth < 3 && ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && !typeof(Delegate).IsAssignableFrom(ft) && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
 					{
-						object plain = Activator.CreateInstance(ft);
-						FillFields(plain, ft, parent, depth + 1);
-						f.SetValue(o, plain);
+						object o = Activator.CreateInstance(ft);
+						f.SetValue(target, o);
+						FillFields(o, parent, depth + 1);
 					}
 				}
+		}
+
+		static Component AddCarrying(GameObject go, Type type)
+		{
+			Type[] carried;
+			if (Carries.TryGetValue(type.Name, out carried))
+				foreach (Type t in carried) if (go.GetComponent(t) == null) go.AddComponent(t);
+			return go.AddComponent(type);
 		}
 
 		/// A blank object of the type: a child object for a GameObject or component, else a bare instance.
@@ -131,11 +167,11 @@ namespace UnityEngine
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (type == typeof(GameObject)) return go;
 				if (type == typeof(Transform) || type == typeof(Component)) return go.transform;
-				return Fill(go.AddComponent(type), depth + 1);
+				return Fill(AddCarrying(go, type), depth + 1);
 			}
 			if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				return BlankWithArgs(type, name);
-			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? Fill(ScriptableObject.CreateInstance(type), depth + 1) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			return o;
 		}

@@ -99,7 +99,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true, castShadows, receiveShadows;
-		Material[] mats = { new Material(Shader.Find("Default-Material")) };
+		Material[] mats = { new Material((Shader)null) };
 		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
@@ -309,7 +309,7 @@ namespace UnityEngine
 		public TextAlignment alignment;
 		public FontStyle fontStyle;
 		public bool richText = true;
-		public Font font = new Font();
+		public Font font = new Font(); // every text mesh of the project's prefabs has a font
 	}
 
 	public class TextAsset : Object

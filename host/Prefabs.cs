@@ -1,0 +1,51 @@
+// The start: what the project's prefabs hold beside their class, as it holds no prefab files (see
+// Placeholder.Complete). A character carries a body, collider and animator, its collision
+// detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
+// base class's (Logic_Monster_*, Logic_Character_*), and its <Class>EffectPlayer; a monster holds
+// its <Class>SEParameter.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Prefabs
+{
+	static readonly string[] Roles = { "State", "Status", "Effect", "Sound", "Animation", "StateEffect", "Move", "Buff", "UI" };
+
+	public static void Complete(Component main)
+	{
+		if (main is Monster)
+			for (Type t = main.GetType(); t != typeof(Monster) && Field(main, "monster_separameter").GetValue(main).GetType() == typeof(SEParameter); t = t.BaseType)
+				if (Placeholder.GameType(t.Name + "SEParameter") != null) Field(main, "monster_separameter").SetValue(main, Resources.Load(t.Name + "SEParameter", typeof(SEParameter)));
+		if (!(main is CharacterBase)) return;
+		Add(main, typeof(Rigidbody));
+		Add(main, typeof(SphereCollider));
+		Add(main, typeof(Animator));
+		Add(main, typeof(CollisionDetector));
+		foreach (string role in Roles)
+		{
+			Type part = null;
+			for (Type t = main.GetType(); part == null && typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType)
+				part = Placeholder.GameType("Logic_" + (t == typeof(CharacterBase) ? "Character" : t.Name) + "_" + role);
+			Add(main, part ?? (role == "Animation" ? typeof(CharacterAnimation) : null));
+		}
+		for (Type t = main.GetType(); typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType) Add(main, Placeholder.GameType(t.Name + "EffectPlayer"));
+	}
+
+	static void Add(Component main, Type part)
+	{
+		if (part != null && main.GetComponent(part) == null) Placeholder.Fill(main.gameObject.AddComponent(part));
+	}
+
+	static Component Child(Component main, string name, Type type)
+	{
+		var child = new GameObject(name);
+		child.transform.SetParent(main.transform, false);
+		return Placeholder.Fill(child.AddComponent(type));
+	}
+
+	static FieldInfo Field(object target, string name)
+	{
+		return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+	}
+}
