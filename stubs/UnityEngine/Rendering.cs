@@ -99,7 +99,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true, castShadows, receiveShadows;
-		Material[] mats = { new Material((Shader)null) };
+		Material[] mats = { new Material(Shader.Find("Default-Material")) };
 		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
