@@ -13,6 +13,8 @@ public static class UIPrefabs
 	{
 		// A text helper with no key shows the text the code gives.
 		Rule("TextMeshHelper", c => { if (string.IsNullOrEmpty(((TextMeshHelper)c).KeyString)) ((TextMeshHelper)c).IsDynamic = true; });
+		// A text colour tween sits on the text mesh it colours.
+		Rule("TextMeshColorTween", c => { if (c.GetComponent<TextMesh>() != null) SceneBuilder.Set(c, "textMesh", c.GetComponent<TextMesh>()); });
 		// A colour tweener's two named colours, shown and hidden (the names its callers play).
 		Rule("ToggleColorTweener", c => {
 			var colors = new ToggleColorTweener.NamedColors();

@@ -132,8 +132,6 @@ namespace UnityEngine
 					if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
 					else if (ft == typeof(string)) f.SetValue(target, "");
-					// A component field is the object's own component of that type where it carries one.
-					else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && parent != null && parent.GetComponent(ft) != null && parent.GetComponent(ft) != target) f.SetValue(target, parent.GetComponent(ft));
 					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(target, Blank(ft, f.Name, parent, depth));
 					else if (depth < 3 && ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && !typeof(Delegate).IsAssignableFrom(ft) && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
 					{
