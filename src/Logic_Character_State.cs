@@ -7,9 +7,12 @@ using UnityEngine;
 /// </summary>
 public abstract class Logic_Character_State : Logic_Character_Base
 {
+    /// <summary>
+    /// WAIT is the default (0): an operation that names no state returns the character to waiting.
+    /// </summary>
     public enum STATE
     {
-        NONE,
+        NONE = -1,
         WAIT,
         ATTACK_HOLD,
         ATTACK,
