@@ -40,6 +40,7 @@ public static class BattleScene
 			"m_DefaultPanelName", "",
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
 			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+		SceneBuilder.Add("GUI/AllSlingUI", "AllSlingUI");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("HTTPRequest2", "HTTPRequest2");
 		SceneBuilder.Add("CookieManager", "CookieManager");
@@ -92,6 +93,7 @@ public static class BattleScene
 		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
 		Prefab("Prefabs/Battle/Monster/Slime/Slime", "Slime", "Logic_Slime_State", "Logic_Character_Status", "Logic_Character_Move",
 			"Logic_Slime_Effect", "Logic_Slime_Sound", "Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector");
+		SceneBuilder.Set(((GameObject)Resources.Load("Prefabs/Battle/Monster/Slime/Slime")).GetComponent<Slime>(), "monster_separameter", ScriptableObject.CreateInstance<SlimeSEParameter>());
 		var ring = Placeholder.Fill(((GameObject)Resources.Load("Prefabs/Battle/UI/HpRing")).AddComponent<HPRing>());
 		Child(ring.transform, "Ring").AddComponent<MeshRenderer>().material = new Material(Shader.Find("Ring"));
 		SceneBuilder.Set(ring, "m_RingObject", ring.transform.Find("Ring").gameObject);
@@ -177,8 +179,9 @@ public static class BattleScene
 			var monster = ScriptableObject.CreateInstance<SlimeParameter>();
 			monster.CharaType = kind;
 			monster.Level = model.level;
-			monster.MaxHP = 300;
+			monster.MaxHP = 800;
 			monster.Defense = 50;
+			monster.Atb = 25;
 			monster.AttackPowers = new[] { 30, 30, 30 };
 			monster.AttackRatios = new[] { new MonsterAttackRatio { MinHP = 0, MaxHP = 100, Ratio = new[] { 1f } } };
 			index.MonsterList.Add(monster);
@@ -189,7 +192,7 @@ public static class BattleScene
 			phase.MonsterList = new System.Collections.Generic.List<Character> { new Character { Monster = kind, Position = new Vector3(0, 0, 4), Rotation = 180 } };
 			phase.PlayerLocation = new[] { new LocationParameter { Position = new Vector3(-2, 0, -4) }, new LocationParameter { Position = new Vector3(2, 0, -4) } };
 			index.PhaseList.Add(phase);
-			var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster };
+			var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster, baseAttackAttributes = new[] { AttackAttributes.Blow } };
 			SceneBuilder.Set(resource, "m_Id", (int)kind);
 			SceneBuilder.Set(resource, "prefabPath", CharacterParameter.GetPrefabPath(kind));
 			SceneBuilder.Set(resource, "thumbnailPath", "Textures/Thumbnail/" + kind);
