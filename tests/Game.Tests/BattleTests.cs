@@ -107,46 +107,51 @@ public class BattleTests
 		Assert.Equal(0L, DamageUtils.CalculateDamage(Stats(), defender, gravity).BaseDamage);
 	}
 
-	/// Collects the battle states the battle manager reports changing into.
-	class StateLog : LogHandler
+	/// Collects the battle states the battle manager reports changing into, and the damage each
+	/// character reports taking.
+	class BattleLog : LogHandler
 	{
-		public readonly List<string> States = new List<string>();
+		public readonly List<string> States = new List<string>(), Damages = new List<string>();
 		public override void Write(Logger logger, Level level, string message)
 		{
 			if (message.StartsWith("Changing battle state into ")) States.Add(message.Substring(27));
+			if (message.Contains(" takes ")) Damages.Add(message);
 		}
 	}
 
-	/// One solo battle from the quest the UI scene leaves: each shot is a touch on the current
-	/// player, dragged away from the slime and let go, as Logic_Player_Input reads it.
+	/// One solo battle from the quest the UI scene leaves: each player turn is a touch on the
+	/// player, dragged away from the slime and let go, as Logic_Player_Input reads it; the slime
+	/// takes its turns between; the battle ends when the slime falls.
 	static void SoloBattle()
 	{
-		var log = new StateLog();
-		Logging.GetLogger("root.battlemanager").AddHandler(log);
+		var log = new BattleLog();
+		Logging.GetLogger("root").AddHandler(log);
 		Host.Start("Battle");
-		int shots = 0;
-		long firstShotDamage = 0;
+		DamageResult? expected = null;
 		for (int frame = 0; frame < 6000 && !log.States.Contains("BATTLE_END"); frame++)
 		{
 			Engine.Step();
 			var manager = BattleManager.I;
-			if (manager == null || manager.State == null || manager.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN || shots > 20) continue;
+			if (manager == null || manager.State == null || manager.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN) continue;
 			var player = manager.CurrentPlayer;
 			var slime = manager.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
 			if (player == null || slime == null || player.State.Current != Logic_Character_State.STATE.ATTACK_HOLD) continue;
-			float hp = slime.Status.HP;
+			// The glove's first hit: the player's attack power, a blow, against the slime's stats.
+			var hit = new AttackInfo { Attack = Mathf.RoundToInt(player.GetStats().AttackPowers[0]), Attributes = AttackAttributes.Blow,
+				Direction = (slime.CacheTrans.position - player.CacheTrans.position).normalized };
+			if (expected == null) expected = DamageUtils.CalculateDamage(player.GetStats(), slime.GetStats(), hit);
 			Shoot(player, slime);
-			shots++;
-			var holders = (System.Collections.IEnumerable)typeof(Locker).GetField("_holders", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(InputManager.I.InputLock);
-			Console.WriteLine("[dbg] locks " + string.Join(",", holders.Cast<object>()) + " rubber " + ((Player)player).Sling.RubberState);
-			Console.WriteLine("[test] shot " + shots + ": slime HP " + hp + " -> " + slime.Status.HP);
-			if (shots == 1) firstShotDamage = (long)(hp - slime.Status.HP);
 		}
 		Console.WriteLine("[test] states: " + string.Join(" ", log.States));
-		Assert.True(firstShotDamage > 0);
-		Assert.Contains("BATTLE_END", log.States);
+		Console.WriteLine("[test] damage: " + string.Join("; ", log.Damages));
+		Assert.Equal(new[] { "PARAM_SETUP", "SET_UP_PLAYER", "ENEMY_SETUP", "PHASE_START", "TURN_SETUP", "TURN_START", "TURN_MAIN", "TURN_END" }, log.States.Take(8));
+		Assert.StartsWith("Slime(Clone) (Slime) takes " + (expected.Value.BaseDamage + expected.Value.ComboDamage) + " damage", log.Damages[0]);
+		Assert.Contains(log.Damages, d => d.StartsWith("Player0 (Player) takes "));
+		Assert.EndsWith("(HP 0/800)", log.Damages.Last());
+		Assert.Equal(new[] { "PHASE_END", "BATTLE_END" }, log.States.Skip(log.States.Count - 2));
 	}
 
+	/// A touch on the player, dragged 2 units away from the target, held, and let go.
 	static void Shoot(CharacterBase player, CharacterBase target)
 	{
 		Camera camera = BattleManager.I.BattleCamera.camera;
@@ -157,7 +162,6 @@ public class BattleTests
 			Engine.Step();
 		}
 		Input.touches = new Touch[0];
-		for (int i = 0; i < 150; i++) Engine.Step();
 	}
 
 	[Fact]
