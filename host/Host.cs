@@ -18,6 +18,15 @@ public static class Host
 		// Folders of Resources that hold sounds rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		// Every effect prefab carries an effect, which the effect manager pools and plays.
+		Placeholder.FolderClasses["Effects"] = "EffectBase";
+		// What the prefabs carry beside their class: the battle talk menu's frame turns with the
+		// screen (the battle tutorial sets its type), and its speech text is wrapped to its width.
+		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
+		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
+		// A text helper sits on its text mesh.
+		Placeholder.Carries["TextMeshHelper"] = new[] { typeof(TextMesh) };
+		Placeholder.Complete = main => { Prefabs.Complete(main); TitlePrefabs.Complete(main); };
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
@@ -61,6 +70,7 @@ public static class Host
 	/// Runs one frame of the loop.
 	public static void Step()
 	{
+		Player.Step();
 		Engine.Step();
 	}
 }

@@ -106,7 +106,7 @@ namespace GameServer
 					("items", List(items)), ("consumables", new JsonArray()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
-					("loadTips", new JsonArray()), ("faceId", 1));
+					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()));
 			case "/user/my": case "/user/updatecomment": case "/ticket/recover":
 				if (path == "/user/updatecomment") my["appeal"] = Field("comment");
 				return With(("my", My()), ("success", true));
@@ -157,7 +157,8 @@ namespace GameServer
 				// One phase of the quest's main monster (the game's CHARA_TYPE number), its layout
 				// and rewards, on one map; the layouts are in the parameter index asset.
 				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
-					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray() } };
+					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(),
+					["equipment"] = new JsonObject { ["model"] = "" } } };
 				return With(("deck", new JsonArray(Chara())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),

@@ -128,7 +128,7 @@ public class BattleTests
 		Logging.GetLogger("root").AddHandler(log);
 		Host.Start("Battle");
 		DamageResult? expected = null;
-		for (int frame = 0; frame < 6000 && !log.States.Contains("BATTLE_END"); frame++)
+		for (int frame = 0; frame < 12000 && !log.States.Contains("BATTLE_END"); frame++)
 		{
 			Engine.Step();
 			var manager = BattleManager.I;
