@@ -41,7 +41,10 @@ public static class BattleScene
 			"m_DefaultPanelName", "",
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
 			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
-		SceneBuilder.Add("GUI/AllSlingUI", "AllSlingUI");
+		// The all-sling skill's parts show only while that skill runs.
+		var allSling = (AllSlingUI)SceneBuilder.Add("GUI/AllSlingUI", "AllSlingUI");
+		allSling.UpperUI.gameObject.SetActive(false);
+		allSling.LowerUI.gameObject.SetActive(false);
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("HTTPRequest2", "HTTPRequest2");
 		SceneBuilder.Add("CookieManager", "CookieManager");

@@ -2,7 +2,8 @@
 // Placeholder.Complete). A character carries a body, collider and animator, its collision
 // detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
 // base class's (Logic_Monster_*, Logic_Character_*). The HP ring's ring object is drawn by a
-// renderer; the in-game face holds a status ring for each of the four players.
+// renderer; the in-game face holds a status ring for each of the four players under each of its
+// two ring roots (solo and co-op).
 using System;
 using System.Linq;
 using System.Reflection;
@@ -17,7 +18,8 @@ public static class Prefabs
 		if (main is HPRing) ((GameObject)Field(main, "m_RingObject").GetValue(main)).AddComponent<MeshRenderer>();
 		if (main is Menu_FaceInGame)
 			foreach (string rings in new[] { "singleStatusRings", "multiStatusRings" })
-				Field(main, rings).SetValue(main, Enumerable.Range(0, PlayerConstants.RESERVER_ID_2nd + 1).Select(i => (StatusRingController)Child(main, rings + i, typeof(StatusRingController))).ToArray());
+				Field(main, rings).SetValue(main, Enumerable.Range(0, PlayerConstants.RESERVER_ID_2nd + 1).Select(i => (StatusRingController)Child(
+					((GameObject)Field(main, rings.Replace("Rings", "Ringroot")).GetValue(main)).transform, rings + i, typeof(StatusRingController))).ToArray());
 		if (!(main is CharacterBase)) return;
 		Add(main, typeof(Rigidbody));
 		Add(main, typeof(SphereCollider));
@@ -37,10 +39,10 @@ public static class Prefabs
 		if (part != null && main.GetComponent(part) == null) Placeholder.Fill(main.gameObject.AddComponent(part));
 	}
 
-	static Component Child(Component main, string name, Type type)
+	static Component Child(Transform parent, string name, Type type)
 	{
 		var child = new GameObject(name);
-		child.transform.SetParent(main.transform, false);
+		child.transform.SetParent(parent, false);
 		return Placeholder.Fill(child.AddComponent(type));
 	}
 
