@@ -168,7 +168,9 @@ namespace GameServer
 					("tutorialFlag", tutorialFlag), ("tutorials", new JsonArray()));
 			case "/quest/result": case "/coop/result":
 				if (Field("result") == "clear") { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
+				bool clear = Field("result") == "clear";
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
+					("reward", new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag));
 			case "/gacha/items":
 				return With(("ft", false), ("si", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5, ["sAt"] = Now, ["eAt"] = Now + 86400 })));
