@@ -41,10 +41,6 @@ public static class BattleScene
 			"m_DefaultPanelName", "",
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
 			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
-		// The all-sling skill's parts show only while that skill runs.
-		var allSling = (AllSlingUI)SceneBuilder.Add("GUI/AllSlingUI", "AllSlingUI");
-		allSling.UpperUI.gameObject.SetActive(false);
-		allSling.LowerUI.gameObject.SetActive(false);
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("HTTPRequest2", "HTTPRequest2");
 		SceneBuilder.Add("CookieManager", "CookieManager");
@@ -63,7 +59,13 @@ public static class BattleScene
 		SceneBuilder.Add("DropItemManager", "DropItemManager");
 		SceneBuilder.Add("TutorialManager", "TutorialManager");
 		// The co-op manager finds the all-sling skill manager on its own object, and the realtime
-		// client by its singleton lookup.
+		// client by its singleton lookup; the all-sling skill manager finds its UI by path.
+		var allSling = (AllSlingUI)SceneBuilder.Add("GUI/AllSlingUI", "AllSlingUI");
+		// Its gems, frame and start button are anchored to the screen's edges; its time bar is drawn.
+		AllSlingLowerUI lower = allSling.LowerUI;
+		foreach (GameObject part in new[] { lower.HandGem1, lower.HandGem2, lower.Frame, lower.StartButton.gameObject, allSling.UpperUI.HandshakeGem })
+			part.AddComponent<GUIAnchor>();
+		allSling.UpperUI.TimeBar.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
 		SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");
 		SceneBuilder.Add("CoopManager", "AllSlingSkillManager");
 		SceneBuilder.Add("CoopManager", "CoopManager");
@@ -72,8 +74,8 @@ public static class BattleScene
 		SceneBuilder.Add("BattleManager", "BattleManager", cameras);
 	}
 
-	/// What the battle's prefabs hold that their placeholders lack: the face menu's status rings,
-	/// the characters' parts, the HP ring, menu items, a wall's outlooks and shape.
+	/// What the battle's prefabs hold that their placeholders lack (beside what Prefabs gives):
+	/// the status rings' thumbnails, the player's parts, menu items, a wall's outlooks and shape.
 	static void Prefabs()
 	{
 		// The status rings' thumbnails are drawn by a renderer.
@@ -83,12 +85,10 @@ public static class BattleScene
 		Placeholder.Fill(face.gameObject.AddComponent<ComboNumbersHelper>());
 		// The player's weapon, sling, combo, input and trajectory parts, and its model's generator.
 		Prefab("Prefabs/Battle/Player/Player", "Logic_Player_Input", "Logic_Player_Shield", "Logic_Player_WeaponTrans", "Sling",
-			"ComboCounter", "WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController", "PlayerEffectPlayer");
+			"ComboCounter", "WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController");
 		var model = Child(((GameObject)Resources.Load("Prefabs/Battle/Player/Player")).transform, "Model");
 		model.AddComponent<Animator>();
 		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
-		SceneBuilder.Set(((GameObject)Resources.Load("Prefabs/Battle/Monster/Slime/Slime")).GetComponent<Slime>(), "monster_separameter", ScriptableObject.CreateInstance<SlimeSEParameter>());
-		Placeholder.Complete(Placeholder.Fill(((GameObject)Resources.Load("Prefabs/Battle/UI/HpRing")).AddComponent<HPRing>()));
 		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
 		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
 		Give("Menu_TurnList", "itemPrefab", typeof(TurnListItem));

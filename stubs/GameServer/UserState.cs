@@ -96,6 +96,8 @@ namespace GameServer
 			string Field(string key) { string v; return f.TryGetValue(key, out v) ? v : ""; }
 			int Id(string key) { int v; return int.TryParse(Field(key), out v) ? v : 0; }
 			JsonObject other;
+			int questAt = path.IndexOf("/questId/");
+			if (questAt > 0) { f["questId"] = path.Substring(questAt + 9); path = path.Substring(0, questAt); }
 			switch (path)
 			{
 			case "/user/create":
@@ -157,8 +159,7 @@ namespace GameServer
 				// One phase of the quest's main monster (the game's CHARA_TYPE number), its layout
 				// and rewards, on one map; the layouts are in the parameter index asset.
 				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
-					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(),
-					["equipment"] = new JsonObject { ["model"] = "" } } };
+					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
 				return With(("deck", new JsonArray(Chara())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
@@ -225,7 +226,12 @@ namespace GameServer
 				JsonObject lobby = lobbies[Id("targetUserId")];
 				lobby["guestUser"] = Friend(others[0]);
 				lobby["partnerUserId"] = (int)others[0]["id"];
-				return With(("userLobby", lobby.DeepClone()));
+				// The guest's view: the applying user is the guest (the first other user).
+				JsonObject guestView = (JsonObject)lobby.DeepClone();
+				guestView["userId"] = lobby["partnerUserId"].DeepClone();
+				guestView["partnerUserId"] = Id("targetUserId");
+				guestView["isOwner"] = false;
+				return With(("userLobby", guestView));
 			case "/coop/cancelhost": case "/coop/cancelguest":
 				lobbies.Remove(1);
 				return With(("result", "ok"), ("charas", new JsonArray(Chara())));
