@@ -119,9 +119,10 @@ public class BattleTests
 		}
 	}
 
-	/// One solo battle from the quest the UI scene leaves: each player turn is a touch on the
-	/// player, dragged away from the slime and let go, as Logic_Player_Input reads it; the slime
-	/// takes its turns between; the battle ends when the slime falls.
+	/// One solo battle from the quest the UI scene leaves (the set-up state, entered on waking, hands
+	/// on to the logged changes): each player turn is a touch on the player, dragged away from the
+	/// slime and let go, as Logic_Player_Input reads it; the slime takes its turns between; the
+	/// battle ends when the slime falls.
 	static void SoloBattle()
 	{
 		var log = new BattleLog();
