@@ -8,6 +8,8 @@ public static class UIScene
 {
 	public static void Build()
 	{
+		UIPrefabs.Register();
+		LightmapSettings.lightmaps = new[] { new LightmapData() };
 		SceneBuilder.Add("SceneManager", "SceneManager");
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
@@ -31,6 +33,9 @@ public static class UIScene
 			"m_DefaultPanelName", "Menu_Movie",
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
 			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+		SceneBuilder.Add("UserSettings", "UserSettings");
+		SceneBuilder.Add("ShopReceiver", "ShopReceiver");
+		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		SceneBuilder.Add("GameString", "GameString");

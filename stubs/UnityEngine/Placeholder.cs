@@ -19,12 +19,29 @@ namespace UnityEngine
 		{
 			Type t;
 			if (types.TryGetValue(name, out t)) return t;
-			t = AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
-				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
-				.Where(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition)
+			t = GameTypes().Where(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition)
 				.OrderBy(x => x.Name == name ? 0 : 1).FirstOrDefault();
 			return types[name] = t;
 		}
+
+		static IEnumerable<Type> GameTypes()
+		{
+			return AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
+				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } });
+		}
+
+		/// The game class a prefab field is named after ("m_EquipScrollView_Prefab": Equip_ScrollView), or null.
+		static Type Named(string name)
+		{
+			Func<string, string> plain = n => n.Replace("_", "").ToLowerInvariant();
+			string key = plain(name.StartsWith("m_") ? name.Substring(2) : name);
+			Type t;
+			if (named.TryGetValue(key, out t)) return t;
+			if (key.Length == 0) return null;
+			t = GameTypes().FirstOrDefault(x => plain(x.Name) == key && typeof(Component).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+			return named[key] = t;
+		}
+		static readonly Dictionary<string, Type> named = new Dictionary<string, Type>();
 
 		/// The asset type of an untyped load under a top folder that holds no prefabs (e.g. "BGM"
 		/// holds audio clips), as the host describes the project's folders.
@@ -59,7 +76,9 @@ namespace UnityEngine
 				try
 				{
 					var go = new GameObject(name);
+					Action<Component> rule;
 					if (game != null && typeof(Component).IsAssignableFrom(game)) Complete(Fill(AddCarrying(go, game)));
+					else if (Rules.TryGetValue("GameObject", out rule)) rule(go.transform);
 					if (type == typeof(GameObject)) return go;
 					return go.GetComponent(type) ?? (type.IsAbstract ? null : Fill(AddCarrying(go, type)));
 				}
@@ -88,10 +107,20 @@ namespace UnityEngine
 		/// serializable classes as the engine loads them, never null.
 		static T Fill<T>(T c, int depth) where T : Object
 		{
-			if (depth > 2) return c;
-			FillFields(c, c is Component ? (c as Component).transform : null, depth);
+			if (depth <= 2) FillFields(c, c is Component ? (c as Component).transform : null, depth);
+			var component = c as Component;
+			Action<Component> rule;
+			for (Type type = c.GetType(); component != null && type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+				if (Rules.TryGetValue(type.Name, out rule)) rule(component);
+			if (component != null && Rules.TryGetValue("*", out rule)) rule(component);
 			return c;
 		}
+
+		/// What a prefab of the project would carry beside its class's fields (child objects,
+		/// companion components), by class name ("*": every class; "GameObject": a prefab with no
+		/// class, given its transform), as the host describes the project's prefabs.
+		public static readonly Dictionary<string, Action<Component>> Rules = new Dictionary<string, Action<Component>>();
+
 		static void FillFields(object target, Transform parent, int depth)
 		{
 			for (Type type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
@@ -103,8 +132,10 @@ namespace UnityEngine
 					if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
 					else if (ft == typeof(string)) f.SetValue(target, "");
+					// A component field is the object's own component of that type where it carries one.
+					else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && parent != null && parent.GetComponent(ft) != null && parent.GetComponent(ft) != target) f.SetValue(target, parent.GetComponent(ft));
 					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(target, Blank(ft, f.Name, parent, depth));
-					else if (depth < 3 && ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+					else if (depth < 3 && ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && !typeof(Delegate).IsAssignableFrom(ft) && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
 					{
 						object o = Activator.CreateInstance(ft);
 						f.SetValue(target, o);
@@ -127,6 +158,11 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || type == typeof(Transform) || typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract && type != typeof(Component)) return null;
+				// A field named after a prefab holds the prefab (an asset), not a child object.
+				bool prefab = name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase);
+				Type named = prefab && type == typeof(GameObject) ? Named(name.Substring(0, name.Length - 6)) : null;
+				if (named != null) return Asset(named.Name, typeof(GameObject));
+				if (prefab && type != typeof(GameObject) && type != typeof(Transform)) return Asset(type.Name, type);
 				var go = new GameObject(name);
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (type == typeof(GameObject)) return go;
@@ -142,7 +178,7 @@ namespace UnityEngine
 		static Object BlankWithArgs(Type type, string name)
 		{
 			Object o = null;
-			if (type == typeof(Material)) o = new Material((Shader)null);
+			if (type == typeof(Material)) o = new Material(Shader.Find("Default-Material"));
 			else if (type == typeof(Texture2D) || type == typeof(Texture)) o = new Texture2D(2, 2);
 			if (o != null) o.name = name;
 			return o;

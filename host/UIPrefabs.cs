@@ -1,0 +1,173 @@
+// The start: what the UI scene's prefabs carry beside their class's fields (child objects and
+// companion components that the code finds by name or type), given to the engine stand-in's
+// placeholders. No prefab files are written.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class UIPrefabs
+{
+	public static void Register()
+	{
+		// A text helper with no key shows the text the code gives.
+		Rule("TextMeshHelper", c => { if (string.IsNullOrEmpty(((TextMeshHelper)c).KeyString)) ((TextMeshHelper)c).IsDynamic = true; });
+		// A colour tweener's two named colours, shown and hidden (the names its callers play).
+		Rule("ToggleColorTweener", c => {
+			var colors = new ToggleColorTweener.NamedColors();
+			SceneBuilder.Set(colors, "list", new[] { new ToggleColorTweener.NamedColor { name = "Show", color = Color.white }, new ToggleColorTweener.NamedColor { name = "Hide", color = Color.clear } });
+			SceneBuilder.Set(c, "colors", colors);
+		});
+		// What the code asks of an object field, that object's prefab carries: a locator's prefab
+		// the class its instance is asked for, any object the components it is asked for.
+		Rule("*", c => {
+			foreach (KeyValuePair<FieldInfo, Type> asked in Asked(c.GetType()))
+			{
+				object value = asked.Key.GetValue(c);
+				GameObject go = value is Component ? ((Component)value).gameObject : value as GameObject;
+				if (go == null || asked.Value.IsAbstract) continue;
+				if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
+				else go.Companion(asked.Value);
+			}
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+				if (selfAsks.ContainsKey(t))
+					foreach (Type own in selfAsks[t]) c.gameObject.Companion(own);
+		});
+		// The header's menu turns with the screen.
+		Rule("HeaderMenu", c => Companion<PositionOrientationHandler>(c.gameObject));
+		// A scroll view helper sits on its scroll view.
+		Rule("EX2D_ScrollView_Helper", c => Companion<EX2D_ScrollView>(c.gameObject));
+		// Each setting's switch: the on and off halves, active and not, each a button.
+		Rule("Menu_Config", c => {
+			foreach (string name in new[] { "ButtonBgm", "ButtonSound", "ButtonStopper", "ButtonSafety", "ButtonRotation", "ButtonQuality" })
+				foreach (string half in new[] { "ActiveOn", "DeactiveOn", "ActiveOff", "DeactiveOff" })
+					Children(c, "ConfigSwitchesParent/ConfigSwitches/" + name + "/" + half).Companion<EX2D_Button>();
+		});
+		// The login bonus's day items are buttons.
+		Rule("ListItemDailyBonus", c => { Companion<BoxCollider>(c.gameObject); Companion<EX2D_Button>(c.gameObject); });
+		// An equipment item's frames and backgrounds, one for each rarity.
+		Rule("ListItemEquipment", c => {
+			foreach (exSpriteAnimClip clip in new[] { ((ListItemEquipment)c).BorderPattern, ((ListItemEquipment)c).BackgroundPattern })
+				while (clip != null && clip.frameInfos.Count < 10) clip.frameInfos.Add(new exSpriteAnimClip.FrameInfo { index = clip.frameInfos.Count });
+		});
+		// The shop's item places, each a locator of a shop item.
+		Rule("Menu_Shop", c => {
+			for (int i = ((Menu_Shop)c).ListItemShopList.Count; i < 3; i++)
+			{
+				var locator = Children(c, "ListItemShop" + i).Companion<PrefabLocator>();
+				SceneBuilder.Set(locator, "prefab", Resources.Load("ListItemShop", typeof(GameObject)));
+				((Menu_Shop)c).ListItemShopList.Add(locator);
+				locator.gameObject.SetActive(false);
+			}
+		});
+		// The friend list's item is a character item.
+		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
+		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh.
+		Rule("GameObject", c => {
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+		});
+		// A UI player generates its character.
+		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));
+		// The quest banner is touched through its collider.
+		Rule("Menu_Quest", c => Companion<BoxCollider>(((Menu_Quest)c).BannerLocator));
+		// A button is touched through its collider.
+		Rule("EX2D_Button", c => Companion<BoxCollider>(c.gameObject));
+		// Home's buttons.
+		Rule("Menu_Home", c => {
+			foreach (FieldInfo f in typeof(Menu_Home).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.StartsWith("m_Button") && f.FieldType == typeof(GameObject)))
+				((GameObject)f.GetValue(c))?.Companion<EX2D_Button>();
+		});
+		// One animator controller for each weapon type.
+		Rule("CharacterManager", c => SceneBuilder.Set(c, "m_WeaponAnimatorController",
+			Enumerable.Range(0, (int)WeaponParameter.TYPE.MAX_NUM).Select(i => new RuntimeAnimatorController()).ToArray()));
+		// The footer's two buttons and the start and end points of its tips.
+		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
+	}
+
+	static List<KeyValuePair<FieldInfo, Type>> asks;
+	static HashSet<KeyValuePair<FieldInfo, Type>> instanceAsks;
+	static Dictionary<Type, HashSet<Type>> selfAsks;
+
+	/// The components the game's code asks of the type's object fields (field.GetComponent<T>(),
+	/// locator.GetInstance<T>()), found once in the game's code.
+	static IEnumerable<KeyValuePair<FieldInfo, Type>> Asked(Type owner)
+	{
+		if (asks == null)
+		{
+			asks = new List<KeyValuePair<FieldInfo, Type>>();
+			instanceAsks = new HashSet<KeyValuePair<FieldInfo, Type>>();
+			selfAsks = new Dictionary<Type, HashSet<Type>>();
+			foreach (Type type in typeof(PrefabLocator).Assembly.GetTypes())
+				foreach (MethodBase m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					byte[] il = null;
+					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
+					for (int i = 0; il != null && i + 10 <= il.Length; i++)
+					{
+						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && UsedAtOnce(il, i + 6)) SelfAsk(type, m, BitConverter.ToInt32(il, i + 2)); // ldarg.0, then call(virt)
+						if (il[i] != 0x7B || (il[i + 5] != 0x6F && il[i + 5] != 0x28)) continue; // ldfld, then call(virt)
+						try
+						{
+							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
+							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
+							if (call == null || !call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))) continue;
+							var ask = new KeyValuePair<FieldInfo, Type>(field, call.GetGenericArguments()[0]);
+							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
+							asks.Add(ask);
+							if (call.Name == "GetInstance") instanceAsks.Add(ask);
+						}
+						catch (Exception) { }
+					}
+				}
+		}
+		return asks.Where(a => a.Key.DeclaringType.IsAssignableFrom(owner));
+	}
+
+	/// An answer that is not kept to be checked for null first (stloc, ldloc, then ldnull, a branch
+	/// or an operator call) nor kept in a field: what is asked so is not optional.
+	static bool UsedAtOnce(byte[] il, int next)
+	{
+		if (next >= il.Length || il[next] == 0x7D) return false;
+		int load = il[next] >= 0x0A && il[next] <= 0x0D ? next + 1 : il[next] == 0x13 ? next + 2 : -1;
+		if (load < 0) return true;
+		int test = load < il.Length && il[load] >= 0x06 && il[load] <= 0x09 ? load + 1 : load < il.Length && il[load] == 0x11 ? load + 2 : -1;
+		return test < 0 || test >= il.Length || (il[test] != 0x14 && il[test] != 0x28 && il[test] != 0x2C && il[test] != 0x2D && il[test] != 0x39 && il[test] != 0x3A);
+	}
+
+	/// A component that asks its own object for a component (GetComponent<T>(), collider) sits on
+	/// an object carrying it.
+	static void SelfAsk(Type type, MethodBase m, int token)
+	{
+		MethodInfo call = null;
+		try { call = m.Module.ResolveMethod(token) as MethodInfo; } catch (Exception) { }
+		if (call == null || m.IsStatic || !typeof(Component).IsAssignableFrom(type)) return;
+		Type own = call.Name == "get_collider" ? typeof(BoxCollider) : call.Name == "GetComponent" && call.IsGenericMethod ? call.GetGenericArguments()[0] : null;
+		if (own == null || own.IsAbstract || !typeof(Component).IsAssignableFrom(own)) return;
+		if (!selfAsks.ContainsKey(type)) selfAsks[type] = new HashSet<Type>();
+		selfAsks[type].Add(own);
+	}
+
+	static void Rule(string gameClass, Action<Component> rule) { Placeholder.Rules[gameClass] = rule; }
+
+	static T Companion<T>(this GameObject go) where T : Component { return (T)go.Companion(typeof(T)); }
+	static Component Companion(this GameObject go, Type type) { return go.GetComponent(type) ?? Placeholder.Fill(go.AddComponent(type)); }
+
+	/// Makes the child objects at the paths (below the component's object); returns the last.
+	static GameObject Children(Component c, params string[] paths)
+	{
+		Transform last = null;
+		foreach (string path in paths)
+		{
+			Transform parent = c.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform child = parent.Find(name);
+				if (child == null) { child = new GameObject(name).transform; child.SetParent(parent, false); }
+				parent = child;
+			}
+			last = parent;
+		}
+		return last.gameObject;
+	}
+}
