@@ -22,8 +22,10 @@ public static class UIPrefabs
 			SceneBuilder.Set(c, "colors", colors);
 		});
 		// What the code asks of an object field, that object's prefab carries: a locator's prefab
-		// the class its instance is asked for, any object the components it is asked for.
+		// the class its instance is asked for, any object the components it is asked for (the UI
+		// scene's prefabs; the battle's are described by Prefabs).
 		Rule("*", c => {
+			if (Application.loadedLevelName != "UIScene") return;
 			foreach (KeyValuePair<FieldInfo, Type> asked in Asked(c.GetType()))
 			{
 				object value = asked.Key.GetValue(c);
@@ -67,7 +69,7 @@ public static class UIPrefabs
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
 		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh.
 		Rule("GameObject", c => {
-			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			if (Application.loadedLevelName == "UIScene" && System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 		});
 		// A UI player generates its character.
 		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));

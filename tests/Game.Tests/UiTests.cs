@@ -193,13 +193,4 @@ public class UiTests
 
 	[Fact]
 	public void RegistrationRefusesAnEmptyName() { Isolated.Run(typeof(UiTests), nameof(EmptyName)); }
-
-	static void Scratch()
-	{
-		LogIn();
-		Open<Menu_Home>(); Open<Menu_Quest>(); Open<Menu_Equipment>(); Open<Menu_EquipmentList>(); Open<Menu_EquipmentDetail>();
-		Open<Menu_EquipmentChange>(); Open<Menu_ElementEquip>(); Open<Menu_Kyoka>(); Open<Menu_Shinka>(); Open<Menu_Disintegration>();
-		Open<Menu_GouseiMain>(); Open<Menu_Recipe>(); Open<Menu_Gacha>(); Open<Menu_Shop>(); Open<Menu_Friend>(); Open<Menu_Present>();
-		Open<Menu_LoginBonus>(); Open<Menu_EventTowerList>(); Open<Menu_Config>();
-	}
 }
