@@ -85,6 +85,15 @@ public static class UIPrefabs
 		// One animator controller for each weapon type.
 		Rule("CharacterManager", c => SceneBuilder.Set(c, "m_WeaponAnimatorController",
 			Enumerable.Range(0, (int)WeaponParameter.TYPE.MAX_NUM).Select(i => new RuntimeAnimatorController()).ToArray()));
+		// A gacha showcase's parts, found by name below its display objects' root.
+		Rule("GachaShowCase", c => {
+			Transform root = SceneBuilder.Get<GameObject>(c, "displayObjectsRoot").transform;
+			Children(root, "GachaEquipmentListDisplay").Companion<GachaEquipmentListDisplay>();
+			Children(root, "TextOwnGemValue").Companion<TextMesh>();
+			Children(root, "ButtonTween").Companion<ToggleTransformTweener>();
+			foreach (string name in new[] { "EquipmentListPart", "ButtonViewAll_bg", "ButtonViewAll_close" }) Children(root, name).Companion<ToggleColorTweener>();
+			Children(root, "ButtonNextEqiupment").Companion<EX2D_Button>();
+		});
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}

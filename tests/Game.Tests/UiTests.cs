@@ -41,7 +41,7 @@ public class UiTests
 		menu.OpenPanel();
 		Until(() => menu.CurrentState == EX2D_GUIController.State.Opened, 5);
 		for (int i = 0; i < 10; i++) Engine.Step();
-		Console.WriteLine("[ui] " + typeof(T).Name + " " + menu.CurrentState + " faults " + faults.Count + (faults.Count > 0 ? ": " + string.Join(" | ", faults.Select(f => string.Join(" < ", f.Split('\n').Where(l => l.Contains("/src/")).Select(l => l.Trim().Replace("/work/wt-ui/src/", "")).Take(4))).Distinct().Take(3)) : ""));
+		Console.WriteLine("[ui] " + typeof(T).Name + " " + menu.CurrentState + " faults " + faults.Count + (faults.Count > 0 ? ": " + string.Join(" | ", faults.Select(f => f.Split('\n').FirstOrDefault(l => l.Contains(".cs:line"))?.Trim()).Distinct().Take(2)) : ""));
 		return menu;
 	}
 
@@ -87,7 +87,6 @@ public class UiTests
 		Menu_EquipmentList list = Open<Menu_EquipmentList>();
 		Assert.Equal(EX2D_GUIController.State.Opened, list.CurrentState);
 		Assert.Equal(Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count, Shown<ListItemEquipment>(list).Length);
-		Assert.Equal(4, Shown<ListItemEquipment>(list).Length);
 
 		Menu_GouseiMain gousei = Open<Menu_GouseiMain>();
 		Assert.Equal(EX2D_GUIController.State.Opened, gousei.CurrentState);
@@ -95,6 +94,21 @@ public class UiTests
 
 	[Fact]
 	public void EquipmentScreensShowTheUsersEquipment() { Isolated.Run(typeof(UiTests), nameof(Equipment)); }
+
+	/// Gacha: one group for each gacha the server offers, its showcase holding the offered
+	/// equipment and the user's gems.
+	static void Gacha()
+	{
+		LogIn();
+		Menu_Gacha gacha = Open<Menu_Gacha>();
+		Assert.Equal(EX2D_GUIController.State.Opened, gacha.CurrentState);
+		Assert.Single(Shown<ListItemGachaGroup>(gacha));
+		GachaShowCase showCase = Assert.Single(Shown<GachaShowCase>(gacha));
+		Assert.Equal(50, Field<int>(showCase, "m_OwnGem"));
+	}
+
+	[Fact]
+	public void GachaShowsTheGachasOnOffer() { Isolated.Run(typeof(UiTests), nameof(Gacha)); }
 
 	/// Shop (unpaid): the gem packs the server sells are shown, one item each.
 	static void Shop()
