@@ -149,6 +149,8 @@ namespace GameServer
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["balloons"] = new JsonArray(),
 					["quests"] = new JsonArray(quest) })));
+			case "/quest/dungeonlist":
+				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
 			case "/quest/multilist":
 				return With(("dungeons", new JsonArray()));
 			case "/quest/friendlist":

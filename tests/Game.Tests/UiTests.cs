@@ -79,6 +79,18 @@ public class UiTests
 	[Fact]
 	public void LoginEndsAtHomeShowingTheUsersStatus() { Isolated.Run(typeof(UiTests), nameof(Home)); }
 
+	/// Quest select: the map opens on the dungeons the server lists.
+	static void Quest()
+	{
+		LogIn();
+		Menu_Quest quest = Open<Menu_Quest>();
+		Assert.Equal(EX2D_GUIController.State.Opened, quest.CurrentState);
+		Assert.Equal(new[] { 1 }, Field<DungeonidsModel>(quest, "m_AreaModel").dungeonids);
+	}
+
+	[Fact]
+	public void QuestSelectOpensOnTheUsersDungeons() { Isolated.Run(typeof(UiTests), nameof(Quest)); }
+
 	/// Equipment: the list shows every piece the user holds, and synthesis opens on the user's
 	/// items.
 	static void Equipment()
