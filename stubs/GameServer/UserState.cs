@@ -185,7 +185,7 @@ namespace GameServer
 					["isclr"] = false, ["bi"] = "boss_" + n, ["biv"] = 1, ["rwd"] = new JsonArray(),
 					["qst"] = new JsonObject { ["id"] = 100 + n, ["name"] = "Tower " + n, ["requiredAction"] = 5 } });
 				return With(("lst", new JsonArray(floors.ToArray())), ("bi", "tower_title"), ("biv", 1), ("ba", "tower_bg"), ("bav", 1), ("ca", "tower_clear"),
-					("cav", 1), ("liab", "ListItemEventTowerStage"), ("liabv", 1), ("hnbp", "tower_help"), ("rnbp", "tower_ranking"), ("unit", "F"), ("maxStage", false));
+					("cav", 1), ("liab", "ListItemEventTowerStage"), ("liabv", 1), ("hnbp", "tower_help"), ("rnbp", "tower_ranking"), ("unit", "F"), ("maxStage", false), ("hid", 6), ("rid", 7));
 			case "/user/loginbonus":
 				return With(("day", 1), ("asset", new JsonArray("bg_loginbonus", "chara_loginbonus")), ("distributed", new JsonArray()), ("nextReward", 0),
 					("loginBonusList", new JsonArray(new JsonObject { ["id"] = "lb1", ["text"] = "Day 1: 5 gems", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" })));

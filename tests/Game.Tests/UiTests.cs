@@ -151,7 +151,8 @@ public class UiTests
 	[Fact]
 	public void FriendListShowsTheFollowedUser() { Isolated.Run(typeof(UiTests), nameof(Friends)); }
 
-	/// Events: the tower lists its floors from the server, each with its quest.
+	/// Events: the tower lists its floors from the server, each with its quest; its ranking button
+	/// opens the web view on the ranking the server names.
 	static void Events()
 	{
 		LogIn();
@@ -160,6 +161,11 @@ public class UiTests
 		ListItemEventTowerStage[] floors = Shown<ListItemEventTowerStage>(tower);
 		Assert.Equal(2, floors.Length);
 		Assert.Equal(new[] { "StartingF:1", "StartingF:2" }, floors.Select(f => Plain(Field<TextMeshHelper>(f, "textButtonQuest").text)).OrderBy(n => n));
+
+		Field<EX2D_Button>(tower, "buttonRanking").OnButtonPressedCallBack();
+		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>();
+		Until(() => web.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.Equal("/news/show/id/7", Field<string>(web, "m_Url"));
 	}
 
 	[Fact]
