@@ -70,7 +70,7 @@ public static class Host
 	/// Runs one frame of the loop.
 	public static void Step()
 	{
-		Player.Step();
+		PlayerHand.Step();
 		Engine.Step();
 	}
 }

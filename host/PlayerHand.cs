@@ -3,7 +3,7 @@
 using System;
 using UnityEngine;
 
-static class Player
+static class PlayerHand
 {
 	static float shown = -1;
 
