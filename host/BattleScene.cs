@@ -72,6 +72,7 @@ public static class BattleScene
 		SceneBuilder.Add("UIEventEffectPlayer", "UIEventEffectPlayer");
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("BattleManager", "BattleManager", cameras);
+		TutorialBattle.Build();
 	}
 
 	/// What the battle's prefabs hold that their placeholders lack: the four status rings of the
@@ -171,7 +172,7 @@ public static class BattleScene
 	/// The quest's data assets, which the project does not hold: the parameter index (each phase's
 	/// monsters and player places, the monsters' stats) and the character list entry of each main
 	/// monster (its prefab, named after its class).
-	static ParameterIndex QuestAssets(UserBattleModel battle)
+	internal static ParameterIndex QuestAssets(UserBattleModel battle)
 	{
 		var index = (ParameterIndex)Resources.Load(battle.parameterIndexPath);
 		var characters = Resources.Load("resource/CharacterResourceList");

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,7 @@ public class MiscTests
 		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
 		SceneBuilder.Add("UserSettings", "UserSettings");
+		SceneBuilder.Add("LoginManager", "LoginManager");
 		Engine.Step();
 		DataTransferManager.I.IsFirstBattle = firstBattle;
 		SceneManager.I.Load(SceneManager.Scene.Battle);
@@ -58,23 +60,18 @@ public class MiscTests
 		Isolated.Run(typeof(MiscTests), nameof(BattleStartSwitchesTheMusic));
 	}
 
-	/// The first battle queues the opening tutorial (its first step here is the test's, as the index
-	/// asset would hold it); when the battle moves to the step's state (asked here, as the first
-	/// battle's set-up stops before it), the step suspends the battle and talks; a tap after the
-	/// talk passes the step and the battle resumes in that state.
+	/// The first battle (no battle data) takes the tutorial party and battle the scene holds, queues
+	/// the opening tutorial and sets up to its first phase; as the battle moves to the phase's start,
+	/// the opening's first step suspends the battle and talks; a tap after the talk passes the step
+	/// and the battle resumes in that state.
 	static void FirstBattleRunsTheOpeningTutorialStep()
 	{
-		var step = ScriptableObject.CreateInstance<TutorialParam>();
-		step.targetBattleState = "PHASE_START";
-		step.talkTextsStr.Add("Pull back and let go to attack.");
-		step.autoCloseTalk = true;
-		(Resources.Load("Data/TutorialParam/TutorialParamIndex") as TutorialParamIndex).TutorialOpParams.Add(step);
 		StartBattle(true);
 		Assert.Equal(BGMClips.BGM_Boss, Sounds.I.CurrentBGMId);
 		Assert.True(TutorialManager.I.TutorialEnabled);
-		Assert.Same(step, TutorialManager.I.CurrentQueue);
-
-		BattleManager.I.ChangeState(BATTLE_STATE.PHASE_START);
+		for (int i = 0; i < 600 && !TutorialManager.I.IsRunning; i++) Engine.Step();
+		Assert.Equal(3, StageObjectManager.I.Players.Count());
+		Assert.Contains("TUTORIAL_01_OPENING", TutorialManager.I.CurrentQueue.talkKeyStrings);
 		var talk = GUIManager.GetMenu<Menu_TalkInGame>();
 		Assert.Equal(BATTLE_STATE.SUSPEND, BattleManager.I.State.CurrentStateNo);
 		Assert.Equal(EX2D_GUIController.State.Opened, talk.GetState());
