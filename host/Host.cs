@@ -30,6 +30,8 @@ public static class Host
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
+		Add("ModelViewer", ToolScenes.ModelViewer);
+		Add("StageEditor", ToolScenes.StageEditor);
 	}
 	static void Add(string name, Action build)
 	{

@@ -92,4 +92,32 @@ public class MiscTests
 	{
 		Isolated.Run(typeof(MiscTests), nameof(FirstBattleRunsTheOpeningTutorialStep));
 	}
+
+	/// The developer tools open as their scenes would: the model viewer loads the models kept from
+	/// its last run onto its skeleton and shows the weapon in its place; the stage editor's root
+	/// clears its lists and removes itself on its first frame.
+	static void OpenTheTools()
+	{
+		Host.Register();
+		Engine.LoadScene("ModelViewer");
+		for (int i = 0; i < 10; i++) Engine.Step();
+		SSB_PlayerSkeleton skeleton = SSB_ModelViewer.I.skeleton;
+		Assert.Equal("b_0001_m1", skeleton.CharaModel.GetBodyModelPath());
+		GameObject weapon = skeleton.CacheGenerator.GetWeaponObject();
+		Assert.True(weapon.activeSelf);
+		Assert.False(skeleton.gameObject.activeSelf);
+		Assert.Equal(new Vector3(0.5f, 0.3f, -5f), weapon.transform.position);
+
+		Engine.LoadScene("StageEditor");
+		Assert.NotNull(GameObject.Find("StageEditor/Root"));
+		Engine.Step();
+		Assert.Null(GameObject.Find("StageEditor/Root"));
+		Assert.NotNull(GameObject.Find("StageEditor"));
+	}
+
+	[Fact]
+	public void TheModelViewerAndStageEditorOpen()
+	{
+		Isolated.Run(typeof(MiscTests), nameof(OpenTheTools));
+	}
 }
