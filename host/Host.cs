@@ -30,6 +30,8 @@ public static class Host
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
+		Add("ModelViewer", ToolScenes.ModelViewer);
+		Add("StageEditor", ToolScenes.StageEditor);
 	}
 	static void Add(string name, Action build)
 	{
@@ -70,7 +72,7 @@ public static class Host
 	/// Runs one frame of the loop.
 	public static void Step()
 	{
-		Player.Step();
+		PlayerHand.Step();
 		Engine.Step();
 	}
 }
