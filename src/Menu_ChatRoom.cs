@@ -47,8 +47,16 @@ public class Menu_ChatRoom : EX2D_GUIController
 		m_TextFriendName.text = m_FriendChara != null ? m_FriendChara.name : string.Empty;
 		m_ScrollView.SetParentController(this);
 		m_ScrollView.Init(m_MyUserId);
-		m_ScrollView.SetMessages(m_Messages, false);
 		GUIManager.OpenFooter(this, OnEscape);
+	}
+
+	/// <summary>
+	/// The balloons are added once the menu is shown: the scroll view fills them in a coroutine.
+	/// </summary>
+	public override void OnOpened()
+	{
+		base.OnOpened();
+		m_ScrollView.SetMessages(m_Messages, false);
 	}
 
 	private void RequestMessages(string api, Dictionary<string, string> param, Action onSucceeded)

@@ -22,7 +22,7 @@ namespace GameServer
 		public readonly string Token = Guid.NewGuid().ToString("N");
 
 		readonly JsonObject my, myExt, setting;
-		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>();
+		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
 		readonly List<JsonObject> others = new List<JsonObject>();
 		readonly HashSet<int> following = new HashSet<int>();
 		readonly Dictionary<int, JsonObject> lobbies = new Dictionary<int, JsonObject>();
@@ -42,6 +42,7 @@ namespace GameServer
 			foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), 1));
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 1, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001" });
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" });
+			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = 1, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
 			for (int i = 2; i <= 3; i++)
 				others.Add(new JsonObject { ["id"] = i, ["name"] = "Friend" + i, ["lv"] = i * 5, ["appeal"] = "", ["lastLoginAt"] = Now, ["inviteCode"] = "FRIEND" + i });
 		}
@@ -220,6 +221,10 @@ namespace GameServer
 				if (path != "/friend/follow" && !following.Contains(Id("id"))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not followed.");
 				if (path == "/friend/follow") following.Add(Id("id")); else following.Remove(Id("id"));
 				return With(("result", "ok"), ("my", My()));
+			case "/message/send": case "/message/list":
+				if (path == "/message/send") messages.Add(new JsonObject { ["id"] = messages.Count + 1, ["fromUserId"] = 1, ["fromUserName"] = (string)my["name"],
+					["toUserId"] = Id("toUserId"), ["body"] = Field("body"), ["createdAt"] = Now, ["showAt"] = Now });
+				return With(("page", 1), ("pages", 1), ("messages", List(messages.Where(m => (int)m["fromUserId"] == Id("toUserId") || (int)m["toUserId"] == Id("toUserId")))));
 			case "/present/list":
 				return With(("page", 1), ("pages", 1), ("presents", List(presents)));
 			case "/present/accept":
