@@ -171,8 +171,9 @@ public class UiTests
 	[Fact]
 	public void EventTowerListsItsFloors() { Isolated.Run(typeof(UiTests), nameof(Events)); }
 
-	/// Presents, mail and the login bonus: the present box lists the user's present and the login
-	/// bonus shows the day the server counts.
+	/// Presents, mail and the login bonus: the present box lists the user's present, the login
+	/// bonus shows the day the server counts, and the mail with a friend shows their message and
+	/// the one sent.
 	static void Presents()
 	{
 		LogIn();
@@ -183,12 +184,23 @@ public class UiTests
 
 		Menu_LoginBonus bonus = Open<Menu_LoginBonus>();
 		Assert.Equal("1", bonus.TextRoundNum.text);
+
+		Menu_ChatRoom mail = GUIManager.GetMenu<Menu_ChatRoom>();
+		mail.SetFriendInfo(null, 2);
+		Open<Menu_ChatRoom>();
+		Func<string[]> balloons = () => Shown<ListItemMessageBalloon>(mail).Select(b => Plain(Field<AutoNewLineTextMesh>(b, "textMessage").text)).ToArray();
+		Assert.Equal(new[] { "Hello" }, balloons());
+		Field<Keyboard>(mail, "m_KeyboardMessage").InputText = "Hi";
+		mail.OnButtonPressed(new GameObject("ButtonSend").AddComponent<EX2D_Button>());
+		Until(() => balloons().Length == 2, 5);
+		Assert.Equal(new[] { "Hello", "Hi" }, balloons());
 	}
 
 	[Fact]
 	public void PresentsAndLoginBonusShowTheUsersData() { Isolated.Run(typeof(UiTests), nameof(Presents)); }
 
-	/// Config: each switch shows the user's setting from the server (sound on, stopper off).
+	/// Config and help: each switch shows the user's setting from the server (sound on, stopper
+	/// off); help opens the server's help list in the web view, and its own pages.
 	static void Config()
 	{
 		LogIn();
@@ -199,6 +211,14 @@ public class UiTests
 		Assert.False(shown("ButtonBgm/ActiveOff"));
 		Assert.False(shown("ButtonStopper/ActiveOn"));
 		Assert.True(shown("ButtonStopper/ActiveOff"));
+
+		Menu_Other other = Open<Menu_Other>();
+		other.OnButtonPressed(new GameObject("ButtonHelp").AddComponent<EX2D_Button>());
+		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>();
+		Until(() => web.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.Equal("/help/list", Field<string>(web, "m_Url"));
+		Menu_Help help = Open<Menu_Help>();
+		Assert.Equal(EX2D_GUIController.State.Opened, help.CurrentState);
 	}
 
 	[Fact]
