@@ -79,13 +79,15 @@ public class UiTests
 	[Fact]
 	public void LoginEndsAtHomeShowingTheUsersStatus() { Isolated.Run(typeof(UiTests), nameof(Home)); }
 
-	/// Quest select: the map opens on the dungeons the server lists.
+	/// Quest select: the map opens on the dungeons the server lists, a button at each one's town.
 	static void Quest()
 	{
 		LogIn();
 		Menu_Quest quest = Open<Menu_Quest>();
 		Assert.Equal(EX2D_GUIController.State.Opened, quest.CurrentState);
 		Assert.Equal(new[] { 1 }, Field<DungeonidsModel>(quest, "m_AreaModel").dungeonids);
+		QuestMapController map = Field<QuestMapController>(quest, "m_MapCtrl");
+		Assert.Equal(new[] { 1 }, map.ButtonDungeonList.Select(b => b.id));
 	}
 
 	[Fact]
