@@ -95,15 +95,24 @@ public static class UIPrefabs
 			Children(root, "ButtonNextEqiupment").Companion<EX2D_Button>();
 		});
 		// The world assets (world/worlddata_NN) are the quest map's world parts: the first
-		// area's has three towns round the globe, each the place of the dungeon of its id.
+		// area's has three towns round the globe, each the place of the dungeon of its id, with
+		// the bundle of its pictures.
 		Placeholder.FolderTypes["world"] = typeof(UIWorldPartsParam);
 		((UIWorldPartsParam)Resources.Load("world/worlddata_01")).TownList = Enumerable.Range(1, 3).Select(id => new UIQuestTown {
 			m_Id = id, m_LocalPos = Quaternion.Euler(0, 40 * id, 0) * new Vector3(0, 0, -100), m_TextureName = "town_" + id.ToString("D2"), m_SpriteSize = new Vector2(64, 64),
-			m_PartsParam = ScriptableObject.CreateInstance<UITownPartsParam>(), DefaultEarthRotate = new Vector3(0, -40 * id, 0) }).ToList();
+			m_PartsParam = Town("town_" + id.ToString("D2")), DefaultEarthRotate = new Vector3(0, -40 * id, 0) }).ToList();
 		// The quest map's dungeon button is a dungeon button.
 		Rule("QuestMapController", c => SceneBuilder.Set(c, "m_ButtonDungeonPrefab", Resources.Load("QuestButtonDungeon", typeof(GameObject))));
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
+	}
+
+	/// A town's parts: the bundle of its pictures.
+	static UITownPartsParam Town(string bundle)
+	{
+		var town = ScriptableObject.CreateInstance<UITownPartsParam>();
+		town.TargetBundlePath = bundle;
+		return town;
 	}
 
 	static List<KeyValuePair<FieldInfo, Type>> asks;

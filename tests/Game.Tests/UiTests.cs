@@ -88,6 +88,9 @@ public class UiTests
 		Assert.Equal(new[] { 1 }, Field<DungeonidsModel>(quest, "m_AreaModel").dungeonids);
 		QuestMapController map = Field<QuestMapController>(quest, "m_MapCtrl");
 		Assert.Equal(new[] { 1 }, map.ButtonDungeonList.Select(b => b.id));
+		map.ButtonDungeonList[0].OnButtonPressedCallBack();
+		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT, 5);
+		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
 	}
 
 	[Fact]
