@@ -79,7 +79,8 @@ public class UiTests
 	[Fact]
 	public void LoginEndsAtHomeShowingTheUsersStatus() { Isolated.Run(typeof(UiTests), nameof(Home)); }
 
-	/// Quest select: the map opens on the dungeons the server lists, a button at each one's town.
+	/// Quest select: the map opens on the dungeons the server lists, a button at each one's town;
+	/// the button opens that town on the dungeon the server's quest list names.
 	static void Quest()
 	{
 		LogIn();
@@ -91,6 +92,7 @@ public class UiTests
 		map.ButtonDungeonList[0].OnButtonPressedCallBack();
 		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT, 5);
 		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
+		Assert.Equal("Forest", quest.SelectedDungeonInfo.dungeon_name);
 	}
 
 	[Fact]
