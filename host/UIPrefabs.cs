@@ -94,6 +94,9 @@ public static class UIPrefabs
 			foreach (string name in new[] { "EquipmentListPart", "ButtonViewAll_bg", "ButtonViewAll_close" }) Children(root, name).Companion<ToggleColorTweener>();
 			Children(root, "ButtonNextEqiupment").Companion<EX2D_Button>();
 		});
+		// A text mesh draws through a mesh renderer; a sprite shows an element of an atlas.
+		Placeholder.Carries["TextMesh"] = new[] { typeof(MeshRenderer) };
+		Rule("exSprite", c => { if (((exSprite)c).atlas == null) ((exSprite)c).atlas = ScriptableObject.CreateInstance<exAtlas>(); });
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}
@@ -103,7 +106,7 @@ public static class UIPrefabs
 	static Dictionary<Type, HashSet<Type>> selfAsks;
 
 	/// The components the game's code asks of the type's object fields (field.GetComponent<T>(),
-	/// locator.GetInstance<T>()), found once in the game's code.
+	/// locator.GetInstance<T>(), field.camera), found once in the game's code.
 	static IEnumerable<KeyValuePair<FieldInfo, Type>> Asked(Type owner)
 	{
 		if (asks == null)
@@ -124,8 +127,8 @@ public static class UIPrefabs
 						{
 							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
 							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
-							if (call == null || !call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))) continue;
-							var ask = new KeyValuePair<FieldInfo, Type>(field, call.GetGenericArguments()[0]);
+							if (call == null || (call.Name != "get_camera" && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))))) continue;
+							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : typeof(Camera));
 							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
 							asks.Add(ask);
 							if (call.Name == "GetInstance") instanceAsks.Add(ask);

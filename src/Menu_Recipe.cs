@@ -89,8 +89,8 @@ public class Menu_Recipe : EX2D_GUIController
         if (m_ScrollViewInstance != null)
         {
 
-            m_ScrollViewInstance.Open(this, true,true,true);
             m_ScrollViewInstance.LoadRecipe(m_Recipes);
+            m_ScrollViewInstance.Open(this, true,true,true);
         }
     }
   

@@ -13,7 +13,7 @@ public class UiTests
 	static readonly List<string> faults = new List<string>();
 
 	/// The UI scene as the host builds it, logged in through the game's login call.
-	static void LogIn()
+	internal static void LogIn()
 	{
 		GameServer.ApiServer.Start();
 		Host.Register();
@@ -26,14 +26,14 @@ public class UiTests
 		Assert.Equal(ErrorCode.ERR_NONE, login);
 	}
 
-	static void Until(Func<bool> done, int seconds = 20)
+	internal static void Until(Func<bool> done, int seconds = 20)
 	{
 		var clock = Stopwatch.StartNew();
 		while (!done() && clock.Elapsed < TimeSpan.FromSeconds(seconds)) { Engine.Step(); Thread.Sleep(1); }
 	}
 
 	/// Opens the menu with OpenPanel (its requests first, then shown) and waits until it is open.
-	static T Open<T>() where T : EX2D_GUIController
+	internal static T Open<T>() where T : EX2D_GUIController
 	{
 		T menu = GUIManager.GetMenu<T>();
 		Assert.NotNull(menu);
@@ -45,12 +45,12 @@ public class UiTests
 		return menu;
 	}
 
-	static T Field<T>(object target, string name) { return SceneBuilder.Get<T>(target, name); }
+	internal static T Field<T>(object target, string name) { return SceneBuilder.Get<T>(target, name); }
 
 	/// The text without the line breaks and spaces that word wrapping puts in.
-	static string Plain(string text) { return string.Concat(text.Where(ch => !char.IsWhiteSpace(ch))); }
+	internal static string Plain(string text) { return string.Concat(text.Where(ch => !char.IsWhiteSpace(ch))); }
 
-	static T[] Shown<T>(Component menu) where T : Component
+	internal static T[] Shown<T>(Component menu) where T : Component
 	{
 		return menu.GetComponentsInChildren<T>(true).Where(c => c.gameObject.activeInHierarchy).ToArray();
 	}
