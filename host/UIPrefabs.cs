@@ -67,9 +67,11 @@ public static class UIPrefabs
 		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
-		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh.
+		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh; a recipe's
+		// piece model ("re_piece00") a mesh for its piece.
 		Rule("GameObject", c => {
 			if (Application.loadedLevelName == "UIScene" && System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			if (Application.loadedLevelName == "UIScene" && c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
 		});
 		// A UI player generates its character.
 		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));
@@ -97,6 +99,14 @@ public static class UIPrefabs
 		// A text mesh draws through a mesh renderer; a sprite shows an element of an atlas.
 		Placeholder.Carries["TextMesh"] = new[] { typeof(MeshRenderer) };
 		Rule("exSprite", c => { if (((exSprite)c).atlas == null) ((exSprite)c).atlas = ScriptableObject.CreateInstance<exAtlas>(); });
+		// An element equip item is a button; the equipment selection windows' first item and text
+		// play their "Attraction" tween.
+		Placeholder.Carries["ListItemEquipElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		foreach (string window in new[] { "SingleEquipmentSelectionWindow", "EquipPowerupWindow" })
+			Rule(window, c => {
+				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("ItemEquipmentLocator") || f.Name == "textSelectBaseMessage"))
+					((Component)f.GetValue(c)).gameObject.Companion<iTweenEvent>().tweenName = "Attraction";
+			});
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}

@@ -50,7 +50,7 @@ namespace GameServer
 		{
 			return new JsonObject { ["id"] = nextId++, ["equipmentId"] = nextId, ["name"] = model, ["model"] = model, ["position"] = position,
 				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 1, ["material"] = 1,
-				["cost"] = 5, ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
+				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
 				["evolveMaterials"] = new JsonArray() };
 		}
 
@@ -138,7 +138,10 @@ namespace GameServer
 				return With(("equip", equipment.DeepClone()), ("result", "ok"));
 			case "/item/list":
 				return With(("items", List(items)));
-			case "/recipe/list": case "/element/list": case "/element/categorylist":
+			case "/recipe/list": // one recipe being collected: one of its two pieces is held
+				return With(("recipes", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Recipe1", ["category"] = 0, ["baseModel"] = "re_base00", ["pieceModel"] = "re_piece00", ["pieceTexture"] = "re_stone00",
+					["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["no"] = 1, ["isHaving"] = true }, new JsonObject { ["id"] = 2, ["no"] = 2 }) })));
+			case "/element/list": case "/element/categorylist":
 				return With(("recipes", new JsonArray()), ("elements", new JsonArray()), ("categories", new JsonArray()));
 			case "/usersetting/my": case "/usersetting/replace":
 				foreach (string key in new[] { "bgm", "sound", "stopper", "safety", "autorotation", "highquality" })
