@@ -8,30 +8,66 @@ using static UiTests;
 /// server stand-in.
 public class UiEquipmentTests
 {
-	static void Dump(Component menu)
-	{
-		foreach (var g in Shown<MonoBehaviour>(menu).Where(c => c.GetType().Name.StartsWith("ListItem")).GroupBy(c => c.GetType().Name)) Console.WriteLine("[dump] " + menu.GetType().Name + " " + g.Key + " x" + g.Count());
-		foreach (var t in Shown<TextMesh>(menu).Where(t => !string.IsNullOrEmpty(t.text))) Console.WriteLine("[dump] " + menu.GetType().Name + " text " + t.name + " = " + t.text.Replace("\n", " "));
-	}
+	static string Text(Component menu, string name) { return Shown<TextMesh>(menu).First(t => t.name == name).text; }
 
-	static void Probe()
+	/// Detail, change and element equip: the detail shows the equipment picked in the list (as its
+	/// item's tap hands it on), the change the character picked, element equip one item for each
+	/// piece the user holds.
+	static void Selected()
 	{
 		LogIn();
-		Singleton<LoginManager>.I.SetTutorialOn(TUTORIAL_FLAG.ELEMENT_EQUIP);
-		Singleton<LoginManager>.I.SetTutorialOn(TUTORIAL_FLAG.COMPO);
-		var list = Open<Menu_EquipmentList>();
-		var equipment = Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments[0];
+		Menu_EquipmentList list = Open<Menu_EquipmentList>();
+		EquipmentModel equipment = Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments[0];
 		GUIManager.GetMenu<Menu_EquipmentDetail>().SetEquipmentInfo(list, equipment, true, true, true);
-		Dump(Open<Menu_EquipmentDetail>());
-		GUIManager.GetMenu<Menu_EquipmentChange>().SelectedCharacterID = Singleton<LocalCacheManager>.I.UserChara.GetClone().charas[0].charaId;
-		Dump(Open<Menu_EquipmentChange>());
-		Dump(Open<Menu_ElementEquip>());
-		Dump(Open<Menu_Kyoka>());
-		Dump(Open<Menu_Shinka>());
-		Dump(Open<Menu_Disintegration>());
-		Dump(Open<Menu_Recipe>());
+		Menu_EquipmentDetail detail = Open<Menu_EquipmentDetail>();
+		Assert.Equal(EX2D_GUIController.State.Opened, detail.CurrentState);
+		Assert.Equal(equipment.name, Text(detail, "textName"));
+		Assert.Equal("1", Field<TextMesh>(Field<PrefabLocator>(detail, "_levelIconTextLocator").GetInstance<EquipmentStatusIconText>(), "textValue").text);
+		Assert.Equal(Plain(equipment.desc), Plain(Text(detail, "textDescription")));
+
+		CharaModel chara = Singleton<LocalCacheManager>.I.UserChara.GetClone().charas[0];
+		GUIManager.GetMenu<Menu_EquipmentChange>().SelectedCharacterID = chara.charaId;
+		Menu_EquipmentChange change = Open<Menu_EquipmentChange>();
+		Assert.Equal(EX2D_GUIController.State.Opened, change.CurrentState);
+		Assert.Equal(chara.name, Text(change, "TextCharaName"));
+
+		// A player past the element equip lesson (its step list is not the screen's own).
+		Singleton<LoginManager>.I.SetTutorialOn(TUTORIAL_FLAG.ELEMENT_EQUIP);
+		Menu_ElementEquip element = Open<Menu_ElementEquip>();
+		Assert.Equal(EX2D_GUIController.State.Opened, element.CurrentState);
+		Assert.Equal(Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count, Shown<ListItemEquipElement>(element).Length);
+		Assert.Contains(equipment.name, Shown<TextMesh>(element).Where(t => t.name == "textBaseEquipmentName").Select(t => t.text));
 	}
 
 	[Fact]
-	public void ProbeAll() { Isolated.Run(typeof(UiEquipmentTests), nameof(Probe)); }
+	public void DetailChangeAndElementEquipShowTheSelection() { Isolated.Run(typeof(UiEquipmentTests), nameof(Selected)); }
+
+	/// Enhance, evolve, disintegration and recipes: enhance loads the user's equipment into its
+	/// list, evolve and disintegration show the user's money, recipes the server's recipe with its
+	/// pieces held.
+	static void Powerup()
+	{
+		LogIn();
+		Singleton<LoginManager>.I.SetTutorialOn(TUTORIAL_FLAG.COMPO);
+		Menu_Kyoka kyoka = Open<Menu_Kyoka>();
+		Assert.Equal(EX2D_GUIController.State.Opened, kyoka.CurrentState);
+		Assert.Equal(Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count,
+			Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>().GetComponentsInChildren<ListItemEquipment>(true).Length);
+
+		Menu_Shinka shinka = Open<Menu_Shinka>();
+		Assert.Equal(EX2D_GUIController.State.Opened, shinka.CurrentState);
+		Assert.Equal("5000", Text(shinka, "textOwnCoin"));
+
+		Menu_Disintegration disintegration = Open<Menu_Disintegration>();
+		Assert.Equal(EX2D_GUIController.State.Opened, disintegration.CurrentState);
+		Assert.Equal("5000", Text(disintegration, "TextMoney"));
+
+		Menu_Recipe recipe = Open<Menu_Recipe>();
+		Assert.Equal(EX2D_GUIController.State.Opened, recipe.CurrentState);
+		ListItemRecipe item = Assert.Single(Shown<ListItemRecipe>(recipe));
+		Assert.Equal("1/2", Text(item, "TextInfo"));
+	}
+
+	[Fact]
+	public void EnhanceEvolveDisintegrationAndRecipesShowTheUsersData() { Isolated.Run(typeof(UiEquipmentTests), nameof(Powerup)); }
 }
