@@ -136,13 +136,15 @@ namespace UnityEngine
 		public float normalizedTime { get; set; }
 		public float length { get; set; }
 		public bool loop { get; set; }
-		public bool IsName(string name) { return nameHash == Animator.StringToHash(name); }
+		internal int parameterHash;
+		public bool IsName(string name) { int h = Animator.StringToHash(name); return nameHash == h || parameterHash == h; }
 	}
 
 	/// Keeps the parameters scripts set. There is no controller asset, so states follow a plain rule:
 	/// setting a bool or trigger parameter on enters the state of that name in capitals
 	/// ("BreathAttack" enters "BREATH_ATTACK"), setting it off again returns to "IDLE", and Play
-	/// enters the named state. A state's tag is its name and it lasts one second.
+	/// enters the named state. A state's tag is its name (a state entered by a parameter also answers
+	/// to the parameter's name) and it lasts one second.
 	public class Animator : Behaviour
 	{
 		static readonly Dictionary<int, string> names = new Dictionary<int, string>();
@@ -192,7 +194,7 @@ namespace UnityEngine
 		public void SetTrigger(int id) { Switch(id, true); }
 		public void ResetTrigger(string name) { }
 		public void Play(string name, int layer = -1, float normalizedTime = 0) { Play(StringToHash(name), layer, normalizedTime); }
-		public void Play(int hash, int layer = -1, float normalizedTime = 0) { state = hash; playedAt = Time.time - normalizedTime; }
+		public void Play(int hash, int layer = -1, float normalizedTime = 0) { state = hash; enteredBy = 0; playedAt = Time.time - normalizedTime; }
 		public void StartPlayback() { playback = true; }
 		public void StopPlayback() { playback = false; }
 		public void CrossFade(string name, float duration, int layer = -1, float normalizedTime = 0) { Play(name); }
@@ -200,7 +202,7 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
 			float t = playback ? (Time.time - playedAt) * speed : 0;
-			return new AnimatorStateInfo { nameHash = state, tagHash = state, length = 1, normalizedTime = t };
+			return new AnimatorStateInfo { nameHash = state, tagHash = state, length = 1, normalizedTime = t, parameterHash = enteredBy };
 		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
 		public bool IsInTransition(int layer) { return false; }
