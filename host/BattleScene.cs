@@ -105,6 +105,13 @@ public static class BattleScene
 		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
 		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
 		Give("Menu_TurnList", "itemPrefab", typeof(TurnListItem));
+		// The effect parameter assets: each entry names a blank effect prefab after its field.
+		foreach (Type type in new[] { typeof(EffectParameter), typeof(EffectParameter_US) })
+		{
+			var effects = Resources.Load(EffectManager.DIRECTORY_PATH + (type == typeof(EffectParameter) ? "EffectParameter_JA" : "EffectParameter_US"), type);
+			foreach (var field in type.GetFields())
+				if (field.FieldType == typeof(string)) field.SetValue(effects, EffectManager.DIRECTORY_PATH + field.Name);
+		}
 		var wall = (GameObject)Resources.Load("wall_square");
 		Child(wall.transform, "DefaultOutlook");
 		Child(wall.transform, "ExtendedOutlook");
@@ -196,7 +203,7 @@ public static class BattleScene
 			phase.MonsterList = new System.Collections.Generic.List<Character> { new Character { Monster = kind, Position = new Vector3(0, 0, 4), Rotation = 180 } };
 			phase.PlayerLocation = new[] { new LocationParameter { Position = new Vector3(-2, 0, -4) }, new LocationParameter { Position = new Vector3(2, 0, -4) } };
 			index.PhaseList.Add(phase);
-			var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster };
+			var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster, baseAttackAttributes = new[] { AttackAttributes.None } };
 			SceneBuilder.Set(resource, "m_Id", (int)kind);
 			SceneBuilder.Set(resource, "prefabPath", CharacterParameter.GetPrefabPath(kind));
 			SceneBuilder.Set(resource, "thumbnailPath", "Textures/Thumbnail/" + kind);

@@ -20,6 +20,8 @@ public static class Host
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
 		// Every effect prefab carries an effect, which the effect manager pools and plays.
 		Placeholder.FolderClasses["Effects"] = "EffectBase";
+		// An effect can follow its owner (a chaser, idle unless given a target).
+		Placeholder.Carries["EffectBase"] = new[] { typeof(Chaser) };
 		// What the prefabs carry beside their class: the battle talk menu's frame turns with the
 		// screen (the battle tutorial sets its type), and its speech text is wrapped to its width.
 		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };

@@ -1,8 +1,8 @@
 // The start: what the project's prefabs hold beside their class, as it holds no prefab files (see
 // Placeholder.Complete). A character carries a body, collider and animator, its collision
 // detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
-// base class's (Logic_Monster_*, Logic_Character_*), and its <Class>EffectPlayer; a monster holds
-// its <Class>SEParameter.
+// base class's (Logic_Monster_*, Logic_Character_*), its <Class>EffectPlayer and <Class>_<Part>
+// parts (a jumper's jump attacks on itself); a monster holds its <Class>SEParameter.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -18,6 +18,9 @@ public static class Prefabs
 			for (Type t = main.GetType(); t != typeof(Monster) && Field(main, "monster_separameter").GetValue(main).GetType() == typeof(SEParameter); t = t.BaseType)
 				if (Placeholder.GameType(t.Name + "SEParameter") != null) Field(main, "monster_separameter").SetValue(main, Resources.Load(t.Name + "SEParameter", typeof(SEParameter)));
 		if (!(main is CharacterBase)) return;
+		// A jumper's two jump attacks move the jumper itself.
+		if (main is IJumpAttacker)
+			foreach (string jump in new[] { "_FirstJumpAttack", "_SecondJumpAttack" }) Field(main, jump).SetValue(main, Placeholder.Fill(main.gameObject.AddComponent<JumpAttackThrowable>()));
 		Add(main, typeof(Rigidbody));
 		Add(main, typeof(SphereCollider));
 		Add(main, typeof(Animator));
@@ -29,7 +32,12 @@ public static class Prefabs
 				part = Placeholder.GameType("Logic_" + (t == typeof(CharacterBase) ? "Character" : t.Name) + "_" + role);
 			Add(main, part ?? (role == "Animation" ? typeof(CharacterAnimation) : null));
 		}
-		for (Type t = main.GetType(); typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType) Add(main, Placeholder.GameType(t.Name + "EffectPlayer"));
+		for (Type t = main.GetType(); typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType)
+		{
+			Add(main, Placeholder.GameType(t.Name + "EffectPlayer"));
+			// Its own parts named <Class>_<Part> (a scatter of small mushrooms, say).
+			foreach (Type part in t.Assembly.GetTypes().Where(p => p.Name.StartsWith(t.Name + "_") && typeof(MonoBehaviour).IsAssignableFrom(p) && !p.IsAbstract)) Add(main, part);
+		}
 	}
 
 	static void Add(Component main, Type part)

@@ -9,8 +9,7 @@ public class EnemiesTests
 	const string KindVariable = "ENEMIES_TEST_KIND";
 
 	const string Model = "its setup reads its model's bones or sub-model colliders, downloaded asset bundles that nothing prepares here (no caller of CharacterResource.Prepare) and that the project lacks";
-	const string Camera = "its opening landing reads the battle camera's chase controller, which the battle scene's camera does not carry";
-	const string EffectData = "its effects' paths come from the effect parameter asset or the downloaded effect map, which the project lacks, so its effect instance is null";
+	const string Tags = "its turn waits on animator states by the tags of its controller asset, which the animator stand-in lacks (it tags a state by its own name)";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
@@ -18,11 +17,10 @@ public class EnemiesTests
 		{ "BALLISTA", Model }, { "BAT", Model }, { "BULL", Model }, { "COCKATRICE", Model }, { "DRAIN_BAT", Model },
 		{ "DRYARD", Model }, { "FROG", Model }, { "GIANT_BIT", Model }, { "MIMIC", Model }, { "MINI_DRAGON", Model },
 		{ "MINI_DRYARD", Model }, { "MINOTAUR", Model }, { "MOLE", Model }, { "PLANT", Model }, { "SLIME_FLOWER", Model },
-		{ "STICKY_FROG", Model }, { "WOLF_BLUE", Model },
-		{ "BOMB", EffectData }, { "DARK_LIGHT_DEMON", EffectData }, { "MUSHROOM", EffectData }, { "QUEEN", EffectData },
-		{ "DRAGON", Camera + "; past that, its move picks points inside the stage's wall polygon, read from the wall's mesh collider, which the wall placeholder lacks" },
-		{ "HOLY_DRAGON", Camera },
-		{ "IRON_GIANT", "its magic waits on its animation's progress, which the animator stand-in does not play" },
+		{ "STICKY_FROG", Model }, { "WOLF_BLUE", Model }, { "DARK_LIGHT_DEMON", Model },
+		{ "BOMB", "its count-down effects come from its downloaded effect map, which nothing prepares here (see above)" },
+		{ "DRAGON", Tags }, { "IRON_GIANT", Tags },
+		{ "HOLY_DRAGON", "its summon reads the mini dragon among its resource's dependent characters, which the resource list does not name" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
 
@@ -78,12 +76,14 @@ public class EnemiesTests
 		monster.CharaType = kind;
 		monster.Level = index.MonsterList[0].Level;
 		monster.MaxHP = 1000;
-		monster.AttackPowers = new int[0];
+		monster.AttackPowers = index.MonsterList[0].AttackPowers; // the quest's monster's attack
+		monster.AttackRatios = index.MonsterList[0].AttackRatios;
 		index.MonsterList.Add(monster);
 		index.PhaseList[0].MonsterList[0].Monster = kind;
+		foreach (LocationParameter place in index.PhaseList[0].PlayerLocation) place.Position = index.PhaseList[0].MonsterList[0].Position + Vector3.back * 2; // the party within its reach
 		var resources = (CharacterResourceList)Resources.Load("resource/CharacterResourceList");
 		var list = ((CharacterResource[])typeof(StageObjectResourceList<CharacterResource>).GetField("resources", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(resources)).ToList();
-		list.Add(Make<CharacterResource>("m_Id", (int)kind, "prefabPath", CharacterParameter.GetPrefabPath(kind), "name", kind.ToString()));
+		list.Add(Make<CharacterResource>("m_Id", (int)kind, "prefabPath", CharacterParameter.GetPrefabPath(kind), "name", kind.ToString(), "baseAttackAttributes", new[] { AttackAttributes.None }));
 		SceneBuilder.Set(resources, "resources", list.ToArray());
 
 		BattleManager battle = null;
@@ -91,23 +91,24 @@ public class EnemiesTests
 		for (int i = 0; i < 300; i++) Engine.Step(); // the phase's opening (a landing, say) plays out
 		Console.WriteLine("[test] state " + battle.State.CurrentStateNo);
 		var enemy = battle.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY);
-		var target = battle.StageObjectManager.NonReservePlayers.First();
 		Assert.IsAssignableFrom(MonsterClass(kind), enemy);
 
-		Vector3 enemyAt = enemy.transform.position, targetAt = target.transform.position;
-		int hp = target.Status.HP;
+		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
+		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
+		string before = state();
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
 		battle.ActivePlayerId = enemy.Id;
 		battle.TakeNextTurn();
 		battle.State.Change(BATTLE_STATE.TURN_MAIN);
-		for (int i = 0; i < 600 && enemy.transform.position == enemyAt && target.transform.position == targetAt && target.Status.HP == hp; i++) Engine.Step();
-		Console.WriteLine("[test] " + kind + ": moved " + (enemy.transform.position - enemyAt).magnitude + ", player moved " + (target.transform.position - targetAt).magnitude + ", player HP " + hp + " -> " + target.Status.HP);
+		for (int i = 0; i < 1500 && state() == before && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
+		Console.WriteLine("[test] " + kind + ": players " + before + " -> " + state());
 		Assert.True(enemy.LastTurnAIPlayed == battle.TurnNo, "its AI did not play");
-		Assert.True(enemy.transform.position != enemyAt || target.transform.position != targetAt || target.Status.HP != hp, "its turn moved nobody and hurt nobody");
+		Assert.True(state() != before, "its turn moved no player and hurt none");
 	}
 
 	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
-	/// from its parameter class, plays its AI on its turn and moves or hurts.
+	/// from its parameter class, plays its AI on its turn, the party within its reach, and hurts or
+	/// moves a player.
 	[Theory]
 	[MemberData(nameof(Kinds))]
 	public void EachMonsterKindActsOnItsTurn(string kind)
