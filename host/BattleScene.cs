@@ -1,7 +1,9 @@
 // The start: the Battle scene's root objects (the managers and cameras its code looks up), and a
 // start at Battle as a quest start in the UI scene leaves it.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -203,11 +205,7 @@ public static class BattleScene
 			phase.MonsterList = new System.Collections.Generic.List<Character> { new Character { Monster = kind, Position = new Vector3(0, 0, 4), Rotation = 180 } };
 			phase.PlayerLocation = new[] { new LocationParameter { Position = new Vector3(-2, 0, -4) }, new LocationParameter { Position = new Vector3(2, 0, -4) } };
 			index.PhaseList.Add(phase);
-			var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster, baseAttackAttributes = new[] { AttackAttributes.None } };
-			SceneBuilder.Set(resource, "m_Id", (int)kind);
-			SceneBuilder.Set(resource, "prefabPath", CharacterParameter.GetPrefabPath(kind));
-			SceneBuilder.Set(resource, "thumbnailPath", "Textures/Thumbnail/" + kind);
-			resources.Add(resource);
+			resources.Add(MonsterResource(kind));
 		}
 		SceneBuilder.Set(characters, "resources", resources.ToArray());
 		// The players' combo damage rates and skill points of each weapon type.
@@ -234,6 +232,61 @@ public static class BattleScene
 				}
 		});
 		return index;
+	}
+
+	/// The bones (paths under the model) and sub models of each monster class whose code reads its
+	/// downloaded model (a subclass's those of its base).
+	static readonly Dictionary<string, string[][]> Models = new Dictionary<string, string[][]>
+	{
+		{ "Bat", new[] { new[] { "Root/Waist/Hip" }, new[] { "MainBodyCollider" } } },
+		{ "Bull", new[] { new[] { "chr_null/rot/b_root/b_spine/b_head_a/b_head_b", "chr_null/rot/b_root/b_hip/b_tail_a/b_tail_b/b_tail_b 1" },
+			new[] { "HeadCollider", "FrontHipCollider", "RearHipCollider", "TailCollider" } } },
+		{ "Cockatrice", new[] { new[] { "Waist/Spine01/Neck01/Neck02/Head/Jaw" }, new[] { "BodyCollider" } } },
+		{ "GiantBit", new[] { new[] { "JT_GP/bit1_JT_GP/bit1_middle" }, new[] { "GiantBitBodyCollider" } } },
+		{ "Wolf", new[] { new[] { "chr_root/root/top/spine/neck/head" }, new[] { "SlingSkillCollider" } } },
+		{ "Plant", new[] { new[] { "chr_null/hip_Leftoot/spine/neck/head1", "chr_null/hip_Leftoot/arm1_Left", "chr_null/hip_Leftoot/arm1_Right" },
+			new[] { "PlantNeckCollider" } } },
+		{ "Minotaur", new[] { new[] { "Root/Waist/Spine01/Spine02/Neck/Head",
+			"Root/Waist/Spine01/Spine02/RightShoulder/RightUpperArm/RightForeArm/RightHand/RightHand_end/Wep_null_R",
+			"Root/Waist/Spine01/Spine02/LeftShoulder/LeftUpperArm/LeftForeArm/LeftHand/LeftHand_end/Wep_null_L" },
+			new[] { "RightHandCollider", "LeftHandCollider", "HeadCollider", "AxeCollider", "ShieldCollider", "SlingSkillCollider" } } },
+		{ "MiniDragon", new[] { new[] { "chr_null/Hips/Spine/Head/Mouse/Mouse_end", "chr_null/Hips/Spine/LeftWing1/LeftWing3/LeftWing_end",
+			"chr_null/Hips/Spine/RightWing1/RightWing3/RightWing_end", "chr_null/Hips/Hips_root/Tail1/Tail2", "chr_null/Hips/Hips_root/UpLeg/Leg" },
+			new[] { "MiniDragonMainBodyCollider", "MiniDragonSubBodyCollider", "MiniDragonHeadCollider", "MiniDragonLeftMainWingCollider",
+				"MiniDragonLeftSubWingCollider", "MiniDragonRightMainWingCollider", "MiniDragonRightSubWingCollider", "MiniDragonTailCollider" } } },
+		{ "DarkLightDemon", new[] { new[] { "root/top/Left_shoulder/Left_arm/Left_hand/Left_finger_01", "root/top/Right_shoulder/Right_arm/Right_hand/Right_finger_01",
+			"root/top/tail_root/tail_middle_01/tail_middle_02/tail_end" },
+			new[] { "DemonBodyCollider", "DemonLeftWingCollider", "DemonRightWingCollider", "DemonLeftArmCollider", "DemonRightArmCollider", "DemonTailCollider", "DemonTailEndCollider" } } },
+	};
+
+	/// A monster kind's entry in the character resource list: its prefab (named after its class),
+	/// thumbnail and attack attribute, and the model and sub models it downloads (see Models), each a
+	/// blank object holding its animator and bones (a sub model a collider).
+	public static CharacterResource MonsterResource(CHARA_TYPE kind)
+	{
+		var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster, baseAttackAttributes = new[] { AttackAttributes.None } };
+		string prefab = CharacterParameter.GetPrefabPath(kind), folder = "Monster/" + kind + "/";
+		SceneBuilder.Set(resource, "m_Id", (int)kind);
+		SceneBuilder.Set(resource, "prefabPath", prefab);
+		SceneBuilder.Set(resource, "thumbnailPath", "Textures/Thumbnail/" + kind);
+		string[][] model = null;
+		for (Type t = Placeholder.GameType(prefab.Substring(prefab.LastIndexOf('/') + 1)); model == null && t != null; t = t.BaseType) Models.TryGetValue(t.Name, out model);
+		if (model == null) return resource;
+		SceneBuilder.Set(resource, "modelResource", new AssetBundleResource(folder + "model", 0));
+		SceneBuilder.Set(resource, "subModelNames", model[1]);
+		SceneBuilder.Set(resource, "subModelResources", model[1].Select(name => new AssetBundleResource(folder + name, 0)).ToArray());
+		Placeholder.Assets(() =>
+		{
+			var body = (GameObject)Resources.Load(folder + "model");
+			body.AddComponent<Animator>();
+			foreach (string bone in model[0])
+			{
+				Transform at = body.transform;
+				foreach (string name in bone.Split('/')) at = at.Find(name) ?? Child(at, name).transform;
+			}
+			foreach (string name in model[1]) ((GameObject)Resources.Load(folder + name)).AddComponent<SphereCollider>();
+		});
+		return resource;
 	}
 
 	static T Answer<T>(string api, params string[] fields) where T : BaseModel<T>, new()

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -9,7 +10,16 @@ public class State_Battle_EnemySetup : State_Battle_Base
 	public override void OnEnter()
 	{
 		base.OnEnter();
+		StartCoroutine(Setup());
+	}
+
+	IEnumerator Setup()
+	{
 		var phase = Owner.CurrentPhaseData;
+		// Each monster's downloadable parts (model, effects, sub models) are loaded first.
+		foreach (var monster in phase.GetMonsterList())
+			foreach (var load in StageObjectResourceProvider.GetCharacterResource((int)monster.Monster, monster.VariationNo).Prepare())
+				yield return load;
 		foreach (var monster in phase.GetMonsterList())
 		{
 			var parameter = Owner.ParameterIndex.GetMonsterParameter(monster.Monster, phase.MonsterLevel + monster.LevelOffset, monster.VariationNo);

@@ -8,18 +8,17 @@ public class EnemiesTests
 {
 	const string KindVariable = "ENEMIES_TEST_KIND";
 
-	const string Model = "its setup reads its model's bones or sub-model colliders, downloaded asset bundles that nothing prepares here (no caller of CharacterResource.Prepare) and that the project lacks";
+	const string Model = "its setup reads its model's bones or sub-model colliders, which the host does not describe for it";
 	const string Tags = "its turn waits on animator states by the tags of its controller asset, which the animator stand-in lacks (it tags a state by its own name)";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
-		{ "BALLISTA", Model }, { "BAT", Model }, { "BULL", Model }, { "COCKATRICE", Model }, { "DRAIN_BAT", Model },
-		{ "DRYARD", Model }, { "FROG", Model }, { "GIANT_BIT", Model }, { "MIMIC", Model }, { "MINI_DRAGON", Model },
-		{ "MINI_DRYARD", Model }, { "MINOTAUR", Model }, { "MOLE", Model }, { "PLANT", Model }, { "SLIME_FLOWER", Model },
-		{ "STICKY_FROG", Model }, { "WOLF_BLUE", Model }, { "DARK_LIGHT_DEMON", Model },
-		{ "BOMB", "its count-down effects come from its downloaded effect map, which nothing prepares here (see above)" },
+		{ "BALLISTA", Model }, { "BULL", Model }, { "DRYARD", Model }, { "FROG", Model }, { "MIMIC", Model }, { "MINI_DRAGON", Model },
+		{ "MINI_DRYARD", Model }, { "MOLE", Model }, { "PLANT", Model }, { "SLIME_FLOWER", Model }, { "STICKY_FROG", Model }, { "WOLF_BLUE", Model },
+		{ "BOMB", "its count-down effects come from its downloaded effect map, which the host does not describe" },
 		{ "DRAGON", Tags }, { "IRON_GIANT", Tags },
+		{ "GIANT_BIT", "it is no objective (the iron giant's part), so a phase of it alone ends before its turn" },
 		{ "HOLY_DRAGON", "its summon reads the mini dragon among its resource's dependent characters, which the resource list does not name" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
@@ -53,13 +52,6 @@ public class EnemiesTests
 		return typeof(MonsterParameter);
 	}
 
-	static T Make<T>(params object[] fields) where T : new()
-	{
-		var o = new T();
-		for (int i = 0; i + 1 < fields.Length; i += 2) SceneBuilder.Set(o, (string)fields[i], fields[i + 1]);
-		return o;
-	}
-
 	/// A quest battle entered as the quest menu enters it, its phase holding one monster of the
 	/// kind (from the stage data: its resource and its parameter class) beside the party; once the
 	/// battle's own setup has placed players and monster, the monster's turn.
@@ -83,7 +75,7 @@ public class EnemiesTests
 		foreach (LocationParameter place in index.PhaseList[0].PlayerLocation) place.Position = index.PhaseList[0].MonsterList[0].Position + Vector3.back * 2; // the party within its reach
 		var resources = (CharacterResourceList)Resources.Load("resource/CharacterResourceList");
 		var list = ((CharacterResource[])typeof(StageObjectResourceList<CharacterResource>).GetField("resources", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(resources)).ToList();
-		list.Add(Make<CharacterResource>("m_Id", (int)kind, "prefabPath", CharacterParameter.GetPrefabPath(kind), "name", kind.ToString(), "baseAttackAttributes", new[] { AttackAttributes.None }));
+		list.Add(BattleScene.MonsterResource(kind));
 		SceneBuilder.Set(resources, "resources", list.ToArray());
 
 		BattleManager battle = null;
