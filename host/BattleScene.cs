@@ -76,34 +76,27 @@ public static class BattleScene
 		SceneBuilder.Add("BattleManager", "BattleManager", cameras);
 	}
 
-	/// What the battle's prefabs hold that their placeholders lack: the four status rings of the
-	/// face menu, the two outlooks of a wall.
+	/// What the battle's prefabs hold that their placeholders lack (beside what Prefabs gives):
+	/// the status rings' thumbnails, the player's parts, menu items, a wall's outlooks and shape.
 	static void Prefabs()
 	{
+		// The status rings' thumbnails are drawn by a renderer.
 		var face = ((GameObject)Resources.Load("Prefabs/UI/Menu/Menu_FaceInGame")).GetComponent<Menu_FaceInGame>();
-		var rings = new StatusRingController[PlayerConstants.RESERVER_ID_2nd + 1];
-		for (int i = 0; i < rings.Length; i++)
-		{
-			GameObject go = Child(face.transform, "StatusRing" + i), thumbnail = Child(go.transform, "Thumbnail");
-			thumbnail.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Thumbnail"));
-			rings[i] = go.AddComponent<StatusRingController>();
-			SceneBuilder.Set(rings[i], "thumbnail", thumbnail);
-			Placeholder.Fill(rings[i]);
-		}
-		SceneBuilder.Set(face, "singleStatusRings", rings);
+		foreach (StatusRingController ring in face.GetComponentsInChildren<StatusRingController>(true))
+			ring.transform.Find("thumbnail").gameObject.AddComponent<MeshRenderer>();
 		Placeholder.Fill(face.gameObject.AddComponent<ComboNumbersHelper>());
-		Prefab("Prefabs/Battle/Player/Player", "Player", "Logic_Player_State", "Logic_Player_Status", "Logic_Character_Move",
-			"Logic_Player_Input", "Logic_Player_Effect", "Logic_Player_Sound", "Logic_Player_Shield", "Logic_Player_WeaponTrans",
-			"Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector", "Sling", "ComboCounter",
-			"WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController", "PlayerEffectPlayer");
-		var model = Child(((GameObject)Resources.Load("Prefabs/Battle/Player/Player")).transform, "Model");
-		model.AddComponent<Animator>();
+		// The player's weapon, sling, combo, input and trajectory parts, and its model's generator.
+		Prefab("Prefabs/Battle/Player/Player", "Logic_Player_Input", "Logic_Player_Shield", "Logic_Player_WeaponTrans", "Sling",
+			"ComboCounter", "WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController");
+		var player = (GameObject)Resources.Load("Prefabs/Battle/Player/Player");
+		// A player makes its own resistances (its prefab names none, so passive skills stay its own).
+		SceneBuilder.Set(player.GetComponent("Player"), "attack_resist_param", null);
+		var model = Child(player.transform, "Model");
+		// The player's motions: waiting with the sling skill and pulling it hold the sling.
+		var motions = new RuntimeAnimatorController();
+		motions.States["SlingWait"] = motions.States["SlingPull"] = "Base Layer.SlingHold";
+		model.AddComponent<Animator>().runtimeAnimatorController = motions;
 		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
-		Prefab("Prefabs/Battle/Monster/Slime/Slime", "Slime", "Logic_Slime_State", "Logic_Character_Status", "Logic_Character_Move",
-			"Logic_Slime_Effect", "Logic_Slime_Sound", "Logic_Character_Buff", "Logic_Character_UI", "CharacterAnimation", "CollisionDetector");
-		var ring = Placeholder.Fill(((GameObject)Resources.Load("Prefabs/Battle/UI/HpRing")).GetComponent<HPRing>());
-		Child(ring.transform, "Ring").AddComponent<MeshRenderer>().material = new Material(Shader.Find("Ring"));
-		SceneBuilder.Set(ring, "m_RingObject", ring.transform.Find("Ring").gameObject);
 		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
 		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
 		Give("Menu_TurnList", "itemPrefab", typeof(TurnListItem));
@@ -142,13 +135,10 @@ public static class BattleScene
 		return go;
 	}
 
-	/// A character prefab: its collider and its game components, in order.
+	/// A prefab's game components beside those every character carries (see Prefabs), in order.
 	static void Prefab(string path, params string[] classes)
 	{
 		var prefab = (GameObject)Resources.Load(path);
-		(prefab.GetComponent<SphereCollider>() ?? prefab.AddComponent<SphereCollider>()).radius = 0.5f;
-		if (prefab.GetComponent<Rigidbody>() == null) prefab.AddComponent<Rigidbody>();
-		if (prefab.GetComponentInChildren<Animator>() == null) prefab.AddComponent<Animator>();
 		foreach (string name in classes) Placeholder.Fill(prefab.GetComponent(Placeholder.GameType(name)) ?? prefab.AddComponent(Placeholder.GameType(name)));
 	}
 
@@ -159,9 +149,9 @@ public static class BattleScene
 		return go;
 	}
 
-	/// Loads UIScene (its kept managers), logs in (past the quest lessons) and asks the API server for the quest's battle, puts
-	/// it in DataTransferManager as the quest menu does, and loads Battle the game's way.
-	/// Quests 1 to 4 open with a help page; the default is past them.
+	/// Loads UIScene (its kept managers), logs in (past the quest lessons), asks the API server for
+	/// the quest's battle, puts it in DataTransferManager as the quest menu does, and loads Battle
+	/// the game's way. Quests 1 to 4 open with a help page; the default is past them.
 	public static void Enter(int questId = 5)
 	{
 		Engine.LoadScene("UIScene");
@@ -193,8 +183,9 @@ public static class BattleScene
 			var monster = ScriptableObject.CreateInstance<SlimeParameter>();
 			monster.CharaType = kind;
 			monster.Level = model.level;
-			monster.MaxHP = 300;
+			monster.MaxHP = 800;
 			monster.Defense = 50;
+			monster.Atb = 25;
 			monster.AttackPowers = new[] { 30, 30, 30 };
 			monster.AttackRatios = new[] { new MonsterAttackRatio { MinHP = 0, MaxHP = 100, Ratio = new[] { 1f } } };
 			index.MonsterList.Add(monster);
@@ -264,7 +255,7 @@ public static class BattleScene
 	/// blank object holding its animator and bones (a sub model a collider).
 	public static CharacterResource MonsterResource(CHARA_TYPE kind)
 	{
-		var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster, baseAttackAttributes = new[] { AttackAttributes.None } };
+		var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster, baseAttackAttributes = new[] { AttackAttributes.Blow } };
 		string prefab = CharacterParameter.GetPrefabPath(kind), folder = "Monster/" + kind + "/";
 		SceneBuilder.Set(resource, "m_Id", (int)kind);
 		SceneBuilder.Set(resource, "prefabPath", prefab);

@@ -2,7 +2,9 @@
 // Placeholder.Complete). A character carries a body, collider and animator, its collision
 // detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
 // base class's (Logic_Monster_*, Logic_Character_*), its <Class>EffectPlayer and <Class>_<Part>
-// parts (a jumper's jump attacks on itself); a monster holds its <Class>SEParameter.
+// parts (a jumper's jump attacks on itself); a monster holds its <Class>SEParameter. The HP ring's
+// ring object is drawn by a renderer; the in-game face holds a status ring for each of the four
+// players under each of its two ring roots (solo and co-op).
 using System;
 using System.Linq;
 using System.Reflection;
@@ -14,6 +16,11 @@ public static class Prefabs
 
 	public static void Complete(Component main)
 	{
+		if (main is HPRing) ((GameObject)Field(main, "m_RingObject").GetValue(main)).AddComponent<MeshRenderer>();
+		if (main is Menu_FaceInGame)
+			foreach (string rings in new[] { "singleStatusRings", "multiStatusRings" })
+				Field(main, rings).SetValue(main, Enumerable.Range(0, PlayerConstants.RESERVER_ID_2nd + 1).Select(i => (StatusRingController)Child(
+					((GameObject)Field(main, rings.Replace("Rings", "Ringroot")).GetValue(main)).transform, rings + i, typeof(StatusRingController))).ToArray());
 		if (main is Monster)
 			for (Type t = main.GetType(); t != typeof(Monster) && Field(main, "monster_separameter").GetValue(main).GetType() == typeof(SEParameter); t = t.BaseType)
 				if (Placeholder.GameType(t.Name + "SEParameter") != null) Field(main, "monster_separameter").SetValue(main, Resources.Load(t.Name + "SEParameter", typeof(SEParameter)));
@@ -45,10 +52,10 @@ public static class Prefabs
 		if (part != null && main.GetComponent(part) == null) Placeholder.Fill(main.gameObject.AddComponent(part));
 	}
 
-	static Component Child(Component main, string name, Type type)
+	static Component Child(Transform parent, string name, Type type)
 	{
 		var child = new GameObject(name);
-		child.transform.SetParent(main.transform, false);
+		child.transform.SetParent(parent, false);
 		return Placeholder.Fill(child.AddComponent(type));
 	}
 

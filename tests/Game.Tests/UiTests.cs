@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// The UI scene's menus, opened through GUIManager as the game opens them, after the game's own
+/// login against the API server stand-in.
+public class UiTests
+{
+	static readonly List<string> faults = new List<string>();
+
+	/// The UI scene as the host builds it, logged in through the game's login call.
+	static void LogIn()
+	{
+		GameServer.ApiServer.Start();
+		Host.Register();
+		Engine.LoadScene("UIScene");
+		Engine.Step();
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		ErrorCode? login = null;
+		Singleton<LoginManager>.I.Login(e => login = e);
+		Until(() => login != null);
+		Assert.Equal(ErrorCode.ERR_NONE, login);
+	}
+
+	static void Until(Func<bool> done, int seconds = 20)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done() && clock.Elapsed < TimeSpan.FromSeconds(seconds)) { Engine.Step(); Thread.Sleep(1); }
+	}
+
+	/// Opens the menu with OpenPanel (its requests first, then shown) and waits until it is open.
+	static T Open<T>() where T : EX2D_GUIController
+	{
+		T menu = GUIManager.GetMenu<T>();
+		Assert.NotNull(menu);
+		faults.Clear();
+		menu.OpenPanel();
+		Until(() => menu.CurrentState == EX2D_GUIController.State.Opened, 5);
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Console.WriteLine("[ui] " + typeof(T).Name + " " + menu.CurrentState + " faults " + faults.Count + (faults.Count > 0 ? ": " + string.Join(" | ", faults.Select(f => string.Join(" < ", f.Split('\n').Where(l => l.Contains("/src/")).Select(l => l.Trim().Replace("/work/wt-ui/src/", "")).Take(4))).Distinct().Take(3)) : ""));
+		return menu;
+	}
+
+	static T Field<T>(object target, string name) { return SceneBuilder.Get<T>(target, name); }
+
+	/// The text without the line breaks and spaces that word wrapping puts in.
+	static string Plain(string text) { return string.Concat(text.Where(ch => !char.IsWhiteSpace(ch))); }
+
+	static T[] Shown<T>(Component menu) where T : Component
+	{
+		return menu.GetComponentsInChildren<T>(true).Where(c => c.gameObject.activeInHierarchy).ToArray();
+	}
+
+	/// Home: from the login's end the title moves to Home as the game does (a background
+	/// transition, then the model and the face with the user's status); Home opens its header, and
+	/// the face shows the money and gems the server holds.
+	static void Home()
+	{
+		LogIn();
+		Menu_Home home = GUIManager.GetMenu<Menu_Home>();
+		Singleton<GUIBgManager>.I.Transition(GUIManager.GetMenu<Menu_Opening>(), home, () => {
+			GUIManager.GetMenu<Menu_Model>().OpenPanel("None", false);
+			GUIManager.GetMenu<Menu_Face>().OpenPanel("None", true);
+		}, null, "bg_02", false, true);
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.Equal(EX2D_GUIController.State.Opened, home.CurrentState);
+		Assert.True(GUIManager.GetMenu<Menu_Header>().gameObject.activeSelf);
+		Menu_Face face = GUIManager.GetMenu<Menu_Face>();
+		Until(() => face.CurrentState == EX2D_GUIController.State.Opened);
+		FaceStatus status = Field<FaceStatus>(face, "m_Status_Portlait");
+		Assert.Equal("5000", status.m_LabelMoney.text);
+		Assert.Equal("50", status.m_LabelCrystal.text);
+	}
+
+	[Fact]
+	public void LoginEndsAtHomeShowingTheUsersStatus() { Isolated.Run(typeof(UiTests), nameof(Home)); }
+
+	/// Equipment: the list shows every piece the user holds, and synthesis opens on the user's
+	/// items.
+	static void Equipment()
+	{
+		LogIn();
+		Menu_EquipmentList list = Open<Menu_EquipmentList>();
+		Assert.Equal(EX2D_GUIController.State.Opened, list.CurrentState);
+		Assert.Equal(Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count, Shown<ListItemEquipment>(list).Length);
+		Assert.Equal(4, Shown<ListItemEquipment>(list).Length);
+
+		Menu_GouseiMain gousei = Open<Menu_GouseiMain>();
+		Assert.Equal(EX2D_GUIController.State.Opened, gousei.CurrentState);
+	}
+
+	[Fact]
+	public void EquipmentScreensShowTheUsersEquipment() { Isolated.Run(typeof(UiTests), nameof(Equipment)); }
+
+	/// Shop (unpaid): the gem packs the server sells are shown, one item each.
+	static void Shop()
+	{
+		LogIn();
+		Menu_Shop shop = Open<Menu_Shop>();
+		Assert.Equal(EX2D_GUIController.State.Opened, shop.CurrentState);
+		ListItemShop item = Assert.Single(Shown<ListItemShop>(shop));
+		Assert.Equal("10", Field<TextMesh>(item, "m_Num").text);
+	}
+
+	[Fact]
+	public void ShopShowsTheGemPacksOnSale() { Isolated.Run(typeof(UiTests), nameof(Shop)); }
+
+	/// Friends: after following a user through the game's request, the friend list shows them.
+	static void Friends()
+	{
+		LogIn();
+		FollowModel followed = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<FollowModel>("/friend/follow", HTTP.MakePostParams2("id", "2"), m => followed = m);
+		Until(() => followed != null);
+		Menu_Friend friends = Open<Menu_Friend>();
+		Assert.Equal(EX2D_GUIController.State.Opened, friends.CurrentState);
+		ListItemCharacter friend = Assert.Single(Shown<ListItemCharacter>(friends));
+		Assert.Equal("Friend2", Field<TextMesh>(friend, "m_TextName").text);
+	}
+
+	[Fact]
+	public void FriendListShowsTheFollowedUser() { Isolated.Run(typeof(UiTests), nameof(Friends)); }
+
+	/// Events: the tower lists its floors from the server, each with its quest.
+	static void Events()
+	{
+		LogIn();
+		Menu_EventTowerList tower = Open<Menu_EventTowerList>();
+		Assert.Equal(EX2D_GUIController.State.Opened, tower.CurrentState);
+		ListItemEventTowerStage[] floors = Shown<ListItemEventTowerStage>(tower);
+		Assert.Equal(2, floors.Length);
+		Assert.Equal(new[] { "StartingF:1", "StartingF:2" }, floors.Select(f => Plain(Field<TextMeshHelper>(f, "textButtonQuest").text)).OrderBy(n => n));
+	}
+
+	[Fact]
+	public void EventTowerListsItsFloors() { Isolated.Run(typeof(UiTests), nameof(Events)); }
+
+	/// Presents, mail and the login bonus: the present box lists the user's present and the login
+	/// bonus shows the day the server counts.
+	static void Presents()
+	{
+		LogIn();
+		Menu_Present presents = Open<Menu_Present>();
+		Assert.Equal(EX2D_GUIController.State.Opened, presents.CurrentState);
+		ListItemPresent present = Assert.Single(Shown<ListItemPresent>(presents));
+		Assert.Contains("Welcomegift", Plain(Field<TextMesh>(present, "textPresentDescription").text + Field<TextMesh>(present, "textMessage").text));
+
+		Menu_LoginBonus bonus = Open<Menu_LoginBonus>();
+		Assert.Equal("1", bonus.TextRoundNum.text);
+	}
+
+	[Fact]
+	public void PresentsAndLoginBonusShowTheUsersData() { Isolated.Run(typeof(UiTests), nameof(Presents)); }
+
+	/// Config: each switch shows the user's setting from the server (sound on, stopper off).
+	static void Config()
+	{
+		LogIn();
+		Menu_Config config = Open<Menu_Config>();
+		Assert.Equal(EX2D_GUIController.State.Opened, config.CurrentState);
+		Func<string, bool> shown = path => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/" + path).gameObject.activeSelf;
+		Assert.True(shown("ButtonBgm/ActiveOn"));
+		Assert.False(shown("ButtonBgm/ActiveOff"));
+		Assert.False(shown("ButtonStopper/ActiveOn"));
+		Assert.True(shown("ButtonStopper/ActiveOff"));
+	}
+
+	[Fact]
+	public void ConfigShowsTheUsersSettings() { Isolated.Run(typeof(UiTests), nameof(Config)); }
+
+	/// Registration refuses an empty name with its own dialog and stays on the name entry.
+	static void EmptyName()
+	{
+		LogIn();
+		Menu_Registration registration = Open<Menu_Registration>();
+		var button = new GameObject("ButtonRegistration").AddComponent<EX2D_Button>();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		registration.KeyboardUserName.InputText = "   ";
+		registration.OnButtonPressed(button);
+		Engine.Step();
+		Assert.True(Field<GameObject>(registration, "RegistGrp").activeSelf);
+		Assert.True(dialog.gameObject.activeSelf);
+		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Plain(Field<TextMesh>(dialog, "Description").text));
+
+		registration.KeyboardUserName.InputText = "Hero";
+		registration.OnButtonPressed(button);
+		Assert.False(Field<GameObject>(registration, "RegistGrp").activeSelf);
+	}
+
+	[Fact]
+	public void RegistrationRefusesAnEmptyName() { Isolated.Run(typeof(UiTests), nameof(EmptyName)); }
+
+	static void Scratch()
+	{
+		LogIn();
+		Open<Menu_Home>(); Open<Menu_Quest>(); Open<Menu_Equipment>(); Open<Menu_EquipmentList>(); Open<Menu_EquipmentDetail>();
+		Open<Menu_EquipmentChange>(); Open<Menu_ElementEquip>(); Open<Menu_Kyoka>(); Open<Menu_Shinka>(); Open<Menu_Disintegration>();
+		Open<Menu_GouseiMain>(); Open<Menu_Recipe>(); Open<Menu_Gacha>(); Open<Menu_Shop>(); Open<Menu_Friend>(); Open<Menu_Present>();
+		Open<Menu_LoginBonus>(); Open<Menu_EventTowerList>(); Open<Menu_Config>();
+	}
+}
