@@ -63,9 +63,12 @@ public static class UIPrefabs
 		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
-		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh.
+		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh with its material.
 		Rule("GameObject", c => {
-			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			if (!System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) return;
+			var skin = Children(c, "mesh").Companion<SkinnedMeshRenderer>();
+			skin.sharedMesh = new Mesh();
+			skin.sharedMaterials = new[] { new Material(Shader.Find("Diffuse")) };
 		});
 		// A UI player generates its character.
 		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));
@@ -105,7 +108,7 @@ public static class UIPrefabs
 					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
 					for (int i = 0; il != null && i + 10 <= il.Length; i++)
 					{
-						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && UsedAtOnce(il, i + 6)) SelfAsk(type, m, BitConverter.ToInt32(il, i + 2)); // ldarg.0, then call(virt)
+						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && UsedAtOnce(il, i + 6) && !Setter(m, il, i + 6)) SelfAsk(type, m, BitConverter.ToInt32(il, i + 2)); // ldarg.0, then call(virt)
 						if (il[i] != 0x7B || (il[i + 5] != 0x6F && il[i + 5] != 0x28)) continue; // ldfld, then call(virt)
 						try
 						{
@@ -133,6 +136,14 @@ public static class UIPrefabs
 		if (load < 0) return true;
 		int test = load < il.Length && il[load] >= 0x06 && il[load] <= 0x09 ? load + 1 : load < il.Length && il[load] == 0x11 ? load + 2 : -1;
 		return test < 0 || test >= il.Length || (il[test] != 0x14 && il[test] != 0x28 && il[test] != 0x2C && il[test] != 0x2D && il[test] != 0x39 && il[test] != 0x3A);
+	}
+
+	/// An answer handed straight to a property's setter is kept (and may be checked later).
+	static bool Setter(MethodBase m, byte[] il, int next)
+	{
+		if (next + 5 > il.Length || (il[next] != 0x28 && il[next] != 0x6F)) return false;
+		try { return m.Module.ResolveMethod(BitConverter.ToInt32(il, next + 1)).Name.StartsWith("set_"); }
+		catch (Exception) { return false; }
 	}
 
 	/// A component that asks its own object for a component (GetComponent<T>(), collider) sits on

@@ -33,7 +33,6 @@ public static class UIScene
 			"m_DefaultPanelName", "Menu_Movie",
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
 			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
-		SceneBuilder.Add("UserSettings", "UserSettings");
 		SceneBuilder.Add("ShopReceiver", "ShopReceiver");
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
