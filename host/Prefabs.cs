@@ -25,6 +25,8 @@ public static class Prefabs
 			for (Type t = main.GetType(); t != typeof(Monster) && Field(main, "monster_separameter").GetValue(main).GetType() == typeof(SEParameter); t = t.BaseType)
 				if (Placeholder.GameType(t.Name + "SEParameter") != null) Field(main, "monster_separameter").SetValue(main, Resources.Load(t.Name + "SEParameter", typeof(SEParameter)));
 		if (!(main is CharacterBase)) return;
+		// A seeker (bat, golem, mini dragon) carries its player seeker.
+		if (main.GetType().GetProperty("PlayerSeeker") != null) Add(main, typeof(PlayerSeeker));
 		// A jumper's two jump attacks move the jumper itself.
 		if (main is IJumpAttacker)
 			foreach (string jump in new[] { "_FirstJumpAttack", "_SecondJumpAttack" }) Field(main, jump).SetValue(main, Placeholder.Fill(main.gameObject.AddComponent<JumpAttackThrowable>()));

@@ -14,7 +14,7 @@ public class EnemiesTests
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
-		{ "BALLISTA", Model }, { "BULL", Model }, { "DRYARD", Model }, { "FROG", Model }, { "MIMIC", Model }, { "MINI_DRAGON", Model },
+		{ "BALLISTA", Model }, { "BULL", Model }, { "DRYARD", Model }, { "FROG", Model }, { "MIMIC", Model },
 		{ "MINI_DRYARD", Model }, { "MOLE", Model }, { "PLANT", Model }, { "SLIME_FLOWER", Model }, { "STICKY_FROG", Model }, { "WOLF_BLUE", Model },
 		{ "BOMB", "its count-down effects come from its downloaded effect map, which the host does not describe" },
 		{ "DRAGON", Tags }, { "IRON_GIANT", Tags },
