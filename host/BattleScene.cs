@@ -77,7 +77,8 @@ public static class BattleScene
 	}
 
 	/// What the battle's prefabs hold that their placeholders lack (beside what Prefabs gives):
-	/// the status rings' thumbnails, the player's parts, menu items, a wall's outlooks and shape.
+	/// the status rings' thumbnails, the player's parts, menu items, a wall's outlooks, shape and
+	/// corners.
 	static void Prefabs()
 	{
 		// The status rings' thumbnails are drawn by a renderer.
@@ -123,6 +124,8 @@ public static class BattleScene
 			shape.normals[i].Normalize();
 		}
 		collider.AddComponent<MeshCollider>().sharedMesh = shape;
+		// The field's corner markers.
+		for (int i = 0; i < 4; i++) Child(wall.transform, "FieldCorner" + i).transform.localPosition = corners[i];
 	}
 
 	/// Gives the object in a menu prefab's field the components that the prefab has there.
@@ -230,6 +233,8 @@ public static class BattleScene
 	static readonly Dictionary<string, string[][]> Models = new Dictionary<string, string[][]>
 	{
 		{ "Bat", new[] { new[] { "Root/Waist/Hip" }, new[] { "MainBodyCollider" } } },
+		{ "Frog", new[] { new[] { "chr_null/root/Spine_chn/back_a1/back_a1_middle/head_end", "chr_null/root/Spine_chn/Spine/back_a/back_a_middle/head_end 2",
+			"chr_null/root/hip/back_a2/back_a2_middle/head_end 1" }, new string[0] } },
 		{ "Bull", new[] { new[] { "chr_null/rot/b_root/b_spine/b_head_a/b_head_b", "chr_null/rot/b_root/b_hip/b_tail_a/b_tail_b/b_tail_b 1" },
 			new[] { "HeadCollider", "FrontHipCollider", "RearHipCollider", "TailCollider" } } },
 		{ "Cockatrice", new[] { new[] { "Waist/Spine01/Neck01/Neck02/Head/Jaw" }, new[] { "BodyCollider" } } },
@@ -252,7 +257,7 @@ public static class BattleScene
 
 	/// A monster kind's entry in the character resource list: its prefab (named after its class),
 	/// thumbnail and attack attribute, and the model and sub models it downloads (see Models), each a
-	/// blank object holding its animator and bones (a sub model a collider).
+	/// blank object holding its animator, skinned mesh and bones (a sub model a collider).
 	public static CharacterResource MonsterResource(CHARA_TYPE kind)
 	{
 		var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster, baseAttackAttributes = new[] { AttackAttributes.Blow } };
@@ -270,6 +275,9 @@ public static class BattleScene
 		{
 			var body = (GameObject)Resources.Load(folder + "model");
 			body.AddComponent<Animator>();
+			var skin = Child(body.transform, "mesh").AddComponent<SkinnedMeshRenderer>();
+			skin.sharedMesh = new Mesh();
+			skin.sharedMaterials = new[] { new Material(Shader.Find("Diffuse")) };
 			foreach (string bone in model[0])
 			{
 				Transform at = body.transform;

@@ -1,10 +1,10 @@
 // The start: what the project's prefabs hold beside their class, as it holds no prefab files (see
 // Placeholder.Complete). A character carries a body, collider and animator, its collision
 // detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
-// base class's (Logic_Monster_*, Logic_Character_*), its <Class>EffectPlayer and <Class>_<Part>
-// parts (a jumper's jump attacks on itself); a monster holds its <Class>SEParameter. The HP ring's
-// ring object is drawn by a renderer; the in-game face holds a status ring for each of the four
-// players under each of its two ring roots (solo and co-op).
+// base class's (Logic_Monster_*, Logic_Character_*), its <Class>EffectPlayer, <Class>Operator and
+// <Class>_<Part> parts (a jumper's jump attacks on itself); a monster holds its <Class>SEParameter.
+// The HP ring's ring object is drawn by a renderer; the in-game face holds a status ring for each
+// of the four players under each of its two ring roots (solo and co-op).
 using System;
 using System.Linq;
 using System.Reflection;
@@ -27,9 +27,11 @@ public static class Prefabs
 		if (!(main is CharacterBase)) return;
 		// A seeker (bat, golem, mini dragon) carries its player seeker.
 		if (main.GetType().GetProperty("PlayerSeeker") != null) Add(main, typeof(PlayerSeeker));
+		// A wolf leaves a ghost trail of its body when it charges.
+		if (main is Wolf) Add(main, typeof(GhostMeshTrailEffect));
 		// A jumper's two jump attacks move the jumper itself.
 		if (main is IJumpAttacker)
-			foreach (string jump in new[] { "_FirstJumpAttack", "_SecondJumpAttack" }) Field(main, jump).SetValue(main, Placeholder.Fill(main.gameObject.AddComponent<JumpAttackThrowable>()));
+			foreach (string jump in new[] { "_FirstJumpAttack", "_SecondJumpAttack" }) SceneBuilder.Set(main, jump, Placeholder.Fill(main.gameObject.AddComponent<JumpAttackThrowable>()));
 		Add(main, typeof(Rigidbody));
 		Add(main, typeof(SphereCollider));
 		Add(main, typeof(Animator));
@@ -44,6 +46,7 @@ public static class Prefabs
 		for (Type t = main.GetType(); typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType)
 		{
 			Add(main, Placeholder.GameType(t.Name + "EffectPlayer"));
+			if (main.GetComponent<Operator>() == null) Add(main, Placeholder.GameType(t.Name + "Operator"));
 			// Its own parts named <Class>_<Part> (a scatter of small mushrooms, say).
 			foreach (Type part in t.Assembly.GetTypes().Where(p => p.Name.StartsWith(t.Name + "_") && typeof(MonoBehaviour).IsAssignableFrom(p) && !p.IsAbstract)) Add(main, part);
 		}

@@ -9,13 +9,15 @@ public class EnemiesTests
 	const string KindVariable = "ENEMIES_TEST_KIND";
 
 	const string Model = "its setup reads its model's bones or sub-model colliders, which the host does not describe for it";
+	const string Gimmicks = "its bubbles are gimmicks that its resource names (gimmick ids), which the resource list does not give";
 	const string Tags = "its turn waits on animator states by the tags of its controller asset, which the animator stand-in lacks (it tags a state by its own name)";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
-		{ "BALLISTA", Model }, { "BULL", Model }, { "DRYARD", Model }, { "FROG", Model }, { "MIMIC", Model },
-		{ "MINI_DRYARD", Model }, { "MOLE", Model }, { "PLANT", Model }, { "SLIME_FLOWER", Model }, { "STICKY_FROG", Model }, { "WOLF_BLUE", Model },
+		{ "BALLISTA", Model }, { "DRYARD", Model }, { "MIMIC", Model }, { "MINI_DRYARD", Model }, { "MOLE", Model }, { "SLIME_FLOWER", Model },
+		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
+		{ "BULL", "its rush ends without reaching the party (not followed further)" },
 		{ "BOMB", "its count-down effects come from its downloaded effect map, which the host does not describe" },
 		{ "DRAGON", Tags }, { "IRON_GIANT", Tags },
 		{ "GIANT_BIT", "it is no objective (the iron giant's part), so a phase of it alone ends before its turn" },
