@@ -13,6 +13,8 @@ public static class UIPrefabs
 	{
 		// A text helper with no key shows the text the code gives.
 		Rule("TextMeshHelper", c => { if (string.IsNullOrEmpty(((TextMeshHelper)c).KeyString)) ((TextMeshHelper)c).IsDynamic = true; });
+		// A text colour tween sits on the text mesh it colours.
+		Rule("TextMeshColorTween", c => { if (c.GetComponent<TextMesh>() != null) SceneBuilder.Set(c, "textMesh", c.GetComponent<TextMesh>()); });
 		// A colour tweener's two named colours, shown and hidden (the names its callers play).
 		Rule("ToggleColorTweener", c => {
 			var colors = new ToggleColorTweener.NamedColors();
@@ -20,8 +22,10 @@ public static class UIPrefabs
 			SceneBuilder.Set(c, "colors", colors);
 		});
 		// What the code asks of an object field, that object's prefab carries: a locator's prefab
-		// the class its instance is asked for, any object the components it is asked for.
+		// the class its instance is asked for, any object the components it is asked for (the UI
+		// scene's prefabs; the battle's are described by Prefabs).
 		Rule("*", c => {
+			if (Application.loadedLevelName != "UIScene") return;
 			foreach (KeyValuePair<FieldInfo, Type> asked in Asked(c.GetType()))
 			{
 				object value = asked.Key.GetValue(c);
@@ -63,12 +67,9 @@ public static class UIPrefabs
 		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
-		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh with its material.
+		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh.
 		Rule("GameObject", c => {
-			if (!System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) return;
-			var skin = Children(c, "mesh").Companion<SkinnedMeshRenderer>();
-			skin.sharedMesh = new Mesh();
-			skin.sharedMaterials = new[] { new Material(Shader.Find("Diffuse")) };
+			if (Application.loadedLevelName == "UIScene" && System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 		});
 		// A UI player generates its character.
 		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));
@@ -84,6 +85,15 @@ public static class UIPrefabs
 		// One animator controller for each weapon type.
 		Rule("CharacterManager", c => SceneBuilder.Set(c, "m_WeaponAnimatorController",
 			Enumerable.Range(0, (int)WeaponParameter.TYPE.MAX_NUM).Select(i => new RuntimeAnimatorController()).ToArray()));
+		// A gacha showcase's parts, found by name below its display objects' root.
+		Rule("GachaShowCase", c => {
+			Transform root = SceneBuilder.Get<GameObject>(c, "displayObjectsRoot").transform;
+			Children(root, "GachaEquipmentListDisplay").Companion<GachaEquipmentListDisplay>();
+			Children(root, "TextOwnGemValue").Companion<TextMesh>();
+			Children(root, "ButtonTween").Companion<ToggleTransformTweener>();
+			foreach (string name in new[] { "EquipmentListPart", "ButtonViewAll_bg", "ButtonViewAll_close" }) Children(root, name).Companion<ToggleColorTweener>();
+			Children(root, "ButtonNextEqiupment").Companion<EX2D_Button>();
+		});
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}
@@ -108,7 +118,7 @@ public static class UIPrefabs
 					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
 					for (int i = 0; il != null && i + 10 <= il.Length; i++)
 					{
-						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && UsedAtOnce(il, i + 6) && !Setter(m, il, i + 6)) SelfAsk(type, m, BitConverter.ToInt32(il, i + 2)); // ldarg.0, then call(virt)
+						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && UsedAtOnce(il, i + 6)) SelfAsk(type, m, BitConverter.ToInt32(il, i + 2)); // ldarg.0, then call(virt)
 						if (il[i] != 0x7B || (il[i + 5] != 0x6F && il[i + 5] != 0x28)) continue; // ldfld, then call(virt)
 						try
 						{
@@ -136,14 +146,6 @@ public static class UIPrefabs
 		if (load < 0) return true;
 		int test = load < il.Length && il[load] >= 0x06 && il[load] <= 0x09 ? load + 1 : load < il.Length && il[load] == 0x11 ? load + 2 : -1;
 		return test < 0 || test >= il.Length || (il[test] != 0x14 && il[test] != 0x28 && il[test] != 0x2C && il[test] != 0x2D && il[test] != 0x39 && il[test] != 0x3A);
-	}
-
-	/// An answer handed straight to a property's setter is kept (and may be checked later).
-	static bool Setter(MethodBase m, byte[] il, int next)
-	{
-		if (next + 5 > il.Length || (il[next] != 0x28 && il[next] != 0x6F)) return false;
-		try { return m.Module.ResolveMethod(BitConverter.ToInt32(il, next + 1)).Name.StartsWith("set_"); }
-		catch (Exception) { return false; }
 	}
 
 	/// A component that asks its own object for a component (GetComponent<T>(), collider) sits on

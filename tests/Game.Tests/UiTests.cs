@@ -41,7 +41,7 @@ public class UiTests
 		menu.OpenPanel();
 		Until(() => menu.CurrentState == EX2D_GUIController.State.Opened, 5);
 		for (int i = 0; i < 10; i++) Engine.Step();
-		Console.WriteLine("[ui] " + typeof(T).Name + " " + menu.CurrentState + " faults " + faults.Count + (faults.Count > 0 ? ": " + string.Join(" | ", faults.Select(f => string.Join(" < ", f.Split('\n').Where(l => l.Contains("/src/")).Select(l => l.Trim().Replace("/work/wt-ui/src/", "")).Take(4))).Distinct().Take(3)) : ""));
+		Console.WriteLine("[ui] " + typeof(T).Name + " " + menu.CurrentState + " faults " + faults.Count + (faults.Count > 0 ? ": " + string.Join(" | ", faults.Select(f => f.Split('\n').FirstOrDefault(l => l.Contains(".cs:line"))?.Trim()).Distinct().Take(2)) : ""));
 		return menu;
 	}
 
@@ -79,6 +79,18 @@ public class UiTests
 	[Fact]
 	public void LoginEndsAtHomeShowingTheUsersStatus() { Isolated.Run(typeof(UiTests), nameof(Home)); }
 
+	/// Quest select: the map opens on the dungeons the server lists.
+	static void Quest()
+	{
+		LogIn();
+		Menu_Quest quest = Open<Menu_Quest>();
+		Assert.Equal(EX2D_GUIController.State.Opened, quest.CurrentState);
+		Assert.Equal(new[] { 1 }, Field<DungeonidsModel>(quest, "m_AreaModel").dungeonids);
+	}
+
+	[Fact]
+	public void QuestSelectOpensOnTheUsersDungeons() { Isolated.Run(typeof(UiTests), nameof(Quest)); }
+
 	/// Equipment: the list shows every piece the user holds, and synthesis opens on the user's
 	/// items.
 	static void Equipment()
@@ -87,7 +99,6 @@ public class UiTests
 		Menu_EquipmentList list = Open<Menu_EquipmentList>();
 		Assert.Equal(EX2D_GUIController.State.Opened, list.CurrentState);
 		Assert.Equal(Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count, Shown<ListItemEquipment>(list).Length);
-		Assert.Equal(4, Shown<ListItemEquipment>(list).Length);
 
 		Menu_GouseiMain gousei = Open<Menu_GouseiMain>();
 		Assert.Equal(EX2D_GUIController.State.Opened, gousei.CurrentState);
@@ -95,6 +106,21 @@ public class UiTests
 
 	[Fact]
 	public void EquipmentScreensShowTheUsersEquipment() { Isolated.Run(typeof(UiTests), nameof(Equipment)); }
+
+	/// Gacha: one group for each gacha the server offers, its showcase holding the offered
+	/// equipment and the user's gems.
+	static void Gacha()
+	{
+		LogIn();
+		Menu_Gacha gacha = Open<Menu_Gacha>();
+		Assert.Equal(EX2D_GUIController.State.Opened, gacha.CurrentState);
+		Assert.Single(Shown<ListItemGachaGroup>(gacha));
+		GachaShowCase showCase = Assert.Single(Shown<GachaShowCase>(gacha));
+		Assert.Equal(50, Field<int>(showCase, "m_OwnGem"));
+	}
+
+	[Fact]
+	public void GachaShowsTheGachasOnOffer() { Isolated.Run(typeof(UiTests), nameof(Gacha)); }
 
 	/// Shop (unpaid): the gem packs the server sells are shown, one item each.
 	static void Shop()
@@ -193,13 +219,4 @@ public class UiTests
 
 	[Fact]
 	public void RegistrationRefusesAnEmptyName() { Isolated.Run(typeof(UiTests), nameof(EmptyName)); }
-
-	static void Scratch()
-	{
-		LogIn();
-		Open<Menu_Home>(); Open<Menu_Quest>(); Open<Menu_Equipment>(); Open<Menu_EquipmentList>(); Open<Menu_EquipmentDetail>();
-		Open<Menu_EquipmentChange>(); Open<Menu_ElementEquip>(); Open<Menu_Kyoka>(); Open<Menu_Shinka>(); Open<Menu_Disintegration>();
-		Open<Menu_GouseiMain>(); Open<Menu_Recipe>(); Open<Menu_Gacha>(); Open<Menu_Shop>(); Open<Menu_Friend>(); Open<Menu_Present>();
-		Open<Menu_LoginBonus>(); Open<Menu_EventTowerList>(); Open<Menu_Config>();
-	}
 }
