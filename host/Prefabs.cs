@@ -36,6 +36,12 @@ public static class Prefabs
 		Add(main, typeof(SphereCollider));
 		Add(main, typeof(Animator));
 		Add(main, typeof(CollisionDetector));
+		// The iron giant's controller: its attacks' states, tagged as its code waits on them.
+		if (main is IronGiant)
+		{
+			var motions = main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+			foreach (string attack in new[] { "Blade", "Magic", "Beam" }) motions.States["Attack" + attack] = "ATK_" + attack.ToUpperInvariant();
+		}
 		foreach (string role in Roles)
 		{
 			Type part = null;

@@ -10,7 +10,7 @@ public class EnemiesTests
 
 	const string Model = "its setup reads its model's bones or sub-model colliders, which the host does not describe for it";
 	const string Gimmicks = "its bubbles are gimmicks that its resource names (gimmick ids), which the resource list does not give";
-	const string Tags = "its turn waits on animator states by the tags of its controller asset, which the animator stand-in lacks (it tags a state by its own name)";
+	const string Tags = "its fire ball waits on a sequence of animator states (flying, landing, roaring) that its controller asset plays, which the host does not describe";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
@@ -19,7 +19,7 @@ public class EnemiesTests
 		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
 		{ "BULL", "its rush ends without reaching the party (not followed further)" },
 		{ "BOMB", "its count-down effects come from its downloaded effect map, which the host does not describe" },
-		{ "DRAGON", Tags }, { "IRON_GIANT", Tags },
+		{ "DRAGON", Tags },
 		{ "GIANT_BIT", "it is no objective (the iron giant's part), so a phase of it alone ends before its turn" },
 		{ "HOLY_DRAGON", "its summon reads the mini dragon among its resource's dependent characters, which the resource list does not name" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
