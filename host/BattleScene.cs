@@ -234,6 +234,7 @@ public static class BattleScene
 	static readonly Dictionary<string, string[][]> Models = new Dictionary<string, string[][]>
 	{
 		{ "Bat", new[] { new[] { "Root/Waist/Hip" }, new[] { "MainBodyCollider" } } },
+		{ "Mole", new[] { new[] { "e_n_mole" }, new[] { "SlingSkillCollider" } } },
 		{ "Frog", new[] { new[] { "chr_null/root/Spine_chn/back_a1/back_a1_middle/head_end", "chr_null/root/Spine_chn/Spine/back_a/back_a_middle/head_end 2",
 			"chr_null/root/hip/back_a2/back_a2_middle/head_end 1" }, new string[0] } },
 		{ "Bull", new[] { new[] { "chr_null/rot/b_root/b_spine/b_head_a/b_head_b", "chr_null/rot/b_root/b_hip/b_tail_a/b_tail_b/b_tail_b 1" },
@@ -284,7 +285,7 @@ public static class BattleScene
 				Transform at = body.transform;
 				foreach (string name in bone.Split('/')) at = at.Find(name) ?? Child(at, name).transform;
 			}
-			foreach (string name in model[1]) ((GameObject)Resources.Load(folder + name)).AddComponent<SphereCollider>();
+			foreach (string name in model[1]) ((GameObject)Resources.Load(folder + name)).AddComponent<BoxCollider>();
 		});
 		return resource;
 	}

@@ -9,13 +9,16 @@ public class EnemiesTests
 	const string KindVariable = "ENEMIES_TEST_KIND";
 
 	const string Model = "its setup reads its model's bones or sub-model colliders, which the host does not describe for it";
+	const string Dependents = "its setup reads the slimes among its resource's dependent characters, which the resource list does not name";
 	const string Gimmicks = "its bubbles are gimmicks that its resource names (gimmick ids), which the resource list does not give";
 	const string Tags = "its fire ball waits on a sequence of animator states (flying, landing, roaring) that its controller asset plays, which the host does not describe";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
-		{ "BALLISTA", Model }, { "DRYARD", Model }, { "MIMIC", Model }, { "MINI_DRYARD", Model }, { "MOLE", Model }, { "SLIME_FLOWER", Model },
+		{ "BALLISTA", Model }, { "MIMIC", Model }, { "SLIME_FLOWER", Model + " (its flower's own animator)" },
+		{ "DRYARD", Dependents }, { "MINI_DRYARD", Dependents },
+		{ "MOLE", "its first turn dives under the ground, hurting and moving no one (not followed to its next turn)" },
 		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
 		{ "BULL", "its rush ends without reaching the party (not followed further)" },
 		{ "BOMB", "its count-down effects come from its downloaded effect map, which the host does not describe" },
