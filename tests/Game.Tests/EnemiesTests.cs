@@ -8,21 +8,23 @@ public class EnemiesTests
 {
 	const string KindVariable = "ENEMIES_TEST_KIND";
 
-	const string Model = "its setup reads its model's bones or sub-model colliders, downloaded asset bundles that nothing prepares here (no caller of CharacterResource.Prepare) and that the project lacks";
-	const string Camera = "its opening landing reads the battle camera's chase controller, which the battle scene's camera does not carry";
-	const string EffectData = "its effects' paths come from the effect parameter asset or the downloaded effect map, which the project lacks, so its effect instance is null";
+	const string Model = "its setup reads its model's bones or sub-model colliders, which the host does not describe for it";
+	const string Dependents = "its setup reads the slimes among its resource's dependent characters, which the resource list does not name";
+	const string Gimmicks = "its bubbles are gimmicks that its resource names (gimmick ids), which the resource list does not give";
+	const string Tags = "its fire ball waits on a sequence of animator states (flying, landing, roaring) that its controller asset plays, which the host does not describe";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
-		{ "BALLISTA", Model }, { "BAT", Model }, { "BULL", Model }, { "COCKATRICE", Model }, { "DRAIN_BAT", Model },
-		{ "DRYARD", Model }, { "FROG", Model }, { "GIANT_BIT", Model }, { "MIMIC", Model }, { "MINI_DRAGON", Model },
-		{ "MINI_DRYARD", Model }, { "MINOTAUR", Model }, { "MOLE", Model }, { "PLANT", Model }, { "SLIME_FLOWER", Model },
-		{ "STICKY_FROG", Model }, { "WOLF_BLUE", Model },
-		{ "BOMB", EffectData }, { "DARK_LIGHT_DEMON", EffectData }, { "MUSHROOM", EffectData }, { "QUEEN", EffectData },
-		{ "DRAGON", Camera + "; past that, its move picks points inside the stage's wall polygon, read from the wall's mesh collider, which the wall placeholder lacks" },
-		{ "HOLY_DRAGON", Camera },
-		{ "IRON_GIANT", "its magic waits on its animation's progress, which the animator stand-in does not play" },
+		{ "BALLISTA", Model }, { "MIMIC", Model }, { "SLIME_FLOWER", Model + " (its flower's own animator)" },
+		{ "DRYARD", Dependents }, { "MINI_DRYARD", Dependents },
+		{ "MOLE", "its first turn dives under the ground, hurting and moving no one (not followed to its next turn)" },
+		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
+		{ "BULL", "its rush ends without reaching the party (not followed further)" },
+		{ "BOMB", "its count-down effects come from its downloaded effect map, which the host does not describe" },
+		{ "DRAGON", Tags },
+		{ "GIANT_BIT", "it is no objective (the iron giant's part), so a phase of it alone ends before its turn" },
+		{ "HOLY_DRAGON", "its summon reads the mini dragon among its resource's dependent characters, which the resource list does not name" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
 
@@ -55,13 +57,6 @@ public class EnemiesTests
 		return typeof(MonsterParameter);
 	}
 
-	static T Make<T>(params object[] fields) where T : new()
-	{
-		var o = new T();
-		for (int i = 0; i + 1 < fields.Length; i += 2) SceneBuilder.Set(o, (string)fields[i], fields[i + 1]);
-		return o;
-	}
-
 	/// A quest battle entered as the quest menu enters it, its phase holding one monster of the
 	/// kind (from the stage data: its resource and its parameter class) beside the party; once the
 	/// battle's own setup has placed players and monster, the monster's turn.
@@ -78,12 +73,14 @@ public class EnemiesTests
 		monster.CharaType = kind;
 		monster.Level = index.MonsterList[0].Level;
 		monster.MaxHP = 1000;
-		monster.AttackPowers = new int[0];
+		monster.AttackPowers = index.MonsterList[0].AttackPowers; // the quest's monster's attack
+		monster.AttackRatios = index.MonsterList[0].AttackRatios;
 		index.MonsterList.Add(monster);
 		index.PhaseList[0].MonsterList[0].Monster = kind;
+		foreach (LocationParameter place in index.PhaseList[0].PlayerLocation) place.Position = index.PhaseList[0].MonsterList[0].Position + Vector3.back * 2; // the party within its reach
 		var resources = (CharacterResourceList)Resources.Load("resource/CharacterResourceList");
 		var list = ((CharacterResource[])typeof(StageObjectResourceList<CharacterResource>).GetField("resources", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(resources)).ToList();
-		list.Add(Make<CharacterResource>("m_Id", (int)kind, "prefabPath", CharacterParameter.GetPrefabPath(kind), "name", kind.ToString()));
+		list.Add(BattleScene.MonsterResource(kind));
 		SceneBuilder.Set(resources, "resources", list.ToArray());
 
 		BattleManager battle = null;
@@ -91,23 +88,24 @@ public class EnemiesTests
 		for (int i = 0; i < 300; i++) Engine.Step(); // the phase's opening (a landing, say) plays out
 		Console.WriteLine("[test] state " + battle.State.CurrentStateNo);
 		var enemy = battle.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY);
-		var target = battle.StageObjectManager.NonReservePlayers.First();
 		Assert.IsAssignableFrom(MonsterClass(kind), enemy);
 
-		Vector3 enemyAt = enemy.transform.position, targetAt = target.transform.position;
-		int hp = target.Status.HP;
+		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
+		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
+		string before = state();
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
 		battle.ActivePlayerId = enemy.Id;
 		battle.TakeNextTurn();
 		battle.State.Change(BATTLE_STATE.TURN_MAIN);
-		for (int i = 0; i < 600 && enemy.transform.position == enemyAt && target.transform.position == targetAt && target.Status.HP == hp; i++) Engine.Step();
-		Console.WriteLine("[test] " + kind + ": moved " + (enemy.transform.position - enemyAt).magnitude + ", player moved " + (target.transform.position - targetAt).magnitude + ", player HP " + hp + " -> " + target.Status.HP);
+		for (int i = 0; i < 1500 && state() == before && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
+		Console.WriteLine("[test] " + kind + ": players " + before + " -> " + state());
 		Assert.True(enemy.LastTurnAIPlayed == battle.TurnNo, "its AI did not play");
-		Assert.True(enemy.transform.position != enemyAt || target.transform.position != targetAt || target.Status.HP != hp, "its turn moved nobody and hurt nobody");
+		Assert.True(state() != before, "its turn moved no player and hurt none");
 	}
 
 	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
-	/// from its parameter class, plays its AI on its turn and moves or hurts.
+	/// from its parameter class, plays its AI on its turn, the party within its reach, and hurts or
+	/// moves a player.
 	[Theory]
 	[MemberData(nameof(Kinds))]
 	public void EachMonsterKindActsOnItsTurn(string kind)
