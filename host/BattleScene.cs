@@ -200,7 +200,7 @@ public static class BattleScene
 			phase.MonsterList = new System.Collections.Generic.List<Character> { new Character { Monster = kind, Position = new Vector3(0, 0, 4), Rotation = 180 } };
 			phase.PlayerLocation = new[] { new LocationParameter { Position = new Vector3(-2, 0, -4) }, new LocationParameter { Position = new Vector3(2, 0, -4) } };
 			index.PhaseList.Add(phase);
-			resources.Add(MonsterResource(kind));
+			resources.AddRange(MonsterResources(kind));
 		}
 		SceneBuilder.Set(characters, "resources", resources.ToArray());
 		// The players' combo damage rates and skill points of each weapon type.
@@ -234,6 +234,9 @@ public static class BattleScene
 	static readonly Dictionary<string, string[][]> Models = new Dictionary<string, string[][]>
 	{
 		{ "Bat", new[] { new[] { "Root/Waist/Hip" }, new[] { "MainBodyCollider" } } },
+		{ "Dryard", new[] { new[] { "A", "B", "C" }.SelectMany(f => new[] { "Left", "Right" }.Select(side => "root/Waist/Hip/" + side + f + "Stalk01/" + side + f + "Stalk02/" + side + f
+			+ "Stalk03/" + side + "Flower" + f + "/" + side + "Flower" + f + "A01/" + side + "Flower" + f + "A02/" + side + "Flower" + f + "A_end")).ToArray(),
+			new[] { "DryardMainBodyCollider", "BodyCollider", "SlingSkillCollider", "Tentacle" } } },
 		{ "Mole", new[] { new[] { "e_n_mole" }, new[] { "SlingSkillCollider" } } },
 		{ "Frog", new[] { new[] { "chr_null/root/Spine_chn/back_a1/back_a1_middle/head_end", "chr_null/root/Spine_chn/Spine/back_a/back_a_middle/head_end 2",
 			"chr_null/root/hip/back_a2/back_a2_middle/head_end 1" }, new string[0] } },
@@ -257,6 +260,37 @@ public static class BattleScene
 			new[] { "DemonBodyCollider", "DemonLeftWingCollider", "DemonRightWingCollider", "DemonLeftArmCollider", "DemonRightArmCollider", "DemonTailCollider", "DemonTailEndCollider" } } },
 	};
 
+	/// The effects (the keys of its downloaded effect map) of each monster class whose code reads them.
+	static readonly Dictionary<string, string[]> Effects = new Dictionary<string, string[]>
+	{
+		{ "Bomb", new[] { "Die", "CountDown0", "CountDown1", "CountDown2", "CountDown3", "CountDown4", "CountDown5", "CountDown6" } },
+	};
+
+	/// The characters each monster class brings along (its resource's dependent characters, as its
+	/// code reads them).
+	static readonly Dictionary<string, CHARA_TYPE[]> Dependents = new Dictionary<string, CHARA_TYPE[]>
+	{
+		{ "Dryard", new[] { CHARA_TYPE.SLIME_FLOWER } },
+		{ "HolyDragon", new[] { CHARA_TYPE.MINI_DRAGON } },
+	};
+
+	/// The gimmicks each monster class brings along (its resource's gimmicks in the order its code
+	/// reads them), each prefab named after its class.
+	static readonly Dictionary<string, object[]> Gimmicks = new Dictionary<string, object[]>
+	{
+		{ "Frog", new object[] { GIMMICK_TYPE.BUBBLE_BOMB, "BubbleBomb", GIMMICK_TYPE.BUBBLE_POISON, "BubblePoison", GIMMICK_TYPE.SLIDER_SLOW, "SliderSlow" } },
+	};
+
+	/// A monster kind's entry in the character resource list and those of the characters it brings
+	/// along.
+	public static IEnumerable<CharacterResource> MonsterResources(CHARA_TYPE kind)
+	{
+		CharacterResource resource = MonsterResource(kind);
+		yield return resource;
+		foreach (int id in (int[])typeof(CharacterResource).GetField("dependentCharacterIds", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(resource))
+			yield return MonsterResource((CHARA_TYPE)id);
+	}
+
 	/// A monster kind's entry in the character resource list: its prefab (named after its class),
 	/// thumbnail and attack attribute, and the model and sub models it downloads (see Models), each a
 	/// blank object holding its animator, skinned mesh and bones (a sub model a collider).
@@ -268,7 +302,24 @@ public static class BattleScene
 		SceneBuilder.Set(resource, "prefabPath", prefab);
 		SceneBuilder.Set(resource, "thumbnailPath", "Textures/Thumbnail/" + kind);
 		string[][] model = null;
-		for (Type t = Placeholder.GameType(prefab.Substring(prefab.LastIndexOf('/') + 1)); model == null && t != null; t = t.BaseType) Models.TryGetValue(t.Name, out model);
+		string[] effects = null;
+		CHARA_TYPE[] dependents = null;
+		object[] gimmicks = null;
+		for (Type t = Placeholder.GameType(prefab.Substring(prefab.LastIndexOf('/') + 1)); t != null; t = t.BaseType)
+		{
+			if (model == null) Models.TryGetValue(t.Name, out model);
+			if (effects == null) Effects.TryGetValue(t.Name, out effects);
+			if (dependents == null && Dependents.TryGetValue(t.Name, out dependents)) SceneBuilder.Set(resource, "dependentCharacterIds", dependents.Select(d => (int)d).ToArray());
+			if (gimmicks == null && Gimmicks.TryGetValue(t.Name, out gimmicks)) AddGimmicks(resource, gimmicks);
+		}
+		// Its effect map (an asset named after its class), each effect blank.
+		if (effects != null) SceneBuilder.Set(resource, "effectResource", new AssetBundleResource(folder + "AssetMap", 0));
+		if (effects != null) Placeholder.Assets(() =>
+		{
+			var map = (AssetMap)Resources.Load(folder + "AssetMap");
+			map.Keys = effects;
+			map.Assets = effects.Select(key => (UnityEngine.Object)new GameObject(key).AddComponent<EffectBase>().gameObject).ToArray();
+		});
 		if (model == null) return resource;
 		SceneBuilder.Set(resource, "modelResource", new AssetBundleResource(folder + "model", 0));
 		SceneBuilder.Set(resource, "subModelNames", model[1]);
@@ -288,6 +339,28 @@ public static class BattleScene
 			foreach (string name in model[1]) ((GameObject)Resources.Load(folder + name)).AddComponent<BoxCollider>();
 		});
 		return resource;
+	}
+
+	/// Names the gimmicks (kind and class, in pairs) in the resource and adds them to the gimmick
+	/// resource list.
+	static void AddGimmicks(CharacterResource resource, object[] gimmicks)
+	{
+		var list = Resources.Load("resource/MonsterGimmickResourceList", typeof(GimmickResourceList));
+		var field = typeof(StageObjectResourceList<GimmickResource>).GetField("resources", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		var entries = ((GimmickResource[])field.GetValue(list) ?? new GimmickResource[0]).ToList();
+		var ids = new List<int>();
+		for (int i = 0; i < gimmicks.Length; i += 2)
+		{
+			var gimmick = (GimmickResource)Activator.CreateInstance(typeof(GimmickResource), true);
+			string path = GimmickCreator.GetPrefabPath((GIMMICK_TYPE)gimmicks[i]);
+			SceneBuilder.Set(gimmick, "m_Id", (int)gimmicks[i]);
+			SceneBuilder.Set(gimmick, "modelResource", new AssetBundleResource("", 0)); // no model: its prefab is all
+			SceneBuilder.Set(gimmick, "prefabPath", path.Substring(0, path.LastIndexOf('/') + 1) + gimmicks[i + 1]);
+			entries.Add(gimmick);
+			ids.Add(gimmick.id);
+		}
+		field.SetValue(list, entries.ToArray());
+		SceneBuilder.Set(resource, "gimmickIds", ids.ToArray());
 	}
 
 	static T Answer<T>(string api, params string[] fields) where T : BaseModel<T>, new()

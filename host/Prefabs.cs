@@ -24,6 +24,10 @@ public static class Prefabs
 		if (main is Monster)
 			for (Type t = main.GetType(); t != typeof(Monster) && Field(main, "monster_separameter").GetValue(main).GetType() == typeof(SEParameter); t = t.BaseType)
 				if (Placeholder.GameType(t.Name + "SEParameter") != null) Field(main, "monster_separameter").SetValue(main, Resources.Load(t.Name + "SEParameter", typeof(SEParameter)));
+		// A frog's bubble and gel fly as thrown bubbles; a bubble's sphere turns under its "Transform".
+		if (main is Bubble || main is SliderSlow) Add(main, typeof(BubbleThrowable));
+		if (main is Bubble) Child(Child(main.transform, "Transform", typeof(Transform)).transform, "Sphere", typeof(Transform));
+		if (main is Bubble) Add(main, typeof(SphereCollider));
 		if (!(main is CharacterBase)) return;
 		// A seeker (bat, golem, mini dragon) carries its player seeker.
 		if (main.GetType().GetProperty("PlayerSeeker") != null) Add(main, typeof(PlayerSeeker));

@@ -40,6 +40,11 @@ public class CharacterResource : StageObjectResource
 	public override IEnumerable<Coroutine> Prepare()
 	{
 		yield return LoadResources();
+		// The characters and gimmicks it brings along are loaded with it.
+		foreach (int id in dependentCharacterIds)
+			foreach (var load in StageObjectResourceProvider.GetCharacterResource(id).Prepare()) yield return load;
+		foreach (int id in gimmickIds)
+			foreach (var load in StageObjectResourceProvider.GetGimmickResource(id).Prepare()) yield return load;
 	}
 
 	protected override IEnumerable<DownloadableResource> DownloadableResources()

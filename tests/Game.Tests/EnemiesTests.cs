@@ -10,21 +10,21 @@ public class EnemiesTests
 
 	const string Model = "its setup reads its model's bones or sub-model colliders, which the host does not describe for it";
 	const string Dependents = "its setup reads the slimes among its resource's dependent characters, which the resource list does not name";
-	const string Gimmicks = "its bubbles are gimmicks that its resource names (gimmick ids), which the resource list does not give";
 	const string Tags = "its fire ball waits on a sequence of animator states (flying, landing, roaring) that its controller asset plays, which the host does not describe";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
 		{ "BALLISTA", Model }, { "MIMIC", Model }, { "SLIME_FLOWER", Model + " (its flower's own animator)" },
-		{ "DRYARD", Dependents }, { "MINI_DRYARD", Dependents },
+		{ "MINI_DRYARD", Dependents },
 		{ "MOLE", "its first turn dives under the ground, hurting and moving no one (not followed to its next turn)" },
-		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
+		{ "FROG", "its first turn blows bubbles, which hurt and move no one (not followed further)" },
+		{ "STICKY_FROG", "its first turn lays slowing gel, which hurts and moves no one (not followed further)" },
 		{ "BULL", "its rush ends without reaching the party (not followed further)" },
-		{ "BOMB", "its count-down effects come from its downloaded effect map, which the host does not describe" },
+		{ "BOMB", "it is no objective, so a phase of it alone ends; its turns count down (from 3) to its explosion (not followed)" },
 		{ "DRAGON", Tags },
 		{ "GIANT_BIT", "it is no objective (the iron giant's part), so a phase of it alone ends before its turn" },
-		{ "HOLY_DRAGON", "its summon reads the mini dragon among its resource's dependent characters, which the resource list does not name" },
+		{ "HOLY_DRAGON", "its first turn summons mini dragons, which hurts and moves no one (not followed further)" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
 
@@ -80,7 +80,7 @@ public class EnemiesTests
 		foreach (LocationParameter place in index.PhaseList[0].PlayerLocation) place.Position = index.PhaseList[0].MonsterList[0].Position + Vector3.back * 2; // the party within its reach
 		var resources = (CharacterResourceList)Resources.Load("resource/CharacterResourceList");
 		var list = ((CharacterResource[])typeof(StageObjectResourceList<CharacterResource>).GetField("resources", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(resources)).ToList();
-		list.Add(BattleScene.MonsterResource(kind));
+		list.AddRange(BattleScene.MonsterResources(kind));
 		SceneBuilder.Set(resources, "resources", list.ToArray());
 
 		BattleManager battle = null;
