@@ -264,6 +264,7 @@ public static class BattleScene
 	static readonly Dictionary<string, string[]> Effects = new Dictionary<string, string[]>
 	{
 		{ "Bomb", new[] { "Die", "CountDown0", "CountDown1", "CountDown2", "CountDown3", "CountDown4", "CountDown5", "CountDown6" } },
+		{ "MiniDryard", new[] { "Idle", "Recall", "Pollen", "Cure", "WindGuard", "WindGuardWave", "Magic", "Shell", "Die" } },
 	};
 
 	/// The characters each monster class brings along (its resource's dependent characters, as its
@@ -312,13 +313,13 @@ public static class BattleScene
 			if (dependents == null && Dependents.TryGetValue(t.Name, out dependents)) SceneBuilder.Set(resource, "dependentCharacterIds", dependents.Select(d => (int)d).ToArray());
 			if (gimmicks == null && Gimmicks.TryGetValue(t.Name, out gimmicks)) AddGimmicks(resource, gimmicks);
 		}
-		// Its effect map (an asset named after its class), each effect blank.
+		// Its effect map (an asset named after its class), each effect a blank effect prefab.
 		if (effects != null) SceneBuilder.Set(resource, "effectResource", new AssetBundleResource(folder + "AssetMap", 0));
 		if (effects != null) Placeholder.Assets(() =>
 		{
 			var map = (AssetMap)Resources.Load(folder + "AssetMap");
 			map.Keys = effects;
-			map.Assets = effects.Select(key => (UnityEngine.Object)new GameObject(key).AddComponent<EffectBase>().gameObject).ToArray();
+			map.Assets = effects.Select(key => Resources.Load("Effects/" + kind + "_" + key)).ToArray();
 		});
 		if (model == null) return resource;
 		SceneBuilder.Set(resource, "modelResource", new AssetBundleResource(folder + "model", 0));

@@ -16,7 +16,6 @@ public class EnemiesTests
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
 		{ "BALLISTA", Model }, { "MIMIC", Model }, { "SLIME_FLOWER", Model + " (its flower's own animator)" },
-		{ "MINI_DRYARD", Dependents },
 		{ "MOLE", "its first turn dives under the ground, hurting and moving no one (not followed to its next turn)" },
 		{ "FROG", "its first turn blows bubbles, which hurt and move no one (not followed further)" },
 		{ "STICKY_FROG", "its first turn lays slowing gel, which hurts and moves no one (not followed further)" },
