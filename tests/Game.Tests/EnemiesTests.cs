@@ -9,8 +9,7 @@ public class EnemiesTests
 	const string KindVariable = "ENEMIES_TEST_KIND";
 
 	const string Model = "its setup reads its model's bones or sub-model colliders, which the host does not describe for it";
-	const string Dependents = "its setup reads the slimes among its resource's dependent characters, which the resource list does not name";
-	const string Tags = "its fire ball waits on a sequence of animator states (flying, landing, roaring) that its controller asset plays, which the host does not describe";
+	const string Tags = "its AI reads a tail attack trigger its prefab holds, and its fire ball waits on a sequence of animator states (flying, landing, roaring) that its controller asset plays, neither of which the host describes";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
