@@ -9,7 +9,6 @@ public class EnemiesTests
 	const string KindVariable = "ENEMIES_TEST_KIND";
 
 	const string Model = "its setup reads its model's bones or sub-model colliders, which the host does not describe for it";
-	const string Tags = "its AI reads a tail attack trigger its prefab holds, and its fire ball waits on a sequence of animator states (flying, landing, roaring) that its controller asset plays, neither of which the host describes";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
@@ -20,7 +19,6 @@ public class EnemiesTests
 		{ "STICKY_FROG", "its first turn lays slowing gel, which hurts and moves no one (not followed further)" },
 		{ "BULL", "its rush ends without reaching the party (not followed further)" },
 		{ "BOMB", "it is no objective, so a phase of it alone ends; its turns count down (from 3) to its explosion (not followed)" },
-		{ "DRAGON", Tags },
 		{ "GIANT_BIT", "it is no objective (the iron giant's part), so a phase of it alone ends before its turn" },
 		{ "HOLY_DRAGON", "its first turn summons mini dragons, which hurts and moves no one (not followed further)" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
