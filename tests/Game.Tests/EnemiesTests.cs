@@ -18,7 +18,6 @@ public class EnemiesTests
 	{
 		{ "BALLISTA", Model }, { "MIMIC", Model }, { "SLIME_FLOWER", Model + " (its flower's own animator)" },
 		{ "DRYARD", Dependents }, { "MINI_DRYARD", Dependents },
-		{ "MOLE", "its first turn dives under the ground, hurting and moving no one (not followed to its next turn)" },
 		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
 		{ "BULL", "its rush ends without reaching the party (not followed further)" },
 		{ "BOMB", "its count-down effects come from its downloaded effect map, which the host does not describe" },
@@ -27,6 +26,11 @@ public class EnemiesTests
 		{ "HOLY_DRAGON", "its summon reads the mini dragon among its resource's dependent characters, which the resource list does not name" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
+
+	/// A kind's own attack table where its AI reads more than the quest monster's three attacks:
+	/// the mole's (attacks, element rate, scratch and quake odds 0 so it dives, defence-up turn
+	/// and rate, surfacing the next turn, skill resist, brave-skill rate).
+	static readonly Dictionary<string, int[]> Attacks = new Dictionary<string, int[]> { { "MOLE", new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } } };
 
 	/// Each monster class that the game's prefab table (CharacterParameter.GetPrefabPath) names for
 	/// some kind, with the first kind naming it; those that can act in the stand-in.
@@ -73,7 +77,7 @@ public class EnemiesTests
 		monster.CharaType = kind;
 		monster.Level = index.MonsterList[0].Level;
 		monster.MaxHP = 1000;
-		monster.AttackPowers = index.MonsterList[0].AttackPowers; // the quest's monster's attack
+		monster.AttackPowers = Attacks.ContainsKey(kind.ToString()) ? Attacks[kind.ToString()] : index.MonsterList[0].AttackPowers; // else the quest's monster's attack
 		monster.AttackRatios = index.MonsterList[0].AttackRatios;
 		index.MonsterList.Add(monster);
 		index.PhaseList[0].MonsterList[0].Monster = kind;
@@ -94,10 +98,13 @@ public class EnemiesTests
 		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
 		string before = state();
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		battle.ActivePlayerId = enemy.Id;
-		battle.TakeNextTurn();
-		battle.State.Change(BATTLE_STATE.TURN_MAIN);
-		for (int i = 0; i < 1500 && state() == before && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
+		for (int turn = 0; turn < 2 && state() == before; turn++) // a sequence (a dive, then its strike) may take two turns
+		{
+			battle.ActivePlayerId = enemy.Id;
+			battle.TakeNextTurn();
+			battle.State.Change(BATTLE_STATE.TURN_MAIN);
+			for (int i = 0; i < 1500 && state() == before && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
+		}
 		Console.WriteLine("[test] " + kind + ": players " + before + " -> " + state());
 		Assert.True(enemy.LastTurnAIPlayed == battle.TurnNo, "its AI did not play");
 		Assert.True(state() != before, "its turn moved no player and hurt none");
