@@ -235,6 +235,9 @@ public static class BattleScene
 	{
 		{ "Bat", new[] { new[] { "Root/Waist/Hip" }, new[] { "MainBodyCollider" } } },
 		{ "Mole", new[] { new[] { "e_n_mole" }, new[] { "SlingSkillCollider" } } },
+		{ "Mimic", new[] { new string[0], new string[0] } },
+		{ "Ballista", new[] { new[] { "root/barisuta/houdan" }, new[] { "SubAssets_Ballista_Arrow", "SubAssets_Ballista_Barrel", "SubAssets_Ballista_BarrelProjectile",
+			"SubAssets_Ballista_BrokenBallista", "SubAssets_Ballista_BrokenBarrel", "SubAssets_Ballista_Grenade", "SubAssets_Ballista_NakaNoHito" } } },
 		{ "Frog", new[] { new[] { "chr_null/root/Spine_chn/back_a1/back_a1_middle/head_end", "chr_null/root/Spine_chn/Spine/back_a/back_a_middle/head_end 2",
 			"chr_null/root/hip/back_a2/back_a2_middle/head_end 1" }, new string[0] } },
 		{ "Bull", new[] { new[] { "chr_null/rot/b_root/b_spine/b_head_a/b_head_b", "chr_null/rot/b_root/b_hip/b_tail_a/b_tail_b/b_tail_b 1" },

@@ -16,7 +16,7 @@ public class EnemiesTests
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
-		{ "BALLISTA", Model }, { "MIMIC", Model }, { "SLIME_FLOWER", Model + " (its flower's own animator)" },
+		{ "BALLISTA", Model }, { "SLIME_FLOWER", Model + " (its flower's own animator)" },
 		{ "DRYARD", Dependents }, { "MINI_DRYARD", Dependents },
 		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
 		{ "BULL", "its rush ends without reaching the party (not followed further)" },
