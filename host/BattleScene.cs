@@ -229,15 +229,16 @@ public static class BattleScene
 		return index;
 	}
 
-	/// The bones (paths under the model) and sub models of each monster class whose code reads its
-	/// downloaded model (a subclass's those of its base).
+	/// The bones (paths under the model), sub models (a collider, else a mesh) and, where not the one
+	/// "mesh", skinned meshes of each monster class whose code reads its downloaded model (a
+	/// subclass's those of its base).
 	static readonly Dictionary<string, string[][]> Models = new Dictionary<string, string[][]>
 	{
 		{ "Bat", new[] { new[] { "Root/Waist/Hip" }, new[] { "MainBodyCollider" } } },
 		{ "Mole", new[] { new[] { "e_n_mole" }, new[] { "SlingSkillCollider" } } },
 		{ "Mimic", new[] { new string[0], new string[0] } },
 		{ "Ballista", new[] { new[] { "root/barisuta/houdan" }, new[] { "SubAssets_Ballista_Arrow", "SubAssets_Ballista_Barrel", "SubAssets_Ballista_BarrelProjectile",
-			"SubAssets_Ballista_BrokenBallista", "SubAssets_Ballista_BrokenBarrel", "SubAssets_Ballista_Grenade", "SubAssets_Ballista_NakaNoHito" } } },
+			"SubAssets_Ballista_BrokenBallista", "SubAssets_Ballista_BrokenBarrel", "SubAssets_Ballista_Grenade", "SubAssets_Ballista_NakaNoHito" }, new[] { "slime" } } },
 		{ "Frog", new[] { new[] { "chr_null/root/Spine_chn/back_a1/back_a1_middle/head_end", "chr_null/root/Spine_chn/Spine/back_a/back_a_middle/head_end 2",
 			"chr_null/root/hip/back_a2/back_a2_middle/head_end 1" }, new string[0] } },
 		{ "Bull", new[] { new[] { "chr_null/rot/b_root/b_spine/b_head_a/b_head_b", "chr_null/rot/b_root/b_hip/b_tail_a/b_tail_b/b_tail_b 1" },
@@ -280,15 +281,20 @@ public static class BattleScene
 		{
 			var body = (GameObject)Resources.Load(folder + "model");
 			body.AddComponent<Animator>();
-			var skin = Child(body.transform, "mesh").AddComponent<SkinnedMeshRenderer>();
-			skin.sharedMesh = new Mesh();
-			skin.sharedMaterials = new[] { new Material(Shader.Find("Diffuse")) };
+			foreach (string mesh in model.Length > 2 ? model[2] : new[] { "mesh" })
+			{
+				var skin = Child(body.transform, mesh).AddComponent<SkinnedMeshRenderer>();
+				skin.sharedMesh = new Mesh();
+				skin.sharedMaterials = new[] { new Material(Shader.Find("Diffuse")) };
+			}
 			foreach (string bone in model[0])
 			{
 				Transform at = body.transform;
 				foreach (string name in bone.Split('/')) at = at.Find(name) ?? Child(at, name).transform;
 			}
-			foreach (string name in model[1]) ((GameObject)Resources.Load(folder + name)).AddComponent<BoxCollider>();
+			foreach (string name in model[1])
+				if (name.EndsWith("Collider")) ((GameObject)Resources.Load(folder + name)).AddComponent<BoxCollider>();
+				else ((GameObject)Resources.Load(folder + name)).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
 		});
 		return resource;
 	}

@@ -16,7 +16,8 @@ public class EnemiesTests
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
-		{ "BALLISTA", Model }, { "SLIME_FLOWER", Model + " (its flower's own animator)" },
+		{ "BALLISTA", "its model set up, its AI picks a bump, but its operations have no Execute and no state logic registers its bump state (the code holds none)" },
+		{ "SLIME_FLOWER", Model + " (its flower's own animator)" },
 		{ "DRYARD", Dependents }, { "MINI_DRYARD", Dependents },
 		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
 		{ "BULL", "its rush ends without reaching the party (not followed further)" },
