@@ -91,8 +91,9 @@ namespace UnityEngine
 		public int value;
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
+		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+		/// A name the built-in layers lack is one of the project's own layers (8 up), numbered on first use.
+		public static int NameToLayer(string name) { if (!names.Contains(name)) names.Add(name); return names.IndexOf(name); }
 	}
 
 	/// Scene queries against the colliders' boxes; no bodies are moved.
