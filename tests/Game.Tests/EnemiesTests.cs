@@ -20,10 +20,10 @@ public class EnemiesTests
 		{ "SLIME_FLOWER", Model + " (its flower's own animator)" },
 		{ "DRYARD", Dependents }, { "MINI_DRYARD", Dependents },
 		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
-		{ "BULL", "its rush ends without reaching the party (not followed further)" },
+
 		{ "BOMB", "its count-down effects come from its downloaded effect map, which the host does not describe" },
 		{ "DRAGON", Tags },
-		{ "GIANT_BIT", "it is no objective (the iron giant's part), so a phase of it alone ends before its turn" },
+		{ "GIANT_BIT", "it is no objective, so a phase of it alone ends before its turn; beside a living iron giant (the stage data holds no such phase) its AI charges the giant, hurting no player" },
 		{ "HOLY_DRAGON", "its summon reads the mini dragon among its resource's dependent characters, which the resource list does not name" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
