@@ -229,14 +229,15 @@ public static class BattleScene
 		return index;
 	}
 
-	/// The bones (paths under the model), sub models (a collider, else a mesh) and, where not the one
-	/// "mesh", skinned meshes of each monster class whose code reads its downloaded model (a
-	/// subclass's those of its base).
+	/// The bones (paths under the model), sub models (a collider, else a mesh), where not the one
+	/// "mesh" its skinned meshes, and the bones with an animator (and controller) of their own, of each
+	/// monster class whose code reads its downloaded model (a subclass's those of its base).
 	static readonly Dictionary<string, string[][]> Models = new Dictionary<string, string[][]>
 	{
 		{ "Bat", new[] { new[] { "Root/Waist/Hip" }, new[] { "MainBodyCollider" } } },
 		{ "Mole", new[] { new[] { "e_n_mole" }, new[] { "SlingSkillCollider" } } },
 		{ "Mimic", new[] { new string[0], new string[0] } },
+		{ "SlimeFlower", new[] { new[] { "chr_null/Waist/spine/head/Slime_Flower_hana" }, new string[0], new[] { "mesh" }, new[] { "chr_null/Waist/spine/head/Slime_Flower_hana" } } },
 		{ "Ballista", new[] { new[] { "root/barisuta/houdan" }, new[] { "SubAssets_Ballista_Arrow", "SubAssets_Ballista_Barrel", "SubAssets_Ballista_BarrelProjectile",
 			"SubAssets_Ballista_BrokenBallista", "SubAssets_Ballista_BrokenBarrel", "SubAssets_Ballista_Grenade", "SubAssets_Ballista_NakaNoHito" }, new[] { "slime" } } },
 		{ "Frog", new[] { new[] { "chr_null/root/Spine_chn/back_a1/back_a1_middle/head_end", "chr_null/root/Spine_chn/Spine/back_a/back_a_middle/head_end 2",
@@ -292,6 +293,7 @@ public static class BattleScene
 				Transform at = body.transform;
 				foreach (string name in bone.Split('/')) at = at.Find(name) ?? Child(at, name).transform;
 			}
+			foreach (string bone in model.Length > 3 ? model[3] : new string[0]) body.transform.Find(bone).gameObject.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
 			foreach (string name in model[1])
 				if (name.EndsWith("Collider")) ((GameObject)Resources.Load(folder + name)).AddComponent<BoxCollider>();
 				else ((GameObject)Resources.Load(folder + name)).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));

@@ -8,7 +8,6 @@ public class EnemiesTests
 {
 	const string KindVariable = "ENEMIES_TEST_KIND";
 
-	const string Model = "its setup reads its model's bones or sub-model colliders, which the host does not describe for it";
 	const string Dependents = "its setup reads the slimes among its resource's dependent characters, which the resource list does not name";
 	const string Gimmicks = "its bubbles are gimmicks that its resource names (gimmick ids), which the resource list does not give";
 	const string Tags = "its fire ball waits on a sequence of animator states (flying, landing, roaring) that its controller asset plays, which the host does not describe";
@@ -17,7 +16,6 @@ public class EnemiesTests
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
 		{ "BALLISTA", "its model set up, its AI picks a bump, but its operations have no Execute and no state logic registers its bump state (the code holds none)" },
-		{ "SLIME_FLOWER", Model + " (its flower's own animator)" },
 		{ "DRYARD", Dependents }, { "MINI_DRYARD", Dependents },
 		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
 
