@@ -18,7 +18,6 @@ public class EnemiesTests
 		{ "BALLISTA", "its model set up, its AI picks a bump, but its operations have no Execute and no state logic registers its bump state (the code holds none)" },
 		{ "DRYARD", Dependents }, { "MINI_DRYARD", Dependents },
 		{ "FROG", Gimmicks }, { "STICKY_FROG", Gimmicks },
-
 		{ "BOMB", "its count-down effects come from its downloaded effect map, which the host does not describe" },
 		{ "DRAGON", Tags },
 		{ "GIANT_BIT", "it is no objective, so a phase of it alone ends before its turn; beside a living iron giant (the stage data holds no such phase) its AI charges the giant, hurting no player" },
