@@ -8,21 +8,23 @@ public class EnemiesTests
 {
 	const string KindVariable = "ENEMIES_TEST_KIND";
 
-	const string Model = "its setup reads its model's bones or sub-model colliders, which the host does not describe for it";
 
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
-		{ "BALLISTA", Model }, { "MIMIC", Model }, { "SLIME_FLOWER", Model + " (its flower's own animator)" },
-		{ "MOLE", "its first turn dives under the ground, hurting and moving no one (not followed to its next turn)" },
+		{ "BALLISTA", "its model set up, its AI picks a bump, but its operations have no Execute and no state logic registers its bump state (the code holds none)" },
 		{ "FROG", "its first turn blows bubbles, which hurt and move no one (not followed further)" },
 		{ "STICKY_FROG", "its first turn lays slowing gel, which hurts and moves no one (not followed further)" },
-		{ "BULL", "its rush ends without reaching the party (not followed further)" },
 		{ "BOMB", "it is no objective, so a phase of it alone ends; its turns count down (from 3) to its explosion (not followed)" },
-		{ "GIANT_BIT", "it is no objective (the iron giant's part), so a phase of it alone ends before its turn" },
+		{ "GIANT_BIT", "it is no objective, so a phase of it alone ends before its turn; beside a living iron giant (the stage data holds no such phase) its AI charges the giant, hurting no player" },
 		{ "HOLY_DRAGON", "its first turn summons mini dragons, which hurts and moves no one (not followed further)" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
+
+	/// A kind's own attack table where its AI reads more than the quest monster's three attacks:
+	/// the mole's (attacks, element rate, scratch and quake odds 0 so it dives, defence-up turn
+	/// and rate, surfacing the next turn, skill resist, brave-skill rate).
+	static readonly Dictionary<string, int[]> Attacks = new Dictionary<string, int[]> { { "MOLE", new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } } };
 
 	/// Each monster class that the game's prefab table (CharacterParameter.GetPrefabPath) names for
 	/// some kind, with the first kind naming it; those that can act in the stand-in.
@@ -69,7 +71,7 @@ public class EnemiesTests
 		monster.CharaType = kind;
 		monster.Level = index.MonsterList[0].Level;
 		monster.MaxHP = 1000;
-		monster.AttackPowers = index.MonsterList[0].AttackPowers; // the quest's monster's attack
+		monster.AttackPowers = Attacks.ContainsKey(kind.ToString()) ? Attacks[kind.ToString()] : index.MonsterList[0].AttackPowers; // else the quest's monster's attack
 		monster.AttackRatios = index.MonsterList[0].AttackRatios;
 		index.MonsterList.Add(monster);
 		index.PhaseList[0].MonsterList[0].Monster = kind;
@@ -90,10 +92,13 @@ public class EnemiesTests
 		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
 		string before = state();
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		battle.ActivePlayerId = enemy.Id;
-		battle.TakeNextTurn();
-		battle.State.Change(BATTLE_STATE.TURN_MAIN);
-		for (int i = 0; i < 1500 && state() == before && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
+		for (int turn = 0; turn < 2 && state() == before; turn++) // a sequence (a dive, then its strike) may take two turns
+		{
+			battle.ActivePlayerId = enemy.Id;
+			battle.TakeNextTurn();
+			battle.State.Change(BATTLE_STATE.TURN_MAIN);
+			for (int i = 0; i < 1500 && state() == before && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
+		}
 		Console.WriteLine("[test] " + kind + ": players " + before + " -> " + state());
 		Assert.True(enemy.LastTurnAIPlayed == battle.TurnNo, "its AI did not play");
 		Assert.True(state() != before, "its turn moved no player and hurt none");
