@@ -16,6 +16,9 @@ public static class Isolated
 			RedirectStandardError = true,
 			UseShellExecute = false,
 		};
+		// Each body starts its own servers; a setting another test holds for its moment is not handed on.
+		start.Environment.Remove("GAME_API_HOST");
+		start.Environment.Remove("GAME_COOP_HOST");
 		using (var process = Process.Start(start))
 		{
 			var error = process.StandardError.ReadToEndAsync();
