@@ -37,12 +37,7 @@ public static class BattleScene
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
 		SceneBuilder.Add("GUI/Menu", null);
 		// The battle's own GUI: the in-game menus by their class names, as in the UI scene.
-		SceneBuilder.Add("GUI", "GUIManager",
-			"m_MenuPrefabs", UIScene.MenuGroups("Menu"),
-			"m_URLSetList", new System.Collections.Generic.List<URLSet>(),
-			"m_DefaultPanelName", "",
-			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
-			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+		UIScene.AddGUIManager("");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		SceneBuilder.Add("HTTPRequest2", "HTTPRequest2");
 		SceneBuilder.Add("CookieManager", "CookieManager");

@@ -27,12 +27,7 @@ public static class UIScene
 		// the prefab is the stand-in's placeholder carrying that class. The common dialog is made
 		// from its prefab in Initialize and drawn by its own camera. The first panel is the movie,
 		// which hands on to the title (Menu_Opening).
-		SceneBuilder.Add("GUI", "GUIManager",
-			"m_MenuPrefabs", MenuGroups("Menu"),
-			"m_URLSetList", new List<URLSet>(),
-			"m_DefaultPanelName", "Menu_Movie",
-			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
-			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+		AddGUIManager("Menu_Movie");
 		SceneBuilder.Add("ShopReceiver", "ShopReceiver");
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
@@ -43,8 +38,19 @@ public static class UIScene
 		TitlePrefabs.Scene();
 	}
 
+	/// The GUI manager with every menu of the game, its common dialog drawn by the dialog camera.
+	internal static void AddGUIManager(string defaultPanel)
+	{
+		SceneBuilder.Add("GUI", "GUIManager",
+			"m_MenuPrefabs", MenuGroups("Menu"),
+			"m_URLSetList", new List<URLSet>(),
+			"m_DefaultPanelName", defaultPanel,
+			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
+			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+	}
+
 	/// One group holding the name of every menu class of the game.
-	internal static Array MenuGroups(string name)
+	static Array MenuGroups(string name)
 	{
 		Type manager = Placeholder.GameType("GUIManager");
 		Type menu = Placeholder.GameType("EX2D_GUIController");
