@@ -98,6 +98,7 @@ public class EnemiesTests
 			battle.TakeNextTurn();
 			battle.State.Change(BATTLE_STATE.TURN_MAIN);
 			for (int i = 0; i < 1500 && state() == before && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
+			for (int i = 0; i < 300 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_END; i++) Engine.Step(); // its turn's end hands over
 		}
 		Console.WriteLine("[test] " + kind + ": players " + before + " -> " + state());
 		Assert.True(enemy.LastTurnAIPlayed == battle.TurnNo, "its AI did not play");
