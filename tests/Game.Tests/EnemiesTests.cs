@@ -13,8 +13,6 @@ public class EnemiesTests
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
 		{ "BALLISTA", "its model set up, its AI picks a bump, but its operations have no Execute and no state logic registers its bump state (the code holds none)" },
-		{ "FROG", "its first turn blows bubbles, which hurt and move no one (not followed further)" },
-		{ "STICKY_FROG", "its first turn lays slowing gel, which hurts and moves no one (not followed further)" },
 		{ "BOMB", "it is no objective, so a phase of it alone ends; its turns count down (from 3) to its explosion (not followed)" },
 		{ "GIANT_BIT", "it is no objective, so a phase of it alone ends before its turn; beside a living iron giant (the stage data holds no such phase) its AI charges the giant, hurting no player" },
 		{ "HOLY_DRAGON", "its first turn summons mini dragons, which hurts and moves no one (not followed further)" },
@@ -25,6 +23,11 @@ public class EnemiesTests
 	/// the mole's (attacks, element rate, scratch and quake odds 0 so it dives, defence-up turn
 	/// and rate, surfacing the next turn, skill resist, brave-skill rate).
 	static readonly Dictionary<string, int[]> Attacks = new Dictionary<string, int[]> { { "MOLE", new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } } };
+
+	/// Turns followed where a kind's sequence takes more than two: the frog first scatters bubbles,
+	/// then rolls for a jump, more bubbles or a tongue warning, its tongue striking the turn after
+	/// (the seed's rolls: bubbles twice more, then the warning).
+	static readonly Dictionary<string, int> Turns = new Dictionary<string, int> { { "FROG", 5 } };
 
 	/// Each monster class that the game's prefab table (CharacterParameter.GetPrefabPath) names for
 	/// some kind, with the first kind naming it; those that can act in the stand-in.
@@ -92,7 +95,7 @@ public class EnemiesTests
 		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
 		string before = state();
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		for (int turn = 0; turn < 2 && state() == before; turn++) // a sequence (a dive, then its strike) may take two turns
+		for (int turn = 0; turn < (Turns.ContainsKey(kind.ToString()) ? Turns[kind.ToString()] : 2) && state() == before; turn++) // a sequence (a dive, then its strike) may take two turns, some more (Turns)
 		{
 			battle.ActivePlayerId = enemy.Id;
 			battle.TakeNextTurn();
