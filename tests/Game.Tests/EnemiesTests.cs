@@ -15,8 +15,6 @@ public class EnemiesTests
 		{ "BALLISTA", "its model set up, its AI picks a bump, but its operations have no Execute and no state logic registers its bump state (the code holds none)" },
 		{ "FROG", "its first turn blows bubbles, which hurt and move no one (not followed further)" },
 		{ "STICKY_FROG", "its first turn lays slowing gel, which hurts and moves no one (not followed further)" },
-		{ "BOMB", "it is no objective, so a phase of it alone ends; its turns count down (from 3) to its explosion (not followed)" },
-		{ "GIANT_BIT", "it is no objective, so a phase of it alone ends before its turn; beside a living iron giant (the stage data holds no such phase) its AI charges the giant, hurting no player" },
 		{ "HOLY_DRAGON", "its first turn summons mini dragons, which hurts and moves no one (not followed further)" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
@@ -25,6 +23,10 @@ public class EnemiesTests
 	/// the mole's (attacks, element rate, scratch and quake odds 0 so it dives, defence-up turn
 	/// and rate, surfacing the next turn, skill resist, brave-skill rate).
 	static readonly Dictionary<string, int[]> Attacks = new Dictionary<string, int[]> { { "MOLE", new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } } };
+
+	/// Kinds that are no objective (a phase of them alone ends): their phase keeps the quest's own
+	/// monster beside them.
+	static readonly string[] Companioned = { "BOMB", "GIANT_BIT" };
 
 	/// Each monster class that the game's prefab table (CharacterParameter.GetPrefabPath) names for
 	/// some kind, with the first kind naming it; those that can act in the stand-in.
@@ -74,7 +76,9 @@ public class EnemiesTests
 		monster.AttackPowers = Attacks.ContainsKey(kind.ToString()) ? Attacks[kind.ToString()] : index.MonsterList[0].AttackPowers; // else the quest's monster's attack
 		monster.AttackRatios = index.MonsterList[0].AttackRatios;
 		index.MonsterList.Add(monster);
-		index.PhaseList[0].MonsterList[0].Monster = kind;
+		List<Character> phase = index.PhaseList[0].MonsterList;
+		if (Companioned.Contains(kind.ToString())) phase.Add(new Character { Monster = phase[0].Monster, Position = phase[0].Position + Vector3.right * 6, Rotation = 180 });
+		phase[0].Monster = kind;
 		foreach (LocationParameter place in index.PhaseList[0].PlayerLocation) place.Position = index.PhaseList[0].MonsterList[0].Position + Vector3.back * 2; // the party within its reach
 		var resources = (CharacterResourceList)Resources.Load("resource/CharacterResourceList");
 		var list = ((CharacterResource[])typeof(StageObjectResourceList<CharacterResource>).GetField("resources", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(resources)).ToList();
@@ -85,14 +89,14 @@ public class EnemiesTests
 		for (int i = 0; i < 2000 && (battle == null || battle.State == null || battle.State.CurrentStateNo < BATTLE_STATE.PHASE_START); i++) { Engine.Step(); battle = Singleton<BattleManager>.I; }
 		for (int i = 0; i < 300; i++) Engine.Step(); // the phase's opening (a landing, say) plays out
 		Console.WriteLine("[test] state " + battle.State.CurrentStateNo);
-		var enemy = battle.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY);
+		var enemy = battle.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY && c.CharacterType == kind);
 		Assert.IsAssignableFrom(MonsterClass(kind), enemy);
 
 		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
 		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
 		string before = state();
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		for (int turn = 0; turn < 2 && state() == before; turn++) // a sequence (a dive, then its strike) may take two turns
+		for (int turn = 0; turn < 3 && state() == before; turn++) // a sequence (a dive, then its strike; a count down to an explosion) may take more turns
 		{
 			battle.ActivePlayerId = enemy.Id;
 			battle.TakeNextTurn();
