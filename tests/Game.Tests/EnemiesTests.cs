@@ -17,7 +17,6 @@ public class EnemiesTests
 		{ "STICKY_FROG", "its first turn lays slowing gel, which hurts and moves no one (not followed further)" },
 		{ "BOMB", "it is no objective, so a phase of it alone ends; its turns count down (from 3) to its explosion (not followed)" },
 		{ "GIANT_BIT", "it is no objective, so a phase of it alone ends before its turn; beside a living iron giant (the stage data holds no such phase) its AI charges the giant, hurting no player" },
-		{ "HOLY_DRAGON", "its first turn summons mini dragons, which hurts and moves no one (not followed further)" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
 
@@ -92,8 +91,9 @@ public class EnemiesTests
 		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
 		string before = state();
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		for (int turn = 0; turn < 2 && state() == before; turn++) // a sequence (a dive, then its strike) may take two turns
+		for (int turn = 0; turn < 2 && state() == before; turn++) // a sequence (a dive, then its strike; a summons, then a roar) may take two turns
 		{
+			for (int i = 0; i < 600 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_END; i++) Engine.Step(); // the last turn's end hands on to the next setup first
 			battle.ActivePlayerId = enemy.Id;
 			battle.TakeNextTurn();
 			battle.State.Change(BATTLE_STATE.TURN_MAIN);
