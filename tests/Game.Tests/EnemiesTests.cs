@@ -15,7 +15,6 @@ public class EnemiesTests
 		{ "BALLISTA", "its model set up, its AI picks a bump, but its operations have no Execute and no state logic registers its bump state (the code holds none)" },
 		{ "FROG", "its first turn blows bubbles, which hurt and move no one (not followed further)" },
 		{ "STICKY_FROG", "its first turn lays slowing gel, which hurts and moves no one (not followed further)" },
-		{ "HOLY_DRAGON", "its first turn summons mini dragons, which hurts and moves no one (not followed further)" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
 
@@ -96,8 +95,9 @@ public class EnemiesTests
 		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
 		string before = state();
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		for (int turn = 0; turn < 3 && state() == before; turn++) // a sequence (a dive, then its strike; a count down to an explosion) may take more turns
+		for (int turn = 0; turn < 3 && state() == before; turn++) // a sequence (a dive, then its strike; a summons, then a roar; a count down to an explosion) may take more turns
 		{
+			for (int i = 0; i < 600 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_END; i++) Engine.Step(); // the last turn's end hands on to the next setup first
 			battle.ActivePlayerId = enemy.Id;
 			battle.TakeNextTurn();
 			battle.State.Change(BATTLE_STATE.TURN_MAIN);
