@@ -13,9 +13,6 @@ public class EnemiesTests
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
 		{ "BALLISTA", "its model set up, its AI picks a bump, but its operations have no Execute and no state logic registers its bump state (the code holds none)" },
-		{ "BOMB", "it is no objective, so a phase of it alone ends; its turns count down (from 3) to its explosion (not followed)" },
-		{ "GIANT_BIT", "it is no objective, so a phase of it alone ends before its turn; beside a living iron giant (the stage data holds no such phase) its AI charges the giant, hurting no player" },
-		{ "HOLY_DRAGON", "its first turn summons mini dragons, which hurts and moves no one (not followed further)" },
 		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
 	};
 
@@ -24,9 +21,13 @@ public class EnemiesTests
 	/// and rate, surfacing the next turn, skill resist, brave-skill rate).
 	static readonly Dictionary<string, int[]> Attacks = new Dictionary<string, int[]> { { "MOLE", new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } } };
 
-	/// Turns followed where a kind's sequence takes more than two: the frog first scatters bubbles,
-	/// then rolls for a jump, more bubbles or a tongue warning, its tongue striking the turn after
-	/// (the seed's rolls: bubbles twice more, then the warning).
+	/// Kinds that are no objective (a phase of them alone ends): their phase keeps the quest's own
+	/// monster beside them.
+	static readonly string[] Companioned = { "BOMB", "GIANT_BIT" };
+
+	/// Turns followed where a kind's sequence takes more than three: the frog first scatters
+	/// bubbles, then rolls for a jump, more bubbles or a tongue warning, its tongue striking the turn
+	/// after (the seed's rolls: bubbles twice more, then the warning).
 	static readonly Dictionary<string, int> Turns = new Dictionary<string, int> { { "FROG", 5 } };
 
 	/// Each monster class that the game's prefab table (CharacterParameter.GetPrefabPath) names for
@@ -77,7 +78,9 @@ public class EnemiesTests
 		monster.AttackPowers = Attacks.ContainsKey(kind.ToString()) ? Attacks[kind.ToString()] : index.MonsterList[0].AttackPowers; // else the quest's monster's attack
 		monster.AttackRatios = index.MonsterList[0].AttackRatios;
 		index.MonsterList.Add(monster);
-		index.PhaseList[0].MonsterList[0].Monster = kind;
+		List<Character> phase = index.PhaseList[0].MonsterList;
+		if (Companioned.Contains(kind.ToString())) phase.Add(new Character { Monster = phase[0].Monster, Position = phase[0].Position + Vector3.right * 6, Rotation = 180 });
+		phase[0].Monster = kind;
 		foreach (LocationParameter place in index.PhaseList[0].PlayerLocation) place.Position = index.PhaseList[0].MonsterList[0].Position + Vector3.back * 2; // the party within its reach
 		var resources = (CharacterResourceList)Resources.Load("resource/CharacterResourceList");
 		var list = ((CharacterResource[])typeof(StageObjectResourceList<CharacterResource>).GetField("resources", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(resources)).ToList();
@@ -88,20 +91,20 @@ public class EnemiesTests
 		for (int i = 0; i < 2000 && (battle == null || battle.State == null || battle.State.CurrentStateNo < BATTLE_STATE.PHASE_START); i++) { Engine.Step(); battle = Singleton<BattleManager>.I; }
 		for (int i = 0; i < 300; i++) Engine.Step(); // the phase's opening (a landing, say) plays out
 		Console.WriteLine("[test] state " + battle.State.CurrentStateNo);
-		var enemy = battle.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY);
+		var enemy = battle.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY && c.CharacterType == kind);
 		Assert.IsAssignableFrom(MonsterClass(kind), enemy);
 
 		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
 		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
 		string before = state();
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		for (int turn = 0; turn < (Turns.ContainsKey(kind.ToString()) ? Turns[kind.ToString()] : 2) && state() == before; turn++) // a sequence (a dive, then its strike) may take two turns, some more (Turns)
+		for (int turn = 0; turn < (Turns.ContainsKey(kind.ToString()) ? Turns[kind.ToString()] : 3) && state() == before; turn++) // a sequence (a dive, then its strike; a summons, then a roar; a count down to an explosion) may take more turns
 		{
+			for (int i = 0; i < 600 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_END; i++) Engine.Step(); // the last turn's end hands on to the next setup first
 			battle.ActivePlayerId = enemy.Id;
 			battle.TakeNextTurn();
 			battle.State.Change(BATTLE_STATE.TURN_MAIN);
 			for (int i = 0; i < 1500 && state() == before && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
-			for (int i = 0; i < 300 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_END; i++) Engine.Step(); // its turn's end hands over
 		}
 		Console.WriteLine("[test] " + kind + ": players " + before + " -> " + state());
 		Assert.True(enemy.LastTurnAIPlayed == battle.TurnNo, "its AI did not play");
