@@ -236,7 +236,7 @@ public static class BattleScene
 		{ "Mole", new[] { new[] { "e_n_mole" }, new[] { "SlingSkillCollider" } } },
 		{ "Mimic", new[] { new string[0], new string[0] } },
 		{ "SlimeFlower", new[] { new[] { "chr_null/Waist/spine/head/Slime_Flower_hana" }, new string[0], new[] { "mesh" }, new[] { "chr_null/Waist/spine/head/Slime_Flower_hana" } } },
-		{ "Ballista", new[] { new[] { "root/barisuta/houdan" }, new[] { "SubAssets_Ballista_Arrow", "SubAssets_Ballista_Barrel", "SubAssets_Ballista_BarrelProjectile",
+		{ "Ballista", new[] { new[] { "root/barisuta/houdan", "root/wheel_back_l", "root/wheel_back_r" }, new[] { "SubAssets_Ballista_Arrow", "SubAssets_Ballista_Barrel", "SubAssets_Ballista_BarrelProjectile",
 			"SubAssets_Ballista_BrokenBallista", "SubAssets_Ballista_BrokenBarrel", "SubAssets_Ballista_Grenade", "SubAssets_Ballista_NakaNoHito" }, new[] { "slime" } } },
 		{ "Frog", new[] { new[] { "chr_null/root/Spine_chn/back_a1/back_a1_middle/head_end", "chr_null/root/Spine_chn/Spine/back_a/back_a_middle/head_end 2",
 			"chr_null/root/hip/back_a2/back_a2_middle/head_end 1" }, new string[0] } },

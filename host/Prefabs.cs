@@ -40,6 +40,8 @@ public static class Prefabs
 		Add(main, typeof(SphereCollider));
 		Add(main, typeof(Animator));
 		Add(main, typeof(CollisionDetector));
+		// A ballista's hit sphere reaches past the unit from its target within which its bump stops.
+		if (main is Ballista) main.GetComponent<SphereCollider>().radius = 2;
 		// The iron giant's controller: its attacks' states, tagged as its code waits on them.
 		if (main is IronGiant)
 		{

@@ -1,14 +1,22 @@
 using System;
 using UnityEngine;
 
-// The Ballista's operations, as BallistaAI issues them and its packets carry them. None of them
-// overrides Execute: the Ballista's shot and machine-gun states are not part of this game's code,
-// so the operator reports them as unhandled.
+// The Ballista's operations, as BallistaAI issues them and its packets carry them. The bump enters
+// its bump state; the others override no Execute: the Ballista's shot and machine-gun states are
+// not part of this game's code, so the operator reports them as unhandled.
 
 /// <summary>Ram towards a point.</summary>
 public class BallistaBumpOperation : Operation
 {
 	public Vector3 TargetPoint;
+
+	public override void Execute(Operator opr)
+	{
+		// The bump state reads its target point as it is entered.
+		var owner = ((CharacterOperator)opr).Owner;
+		owner.GetComponent<BallistaBumpState>().TargetPoint = TargetPoint;
+		owner.State.Change(Logic_Character_State.STATE.CHARGE, true);
+	}
 }
 
 /// <summary>Strong shot at one target.</summary>

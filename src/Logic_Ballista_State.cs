@@ -1,0 +1,15 @@
+/// <summary>
+/// Registers the ballista's states: it starts in WAIT, bumps in CHARGE and breaks apart in DIE.
+/// </summary>
+public class Logic_Ballista_State : Logic_Character_State
+{
+	public override void Init(CharacterParameter chara)
+	{
+		m_StateManager = new StateManager<STATE, CharacterBase>();
+		m_StateManager.AddState(STATE.WAIT, typeof(State_Character_Wait), Owner);
+		m_StateManager.AddState(STATE.CHARGE, typeof(BallistaBumpState), Owner);
+		m_StateManager.AddState(STATE.DAMAGE, typeof(CharacterDamageState), Owner);
+		m_StateManager.AddState(STATE.DIE, typeof(BallistaDieState), Owner);
+		m_StateManager.Change(STATE.WAIT);
+	}
+}
