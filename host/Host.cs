@@ -18,6 +18,8 @@ public static class Host
 		// Folders of Resources that hold sounds rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		// The folder of Resources that holds models, which carry no game class.
+		Placeholder.ModelFolders.Add("Model");
 		// Every effect prefab carries an effect, which the effect manager pools and plays.
 		Placeholder.FolderClasses["Effects"] = "EffectBase";
 		// An effect can follow its owner (a chaser, idle unless given a target).

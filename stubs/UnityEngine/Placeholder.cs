@@ -52,6 +52,10 @@ namespace UnityEngine
 		/// project's prefabs; they are added first, as the class's required components are.
 		public static readonly Dictionary<string, Type[]> Carries = new Dictionary<string, Type[]>();
 
+		/// Top folders that hold models rather than prefabs: their assets carry no game class, even one
+		/// of their name, as the host describes the project's folders.
+		public static readonly HashSet<string> ModelFolders = new HashSet<string>();
+
 		/// The class that a prefab under a top folder carries when no game class has its name (e.g.
 		/// every effect carries an effect component), as the host describes the project's folders.
 		public static readonly Dictionary<string, string> FolderClasses = new Dictionary<string, string>();
@@ -63,7 +67,7 @@ namespace UnityEngine
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			Type game = GameType(name);
+			Type game = path.Contains("/") && ModelFolders.Contains(path.Substring(0, path.IndexOf('/'))) ? null : GameType(name);
 			string folderClass;
 			if (game == null && path.Contains("/") && FolderClasses.TryGetValue(path.Substring(0, path.IndexOf('/')), out folderClass)) game = GameType(folderClass);
 			Type folder;
