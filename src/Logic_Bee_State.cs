@@ -12,6 +12,7 @@ public class Logic_Bee_State : Logic_Character_State
 		m_StateManager.AddState(STATE.SKILL_ATTACK, typeof(State_Bee_SkillAttack), Owner);
 		m_StateManager.AddState(STATE.SKILL_WAIT, typeof(State_Bee_SkillWait), Owner);
 
+		ResumeState = STATE.SKILL_ATTACK;
 
 		m_StateManager.Change(STATE.WAIT);
 	}

@@ -126,6 +126,9 @@ public abstract class Logic_Character_State : Logic_Character_Base
 
     protected StateManager<STATE, CharacterBase> m_StateManager;
 
+    /// <summary>The state the character's turn resumes into; NONE resumes the current state.</summary>
+    protected STATE ResumeState = STATE.NONE;
+
     /// <summary>Raised after each change of state; the sender is this logic.</summary>
     public event EventHandler StateChanged;
 
@@ -176,9 +179,9 @@ public abstract class Logic_Character_State : Logic_Character_Base
         }
     }
 
-    /// <summary>Enters the current state again, as at the start of the character's turn.</summary>
+    /// <summary>Enters the resume state, else the current state again, as at the start of the character's turn.</summary>
     public void Resume()
     {
-        Change(Current, true);
+        Change(ResumeState == STATE.NONE ? Current : ResumeState, true);
     }
 }

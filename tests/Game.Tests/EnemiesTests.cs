@@ -17,7 +17,7 @@ public class EnemiesTests
 		{ "BOMB", "it is no objective, so a phase of it alone ends; its turns count down (from 3) to its explosion (not followed)" },
 		{ "GIANT_BIT", "it is no objective, so a phase of it alone ends before its turn; beside a living iron giant (the stage data holds no such phase) its AI charges the giant, hurting no player" },
 		{ "HOLY_DRAGON", "its first turn summons mini dragons, which hurts and moves no one (not followed further)" },
-		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
+		{ "BEE", "the code gives it no AI; its turn resumes into its skill attack state, which builds its normal-attack and call-worker sub-states but enters neither (nothing sets its attack target either)" },
 	};
 
 	/// A kind's own attack table where its AI reads more than the quest monster's three attacks:
