@@ -12,8 +12,7 @@ public class EnemiesTests
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
-		{ "BALLISTA", "its model set up, its AI picks a bump, but its operations have no Execute and no state logic registers its bump state (the code holds none)" },
-		{ "BEE", "the code gives it no AI (it is the queen's summon)" },
+		{ "BEE", "the code gives it no AI; its turn resumes into its skill attack state, which builds its normal-attack and call-worker sub-states but enters neither (nothing sets its attack target either)" },
 	};
 
 	/// A kind's own attack table where its AI reads more than the quest monster's three attacks:
