@@ -378,8 +378,8 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Live()) if (b.isActiveAndEnabled && !b.destroyed) Send(b, message);
 		}
 
-		/// Runs one frame: time, pending scene loads, Start, FixedUpdate, Update, delayed calls,
-		/// coroutines, LateUpdate, end-of-frame coroutines and delayed destroys.
+		/// Runs one frame: time, pending scene loads, Start, FixedUpdate, Update, animation events,
+		/// delayed calls, coroutines, LateUpdate, end-of-frame coroutines and delayed destroys.
 		public static void Step()
 		{
 			Time.Advance(FrameTime);
@@ -388,6 +388,7 @@ namespace UnityEngine
 				if (!b.started && b.awoken && b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
 			for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime) Each("FixedUpdate");
 			foreach (MonoBehaviour b in Live()) if (b.started && b.isActiveAndEnabled) Send(b, "Update");
+			foreach (Animator a in Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Animator>()).ToArray()) if (a.enabled) a.CallEvents();
 			RunInvokes();
 			RunCoroutines(false);
 			foreach (MonoBehaviour b in Live()) if (b.started && b.isActiveAndEnabled) Send(b, "LateUpdate");

@@ -128,10 +128,12 @@ namespace UnityEngine
 	}
 
 	/// The controller asset's transitions that scripts rely on, as a host describes them: the state a
-	/// bool or trigger parameter enters when set on (by parameter name).
+	/// bool or trigger parameter enters when set on (by parameter name), and the clip a state plays
+	/// (by state name), whose events the animator calls.
 	public class RuntimeAnimatorController : Object
 	{
 		public readonly Dictionary<string, string> States = new Dictionary<string, string>();
+		public readonly Dictionary<string, AnimationClip> Clips = new Dictionary<string, AnimationClip>();
 	}
 
 	public struct AnimatorStateInfo
@@ -149,13 +151,15 @@ namespace UnityEngine
 	/// setting a bool or trigger parameter on enters the state the controller names for it, else the
 	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"), setting it off again
 	/// returns to "IDLE", and Play enters the named state. A state's tag is its name (a state entered
-	/// by a parameter also answers to the parameter's name) and it lasts one second.
+	/// by a parameter also answers to the parameter's name) and it lasts one second. Each frame, the
+	/// events of the current state's clip that its time has passed call their functions by name on
+	/// the animator's object, once each time the state is entered.
 	public class Animator : Behaviour
 	{
 		static readonly Dictionary<int, string> names = new Dictionary<int, string>();
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
 		int state, enteredBy;
-		float playedAt;
+		float playedAt, eventsAt;
 		bool playback = true;
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1;
@@ -200,7 +204,7 @@ namespace UnityEngine
 		public void SetTrigger(int id) { Switch(id, true); }
 		public void ResetTrigger(string name) { }
 		public void Play(string name, int layer = -1, float normalizedTime = 0) { Play(StringToHash(name), layer, normalizedTime); }
-		public void Play(int hash, int layer = -1, float normalizedTime = 0) { state = hash; enteredBy = 0; playedAt = Time.time - normalizedTime; }
+		public void Play(int hash, int layer = -1, float normalizedTime = 0) { state = hash; enteredBy = 0; playedAt = Time.time - normalizedTime; eventsAt = normalizedTime; }
 		public void StartPlayback() { playback = true; }
 		public void StopPlayback() { playback = false; }
 		public void CrossFade(string name, float duration, int layer = -1, float normalizedTime = 0) { Play(name); }
@@ -211,6 +215,17 @@ namespace UnityEngine
 			return new AnimatorStateInfo { nameHash = state, tagHash = state, length = 1, normalizedTime = t, parameterHash = enteredBy };
 		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
+		internal void CallEvents()
+		{
+			string name;
+			AnimationClip clip = null;
+			float t = GetCurrentAnimatorStateInfo(0).normalizedTime, from = eventsAt;
+			eventsAt = t;
+			lock (names) if (runtimeAnimatorController == null || !names.TryGetValue(state, out name) || !runtimeAnimatorController.Clips.TryGetValue(name, out clip)) return;
+			int entered = state;
+			foreach (AnimationEvent e in clip.events.Where(e => e.time >= from && e.time < t))
+				foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray()) if (state == entered) Engine.Send(b, e.functionName);
+		}
 		public bool IsInTransition(int layer) { return false; }
 	}
 
