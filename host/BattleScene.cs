@@ -267,6 +267,16 @@ public static class BattleScene
 		{ "MiniDryard", new[] { "Idle", "Recall", "Pollen", "Cure", "WindGuard", "WindGuardWave", "Magic", "Shell", "Die" } },
 	};
 
+	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its
+	/// chaser until shot (a slash names a child its code finds); and the events of its model's clips
+	/// (state, time in seconds, function), which loose them.
+	static readonly Dictionary<string, string[][]> Shots = new Dictionary<string, string[][]>
+	{
+		{ "Ballista", new[] { new[] { "SubAssets_Ballista_BarrelProjectile/Trail", "SubAssets_Ballista_Grenade" }, new[] { "STRONG_SHOT 0.5 OnTakeStrongShot",
+			"MACHINE_GUN 0.1 OnReloadMachineGunShot", "MACHINE_GUN 0.3 OnTakeMachineGunShot", "MACHINE_GUN 0.5 OnReloadMachineGunShot",
+			"MACHINE_GUN 0.7 OnTakeMachineGunShot", "MACHINE_GUN 0.9 OnEndMachineGunShot" } } },
+	};
+
 	/// The characters each monster class brings along (its resource's dependent characters, as its
 	/// code reads them).
 	static readonly Dictionary<string, CHARA_TYPE[]> Dependents = new Dictionary<string, CHARA_TYPE[]>
@@ -280,6 +290,7 @@ public static class BattleScene
 	static readonly Dictionary<string, object[]> Gimmicks = new Dictionary<string, object[]>
 	{
 		{ "Frog", new object[] { GIMMICK_TYPE.BUBBLE_BOMB, "BubbleBomb", GIMMICK_TYPE.BUBBLE_POISON, "BubblePoison", GIMMICK_TYPE.SLIDER_SLOW, "SliderSlow" } },
+		{ "Ballista", new object[] { GIMMICK_TYPE.BARREL, "StageGimmick" } },
 	};
 
 	/// A monster kind's entry in the character resource list and those of the characters it brings
@@ -306,9 +317,11 @@ public static class BattleScene
 		string[] effects = null;
 		CHARA_TYPE[] dependents = null;
 		object[] gimmicks = null;
+		string[][] shots = null;
 		for (Type t = Placeholder.GameType(prefab.Substring(prefab.LastIndexOf('/') + 1)); t != null; t = t.BaseType)
 		{
 			if (model == null) Models.TryGetValue(t.Name, out model);
+			if (shots == null) Shots.TryGetValue(t.Name, out shots);
 			if (effects == null) Effects.TryGetValue(t.Name, out effects);
 			if (dependents == null && Dependents.TryGetValue(t.Name, out dependents)) SceneBuilder.Set(resource, "dependentCharacterIds", dependents.Select(d => (int)d).ToArray());
 			if (gimmicks == null && Gimmicks.TryGetValue(t.Name, out gimmicks)) AddGimmicks(resource, gimmicks);
@@ -344,6 +357,19 @@ public static class BattleScene
 			foreach (string name in model[1])
 				if (name.EndsWith("Collider")) ((GameObject)Resources.Load(folder + name)).AddComponent<BoxCollider>();
 				else ((GameObject)Resources.Load(folder + name)).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+			if (shots == null) return;
+			foreach (string[] shot in shots[0].Select(path => path.Split('/')))
+			{
+				var chaser = ((GameObject)Resources.Load(folder + shot[0])).AddComponent<Chaser>();
+				chaser.PositionType = chaser.RotationType = ChaserTransformType.Local;
+				foreach (string child in shot.Skip(1)) Child(chaser.transform, child);
+			}
+			var clips = body.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+			foreach (string[] e in shots[1].Select(e => e.Split(' ')))
+			{
+				if (!clips.Clips.ContainsKey(e[0])) clips.Clips[e[0]] = new AnimationClip();
+				clips.Clips[e[0]].AddEvent(new AnimationEvent { time = float.Parse(e[1], System.Globalization.CultureInfo.InvariantCulture), functionName = e[2] });
+			}
 		});
 		return resource;
 	}

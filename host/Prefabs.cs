@@ -40,8 +40,10 @@ public static class Prefabs
 		Add(main, typeof(SphereCollider));
 		Add(main, typeof(Animator));
 		Add(main, typeof(CollisionDetector));
-		// A ballista's hit sphere reaches past the unit from its target within which its bump stops.
+		// A ballista's hit sphere reaches past the unit from its target within which its bump stops;
+		// it finds its barrel bone, where its shots start.
 		if (main is Ballista) main.GetComponent<SphereCollider>().radius = 2;
+		if (main is Ballista) Add(main, typeof(BallistaBones));
 		// The iron giant's controller: its attacks' states, tagged as its code waits on them.
 		if (main is IronGiant)
 		{

@@ -1,7 +1,10 @@
+using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Base of the ballista's states: turning the machine toward a point before it acts.
+/// Base of the ballista's states: turning the machine toward a point before it acts, and flying
+/// what it shoots.
 /// </summary>
 public abstract class BallistaStateBase : StateWithSession
 {
@@ -24,5 +27,25 @@ public abstract class BallistaStateBase : StateWithSession
 			InvokeAfterCoroutineWithinSession(rotation, () => Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("Rotate"), false));
 		}
 		return rotation;
+	}
+
+	/// <summary>
+	/// Moves the shot along the curve over the time, turning it about the axis, then calls landed.
+	/// </summary>
+	protected Coroutine Fly(Transform shot, ICurve curve, float time, Vector3 axis, Action landed)
+	{
+		return StartCoroutine(Flying(shot, curve, time, axis, landed));
+	}
+
+	IEnumerator Flying(Transform shot, ICurve curve, float time, Vector3 axis, Action landed)
+	{
+		for (float t = 0; t < time; t += Time.deltaTime)
+		{
+			shot.position = curve.Evaluate(t / time);
+			shot.Rotate(axis, 360 * Time.deltaTime, Space.World);
+			yield return null;
+		}
+		shot.position = curve.Evaluate(1);
+		landed();
 	}
 }

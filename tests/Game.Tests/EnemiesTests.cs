@@ -7,6 +7,8 @@ using Xunit;
 public class EnemiesTests
 {
 	const string KindVariable = "ENEMIES_TEST_KIND";
+	/// The party's distances from the monster, player by player in turn ("7 12"); else 2.
+	const string DistancesVariable = "ENEMIES_TEST_DISTANCES";
 
 
 	/// Kinds that cannot act in the engine stand-in, and why.
@@ -63,6 +65,34 @@ public class EnemiesTests
 	/// battle's own setup has placed players and monster, the monster's turn.
 	static void MonsterTurn()
 	{
+		var enemy = EnterBattle();
+		var battle = Singleton<BattleManager>.I;
+		var kind = enemy.CharacterType;
+		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
+		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
+		string before = state();
+		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
+		for (int turn = 0; turn < (Turns.ContainsKey(kind.ToString()) ? Turns[kind.ToString()] : 3) && state() == before; turn++) // a sequence (a dive, then its strike; a summons, then a roar; a count down to an explosion) may take more turns
+			TakeTurn(enemy, () => state() == before);
+		Console.WriteLine("[test] " + kind + ": players " + before + " -> " + state());
+		Assert.True(enemy.LastTurnAIPlayed == battle.TurnNo, "its AI did not play");
+		Assert.True(state() != before, "its turn moved no player and hurt none");
+	}
+
+	/// The monster's turn, followed while the condition holds and the turn lasts.
+	static void TakeTurn(CharacterBase enemy, Func<bool> condition)
+	{
+		var battle = Singleton<BattleManager>.I;
+		for (int i = 0; i < 600 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_END; i++) Engine.Step(); // the last turn's end hands on to the next setup first
+		battle.ActivePlayerId = enemy.Id;
+		battle.TakeNextTurn();
+		battle.State.Change(BATTLE_STATE.TURN_MAIN);
+		for (int i = 0; i < 1500 && condition() && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
+	}
+
+	/// The battle entered with the monster of the kind, the party at its distances; the monster.
+	static CharacterBase EnterBattle()
+	{
 		var kind = (CHARA_TYPE)Enum.Parse(typeof(CHARA_TYPE), Environment.GetEnvironmentVariable(KindVariable));
 		foreach (string server in new[] { "CoopServerStart", "GameServerStart" }) // the host's servers, as Host.Run starts them
 			typeof(Host).Assembly.GetType(server).GetMethod("Run").Invoke(null, null);
@@ -80,7 +110,9 @@ public class EnemiesTests
 		List<Character> phase = index.PhaseList[0].MonsterList;
 		if (Companioned.Contains(kind.ToString())) phase.Add(new Character { Monster = phase[0].Monster, Position = phase[0].Position + Vector3.right * 6, Rotation = 180 });
 		phase[0].Monster = kind;
-		foreach (LocationParameter place in index.PhaseList[0].PlayerLocation) place.Position = index.PhaseList[0].MonsterList[0].Position + Vector3.back * 2; // the party within its reach
+		float[] distances = (Environment.GetEnvironmentVariable(DistancesVariable) ?? "2").Split(' ').Select(float.Parse).ToArray(); // else the party within its reach
+		LocationParameter[] places = index.PhaseList[0].PlayerLocation;
+		for (int i = 0; i < places.Length; i++) places[i].Position = index.PhaseList[0].MonsterList[0].Position + Vector3.back * distances[i % distances.Length];
 		var resources = (CharacterResourceList)Resources.Load("resource/CharacterResourceList");
 		var list = ((CharacterResource[])typeof(StageObjectResourceList<CharacterResource>).GetField("resources", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(resources)).ToList();
 		list.AddRange(BattleScene.MonsterResources(kind));
@@ -92,22 +124,47 @@ public class EnemiesTests
 		Console.WriteLine("[test] state " + battle.State.CurrentStateNo);
 		var enemy = battle.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY && c.CharacterType == kind);
 		Assert.IsAssignableFrom(MonsterClass(kind), enemy);
+		return enemy;
+	}
 
+	/// The ballista, its party beyond its strong shot's reach: its strong shot (its ATTACK state)
+	/// hurts one player, a farthest one, and its turn ends.
+	static void BallistaStrongShot()
+	{
+		var enemy = EnterBattle();
+		var players = Singleton<BattleManager>.I.StageObjectManager.NonReservePlayers.ToArray();
+		int[] before = players.Select(p => p.Status.HP).ToArray();
+		Func<Player, float> distance = p => (p.CacheTrans.position - enemy.CacheTrans.position).magnitude;
+		var states = new List<Logic_Character_State.STATE>();
+		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
+		TakeTurn(enemy, () => true);
+		var hurt = players.Where((p, i) => p.Status.HP < before[i]).ToArray();
+		Console.WriteLine("[test] strong shot: states " + string.Join(" ", states) + "; HP " + string.Join(" ", before) + " -> " + string.Join(" ", players.Select(p => p.Status.HP))
+			+ " at " + string.Join(" ", players.Select(distance)) + "; battle " + Singleton<BattleManager>.I.State.CurrentStateNo);
+		Assert.Equal(Logic_Character_State.STATE.ATTACK, states.First());
+		Assert.Single(hurt);
+		Assert.Equal(players.Max(distance), distance(hurt[0]), 3);
+		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, Singleton<BattleManager>.I.State.CurrentStateNo);
+	}
+
+	/// The ballista, its party between its bump's and its strong shot's reach: its machine gun's
+	/// volley (its SKILL_ATTACK state; barrels or grenades, as its AI draws) lands, a barrel standing
+	/// on the stage or the grenades hurting players, and its turn ends.
+	static void BallistaVolley()
+	{
+		var enemy = EnterBattle();
+		var battle = Singleton<BattleManager>.I;
 		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
-		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
-		string before = state();
-		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		for (int turn = 0; turn < (Turns.ContainsKey(kind.ToString()) ? Turns[kind.ToString()] : 3) && state() == before; turn++) // a sequence (a dive, then its strike; a summons, then a roar; a count down to an explosion) may take more turns
-		{
-			for (int i = 0; i < 600 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_END; i++) Engine.Step(); // the last turn's end hands on to the next setup first
-			battle.ActivePlayerId = enemy.Id;
-			battle.TakeNextTurn();
-			battle.State.Change(BATTLE_STATE.TURN_MAIN);
-			for (int i = 0; i < 1500 && state() == before && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
-		}
-		Console.WriteLine("[test] " + kind + ": players " + before + " -> " + state());
-		Assert.True(enemy.LastTurnAIPlayed == battle.TurnNo, "its AI did not play");
-		Assert.True(state() != before, "its turn moved no player and hurt none");
+		int hp = players.Sum(p => p.Status.HP), gimmicks = battle.StageObjectManager.StageGimmicks.Count();
+		var states = new List<Logic_Character_State.STATE>();
+		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
+		TakeTurn(enemy, () => true);
+		int barrels = battle.StageObjectManager.StageGimmicks.Count() - gimmicks;
+		Console.WriteLine("[test] volley: states " + string.Join(" ", states) + "; " + barrels + " barrels, players' HP " + hp + " -> " + players.Sum(p => p.Status.HP)
+			+ "; battle " + battle.State.CurrentStateNo);
+		Assert.Equal(Logic_Character_State.STATE.SKILL_ATTACK, states.First());
+		Assert.True(barrels > 0 || players.Sum(p => p.Status.HP) < hp, "its volley left no barrel and hurt no one");
+		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
 	}
 
 	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
@@ -119,5 +176,21 @@ public class EnemiesTests
 	{
 		Environment.SetEnvironmentVariable(KindVariable, kind);
 		Isolated.Run(typeof(EnemiesTests), nameof(MonsterTurn));
+	}
+
+	/// Enemies: the ballista beyond its bump's reach shoots, the party beyond its strong shot's
+	/// reach or short of it.
+	[Fact]
+	public void BallistaShootsBeyondItsBump()
+	{
+		Environment.SetEnvironmentVariable(KindVariable, "BALLISTA");
+		try
+		{
+			Environment.SetEnvironmentVariable(DistancesVariable, "14");
+			Isolated.Run(typeof(EnemiesTests), nameof(BallistaStrongShot));
+			Environment.SetEnvironmentVariable(DistancesVariable, "8");
+			Isolated.Run(typeof(EnemiesTests), nameof(BallistaVolley));
+		}
+		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
 	}
 }
