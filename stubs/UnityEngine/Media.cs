@@ -134,6 +134,8 @@ namespace UnityEngine
 	{
 		public readonly Dictionary<string, string> States = new Dictionary<string, string>();
 		public readonly Dictionary<string, AnimationClip> Clips = new Dictionary<string, AnimationClip>();
+		/// Each state's tag where it is not the state's name.
+		public readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
 	}
 
 	public struct AnimatorStateInfo
@@ -150,7 +152,8 @@ namespace UnityEngine
 	/// Keeps the parameters scripts set. There is no controller asset, so states follow a plain rule:
 	/// setting a bool or trigger parameter on enters the state the controller names for it, else the
 	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"), setting it off again
-	/// returns to "IDLE", and Play enters the named state. A state's tag is its name (a state entered
+	/// returns to "IDLE", and Play enters the named state. A state's tag is its name, or the tag the
+	/// controller names for it (a state entered
 	/// by a parameter also answers to the parameter's name) and it lasts one second. Each frame, the
 	/// events of the current state's clip that its time has passed call their functions by name on
 	/// the animator's object, once each time the state is entered.
@@ -212,7 +215,9 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
 			float t = playback ? (Time.time - playedAt) * speed : 0;
-			return new AnimatorStateInfo { nameHash = state, tagHash = state, length = 1, normalizedTime = t, parameterHash = enteredBy };
+			string name, tag = null;
+			lock (names) if (runtimeAnimatorController != null && names.TryGetValue(state, out name)) runtimeAnimatorController.Tags.TryGetValue(name, out tag);
+			return new AnimatorStateInfo { nameHash = state, tagHash = tag != null ? StringToHash(tag) : state, length = 1, normalizedTime = t, parameterHash = enteredBy };
 		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
 		internal void CallEvents()
