@@ -50,6 +50,13 @@ public static class Prefabs
 			var motions = main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
 			foreach (string attack in new[] { "Blade", "Magic", "Beam" }) motions.States["Attack" + attack] = "ATK_" + attack.ToUpperInvariant();
 		}
+		// The golem's controller: its smash's wind-up and swing, tagged as its code waits on them.
+		if (main is Golem)
+		{
+			var tags = (main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()).Tags;
+			tags["stone_attack_start"] = "SMASH_WAIT";
+			tags["stone_attack"] = "SMASH_ATTACK";
+		}
 		// A dragon and a mini dragon watch their tails; a dragon's controller flies on its "Fly" parameter.
 		if (main is Dragon || main is MiniDragon) Add(main, typeof(TailAttackTrigger));
 		if (main is Dragon)
