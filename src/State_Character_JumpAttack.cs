@@ -114,6 +114,7 @@ public abstract class State_Character_JumpAttack : State<CharacterBase> {
 			finally {
 				this.JumpAttacker.SecondJumpAttack.Drop -= this.SecondDrop;
 			}
+			this.Owner.Operator.ExecuteOperations(new CharacterStateOperation(), new FinishTurnOperation());
 		}
 		finally {
 			// リソース後処理もろもろ
