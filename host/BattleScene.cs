@@ -292,6 +292,7 @@ public static class BattleScene
 		{ "Frog", new object[] { GIMMICK_TYPE.BUBBLE_BOMB, "BubbleBomb", GIMMICK_TYPE.BUBBLE_POISON, "BubblePoison", GIMMICK_TYPE.SLIDER_SLOW, "SliderSlow" } },
 		{ "Ballista", new object[] { GIMMICK_TYPE.BARREL, "StageGimmick" } },
 		{ "Golem", new object[] { GIMMICK_TYPE.GOLEMTONE, "GolemStone" } },
+		{ "Mushroom", new object[] { GIMMICK_TYPE.SMALLMUSHROOM, "SmallMushroom" } },
 	};
 
 	/// A monster kind's entry in the character resource list and those of the characters it brings

@@ -28,9 +28,13 @@ public static class Prefabs
 		if (main is Bubble || main is SliderSlow) Add(main, typeof(BubbleThrowable));
 		if (main is Bubble) Child(Child(main.transform, "Transform", typeof(Transform)).transform, "Sphere", typeof(Transform));
 		if (main is Bubble) Add(main, typeof(SphereCollider));
+		// A small mushroom flies as a thrown object and sways by its own animator.
+		if (main is SmallMushroom) { Add(main, typeof(ParabolicThrowable)); Add(main, typeof(SmallMushroomAnimator)); }
 		if (!(main is CharacterBase)) return;
 		// A seeker (bat, golem, mini dragon) carries its player seeker.
 		if (main.GetType().GetProperty("PlayerSeeker") != null) Add(main, typeof(PlayerSeeker));
+		// A mushroom's small mushrooms spring from its spawn point.
+		if (main is Mushroom) Child(main.transform, "SmallMushroomSpawnPoint", typeof(Transform));
 		// A wolf leaves a ghost trail of its body when it charges.
 		if (main is Wolf) Add(main, typeof(GhostMeshTrailEffect));
 		// A jumper's two jump attacks move the jumper itself.
