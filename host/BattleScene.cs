@@ -293,6 +293,7 @@ public static class BattleScene
 		{ "Ballista", new object[] { GIMMICK_TYPE.BARREL, "StageGimmick" } },
 		{ "Golem", new object[] { GIMMICK_TYPE.GOLEMTONE, "GolemStone" } },
 		{ "Mushroom", new object[] { GIMMICK_TYPE.SMALLMUSHROOM, "SmallMushroom" } },
+		{ "DarkLightDemon", new object[] { GIMMICK_TYPE.DARK_LIGHT_DEMON_POINTER, "LightningRod" } },
 	};
 
 	/// A monster kind's entry in the character resource list and those of the characters it brings
