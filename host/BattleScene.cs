@@ -258,6 +258,9 @@ public static class BattleScene
 		{ "DarkLightDemon", new[] { new[] { "root/top/Left_shoulder/Left_arm/Left_hand/Left_finger_01", "root/top/Right_shoulder/Right_arm/Right_hand/Right_finger_01",
 			"root/top/tail_root/tail_middle_01/tail_middle_02/tail_end" },
 			new[] { "DemonBodyCollider", "DemonLeftWingCollider", "DemonRightWingCollider", "DemonLeftArmCollider", "DemonRightArmCollider", "DemonTailCollider", "DemonTailEndCollider" } } },
+		{ "IronGiant", new[] { new[] { "spine_world_JT", "head_world_JT/head_top_world_JT", "L_arm_world_JT/L_wrist_world_JT/L_handtop_world_JT", "body_world_JT", "L_shoulder_parts_world_JT",
+			"R_shoulder_parts_world_JT", "R_arm_world_JT/R_wrist_world_JT" }.Select(bone => "JT/world_JT_GP/" + bone).ToArray(),
+			new[] { "IronGiantBodyCollider", "IronGiantLshoulderCollider", "IronGiantLarmCollider", "IronGiantRshoulderCollider", "IronGiantRarmCollider" } } },
 	};
 
 	/// The effects (the keys of its downloaded effect map) of each monster class whose code reads them.
@@ -275,6 +278,13 @@ public static class BattleScene
 		{ "Ballista", new[] { new[] { "SubAssets_Ballista_BarrelProjectile/Trail", "SubAssets_Ballista_Grenade" }, new[] { "STRONG_SHOT 0.5 OnTakeStrongShot",
 			"MACHINE_GUN 0.1 OnReloadMachineGunShot", "MACHINE_GUN 0.3 OnTakeMachineGunShot", "MACHINE_GUN 0.5 OnReloadMachineGunShot",
 			"MACHINE_GUN 0.7 OnTakeMachineGunShot", "MACHINE_GUN 0.9 OnEndMachineGunShot" } } },
+	};
+
+	/// The states its model's controller enters for each parameter ("parameter state"), of each
+	/// monster class whose code waits on them by tag.
+	static readonly Dictionary<string, string[]> States = new Dictionary<string, string[]>
+	{
+		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
 	};
 
 	/// The characters each monster class brings along (its resource's dependent characters, as its
@@ -321,10 +331,12 @@ public static class BattleScene
 		CHARA_TYPE[] dependents = null;
 		object[] gimmicks = null;
 		string[][] shots = null;
+		string[] states = null;
 		for (Type t = Placeholder.GameType(prefab.Substring(prefab.LastIndexOf('/') + 1)); t != null; t = t.BaseType)
 		{
 			if (model == null) Models.TryGetValue(t.Name, out model);
 			if (shots == null) Shots.TryGetValue(t.Name, out shots);
+			if (states == null) States.TryGetValue(t.Name, out states);
 			if (effects == null) Effects.TryGetValue(t.Name, out effects);
 			if (dependents == null && Dependents.TryGetValue(t.Name, out dependents)) SceneBuilder.Set(resource, "dependentCharacterIds", dependents.Select(d => (int)d).ToArray());
 			if (gimmicks == null && Gimmicks.TryGetValue(t.Name, out gimmicks)) AddGimmicks(resource, gimmicks);
@@ -344,7 +356,8 @@ public static class BattleScene
 		Placeholder.Assets(() =>
 		{
 			var body = (GameObject)Resources.Load(folder + "model");
-			body.AddComponent<Animator>();
+			var animator = body.AddComponent<Animator>();
+			if (states != null) foreach (string[] state in states.Select(e => e.Split(' '))) (animator.runtimeAnimatorController = animator.runtimeAnimatorController ?? new RuntimeAnimatorController()).States[state[0]] = state[1];
 			foreach (string mesh in model.Length > 2 ? model[2] : new[] { "mesh" })
 			{
 				var skin = Child(body.transform, mesh).AddComponent<SkinnedMeshRenderer>();

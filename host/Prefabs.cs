@@ -48,12 +48,6 @@ public static class Prefabs
 		// it finds its barrel bone, where its shots start.
 		if (main is Ballista) main.GetComponent<SphereCollider>().radius = 2;
 		if (main is Ballista) Add(main, typeof(BallistaBones));
-		// The iron giant's controller: its attacks' states, tagged as its code waits on them.
-		if (main is IronGiant)
-		{
-			var motions = main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
-			foreach (string attack in new[] { "Blade", "Magic", "Beam" }) motions.States["Attack" + attack] = "ATK_" + attack.ToUpperInvariant();
-		}
 		// The golem's controller: its smash's wind-up and swing, tagged as its code waits on them.
 		if (main is Golem)
 		{
