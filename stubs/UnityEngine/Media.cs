@@ -136,6 +136,8 @@ namespace UnityEngine
 		public readonly Dictionary<string, AnimationClip> Clips = new Dictionary<string, AnimationClip>();
 		/// Each state's tag where it is not the state's name.
 		public readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
+		/// The state each state moves on to when its time ends, where it moves on.
+		public readonly Dictionary<string, string> Next = new Dictionary<string, string>();
 	}
 
 	public struct AnimatorStateInfo
@@ -154,7 +156,8 @@ namespace UnityEngine
 	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"), setting it off again
 	/// returns to "IDLE", and Play enters the named state. A state's tag is its name, or the tag the
 	/// controller names for it (a state entered
-	/// by a parameter also answers to the parameter's name) and it lasts one second. Each frame, the
+	/// by a parameter also answers to the parameter's name) and it lasts one second, then moves on to
+	/// the state the controller names after it, if any. Each frame, the
 	/// events of the current state's clip that its time has passed call their functions by name on
 	/// the animator's object, once each time the state is entered.
 	public class Animator : Behaviour
@@ -214,8 +217,10 @@ namespace UnityEngine
 		public void CrossFade(int hash, float duration, int layer = -1, float normalizedTime = 0) { Play(hash); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
+			string name, tag = null, next;
+			lock (names) if (runtimeAnimatorController != null && names.TryGetValue(state, out name) && runtimeAnimatorController.Next.TryGetValue(name, out next)
+				&& playback && (Time.time - playedAt) * speed >= 1) Play(next);
 			float t = playback ? (Time.time - playedAt) * speed : 0;
-			string name, tag = null;
 			lock (names) if (runtimeAnimatorController != null && names.TryGetValue(state, out name)) runtimeAnimatorController.Tags.TryGetValue(name, out tag);
 			return new AnimatorStateInfo { nameHash = state, tagHash = tag != null ? StringToHash(tag) : state, length = 1, normalizedTime = t, parameterHash = enteredBy };
 		}
