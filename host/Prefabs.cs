@@ -57,6 +57,8 @@ public static class Prefabs
 		}
 		// An undead knight's controller: its death played backwards ends in its idle state.
 		if (main is UndeadKnight) (main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()).Next["DeadReversed"] = "IDLE";
+		// A cockatrice watches its tail.
+		if (main is Cockatrice) Add(main, typeof(TailAttackTrigger));
 		// A dragon and a mini dragon watch their tails; a dragon's controller flies on its "Fly" parameter.
 		if (main is Dragon || main is MiniDragon) Add(main, typeof(TailAttackTrigger));
 		if (main is Dragon)
