@@ -304,6 +304,7 @@ public static class BattleScene
 		{ "Golem", new object[] { GIMMICK_TYPE.GOLEMTONE, "GolemStone" } },
 		{ "Mushroom", new object[] { GIMMICK_TYPE.SMALLMUSHROOM, "SmallMushroom" } },
 		{ "DarkLightDemon", new object[] { GIMMICK_TYPE.DARK_LIGHT_DEMON_POINTER, "LightningRod" } },
+		{ "Wolf", new object[] { GIMMICK_TYPE.WOLF_SOUL, "WolfSoul" } },
 	};
 
 	/// A monster kind's entry in the character resource list and those of the characters it brings

@@ -37,6 +37,10 @@ public static class Prefabs
 		if (main is Mushroom) Child(main.transform, "SmallMushroomSpawnPoint", typeof(Transform));
 		// A wolf leaves a ghost trail of its body when it charges.
 		if (main is Wolf) Add(main, typeof(GhostMeshTrailEffect));
+		// A wolf scatters souls as it howls and collects them as it charges.
+		if (main is Wolf) { Add(main, typeof(WolfSoulScatter)); Add(main, typeof(WolfSoulCollecter)); }
+		// A wolf's howl plays from its own particle system.
+		if (main is Wolf) Child(main.transform, "HowlEffect", typeof(ParticleSystem));
 		// A jumper's two jump attacks move the jumper itself.
 		if (main is IJumpAttacker)
 			foreach (string jump in new[] { "_FirstJumpAttack", "_SecondJumpAttack" }) SceneBuilder.Set(main, jump, Placeholder.Fill(main.gameObject.AddComponent<JumpAttackThrowable>()));
