@@ -37,8 +37,8 @@ public static class Prefabs
 		if (main is Mushroom) Child(main.transform, "SmallMushroomSpawnPoint", typeof(Transform));
 		// A wolf leaves a ghost trail of its body when it charges.
 		if (main is Wolf) Add(main, typeof(GhostMeshTrailEffect));
-		// A wolf scatters souls as it howls and collects them as it charges.
-		if (main is Wolf) { Add(main, typeof(WolfSoulScatter)); Add(main, typeof(WolfSoulCollecter)); }
+		// A wolf scatters souls as it howls and collects them as it charges; a gray one finds its charge's points.
+		if (main is Wolf) { Add(main, typeof(WolfSoulScatter)); Add(main, typeof(WolfSoulCollecter)); Add(main, typeof(ChargePointFinder)); }
 		// A wolf's howl plays from its own particle system.
 		if (main is Wolf) Child(main.transform, "HowlEffect", typeof(ParticleSystem));
 		// A jumper's two jump attacks move the jumper itself.
