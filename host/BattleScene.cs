@@ -267,6 +267,13 @@ public static class BattleScene
 		{ "MiniDryard", new[] { "Idle", "Recall", "Pollen", "Cure", "WindGuard", "WindGuardWave", "Magic", "Shell", "Die" } },
 	};
 
+	/// The motions of each monster class's model that its code waits on by a tag its parameter's name
+	/// does not give (the parameter, the state's tag).
+	static readonly Dictionary<string, string[]> Motions = new Dictionary<string, string[]>
+	{
+		{ "Dryard", new[] { "Guard WIND_GUARD", "Pollen POLLEN_ATTACK" } },
+	};
+
 	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its
 	/// chaser until shot (a slash names a child its code finds); and the events of its model's clips
 	/// (state, time in seconds, function), which loose them.
@@ -318,10 +325,12 @@ public static class BattleScene
 		CHARA_TYPE[] dependents = null;
 		object[] gimmicks = null;
 		string[][] shots = null;
+		string[] motions = null;
 		for (Type t = Placeholder.GameType(prefab.Substring(prefab.LastIndexOf('/') + 1)); t != null; t = t.BaseType)
 		{
 			if (model == null) Models.TryGetValue(t.Name, out model);
 			if (shots == null) Shots.TryGetValue(t.Name, out shots);
+			if (motions == null) Motions.TryGetValue(t.Name, out motions);
 			if (effects == null) Effects.TryGetValue(t.Name, out effects);
 			if (dependents == null && Dependents.TryGetValue(t.Name, out dependents)) SceneBuilder.Set(resource, "dependentCharacterIds", dependents.Select(d => (int)d).ToArray());
 			if (gimmicks == null && Gimmicks.TryGetValue(t.Name, out gimmicks)) AddGimmicks(resource, gimmicks);
@@ -341,7 +350,8 @@ public static class BattleScene
 		Placeholder.Assets(() =>
 		{
 			var body = (GameObject)Resources.Load(folder + "model");
-			body.AddComponent<Animator>();
+			var motion = body.AddComponent<Animator>().runtimeAnimatorController = motions == null ? null : new RuntimeAnimatorController();
+			foreach (string[] m in (motions ?? new string[0]).Select(m => m.Split(' '))) motion.States[m[0]] = m[1];
 			foreach (string mesh in model.Length > 2 ? model[2] : new[] { "mesh" })
 			{
 				var skin = Child(body.transform, mesh).AddComponent<SkinnedMeshRenderer>();

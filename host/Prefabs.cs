@@ -67,6 +67,8 @@ public static class Prefabs
 		{
 			Add(main, Placeholder.GameType(t.Name + "EffectPlayer"));
 			if (main.GetComponent<Operator>() == null) Add(main, Placeholder.GameType(t.Name + "Operator"));
+			// Its resistance changer (a dryard's guard and bloom raise its resistances through it).
+			Add(main, Placeholder.GameType(t.Name + "ResistChanger"));
 			// Its own parts named <Class>_<Part> (a scatter of small mushrooms, say).
 			foreach (Type part in t.Assembly.GetTypes().Where(p => p.Name.StartsWith(t.Name + "_") && typeof(MonoBehaviour).IsAssignableFrom(p) && !p.IsAbstract)) Add(main, part);
 		}
