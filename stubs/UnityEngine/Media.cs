@@ -129,10 +129,12 @@ namespace UnityEngine
 
 	/// The controller asset's transitions that scripts rely on, as a host describes them: the state a
 	/// bool or trigger parameter enters when set on (by parameter name), and the clip a state plays
-	/// (by state name), whose events the animator calls.
+	/// (by state name), whose events the animator calls, and the state a state passes into when its
+	/// clip ends (by state name).
 	public class RuntimeAnimatorController : Object
 	{
 		public readonly Dictionary<string, string> States = new Dictionary<string, string>();
+		public readonly Dictionary<string, string> Next = new Dictionary<string, string>();
 		public readonly Dictionary<string, AnimationClip> Clips = new Dictionary<string, AnimationClip>();
 	}
 
@@ -151,7 +153,8 @@ namespace UnityEngine
 	/// setting a bool or trigger parameter on enters the state the controller names for it, else the
 	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"), setting it off again
 	/// returns to "IDLE", and Play enters the named state. A state's tag is its name (a state entered
-	/// by a parameter also answers to the parameter's name) and it lasts one second. Each frame, the
+	/// by a parameter also answers to the parameter's name) and it lasts one second, after which a
+	/// state the controller chains passes into its next. Each frame, the
 	/// events of the current state's clip that its time has passed call their functions by name on
 	/// the animator's object, once each time the state is entered.
 	public class Animator : Behaviour
@@ -217,7 +220,16 @@ namespace UnityEngine
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
 		internal void CallEvents()
 		{
-			string name;
+			string name, next;
+			// A state the controller chains passes into the next at its clip's end, still entered by
+			// the parameter that entered it.
+			lock (names) names.TryGetValue(state, out name);
+			if (name != null && runtimeAnimatorController != null && runtimeAnimatorController.Next.TryGetValue(name, out next) && GetCurrentAnimatorStateInfo(0).normalizedTime >= 1)
+			{
+				int by = enteredBy;
+				Play(StringToHash(next));
+				enteredBy = by;
+			}
 			AnimationClip clip = null;
 			float t = GetCurrentAnimatorStateInfo(0).normalizedTime, from = eventsAt;
 			eventsAt = t;
