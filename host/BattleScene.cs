@@ -255,6 +255,10 @@ public static class BattleScene
 			"chr_null/Hips/Spine/RightWing1/RightWing3/RightWing_end", "chr_null/Hips/Hips_root/Tail1/Tail2", "chr_null/Hips/Hips_root/UpLeg/Leg" },
 			new[] { "MiniDragonMainBodyCollider", "MiniDragonSubBodyCollider", "MiniDragonHeadCollider", "MiniDragonLeftMainWingCollider",
 				"MiniDragonLeftSubWingCollider", "MiniDragonRightMainWingCollider", "MiniDragonRightSubWingCollider", "MiniDragonTailCollider" } } },
+		{ "Dragon", new[] { new[] { "b_head/b_jaw/b_jaw_end", "b_uparm_L/b_hand_L/b_wrist_L", "b_uparm_R/b_hand_R/b_wrist_R", "b_wing_L1/b_wing_L2/b_wing_L3", "b_wing_R1/b_wing_R2/b_wing_R3" }
+			.Select(b => "chr_null/b_root/b_spine_a/b_spine_b/" + b).Concat(new[] { "b_femur_L/b_tibia_L/b_foot_L", "b_femur_R/b_tibia_R/b_foot_R", "b_tail1/b_tail2/b_tail4/b_tail5/b_tail6" }
+			.Select(b => "chr_null/b_root/b_hip/" + b)).ToArray(), new[] { "Body", "Neck", "Head", "LeftUpperArm", "RightUpperArm", "LeftForearm", "RightForearm", "LeftThigh", "RightThigh",
+			"LeftShank", "RightShank", "LeftMainWing", "RightMainWing", "LeftSubWing", "RightSubWing", "TailRoot", "TailMiddle", "TailEnd" }.Select(c => "Dragon" + c + "Collider").ToArray() } },
 		{ "DarkLightDemon", new[] { new[] { "root/top/Left_shoulder/Left_arm/Left_hand/Left_finger_01", "root/top/Right_shoulder/Right_arm/Right_hand/Right_finger_01",
 			"root/top/tail_root/tail_middle_01/tail_middle_02/tail_end" },
 			new[] { "DemonBodyCollider", "DemonLeftWingCollider", "DemonRightWingCollider", "DemonLeftArmCollider", "DemonRightArmCollider", "DemonTailCollider", "DemonTailEndCollider" } } },
@@ -268,10 +272,11 @@ public static class BattleScene
 	};
 
 	/// The motions of each monster class's model that its code waits on by a tag its parameter's name
-	/// does not give (the parameter, the state's tag).
+	/// does not give (the parameter, the state's tag, and the state it passes into at its clip's end).
 	static readonly Dictionary<string, string[]> Motions = new Dictionary<string, string[]>
 	{
 		{ "Dryard", new[] { "Guard WIND_GUARD", "Pollen POLLEN_ATTACK" } },
+		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT" } },
 	};
 
 	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its
@@ -298,6 +303,7 @@ public static class BattleScene
 	{
 		{ "Frog", new object[] { GIMMICK_TYPE.BUBBLE_BOMB, "BubbleBomb", GIMMICK_TYPE.BUBBLE_POISON, "BubblePoison", GIMMICK_TYPE.SLIDER_SLOW, "SliderSlow" } },
 		{ "Ballista", new object[] { GIMMICK_TYPE.BARREL, "StageGimmick" } },
+		{ "Dragon", new object[] { GIMMICK_TYPE.DRAGON_STONE, "DragonStone" } },
 	};
 
 	/// A monster kind's entry in the character resource list and those of the characters it brings
@@ -351,7 +357,11 @@ public static class BattleScene
 		{
 			var body = (GameObject)Resources.Load(folder + "model");
 			var motion = body.AddComponent<Animator>().runtimeAnimatorController = motions == null ? null : new RuntimeAnimatorController();
-			foreach (string[] m in (motions ?? new string[0]).Select(m => m.Split(' '))) motion.States[m[0]] = m[1];
+			foreach (string[] m in (motions ?? new string[0]).Select(m => m.Split(' ')))
+			{
+				motion.States[m[0]] = m[1];
+				if (m.Length > 2) motion.Next[m[1]] = m[2];
+			}
 			foreach (string mesh in model.Length > 2 ? model[2] : new[] { "mesh" })
 			{
 				var skin = Child(body.transform, mesh).AddComponent<SkinnedMeshRenderer>();

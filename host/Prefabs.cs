@@ -50,12 +50,8 @@ public static class Prefabs
 			var motions = main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
 			foreach (string attack in new[] { "Blade", "Magic", "Beam" }) motions.States["Attack" + attack] = "ATK_" + attack.ToUpperInvariant();
 		}
-		// A dragon and a mini dragon watch their tails; a dragon's controller flies on its "Fly" parameter.
+		// A dragon and a mini dragon watch their tails.
 		if (main is Dragon || main is MiniDragon) Add(main, typeof(TailAttackTrigger));
-		if (main is Dragon)
-		{
-			(main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()).States["Fly"] = "FLYING_FLAP";
-		}
 		foreach (string role in Roles)
 		{
 			Type part = null;
