@@ -22,7 +22,7 @@ public class BombCountState : State<CharacterBase>
             // counted turn.
             if (owner.count <= 0)
             {
-                owner.Operator.ExecuteOperations(new BombExplosionOperations());
+                owner.Operator.ExecuteOperations(new BombExplosionOperations(), new FinishTurnOperation());
 
             }
             else

@@ -167,6 +167,20 @@ public class EnemiesTests
 		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
 	}
 
+	/// The bomb, its count run down: its blast hurts the party and its turn ends.
+	static void BombExplosion()
+	{
+		var enemy = EnterBattle();
+		var battle = Singleton<BattleManager>.I;
+		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
+		int hp = players.Sum(p => p.Status.HP);
+		for (int turn = 0; turn < 5 && !enemy.IsDead; turn++) TakeTurn(enemy, () => true);
+		Console.WriteLine("[test] bomb: dead " + enemy.IsDead + ", players' HP " + hp + " -> " + players.Sum(p => p.Status.HP) + "; battle " + battle.State.CurrentStateNo);
+		Assert.True(enemy.IsDead, "it did not explode");
+		Assert.True(players.Sum(p => p.Status.HP) < hp, "its blast hurt no one");
+		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
+	}
+
 	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
 	/// from its parameter class, plays its AI on its turn, the party within its reach, and hurts or
 	/// moves a player.
@@ -192,5 +206,13 @@ public class EnemiesTests
 			Isolated.Run(typeof(EnemiesTests), nameof(BallistaVolley));
 		}
 		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
+	}
+
+	/// Enemies: the bomb's count down ends in its explosion, which ends its turn.
+	[Fact]
+	public void BombExplodesAndEndsItsTurn()
+	{
+		Environment.SetEnvironmentVariable(KindVariable, "BOMB");
+		Isolated.Run(typeof(EnemiesTests), nameof(BombExplosion));
 	}
 }
