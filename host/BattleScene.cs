@@ -277,6 +277,7 @@ public static class BattleScene
 	{
 		{ "Dryard", new[] { "Guard WIND_GUARD", "Pollen POLLEN_ATTACK" } },
 		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT" } },
+		{ "GiantBit", new[] { "Charge CHARGE CHARGING" } },
 	};
 
 	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its
