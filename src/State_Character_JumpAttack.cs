@@ -114,6 +114,10 @@ public abstract class State_Character_JumpAttack : State<CharacterBase> {
 			finally {
 				this.JumpAttacker.SecondJumpAttack.Drop -= this.SecondDrop;
 			}
+
+			// Both jumps landed: the character waits and its turn ends.
+			this.Owner.State.Change(Logic_Character_State.STATE.WAIT, true);
+			this.Owner.Operator.ExecuteOperations(new FinishTurnOperation());
 		}
 		finally {
 			// リソース後処理もろもろ

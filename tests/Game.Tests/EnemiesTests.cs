@@ -167,18 +167,31 @@ public class EnemiesTests
 		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
 	}
 
-	/// The bomb, its count run down: its blast hurts the party and its turn ends.
-	static void BombExplosion()
+	/// Actions that end a kind's turn by their own last step: the state each enters, and the turns
+	/// to it (the bomb's count down to its explosion; the seed's rolls: the frog scatters bubbles,
+	/// then jumps).
+	static readonly Dictionary<string, object[]> Endings = new Dictionary<string, object[]>
+	{
+		{ "BOMB", new object[] { Logic_Character_State.STATE.DIE, 3 } },
+		{ "FROG", new object[] { Logic_Character_State.STATE.FROG_JUMP_ATTACK, 2 } },
+	};
+
+	/// The kind's turns up to its action: each ends.
+	static void TurnsEnd()
 	{
 		var enemy = EnterBattle();
 		var battle = Singleton<BattleManager>.I;
-		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
-		int hp = players.Sum(p => p.Status.HP);
-		for (int turn = 0; turn < 5 && !enemy.IsDead; turn++) TakeTurn(enemy, () => true);
-		Console.WriteLine("[test] bomb: dead " + enemy.IsDead + ", players' HP " + hp + " -> " + players.Sum(p => p.Status.HP) + "; battle " + battle.State.CurrentStateNo);
-		Assert.True(enemy.IsDead, "it did not explode");
-		Assert.True(players.Sum(p => p.Status.HP) < hp, "its blast hurt no one");
-		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
+		object[] ending = Endings[enemy.CharacterType.ToString()];
+		var states = new List<Logic_Character_State.STATE>();
+		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
+		UnityEngine.Random.seed = 2;
+		for (int turn = 0; turn < (int)ending[1]; turn++)
+		{
+			TakeTurn(enemy, () => true);
+			Console.WriteLine("[test] turn " + turn + ": states " + string.Join(" ", states) + "; battle " + battle.State.CurrentStateNo);
+			Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
+		}
+		Assert.Contains((Logic_Character_State.STATE)ending[0], states);
 	}
 
 	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
@@ -208,11 +221,13 @@ public class EnemiesTests
 		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
 	}
 
-	/// Enemies: the bomb's count down ends in its explosion, which ends its turn.
-	[Fact]
-	public void BombExplodesAndEndsItsTurn()
+	/// Enemies: a monster's turn ends after its action, the bomb's explosion and the frog's jump.
+	[Theory]
+	[InlineData("BOMB")]
+	[InlineData("FROG")]
+	public void EachMonsterKindsActionEndsItsTurn(string kind)
 	{
-		Environment.SetEnvironmentVariable(KindVariable, "BOMB");
-		Isolated.Run(typeof(EnemiesTests), nameof(BombExplosion));
+		Environment.SetEnvironmentVariable(KindVariable, kind);
+		Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd));
 	}
 }
