@@ -104,6 +104,8 @@ public static class BattleScene
 			foreach (var field in type.GetFields())
 				if (field.FieldType == typeof(string)) field.SetValue(effects, EffectManager.DIRECTORY_PATH + field.Name);
 		}
+		// The frog's sleeping bubble is the prefab of its class (its effect is a sleeping bubble).
+		((EffectParameter)Resources.Load(EffectManager.DIRECTORY_PATH + "EffectParameter_JA", typeof(EffectParameter))).Frog_SleepingBubble = EffectManager.DIRECTORY_PATH + "SleepingBubble";
 		var wall = (GameObject)Resources.Load("wall_square");
 		Child(wall.transform, "DefaultOutlook");
 		Child(wall.transform, "ExtendedOutlook");
