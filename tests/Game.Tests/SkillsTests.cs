@@ -38,6 +38,7 @@ public class SkillsTests
 
 	static BattleManager StartBattle(CharaModel[] party, System.Action loaded)
 	{
+		GameServer.ApiServer.Start(); // the UI scene registers the device with it unless a session is kept
 		Engine.Reset();
 		Host.Register();
 		Engine.LoadScene("UIScene");
