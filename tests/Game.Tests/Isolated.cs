@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -19,12 +20,16 @@ public static class Isolated
 		// Each body starts its own servers; a setting another test holds for its moment is not handed on.
 		start.Environment.Remove("GAME_API_HOST");
 		start.Environment.Remove("GAME_COOP_HOST");
+		// It keeps its saves on a device of its own: other runs on this machine write theirs meanwhile.
+		string device = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		start.Environment["GAME_DATA_DIR"] = device;
 		using (var process = Process.Start(start))
 		{
 			var error = process.StandardError.ReadToEndAsync();
 			var output = process.StandardOutput.ReadToEndAsync();
 			if (!process.WaitForExit(timeoutSeconds * 1000)) process.Kill(true);
 			string text = output.Result + error.Result;
+			if (Directory.Exists(device)) Directory.Delete(device, true);
 			Assert.True(process.HasExited && process.ExitCode == 0, method + " did not pass:\n" + Tail(text));
 			return text.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
 		}
