@@ -165,6 +165,8 @@ public class CoopTwoClientTests
 		};
 		start.Environment[RoleSetting] = role;
 		start.Environment[GameServer.ApiServer.HostSetting] = apiHost;
+		// Each client is a device of its own, with saves of its own.
+		start.Environment["GAME_DATA_DIR"] = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + role + "-" + Guid.NewGuid().ToString("N"));
 		var process = new Process { StartInfo = start };
 		DataReceivedEventHandler read = (sender, e) =>
 		{
@@ -209,7 +211,10 @@ public class CoopTwoClientTests
 				while (!ready.Wait(100) && !owner.HasExited && !guest.HasExited && clock.Elapsed < TimeSpan.FromSeconds(120)) { }
 				relay.Dispose();
 				foreach (Process p in new[] { owner, guest })
+				{
 					if (!p.WaitForExit(60000)) { p.Kill(true); p.WaitForExit(); }
+					if (System.IO.Directory.Exists(p.StartInfo.Environment["GAME_DATA_DIR"])) System.IO.Directory.Delete(p.StartInfo.Environment["GAME_DATA_DIR"], true);
+				}
 				Assert.True(owner.ExitCode == 0 && guest.ExitCode == 0, Tail("owner", ownerOutput) + "\n" + Tail("guest", guestOutput));
 			}
 		}
