@@ -104,6 +104,8 @@ public static class BattleScene
 			foreach (var field in type.GetFields())
 				if (field.FieldType == typeof(string)) field.SetValue(effects, EffectManager.DIRECTORY_PATH + field.Name);
 		}
+		// The frog's sleeping bubble is the prefab of its class (its effect is a sleeping bubble).
+		((EffectParameter)Resources.Load(EffectManager.DIRECTORY_PATH + "EffectParameter_JA", typeof(EffectParameter))).Frog_SleepingBubble = EffectManager.DIRECTORY_PATH + "SleepingBubble";
 		var wall = (GameObject)Resources.Load("wall_square");
 		Child(wall.transform, "DefaultOutlook");
 		Child(wall.transform, "ExtendedOutlook");
@@ -255,6 +257,10 @@ public static class BattleScene
 			"chr_null/Hips/Spine/RightWing1/RightWing3/RightWing_end", "chr_null/Hips/Hips_root/Tail1/Tail2", "chr_null/Hips/Hips_root/UpLeg/Leg" },
 			new[] { "MiniDragonMainBodyCollider", "MiniDragonSubBodyCollider", "MiniDragonHeadCollider", "MiniDragonLeftMainWingCollider",
 				"MiniDragonLeftSubWingCollider", "MiniDragonRightMainWingCollider", "MiniDragonRightSubWingCollider", "MiniDragonTailCollider" } } },
+		{ "Dragon", new[] { new[] { "b_head/b_jaw/b_jaw_end", "b_uparm_L/b_hand_L/b_wrist_L", "b_uparm_R/b_hand_R/b_wrist_R", "b_wing_L1/b_wing_L2/b_wing_L3", "b_wing_R1/b_wing_R2/b_wing_R3" }
+			.Select(b => "chr_null/b_root/b_spine_a/b_spine_b/" + b).Concat(new[] { "b_femur_L/b_tibia_L/b_foot_L", "b_femur_R/b_tibia_R/b_foot_R", "b_tail1/b_tail2/b_tail4/b_tail5/b_tail6" }
+			.Select(b => "chr_null/b_root/b_hip/" + b)).ToArray(), new[] { "Body", "Neck", "Head", "LeftUpperArm", "RightUpperArm", "LeftForearm", "RightForearm", "LeftThigh", "RightThigh",
+			"LeftShank", "RightShank", "LeftMainWing", "RightMainWing", "LeftSubWing", "RightSubWing", "TailRoot", "TailMiddle", "TailEnd" }.Select(c => "Dragon" + c + "Collider").ToArray() } },
 		{ "DarkLightDemon", new[] { new[] { "root/top/Left_shoulder/Left_arm/Left_hand/Left_finger_01", "root/top/Right_shoulder/Right_arm/Right_hand/Right_finger_01",
 			"root/top/tail_root/tail_middle_01/tail_middle_02/tail_end" },
 			new[] { "DemonBodyCollider", "DemonLeftWingCollider", "DemonRightWingCollider", "DemonLeftArmCollider", "DemonRightArmCollider", "DemonTailCollider", "DemonTailEndCollider" } } },
@@ -270,6 +276,16 @@ public static class BattleScene
 		{ "MiniDryard", new[] { "Idle", "Recall", "Pollen", "Cure", "WindGuard", "WindGuardWave", "Magic", "Shell", "Die" } },
 	};
 
+	/// The motions of each monster class's model that its code waits on by a tag its parameter's name
+	/// does not give (the parameter, the state's tag, and the state it passes into at its clip's end).
+	static readonly Dictionary<string, string[]> Motions = new Dictionary<string, string[]>
+	{
+		{ "Dryard", new[] { "Guard WIND_GUARD", "Pollen POLLEN_ATTACK" } },
+		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT" } },
+		{ "GiantBit", new[] { "Charge CHARGE CHARGING" } },
+		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
+	};
+
 	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its
 	/// chaser until shot (a slash names a child its code finds); and the events of its model's clips
 	/// (state, time in seconds, function), which loose them.
@@ -278,13 +294,6 @@ public static class BattleScene
 		{ "Ballista", new[] { new[] { "SubAssets_Ballista_BarrelProjectile/Trail", "SubAssets_Ballista_Grenade" }, new[] { "STRONG_SHOT 0.5 OnTakeStrongShot",
 			"MACHINE_GUN 0.1 OnReloadMachineGunShot", "MACHINE_GUN 0.3 OnTakeMachineGunShot", "MACHINE_GUN 0.5 OnReloadMachineGunShot",
 			"MACHINE_GUN 0.7 OnTakeMachineGunShot", "MACHINE_GUN 0.9 OnEndMachineGunShot" } } },
-	};
-
-	/// The states its model's controller enters for each parameter ("parameter state"), of each
-	/// monster class whose code waits on them by tag.
-	static readonly Dictionary<string, string[]> States = new Dictionary<string, string[]>
-	{
-		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
 	};
 
 	/// The characters each monster class brings along (its resource's dependent characters, as its
@@ -305,6 +314,7 @@ public static class BattleScene
 		{ "Mushroom", new object[] { GIMMICK_TYPE.SMALLMUSHROOM, "SmallMushroom" } },
 		{ "DarkLightDemon", new object[] { GIMMICK_TYPE.DARK_LIGHT_DEMON_POINTER, "LightningRod" } },
 		{ "Wolf", new object[] { GIMMICK_TYPE.WOLF_SOUL, "WolfSoul" } },
+		{ "Dragon", new object[] { GIMMICK_TYPE.DRAGON_STONE, "DragonStone" } },
 	};
 
 	/// A monster kind's entry in the character resource list and those of the characters it brings
@@ -332,12 +342,12 @@ public static class BattleScene
 		CHARA_TYPE[] dependents = null;
 		object[] gimmicks = null;
 		string[][] shots = null;
-		string[] states = null;
+		string[] motions = null;
 		for (Type t = Placeholder.GameType(prefab.Substring(prefab.LastIndexOf('/') + 1)); t != null; t = t.BaseType)
 		{
 			if (model == null) Models.TryGetValue(t.Name, out model);
 			if (shots == null) Shots.TryGetValue(t.Name, out shots);
-			if (states == null) States.TryGetValue(t.Name, out states);
+			if (motions == null) Motions.TryGetValue(t.Name, out motions);
 			if (effects == null) Effects.TryGetValue(t.Name, out effects);
 			if (dependents == null && Dependents.TryGetValue(t.Name, out dependents)) SceneBuilder.Set(resource, "dependentCharacterIds", dependents.Select(d => (int)d).ToArray());
 			if (gimmicks == null && Gimmicks.TryGetValue(t.Name, out gimmicks)) AddGimmicks(resource, gimmicks);
@@ -357,8 +367,12 @@ public static class BattleScene
 		Placeholder.Assets(() =>
 		{
 			var body = (GameObject)Resources.Load(folder + "model");
-			var animator = body.AddComponent<Animator>();
-			if (states != null) foreach (string[] state in states.Select(e => e.Split(' '))) (animator.runtimeAnimatorController = animator.runtimeAnimatorController ?? new RuntimeAnimatorController()).States[state[0]] = state[1];
+			var motion = body.AddComponent<Animator>().runtimeAnimatorController = motions == null ? null : new RuntimeAnimatorController();
+			foreach (string[] m in (motions ?? new string[0]).Select(m => m.Split(' ')))
+			{
+				motion.States[m[0]] = m[1];
+				if (m.Length > 2) motion.Next[m[1]] = m[2];
+			}
 			foreach (string mesh in model.Length > 2 ? model[2] : new[] { "mesh" })
 			{
 				var skin = Child(body.transform, mesh).AddComponent<SkinnedMeshRenderer>();

@@ -63,12 +63,8 @@ public static class Prefabs
 		if (main is UndeadKnight) (main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()).Next["DeadReversed"] = "IDLE";
 		// A cockatrice watches its tail.
 		if (main is Cockatrice) Add(main, typeof(TailAttackTrigger));
-		// A dragon and a mini dragon watch their tails; a dragon's controller flies on its "Fly" parameter.
+		// A dragon and a mini dragon watch their tails.
 		if (main is Dragon || main is MiniDragon) Add(main, typeof(TailAttackTrigger));
-		if (main is Dragon)
-		{
-			(main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()).States["Fly"] = "FLYING_FLAP";
-		}
 		foreach (string role in Roles)
 		{
 			Type part = null;
@@ -80,6 +76,8 @@ public static class Prefabs
 		{
 			Add(main, Placeholder.GameType(t.Name + "EffectPlayer"));
 			if (main.GetComponent<Operator>() == null) Add(main, Placeholder.GameType(t.Name + "Operator"));
+			// Its resistance changer (a dryard's guard and bloom raise its resistances through it).
+			Add(main, Placeholder.GameType(t.Name + "ResistChanger"));
 			// Its own parts named <Class>_<Part> (a scatter of small mushrooms, say).
 			foreach (Type part in t.Assembly.GetTypes().Where(p => p.Name.StartsWith(t.Name + "_") && typeof(MonoBehaviour).IsAssignableFrom(p) && !p.IsAbstract)) Add(main, part);
 		}

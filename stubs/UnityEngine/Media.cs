@@ -129,15 +129,15 @@ namespace UnityEngine
 
 	/// The controller asset's transitions that scripts rely on, as a host describes them: the state a
 	/// bool or trigger parameter enters when set on (by parameter name), and the clip a state plays
-	/// (by state name), whose events the animator calls.
+	/// (by state name), whose events the animator calls, and the state a state passes into when its
+	/// clip ends (by state name).
 	public class RuntimeAnimatorController : Object
 	{
 		public readonly Dictionary<string, string> States = new Dictionary<string, string>();
+		public readonly Dictionary<string, string> Next = new Dictionary<string, string>();
 		public readonly Dictionary<string, AnimationClip> Clips = new Dictionary<string, AnimationClip>();
 		/// Each state's tag where it is not the state's name.
 		public readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
-		/// The state each state moves on to when its time ends, where it moves on.
-		public readonly Dictionary<string, string> Next = new Dictionary<string, string>();
 	}
 
 	public struct AnimatorStateInfo
@@ -156,8 +156,8 @@ namespace UnityEngine
 	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"), setting it off again
 	/// returns to "IDLE", and Play enters the named state. A state's tag is its name, or the tag the
 	/// controller names for it (a state entered
-	/// by a parameter also answers to the parameter's name) and it lasts one second, then moves on to
-	/// the state the controller names after it, if any. Each frame, the
+	/// by a parameter also answers to the parameter's name) and it lasts one second, after which a
+	/// state the controller chains passes into its next. Each frame, the
 	/// events of the current state's clip that its time has passed call their functions by name on
 	/// the animator's object, once each time the state is entered.
 	public class Animator : Behaviour
@@ -217,17 +217,24 @@ namespace UnityEngine
 		public void CrossFade(int hash, float duration, int layer = -1, float normalizedTime = 0) { Play(hash); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
-			string name, tag = null, next;
-			lock (names) if (runtimeAnimatorController != null && names.TryGetValue(state, out name) && runtimeAnimatorController.Next.TryGetValue(name, out next)
-				&& playback && (Time.time - playedAt) * speed >= 1) Play(next);
 			float t = playback ? (Time.time - playedAt) * speed : 0;
+			string name, tag = null;
 			lock (names) if (runtimeAnimatorController != null && names.TryGetValue(state, out name)) runtimeAnimatorController.Tags.TryGetValue(name, out tag);
 			return new AnimatorStateInfo { nameHash = state, tagHash = tag != null ? StringToHash(tag) : state, length = 1, normalizedTime = t, parameterHash = enteredBy };
 		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
 		internal void CallEvents()
 		{
-			string name;
+			string name, next;
+			// A state the controller chains passes into the next at its clip's end, still entered by
+			// the parameter that entered it.
+			lock (names) names.TryGetValue(state, out name);
+			if (name != null && runtimeAnimatorController != null && runtimeAnimatorController.Next.TryGetValue(name, out next) && GetCurrentAnimatorStateInfo(0).normalizedTime >= 1)
+			{
+				int by = enteredBy;
+				Play(StringToHash(next));
+				enteredBy = by;
+			}
 			AnimationClip clip = null;
 			float t = GetCurrentAnimatorStateInfo(0).normalizedTime, from = eventsAt;
 			eventsAt = t;

@@ -167,6 +167,33 @@ public class EnemiesTests
 		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
 	}
 
+	/// Actions that end a kind's turn by their own last step: the state each enters, and the turns
+	/// to it (the bomb's count down to its explosion; the seed's rolls: the frog scatters bubbles,
+	/// then jumps).
+	static readonly Dictionary<string, object[]> Endings = new Dictionary<string, object[]>
+	{
+		{ "BOMB", new object[] { Logic_Character_State.STATE.DIE, 3 } },
+		{ "FROG", new object[] { Logic_Character_State.STATE.FROG_JUMP_ATTACK, 2 } },
+	};
+
+	/// The kind's turns up to its action: each ends.
+	static void TurnsEnd()
+	{
+		var enemy = EnterBattle();
+		var battle = Singleton<BattleManager>.I;
+		object[] ending = Endings[enemy.CharacterType.ToString()];
+		var states = new List<Logic_Character_State.STATE>();
+		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
+		UnityEngine.Random.seed = 2;
+		for (int turn = 0; turn < (int)ending[1]; turn++)
+		{
+			TakeTurn(enemy, () => true);
+			Console.WriteLine("[test] turn " + turn + ": states " + string.Join(" ", states) + "; battle " + battle.State.CurrentStateNo);
+			Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
+		}
+		Assert.Contains((Logic_Character_State.STATE)ending[0], states);
+	}
+
 	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
 	/// from its parameter class, plays its AI on its turn, the party within its reach, and hurts or
 	/// moves a player.
@@ -192,5 +219,15 @@ public class EnemiesTests
 			Isolated.Run(typeof(EnemiesTests), nameof(BallistaVolley));
 		}
 		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
+	}
+
+	/// Enemies: a monster's turn ends after its action, the bomb's explosion and the frog's jump.
+	[Theory]
+	[InlineData("BOMB")]
+	[InlineData("FROG")]
+	public void EachMonsterKindsActionEndsItsTurn(string kind)
+	{
+		Environment.SetEnvironmentVariable(KindVariable, kind);
+		Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd));
 	}
 }
