@@ -31,6 +31,8 @@ public static class Prefabs
 		// A small mushroom flies as a thrown object and sways by its own animator.
 		if (main is SmallMushroom) { Add(main, typeof(ParabolicThrowable)); Add(main, typeof(SmallMushroomAnimator)); }
 		if (!(main is CharacterBase)) return;
+		// A character lies on the stage objects' layer, which the attacks' casts test.
+		main.gameObject.layer = LayerMask.NameToLayer("StageObject");
 		// A seeker (bat, golem, mini dragon) carries its player seeker.
 		if (main.GetType().GetProperty("PlayerSeeker") != null) Add(main, typeof(PlayerSeeker));
 		// A mushroom's small mushrooms spring from its spawn point.
