@@ -155,11 +155,10 @@ namespace UnityEngine
 	/// setting a bool or trigger parameter on enters the state the controller names for it, else the
 	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"), setting it off again
 	/// returns to "IDLE", and Play enters the named state. A state's tag is its name, or the tag the
-	/// controller names for it (a state entered
-	/// by a parameter also answers to the parameter's name) and it lasts one second, after which a
-	/// state the controller chains passes into its next. Each frame, the
-	/// events of the current state's clip that its time has passed call their functions by name on
-	/// the animator's object, once each time the state is entered.
+	/// controller names for it (a state entered by a parameter also answers to the parameter's name),
+	/// and it lasts one second, after which a state the controller chains passes into its next. Each
+	/// frame, the events of the current state's clip that its time has passed call their functions by
+	/// name on the animator's object, once each time the state is entered.
 	public class Animator : Behaviour
 	{
 		static readonly Dictionary<int, string> names = new Dictionary<int, string>();
