@@ -60,6 +60,17 @@ namespace UnityEngine
 		/// every effect carries an effect component), as the host describes the project's folders.
 		public static readonly Dictionary<string, string> FolderClasses = new Dictionary<string, string>();
 
+		/// The class that an asset named apart from every game class carries (a variant prefab carries
+		/// its base monster's class), as the host describes the project's prefabs.
+		public static readonly Dictionary<string, string> NamedClasses = new Dictionary<string, string>();
+
+		/// The game class an asset of the name carries: the class of its name, else the one the host names.
+		public static Type ClassOf(string name)
+		{
+			string named;
+			return GameType(name) ?? (NamedClasses.TryGetValue(name, out named) ? GameType(named) : null);
+		}
+
 		/// Adds to a prefab of a game class (given its filled component) what the project's prefab
 		/// holds beside it, as the host describes the prefabs (nothing unless it does).
 		public static Action<Component> Complete = main => { };
@@ -67,7 +78,7 @@ namespace UnityEngine
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			Type game = path.Contains("/") && ModelFolders.Contains(path.Substring(0, path.IndexOf('/'))) ? null : GameType(name);
+			Type game = path.Contains("/") && ModelFolders.Contains(path.Substring(0, path.IndexOf('/'))) ? null : ClassOf(name);
 			string folderClass;
 			if (game == null && path.Contains("/") && FolderClasses.TryGetValue(path.Substring(0, path.IndexOf('/')), out folderClass)) game = GameType(folderClass);
 			Type folder;
