@@ -343,7 +343,7 @@ public static class BattleScene
 		object[] gimmicks = null;
 		string[][] shots = null;
 		string[] motions = null;
-		for (Type t = Placeholder.GameType(prefab.Substring(prefab.LastIndexOf('/') + 1)); t != null; t = t.BaseType)
+		for (Type t = Placeholder.ClassOf(prefab.Substring(prefab.LastIndexOf('/') + 1)); t != null; t = t.BaseType)
 		{
 			if (model == null) Models.TryGetValue(t.Name, out model);
 			if (shots == null) Shots.TryGetValue(t.Name, out shots);

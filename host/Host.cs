@@ -2,6 +2,7 @@
 // game's three scenes, loads the first one, runs the frame loop (the game asks for the next scene
 // itself) and ends after a frame budget or once the game has settled.
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -30,6 +31,14 @@ public static class Host
 		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
 		// A text helper sits on its text mesh.
 		Placeholder.Carries["TextMeshHelper"] = new[] { typeof(TextMesh) };
+		// A kind's variant prefab (a fire slime, a king mini dragon) carries the monster class its name holds.
+		var monsters = typeof(CharacterBase).Assembly.GetTypes().Where(t => typeof(CharacterBase).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+		foreach (CHARA_TYPE kind in Enum.GetValues(typeof(CHARA_TYPE)))
+		{
+			string path = CharacterParameter.GetPrefabPath(kind), name = path.Substring(path.LastIndexOf('/') + 1);
+			Type monster = monsters.Where(t => name.Contains(t.Name)).OrderByDescending(t => t.Name.Length).FirstOrDefault();
+			if (Placeholder.GameType(name) == null && monster != null) Placeholder.NamedClasses[name] = monster.Name;
+		}
 		Placeholder.Complete = main => { Prefabs.Complete(main); TitlePrefabs.Complete(main); };
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
