@@ -174,6 +174,9 @@ namespace GameServer
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
 					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),
 					("tutorialFlag", tutorialFlag), ("tutorials", new JsonArray()));
+			case "/quest/enemyequipment": // each human enemy variation ("type_variation,variation|..."): the starter weapon, head and body
+				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
+					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
 			case "/quest/result": case "/coop/result":
 				if (Field("result") == "clear") { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
 				bool clear = Field("result") == "clear";
