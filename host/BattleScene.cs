@@ -94,6 +94,17 @@ public static class BattleScene
 		motions.States["SlingWait"] = motions.States["SlingPull"] = "Base Layer.SlingHold";
 		model.AddComponent<Animator>().runtimeAnimatorController = motions;
 		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
+		// The human enemy's sling and weapon, and the generator of its looks (its equipment's models).
+		Prefab("Prefabs/Battle/Monster/Human/KingShadow", "Sling", "WeaponControl", "CharacterGenerator");
+		// Its skeleton: its animator, the bones its hits name, and its right hand's weapon null.
+		var skeleton = SceneBuilder.Get<GameObject>(((GameObject)Resources.Load("Prefabs/Battle/Monster/Human/KingShadow")).GetComponent<CharacterGenerator>(), "m_SkeletonPrefab");
+		skeleton.AddComponent<Animator>();
+		foreach (string bone in new[] { "Hips_root/Back_bone", "Hips_root/LeftUpLeg/LeftLeg", "Hips_root/RightUpLeg/RightLeg", "Spine/Spine1/Spine2/Head", "Spine/Spine1/Spine2/LeftArm/LeftForeArm",
+			"Spine/Spine1/Spine2/RightArm/RightForeArm/Wep_null_R" })
+		{
+			Transform at = skeleton.transform;
+			foreach (string name in ("chr_null/Hips/" + bone).Split('/')) at = at.Find(name) ?? Child(at, name).transform;
+		}
 		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
 		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
 		Give("Menu_TurnList", "itemPrefab", typeof(TurnListItem));
@@ -177,6 +188,8 @@ public static class BattleScene
 		var characters = Resources.Load("resource/CharacterResourceList");
 		index.MonsterList = new System.Collections.Generic.List<MonsterParameter>();
 		index.PhaseList = new System.Collections.Generic.List<PhaseParameter>();
+		// The human enemies' stats (their looks are the equipment the server names for them).
+		index.HumanList.HumanList = new System.Collections.Generic.List<Human> { new Human { Level = 1, HP = 800, deffence = 50, Atb = 25, attackPower = 30 } };
 		var resources = new System.Collections.Generic.List<CharacterResource>();
 		foreach (BattleDataModel model in battle.battle.battle)
 		{
@@ -332,8 +345,10 @@ public static class BattleScene
 	/// blank object holding its animator, skinned mesh and bones (a sub model a collider).
 	public static CharacterResource MonsterResource(CHARA_TYPE kind)
 	{
-		var resource = new CharacterResource { name = kind.ToString(), characterType = CharacterType.Monster, baseAttackAttributes = new[] { AttackAttributes.Blow } };
 		string prefab = CharacterParameter.GetPrefabPath(kind), folder = "Monster/" + kind + "/";
+		Type main = Placeholder.ClassOf(prefab.Substring(prefab.LastIndexOf('/') + 1)); // a human's looks are its equipment's
+		var resource = new CharacterResource { name = kind.ToString(), characterType = main == typeof(FriendlyHumanNPC) ? CharacterType.FriendlyHuman : main == typeof(HumanEnemy) ? CharacterType.Human
+			: CharacterType.Monster, baseAttackAttributes = new[] { AttackAttributes.Blow } };
 		SceneBuilder.Set(resource, "m_Id", (int)kind);
 		SceneBuilder.Set(resource, "prefabPath", prefab);
 		SceneBuilder.Set(resource, "thumbnailPath", "Textures/Thumbnail/" + kind);
@@ -343,7 +358,7 @@ public static class BattleScene
 		object[] gimmicks = null;
 		string[][] shots = null;
 		string[] motions = null;
-		for (Type t = Placeholder.ClassOf(prefab.Substring(prefab.LastIndexOf('/') + 1)); t != null; t = t.BaseType)
+		for (Type t = main; t != null; t = t.BaseType)
 		{
 			if (model == null) Models.TryGetValue(t.Name, out model);
 			if (shots == null) Shots.TryGetValue(t.Name, out shots);

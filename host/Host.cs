@@ -39,6 +39,10 @@ public static class Host
 			Type monster = monsters.Where(t => name.Contains(t.Name)).OrderByDescending(t => t.Name.Length).FirstOrDefault();
 			if (Placeholder.GameType(name) == null && monster != null) Placeholder.NamedClasses[name] = monster.Name;
 		}
+		// The human prefabs carry the human classes: the king's shadow a human enemy (its parameter the
+		// human enemy's), the friend a friendly human NPC.
+		Placeholder.NamedClasses["KingShadow"] = "HumanEnemy";
+		Placeholder.NamedClasses["NPCFriend"] = "FriendlyHumanNPC";
 		Placeholder.Complete = main => { Prefabs.Complete(main); TitlePrefabs.Complete(main); };
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);

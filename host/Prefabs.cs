@@ -1,7 +1,7 @@
 // The start: what the project's prefabs hold beside their class, as it holds no prefab files (see
 // Placeholder.Complete). A character carries a body, collider and animator, its collision
 // detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
-// base class's (Logic_Monster_*, Logic_Character_*), its <Class>EffectPlayer, <Class>Operator and
+// base class's (Logic_Monster_*, Logic_Character_*; a human enemy's Logic_Human_*), its <Class>EffectPlayer, <Class>Operator and
 // <Class>_<Part> parts (a jumper's jump attacks on itself); a monster holds its <Class>SEParameter.
 // The HP ring's ring object is drawn by a renderer; the in-game face holds a status ring for each
 // of the four players under each of its two ring roots (solo and co-op).
@@ -71,7 +71,7 @@ public static class Prefabs
 		{
 			Type part = null;
 			for (Type t = main.GetType(); part == null && typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType)
-				part = Placeholder.GameType("Logic_" + (t == typeof(CharacterBase) ? "Character" : t.Name) + "_" + role);
+				part = Placeholder.GameType("Logic_" + (t == typeof(CharacterBase) ? "Character" : t == typeof(HumanEnemy) ? "Human" : t.Name) + "_" + role);
 			Add(main, part ?? (role == "Animation" ? typeof(CharacterAnimation) : null));
 		}
 		for (Type t = main.GetType(); typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType)
