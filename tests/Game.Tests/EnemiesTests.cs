@@ -32,9 +32,11 @@ public class EnemiesTests
 	static readonly Dictionary<string, int> Turns = new Dictionary<string, int> { { "FROG", 5 } };
 
 	/// Each monster class that the game's prefab table (CharacterParameter.GetPrefabPath) names for
-	/// some kind, with the first kind naming it; those that can act in the stand-in.
+	/// some kind, with the first kind naming it (the friendly NPC is no enemy); those that can act in
+	/// the stand-in.
 	public static IEnumerable<object[]> Kinds()
 	{
+		Host.Register(); // the host names the class of a prefab named apart from it
 		return Enum.GetValues(typeof(CHARA_TYPE)).Cast<CHARA_TYPE>().Where(t => MonsterClass(t) != null)
 			.GroupBy(MonsterClass).Select(g => g.First().ToString()).Where(k => !CannotAct.ContainsKey(k)).Select(k => new object[] { k });
 	}
@@ -42,8 +44,8 @@ public class EnemiesTests
 	static Type MonsterClass(CHARA_TYPE kind)
 	{
 		string path = CharacterParameter.GetPrefabPath(kind);
-		Type type = Placeholder.GameType(path.Substring(path.LastIndexOf('/') + 1));
-		return type != null && typeof(CharacterBase).IsAssignableFrom(type) && type != typeof(Player) ? type : null;
+		Type type = Placeholder.ClassOf(path.Substring(path.LastIndexOf('/') + 1));
+		return type != null && typeof(CharacterBase).IsAssignableFrom(type) && type != typeof(Player) && type != typeof(FriendlyHumanNPC) ? type : null;
 	}
 
 	/// The parameter class the monster reads: its own <Class>Parameter, else the type of the
