@@ -382,7 +382,7 @@ public static class BattleScene
 		Placeholder.Assets(() =>
 		{
 			var body = (GameObject)Resources.Load(folder + "model");
-			var motion = body.AddComponent<Animator>().runtimeAnimatorController = motions == null ? null : new RuntimeAnimatorController();
+			var motion = body.AddComponent<Animator>().runtimeAnimatorController = motions == null && shots == null ? null : new RuntimeAnimatorController();
 			foreach (string[] m in (motions ?? new string[0]).Select(m => m.Split(' ')))
 			{
 				motion.States[m[0]] = m[1];
@@ -410,11 +410,10 @@ public static class BattleScene
 				chaser.PositionType = chaser.RotationType = ChaserTransformType.Local;
 				foreach (string child in shot.Skip(1)) Child(chaser.transform, child);
 			}
-			var clips = body.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
 			foreach (string[] e in shots[1].Select(e => e.Split(' ')))
 			{
-				if (!clips.Clips.ContainsKey(e[0])) clips.Clips[e[0]] = new AnimationClip();
-				clips.Clips[e[0]].AddEvent(new AnimationEvent { time = float.Parse(e[1], System.Globalization.CultureInfo.InvariantCulture), functionName = e[2] });
+				if (!motion.Clips.ContainsKey(e[0])) motion.Clips[e[0]] = new AnimationClip();
+				motion.Clips[e[0]].AddEvent(new AnimationEvent { time = float.Parse(e[1], System.Globalization.CultureInfo.InvariantCulture), functionName = e[2] });
 			}
 		});
 		return resource;

@@ -1,8 +1,9 @@
 // The start: what the project's prefabs hold beside their class, as it holds no prefab files (see
 // Placeholder.Complete). A character carries a body, collider and animator, its collision
 // detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
-// base class's (Logic_Monster_*, Logic_Character_*; a human enemy's Logic_Human_*), its <Class>EffectPlayer, <Class>Operator and
-// <Class>_<Part> parts (a jumper's jump attacks on itself); a monster holds its <Class>SEParameter.
+// base class's (Logic_Monster_*, Logic_Character_*; a human enemy's Logic_Human_*), its
+// <Class>EffectPlayer, <Class>Operator and <Class>_<Part> parts (a jumper's jump attacks on
+// itself); a monster holds its <Class>SEParameter.
 // The HP ring's ring object is drawn by a renderer; the in-game face holds a status ring for each
 // of the four players under each of its two ring roots (solo and co-op).
 using System;
@@ -37,12 +38,13 @@ public static class Prefabs
 		if (main.GetType().GetProperty("PlayerSeeker") != null) Add(main, typeof(PlayerSeeker));
 		// A mushroom's small mushrooms spring from its spawn point.
 		if (main is Mushroom) Child(main.transform, "SmallMushroomSpawnPoint", typeof(Transform));
-		// A wolf leaves a ghost trail of its body when it charges.
-		if (main is Wolf) Add(main, typeof(GhostMeshTrailEffect));
-		// A wolf scatters souls as it howls and collects them as it charges; a gray one finds its charge's points.
-		if (main is Wolf) { Add(main, typeof(WolfSoulScatter)); Add(main, typeof(WolfSoulCollecter)); Add(main, typeof(ChargePointFinder)); }
-		// A wolf's howl plays from its own particle system.
-		if (main is Wolf) Child(main.transform, "HowlEffect", typeof(ParticleSystem));
+		// A wolf leaves a ghost trail of its body when it charges, scatters souls as it howls (from its
+		// own particle system) and collects them as it charges; a gray one finds its charge's points.
+		if (main is Wolf)
+		{
+			foreach (Type part in new[] { typeof(GhostMeshTrailEffect), typeof(WolfSoulScatter), typeof(WolfSoulCollecter), typeof(ChargePointFinder) }) Add(main, part);
+			Child(main.transform, "HowlEffect", typeof(ParticleSystem));
+		}
 		// A jumper's two jump attacks move the jumper itself.
 		if (main is IJumpAttacker)
 			foreach (string jump in new[] { "_FirstJumpAttack", "_SecondJumpAttack" }) SceneBuilder.Set(main, jump, Placeholder.Fill(main.gameObject.AddComponent<JumpAttackThrowable>()));
@@ -52,8 +54,7 @@ public static class Prefabs
 		Add(main, typeof(CollisionDetector));
 		// A ballista's hit sphere reaches past the unit from its target within which its bump stops;
 		// it finds its barrel bone, where its shots start.
-		if (main is Ballista) main.GetComponent<SphereCollider>().radius = 2;
-		if (main is Ballista) Add(main, typeof(BallistaBones));
+		if (main is Ballista) { main.GetComponent<SphereCollider>().radius = 2; Add(main, typeof(BallistaBones)); }
 		// The golem's controller: its smash's wind-up and swing, tagged as its code waits on them.
 		if (main is Golem)
 		{
@@ -63,10 +64,8 @@ public static class Prefabs
 		}
 		// An undead knight's controller: its death played backwards ends in its idle state.
 		if (main is UndeadKnight) (main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()).Next["DeadReversed"] = "IDLE";
-		// A cockatrice watches its tail.
-		if (main is Cockatrice) Add(main, typeof(TailAttackTrigger));
-		// A dragon and a mini dragon watch their tails.
-		if (main is Dragon || main is MiniDragon) Add(main, typeof(TailAttackTrigger));
+		// A cockatrice, a dragon and a mini dragon watch their tails.
+		if (main is Cockatrice || main is Dragon || main is MiniDragon) Add(main, typeof(TailAttackTrigger));
 		foreach (string role in Roles)
 		{
 			Type part = null;
