@@ -23,6 +23,8 @@ public static class BattleScene
 			Camera camera = SceneBuilder.AddEngine<Camera>(path);
 			cameras[i + 1] = cameras[i + 1] == null ? camera : SceneBuilder.Add(path, (string)cameras[i + 1]);
 		}
+		// The all-sling skill's title draws through its overlay camera.
+		SceneBuilder.AddEngine<Camera>("Camera/CutInOverlayCamera");
 		SceneBuilder.Add("Camera/BattleCamera", "ChaseCameraController");
 		SceneBuilder.Add("Camera/BattleCamera", "InputCameraController");
 		// The effect camera's phase move: its path and its target's.
@@ -82,10 +84,12 @@ public static class BattleScene
 		foreach (StatusRingController ring in face.GetComponentsInChildren<StatusRingController>(true))
 			ring.transform.Find("thumbnail").gameObject.AddComponent<MeshRenderer>();
 		Placeholder.Fill(face.gameObject.AddComponent<ComboNumbersHelper>());
-		// The player's weapon, sling, combo, input and trajectory parts, and its model's generator.
+		// The player's weapon, sling, combo, input, trajectory and attack effect parts, and its model's generator.
 		Prefab("Prefabs/Battle/Player/Player", "Logic_Player_Input", "Logic_Player_Shield", "Logic_Player_WeaponTrans", "Sling",
-			"ComboCounter", "WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController");
+			"ComboCounter", "WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController", "HumanBones", "EffectPlayer", "WeaponAttackEffectPlayer", "PlayerWeaponSettings");
 		var player = (GameObject)Resources.Load("Prefabs/Battle/Player/Player");
+		// The bones its attack effects follow.
+		foreach (string bone in new[] { "Hips_root", "RightHand", "LeftHand" }) Child(player.transform, bone);
 		// A player makes its own resistances (its prefab names none, so passive skills stay its own).
 		SceneBuilder.Set(player.GetComponent("Player"), "attack_resist_param", null);
 		var model = Child(player.transform, "Model");
@@ -105,6 +109,15 @@ public static class BattleScene
 			Transform at = skeleton.transform;
 			foreach (string name in ("chr_null/Hips/" + bone).Split('/')) at = at.Find(name) ?? Child(at, name).transform;
 		}
+		// The battle's logo animations (an asset map): the victory and clear banners move as one piece.
+		var logos = (AssetMap)Resources.Load("battle/ui/LogoAnimation");
+		logos.Keys = new[] { "Victory", "Clear", "Defeat", "LevelUp", "YourTurn" };
+		logos.Assets = logos.Keys.Select(key => { var logo = new GameObject(key); if (key == "Victory" || key == "Clear") logo.AddComponent<SmoothMoves.SmoothMove>(); return logo; }).ToArray();
+		// The face's retire button.
+		SceneBuilder.Get<EX2D_Button>(face, "retireButton").name = "RetireButton";
+		// The result's OK and NO buttons, each showing its label.
+		Give("Menu_ResultInGame", "button", typeof(TextMesh), typeof(EX2D_Button)).name = "ButtonOK";
+		Give("Menu_ResultInGame", "buttonNo", typeof(TextMesh), typeof(EX2D_Button)).name = "ButtonNO";
 		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
 		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
 		Give("Menu_TurnList", "itemPrefab", typeof(TurnListItem));
@@ -167,7 +180,9 @@ public static class BattleScene
 	public static void Enter(int questId = 5)
 	{
 		Engine.LoadScene("UIScene");
-		Answer<LoginModel>("/user/login");
+		bool loggedIn = false;
+		LoginManager.I.Login(e => loggedIn = true);
+		for (var clock = Stopwatch.StartNew(); !loggedIn && clock.Elapsed < TimeSpan.FromSeconds(20); Thread.Sleep(1)) Engine.Step();
 		// A player past the beginners' quest lessons.
 		Answer<TutorialFlagModel>("/user/updatetutorialflag", "flag", ((int)TUTORIAL_FLAG.QUEST).ToString());
 		string token = LoginManager.I.GenerateToken();
@@ -352,6 +367,9 @@ public static class BattleScene
 		SceneBuilder.Set(resource, "m_Id", (int)kind);
 		SceneBuilder.Set(resource, "prefabPath", prefab);
 		SceneBuilder.Set(resource, "thumbnailPath", "Textures/Thumbnail/" + kind);
+		// A monster with no model or effect map holds blank ones (a serialized asset never holds null).
+		SceneBuilder.Set(resource, "modelResource", new AssetBundleResource("", 0));
+		SceneBuilder.Set(resource, "effectResource", new AssetBundleResource("", 0));
 		string[][] model = null;
 		string[] effects = null;
 		CHARA_TYPE[] dependents = null;

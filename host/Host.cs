@@ -19,10 +19,21 @@ public static class Host
 		// Folders of Resources that hold sounds rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		// The battle's bundles (its logo animations) are asset maps, of no game class.
+		Placeholder.FolderTypes["battle"] = typeof(AssetMap);
+		Placeholder.ModelFolders.Add("battle");
 		// The folder of Resources that holds models, which carry no game class.
 		Placeholder.ModelFolders.Add("Model");
 		// Every effect prefab carries an effect, which the effect manager pools and plays.
 		Placeholder.FolderClasses["Effects"] = "EffectBase";
+		// An effect whose code asks for its own class carries it (the combo and damage numbers, the
+		// labels, the coin and treasure drops); a sling skill's trajectory and impact points carry their point.
+		foreach (string effect in new[] { "Common_ComboLinkLabel ComboLinkLabelEffect", "Common_ComboNumbers ComboNumbers", "Common_DamageNumbers DamageNumbers",
+			"Common_Weakness WeaknessEffect", "EmotionBalloon EmotionBalloon", "Coin_Drop DropItemEffect", "TreasureBoxGimmick DropItemEffect" })
+			Placeholder.NamedClasses[effect.Split(' ')[0]] = effect.Split(' ')[1];
+		Placeholder.Rules["EffectBase"] = c => {
+			if (c.name == "SlingSkill_TrajectoryPoint" || c.name == "SlingSkill_ImpactPoint") Placeholder.Fill(c.gameObject.AddComponent(c.name.EndsWith("ImpactPoint") ? typeof(TrajectoryImpactPoint) : typeof(TrajectoryPoint)));
+		};
 		// An effect can follow its owner (a chaser, idle unless given a target).
 		Placeholder.Carries["EffectBase"] = new[] { typeof(Chaser) };
 		// What the prefabs carry beside their class: the battle talk menu's frame turns with the

@@ -18,7 +18,7 @@ public static class UIScene
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUIClip").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUI/GUIBGManager").orthographic = true;
-		SceneBuilder.Add("GUI/Mask", null);
+		SceneBuilder.Add("GUI/Mask", "exSpriteBorder"); // the background manager's fade mask
 		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager", "m_Background", SceneBuilder.Add("GUI/GUIBGManager/Background", "exSprite"));
 		SceneBuilder.Add("GUIAtlasManager", "GUIAtlasManager");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;

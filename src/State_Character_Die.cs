@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A character's death: it stops, plays its death motion, and an enemy leaves the field once the
-/// motion has ended. A dead player stays where it fell until revived.
+/// A character's death: it stops, plays its death motion, and leaves the field once the motion has
+/// ended (a dead player comes back when revived).
 /// </summary>
 [StationaryState]
 public class State_Character_Die : StateWithSession
@@ -14,11 +14,8 @@ public class State_Character_Die : StateWithSession
         Owner.FreezeRigidbody();
         Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("Dead"), true);
 
-        if (Owner.PlayerType == PLAYER_TYPE.ENEMY)
-        {
-            InvokeAfterCoroutineWithinSession(
-                UnityUtils.WaitUntilOrTimeout(this, () => Owner.CacheAnimator.GetCurrentAnimatorStateInfo(0).tagHash == AnimatorHashes.GetHash("DEAD"), 2f, null),
-                () => Owner.gameObject.SetActive(false));
-        }
+        InvokeAfterCoroutineWithinSession(
+            UnityUtils.WaitUntilOrTimeout(this, () => Owner.CacheAnimator.GetCurrentAnimatorStateInfo(0).tagHash == AnimatorHashes.GetHash("DEAD"), 2f, null),
+            () => Owner.gameObject.SetActive(false));
     }
 }

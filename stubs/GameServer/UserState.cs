@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -39,7 +40,10 @@ namespace GameServer
 			setting = new JsonObject { ["bgm"] = "on", ["sound"] = "on", ["stopper"] = "off", ["safety"] = "off",
 				["autorotation"] = "off", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
-			foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), 1));
+			// Three characters (two stand on a battle's field, the third in reserve), each wearing its
+			// own starter equipment.
+			for (int chara = 1; chara <= 3; chara++)
+				foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), chara));
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 1, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001" });
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" });
 			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = 1, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
@@ -55,6 +59,14 @@ namespace GameServer
 				["evolveMaterials"] = new JsonArray() };
 		}
 
+		/// A request value encrypted with the protocol's shared key and IV (AES, 256-bit blocks, CBC, base 64).
+		static string Decrypt(string value)
+		{
+			var cipher = new RijndaelManaged { BlockSize = 256 }.CreateDecryptor(Encoding.UTF8.GetBytes("SHARED_KEY_PLACEHOLDER_32_CHARS_"), Encoding.UTF8.GetBytes("SHARED_IV_PLACEHOLDER_32_CHARS__"));
+			byte[] bytes = Convert.FromBase64String(value);
+			return Encoding.UTF8.GetString(cipher.TransformFinalBlock(bytes, 0, bytes.Length));
+		}
+
 		public static JsonObject Error(int code, string message)
 		{
 			return new JsonObject { ["error"] = new JsonArray(code.ToString(), message) };
@@ -65,14 +77,17 @@ namespace GameServer
 			return new JsonArray(list.Select(o => (JsonNode)o.DeepClone()).ToArray());
 		}
 
-		JsonObject Chara()
+		JsonObject Chara(int id = 1)
 		{
-			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == p).DeepClone();
-			return new JsonObject { ["id"] = 1, ["charaId"] = 1, ["leader"] = true, ["name"] = (string)my["name"],
+			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == id && (int)e["position"] == p).DeepClone();
+			return new JsonObject { ["id"] = id, ["charaId"] = id, ["leader"] = id == 1, ["name"] = (string)my["name"],
 				["avatar"] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
 				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4),
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
+
+		/// The user's characters: the leader first.
+		JsonArray Charas() { return new JsonArray(Chara(1), Chara(2), Chara(3)); }
 
 		JsonObject Friend(JsonObject other)
 		{
@@ -106,7 +121,7 @@ namespace GameServer
 				if (Field("name").Length > 0) my["name"] = Field("name");
 				return With(("my", My()));
 			case "/user/login":
-				return With(("my", My()), ("myext", MyExt()), ("charas", new JsonArray(Chara())), ("equipments", List(equipments)),
+				return With(("my", My()), ("myext", MyExt()), ("charas", Charas()), ("equipments", List(equipments)),
 					("items", List(items)), ("consumables", new JsonArray()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
@@ -117,7 +132,7 @@ namespace GameServer
 			case "/user/myext":
 				return With(("myExt", MyExt()));
 			case "/user/home":
-				return With(("my", My()), ("myExt", MyExt()), ("charas", new JsonArray(Chara())), ("count", presents.Count),
+				return With(("my", My()), ("myExt", MyExt()), ("charas", Charas()), ("count", presents.Count),
 					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()));
 			case "/user/updatetutorialflag":
 				tutorialFlag |= Id("flag");
@@ -128,7 +143,7 @@ namespace GameServer
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("id"));
 				return other == null ? Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.") : With(("status", Friend(other)));
 			case "/chara/list":
-				return With(("charas", new JsonArray(Chara())));
+				return With(("charas", Charas()));
 			case "/equipment/list":
 				return With(("equipments", List(equipments)), ("synergyRate", new JsonArray()), ("compoRates", new JsonArray()),
 					("synergyCombinations", new JsonArray()));
@@ -151,8 +166,9 @@ namespace GameServer
 			case "/quest/normallist": case "/quest/speciallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = 3,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
-				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["balloons"] = new JsonArray(),
-					["quests"] = new JsonArray(quest) })));
+				// The dungeon's quests stand in its balloons (one balloon by the town's first place).
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["balloons"] = new JsonArray(
+					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = 1, ["msg"] = "", ["quests"] = new JsonArray(quest) }) })));
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
 			case "/quest/multilist":
@@ -167,7 +183,7 @@ namespace GameServer
 				// and rewards, on one map; the layouts are in the parameter index asset.
 				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
-				return With(("deck", new JsonArray(Chara())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
+				return With(("deck", Charas()), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
@@ -178,11 +194,17 @@ namespace GameServer
 				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
 					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
 			case "/quest/result": case "/coop/result":
-				if (Field("result") == "clear") { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
-				bool clear = Field("result") == "clear";
+				// A battle's result comes as "clear,..." or "fail,..." in resultParam, encrypted as the
+				// protocol does it; a clear earns the money and experience its phases' rewards name.
+				bool clear = Field("result") == "clear" || (Field("resultParam").Length > 0 && Decrypt(Field("resultParam")).StartsWith("clear,"));
+				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
 					("reward", new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag));
+			case "/quest/continue": // a gem revives the party
+				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
+				myExt["gold"] = (int)myExt["gold"] - 1;
+				return With(("result", "SUCCESS"), ("myExt", MyExt()));
 			case "/gacha/items":
 				return With(("ft", false), ("si", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5, ["sAt"] = Now, ["eAt"] = Now + 86400,
 					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray(),
@@ -259,9 +281,9 @@ namespace GameServer
 				return With(("userLobby", guestView));
 			case "/coop/cancelhost": case "/coop/cancelguest":
 				lobbies.Remove(1);
-				return With(("result", "ok"), ("charas", new JsonArray(Chara())));
+				return With(("result", "ok"), ("charas", Charas()));
 			case "/coop/charas":
-				return With(("charas", new JsonArray(Chara())), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
+				return With(("charas", Charas()), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
 			case "/serial/list":
 				return With(("serials", new JsonArray()));
 			case "/serial/input":

@@ -122,7 +122,7 @@ public class BattleTests
 	/// One solo battle from the quest the UI scene leaves (the set-up state, entered on waking, hands
 	/// on to the logged changes): each player turn is a touch on the player, dragged away from the
 	/// slime and let go, as Logic_Player_Input reads it; the slime takes its turns between; the
-	/// battle ends when the slime falls.
+	/// battle ends when the slime falls, the result shows the server's reward and OK leads Home.
 	static void SoloBattle()
 	{
 		var log = new BattleLog();
@@ -150,6 +150,15 @@ public class BattleTests
 		Assert.Contains(log.Damages, d => d.StartsWith("Player0 (Player) takes "));
 		Assert.EndsWith("(HP 0/800)", log.Damages.Last());
 		Assert.Equal(new[] { "PHASE_END", "BATTLE_END" }, log.States.Skip(log.States.Count - 2));
+
+		// The result shows what the server's /quest/result gave; its OK button leaves for Home.
+		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
+		UiTests.Until(() => SceneBuilder.Get<bool>(result, "isFinishResultAnim"), 60);
+		Assert.Equal("100", SceneBuilder.Get<TextMesh>(result, "moneyNumText").text);
+		Assert.Equal("10", SceneBuilder.Get<TextMesh>(result, "expNumText").text);
+		SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
 	}
 
 	/// A touch on the player, dragged 2 units away from the target, held, and let go.
@@ -169,5 +178,28 @@ public class BattleTests
 	public void ASoloBattleRunsFromSetupToItsEnd()
 	{
 		Isolated.Run(typeof(BattleTests), nameof(SoloBattle), 300);
+	}
+
+	/// Retire: on the player's turn the face's retire button opens the battle's info dialog, whose
+	/// retire button asks once more; yes ends the battle (the result request, not cleared) and the
+	/// player is back at Home.
+	static void Retire()
+	{
+		Host.Start("Battle");
+		UiTests.Until(() => BattleManager.I != null && BattleManager.I.State != null && BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(false), "retireButton").OnButtonPressedCallBack();
+		SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_InfoDialog>(false), "m_ButtonRetire").OnButtonPressedCallBack();
+		Dialog dialog = Dialog.sInstance;
+		UiTests.Until(() => dialog.GetState() == EX2D_GUIController.State.Opened, 5);
+		dialog.OnButtonPressed(dialog.ButtonYes);
+		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.False(SceneManager.I.m_IsCleared);
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
+	}
+
+	[Fact]
+	public void RetireEndsTheBattleAndReturnsHome()
+	{
+		Isolated.Run(typeof(BattleTests), nameof(Retire), 200);
 	}
 }
