@@ -115,7 +115,7 @@ public class Menu_ElementList : EX2D_GUIController {
 
             Singleton<HTTPRequest2>.I.RequestAPI<TutorialFlagModel>("/user/updatetutorialflag", p, (result) =>
             {
-                if ((int)result.GetErrorCode() == 0)
+                if (result.GetErrorCode() == ErrorCode.NON_ERROR)
                 {
                     Singleton<LocalCacheManager>.I.TutorialFlag = result.tutorialFlag;
                     return;

@@ -446,9 +446,9 @@ public class Menu_Lobby : EX2D_GUIController
 		Singleton<HTTPRequest2>.I.RequestAPI("/coop/charas", delegate(UserLobbyCharasModel result)
 		{
 			ErrorCode errorCode = result.GetErrorCode();
-			// Any non-zero error code opens a dialog and leaves the lobby; the cache is not
+			// Any error opens a dialog and leaves the lobby; the cache is not
 			// touched in that case.
-			if (errorCode != 0)
+			if (errorCode != ErrorCode.NON_ERROR)
 			{
 				OpenErrorDialogAndExitScene(result);
 			}
@@ -505,7 +505,7 @@ public class Menu_Lobby : EX2D_GUIController
 		Singleton<HTTPRequest2>.I.RequestAPI("/coop/update", delegate(UserLobbyModel result)
 		{
 			ErrorCode errorCode = result.GetErrorCode();
-			if (errorCode != 0)
+			if (errorCode != ErrorCode.NON_ERROR)
 			{
 				OpenErrorDialogAndExitScene(result);
 			}
@@ -539,7 +539,7 @@ public class Menu_Lobby : EX2D_GUIController
 		Singleton<HTTPRequest2>.I.RequestAPI("/coop/battle", HTTP.MakePostParams2("myIndexes", Singleton<CoopManager>.I.getMySelectedIndexesString(), "partnerIndexes", Singleton<CoopManager>.I.getPartnerSelectedIndexesString(), "token", token, "tid", Native.GetUUID()), delegate(UserBattleModel result)
 		{
 			ErrorCode errorCode = result.GetErrorCode();
-			if (errorCode != 0)
+			if (errorCode != ErrorCode.NON_ERROR)
 			{
 				OpenErrorDialogAndExitScene(result);
 			}
@@ -1001,7 +1001,7 @@ public class Menu_Lobby : EX2D_GUIController
 			Singleton<HTTPRequest2>.I.RequestAPI("/coop/cancelhost", delegate(UserLobbyModel result)
 			{
 				ErrorCode errorCode = result.GetErrorCode();
-				if (errorCode != 0)
+				if (errorCode != ErrorCode.NON_ERROR)
 				{
 					OpenErrorDialogAndExitScene(result);
 				}
