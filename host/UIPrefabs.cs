@@ -23,9 +23,8 @@ public static class UIPrefabs
 		});
 		// What the code asks of an object field, that object's prefab carries: a locator's prefab
 		// the class its instance is asked for, any object the components it is asked for (the UI
-		// scene's prefabs; the battle's are described by Prefabs).
+		// scene's prefabs; a character's own parts are described by Prefabs).
 		Rule("*", c => {
-			if (Application.loadedLevelName != "UIScene") return;
 			foreach (KeyValuePair<FieldInfo, Type> asked in Asked(c.GetType()))
 			{
 				object value = asked.Key.GetValue(c);
@@ -34,7 +33,7 @@ public static class UIPrefabs
 				if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
 				else go.Companion(asked.Value);
 			}
-			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null && c.GetComponent<CharacterBase>() == null; t = t.BaseType)
 				if (selfAsks.ContainsKey(t))
 					foreach (Type own in selfAsks[t]) c.gameObject.Companion(own);
 		});
