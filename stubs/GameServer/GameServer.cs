@@ -1,9 +1,11 @@
 // Stand-in for the game's API server (not rebuilt): a plain HTTP listener on 127.0.0.1 that
-// answers the routes the game sends under "/ajax" from the request and one small in-memory user
-// (UserState). Point the game at it with the GAME_API_HOST setting (its Host value).
+// answers the routes the game sends under "/ajax" from the request and the registered users kept in
+// memory (UserState; a new device's registration adds one, the session cookie picks one). Point the
+// game at it with the GAME_API_HOST setting (its Host value).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -18,7 +20,7 @@ namespace GameServer
 		const string Cookie = "slingshotpt";
 
 		readonly HttpListener listener = new HttpListener();
-		readonly UserState user = new UserState();
+		readonly List<UserState> users = new List<UserState>();
 		public int Port { get; private set; }
 		public string Host { get { return "127.0.0.1:" + Port; } }
 		public Action<string> Log = Console.WriteLine;
@@ -67,9 +69,14 @@ namespace GameServer
 			path = path.Substring(5);
 			string session = request.Headers["Cookie"] ?? "";
 			JsonObject answer;
-			lock (user)
+			UserState user;
+			lock (users)
 			{
-				if (path == "/user/create" || path == "/user/login" || session.Contains(Cookie + "=" + user.Token))
+				user = users.FirstOrDefault(u => session.Contains(Cookie + "=" + u.Token));
+				if (user == null && path == "/user/create") user = new UserState(users);
+				// A login with a cookie of no user (a session of an earlier run) is the first user's.
+				if (user == null && path == "/user/login") user = users.FirstOrDefault() ?? new UserState(users);
+				if (user != null)
 					answer = user.Handle(path, fields);
 				else
 					answer = UserState.Error(UserState.ERR_FRIEND_NOT_EXIST_USER, "Not registered.");

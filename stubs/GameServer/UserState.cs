@@ -1,5 +1,5 @@
-// Part of the API server stand-in: the one user's data kept in memory, and each route's answer
-// built from it in the shape the game's model of that route reads.
+// Part of the API server stand-in: one registered user's data kept in memory, and each route's answer
+// built from it and the other users' in the shape the game's model of that route reads.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,19 +23,30 @@ namespace GameServer
 
 		readonly JsonObject my, myExt, setting;
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
-		readonly List<JsonObject> others = new List<JsonObject>();
+		readonly List<JsonObject> friends = new List<JsonObject>();
+		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>();
-		readonly Dictionary<int, JsonObject> lobbies = new Dictionary<int, JsonObject>();
+		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
 
-		public UserState()
+		/// The two fixed friends and every other registered user.
+		List<JsonObject> others { get { return friends.Concat(users.Where(u => u != this).Select(u => new JsonObject { ["id"] = u.my["id"].DeepClone(),
+			["name"] = u.my["name"].DeepClone(), ["lv"] = u.my["lv"].DeepClone(), ["appeal"] = u.my["appeal"].DeepClone(), ["lastLoginAt"] = Now,
+			["inviteCode"] = u.myExt["inviteCode"].DeepClone() })).ToList(); } }
+
+		/// Registers a user among the users (ids 1, 4, 5, ...: 2 and 3 are the fixed friends); the lobbies are shared.
+		public UserState(List<UserState> users)
 		{
-			my = new JsonObject { ["id"] = 1, ["name"] = "Player", ["lv"] = 1, ["experience"] = 0, ["requiredExperience"] = 100,
+			int id = users.Count == 0 ? 1 : users.Count + 3;
+			this.users = users;
+			lobbies = users.Count == 0 ? new Dictionary<int, JsonObject>() : users[0].lobbies;
+			users.Add(this);
+			my = new JsonObject { ["id"] = id, ["name"] = "Player", ["lv"] = 1, ["experience"] = 0, ["requiredExperience"] = 100,
 				["action"] = 20, ["maxAction"] = 20, ["refActionAt"] = Now, ["recoveryMin"] = 5, ["ticketNum"] = 3, ["maxTicket"] = 3,
 				["refTicketAt"] = Now, ["boxCount"] = 100, ["money"] = 5000, ["friendPoint"] = 0, ["maxFollowCnt"] = 30,
 				["maxFollowerCnt"] = 30, ["maxCost"] = 60, ["appeal"] = "", ["language"] = "en", ["locale"] = "en",
 				["updatingLastPlayInterval"] = 300 };
-			myExt = new JsonObject { ["gold"] = 50, ["friCnt"] = 0, ["inviteCode"] = "PLAYER1", ["customInviteCode"] = "" };
+			myExt = new JsonObject { ["gold"] = 50, ["friCnt"] = 0, ["inviteCode"] = "PLAYER" + id, ["customInviteCode"] = "" };
 			setting = new JsonObject { ["bgm"] = "on", ["sound"] = "on", ["stopper"] = "off", ["safety"] = "off",
 				["autorotation"] = "off", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
@@ -44,7 +55,7 @@ namespace GameServer
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" });
 			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = 1, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
 			for (int i = 2; i <= 3; i++)
-				others.Add(new JsonObject { ["id"] = i, ["name"] = "Friend" + i, ["lv"] = i * 5, ["appeal"] = "", ["lastLoginAt"] = Now, ["inviteCode"] = "FRIEND" + i });
+				friends.Add(new JsonObject { ["id"] = i, ["name"] = "Friend" + i, ["lv"] = i * 5, ["appeal"] = "", ["lastLoginAt"] = Now, ["inviteCode"] = "FRIEND" + i });
 		}
 
 		JsonObject Equipment(string model, int position, int chara)
@@ -228,7 +239,7 @@ namespace GameServer
 				if (path == "/friend/follow") following.Add(Id("id")); else following.Remove(Id("id"));
 				return With(("result", "ok"), ("my", My()));
 			case "/message/send": case "/message/list":
-				if (path == "/message/send") messages.Add(new JsonObject { ["id"] = messages.Count + 1, ["fromUserId"] = 1, ["fromUserName"] = (string)my["name"],
+				if (path == "/message/send") messages.Add(new JsonObject { ["id"] = messages.Count + 1, ["fromUserId"] = my["id"].DeepClone(), ["fromUserName"] = (string)my["name"],
 					["toUserId"] = Id("toUserId"), ["body"] = Field("body"), ["createdAt"] = Now, ["showAt"] = Now });
 				return With(("page", 1), ("pages", 1), ("messages", List(messages.Where(m => (int)m["fromUserId"] == Id("toUserId") || (int)m["toUserId"] == Id("toUserId")))));
 			case "/present/list":
