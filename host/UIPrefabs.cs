@@ -72,6 +72,9 @@ public static class UIPrefabs
 		Rule("GameObject", c => {
 			if (Application.loadedLevelName == "UIScene" && System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			if (Application.loadedLevelName == "UIScene" && c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
+			// The menus' tutorial arrow turns with the screen and bobs its sprite; its frame is a border.
+			if (c.name == "UITutArrow") { Companion<PositionOrientationHandler>(c.gameObject); Companion<RotationOrientationHandler>(c.gameObject); Children(c, "ArrowSprite"); }
+			if (c.name == "UITutFrame") Children(c, "FrameSprite").Companion<exSpriteBorder>();
 		});
 		// A UI player generates its character.
 		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));
@@ -83,7 +86,15 @@ public static class UIPrefabs
 		Rule("Menu_Home", c => {
 			foreach (FieldInfo f in typeof(Menu_Home).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.StartsWith("m_Button") && f.FieldType == typeof(GameObject)))
 				((GameObject)f.GetValue(c))?.Companion<EX2D_Button>();
+			Companion<BoxCollider>(((Menu_Home)c).BannerLocator); // the banner is touched through its collider
+			// Each button is named as Home's button handler tells them apart.
+			foreach (string[] button in new[] { new[] { "m_ButtonQuest", "QuestButton" }, new[] { "m_ButtonGacha", "GachaButton" }, new[] { "m_ButtonEquip", "SoubiButton" },
+				new[] { "m_ButtonShop", "ShopButton" }, new[] { "m_ButtonCoop", "CoopButton" }, new[] { "m_ButtonBattleInvite", "BattleInviteButton" } })
+				SceneBuilder.Get<GameObject>(c, button[0]).name = button[1];
 		});
+		// A notification badge's tween plays its "Scale" event; the login bonus's images are quads.
+		Rule("NotificationBadge", c => SceneBuilder.Get<ToggleTransformTweener>(c, "tween").gameObject.Companion<iTweenEvent>().tweenName = "Scale");
+		Rule("Menu_LoginBonus", c => { foreach (string image in new[] { "m_EventCharacterPrefabs", "m_BackgroundImgPrefab" }) SceneBuilder.Get<GameObject>(c, image).Companion<MeshRenderer>(); });
 		// One animator controller for each weapon type.
 		Rule("CharacterManager", c => SceneBuilder.Set(c, "m_WeaponAnimatorController",
 			Enumerable.Range(0, (int)WeaponParameter.TYPE.MAX_NUM).Select(i => new RuntimeAnimatorController()).ToArray()));

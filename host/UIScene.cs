@@ -31,7 +31,10 @@ public static class UIScene
 		SceneBuilder.Add("ShopReceiver", "ShopReceiver");
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
-		SceneBuilder.Add("UITutorialManager", "UITutorialManager");
+		UITutorial.Build();
+		// The scene's tutorial manager holds no arrow or frame: it loads their prefabs.
+		Component tutorial = SceneBuilder.Add("UITutorialManager", "UITutorialManager");
+		foreach (string loaded in new[] { "m_Arrow", "m_ArrowSprite", "m_Frame", "m_FrameSprite" }) SceneBuilder.Set(tutorial, loaded, null);
 		SceneBuilder.Add("GameString", "GameString");
 		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");

@@ -79,6 +79,26 @@ public class UiTests
 	[Fact]
 	public void LoginEndsAtHomeShowingTheUsersStatus() { Isolated.Run(typeof(UiTests), nameof(Home)); }
 
+	/// Home's quest lesson: a player with no lesson done opens Home on the quest lesson, its talk
+	/// and the arrow at the quest button; the quest button ends it and opens quest select.
+	static void HomeLesson()
+	{
+		Home();
+		UITutorialManager tutorial = Singleton<UITutorialManager>.I;
+		Assert.Equal("QuestButton", tutorial.Current.targetButtonName);
+		Assert.True(tutorial.CacheTalk.gameObject.activeSelf);
+		GameObject button = Field<GameObject>(GUIManager.GetMenu<Menu_Home>(), "m_ButtonQuest");
+		Assert.Same(button.transform, Field<GameObject>(tutorial, "m_Arrow").transform.parent);
+		button.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Assert.Null(tutorial.Current);
+		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
+		Until(() => quest.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.Equal(EX2D_GUIController.State.Opened, quest.CurrentState);
+	}
+
+	[Fact]
+	public void HomeShowsTheQuestLessonUntilTheQuestButton() { Isolated.Run(typeof(UiTests), nameof(HomeLesson)); }
+
 	/// Quest select: the map opens on the dungeons the server lists, a button at each one's town;
 	/// the button opens that town on the dungeon the server's quest list names.
 	static void Quest()
