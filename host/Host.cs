@@ -47,6 +47,7 @@ public static class Host
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);
+		Add("Gacha", UIScene.Gacha);
 		Add("ModelViewer", ToolScenes.ModelViewer);
 		Add("StageEditor", ToolScenes.StageEditor);
 	}

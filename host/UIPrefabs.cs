@@ -15,10 +15,11 @@ public static class UIPrefabs
 		Rule("TextMeshHelper", c => { if (string.IsNullOrEmpty(((TextMeshHelper)c).KeyString)) ((TextMeshHelper)c).IsDynamic = true; });
 		// A text colour tween sits on the text mesh it colours.
 		Rule("TextMeshColorTween", c => { if (c.GetComponent<TextMesh>() != null) SceneBuilder.Set(c, "textMesh", c.GetComponent<TextMesh>()); });
-		// A colour tweener's two named colours, shown and hidden (the names its callers play).
+		// A colour tweener's named colours, shown, hidden and initial (the names its callers play).
 		Rule("ToggleColorTweener", c => {
 			var colors = new ToggleColorTweener.NamedColors();
-			SceneBuilder.Set(colors, "list", new[] { new ToggleColorTweener.NamedColor { name = "Show", color = Color.white }, new ToggleColorTweener.NamedColor { name = "Hide", color = Color.clear } });
+			SceneBuilder.Set(colors, "list", new[] { new ToggleColorTweener.NamedColor { name = "Show", color = Color.white }, new ToggleColorTweener.NamedColor { name = "Hide", color = Color.clear },
+				new ToggleColorTweener.NamedColor { name = "Initial", color = Color.clear } });
 			SceneBuilder.Set(c, "colors", colors);
 		});
 		// What the code asks of an object field, that object's prefab carries: a locator's prefab
@@ -40,8 +41,10 @@ public static class UIPrefabs
 		});
 		// The header's menu turns with the screen.
 		Rule("HeaderMenu", c => Companion<PositionOrientationHandler>(c.gameObject));
-		// A scroll view helper sits on its scroll view.
-		Rule("EX2D_ScrollView_Helper", c => Companion<EX2D_ScrollView>(c.gameObject));
+		// A scroll view helper sits on its scroll view; its list item creator is optional (none).
+		Rule("EX2D_ScrollView_Helper", c => { Companion<EX2D_ScrollView>(c.gameObject); SceneBuilder.Set(c, "listItemCreator", null); });
+		// An equipment plate's name scrolls (its scroller sits on the name's text mesh).
+		Rule("EquipmentSelectionPlate", c => SceneBuilder.Set(Companion<TextMeshScroller>(((EquipmentSelectionPlate)c).TextEquipmentName.gameObject), "m_Text", ((EquipmentSelectionPlate)c).TextEquipmentName));
 		// Each setting's switch: the on and off halves, active and not, each a button.
 		Rule("Menu_Config", c => {
 			foreach (string name in new[] { "ButtonBgm", "ButtonSound", "ButtonStopper", "ButtonSafety", "ButtonRotation", "ButtonQuality" })
@@ -94,8 +97,14 @@ public static class UIPrefabs
 			Children(root, "TextOwnGemValue").Companion<TextMesh>();
 			Children(root, "ButtonTween").Companion<ToggleTransformTweener>();
 			foreach (string name in new[] { "EquipmentListPart", "ButtonViewAll_bg", "ButtonViewAll_close" }) Children(root, name).Companion<ToggleColorTweener>();
-			Children(root, "ButtonNextEqiupment").Companion<EX2D_Button>();
+			foreach (string name in new[] { "ButtonNextEqiupment", "ButtonCosmoGacha", "ButtonViewAll" }) Children(root, name).Companion<EX2D_Button>();
 		});
+		// The gacha's car shows its car and its camera, each a clone of its prefab with its motions.
+		Rule("GachaDisplayCar", c => { foreach (string name in new[] { "gacha_car00(Clone)", "UI_car_camera(Clone)" }) Children(c, name).Companion<Animation>(); });
+		// A rarity icon changes its shader.
+		Placeholder.Carries["UIRarityIcon"] = new[] { typeof(MeshRenderer), typeof(ShaderChanger) };
+		// The gacha's slime shows its treasure box's clone with its motions.
+		Rule("GachaSlimeHige", c => Children(c, "gacha_treasurebox01(Clone)").Companion<Animation>());
 		// The world assets (world/worlddata_NN) are the quest map's world parts: the first
 		// area's has three towns round the globe, each the place of the dungeon of its id, with
 		// the bundle of its pictures.
@@ -111,6 +120,12 @@ public static class UIPrefabs
 		// An element equip item is a button; the equipment selection windows' first item and text
 		// play their "Attraction" tween.
 		Placeholder.Carries["ListItemEquipElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		// An evolve item is a button showing its base and target pieces, each an equipment item.
+		Placeholder.Carries["ListItemShinkaEquipment"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		Rule("ListItemShinkaEquipment", c => {
+			foreach (string locator in new[] { "baseListItemEquipmentLocator", "targetListItemEquipmentLocator" })
+				SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, locator), "prefab", Resources.Load("ListItemEquipment", typeof(GameObject)));
+		});
 		foreach (string window in new[] { "SingleEquipmentSelectionWindow", "EquipPowerupWindow" })
 			Rule(window, c => {
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("ItemEquipmentLocator") || f.Name == "textSelectBaseMessage"))
@@ -133,7 +148,7 @@ public static class UIPrefabs
 	static Dictionary<Type, HashSet<Type>> selfAsks;
 
 	/// The components the game's code asks of the type's object fields (field.GetComponent<T>(),
-	/// locator.GetInstance<T>(), field.camera), found once in the game's code.
+	/// locator.GetInstance<T>(), field.camera, field.collider), found once in the game's code.
 	static IEnumerable<KeyValuePair<FieldInfo, Type>> Asked(Type owner)
 	{
 		if (asks == null)
@@ -154,8 +169,8 @@ public static class UIPrefabs
 						{
 							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
 							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
-							if (call == null || (call.Name != "get_camera" && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))))) continue;
-							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : typeof(Camera));
+							if (call == null || (call.Name != "get_camera" && (call.Name != "get_collider" || !UsedAtOnce(il, i + 10)) && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))))) continue;
+							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : call.Name == "get_collider" ? typeof(BoxCollider) : typeof(Camera));
 							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
 							asks.Add(ask);
 							if (call.Name == "GetInstance") instanceAsks.Add(ask);

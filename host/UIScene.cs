@@ -18,7 +18,7 @@ public static class UIScene
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUIClip").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUI/GUIBGManager").orthographic = true;
-		SceneBuilder.Add("GUI/Mask", null);
+		SceneBuilder.AddEngine<exSpriteBorder>("GUI/Mask"); // the transitions' fade
 		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager", "m_Background", SceneBuilder.Add("GUI/GUIBGManager/Background", "exSprite"));
 		SceneBuilder.Add("GUIAtlasManager", "GUIAtlasManager");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
@@ -36,6 +36,19 @@ public static class UIScene
 		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");
 		TitlePrefabs.Scene();
+	}
+
+	/// The gacha's scene, added to the UI scene: its root holding the gacha's controller (and the
+	/// fade it draws), the background's stand (its weapon stands' motions) and model root, and the camera controller with its camera and motion.
+	public static void Gacha()
+	{
+		SceneBuilder.Add("GachaRoot/GachaController", "GachaController");
+		SceneBuilder.AddEngine<MeshRenderer>("GachaRoot/GachaController/Fade");
+		foreach (string stand in new[] { "gacha_weapon_anim", "gacha_smallweapon_anim" })
+			SceneBuilder.AddEngine<Animation>("GachaRoot/gacha_background/loc_root/stand_loc/" + stand);
+		SceneBuilder.Add("GachaRoot/gacha_background/model_root", null);
+		SceneBuilder.Add("GachaRoot/CameraController", "GachaCamera");
+		SceneBuilder.AddEngine<Animation>("GachaRoot/CameraController");
 	}
 
 	/// The GUI manager with every menu of the game, its common dialog drawn by the dialog camera.

@@ -10,7 +10,10 @@ namespace GameServer
 	public sealed class UserState
 	{
 		// Error numbers as the game's ErrorCode (Message.error_msg) counts them.
-		public const int ERR_GOLD_LACK_GOLD = 12, ERR_EQUIPMENT_NOT_EXIST = 18, ERR_FRIEND_NOT_EXIST_USER = 44,
+		public const int ERR_CHARA_INVALID_EQUIPMENT_POSITION = 7, ERR_CHARA_NOT_OWN_EQUIPMENT = 9, ERR_GOLD_LACK_GOLD = 12,
+			ERR_EQUIPMENT_NOT_OWN = 22, ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND = 24, ERR_EQUIPMENT_COMPO_LACK_MONEY = 31,
+			ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH = 33, ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT = 34, ERR_EQUIPMENT_REDUCE_NOT_EXIST = 40,
+			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
 			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_LACK_ACTION = 80,
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169;
@@ -23,6 +26,8 @@ namespace GameServer
 
 		readonly JsonObject my, myExt, setting;
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
+		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>();
+		readonly Dictionary<int, int> draws; // each gacha's pieces a draw
 		readonly List<JsonObject> others = new List<JsonObject>();
 		readonly HashSet<int> following = new HashSet<int>();
 		readonly Dictionary<int, JsonObject> lobbies = new Dictionary<int, JsonObject>();
@@ -31,7 +36,7 @@ namespace GameServer
 		public UserState()
 		{
 			my = new JsonObject { ["id"] = 1, ["name"] = "Player", ["lv"] = 1, ["experience"] = 0, ["requiredExperience"] = 100,
-				["action"] = 20, ["maxAction"] = 20, ["refActionAt"] = Now, ["recoveryMin"] = 5, ["ticketNum"] = 3, ["maxTicket"] = 3,
+				["action"] = 15, ["maxAction"] = 20, ["refActionAt"] = Now, ["recoveryMin"] = 5, ["ticketNum"] = 3, ["maxTicket"] = 3,
 				["refTicketAt"] = Now, ["boxCount"] = 100, ["money"] = 5000, ["friendPoint"] = 0, ["maxFollowCnt"] = 30,
 				["maxFollowerCnt"] = 30, ["maxCost"] = 60, ["appeal"] = "", ["language"] = "en", ["locale"] = "en",
 				["updatingLastPlayInterval"] = 300 };
@@ -40,7 +45,32 @@ namespace GameServer
 				["autorotation"] = "off", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
 			foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), 1));
-			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 1, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001" });
+			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
+			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
+			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
+				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
+			items.Add(new JsonObject { ["id"] = 3, ["name"] = "Evolve stone", ["count"] = 2, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0003", ["compoFlag"] = false });
+			// A spare weapon at its top level, not worn: it evolves into w_0003 with an evolve stone, and gives a magic stone when disintegrated.
+			JsonObject spare = Equipment("w_0002", 1, 0);
+			spare["level"] = 20;
+			spare["evolvePrice"] = 100;
+			spare["nextEquipmentId"] = 3;
+			spare["nextEquipment"] = new JsonObject { ["name"] = "w_0003", ["model"] = "w_0003", ["rarity"] = 20, ["material"] = 1, ["cost"] = 6 };
+			spare["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 1, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
+			spare["items"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 1, ["model"] = "i_0002" });
+			spare["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" });
+			spare["usedList"] = new JsonArray();
+			equipments.Add(spare);
+			// An element whose one piece fits a slot of that shape.
+			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
+				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
+				["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "piece_01", ["slotShape"] = new JsonObject { ["id"] = 1, ["img"] = "slot_01" } }) });
+			// The gachas on offer, one draw and ten draws (their pieces are shown, not owned).
+			foreach (var (id, name, price, count) in new[] { (1, "Basic gacha", 5, 1), (2, "Ten draws", 45, 10) })
+				gachas.Add(new JsonObject { ["id"] = id, ["nm"] = name, ["pr"] = price, ["sAt"] = Now, ["eAt"] = Now + 86400,
+					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray(),
+					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 });
+			draws = gachas.ToDictionary(g => (int)g["id"], g => (int)g["pr"] == 45 ? 10 : 1);
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" });
 			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = 1, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
 			for (int i = 2; i <= 3; i++)
@@ -50,7 +80,7 @@ namespace GameServer
 		JsonObject Equipment(string model, int position, int chara)
 		{
 			return new JsonObject { ["id"] = nextId++, ["equipmentId"] = nextId, ["name"] = model, ["model"] = model, ["position"] = position,
-				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 1, ["material"] = 1,
+				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
 				["evolveMaterials"] = new JsonArray() };
 		}
@@ -72,6 +102,23 @@ namespace GameServer
 				["avatar"] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
 				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4),
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
+		}
+
+		JsonObject Owned(int id) { return equipments.FirstOrDefault(e => (int)e["id"] == id); }
+
+		/// The items of an "id:count,id:count" list, or null when the user lacks one of them.
+		List<(JsonObject item, int count)> Materials(string list)
+		{
+			var taken = list.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(':'))
+				.Select(p => (item: items.FirstOrDefault(i => (int)i["id"] == int.Parse(p[0])), count: int.Parse(p[1]))).ToList();
+			return taken.Count == 0 || taken.Any(t => t.item == null || t.count < 1 || (int)t.item["count"] < t.count) ? null : taken;
+		}
+
+		void Spend(IEnumerable<(JsonObject item, int count)> taken, int money)
+		{
+			foreach (var (item, count) in taken) item["count"] = (int)item["count"] - count;
+			items.RemoveAll(i => (int)i["count"] <= 0);
+			my["money"] = (int)my["money"] - money;
 		}
 
 		JsonObject Friend(JsonObject other)
@@ -134,16 +181,75 @@ namespace GameServer
 					("synergyCombinations", new JsonArray()));
 			case "/equipment/detail": case "/equipment/favorite":
 				JsonObject equipment = equipments.FirstOrDefault(e => (int)e["id"] == Id("id"));
-				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_EXIST, "No such equipment.");
+				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
 				if (path == "/equipment/favorite") equipment["favoriteStatus"] = Id("status");
 				return With(("equip", equipment.DeepClone()), ("result", "ok"));
+			case "/chara/changeequipment": // the user's piece onto the character, the piece worn there before taken off
+				equipment = Owned(Id("equipmentId"));
+				if (equipment == null) return Error(ERR_CHARA_NOT_OWN_EQUIPMENT, "No such equipment.");
+				if ((int)equipment["position"] != Id("position")) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "Not for this place.");
+				equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == Id("position"))["equipCharaId"] = 0;
+				equipment["equipCharaId"] = 1;
+				return With(("charas", new JsonArray(Chara())));
+			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100
+				equipment = Owned(Id("baseId"));
+				if (equipment == null) return Error(ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND, "No such equipment.");
+				var materials = Materials(Field("items"));
+				if (materials == null) return Error(ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH, "Not enough materials.");
+				int price = materials.Sum(m => (int?)m.item["compoPrice"] * m.count ?? 0), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
+				if ((int)my["money"] < price) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
+				Spend(materials, price);
+				equipment["compoExperience"] = ((int?)equipment["compoExperience"] ?? 0) + experience;
+				equipment["level"] = Math.Min((int)equipment["maxLevel"], 1 + (int)equipment["compoExperience"] / 100);
+				equipment["atk"] = 100 + 10 * ((int)equipment["level"] - 1);
+				return With(("my", My()), ("compo", equipment.DeepClone()), ("useUserItems", new JsonArray(materials.Select(m => (JsonNode)new JsonObject { ["id"] = (int)m.item["id"], ["count"] = m.count }).ToArray())),
+					("totalMoney", price), ("totalExperience", experience), ("chara", (int)equipment["equipCharaId"] == 1 ? Chara() : null), ("mannequinModels", new JsonArray()));
+			case "/equipment/evolve": // the piece becomes its next form, for its evolve materials and price
+				equipment = Owned(Id("baseId"));
+				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
+				if (equipment["nextEquipment"] == null) return Error(ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT, "This piece does not evolve.");
+				materials = Materials(string.Join(",", ((JsonArray)equipment["evolveMaterials"]).Select(m => (int)m["id"] + ":" + (int)m["count"])));
+				if (materials == null) return Error(ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH, "Not enough materials.");
+				if ((int)my["money"] < (int)equipment["evolvePrice"]) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
+				Spend(materials, (int)equipment["evolvePrice"]);
+				foreach (string key in new[] { "name", "model", "rarity", "material", "cost" }) equipment[key] = equipment["nextEquipment"][key].DeepClone();
+				foreach (string key in new[] { "nextEquipment", "evolvePrice", "nextEquipmentId" }) equipment.Remove(key);
+				equipment["evolveMaterials"] = new JsonArray();
+				return With(("my", My()), ("evolve", equipment.DeepClone()), ("chara", (int)equipment["equipCharaId"] == 1 ? Chara() : null), ("overFlag", false), ("mannequinModels", new JsonArray()));
+			case "/equipment/reduce": // the pieces are disintegrated into the items they hold
+				var reduced = Field("ids").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => Owned(int.Parse(id))).ToList();
+				if (reduced.Count == 0 || reduced.Contains(null)) return Error(ERR_EQUIPMENT_REDUCE_NOT_EXIST, "No such equipment.");
+				if (reduced.Any(e => (int)e["equipCharaId"] == 1)) return Error(ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED, "A worn piece can't be disintegrated.");
+				equipments.RemoveAll(reduced.Contains);
+				foreach (JsonNode got in reduced.SelectMany(e => (JsonArray)e["items"]))
+				{
+					JsonObject item = items.FirstOrDefault(i => (int)i["id"] == (int)got["id"]);
+					if (item == null) items.Add((JsonObject)got.DeepClone());
+					else item["count"] = (int)item["count"] + (int)got["count"];
+				}
+				return With(("result", "ok"), ("my", My()));
 			case "/item/list":
 				return With(("items", List(items)));
 			case "/recipe/list": // one recipe being collected: one of its two pieces is held
 				return With(("recipes", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Recipe1", ["category"] = 0, ["baseModel"] = "re_base00", ["pieceModel"] = "re_piece00", ["pieceTexture"] = "re_stone00",
 					["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["no"] = 1, ["isHaving"] = true }, new JsonObject { ["id"] = 2, ["no"] = 2 }) })));
 			case "/element/list": case "/element/categorylist":
-				return With(("recipes", new JsonArray()), ("elements", new JsonArray()), ("categories", new JsonArray()));
+				return With(("recipes", new JsonArray()), ("elements", List(elements)), ("categories", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire", ["img"] = "elc_01" })));
+			case "/element/equip": // the element (or none, -1) into the piece's slot; the element taken out goes back to the user
+				equipment = Owned(Id("id"));
+				JsonObject element = elements.FirstOrDefault(e => (int)e["id"] == Id("elementId"));
+				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
+				if (Id("elementId") != -1 && (element == null || (int)element["count"] < 1)) return Error(ERR_ITEM_NOT_EXIST, "No such element.");
+				if (Id("slotIndex") < 0 || Id("slotIndex") >= ((JsonArray)equipment["slotList"] ?? new JsonArray()).Count) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "No such slot.");
+				var used = (JsonArray)equipment["usedList"];
+				JsonNode removed = used.FirstOrDefault(u => (int)u["sIndex"] == Id("slotIndex"));
+				if (removed != null) { used.Remove(removed); JsonObject back = elements.First(e => (int)e["id"] == (int)removed["eId"]); back["count"] = (int)back["count"] + 1; }
+				if (element != null)
+				{
+					element["count"] = (int)element["count"] - 1;
+					used.Add(new JsonObject { ["sIndex"] = Id("slotIndex"), ["eId"] = (int)element["id"], ["eName"] = (string)element["name"], ["canRmv"] = true, ["pieces"] = element["pieces"].DeepClone() });
+				}
+				return With(("equipment", equipment.DeepClone()), ("elements", List(elements)));
 			case "/usersetting/my": case "/usersetting/replace":
 				foreach (string key in new[] { "bgm", "sound", "stopper", "safety", "autorotation", "highquality" })
 					if (f.ContainsKey(key)) setting[key] = f[key];
@@ -184,9 +290,7 @@ namespace GameServer
 					("reward", new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag));
 			case "/gacha/items":
-				return With(("ft", false), ("si", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5, ["sAt"] = Now, ["eAt"] = Now + 86400,
-					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray(),
-					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 })));
+				return With(("ft", false), ("si", List(gachas)));
 			case "/eventtower/list":
 				var floors = Enumerable.Range(1, 2).Select(n => (JsonNode)new JsonObject { ["bid"] = n, ["ssid"] = n, ["ss"] = n, ["isloc"] = n > 1, ["iscur"] = n == 1,
 					["isclr"] = false, ["bi"] = "boss_" + n, ["biv"] = 1, ["rwd"] = new JsonArray(),
@@ -199,10 +303,13 @@ namespace GameServer
 			case "/gacha/watch":
 				return With(("success", true));
 			case "/gacha/get":
-				if ((int)myExt["gold"] < 5) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
-				myExt["gold"] = (int)myExt["gold"] - 5;
-				equipments.Add(Equipment("w_0002", 1, 0));
-				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", new JsonArray(equipments.Last().DeepClone())));
+				JsonObject gacha = gachas.FirstOrDefault(g => (int)g["id"] == Id("sId"));
+				if (gacha == null) return Error(ERR_ITEM_NOT_EXIST, "No such gacha.");
+				if ((int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
+				myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
+				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, 0)).ToList();
+				equipments.AddRange(drawn);
+				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));
 			case "/gold/purchaseitemlist":
 				return With(("goldItems", new JsonArray(new JsonObject { ["productId"] = "gem10", ["goldCount"] = 10, ["price"] = 0.99 })), ("myExt", MyExt()));
 			case "/gold/canpurchase":
@@ -210,7 +317,8 @@ namespace GameServer
 			case "/gold/use": case "/gold/useaction": case "/gold/useextendbox":
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 1;
-				my["action"] = my["maxAction"].DeepClone();
+				if (Field("type") == "extendbox" || path == "/gold/useextendbox") my["boxCount"] = (int)my["boxCount"] + 5; // the game's BOX_EXTEND_BOX_COUNT
+				else my["action"] = my["maxAction"].DeepClone();
 				return With(("my", My()), ("myext", MyExt()), ("myExt", MyExt()));
 			case "/friend/list": case "/friend/followerlist": case "/friend/mutuallist":
 				IEnumerable<JsonObject> shown = path == "/friend/list" ? others.Where(o => following.Contains((int)o["id"])) : others;

@@ -343,9 +343,13 @@ namespace UnityEngine
 			if (!additive)
 				foreach (GameObject go in Objects.Where(o => o.transform.parent == null && !o.keep)) DestroyNow(go);
 			Console.WriteLine("[engine] frame " + Time.frameCount + ": load scene " + scene);
-			Application.loadedLevelName = scene;
-			Application.loadedLevel = SceneOrder.IndexOf(scene);
-			Time.levelStart = Time.time;
+			if (!additive)
+			{
+				// A scene added to the loaded one leaves the level's name and number as they were.
+				Application.loadedLevelName = scene;
+				Application.loadedLevel = SceneOrder.IndexOf(scene);
+				Time.levelStart = Time.time;
+			}
 			int before = objects.Count;
 			Build(build);
 			Console.WriteLine("[engine] scene " + scene + " loaded, " + (objects.Count - before) + " objects created");

@@ -70,4 +70,45 @@ public class UiEquipmentTests
 
 	[Fact]
 	public void EnhanceEvolveDisintegrationAndRecipesShowTheUsersData() { Isolated.Run(typeof(UiEquipmentTests), nameof(Powerup)); }
+
+	static T Opened<T>() where T : EX2D_GUIController
+	{
+		T menu = GUIManager.GetMenu<T>();
+		Until(() => menu.CurrentState == EX2D_GUIController.State.Opened);
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.Equal(EX2D_GUIController.State.Opened, menu.CurrentState);
+		return menu;
+	}
+
+	/// Equipment change: from Home the equipment screen shows the character's weapon; its plate
+	/// lists the weapons held, and the one picked is put on by the server, which the plate then
+	/// shows. A piece the server doesn't know (a list gone stale) is refused with its own dialog.
+	static void Change()
+	{
+		Tap(AtHome(), "SoubiButton");
+		Menu_Equipment equipment = Opened<Menu_Equipment>();
+		EquipmentSelectionPlate weapon = Field<PrefabLocator>(equipment, "_weaponSelectionPlateLocator").GetInstance<EquipmentSelectionPlate>();
+		Assert.Equal("w_0001", weapon.TextEquipmentName.text);
+		Action pickWeapon = () => Field<PrefabLocator>(weapon, "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		pickWeapon();
+		Menu_EquipmentChangeList list = Opened<Menu_EquipmentChangeList>();
+		ListItemEquipment spare = Shown<ListItemEquipment>(list).Single(i => i.equipment.name == "w_0002");
+		spare.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Until(() => weapon.TextEquipmentName.text == "w_0002");
+		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
+		Assert.Equal("w_0002", Singleton<LocalCacheManager>.I.UserChara.GetClone().charas[0].weapon.model);
+
+		pickWeapon();
+		list = Opened<Menu_EquipmentChangeList>();
+		ListItemEquipment stale = Shown<ListItemEquipment>(list).Single(i => i.equipment.name == "w_0001");
+		stale.equipment.id = 999;
+		stale.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == "Nosuchequipment.", 5);
+		Assert.Equal("Nosuchequipment.", Plain(Field<TextMesh>(dialog, "Description").text)); // the server's refusal
+		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
+	}
+
+	[Fact]
+	public void AWeaponIsPutOnTheCharacterAndAnUnknownOneRefused() { Isolated.Run(typeof(UiEquipmentTests), nameof(Change)); }
 }

@@ -55,12 +55,10 @@ public class UiTests
 		return menu.GetComponentsInChildren<T>(true).Where(c => c.gameObject.activeInHierarchy).ToArray();
 	}
 
-	/// Home: from the login's end the title moves to Home as the game does (a background
-	/// transition, then the model and the face with the user's status); Home opens its header, and
-	/// the face shows the money and gems the server holds.
-	static void Home()
+	/// From the login's end the title moves to Home as the game does (a background transition,
+	/// then the model and the face with the user's status).
+	internal static Menu_Home ToHome()
 	{
-		LogIn();
 		Menu_Home home = GUIManager.GetMenu<Menu_Home>();
 		Singleton<GUIBgManager>.I.Transition(GUIManager.GetMenu<Menu_Opening>(), home, () => {
 			GUIManager.GetMenu<Menu_Model>().OpenPanel("None", false);
@@ -68,6 +66,29 @@ public class UiTests
 		}, null, "bg_02", false, true);
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened);
 		Assert.Equal(EX2D_GUIController.State.Opened, home.CurrentState);
+		return home;
+	}
+
+	/// A player past every lesson at Home, logged in through the game's login call.
+	internal static Menu_Home AtHome()
+	{
+		LogIn();
+		Singleton<LocalCacheManager>.I.TutorialFlag = -1;
+		return ToHome();
+	}
+
+	/// Taps the button of that name on the menu (the handler the menu wires its buttons to).
+	internal static void Tap(EX2D_GUIController menu, string button)
+	{
+		menu.OnButtonPressed(new GameObject(button).AddComponent<EX2D_Button>());
+	}
+
+	/// Home: from the login's end the title moves to Home; Home opens its header, and the face
+	/// shows the money and gems the server holds.
+	static void Home()
+	{
+		LogIn();
+		ToHome();
 		Assert.True(GUIManager.GetMenu<Menu_Header>().gameObject.activeSelf);
 		Menu_Face face = GUIManager.GetMenu<Menu_Face>();
 		Until(() => face.CurrentState == EX2D_GUIController.State.Opened);
@@ -114,20 +135,68 @@ public class UiTests
 	[Fact]
 	public void EquipmentScreensShowTheUsersEquipment() { Isolated.Run(typeof(UiTests), nameof(Equipment)); }
 
-	/// Gacha: one group for each gacha the server offers, its showcase holding the offered
+	/// Gacha: one group for each gacha the server offers, each showcase holding the offered
 	/// equipment and the user's gems.
 	static void Gacha()
 	{
 		LogIn();
 		Menu_Gacha gacha = Open<Menu_Gacha>();
 		Assert.Equal(EX2D_GUIController.State.Opened, gacha.CurrentState);
-		Assert.Single(Shown<ListItemGachaGroup>(gacha));
-		GachaShowCase showCase = Assert.Single(Shown<GachaShowCase>(gacha));
-		Assert.Equal(50, Field<int>(showCase, "m_OwnGem"));
+		Assert.Equal(2, Shown<ListItemGachaGroup>(gacha).Length);
+		Assert.All(Shown<GachaShowCase>(gacha), showCase => Assert.Equal(50, Field<int>(showCase, "m_OwnGem")));
 	}
 
 	[Fact]
 	public void GachaShowsTheGachasOnOffer() { Isolated.Run(typeof(UiTests), nameof(Gacha)); }
+
+	/// Gacha draws, from Home: the ten draws take 45 of the user's 50 gems, as the gem dialog
+	/// shows; from its result the player goes back to the gachas and draws once (5 more); a second
+	/// draw, asked from that result, is refused for too few gems (the dialog offers the shop). The
+	/// server keeps the eleven pieces drawn.
+	static void Draw()
+	{
+		Tap(AtHome(), "GachaButton");
+		Menu_Gacha gacha = GUIManager.GetMenu<Menu_Gacha>();
+		Func<string> state = () => Field<object>(gacha, "_state").ToString();
+		Until(() => gacha.CurrentState == EX2D_GUIController.State.Opened && state() == "Menu", 30);
+		Assert.Equal("Menu", state());
+		ListItemGachaGroup[] groups = Shown<ListItemGachaGroup>(gacha);
+		Assert.Equal(new[] { 1, 2 }, groups.Select(g => g.ShopItems.id).OrderBy(id => id));
+		Func<int, EX2D_Button> drawButton = id => groups.Single(g => g.ShopItems.id == id).GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "ButtonCosmoGacha");
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		GameObject gems = Field<GameObject>(dialog, "CrystalBlock");
+		int held = Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count;
+		Action<int, string> draw = (before, after) => {
+			Until(() => gems.activeInHierarchy, 5);
+			Assert.Equal(before + " " + after, gems.transform.Find("TextCurrent").GetComponent<TextMesh>().text + " " + gems.transform.Find("TextNext").GetComponent<TextMesh>().text);
+			dialog.OnButtonPressed(dialog.ButtonYes);
+			Until(() => state() == "GachaResult", 30);
+			Assert.Equal("GachaResult", state());
+			Assert.Equal(int.Parse(after), Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold);
+		};
+		drawButton(2).OnButtonPressedCallBack();
+		draw(50, "5");
+		Assert.Equal(held + 10, Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count);
+
+		Tap(gacha, "ButtonNoThanks"); // back to the gachas, which the menu opens again
+		Until(() => gacha.CurrentState != EX2D_GUIController.State.Opened, 10);
+		Until(() => state() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
+		groups = Shown<ListItemGachaGroup>(gacha);
+		drawButton(1).OnButtonPressedCallBack();
+		draw(5, "0");
+
+		Tap(gacha, "ButtonAgain");
+		Until(() => dialog.gameObject.activeSelf && Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.QUEST_RECOVER_ACTION), 5);
+		Assert.False(gems.activeInHierarchy);
+		Assert.Equal(GameString.GetString(Message.Common_msg.QUEST_RECOVER_ACTION), Plain(Field<TextMesh>(dialog, "Description").text));
+		EquipmentsModel onServer = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<EquipmentsModel>("/equipment/list", m => onServer = m);
+		Until(() => onServer != null);
+		Assert.Equal(held + 11, onServer.equipments.Count);
+	}
+
+	[Fact]
+	public void GachaDrawsTenAndOneAndRefusesTooFewGems() { Isolated.Run(typeof(UiTests), nameof(Draw)); }
 
 	/// Shop (unpaid): the gem packs the server sells are shown, one item each.
 	static void Shop()
@@ -141,6 +210,41 @@ public class UiTests
 
 	[Fact]
 	public void ShopShowsTheGemPacksOnSale() { Isolated.Run(typeof(UiTests), nameof(Shop)); }
+
+	/// Shop, from Home: stamina recovery spends a gem and the server refills the user's action; the
+	/// box extension spends another and the server raises the box count, which the button's text
+	/// then shows.
+	static void Extend()
+	{
+		Tap(AtHome(), "ShopButton");
+		Menu_ShopCategory shop = GUIManager.GetMenu<Menu_ShopCategory>();
+		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened);
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Field<EX2D_Button>(shop, "buttonRecoveryStamina").OnButtonPressedCallBack();
+		GameObject gems = Field<GameObject>(dialog, "CrystalBlock");
+		Until(() => gems.activeInHierarchy, 5);
+		Assert.Equal("49", gems.transform.Find("TextNext").GetComponent<TextMesh>().text);
+		dialog.OnButtonPressed(dialog.ButtonYes);
+		Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold == 49, 5);
+		MyModel my = Singleton<LocalCacheManager>.I.My.GetClone().my;
+		Assert.Equal(my.maxAction, my.action);
+		dialog.OnButtonPressed(dialog.ButtonOK);
+		Until(() => !dialog.gameObject.activeSelf, 5);
+
+		BoxExtend extend = Field<EX2D_Button>(shop, "buttonBoxExtend").GetComponent<BoxExtend>();
+		Field<EX2D_Button>(extend, "extendButton").OnButtonPressedCallBack();
+		GameObject box = Field<GameObject>(dialog, "BoxExtendBlock");
+		Until(() => box.activeInHierarchy, 5);
+		Assert.Equal("100", box.transform.Find("Box/TextMaxBox").GetComponent<TextMesh>().text);
+		dialog.OnButtonPressed(dialog.ButtonYes);
+		TextMesh count = Field<TextMesh>(extend, "textMessage");
+		Until(() => count.text.EndsWith("/105"), 5);
+		Assert.EndsWith("/105", count.text);
+		Assert.Equal(48, Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold);
+	}
+
+	[Fact]
+	public void ShopRecoversStaminaAndExtendsTheBox() { Isolated.Run(typeof(UiTests), nameof(Extend)); }
 
 	/// Friends: after following a user through the game's request, the friend list shows them.
 	static void Friends()
