@@ -116,6 +116,14 @@ public static class UIPrefabs
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("ItemEquipmentLocator") || f.Name == "textSelectBaseMessage"))
 					((Component)f.GetValue(c)).gameObject.Companion<iTweenEvent>().tweenName = "Attraction";
 			});
+		// A transform tweener with no places holds "Initial" and "Show", both where its object stands.
+		Rule("ToggleTransformTweener", c => {
+			if (SceneBuilder.Get<Array>(c, "transforms").Length == 0)
+				SceneBuilder.Set(c, "transforms", new[] { "Initial", "Show" }.Select(n => new ToggleTransformTweener.NamedTransform { name = n, position = c.transform.localPosition }).ToArray());
+		});
+		// The pub's comment field is a keyboard, a button with its text; the chat room's message field is a button.
+		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage/Text").Companion<TextMesh>(); Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
+		Rule("Menu_ChatRoom", c => SceneBuilder.Get<Keyboard>(c, "m_KeyboardMessage").gameObject.Companion<EX2D_Button>());
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}

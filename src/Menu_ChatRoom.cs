@@ -97,6 +97,9 @@ public class Menu_ChatRoom : EX2D_GUIController
 	public override void OnButtonPressed(EX2D_Button iButton)
 	{
 		base.OnButtonPressed(iButton);
+		// The message field opens the keyboard on its own tap.
+		if (iButton.gameObject == m_KeyboardMessage.gameObject)
+			m_KeyboardMessage.Open(null);
 		switch (iButton.name) {
 		case "ButtonSend":
 			SendMessage();

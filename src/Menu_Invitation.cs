@@ -19,4 +19,31 @@ public class Menu_Invitation : EX2D_GUIController
 	{
 		set { leftCountText.text = value.ToString(); }
 	}
+
+	/// The player's invite code: the custom one when set.
+	protected override void LoadAPIData()
+	{
+		m_ConnectCount++;
+		RequestMyExt(ext => {
+			InviteCode = string.IsNullOrEmpty(ext.myExt.customInviteCode) ? ext.myExt.inviteCode : ext.myExt.customInviteCode;
+			m_LoadSuccessCount++;
+		});
+	}
+
+	public override void OnEscape()
+	{
+		ClosePanel("DownOut");
+	}
+
+	protected override void PlayOpenAnimation(string animationName)
+	{
+		base.PlayOpenAnimation(animationName);
+		EX2D_GUITransition.ExecAnimation(gameObject, animationName);
+	}
+
+	protected override void PlayCloseAnimation(string animationName)
+	{
+		base.PlayCloseAnimation(animationName);
+		EX2D_GUITransition.ExecAnimation(gameObject, animationName);
+	}
 }

@@ -12,8 +12,8 @@ namespace GameServer
 		// Error numbers as the game's ErrorCode (Message.error_msg) counts them.
 		public const int ERR_GOLD_LACK_GOLD = 12, ERR_EQUIPMENT_NOT_EXIST = 18, ERR_FRIEND_NOT_EXIST_USER = 44,
 			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_LACK_ACTION = 80,
-			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
-			ERR_PRESENT_NOT_EXIST_PRESENT = 169;
+			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
+			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033;
 
 		/// The main monster of every quest, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
@@ -25,7 +25,9 @@ namespace GameServer
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
-		readonly HashSet<int> following = new HashSet<int>();
+		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
+		readonly HashSet<string> serialsUsed = new HashSet<string>();
+		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
 
@@ -46,13 +48,16 @@ namespace GameServer
 				["refTicketAt"] = Now, ["boxCount"] = 100, ["money"] = 5000, ["friendPoint"] = 0, ["maxFollowCnt"] = 30,
 				["maxFollowerCnt"] = 30, ["maxCost"] = 60, ["appeal"] = "", ["language"] = "en", ["locale"] = "en",
 				["updatingLastPlayInterval"] = 300 };
-			myExt = new JsonObject { ["gold"] = 50, ["friCnt"] = 0, ["inviteCode"] = "PLAYER" + id, ["customInviteCode"] = "" };
+			myExt = new JsonObject { ["gold"] = 50, ["friCnt"] = 0, ["inviteCode"] = "PLAYER" + id, ["customInviteCode"] = "",
+				["isAgeAuthenticated"] = false, ["is13thOver"] = false };
 			setting = new JsonObject { ["bgm"] = "on", ["sound"] = "on", ["stopper"] = "off", ["safety"] = "off",
 				["autorotation"] = "off", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
 			foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), 1));
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 1, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001" });
-			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" });
+			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
+			presents.Add(new JsonObject { ["id"] = "p2", ["text"] = "Starter coins", ["createdAt"] = Now, ["type"] = 2, ["attributes"] = "100" });
+			presents.Add(new JsonObject { ["id"] = "p3", ["text"] = "Friend gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "3" });
 			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = 1, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
 			for (int i = 2; i <= 3; i++)
 				friends.Add(new JsonObject { ["id"] = i, ["name"] = "Friend" + i, ["lv"] = i * 5, ["appeal"] = "", ["lastLoginAt"] = Now, ["inviteCode"] = "FRIEND" + i });
@@ -85,10 +90,14 @@ namespace GameServer
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
 
+		/// Whether the other user follows this one (the fixed friends follow no one).
+		bool FollowsMe(int id) { return users.Any(u => (int)u.my["id"] == id && u.following.Contains((int)my["id"])); }
+
 		JsonObject Friend(JsonObject other)
 		{
 			JsonObject f = (JsonObject)other.DeepClone();
-			f["followStatus"] = following.Contains((int)other["id"]) ? 1 : 0;
+			// 2 mutual, 1 one way (either way), 0 none.
+			f["followStatus"] = (following.Contains((int)other["id"]) ? 1 : 0) + (FollowsMe((int)other["id"]) ? 1 : 0);
 			f["chara"] = Chara();
 			f["chara"]["name"] = (string)other["name"];
 			return f;
@@ -125,6 +134,13 @@ namespace GameServer
 			case "/user/my": case "/user/updatecomment": case "/ticket/recover":
 				if (path == "/user/updatecomment") my["appeal"] = Field("comment");
 				return With(("my", My()), ("success", true));
+			case "/user/updateage": // the birth year and month: the age is authenticated, 13 or over is told
+				int year = Id("birthYear"), month = Id("birthMonth");
+				if (year < 1900 || month < 1 || month > 12) return Error(ERR_USER_AGE_INVALID_PARAMETER, "Invalid birth date.");
+				DateTime today = DateTime.UtcNow;
+				myExt["isAgeAuthenticated"] = true;
+				myExt["is13thOver"] = (today.Year - year) * 12 + today.Month - month >= 13 * 12;
+				return With(("result", "ok"));
 			case "/user/myext":
 				return With(("myExt", MyExt()));
 			case "/user/home":
@@ -171,14 +187,17 @@ namespace GameServer
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
 					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
-			case "/quest/battle": case "/coop/battle":
+			case "/quest/battle": case "/coop/battle": case "/eventtower/battle":
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
+				battles[Field("token")] = Id("questId");
 				// One phase of the quest's main monster (the game's CHARA_TYPE number), its layout
 				// and rewards, on one map; the layouts are in the parameter index asset.
 				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
-				return With(("deck", new JsonArray(Chara())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
+				// A tower floor's rescuer (partnerId) joins the party after the user's character.
+				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
+				return With(("deck", other == null ? new JsonArray(Chara()) : new JsonArray(Chara(), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
@@ -188,16 +207,24 @@ namespace GameServer
 			case "/quest/enemyequipment": // each human enemy variation ("type_variation,variation|..."): the starter weapon, head and body
 				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
 					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
-			case "/quest/result": case "/coop/result":
+			case "/quest/result": case "/coop/result": case "/eventtower/result":
 				if (Field("result") == "clear") { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
 				bool clear = Field("result") == "clear";
+				// A quest's first result is its first clear (the game encrypts its result parameter, which
+				// the stand-in does not read): its gift, 10 gems, comes once.
+				int firstClear;
+				bool gift = battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
+				if (gift) myExt["gold"] = (int)myExt["gold"] + 10;
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
 					("reward", new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
-					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag));
+					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
+					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null));
 			case "/gacha/items":
 				return With(("ft", false), ("si", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5, ["sAt"] = Now, ["eAt"] = Now + 86400,
 					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray(),
 					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 })));
+			case "/eventtower/currentevent": // the tower event, held for a week, and its button's art
+				return With(("eventId", 1), ("eventEndAt", Now + 7 * 86400), ("ebabp", "tower_button"), ("ebabv", 1));
 			case "/eventtower/list":
 				var floors = Enumerable.Range(1, 2).Select(n => (JsonNode)new JsonObject { ["bid"] = n, ["ssid"] = n, ["ss"] = n, ["isloc"] = n > 1, ["iscur"] = n == 1,
 					["isclr"] = false, ["bi"] = "boss_" + n, ["biv"] = 1, ["rwd"] = new JsonArray(),
@@ -224,23 +251,29 @@ namespace GameServer
 				my["action"] = my["maxAction"].DeepClone();
 				return With(("my", My()), ("myext", MyExt()), ("myExt", MyExt()));
 			case "/friend/list": case "/friend/followerlist": case "/friend/mutuallist":
-				IEnumerable<JsonObject> shown = path == "/friend/list" ? others.Where(o => following.Contains((int)o["id"])) : others;
+				// The followed, the followers, or both.
+				IEnumerable<JsonObject> shown = others.Where(o => (path != "/friend/followerlist" || FollowsMe((int)o["id"])) && (path == "/friend/followerlist" || following.Contains((int)o["id"]))
+					&& (path != "/friend/mutuallist" || FollowsMe((int)o["id"])));
 				return With(("friends", new JsonArray(shown.Select(o => (JsonNode)Friend(o)).ToArray())), ("page", 1), ("pages", 1),
-					("followCount", following.Count), ("followerCount", others.Count), ("mutualCount", following.Count));
-			case "/friend/info":
-				return With(("followCount", following.Count), ("followerCount", others.Count), ("newFollowerCount", 0));
+					("followCount", following.Count), ("followerCount", others.Count(o => FollowsMe((int)o["id"]))), ("mutualCount", others.Count(o => (int)Friend(o)["followStatus"] == 2)));
+			case "/friend/rescuerlist": // a tower floor's rescuers: every other user, the followed first
+				return With(("friends", new JsonArray(others.OrderBy(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())), ("page", 1), ("pages", 1));
+			case "/friend/info": // five invitations a day, as the pub counts them
+				return With(("followCount", following.Count), ("followerCount", others.Count(o => FollowsMe((int)o["id"]))), ("newFollowerCount", 0), ("canInviteCount", 5));
 			case "/friend/search":
 				other = others.FirstOrDefault(o => (string)o["inviteCode"] == Field("code"));
 				if (other == null) return Error(ERR_FRIEND_NOT_EXIST_INVITE_CODE, "No user has this invite code.");
-				return With(("user", other.DeepClone()), ("chara", Chara()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", true));
+				return With(("user", other.DeepClone()), ("chara", Chara()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", FollowsMe((int)other["id"])));
 			case "/friend/follow": case "/friend/unfollow": case "/friend/deletefollower":
 				if (!others.Any(o => (int)o["id"] == Id("id"))) return Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.");
 				if (path != "/friend/follow" && !following.Contains(Id("id"))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not followed.");
 				if (path == "/friend/follow") following.Add(Id("id")); else following.Remove(Id("id"));
 				return With(("result", "ok"), ("my", My()));
 			case "/message/send": case "/message/list":
-				if (path == "/message/send") messages.Add(new JsonObject { ["id"] = messages.Count + 1, ["fromUserId"] = my["id"].DeepClone(), ["fromUserName"] = (string)my["name"],
-					["toUserId"] = Id("toUserId"), ["body"] = Field("body"), ["createdAt"] = Now, ["showAt"] = Now });
+				if (path == "/message/send")
+					foreach (UserState to in users.Where(u => u == this || (int)u.my["id"] == Id("toUserId")))
+						to.messages.Add(new JsonObject { ["id"] = to.messages.Count + 1, ["fromUserId"] = my["id"].DeepClone(), ["fromUserName"] = (string)my["name"],
+							["toUserId"] = Id("toUserId"), ["body"] = Field("body"), ["createdAt"] = Now, ["showAt"] = Now });
 				return With(("page", 1), ("pages", 1), ("messages", List(messages.Where(m => (int)m["fromUserId"] == Id("toUserId") || (int)m["toUserId"] == Id("toUserId")))));
 			case "/present/list":
 				return With(("page", 1), ("pages", 1), ("presents", List(presents)));
@@ -249,7 +282,8 @@ namespace GameServer
 				var taken = presents.Where(p => ids.Contains((string)p["id"])).ToList();
 				if (taken.Count == 0) return Error(ERR_PRESENT_NOT_EXIST_PRESENT, "No such present.");
 				presents.RemoveAll(taken.Contains);
-				myExt["gold"] = (int)myExt["gold"] + 5 * taken.Count;
+				myExt["gold"] = (int)myExt["gold"] + taken.Where(p => (int)p["type"] == 1).Sum(p => int.Parse((string)p["attributes"]));
+				my["money"] = (int)my["money"] + taken.Where(p => (int)p["type"] == 2).Sum(p => int.Parse((string)p["attributes"]));
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
 				lobbies[1] = new JsonObject { ["userId"] = 1, ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
@@ -273,10 +307,12 @@ namespace GameServer
 				return With(("result", "ok"), ("charas", new JsonArray(Chara())));
 			case "/coop/charas":
 				return With(("charas", new JsonArray(Chara())), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
-			case "/serial/list":
-				return With(("serials", new JsonArray()));
-			case "/serial/input":
-				return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
+			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
+				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
+				if (path == "/serial/input" && (Id("id") != 0 || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
+				if (path == "/serial/input" && !serialsUsed.Add(Field("code"))) return Error(SERIAL_CODE_IS_ALREADY_USED, "This code was used.");
+				if (path == "/serial/input") presents.Add(new JsonObject { ["id"] = "s1", ["text"] = "Welcome campaign", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "10" });
+				return With(("serials", new JsonArray(campaign)));
 			default:
 				return With(("result", "ok"), ("my", My()), ("myExt", MyExt()));
 			}

@@ -178,7 +178,7 @@ public class UiTests
 	[Fact]
 	public void EventTowerListsItsFloors() { Isolated.Run(typeof(UiTests), nameof(Events)); }
 
-	/// Presents, mail and the login bonus: the present box lists the user's present, the login
+	/// Presents, mail and the login bonus: the present box lists the user's presents, the login
 	/// bonus shows the day the server counts, and the mail with a friend shows their message and
 	/// the one sent.
 	static void Presents()
@@ -186,8 +186,7 @@ public class UiTests
 		LogIn();
 		Menu_Present presents = Open<Menu_Present>();
 		Assert.Equal(EX2D_GUIController.State.Opened, presents.CurrentState);
-		ListItemPresent present = Assert.Single(Shown<ListItemPresent>(presents));
-		Assert.Contains("Welcomegift", Plain(Field<TextMesh>(present, "textPresentDescription").text + Field<TextMesh>(present, "textMessage").text));
+		Assert.Contains(Shown<ListItemPresent>(presents), present => Plain(Field<TextMesh>(present, "textMessage").text) == "Welcomegift");
 
 		Menu_LoginBonus bonus = Open<Menu_LoginBonus>();
 		Assert.Equal("1", bonus.TextRoundNum.text);
