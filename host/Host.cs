@@ -29,6 +29,8 @@ public static class Host
 		// screen (the battle tutorial sets its type), and its speech text is wrapped to its width.
 		Placeholder.Carries["Menu_TalkInGame"] = new[] { typeof(TwoTypePositionOrientationHandler) };
 		Placeholder.Carries["SpeechText"] = new[] { typeof(TextMesh), typeof(TextWordWrapper) };
+		// The scene's music source loops.
+		Placeholder.Rules["Sounds"] = c => ((Sounds)c).m_BGMPlayer.loop = true;
 		// A text helper sits on its text mesh.
 		Placeholder.Carries["TextMeshHelper"] = new[] { typeof(TextMesh) };
 		// A kind's variant prefab (a fire slime, a king mini dragon) carries the monster class its name holds.

@@ -67,10 +67,10 @@ public static class UIPrefabs
 		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
-		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh; a recipe's
-		// piece model ("re_piece00") a mesh for its piece.
+		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh, in every
+		// scene; a recipe's piece model ("re_piece00") a mesh for its piece.
 		Rule("GameObject", c => {
-			if (Application.loadedLevelName == "UIScene" && System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			if (Application.loadedLevelName == "UIScene" && c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
 		});
 		// A UI player generates its character.

@@ -1,5 +1,6 @@
 // Part of the engine stand-in: audio, animation and particles are not played here; they are plain
-// holders of the values scripts set and read (a played sound or clip reports itself as playing).
+// holders of the values scripts set and read (a played sound or clip reports itself as playing; a
+// sound that does not loop ends when its clip's length has passed, at the earliest on the next frame).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,11 +22,14 @@ namespace UnityEngine
 		public float volume = 1, pitch = 1, time;
 		public bool loop;
 		public AudioVelocityUpdateMode velocityUpdateMode;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
+		bool playing;
+		float playedAt;
+		int playedFrame;
+		public bool isPlaying { get { return playing && clip != null && (loop || Time.frameCount == playedFrame || Time.unscaledTime - playedAt < clip.length); } }
+		public void Play() { playing = clip != null; playedAt = Time.unscaledTime; playedFrame = Time.frameCount; }
 		public void Play(ulong delay) { Play(); }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
 	}
 	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
 	public class AudioListener : Behaviour

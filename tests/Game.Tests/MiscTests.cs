@@ -46,11 +46,21 @@ public class MiscTests
 
 	/// The battle's set-up prepares its music and switches the battle scene's Sounds to the battle
 	/// track; the downloadable track is absent, so its built-in fallback plays on the BGM source.
+	/// Twenty battle sound effects in a row each take a channel and end (their clips are empty), so
+	/// the eight channels never fill.
 	static void BattleStartSwitchesTheMusic()
 	{
 		StartBattle(false);
 		Assert.Equal(BGMClips.BGM_Battle, Sounds.I.CurrentBGMId);
 		Assert.Equal("BGM_Battle", Sounds.I.m_BGMPlayer.clip.name);
+		Assert.True(Sounds.I.m_BGMPlayer.isPlaying);
+		for (int i = 0; i < 20; i++)
+		{
+			AudioSource source = Sounds.I.PlayBattleSE("se_test_" + i, false);
+			Assert.True(source.isPlaying);
+			Engine.Step();
+			Assert.False(source.isPlaying);
+		}
 		Assert.True(Sounds.I.m_BGMPlayer.isPlaying);
 	}
 
@@ -119,5 +129,33 @@ public class MiscTests
 	public void TheModelViewerAndStageEditorOpen()
 	{
 		Isolated.Run(typeof(MiscTests), nameof(OpenTheTools));
+	}
+
+	/// The model viewer's "Show Chara" (show the character, reload) with other models typed in
+	/// builds them onto its skeleton, keeps them for its next run, and a motion plays on the animator
+	/// its controller is set on.
+	static void ReloadTheViewerWithOtherModels()
+	{
+		Host.Register();
+		Engine.LoadScene("ModelViewer");
+		for (int i = 0; i < 10; i++) Engine.Step();
+		SSB_ModelViewer viewer = SSB_ModelViewer.I;
+		foreach (var typed in new[] { ("head", "h_0002_f1"), ("body", "b_0003_f1_1_1"), ("weapon", "w_s_0002") }) SceneBuilder.Set(viewer, typed.Item1, typed.Item2);
+		foreach (string step in new[] { "ShowBody", "Reload" }) typeof(SSB_ModelViewer).GetMethod(step, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(viewer, null);
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.Equal("b_0003_f1_1_1", viewer.skeleton.CharaModel.GetBodyModelPath());
+		Assert.Equal("h_0002_f1", PlayerPrefs.GetString("head"));
+		Assert.Equal("w_s_0002", viewer.skeleton.CacheGenerator.GetWeaponObject().name.Replace("(Clone)", ""));
+
+		Animator animator = SceneBuilder.Get<Animator>(viewer, "skeletonAnim");
+		Assert.Same(viewer.skeletonController, animator.runtimeAnimatorController);
+		typeof(SSB_ModelViewer).GetMethod("PlayAnim", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(viewer, new object[] { Animator.StringToHash("Attack") });
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
+	}
+
+	[Fact]
+	public void TheModelViewerReloadsWithOtherModelsAndPlaysAMotion()
+	{
+		Isolated.Run(typeof(MiscTests), nameof(ReloadTheViewerWithOtherModels));
 	}
 }
