@@ -69,10 +69,10 @@ public static class UIPrefabs
 		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
-		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh; a recipe's
-		// piece model ("re_piece00") a mesh for its piece.
+		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh, in every
+		// scene; a recipe's piece model ("re_piece00") a mesh for its piece.
 		Rule("GameObject", c => {
-			if (Application.loadedLevelName == "UIScene" && System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			if (Application.loadedLevelName == "UIScene" && c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
 			// The menus' tutorial arrow turns with the screen and bobs its sprite; its frame is a border.
 			if (c.name == "UITutArrow") { Companion<PositionOrientationHandler>(c.gameObject); Companion<RotationOrientationHandler>(c.gameObject); Children(c, "ArrowSprite"); }
