@@ -109,10 +109,16 @@ public static class BattleScene
 			Transform at = skeleton.transform;
 			foreach (string name in ("chr_null/Hips/" + bone).Split('/')) at = at.Find(name) ?? Child(at, name).transform;
 		}
-		// The battle's logo animations (an asset map): the victory and clear banners move as one piece.
+		// The battle's logo animations (an asset map): the victory and clear banners move as one piece,
+		// the clear and defeat logos play as animations.
 		var logos = (AssetMap)Resources.Load("battle/ui/LogoAnimation");
 		logos.Keys = new[] { "Victory", "Clear", "Defeat", "LevelUp", "YourTurn" };
-		logos.Assets = logos.Keys.Select(key => { var logo = new GameObject(key); if (key == "Victory" || key == "Clear") logo.AddComponent<SmoothMoves.SmoothMove>(); return logo; }).ToArray();
+		logos.Assets = logos.Keys.Select(key => {
+			var logo = new GameObject(key);
+			if (key == "Victory" || key == "Clear") logo.AddComponent<SmoothMoves.SmoothMove>();
+			if (key == "Clear" || key == "Defeat") logo.AddComponent<Animation>();
+			return logo;
+		}).ToArray();
 		// The face's retire button.
 		SceneBuilder.Get<EX2D_Button>(face, "retireButton").name = "RetireButton";
 		// The result's OK and NO buttons, each showing its label.

@@ -380,6 +380,14 @@ public class Player : CharacterBase, ITurnMainHandler
             GUIManager.GetMenu<Menu_FaceInGame>().PlayComboLinkCountUpTo(fromCombo, toCombo);
         };
 
+        // Each hit that raises the combo fills the skill gauge by the weapon's points for that count.
+        int lastComboCount = 0;
+        ComboCounter.ComboCountChanged += (sender, e) =>
+        {
+            if (ComboCounter.ComboCount > lastComboCount) Status.AddSkillPoint(Parameter.GetSkillPoint(ComboCounter.ComboCount));
+            lastComboCount = ComboCounter.ComboCount;
+        };
+
         // Must run before the Find calls below, because the skeleton paths only exist once the
         // model is generated.
         UpdateWeapon();
