@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 
-static class GameServerStart
+public static class GameServerStart
 {
 	public static GameServer.ApiServer Server;
 
@@ -26,12 +26,15 @@ static class GameServerStart
 		Registered();
 	}
 
+	/// A new device: the player registers through the game, from the title's start.
+	public static bool NewDevice;
+
 	/// The player has played on this device before: the game keeps the session cookie the server
 	/// set when the device registered. A device that holds none is registered once, as that first
-	/// session did.
+	/// session did (unless it is a new device).
 	static void Registered()
 	{
-		if (CookieManager.HasCookie()) return;
+		if (CookieManager.HasCookie() || NewDevice) return;
 		string host = Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting);
 		using (var client = new HttpClient())
 		{

@@ -92,6 +92,21 @@ public static class UIPrefabs
 				new[] { "m_ButtonShop", "ShopButton" }, new[] { "m_ButtonCoop", "CoopButton" }, new[] { "m_ButtonBattleInvite", "BattleInviteButton" } })
 				SceneBuilder.Get<GameObject>(c, button[0]).name = button[1];
 		});
+		// A keyboard shows its text on a text mesh below it, and keeps as many characters as the
+		// longest text the game takes (a mail address).
+		Rule("Keyboard", c => {
+			((Keyboard)c).info.text_length_max = Menu_Advanced.MAILADDRESS_MAX_LEN;
+			if (c.GetComponentsInChildren<TextMesh>(true).Length == 0) Children(c, "Text").Companion<TextMesh>();
+		});
+		// A select is a button on its frame, whose list's item is a button: a sprite with its text.
+		Rule("EX2D_Select", c => {
+			Companion<EX2D_Button>(c.gameObject);
+			Companion<exSpriteBorder>(c.gameObject);
+			GameObject item = SceneBuilder.Get<GameObject>(c, "ListItem");
+			Companion<EX2D_Button>(item);
+			Companion<exSprite>(item);
+			Children(item.transform, "Text").Companion<TextMesh>();
+		});
 		// A notification badge's tween plays its "Scale" event; the login bonus's images are quads.
 		Rule("NotificationBadge", c => SceneBuilder.Get<ToggleTransformTweener>(c, "tween").gameObject.Companion<iTweenEvent>().tweenName = "Scale");
 		Rule("Menu_LoginBonus", c => { foreach (string image in new[] { "m_EventCharacterPrefabs", "m_BackgroundImgPrefab" }) SceneBuilder.Get<GameObject>(c, image).Companion<MeshRenderer>(); });

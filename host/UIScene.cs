@@ -32,6 +32,7 @@ public static class UIScene
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		UITutorial.Build();
+		TalkEvents.Build();
 		// The scene's tutorial manager holds no arrow or frame: it loads their prefabs.
 		Component tutorial = SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		foreach (string loaded in new[] { "m_Arrow", "m_ArrowSprite", "m_Frame", "m_FrameSprite" }) SceneBuilder.Set(tutorial, loaded, null);

@@ -69,7 +69,8 @@ namespace GameServer
 			JsonObject answer;
 			lock (user)
 			{
-				if (path == "/user/create" || path == "/user/login" || session.Contains(Cookie + "=" + user.Token))
+				// A device asks for the asset list before it registers, and logs in by a mail and password on another device.
+				if (path == "/user/create" || path == "/user/login" || path == "/user/assetlist" || path == "/register/authslingshot" || session.Contains(Cookie + "=" + user.Token))
 					answer = user.Handle(path, fields);
 				else
 					answer = UserState.Error(UserState.ERR_FRIEND_NOT_EXIST_USER, "Not registered.");
@@ -77,7 +78,7 @@ namespace GameServer
 			}
 			Log("[GameServer] " + path + (answer.ContainsKey("error") ? " -> error " + answer["error"].ToJsonString() : " -> ok"));
 			context.Response.ContentType = "application/json";
-			if (path == "/user/create" || path == "/user/login") context.Response.AddHeader("Set-Cookie", Cookie + "=" + user.Token + "; path=/");
+			if (path == "/user/create" || path == "/user/login" || (path == "/register/authslingshot" && !answer.ContainsKey("error"))) context.Response.AddHeader("Set-Cookie", Cookie + "=" + user.Token + "; path=/");
 			byte[] body = Encoding.UTF8.GetBytes(answer.ToJsonString());
 			context.Response.OutputStream.Write(body, 0, body.Length);
 			context.Response.Close();

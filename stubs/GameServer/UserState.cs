@@ -13,7 +13,7 @@ namespace GameServer
 		public const int ERR_GOLD_LACK_GOLD = 12, ERR_EQUIPMENT_NOT_EXIST = 18, ERR_FRIEND_NOT_EXIST_USER = 44,
 			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_LACK_ACTION = 80,
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
-			ERR_PRESENT_NOT_EXIST_PRESENT = 169;
+			ERR_PRESENT_NOT_EXIST_PRESENT = 169, REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The main monster of every quest, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
@@ -27,6 +27,7 @@ namespace GameServer
 		readonly HashSet<int> following = new HashSet<int>();
 		readonly Dictionary<int, JsonObject> lobbies = new Dictionary<int, JsonObject>();
 		int tutorialFlag, nextId = 100;
+		string mail, password; // the account transfer's, once set
 
 		public UserState()
 		{
@@ -262,6 +263,16 @@ namespace GameServer
 				return With(("result", "ok"), ("charas", new JsonArray(Chara())));
 			case "/coop/charas":
 				return With(("charas", new JsonArray(Chara())), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
+			case "/register/createslingshotaccount": // the account transfer's mail and password, which log the user in on another device
+				mail = Field("email");
+				password = Field("password");
+				myExt["isAdvancedUser"] = true;
+				myExt["advancedUserMail"] = mail;
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/register/authslingshot":
+				if (mail == null || Field("email") != mail || Field("password") != password)
+					return Error(REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG, "The mail or password is wrong.");
+				return With(("result", "ok"));
 			case "/serial/list":
 				return With(("serials", new JsonArray()));
 			case "/serial/input":

@@ -300,7 +300,8 @@ namespace UnityEngine
 				}
 			}
 		}
-		static object Remap(object v, Dictionary<Object, Object> map)
+		/// A serializable class of the game's is copied by value, as the engine serializes it (to its depth limit).
+		static object Remap(object v, Dictionary<Object, Object> map, int depth = 0)
 		{
 			var o = v as Object;
 			if (!ReferenceEquals(o, null)) { Object m; return map.TryGetValue(o, out m) ? m : v; }
@@ -308,14 +309,24 @@ namespace UnityEngine
 			if (array != null && !array.GetType().GetElementType().IsValueType)
 			{
 				var copy = (Array)array.Clone();
-				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
+				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map, depth), i);
 				return copy;
 			}
 			var list = v as IList;
 			if (list != null && v.GetType().IsGenericType && !v.GetType().GetGenericArguments()[0].IsValueType)
 			{
 				var copy = (IList)Activator.CreateInstance(v.GetType());
-				foreach (object x in list) copy.Add(Remap(x, map));
+				foreach (object x in list) copy.Add(Remap(x, map, depth));
+				return copy;
+			}
+			Type type = v == null ? null : v.GetType();
+			if (type != null && type.IsClass && type.IsSerializable && depth < 7 && !(v is Delegate) && type.Assembly != typeof(object).Assembly
+				&& type.Assembly != typeof(Object).Assembly && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+			{
+				object copy = Activator.CreateInstance(type, true);
+				for (Type t = type; t != typeof(object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) f.SetValue(copy, Remap(f.GetValue(v), map, depth + 1));
 				return copy;
 			}
 			return v;

@@ -9,7 +9,7 @@ using Xunit;
 public static class Isolated
 {
 	/// Runs type.method and fails with its output unless it passed. Returns the lines it printed.
-	public static string[] Run(Type type, string method, int timeoutSeconds = 180)
+	public static string[] Run(Type type, string method, int timeoutSeconds = 180, string apiHost = null)
 	{
 		var start = new ProcessStartInfo("dotnet", "exec \"" + type.Assembly.Location + "\" run " + type.FullName + " " + method)
 		{
@@ -20,6 +20,8 @@ public static class Isolated
 		// Each body starts its own servers; a setting another test holds for its moment is not handed on.
 		start.Environment.Remove("GAME_API_HOST");
 		start.Environment.Remove("GAME_COOP_HOST");
+		// Unless the body is a device of a server the test holds.
+		if (apiHost != null) start.Environment["GAME_API_HOST"] = apiHost;
 		// It keeps its saves on a device of its own: other runs on this machine write theirs meanwhile.
 		string device = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		start.Environment["GAME_DATA_DIR"] = device;

@@ -96,6 +96,140 @@ public class UiTests
 		Assert.Equal(EX2D_GUIController.State.Opened, quest.CurrentState);
 	}
 
+	/// Presses the menu's button of that name (a text field's keyboard types the text first).
+	static void Press(EX2D_GUIController menu, string name, string typed = null)
+	{
+		iPhoneKeyboard.NextText = typed;
+		EX2D_Button button = menu.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy)
+			?? new GameObject(name).AddComponent<EX2D_Button>();
+		menu.OnButtonPressed(button);
+		for (int i = 0; i < 10; i++) Engine.Step();
+	}
+
+	/// A new device's title, its questions not yet asked.
+	static Menu_Opening NewDeviceTitle()
+	{
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting))) GameServer.ApiServer.Start();
+		GameServerStart.NewDevice = true;
+		Host.Register();
+		Engine.LoadScene("UIScene");
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Menu_Opening title = GUIManager.GetMenu<Menu_Opening>(false);
+		Until(() => title.CurrentState == EX2D_GUIController.State.Opened && title.ControllerEnabled, 30);
+		return title;
+	}
+
+	/// A new device: the title's start opens the first event, whose story leads into the first battle.
+	static void NewDeviceOpening()
+	{
+		Press(NewDeviceTitle(), "ButtonStart");
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_FirstEvent>(false).CurrentState);
+		Assert.Empty(faults);
+		Until(() => Application.loadedLevelName == "Battle" && BattleManager.I != null && BattleManager.I.State.CurrentStateNo != BATTLE_STATE.SET_UP, 60);
+		Assert.True(DataTransferManager.I.IsFirstBattle);
+	}
+
+	/// After the first battle the title opens the story's first talk (the battle's end and the UI
+	/// scene's reload are the battle's part): its registration refuses an empty name and takes a
+	/// name; Google's dialog closes, the talk logs in and Home opens on the quest lesson.
+	static void NewDeviceRegistration()
+	{
+		NewDeviceTitle();
+		Menu_Talk talk = GUIManager.GetMenu<Menu_Talk>();
+		talk.SetExtendValue(new[] { 0, 0 });
+		talk.OpenPanel("None", true);
+		Menu_Registration registration = GUIManager.GetMenu<Menu_Registration>(false);
+		Until(() => registration.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.Equal(EX2D_GUIController.State.Opened, talk.CurrentState);
+
+		Press(registration, "KeyboardUserName", "  ");
+		Press(registration, "ButtonRegistration");
+		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text));
+		Dialog.sInstance.OnEscape();
+		Press(registration, "KeyboardUserName", "Hero");
+		Press(registration, "ButtonRegistration");
+		Press(registration, "Checkbox");
+		Press(registration, "ButtonOk");
+		Menu_GooglePlayGamesDialog google = GUIManager.GetMenu<Menu_GooglePlayGamesDialog>(false);
+		Until(() => google.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.True(CookieManager.HasCookie());
+		Field<EX2D_Button>(google, "buttonLogin").OnButtonPressedCallBack();
+		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal("Hero", LocalCacheManager.I.My.GetClone().my.name);
+		Assert.Equal("QuestButton", Singleton<UITutorialManager>.I.Current.targetButtonName);
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void ANewDeviceRegistersFromTheTitleAndReachesHomesLesson()
+	{
+		Isolated.Run(typeof(UiTests), nameof(NewDeviceOpening));
+		Isolated.Run(typeof(UiTests), nameof(NewDeviceRegistration));
+	}
+
+	/// A returning device answers yes to the title's question about the account transfer; the
+	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
+	/// and its answer) sets the mail and password.
+	static void TransferSetsAMailAndPassword()
+	{
+		Host.Register();
+		Engine.LoadScene("UIScene");
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_INFO_0003), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Dialog.sInstance.ButtonYes.OnButtonPressedCallBack();
+		Menu_Advanced transfer = GUIManager.GetMenu<Menu_Advanced>(false);
+		Until(() => transfer.CurrentState == EX2D_GUIController.State.Opened && transfer.ControllerEnabled, 30);
+		Assert.True(transfer.transform.Find("GroupNotice").gameObject.activeSelf);
+		Press(transfer, "ButtonOK");
+		Press(transfer, "ButtonMailAccount");
+		Press(transfer, "InputMail", "hero@example.com");
+		Press(transfer, "InputPassword", "secret123");
+		Press(transfer, "InputPassword2", "secret123");
+		Press(transfer, "InputQuestion");
+		Press(transfer, "ButtonQuestion1");
+		Press(transfer, "InputQuestionAnswer", "Slime");
+		Press(transfer, "ButtonOK");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_OK), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Assert.Empty(faults);
+	}
+
+	/// Another device logs in from the title's transfer button with that mail and password, and
+	/// takes the user's session.
+	static void TransferLogsInAnotherDevice()
+	{
+		Menu_Opening title = NewDeviceTitle();
+		Press(title, "ButtonAdvancedLogin");
+		Menu_AdvancedLogin login = GUIManager.GetMenu<Menu_AdvancedLogin>(false);
+		Until(() => login.CurrentState == EX2D_GUIController.State.Opened);
+		Press(login, "ButtonMailAccount");
+		Press(login, "InputMail", "hero@example.com");
+		Press(login, "InputPassword", "wrong");
+		Press(login, "ButtonOK");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.False(CookieManager.HasCookie());
+		Dialog.sInstance.ButtonOK.OnButtonPressedCallBack();
+		Press(login, "InputPassword", "secret123");
+		Press(login, "ButtonOK");
+		Until(() => CookieManager.HasCookie() && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Dialog.sInstance.ButtonOK.OnButtonPressedCallBack();
+		Until(() => LocalCacheManager.I.My.GetClone() != null);
+		Assert.Equal("Player", LocalCacheManager.I.My.GetClone().my.name);
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void AMailAndPasswordSetInTheTransferLogInAnotherDevice()
+	{
+		using (GameServer.ApiServer api = GameServer.ApiServer.Start())
+		{
+			Isolated.Run(typeof(UiTests), nameof(TransferSetsAMailAndPassword), apiHost: api.Host);
+			Isolated.Run(typeof(UiTests), nameof(TransferLogsInAnotherDevice), apiHost: api.Host);
+		}
+	}
+
 	[Fact]
 	public void HomeShowsTheQuestLessonUntilTheQuestButton() { Isolated.Run(typeof(UiTests), nameof(HomeLesson)); }
 
