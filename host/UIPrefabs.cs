@@ -15,17 +15,17 @@ public static class UIPrefabs
 		Rule("TextMeshHelper", c => { if (string.IsNullOrEmpty(((TextMeshHelper)c).KeyString)) ((TextMeshHelper)c).IsDynamic = true; });
 		// A text colour tween sits on the text mesh it colours.
 		Rule("TextMeshColorTween", c => { if (c.GetComponent<TextMesh>() != null) SceneBuilder.Set(c, "textMesh", c.GetComponent<TextMesh>()); });
-		// A colour tweener's two named colours, shown and hidden (the names its callers play).
+		// A colour tweener's named colours, shown, hidden and initial (the names its callers play).
 		Rule("ToggleColorTweener", c => {
 			var colors = new ToggleColorTweener.NamedColors();
-			SceneBuilder.Set(colors, "list", new[] { new ToggleColorTweener.NamedColor { name = "Show", color = Color.white }, new ToggleColorTweener.NamedColor { name = "Hide", color = Color.clear } });
+			SceneBuilder.Set(colors, "list", new[] { new ToggleColorTweener.NamedColor { name = "Show", color = Color.white }, new ToggleColorTweener.NamedColor { name = "Hide", color = Color.clear },
+				new ToggleColorTweener.NamedColor { name = "Initial", color = Color.clear } });
 			SceneBuilder.Set(c, "colors", colors);
 		});
 		// What the code asks of an object field, that object's prefab carries: a locator's prefab
 		// the class its instance is asked for, any object the components it is asked for (the UI
-		// scene's prefabs; the battle's are described by Prefabs).
+		// scene's prefabs; a character's own parts are described by Prefabs).
 		Rule("*", c => {
-			if (Application.loadedLevelName != "UIScene") return;
 			foreach (KeyValuePair<FieldInfo, Type> asked in Asked(c.GetType()))
 			{
 				object value = asked.Key.GetValue(c);
@@ -34,14 +34,16 @@ public static class UIPrefabs
 				if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
 				else go.Companion(asked.Value);
 			}
-			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null && c.GetComponent<CharacterBase>() == null; t = t.BaseType)
 				if (selfAsks.ContainsKey(t))
 					foreach (Type own in selfAsks[t]) c.gameObject.Companion(own);
 		});
 		// The header's menu turns with the screen.
 		Rule("HeaderMenu", c => Companion<PositionOrientationHandler>(c.gameObject));
-		// A scroll view helper sits on its scroll view.
-		Rule("EX2D_ScrollView_Helper", c => Companion<EX2D_ScrollView>(c.gameObject));
+		// A scroll view helper sits on its scroll view; its list item creator is optional (none).
+		Rule("EX2D_ScrollView_Helper", c => { Companion<EX2D_ScrollView>(c.gameObject); SceneBuilder.Set(c, "listItemCreator", null); });
+		// An equipment plate's name scrolls (its scroller sits on the name's text mesh).
+		Rule("EquipmentSelectionPlate", c => SceneBuilder.Set(Companion<TextMeshScroller>(((EquipmentSelectionPlate)c).TextEquipmentName.gameObject), "m_Text", ((EquipmentSelectionPlate)c).TextEquipmentName));
 		// Each setting's switch: the on and off halves, active and not, each a button.
 		Rule("Menu_Config", c => {
 			foreach (string name in new[] { "ButtonBgm", "ButtonSound", "ButtonStopper", "ButtonSafety", "ButtonRotation", "ButtonQuality" })
@@ -67,10 +69,10 @@ public static class UIPrefabs
 		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
-		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh; a recipe's
-		// piece model ("re_piece00") a mesh for its piece.
+		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh, in every
+		// scene; a recipe's piece model ("re_piece00") a mesh for its piece.
 		Rule("GameObject", c => {
-			if (Application.loadedLevelName == "UIScene" && System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			if (Application.loadedLevelName == "UIScene" && c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
 			// The menus' tutorial arrow turns with the screen and bobs its sprite; its frame is a border.
 			if (c.name == "UITutArrow") { Companion<PositionOrientationHandler>(c.gameObject); Companion<RotationOrientationHandler>(c.gameObject); Children(c, "ArrowSprite"); }
@@ -120,8 +122,14 @@ public static class UIPrefabs
 			Children(root, "TextOwnGemValue").Companion<TextMesh>();
 			Children(root, "ButtonTween").Companion<ToggleTransformTweener>();
 			foreach (string name in new[] { "EquipmentListPart", "ButtonViewAll_bg", "ButtonViewAll_close" }) Children(root, name).Companion<ToggleColorTweener>();
-			Children(root, "ButtonNextEqiupment").Companion<EX2D_Button>();
+			foreach (string name in new[] { "ButtonNextEqiupment", "ButtonCosmoGacha", "ButtonViewAll" }) Children(root, name).Companion<EX2D_Button>();
 		});
+		// The gacha's car shows its car and its camera, each a clone of its prefab with its motions.
+		Rule("GachaDisplayCar", c => { foreach (string name in new[] { "gacha_car00(Clone)", "UI_car_camera(Clone)" }) Children(c, name).Companion<Animation>(); });
+		// A rarity icon changes its shader.
+		Placeholder.Carries["UIRarityIcon"] = new[] { typeof(MeshRenderer), typeof(ShaderChanger) };
+		// The gacha's slime shows its treasure box's clone with its motions.
+		Rule("GachaSlimeHige", c => Children(c, "gacha_treasurebox01(Clone)").Companion<Animation>());
 		// The world assets (world/worlddata_NN) are the quest map's world parts: the first
 		// area's has three towns round the globe, each the place of the dungeon of its id, with
 		// the bundle of its pictures.
@@ -137,11 +145,25 @@ public static class UIPrefabs
 		// An element equip item is a button; the equipment selection windows' first item and text
 		// play their "Attraction" tween.
 		Placeholder.Carries["ListItemEquipElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		// An evolve item is a button showing its base and target pieces, each an equipment item.
+		Placeholder.Carries["ListItemShinkaEquipment"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		Rule("ListItemShinkaEquipment", c => {
+			foreach (string locator in new[] { "baseListItemEquipmentLocator", "targetListItemEquipmentLocator" })
+				SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, locator), "prefab", Resources.Load("ListItemEquipment", typeof(GameObject)));
+		});
 		foreach (string window in new[] { "SingleEquipmentSelectionWindow", "EquipPowerupWindow" })
 			Rule(window, c => {
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("ItemEquipmentLocator") || f.Name == "textSelectBaseMessage"))
 					((Component)f.GetValue(c)).gameObject.Companion<iTweenEvent>().tweenName = "Attraction";
 			});
+		// A transform tweener with no places holds "Initial" and "Show", both where its object stands.
+		Rule("ToggleTransformTweener", c => {
+			if (SceneBuilder.Get<Array>(c, "transforms").Length == 0)
+				SceneBuilder.Set(c, "transforms", new[] { "Initial", "Show" }.Select(n => new ToggleTransformTweener.NamedTransform { name = n, position = c.transform.localPosition }).ToArray());
+		});
+		// The pub's comment field is a keyboard, a button with its text; the chat room's message field is a button.
+		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage/Text").Companion<TextMesh>(); Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
+		Rule("Menu_ChatRoom", c => SceneBuilder.Get<Keyboard>(c, "m_KeyboardMessage").gameObject.Companion<EX2D_Button>());
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}
@@ -159,7 +181,7 @@ public static class UIPrefabs
 	static Dictionary<Type, HashSet<Type>> selfAsks;
 
 	/// The components the game's code asks of the type's object fields (field.GetComponent<T>(),
-	/// locator.GetInstance<T>(), field.camera), found once in the game's code.
+	/// locator.GetInstance<T>(), field.camera, field.collider), found once in the game's code.
 	static IEnumerable<KeyValuePair<FieldInfo, Type>> Asked(Type owner)
 	{
 		if (asks == null)
@@ -180,8 +202,8 @@ public static class UIPrefabs
 						{
 							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
 							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
-							if (call == null || (call.Name != "get_camera" && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))))) continue;
-							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : typeof(Camera));
+							if (call == null || (call.Name != "get_camera" && (call.Name != "get_collider" || !UsedAtOnce(il, i + 10)) && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))))) continue;
+							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : call.Name == "get_collider" ? typeof(BoxCollider) : typeof(Camera));
 							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
 							asks.Add(ask);
 							if (call.Name == "GetInstance") instanceAsks.Add(ask);

@@ -1,9 +1,11 @@
 // Stand-in for the game's API server (not rebuilt): a plain HTTP listener on 127.0.0.1 that
-// answers the routes the game sends under "/ajax" from the request and one small in-memory user
-// (UserState). Point the game at it with the GAME_API_HOST setting (its Host value).
+// answers the routes the game sends under "/ajax" from the request and the registered users kept in
+// memory (UserState; a new device's registration adds one, the session cookie picks one). Point the
+// game at it with the GAME_API_HOST setting (its Host value).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -18,7 +20,7 @@ namespace GameServer
 		const string Cookie = "slingshotpt";
 
 		readonly HttpListener listener = new HttpListener();
-		readonly UserState user = new UserState();
+		readonly List<UserState> users = new List<UserState>();
 		public int Port { get; private set; }
 		public string Host { get { return "127.0.0.1:" + Port; } }
 		public Action<string> Log = Console.WriteLine;
@@ -67,18 +69,28 @@ namespace GameServer
 			path = path.Substring(5);
 			string session = request.Headers["Cookie"] ?? "";
 			JsonObject answer;
-			lock (user)
+			UserState user;
+			lock (users)
 			{
-				// A device asks for the asset list before it registers, and logs in by a mail and password on another device.
-				if (path == "/user/create" || path == "/user/login" || path == "/user/assetlist" || path == "/register/authslingshot" || session.Contains(Cookie + "=" + user.Token))
+				user = users.FirstOrDefault(u => session.Contains(Cookie + "=" + u.Token));
+				if (user == null && path == "/user/create") user = new UserState(users);
+				// A login with a cookie of no user (a session of an earlier run) is the first user's.
+				if (user == null && path == "/user/login") user = users.FirstOrDefault() ?? new UserState(users);
+				// A device logs in by the mail and password a user set for the account transfer (whatever its cookie).
+				if (path == "/register/authslingshot") user = users.FirstOrDefault(u => u.Transfers(fields));
+				if (user != null)
 					answer = user.Handle(path, fields);
+				else if (path == "/user/assetlist") // asked before the device registers
+					answer = new JsonObject { ["downloadAssetList"] = new JsonArray() };
+				else if (path == "/register/authslingshot")
+					answer = UserState.Error(UserState.REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG, "The mail or password is wrong.");
 				else
 					answer = UserState.Error(UserState.ERR_FRIEND_NOT_EXIST_USER, "Not registered.");
 				answer["serverTime"] = UserState.Now;
 			}
 			Log("[GameServer] " + path + (answer.ContainsKey("error") ? " -> error " + answer["error"].ToJsonString() : " -> ok"));
 			context.Response.ContentType = "application/json";
-			if (path == "/user/create" || path == "/user/login" || (path == "/register/authslingshot" && !answer.ContainsKey("error"))) context.Response.AddHeader("Set-Cookie", Cookie + "=" + user.Token + "; path=/");
+			if (path == "/user/create" || path == "/user/login" || (path == "/register/authslingshot" && user != null)) context.Response.AddHeader("Set-Cookie", Cookie + "=" + user.Token + "; path=/");
 			byte[] body = Encoding.UTF8.GetBytes(answer.ToJsonString());
 			context.Response.OutputStream.Write(body, 0, body.Length);
 			context.Response.Close();

@@ -1,5 +1,5 @@
-// Part of the API server stand-in: the one user's data kept in memory, and each route's answer
-// built from it in the shape the game's model of that route reads.
+// Part of the API server stand-in: one registered user's data kept in memory, and each route's answer
+// built from it and the other users' in the shape the game's model of that route reads.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,10 +10,14 @@ namespace GameServer
 	public sealed class UserState
 	{
 		// Error numbers as the game's ErrorCode (Message.error_msg) counts them.
-		public const int ERR_GOLD_LACK_GOLD = 12, ERR_EQUIPMENT_NOT_EXIST = 18, ERR_FRIEND_NOT_EXIST_USER = 44,
+		public const int ERR_CHARA_INVALID_EQUIPMENT_POSITION = 7, ERR_CHARA_NOT_OWN_EQUIPMENT = 9, ERR_GOLD_LACK_GOLD = 12,
+			ERR_EQUIPMENT_NOT_OWN = 22, ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND = 24, ERR_EQUIPMENT_COMPO_LACK_MONEY = 31,
+			ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH = 33, ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT = 34, ERR_EQUIPMENT_REDUCE_NOT_EXIST = 40,
+			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
 			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_LACK_ACTION = 80,
-			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
-			ERR_PRESENT_NOT_EXIST_PRESENT = 169, REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
+			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
+			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
+			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The main monster of every quest, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
@@ -23,35 +27,87 @@ namespace GameServer
 
 		readonly JsonObject my, myExt, setting;
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
-		readonly List<JsonObject> others = new List<JsonObject>();
-		readonly HashSet<int> following = new HashSet<int>();
-		readonly Dictionary<int, JsonObject> lobbies = new Dictionary<int, JsonObject>();
+		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>();
+		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
+		readonly List<JsonObject> friends = new List<JsonObject>();
+		readonly List<UserState> users;
+		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
+		readonly HashSet<string> serialsUsed = new HashSet<string>();
+		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
+		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
 		string mail, password; // the account transfer's, once set
 
-		public UserState()
+		/// Whether the request's mail and password are the ones this user set for the account transfer.
+		public bool Transfers(Dictionary<string, string> f)
 		{
-			my = new JsonObject { ["id"] = 1, ["name"] = "Player", ["lv"] = 1, ["experience"] = 0, ["requiredExperience"] = 100,
-				["action"] = 20, ["maxAction"] = 20, ["refActionAt"] = Now, ["recoveryMin"] = 5, ["ticketNum"] = 3, ["maxTicket"] = 3,
+			string m, p;
+			return mail != null && f.TryGetValue("email", out m) && f.TryGetValue("password", out p) && m == mail && p == password;
+		}
+
+		/// The two fixed friends and every other registered user.
+		List<JsonObject> others { get { return friends.Concat(users.Where(u => u != this).Select(u => new JsonObject { ["id"] = u.my["id"].DeepClone(),
+			["name"] = u.my["name"].DeepClone(), ["lv"] = u.my["lv"].DeepClone(), ["appeal"] = u.my["appeal"].DeepClone(), ["lastLoginAt"] = Now,
+			["inviteCode"] = u.myExt["inviteCode"].DeepClone() })).ToList(); } }
+
+		/// Registers a user among the users (ids 1, 4, 5, ...: 2 and 3 are the fixed friends); the lobbies are shared.
+		public UserState(List<UserState> users)
+		{
+			int id = users.Count == 0 ? 1 : users.Count + 3;
+			this.users = users;
+			lobbies = users.Count == 0 ? new Dictionary<int, JsonObject>() : users[0].lobbies;
+			users.Add(this);
+			my = new JsonObject { ["id"] = id, ["name"] = "Player", ["lv"] = 1, ["experience"] = 0, ["requiredExperience"] = 100,
+				["action"] = 15, ["maxAction"] = 20, ["refActionAt"] = Now, ["recoveryMin"] = 5, ["ticketNum"] = 3, ["maxTicket"] = 3,
 				["refTicketAt"] = Now, ["boxCount"] = 100, ["money"] = 5000, ["friendPoint"] = 0, ["maxFollowCnt"] = 30,
 				["maxFollowerCnt"] = 30, ["maxCost"] = 60, ["appeal"] = "", ["language"] = "en", ["locale"] = "en",
 				["updatingLastPlayInterval"] = 300 };
-			myExt = new JsonObject { ["gold"] = 50, ["friCnt"] = 0, ["inviteCode"] = "PLAYER1", ["customInviteCode"] = "" };
+			myExt = new JsonObject { ["gold"] = 50, ["friCnt"] = 0, ["inviteCode"] = "PLAYER" + id, ["customInviteCode"] = "",
+				["isAgeAuthenticated"] = false, ["is13thOver"] = false };
 			setting = new JsonObject { ["bgm"] = "on", ["sound"] = "on", ["stopper"] = "off", ["safety"] = "off",
 				["autorotation"] = "off", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
 			foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), 1));
-			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 1, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001" });
-			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" });
+			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
+			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
+			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
+				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
+			items.Add(new JsonObject { ["id"] = 3, ["name"] = "Evolve stone", ["count"] = 2, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0003", ["compoFlag"] = false });
+			// A spare weapon at its top level, not worn: it evolves into w_0003 with an evolve stone, and gives a magic stone when disintegrated.
+			JsonObject spare = Equipment("w_0002", 1, 0);
+			spare["level"] = 20;
+			spare["evolvePrice"] = 100;
+			spare["nextEquipmentId"] = 3;
+			spare["nextEquipment"] = new JsonObject { ["name"] = "w_0003", ["model"] = "w_0003", ["rarity"] = 20, ["material"] = 1, ["cost"] = 6 };
+			spare["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 1, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
+			spare["items"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 1, ["model"] = "i_0002" });
+			spare["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" });
+			spare["usedList"] = new JsonArray();
+			equipments.Add(spare);
+			// An element whose one piece fits a slot of that shape.
+			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
+				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
+				["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "piece_01", ["slotShape"] = new JsonObject { ["id"] = 1, ["img"] = "slot_01" } }) });
+			// The gachas on offer, one draw and ten draws (their pieces are shown, not owned).
+			foreach (var (gachaId, name, price, count) in new[] { (1, "Basic gacha", 5, 1), (2, "Ten draws", 45, 10) })
+			{
+				draws[gachaId] = count;
+				gachas.Add(new JsonObject { ["id"] = gachaId, ["nm"] = name, ["pr"] = price, ["sAt"] = Now, ["eAt"] = Now + 86400,
+					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray(),
+					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 });
+			}
+			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
+			presents.Add(new JsonObject { ["id"] = "p2", ["text"] = "Starter coins", ["createdAt"] = Now, ["type"] = 2, ["attributes"] = "100" });
+			presents.Add(new JsonObject { ["id"] = "p3", ["text"] = "Friend gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "3" });
 			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = 1, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
 			for (int i = 2; i <= 3; i++)
-				others.Add(new JsonObject { ["id"] = i, ["name"] = "Friend" + i, ["lv"] = i * 5, ["appeal"] = "", ["lastLoginAt"] = Now, ["inviteCode"] = "FRIEND" + i });
+				friends.Add(new JsonObject { ["id"] = i, ["name"] = "Friend" + i, ["lv"] = i * 5, ["appeal"] = "", ["lastLoginAt"] = Now, ["inviteCode"] = "FRIEND" + i });
 		}
 
 		JsonObject Equipment(string model, int position, int chara)
 		{
 			return new JsonObject { ["id"] = nextId++, ["equipmentId"] = nextId, ["name"] = model, ["model"] = model, ["position"] = position,
-				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 1, ["material"] = 1,
+				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
 				["evolveMaterials"] = new JsonArray() };
 		}
@@ -75,10 +131,31 @@ namespace GameServer
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
 
+		JsonObject Owned(int id) { return equipments.FirstOrDefault(e => (int)e["id"] == id); }
+
+		/// The items of an "id:count,id:count" list, or null when the user lacks one of them.
+		List<(JsonObject item, int count)> Materials(string list)
+		{
+			var taken = list.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(':'))
+				.Select(p => (item: items.FirstOrDefault(i => (int)i["id"] == int.Parse(p[0])), count: int.Parse(p[1]))).ToList();
+			return taken.Count == 0 || taken.Any(t => t.item == null || t.count < 1 || (int)t.item["count"] < t.count) ? null : taken;
+		}
+
+		void Spend(IEnumerable<(JsonObject item, int count)> taken, int money)
+		{
+			foreach (var (item, count) in taken) item["count"] = (int)item["count"] - count;
+			items.RemoveAll(i => (int)i["count"] <= 0);
+			my["money"] = (int)my["money"] - money;
+		}
+
+		/// Whether the other user follows this one (the fixed friends follow no one).
+		bool FollowsMe(int id) { return users.Any(u => (int)u.my["id"] == id && u.following.Contains((int)my["id"])); }
+
 		JsonObject Friend(JsonObject other)
 		{
 			JsonObject f = (JsonObject)other.DeepClone();
-			f["followStatus"] = following.Contains((int)other["id"]) ? 1 : 0;
+			// 2 mutual, 1 one way (either way), 0 none.
+			f["followStatus"] = (following.Contains((int)other["id"]) ? 1 : 0) + (FollowsMe((int)other["id"]) ? 1 : 0);
 			f["chara"] = Chara();
 			f["chara"]["name"] = (string)other["name"];
 			return f;
@@ -115,6 +192,13 @@ namespace GameServer
 			case "/user/my": case "/user/updatecomment": case "/ticket/recover":
 				if (path == "/user/updatecomment") my["appeal"] = Field("comment");
 				return With(("my", My()), ("success", true));
+			case "/user/updateage": // the birth year and month: the age is authenticated, 13 or over is told
+				int year = Id("birthYear"), month = Id("birthMonth");
+				if (year < 1900 || month < 1 || month > 12) return Error(ERR_USER_AGE_INVALID_PARAMETER, "Invalid birth date.");
+				DateTime today = DateTime.UtcNow;
+				myExt["isAgeAuthenticated"] = true;
+				myExt["is13thOver"] = (today.Year - year) * 12 + today.Month - month >= 13 * 12;
+				return With(("result", "ok"));
 			case "/user/myext":
 				return With(("myExt", MyExt()));
 			case "/user/home":
@@ -135,16 +219,75 @@ namespace GameServer
 					("synergyCombinations", new JsonArray()));
 			case "/equipment/detail": case "/equipment/favorite":
 				JsonObject equipment = equipments.FirstOrDefault(e => (int)e["id"] == Id("id"));
-				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_EXIST, "No such equipment.");
+				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
 				if (path == "/equipment/favorite") equipment["favoriteStatus"] = Id("status");
 				return With(("equip", equipment.DeepClone()), ("result", "ok"));
+			case "/chara/changeequipment": // the user's piece onto the character, the piece worn there before taken off
+				equipment = Owned(Id("equipmentId"));
+				if (equipment == null) return Error(ERR_CHARA_NOT_OWN_EQUIPMENT, "No such equipment.");
+				if ((int)equipment["position"] != Id("position")) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "Not for this place.");
+				equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == Id("position"))["equipCharaId"] = 0;
+				equipment["equipCharaId"] = 1;
+				return With(("charas", new JsonArray(Chara())));
+			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100
+				equipment = Owned(Id("baseId"));
+				if (equipment == null) return Error(ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND, "No such equipment.");
+				var materials = Materials(Field("items"));
+				if (materials == null) return Error(ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH, "Not enough materials.");
+				int price = materials.Sum(m => (int?)m.item["compoPrice"] * m.count ?? 0), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
+				if ((int)my["money"] < price) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
+				Spend(materials, price);
+				equipment["compoExperience"] = ((int?)equipment["compoExperience"] ?? 0) + experience;
+				equipment["level"] = Math.Min((int)equipment["maxLevel"], 1 + (int)equipment["compoExperience"] / 100);
+				equipment["atk"] = 100 + 10 * ((int)equipment["level"] - 1);
+				return With(("my", My()), ("compo", equipment.DeepClone()), ("useUserItems", new JsonArray(materials.Select(m => (JsonNode)new JsonObject { ["id"] = (int)m.item["id"], ["count"] = m.count }).ToArray())),
+					("totalMoney", price), ("totalExperience", experience), ("chara", (int)equipment["equipCharaId"] == 1 ? Chara() : null), ("mannequinModels", new JsonArray()));
+			case "/equipment/evolve": // the piece becomes its next form, for its evolve materials and price
+				equipment = Owned(Id("baseId"));
+				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
+				if (equipment["nextEquipment"] == null) return Error(ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT, "This piece does not evolve.");
+				materials = Materials(string.Join(",", ((JsonArray)equipment["evolveMaterials"]).Select(m => (int)m["id"] + ":" + (int)m["count"])));
+				if (materials == null) return Error(ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH, "Not enough materials.");
+				if ((int)my["money"] < (int)equipment["evolvePrice"]) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
+				Spend(materials, (int)equipment["evolvePrice"]);
+				foreach (string key in new[] { "name", "model", "rarity", "material", "cost" }) equipment[key] = equipment["nextEquipment"][key].DeepClone();
+				foreach (string key in new[] { "nextEquipment", "evolvePrice", "nextEquipmentId" }) equipment.Remove(key);
+				equipment["evolveMaterials"] = new JsonArray();
+				return With(("my", My()), ("evolve", equipment.DeepClone()), ("chara", (int)equipment["equipCharaId"] == 1 ? Chara() : null), ("overFlag", false), ("mannequinModels", new JsonArray()));
+			case "/equipment/reduce": // the pieces are disintegrated into the items they hold
+				var reduced = Field("ids").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => Owned(int.Parse(id))).ToList();
+				if (reduced.Count == 0 || reduced.Contains(null)) return Error(ERR_EQUIPMENT_REDUCE_NOT_EXIST, "No such equipment.");
+				if (reduced.Any(e => (int)e["equipCharaId"] == 1)) return Error(ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED, "A worn piece can't be disintegrated.");
+				equipments.RemoveAll(reduced.Contains);
+				foreach (JsonNode got in reduced.SelectMany(e => (JsonArray)e["items"]))
+				{
+					JsonObject item = items.FirstOrDefault(i => (int)i["id"] == (int)got["id"]);
+					if (item == null) items.Add((JsonObject)got.DeepClone());
+					else item["count"] = (int)item["count"] + (int)got["count"];
+				}
+				return With(("result", "ok"), ("my", My()));
 			case "/item/list":
 				return With(("items", List(items)));
 			case "/recipe/list": // one recipe being collected: one of its two pieces is held
 				return With(("recipes", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Recipe1", ["category"] = 0, ["baseModel"] = "re_base00", ["pieceModel"] = "re_piece00", ["pieceTexture"] = "re_stone00",
 					["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["no"] = 1, ["isHaving"] = true }, new JsonObject { ["id"] = 2, ["no"] = 2 }) })));
 			case "/element/list": case "/element/categorylist":
-				return With(("recipes", new JsonArray()), ("elements", new JsonArray()), ("categories", new JsonArray()));
+				return With(("recipes", new JsonArray()), ("elements", List(elements)), ("categories", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire", ["img"] = "elc_01" })));
+			case "/element/equip": // the element (or none, -1) into the piece's slot; the element taken out goes back to the user
+				equipment = Owned(Id("id"));
+				JsonObject element = elements.FirstOrDefault(e => (int)e["id"] == Id("elementId"));
+				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
+				if (Id("elementId") != -1 && (element == null || (int)element["count"] < 1)) return Error(ERR_ITEM_NOT_EXIST, "No such element.");
+				if (Id("slotIndex") < 0 || Id("slotIndex") >= ((JsonArray)equipment["slotList"] ?? new JsonArray()).Count) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "No such slot.");
+				var used = (JsonArray)equipment["usedList"];
+				JsonNode removed = used.FirstOrDefault(u => (int)u["sIndex"] == Id("slotIndex"));
+				if (removed != null) { used.Remove(removed); JsonObject back = elements.First(e => (int)e["id"] == (int)removed["eId"]); back["count"] = (int)back["count"] + 1; }
+				if (element != null)
+				{
+					element["count"] = (int)element["count"] - 1;
+					used.Add(new JsonObject { ["sIndex"] = Id("slotIndex"), ["eId"] = (int)element["id"], ["eName"] = (string)element["name"], ["canRmv"] = true, ["pieces"] = element["pieces"].DeepClone() });
+				}
+				return With(("equipment", equipment.DeepClone()), ("elements", List(elements)));
 			case "/usersetting/my": case "/usersetting/replace":
 				foreach (string key in new[] { "bgm", "sound", "stopper", "safety", "autorotation", "highquality" })
 					if (f.ContainsKey(key)) setting[key] = f[key];
@@ -161,14 +304,17 @@ namespace GameServer
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
 					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
-			case "/quest/battle": case "/coop/battle":
+			case "/quest/battle": case "/coop/battle": case "/eventtower/battle":
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
+				battles[Field("token")] = Id("questId");
 				// One phase of the quest's main monster (the game's CHARA_TYPE number), its layout
 				// and rewards, on one map; the layouts are in the parameter index asset.
 				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
-				return With(("deck", new JsonArray(Chara())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
+				// A tower floor's rescuer (partnerId) joins the party after the user's character.
+				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
+				return With(("deck", other == null ? new JsonArray(Chara()) : new JsonArray(Chara(), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
@@ -178,16 +324,22 @@ namespace GameServer
 			case "/quest/enemyequipment": // each human enemy variation ("type_variation,variation|..."): the starter weapon, head and body
 				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
 					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
-			case "/quest/result": case "/coop/result":
+			case "/quest/result": case "/coop/result": case "/eventtower/result":
 				if (Field("result") == "clear") { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
 				bool clear = Field("result") == "clear";
+				// A quest's first result is its first clear (the game encrypts its result parameter, which
+				// the stand-in does not read): its gift, 10 gems, comes once.
+				int firstClear;
+				bool gift = battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
+				if (gift) myExt["gold"] = (int)myExt["gold"] + 10;
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
 					("reward", new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
-					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag));
+					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
+					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null));
 			case "/gacha/items":
-				return With(("ft", false), ("si", new JsonArray(new JsonObject { ["id"] = 1, ["nm"] = "Basic gacha", ["pr"] = 5, ["sAt"] = Now, ["eAt"] = Now + 86400,
-					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray(),
-					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 })));
+				return With(("ft", false), ("si", List(gachas)));
+			case "/eventtower/currentevent": // the tower event, held for a week, and its button's art
+				return With(("eventId", 1), ("eventEndAt", Now + 7 * 86400), ("ebabp", "tower_button"), ("ebabv", 1));
 			case "/eventtower/list":
 				var floors = Enumerable.Range(1, 2).Select(n => (JsonNode)new JsonObject { ["bid"] = n, ["ssid"] = n, ["ss"] = n, ["isloc"] = n > 1, ["iscur"] = n == 1,
 					["isclr"] = false, ["bi"] = "boss_" + n, ["biv"] = 1, ["rwd"] = new JsonArray(),
@@ -200,10 +352,13 @@ namespace GameServer
 			case "/gacha/watch":
 				return With(("success", true));
 			case "/gacha/get":
-				if ((int)myExt["gold"] < 5) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
-				myExt["gold"] = (int)myExt["gold"] - 5;
-				equipments.Add(Equipment("w_0002", 1, 0));
-				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", new JsonArray(equipments.Last().DeepClone())));
+				JsonObject gacha = gachas.FirstOrDefault(g => (int)g["id"] == Id("sId"));
+				if (gacha == null) return Error(ERR_ITEM_NOT_EXIST, "No such gacha.");
+				if ((int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
+				myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
+				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, 0)).ToList();
+				equipments.AddRange(drawn);
+				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));
 			case "/gold/purchaseitemlist":
 				return With(("goldItems", new JsonArray(new JsonObject { ["productId"] = "gem10", ["goldCount"] = 10, ["price"] = 0.99 })), ("myExt", MyExt()));
 			case "/gold/canpurchase":
@@ -211,26 +366,33 @@ namespace GameServer
 			case "/gold/use": case "/gold/useaction": case "/gold/useextendbox":
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 1;
-				my["action"] = my["maxAction"].DeepClone();
+				if (Field("type") == "extendbox" || path == "/gold/useextendbox") my["boxCount"] = (int)my["boxCount"] + 5; // the game's BOX_EXTEND_BOX_COUNT
+				else my["action"] = my["maxAction"].DeepClone();
 				return With(("my", My()), ("myext", MyExt()), ("myExt", MyExt()));
 			case "/friend/list": case "/friend/followerlist": case "/friend/mutuallist":
-				IEnumerable<JsonObject> shown = path == "/friend/list" ? others.Where(o => following.Contains((int)o["id"])) : others;
+				// The followed, the followers, or both.
+				IEnumerable<JsonObject> shown = others.Where(o => (path != "/friend/followerlist" || FollowsMe((int)o["id"])) && (path == "/friend/followerlist" || following.Contains((int)o["id"]))
+					&& (path != "/friend/mutuallist" || FollowsMe((int)o["id"])));
 				return With(("friends", new JsonArray(shown.Select(o => (JsonNode)Friend(o)).ToArray())), ("page", 1), ("pages", 1),
-					("followCount", following.Count), ("followerCount", others.Count), ("mutualCount", following.Count));
-			case "/friend/info":
-				return With(("followCount", following.Count), ("followerCount", others.Count), ("newFollowerCount", 0));
+					("followCount", following.Count), ("followerCount", others.Count(o => FollowsMe((int)o["id"]))), ("mutualCount", others.Count(o => (int)Friend(o)["followStatus"] == 2)));
+			case "/friend/rescuerlist": // a tower floor's rescuers: every other user, the followed first
+				return With(("friends", new JsonArray(others.OrderBy(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())), ("page", 1), ("pages", 1));
+			case "/friend/info": // five invitations a day, as the pub counts them
+				return With(("followCount", following.Count), ("followerCount", others.Count(o => FollowsMe((int)o["id"]))), ("newFollowerCount", 0), ("canInviteCount", 5));
 			case "/friend/search":
 				other = others.FirstOrDefault(o => (string)o["inviteCode"] == Field("code"));
 				if (other == null) return Error(ERR_FRIEND_NOT_EXIST_INVITE_CODE, "No user has this invite code.");
-				return With(("user", other.DeepClone()), ("chara", Chara()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", true));
+				return With(("user", other.DeepClone()), ("chara", Chara()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", FollowsMe((int)other["id"])));
 			case "/friend/follow": case "/friend/unfollow": case "/friend/deletefollower":
 				if (!others.Any(o => (int)o["id"] == Id("id"))) return Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.");
 				if (path != "/friend/follow" && !following.Contains(Id("id"))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not followed.");
 				if (path == "/friend/follow") following.Add(Id("id")); else following.Remove(Id("id"));
 				return With(("result", "ok"), ("my", My()));
 			case "/message/send": case "/message/list":
-				if (path == "/message/send") messages.Add(new JsonObject { ["id"] = messages.Count + 1, ["fromUserId"] = 1, ["fromUserName"] = (string)my["name"],
-					["toUserId"] = Id("toUserId"), ["body"] = Field("body"), ["createdAt"] = Now, ["showAt"] = Now });
+				if (path == "/message/send")
+					foreach (UserState to in users.Where(u => u == this || (int)u.my["id"] == Id("toUserId")))
+						to.messages.Add(new JsonObject { ["id"] = to.messages.Count + 1, ["fromUserId"] = my["id"].DeepClone(), ["fromUserName"] = (string)my["name"],
+							["toUserId"] = Id("toUserId"), ["body"] = Field("body"), ["createdAt"] = Now, ["showAt"] = Now });
 				return With(("page", 1), ("pages", 1), ("messages", List(messages.Where(m => (int)m["fromUserId"] == Id("toUserId") || (int)m["toUserId"] == Id("toUserId")))));
 			case "/present/list":
 				return With(("page", 1), ("pages", 1), ("presents", List(presents)));
@@ -239,7 +401,8 @@ namespace GameServer
 				var taken = presents.Where(p => ids.Contains((string)p["id"])).ToList();
 				if (taken.Count == 0) return Error(ERR_PRESENT_NOT_EXIST_PRESENT, "No such present.");
 				presents.RemoveAll(taken.Contains);
-				myExt["gold"] = (int)myExt["gold"] + 5 * taken.Count;
+				myExt["gold"] = (int)myExt["gold"] + taken.Where(p => (int)p["type"] == 1).Sum(p => int.Parse((string)p["attributes"]));
+				my["money"] = (int)my["money"] + taken.Where(p => (int)p["type"] == 2).Sum(p => int.Parse((string)p["attributes"]));
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
 				lobbies[1] = new JsonObject { ["userId"] = 1, ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
@@ -270,13 +433,14 @@ namespace GameServer
 				myExt["advancedUserMail"] = mail;
 				return With(("result", "ok"), ("myExt", MyExt()));
 			case "/register/authslingshot":
-				if (mail == null || Field("email") != mail || Field("password") != password)
-					return Error(REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG, "The mail or password is wrong.");
+				// reached by the user whose mail and password they are (Transfers)
 				return With(("result", "ok"));
-			case "/serial/list":
-				return With(("serials", new JsonArray()));
-			case "/serial/input":
-				return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
+			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
+				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
+				if (path == "/serial/input" && (Id("id") != 0 || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
+				if (path == "/serial/input" && !serialsUsed.Add(Field("code"))) return Error(SERIAL_CODE_IS_ALREADY_USED, "This code was used.");
+				if (path == "/serial/input") presents.Add(new JsonObject { ["id"] = "s1", ["text"] = "Welcome campaign", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "10" });
+				return With(("serials", new JsonArray(campaign)));
 			default:
 				return With(("result", "ok"), ("my", My()), ("myExt", MyExt()));
 			}
