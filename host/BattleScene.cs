@@ -290,11 +290,12 @@ public static class BattleScene
 	};
 
 	/// The motions of each monster class's model that its code waits on by a tag its parameter's name
-	/// does not give (the parameter, the state's tag, and the state it passes into at its clip's end).
+	/// does not give (the parameter, or "-" for a state the code plays by name; the state, named by its
+	/// tag or given one after a slash; and the states it passes into, one at each clip's end).
 	static readonly Dictionary<string, string[]> Motions = new Dictionary<string, string[]>
 	{
 		{ "Dryard", new[] { "Guard WIND_GUARD", "Pollen POLLEN_ATTACK" } },
-		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT" } },
+		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT", "FirstLanding FIRST_LANDING_FLAP", "FireBall ROAR IDLE", "- Damage DAMAGE_WAIT IDLE", "- Dead DEAD" } },
 		{ "GiantBit", new[] { "Charge CHARGE CHARGING" } },
 		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
 	};
@@ -385,8 +386,10 @@ public static class BattleScene
 			var motion = body.AddComponent<Animator>().runtimeAnimatorController = motions == null && shots == null ? null : new RuntimeAnimatorController();
 			foreach (string[] m in (motions ?? new string[0]).Select(m => m.Split(' ')))
 			{
-				motion.States[m[0]] = m[1];
-				if (m.Length > 2) motion.Next[m[1]] = m[2];
+				string[] states = m.Skip(1).Select(state => state.Split('/')[0]).ToArray();
+				foreach (string[] tagged in m.Skip(1).Select(state => state.Split('/')).Where(state => state.Length > 1)) motion.Tags[tagged[0]] = tagged[1];
+				if (m[0] != "-") motion.States[m[0]] = states[0];
+				for (int i = 1; i < states.Length; i++) motion.Next[states[i - 1]] = states[i];
 			}
 			foreach (string mesh in model.Length > 2 ? model[2] : new[] { "mesh" })
 			{

@@ -154,7 +154,8 @@ namespace UnityEngine
 	/// Keeps the parameters scripts set. There is no controller asset, so states follow a plain rule:
 	/// setting a bool or trigger parameter on enters the state the controller names for it, else the
 	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"), setting it off again
-	/// returns to "IDLE", and Play enters the named state. A state's tag is its name, or the tag the
+	/// returns to the state of a parameter the controller names that is still on, else to "IDLE", and
+	/// Play enters the named state. A state's tag is its name, or the tag the
 	/// controller names for it (a state entered by a parameter also answers to the parameter's name),
 	/// and it lasts one second, after which a state the controller chains passes into its next. Each
 	/// frame, the events of the current state's clip that its time has passed call their functions by
@@ -186,10 +187,20 @@ namespace UnityEngine
 			if (runtimeAnimatorController != null && runtimeAnimatorController.States.TryGetValue(name, out state)) return StringToHash(state);
 			return StringToHash(System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", "_").ToUpperInvariant());
 		}
+		bool Named(int parameter)
+		{
+			string name;
+			lock (names) return runtimeAnimatorController != null && names.TryGetValue(parameter, out name) && runtimeAnimatorController.States.ContainsKey(name);
+		}
 		void Switch(int id, bool on)
 		{
 			if (on) { Play(StateFor(id)); enteredBy = id; }
-			else if (enteredBy == id) { Play(StringToHash("IDLE")); enteredBy = 0; }
+			else if (enteredBy == id)
+			{
+				int held = parameters.Where(p => p.Key != id && p.Value is bool && (bool)p.Value && Named(p.Key)).Select(p => p.Key).LastOrDefault();
+				Play(held != 0 ? StateFor(held) : StringToHash("IDLE"));
+				enteredBy = held;
+			}
 		}
 		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) ? (T)v : default(T); }
 		public void SetBool(string name, bool v) { SetBool(StringToHash(name), v); }

@@ -153,7 +153,7 @@ public class BattleTests
 	}
 
 	/// A touch on the player, dragged 2 units away from the target, held, and let go.
-	static void Shoot(CharacterBase player, CharacterBase target)
+	internal static void Shoot(CharacterBase player, CharacterBase target)
 	{
 		Camera camera = BattleManager.I.BattleCamera.camera;
 		Vector3 from = player.CacheTrans.position, back = from + (from - target.CacheTrans.position).normalized * 2f;

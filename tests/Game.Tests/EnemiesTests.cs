@@ -105,6 +105,7 @@ public class EnemiesTests
 		var monster = (MonsterParameter)ScriptableObject.CreateInstance(ParameterClass(MonsterClass(kind)));
 		monster.CharaType = kind;
 		monster.Level = index.MonsterList[0].Level;
+		monster.Atb = 25; // the quest monster's speed, so the turn setup gives it turns
 		monster.MaxHP = 1000;
 		monster.AttackPowers = Attacks.ContainsKey(kind.ToString()) ? Attacks[kind.ToString()] : index.MonsterList[0].AttackPowers; // else the quest's monster's attack
 		monster.AttackRatios = index.MonsterList[0].AttackRatios;
@@ -196,6 +197,38 @@ public class EnemiesTests
 		Assert.Contains((Logic_Character_State.STATE)ending[0], states);
 	}
 
+	/// What a kind's quest battle, played out, must show: the states it passes (in order) and a check.
+	static readonly Dictionary<string, object[]> Battles = new Dictionary<string, object[]>
+	{
+		// It lands (the turn setup waits for its landing's flap), spits its fireballs on a turn and dies.
+		{ "DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_FLYING_FIRE_BALL, Logic_Character_State.STATE.DIE },
+			(Func<CharacterBase, string>)(c => Singleton<BattleManager>.I.gameObject.GetComponent<State_Battle_TurnSetup>().m_DragonFirstLandingState ? "its landing never ended" : null) } },
+	};
+
+	/// A quest battle with the kind, played out the game's way: the battle's own turn setup hands out
+	/// the turns, each player's turn a shot at the monster, until the battle ends.
+	static void QuestBattle()
+	{
+		var enemy = EnterBattle();
+		var battle = Singleton<BattleManager>.I;
+		object[] expected = Battles[enemy.CharacterType.ToString()];
+		var states = new List<Logic_Character_State.STATE> { enemy.State.Current };
+		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
+		UnityEngine.Random.seed = 1;
+		for (int frame = 0; frame < 15000 && battle.State.CurrentStateNo < BATTLE_STATE.PHASE_END; frame++)
+		{
+			Engine.Step();
+			var player = battle.CurrentPlayer;
+			if (battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && player != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, enemy);
+		}
+		Console.WriteLine("[test] " + enemy.CharacterType + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
+		var order = (Logic_Character_State.STATE[])expected[0];
+		int at = 0;
+		foreach (var s in states) if (at < order.Length && s == order[at]) at++;
+		Assert.True(at == order.Length, "it never reached " + (at < order.Length ? order[at].ToString() : ""));
+		Assert.Null(((Func<CharacterBase, string>)expected[1])(enemy));
+	}
+
 	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
 	/// from its parameter class, plays its AI on its turn, the party within its reach, and hurts or
 	/// moves a player.
@@ -232,4 +265,16 @@ public class EnemiesTests
 		Environment.SetEnvironmentVariable(KindVariable, kind);
 		Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd));
 	}
+
+	/// Enemies: a kind's quest battle played out (the dragon lands, spits its fireballs on a turn and
+	/// dies).
+	[Theory]
+	[InlineData("DRAGON", "Dragon_bullet_impact' loaded")] // a fireball landed
+	public void EachMonsterKindsBattlePlaysOut(string kind, string seen)
+	{
+		Environment.SetEnvironmentVariable(KindVariable, kind);
+		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(QuestBattle), 300);
+		if (seen != null) Assert.Contains(log, line => line.Contains(seen));
+	}
+
 }
