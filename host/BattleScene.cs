@@ -274,6 +274,9 @@ public static class BattleScene
 			.Select(b => "chr_null/b_root/b_spine_a/b_spine_b/" + b).Concat(new[] { "b_femur_L/b_tibia_L/b_foot_L", "b_femur_R/b_tibia_R/b_foot_R", "b_tail1/b_tail2/b_tail4/b_tail5/b_tail6" }
 			.Select(b => "chr_null/b_root/b_hip/" + b)).ToArray(), new[] { "Body", "Neck", "Head", "LeftUpperArm", "RightUpperArm", "LeftForearm", "RightForearm", "LeftThigh", "RightThigh",
 			"LeftShank", "RightShank", "LeftMainWing", "RightMainWing", "LeftSubWing", "RightSubWing", "TailRoot", "TailMiddle", "TailEnd" }.Select(c => "Dragon" + c + "Collider").ToArray() } },
+		{ "Golem", new[] { new[] { "chr_null/root/Spine/Spine2/LeftArm/LeftForeArm", "chr_null/root/Spine/Spine2/RightArm/RightForeArm", "chr_null/root/Hips" },
+			new[] { "GolemBodyCollider", "GolemLeftShoulderCollider", "GolemRightShoulderCollider", "GolemLeftArmCollider", "GolemRightArmCollider", "HeadPart", "HipPart", "LeftArmPart",
+				"RightArmPart" }, new[] { "Parts_A_2", "PartsB1", "Parts_A_1", "PartsB2", "core", "eye" } } },
 		{ "DarkLightDemon", new[] { new[] { "root/top/Left_shoulder/Left_arm/Left_hand/Left_finger_01", "root/top/Right_shoulder/Right_arm/Right_hand/Right_finger_01",
 			"root/top/tail_root/tail_middle_01/tail_middle_02/tail_end" },
 			new[] { "DemonBodyCollider", "DemonLeftWingCollider", "DemonRightWingCollider", "DemonLeftArmCollider", "DemonRightArmCollider", "DemonTailCollider", "DemonTailEndCollider" } } },
@@ -297,6 +300,7 @@ public static class BattleScene
 		{ "Dryard", new[] { "Guard WIND_GUARD", "Pollen POLLEN_ATTACK" } },
 		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT", "FirstLanding FIRST_LANDING_FLAP", "FireBall ROAR IDLE", "- Damage DAMAGE_WAIT IDLE", "- Dead DEAD" } },
 		{ "GiantBit", new[] { "Charge CHARGE CHARGING" } },
+		{ "Golem", new[] { "- stone_attack_start/SMASH_WAIT", "- stone_attack/SMASH_ATTACK", "- Damage DAMAGE_WAIT IDLE" } },
 		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
 	};
 
@@ -406,6 +410,8 @@ public static class BattleScene
 			foreach (string name in model[1])
 				if (name.EndsWith("Collider")) ((GameObject)Resources.Load(folder + name)).AddComponent<BoxCollider>();
 				else ((GameObject)Resources.Load(folder + name)).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+			// A part its monster throws off (a golem's head, say) flies as a body.
+			foreach (string name in model[1].Where(name => name.EndsWith("Part"))) ((GameObject)Resources.Load(folder + name)).AddComponent<Rigidbody>();
 			if (shots == null) return;
 			foreach (string[] shot in shots[0].Select(path => path.Split('/')))
 			{

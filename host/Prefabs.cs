@@ -55,13 +55,8 @@ public static class Prefabs
 		// A ballista's hit sphere reaches past the unit from its target within which its bump stops;
 		// it finds its barrel bone, where its shots start.
 		if (main is Ballista) { main.GetComponent<SphereCollider>().radius = 2; Add(main, typeof(BallistaBones)); }
-		// The golem's controller: its smash's wind-up and swing, tagged as its code waits on them.
-		if (main is Golem)
-		{
-			var tags = (main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()).Tags;
-			tags["stone_attack_start"] = "SMASH_WAIT";
-			tags["stone_attack"] = "SMASH_ATTACK";
-		}
+		// A golem breaks down under hits.
+		if (main is Golem) Add(main, typeof(GolemDestructor));
 		// An undead knight's controller: its death played backwards ends in its idle state.
 		if (main is UndeadKnight) (main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()).Next["DeadReversed"] = "IDLE";
 		// A cockatrice, a dragon and a mini dragon watch their tails.

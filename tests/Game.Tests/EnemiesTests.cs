@@ -229,6 +229,29 @@ public class EnemiesTests
 		Assert.Null(((Func<CharacterBase, string>)expected[1])(enemy));
 	}
 
+	/// The golem under a player's crushing hits (a hammer's): at each level of its breakdown it sheds
+	/// parts, flying off as bodies (the head and left arm, then the hip and right arm), its meshes of
+	/// them hidden; then it dies.
+	static void GolemBreakdown()
+	{
+		var golem = (Golem)EnterBattle();
+		var player = Singleton<BattleManager>.I.StageObjectManager.NonReservePlayers.First();
+		var states = new List<Logic_Character_State.STATE>();
+		golem.State.StateChanged += (sender, e) => states.Add(golem.State.Current);
+		Func<int> shed = () => UnityEngine.Object.FindObjectsOfType<Rigidbody>().Select(r => r.name).Where(n => n.StartsWith("HeadPart") || n.StartsWith("HipPart") || n.Contains("ArmPart")).Distinct().Count();
+		var seen = new List<string>();
+		for (int hit = 0; hit < 5; hit++)
+		{
+			golem.Operator.ExecuteOperations(player.CreateDamageOperation(golem, new AttackInfo { Attack = hit < 4 ? 60 : 100000, Attributes = AttackAttributes.Crush }));
+			for (int i = 0; i < 120; i++) Engine.Step();
+			seen.Add(golem.DestructionLevel + " " + shed() + " " + new[] { golem.HeadMesh, golem.LeftShoulderMesh, golem.HipMesh, golem.RightShoulderMesh }.Count(m => !m.gameObject.activeSelf));
+		}
+		Console.WriteLine("[test] golem: " + string.Join(", ", seen) + "; states " + string.Join(" ", states));
+		Assert.Equal(new[] { "ZERO 0 0", "ONE 2 2", "ONE 2 2", "TWO 4 4" }, seen.Take(4));
+		Assert.Contains(Logic_Character_State.STATE.DIE, states);
+		Assert.Equal(Logic_Character_State.STATE.DIE, golem.State.Current);
+	}
+
 	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
 	/// from its parameter class, plays its AI on its turn, the party within its reach, and hurts or
 	/// moves a player.
@@ -277,4 +300,11 @@ public class EnemiesTests
 		if (seen != null) Assert.Contains(log, line => line.Contains(seen));
 	}
 
+	/// Enemies: the golem breaks down under hits and sheds its parts, and dies.
+	[Fact]
+	public void GolemBreaksDownUnderHits()
+	{
+		Environment.SetEnvironmentVariable(KindVariable, "GOLEM");
+		Isolated.Run(typeof(EnemiesTests), nameof(GolemBreakdown));
+	}
 }
