@@ -121,9 +121,9 @@ public static class BattleScene
 		Child(wall.transform, "DefaultOutlook");
 		Child(wall.transform, "ExtendedOutlook");
 		// The wall's shape: a square 16 wide, each corner a bottom and a top vertex, normals
-		// facing in (down out of the way of the casts, which test boxes).
+		// facing in; it lies on the walls' layer, which a charge's cast looks for.
 		var collider = Child(wall.transform, "Collider");
-		collider.transform.localPosition = Vector3.down * 50;
+		collider.layer = LayerMask.NameToLayer("Wall");
 		var corners = new[] { new Vector3(-8, 0, -8), new Vector3(8, 0, -8), new Vector3(8, 0, 8), new Vector3(-8, 0, 8) };
 		var shape = new Mesh { vertices = new Vector3[8], normals = new Vector3[8] };
 		for (int i = 0; i < 8; i++)

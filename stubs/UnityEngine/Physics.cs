@@ -1,5 +1,5 @@
 // Part of the engine stand-in: colliders and rigidbodies hold their values; nothing is simulated.
-// The scene queries (rays, sphere casts, overlaps) test the colliders' boxes.
+// The scene queries (rays, sphere casts, overlaps) test the colliders' boxes (a mesh collider's walls).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +33,31 @@ namespace UnityEngine
 		}
 	}
 	public class CapsuleCollider : Collider { public Vector3 center = Vector3.zero; public float radius = 0.5f, height = 2; public int direction = 1; }
-	public class MeshCollider : Collider { public Mesh sharedMesh; }
+	/// A mesh collider is its mesh's faces: its box is its vertices' in the world, walled on the axes its
+	/// normals lie along; from inside that box the queries meet those walls (a stage's wall, say).
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh;
+		public override Bounds bounds
+		{
+			get
+			{
+				if (sharedMesh == null || sharedMesh.vertices.Length == 0) return base.bounds;
+				var b = new Bounds(transform.TransformPoint(sharedMesh.vertices[0]), Vector3.zero);
+				foreach (Vector3 v in sharedMesh.vertices) b.Encapsulate(transform.TransformPoint(v));
+				return b;
+			}
+		}
+		/// Whether the point lies in its box, and the axes its faces wall (1 each).
+		internal bool Holds(Vector3 point, out Vector3 walled)
+		{
+			walled = Vector3.zero;
+			if (sharedMesh == null || !bounds.Contains(point)) return false;
+			foreach (Vector3 n in sharedMesh.normals)
+				for (int i = 0; i < 3; i++) if (Mathf.Abs(n[i]) > 1e-4f) walled[i] = 1;
+			return true;
+		}
+	}
 	public class PhysicMaterial : Object { public float bounciness; }
 
 	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
@@ -112,6 +136,8 @@ namespace UnityEngine
 		{
 			hit = new RaycastHit();
 			Bounds b = c.bounds;
+			Vector3 walled;
+			if (c is MeshCollider && ((MeshCollider)c).Holds(ray.origin, out walled)) return Leave(c, b, walled, ray, radius, maxDistance, out hit);
 			b.extents += Vector3.one * radius;
 			Vector3 o = ray.origin, d = ray.direction, min = b.min, max = b.max;
 			float near = 0, far = maxDistance;
@@ -132,6 +158,27 @@ namespace UnityEngine
 			var normal = Vector3.zero;
 			if (axis >= 0) normal[axis] = -Mathf.Sign(d[axis]);
 			hit = new RaycastHit { collider = c, distance = near, point = ray.GetPoint(near) - normal * radius, normal = normal };
+			return true;
+		}
+
+		/// A cast from inside a mesh collider's box meets the first of its walls the sphere reaches.
+		static bool Leave(Collider c, Bounds b, Vector3 walled, Ray ray, float radius, float maxDistance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Vector3 o = ray.origin, d = ray.direction;
+			float exit = maxDistance;
+			int axis = -1;
+			for (int i = 0; i < 3; i++)
+			{
+				if (walled[i] == 0 || Mathf.Abs(d[i]) < 1e-8f) continue;
+				float t = ((d[i] > 0 ? b.max[i] - radius : b.min[i] + radius) - o[i]) / d[i];
+				if (t < exit) { exit = t; axis = i; }
+			}
+			if (axis < 0) return false;
+			exit = Mathf.Max(exit, 0);
+			var normal = Vector3.zero;
+			normal[axis] = -Mathf.Sign(d[axis]);
+			hit = new RaycastHit { collider = c, distance = exit, point = ray.GetPoint(exit) - normal * radius, normal = normal };
 			return true;
 		}
 
@@ -172,6 +219,9 @@ namespace UnityEngine
 			return Colliders(layerMask).Where(c =>
 			{
 				Bounds b = c.bounds;
+				Vector3 walled;
+				if (c is MeshCollider && ((MeshCollider)c).Holds(position, out walled)) // within the radius of one of its walls
+					return Enumerable.Range(0, 3).Any(i => walled[i] != 0 && Mathf.Min(position[i] - b.min[i], b.max[i] - position[i]) <= radius);
 				return (Vector3.Min(Vector3.Max(position, b.min), b.max) - position).sqrMagnitude <= radius * radius;
 			}).ToArray();
 		}

@@ -203,6 +203,9 @@ public class EnemiesTests
 		// It lands (the turn setup waits for its landing's flap), spits its fireballs on a turn and dies.
 		{ "DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_FLYING_FIRE_BALL, Logic_Character_State.STATE.DIE },
 			(Func<CharacterBase, string>)(c => Singleton<BattleManager>.I.gameObject.GetComponent<State_Battle_TurnSetup>().m_DragonFirstLandingState ? "its landing never ended" : null) } },
+		// Its charges stop at the wall (the test finds no "wallHit not found" in the log), and it dies.
+		{ "BULL_FIRE", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
+		{ "DARK_MINOTAUR", new object[] { new[] { Logic_Character_State.STATE.MINOTAUR_CHARGE_ATTACK, Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
 	};
 
 	/// A quest battle with the kind, played out the game's way: the battle's own turn setup hands out
@@ -290,13 +293,16 @@ public class EnemiesTests
 	}
 
 	/// Enemies: a kind's quest battle played out (the dragon lands, spits its fireballs on a turn and
-	/// dies).
+	/// dies; the bull's and the dark minotaur's charges stop at the wall).
 	[Theory]
 	[InlineData("DRAGON", "Dragon_bullet_impact' loaded")] // a fireball landed
+	[InlineData("BULL_FIRE", null)]
+	[InlineData("DARK_MINOTAUR", null)]
 	public void EachMonsterKindsBattlePlaysOut(string kind, string seen)
 	{
 		Environment.SetEnvironmentVariable(KindVariable, kind);
 		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(QuestBattle), 300);
+		Assert.DoesNotContain(log, line => line.Contains("wallHit not found"));
 		if (seen != null) Assert.Contains(log, line => line.Contains(seen));
 	}
 
