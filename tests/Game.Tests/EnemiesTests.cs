@@ -9,6 +9,8 @@ public class EnemiesTests
 	const string KindVariable = "ENEMIES_TEST_KIND";
 	/// The party's distances from the monster, player by player in turn ("7 12"); else 2.
 	const string DistancesVariable = "ENEMIES_TEST_DISTANCES";
+	/// The friend who joins the party as the quest's helper (its id), for a party of two; else none.
+	const string PartnerVariable = "ENEMIES_TEST_PARTNER";
 
 
 	/// Kinds that cannot act in the engine stand-in, and why.
@@ -100,7 +102,7 @@ public class EnemiesTests
 			typeof(Host).Assembly.GetType(server).GetMethod("Run").Invoke(null, null);
 		Engine.Reset();
 		Host.Register();
-		BattleScene.Enter();
+		BattleScene.Enter(partnerId: int.Parse(Environment.GetEnvironmentVariable(PartnerVariable) ?? "0"));
 		var index = DataTransferManager.I.ParameterIndex;
 		var monster = (MonsterParameter)ScriptableObject.CreateInstance(ParameterClass(MonsterClass(kind)));
 		monster.CharaType = kind;
@@ -172,11 +174,12 @@ public class EnemiesTests
 
 	/// Actions that end a kind's turn by their own last step: the state each enters, and the turns
 	/// to it (the bomb's count down to its explosion; the seed's rolls: the frog scatters bubbles,
-	/// then jumps).
+	/// then jumps; the queen summons on two players in its line).
 	static readonly Dictionary<string, object[]> Endings = new Dictionary<string, object[]>
 	{
 		{ "BOMB", new object[] { Logic_Character_State.STATE.DIE, 3 } },
 		{ "FROG", new object[] { Logic_Character_State.STATE.FROG_JUMP_ATTACK, 2 } },
+		{ "QUEEN", new object[] { Logic_Character_State.STATE.QUEEN_SUMMON, 1 } },
 	};
 
 	/// The kind's turns up to its action: each ends.
@@ -282,14 +285,19 @@ public class EnemiesTests
 		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
 	}
 
-	/// Enemies: a monster's turn ends after its action, the bomb's explosion and the frog's jump.
+	/// Enemies: a monster's turn ends after its action, the bomb's explosion, the frog's jump and the
+	/// queen's summons (a friend along as the quest's helper, the party at its distances).
 	[Theory]
-	[InlineData("BOMB")]
-	[InlineData("FROG")]
-	public void EachMonsterKindsActionEndsItsTurn(string kind)
+	[InlineData("BOMB", null, null)]
+	[InlineData("FROG", null, null)]
+	[InlineData("QUEEN", "7 9", "2")]
+	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances, string partner)
 	{
 		Environment.SetEnvironmentVariable(KindVariable, kind);
-		Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd));
+		Environment.SetEnvironmentVariable(DistancesVariable, distances);
+		Environment.SetEnvironmentVariable(PartnerVariable, partner);
+		try { Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd)); }
+		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); Environment.SetEnvironmentVariable(PartnerVariable, null); }
 	}
 
 	/// Enemies: a kind's quest battle played out (the dragon lands, spits its fireballs on a turn and
