@@ -134,9 +134,9 @@ public static class BattleScene
 		Child(wall.transform, "DefaultOutlook");
 		Child(wall.transform, "ExtendedOutlook");
 		// The wall's shape: a square 16 wide, each corner a bottom and a top vertex, normals
-		// facing in (down out of the way of the casts, which test boxes).
+		// facing in; it lies on the walls' layer, which a charge's cast looks for.
 		var collider = Child(wall.transform, "Collider");
-		collider.transform.localPosition = Vector3.down * 50;
+		collider.layer = LayerMask.NameToLayer("Wall");
 		var corners = new[] { new Vector3(-8, 0, -8), new Vector3(8, 0, -8), new Vector3(8, 0, 8), new Vector3(-8, 0, 8) };
 		var shape = new Mesh { vertices = new Vector3[8], normals = new Vector3[8] };
 		for (int i = 0; i < 8; i++)
@@ -176,8 +176,9 @@ public static class BattleScene
 
 	/// Loads UIScene (its kept managers), logs in (past the quest lessons), asks the API server for
 	/// the quest's battle, puts it in DataTransferManager as the quest menu does, and loads Battle
-	/// the game's way. Quests 1 to 4 open with a help page; the default is past them.
-	public static void Enter(int questId = 5)
+	/// the game's way. Quests 1 to 4 open with a help page; the default is past them. A friend picked
+	/// as the quest's helper (partnerId) joins the party.
+	public static void Enter(int questId = 5, int partnerId = 0)
 	{
 		Engine.LoadScene("UIScene");
 		bool loggedIn = false;
@@ -188,8 +189,8 @@ public static class BattleScene
 		string token = LoginManager.I.GenerateToken();
 		DataTransferManager.I.BattleToken = token;
 		DataTransferManager.I.BattleType = DataTransferManager.BATTLE_TYPE.NORMAL;
-		DataTransferManager.I.BattleData = Answer<UserBattleModel>("/quest/battle", "token", token, "questId", questId.ToString(), "partnerId", "0");
-		DataTransferManager.I.QuestInfo = new QuestInfo { PartnerId = string.Empty, QuestId = questId.ToString() };
+		DataTransferManager.I.BattleData = Answer<UserBattleModel>("/quest/battle", "token", token, "questId", questId.ToString(), "partnerId", partnerId.ToString());
+		DataTransferManager.I.QuestInfo = new QuestInfo { PartnerId = partnerId == 0 ? string.Empty : partnerId.ToString(), QuestId = questId.ToString() };
 		DataTransferManager.I.ParameterIndex = QuestAssets(DataTransferManager.I.BattleData);
 		SceneManager.I.Load(SceneManager.Scene.Battle);
 	}
@@ -289,6 +290,9 @@ public static class BattleScene
 			.Select(b => "chr_null/b_root/b_spine_a/b_spine_b/" + b).Concat(new[] { "b_femur_L/b_tibia_L/b_foot_L", "b_femur_R/b_tibia_R/b_foot_R", "b_tail1/b_tail2/b_tail4/b_tail5/b_tail6" }
 			.Select(b => "chr_null/b_root/b_hip/" + b)).ToArray(), new[] { "Body", "Neck", "Head", "LeftUpperArm", "RightUpperArm", "LeftForearm", "RightForearm", "LeftThigh", "RightThigh",
 			"LeftShank", "RightShank", "LeftMainWing", "RightMainWing", "LeftSubWing", "RightSubWing", "TailRoot", "TailMiddle", "TailEnd" }.Select(c => "Dragon" + c + "Collider").ToArray() } },
+		{ "Golem", new[] { new[] { "chr_null/root/Spine/Spine2/LeftArm/LeftForeArm", "chr_null/root/Spine/Spine2/RightArm/RightForeArm", "chr_null/root/Hips" },
+			new[] { "GolemBodyCollider", "GolemLeftShoulderCollider", "GolemRightShoulderCollider", "GolemLeftArmCollider", "GolemRightArmCollider", "HeadPart", "HipPart", "LeftArmPart",
+				"RightArmPart" }, new[] { "Parts_A_2", "PartsB1", "Parts_A_1", "PartsB2", "core", "eye" } } },
 		{ "DarkLightDemon", new[] { new[] { "root/top/Left_shoulder/Left_arm/Left_hand/Left_finger_01", "root/top/Right_shoulder/Right_arm/Right_hand/Right_finger_01",
 			"root/top/tail_root/tail_middle_01/tail_middle_02/tail_end" },
 			new[] { "DemonBodyCollider", "DemonLeftWingCollider", "DemonRightWingCollider", "DemonLeftArmCollider", "DemonRightArmCollider", "DemonTailCollider", "DemonTailEndCollider" } } },
@@ -305,12 +309,14 @@ public static class BattleScene
 	};
 
 	/// The motions of each monster class's model that its code waits on by a tag its parameter's name
-	/// does not give (the parameter, the state's tag, and the state it passes into at its clip's end).
+	/// does not give (the parameter, or "-" for a state the code plays by name; the state, named by its
+	/// tag or given one after a slash; and the states it passes into, one at each clip's end).
 	static readonly Dictionary<string, string[]> Motions = new Dictionary<string, string[]>
 	{
 		{ "Dryard", new[] { "Guard WIND_GUARD", "Pollen POLLEN_ATTACK" } },
-		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT" } },
+		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT", "FirstLanding FIRST_LANDING_FLAP", "FireBall ROAR IDLE", "- Damage DAMAGE_WAIT IDLE", "- Dead DEAD" } },
 		{ "GiantBit", new[] { "Charge CHARGE CHARGING" } },
+		{ "Golem", new[] { "- stone_attack_start/SMASH_WAIT", "- stone_attack/SMASH_ATTACK", "- Damage DAMAGE_WAIT IDLE" } },
 		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
 	};
 
@@ -403,8 +409,10 @@ public static class BattleScene
 			var motion = body.AddComponent<Animator>().runtimeAnimatorController = motions == null && shots == null ? null : new RuntimeAnimatorController();
 			foreach (string[] m in (motions ?? new string[0]).Select(m => m.Split(' ')))
 			{
-				motion.States[m[0]] = m[1];
-				if (m.Length > 2) motion.Next[m[1]] = m[2];
+				string[] states = m.Skip(1).Select(state => state.Split('/')[0]).ToArray();
+				foreach (string[] tagged in m.Skip(1).Select(state => state.Split('/')).Where(state => state.Length > 1)) motion.Tags[tagged[0]] = tagged[1];
+				if (m[0] != "-") motion.States[m[0]] = states[0];
+				for (int i = 1; i < states.Length; i++) motion.Next[states[i - 1]] = states[i];
 			}
 			foreach (string mesh in model.Length > 2 ? model[2] : new[] { "mesh" })
 			{
@@ -421,6 +429,8 @@ public static class BattleScene
 			foreach (string name in model[1])
 				if (name.EndsWith("Collider")) ((GameObject)Resources.Load(folder + name)).AddComponent<BoxCollider>();
 				else ((GameObject)Resources.Load(folder + name)).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+			// A part its monster throws off (a golem's head, say) flies as a body.
+			foreach (string name in model[1].Where(name => name.EndsWith("Part"))) ((GameObject)Resources.Load(folder + name)).AddComponent<Rigidbody>();
 			if (shots == null) return;
 			foreach (string[] shot in shots[0].Select(path => path.Split('/')))
 			{
