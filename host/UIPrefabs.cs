@@ -68,6 +68,11 @@ public static class UIPrefabs
 				locator.gameObject.SetActive(false);
 			}
 		});
+		// Disintegration's places of the pieces picked, one for each piece it takes.
+		Rule("Menu_DisintMulti", c => {
+			var places = SceneBuilder.Get<List<Transform>>(c, "m_BaseItemLocatorList");
+			for (int i = places.Count; i < SceneBuilder.Get<int>(c, "m_SelectMaxCount"); i++) places.Add(Children(c, "ListItemLocators/Locator" + i).transform);
+		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
 		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh; a recipe's

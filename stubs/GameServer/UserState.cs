@@ -62,7 +62,7 @@ namespace GameServer
 				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
 			items.Add(new JsonObject { ["id"] = 3, ["name"] = "Evolve stone", ["count"] = 2, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0003", ["compoFlag"] = false });
 			// A spare weapon at its top level, not worn: it evolves into w_0003 with an evolve stone, and gives a magic stone when disintegrated.
-			JsonObject spare = Equipment("w_0002", 1, 0);
+			JsonObject spare = Equipment("w_0002", 1, -1);
 			spare["level"] = 20;
 			spare["evolvePrice"] = 100;
 			spare["nextEquipmentId"] = 3;
@@ -81,7 +81,7 @@ namespace GameServer
 			{
 				draws[gachaId] = count;
 				gachas.Add(new JsonObject { ["id"] = gachaId, ["nm"] = name, ["pr"] = price, ["sAt"] = Now, ["eAt"] = Now + 86400,
-					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray(),
+					["eqs"] = new JsonArray(Equipment("w_0002", 1, -1)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, -1)), ["ifa"] = new JsonArray(),
 					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 });
 			}
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" });
@@ -201,7 +201,7 @@ namespace GameServer
 				equipment = Owned(Id("equipmentId"));
 				if (equipment == null) return Error(ERR_CHARA_NOT_OWN_EQUIPMENT, "No such equipment.");
 				if ((int)equipment["position"] != Id("position")) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "Not for this place.");
-				equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == Id("position"))["equipCharaId"] = 0;
+				equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == Id("position"))["equipCharaId"] = -1;
 				equipment["equipCharaId"] = 1;
 				return With(("charas", new JsonArray(Chara())));
 			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100
@@ -320,7 +320,7 @@ namespace GameServer
 				if (gacha == null) return Error(ERR_ITEM_NOT_EXIST, "No such gacha.");
 				if ((int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
-				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, 0)).ToList();
+				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, -1)).ToList();
 				equipments.AddRange(drawn);
 				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));
 			case "/gold/purchaseitemlist":

@@ -111,4 +111,56 @@ public class UiEquipmentTests
 
 	[Fact]
 	public void AWeaponIsPutOnTheCharacterAndAnUnknownOneRefused() { Isolated.Run(typeof(UiEquipmentTests), nameof(Change)); }
+
+	/// Opens the equipment screen from Home and taps its button of that field.
+	static void FromEquipment(string button)
+	{
+		Tap(AtHome(), "SoubiButton");
+		Field<EX2D_Button>(Opened<Menu_Equipment>(), button).OnButtonPressedCallBack();
+	}
+
+	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
+	/// disintegrated is gone on the server, which gives the user its magic stone.
+	static void Disintegrate()
+	{
+		FromEquipment("buttonDisintegration");
+		Menu_DisintMulti disint = Opened<Menu_DisintMulti>();
+		Tap(disint, "ListItemLocators");
+		Func<ListItemEquipment> spare = () => Shown<ListItemEquipment>(disint).FirstOrDefault(i => i.equipment != null && i.equipment.name == "w_0002");
+		Until(() => spare() != null, 5);
+		spare().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(disint, "ButtonOk");
+		Assert.True(Field<EX2D_Button>(disint, "m_ButtonStart").ButtonEnable);
+		Tap(disint, "ButtonStart");
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.DISINT_MSG_START), 5);
+		dialog.OnButtonPressed(dialog.ButtonYes);
+		Until(() => !Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Any(e => e.name == "w_0002"), 5);
+		Assert.DoesNotContain(OnServer<EquipmentsModel>("/equipment/list").equipments, e => e.name == "w_0002");
+		Assert.Equal(6, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "Magic stone").count);
+	}
+
+	[Fact]
+	public void DisintegrationTurnsAPieceIntoItsMaterials() { Isolated.Run(typeof(UiEquipmentTests), nameof(Disintegrate)); }
+
+	/// Evolve, from the equipment screen: the spare weapon at its top level, picked from the list,
+	/// evolves for its evolve stone and price into its next form, which the result shows.
+	static void Evolve()
+	{
+		FromEquipment("buttonShinka");
+		Menu_Shinka shinka = Opened<Menu_Shinka>();
+		ListItemShinkaEquipment spare = Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "w_0002");
+		spare.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Assert.True(Field<EX2D_Button>(shinka, "buttonStartShinka").ButtonEnable);
+		Tap(shinka, "ButtonStartShinka");
+		// The result shows the evolved piece on the gacha's stand.
+		Func<Transform> shown = () => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "w_0003(Clone)" && t.parent.name.EndsWith("weapon_anim"));
+		Until(() => shown() != null, 30);
+		Assert.NotNull(shown());
+		Assert.Equal(new[] { "w_0001", "w_0003" }, OnServer<EquipmentsModel>("/equipment/list").equipments.Where(e => e.position == 1).Select(e => e.name));
+		Assert.Equal(4900, OnServer<UserMyModel>("/user/my").my.money);
+	}
+
+	[Fact]
+	public void EvolveTurnsAPieceIntoItsNextForm() { Isolated.Run(typeof(UiEquipmentTests), nameof(Evolve)); }
 }

@@ -77,6 +77,15 @@ public class UiTests
 		return ToHome();
 	}
 
+	/// What the server answers to the route now.
+	internal static T OnServer<T>(string route) where T : BaseModel<T>, new()
+	{
+		T answer = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<T>(route, m => answer = m);
+		Until(() => answer != null);
+		return answer;
+	}
+
 	/// Taps the button of that name on the menu (the handler the menu wires its buttons to).
 	internal static void Tap(EX2D_GUIController menu, string button)
 	{
@@ -209,10 +218,7 @@ public class UiTests
 		Until(() => dialog.gameObject.activeSelf && Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.QUEST_RECOVER_ACTION), 5);
 		Assert.False(gems.activeInHierarchy);
 		Assert.Equal(GameString.GetString(Message.Common_msg.QUEST_RECOVER_ACTION), Plain(Field<TextMesh>(dialog, "Description").text));
-		EquipmentsModel onServer = null;
-		Singleton<HTTPRequest2>.I.RequestAPI<EquipmentsModel>("/equipment/list", m => onServer = m);
-		Until(() => onServer != null);
-		Assert.Equal(held + 11, onServer.equipments.Count);
+		Assert.Equal(held + 11, OnServer<EquipmentsModel>("/equipment/list").equipments.Count);
 	}
 
 	[Fact]
