@@ -24,9 +24,8 @@ public static class UIPrefabs
 		});
 		// What the code asks of an object field, that object's prefab carries: a locator's prefab
 		// the class its instance is asked for, any object the components it is asked for (the UI
-		// scene's prefabs; the battle's are described by Prefabs).
+		// scene's prefabs; a character's own parts are described by Prefabs).
 		Rule("*", c => {
-			if (Application.loadedLevelName != "UIScene") return;
 			foreach (KeyValuePair<FieldInfo, Type> asked in Asked(c.GetType()))
 			{
 				object value = asked.Key.GetValue(c);
@@ -35,7 +34,7 @@ public static class UIPrefabs
 				if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
 				else go.Companion(asked.Value);
 			}
-			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null && c.GetComponent<CharacterBase>() == null; t = t.BaseType)
 				if (selfAsks.ContainsKey(t))
 					foreach (Type own in selfAsks[t]) c.gameObject.Companion(own);
 		});
@@ -75,10 +74,10 @@ public static class UIPrefabs
 		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
-		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh; a recipe's
-		// piece model ("re_piece00") a mesh for its piece.
+		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh, in every
+		// scene; a recipe's piece model ("re_piece00") a mesh for its piece.
 		Rule("GameObject", c => {
-			if (Application.loadedLevelName == "UIScene" && System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			if (Application.loadedLevelName == "UIScene" && c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
 			// The menus' tutorial arrow turns with the screen and bobs its sprite; its frame is a border.
 			if (c.name == "UITutArrow") { Companion<PositionOrientationHandler>(c.gameObject); Companion<RotationOrientationHandler>(c.gameObject); Children(c, "ArrowSprite"); }
@@ -147,6 +146,14 @@ public static class UIPrefabs
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("ItemEquipmentLocator") || f.Name == "textSelectBaseMessage"))
 					((Component)f.GetValue(c)).gameObject.Companion<iTweenEvent>().tweenName = "Attraction";
 			});
+		// A transform tweener with no places holds "Initial" and "Show", both where its object stands.
+		Rule("ToggleTransformTweener", c => {
+			if (SceneBuilder.Get<Array>(c, "transforms").Length == 0)
+				SceneBuilder.Set(c, "transforms", new[] { "Initial", "Show" }.Select(n => new ToggleTransformTweener.NamedTransform { name = n, position = c.transform.localPosition }).ToArray());
+		});
+		// The pub's comment field is a keyboard, a button with its text; the chat room's message field is a button.
+		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage/Text").Companion<TextMesh>(); Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
+		Rule("Menu_ChatRoom", c => SceneBuilder.Get<Keyboard>(c, "m_KeyboardMessage").gameObject.Companion<EX2D_Button>());
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}
