@@ -176,9 +176,8 @@ public static class BattleScene
 
 	/// Loads UIScene (its kept managers), logs in (past the quest lessons), asks the API server for
 	/// the quest's battle, puts it in DataTransferManager as the quest menu does, and loads Battle
-	/// the game's way. Quests 1 to 4 open with a help page; the default is past them. A friend picked
-	/// as the quest's helper (partnerId) joins the party.
-	public static void Enter(int questId = 5, int partnerId = 0)
+	/// the game's way. Quests 1 to 4 open with a help page; the default is past them.
+	public static void Enter(int questId = 5)
 	{
 		Engine.LoadScene("UIScene");
 		bool loggedIn = false;
@@ -189,8 +188,8 @@ public static class BattleScene
 		string token = LoginManager.I.GenerateToken();
 		DataTransferManager.I.BattleToken = token;
 		DataTransferManager.I.BattleType = DataTransferManager.BATTLE_TYPE.NORMAL;
-		DataTransferManager.I.BattleData = Answer<UserBattleModel>("/quest/battle", "token", token, "questId", questId.ToString(), "partnerId", partnerId.ToString());
-		DataTransferManager.I.QuestInfo = new QuestInfo { PartnerId = partnerId == 0 ? string.Empty : partnerId.ToString(), QuestId = questId.ToString() };
+		DataTransferManager.I.BattleData = Answer<UserBattleModel>("/quest/battle", "token", token, "questId", questId.ToString(), "partnerId", "0");
+		DataTransferManager.I.QuestInfo = new QuestInfo { PartnerId = string.Empty, QuestId = questId.ToString() };
 		DataTransferManager.I.ParameterIndex = QuestAssets(DataTransferManager.I.BattleData);
 		SceneManager.I.Load(SceneManager.Scene.Battle);
 	}

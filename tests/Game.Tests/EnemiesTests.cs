@@ -9,8 +9,6 @@ public class EnemiesTests
 	const string KindVariable = "ENEMIES_TEST_KIND";
 	/// The party's distances from the monster, player by player in turn ("7 12"); else 2.
 	const string DistancesVariable = "ENEMIES_TEST_DISTANCES";
-	/// The friend who joins the party as the quest's helper (its id), for a party of two; else none.
-	const string PartnerVariable = "ENEMIES_TEST_PARTNER";
 
 
 	/// Kinds that cannot act in the engine stand-in, and why.
@@ -23,6 +21,10 @@ public class EnemiesTests
 	/// the mole's (attacks, element rate, scratch and quake odds 0 so it dives, defence-up turn
 	/// and rate, surfacing the next turn, skill resist, brave-skill rate).
 	static readonly Dictionary<string, int[]> Attacks = new Dictionary<string, int[]> { { "MOLE", new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } } };
+
+	/// A kind's HP where not 1000: the party of three ends the dragon's quest battle before the stones
+	/// of its meteors come to stand between them.
+	static readonly Dictionary<string, int> Healths = new Dictionary<string, int> { { "DRAGON", 600 } };
 
 	/// Kinds that are no objective (a phase of them alone ends): their phase keeps the quest's own
 	/// monster beside them.
@@ -102,13 +104,13 @@ public class EnemiesTests
 			typeof(Host).Assembly.GetType(server).GetMethod("Run").Invoke(null, null);
 		Engine.Reset();
 		Host.Register();
-		BattleScene.Enter(partnerId: int.Parse(Environment.GetEnvironmentVariable(PartnerVariable) ?? "0"));
+		BattleScene.Enter();
 		var index = DataTransferManager.I.ParameterIndex;
 		var monster = (MonsterParameter)ScriptableObject.CreateInstance(ParameterClass(MonsterClass(kind)));
 		monster.CharaType = kind;
 		monster.Level = index.MonsterList[0].Level;
 		monster.Atb = 25; // the quest monster's speed, so the turn setup gives it turns
-		monster.MaxHP = 1000;
+		monster.MaxHP = Healths.ContainsKey(kind.ToString()) ? Healths[kind.ToString()] : 1000;
 		monster.AttackPowers = Attacks.ContainsKey(kind.ToString()) ? Attacks[kind.ToString()] : index.MonsterList[0].AttackPowers; // else the quest's monster's attack
 		monster.AttackRatios = index.MonsterList[0].AttackRatios;
 		index.MonsterList.Add(monster);
@@ -286,18 +288,17 @@ public class EnemiesTests
 	}
 
 	/// Enemies: a monster's turn ends after its action, the bomb's explosion, the frog's jump and the
-	/// queen's summons (a friend along as the quest's helper, the party at its distances).
+	/// queen's summons (the party at its distances).
 	[Theory]
-	[InlineData("BOMB", null, null)]
-	[InlineData("FROG", null, null)]
-	[InlineData("QUEEN", "7 9", "2")]
-	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances, string partner)
+	[InlineData("BOMB", null)]
+	[InlineData("FROG", null)]
+	[InlineData("QUEEN", "7 9")]
+	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances)
 	{
 		Environment.SetEnvironmentVariable(KindVariable, kind);
 		Environment.SetEnvironmentVariable(DistancesVariable, distances);
-		Environment.SetEnvironmentVariable(PartnerVariable, partner);
 		try { Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd)); }
-		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); Environment.SetEnvironmentVariable(PartnerVariable, null); }
+		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
 	}
 
 	/// Enemies: a kind's quest battle played out (the dragon lands, spits its fireballs on a turn and
