@@ -9,6 +9,8 @@ public class EnemiesTests
 	const string KindVariable = "ENEMIES_TEST_KIND";
 	/// The party's distances from the monster, player by player in turn ("7 12"); else 2.
 	const string DistancesVariable = "ENEMIES_TEST_DISTANCES";
+	/// The friend who joins the party as the quest's helper (its id), for a party of two; else none.
+	const string PartnerVariable = "ENEMIES_TEST_PARTNER";
 
 
 	/// Kinds that cannot act in the engine stand-in, and why.
@@ -100,11 +102,12 @@ public class EnemiesTests
 			typeof(Host).Assembly.GetType(server).GetMethod("Run").Invoke(null, null);
 		Engine.Reset();
 		Host.Register();
-		BattleScene.Enter();
+		BattleScene.Enter(partnerId: int.Parse(Environment.GetEnvironmentVariable(PartnerVariable) ?? "0"));
 		var index = DataTransferManager.I.ParameterIndex;
 		var monster = (MonsterParameter)ScriptableObject.CreateInstance(ParameterClass(MonsterClass(kind)));
 		monster.CharaType = kind;
 		monster.Level = index.MonsterList[0].Level;
+		monster.Atb = 25; // the quest monster's speed, so the turn setup gives it turns
 		monster.MaxHP = 1000;
 		monster.AttackPowers = Attacks.ContainsKey(kind.ToString()) ? Attacks[kind.ToString()] : index.MonsterList[0].AttackPowers; // else the quest's monster's attack
 		monster.AttackRatios = index.MonsterList[0].AttackRatios;
@@ -171,11 +174,12 @@ public class EnemiesTests
 
 	/// Actions that end a kind's turn by their own last step: the state each enters, and the turns
 	/// to it (the bomb's count down to its explosion; the seed's rolls: the frog scatters bubbles,
-	/// then jumps).
+	/// then jumps; the queen summons on two players in its line).
 	static readonly Dictionary<string, object[]> Endings = new Dictionary<string, object[]>
 	{
 		{ "BOMB", new object[] { Logic_Character_State.STATE.DIE, 3 } },
 		{ "FROG", new object[] { Logic_Character_State.STATE.FROG_JUMP_ATTACK, 2 } },
+		{ "QUEEN", new object[] { Logic_Character_State.STATE.QUEEN_SUMMON, 1 } },
 	};
 
 	/// The kind's turns up to its action: each ends.
@@ -194,6 +198,64 @@ public class EnemiesTests
 			Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
 		}
 		Assert.Contains((Logic_Character_State.STATE)ending[0], states);
+	}
+
+	/// What a kind's quest battle, played out, must show: the states it passes (in order) and a check.
+	static readonly Dictionary<string, object[]> Battles = new Dictionary<string, object[]>
+	{
+		// It lands (the turn setup waits for its landing's flap), spits its fireballs on a turn and dies.
+		{ "DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_FLYING_FIRE_BALL, Logic_Character_State.STATE.DIE },
+			(Func<CharacterBase, string>)(c => Singleton<BattleManager>.I.gameObject.GetComponent<State_Battle_TurnSetup>().m_DragonFirstLandingState ? "its landing never ended" : null) } },
+		// Its charges stop at the wall (the test finds no "wallHit not found" in the log), and it dies.
+		{ "BULL_FIRE", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
+		{ "DARK_MINOTAUR", new object[] { new[] { Logic_Character_State.STATE.MINOTAUR_CHARGE_ATTACK, Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
+	};
+
+	/// A quest battle with the kind, played out the game's way: the battle's own turn setup hands out
+	/// the turns, each player's turn a shot at the monster, until the battle ends.
+	static void QuestBattle()
+	{
+		var enemy = EnterBattle();
+		var battle = Singleton<BattleManager>.I;
+		object[] expected = Battles[enemy.CharacterType.ToString()];
+		var states = new List<Logic_Character_State.STATE> { enemy.State.Current };
+		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
+		UnityEngine.Random.seed = 1;
+		for (int frame = 0; frame < 15000 && battle.State.CurrentStateNo < BATTLE_STATE.PHASE_END; frame++)
+		{
+			Engine.Step();
+			var player = battle.CurrentPlayer;
+			if (battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && player != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, enemy);
+		}
+		Console.WriteLine("[test] " + enemy.CharacterType + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
+		var order = (Logic_Character_State.STATE[])expected[0];
+		int at = 0;
+		foreach (var s in states) if (at < order.Length && s == order[at]) at++;
+		Assert.True(at == order.Length, "it never reached " + (at < order.Length ? order[at].ToString() : ""));
+		Assert.Null(((Func<CharacterBase, string>)expected[1])(enemy));
+	}
+
+	/// The golem under a player's crushing hits (a hammer's): at each level of its breakdown it sheds
+	/// parts, flying off as bodies (the head and left arm, then the hip and right arm), its meshes of
+	/// them hidden; then it dies.
+	static void GolemBreakdown()
+	{
+		var golem = (Golem)EnterBattle();
+		var player = Singleton<BattleManager>.I.StageObjectManager.NonReservePlayers.First();
+		var states = new List<Logic_Character_State.STATE>();
+		golem.State.StateChanged += (sender, e) => states.Add(golem.State.Current);
+		Func<int> shed = () => UnityEngine.Object.FindObjectsOfType<Rigidbody>().Select(r => r.name).Where(n => n.StartsWith("HeadPart") || n.StartsWith("HipPart") || n.Contains("ArmPart")).Distinct().Count();
+		var seen = new List<string>();
+		for (int hit = 0; hit < 5; hit++)
+		{
+			golem.Operator.ExecuteOperations(player.CreateDamageOperation(golem, new AttackInfo { Attack = hit < 4 ? 60 : 100000, Attributes = AttackAttributes.Crush }));
+			for (int i = 0; i < 120; i++) Engine.Step();
+			seen.Add(golem.DestructionLevel + " " + shed() + " " + new[] { golem.HeadMesh, golem.LeftShoulderMesh, golem.HipMesh, golem.RightShoulderMesh }.Count(m => !m.gameObject.activeSelf));
+		}
+		Console.WriteLine("[test] golem: " + string.Join(", ", seen) + "; states " + string.Join(" ", states));
+		Assert.Equal(new[] { "ZERO 0 0", "ONE 2 2", "ONE 2 2", "TWO 4 4" }, seen.Take(4));
+		Assert.Contains(Logic_Character_State.STATE.DIE, states);
+		Assert.Equal(Logic_Character_State.STATE.DIE, golem.State.Current);
 	}
 
 	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
@@ -223,13 +285,40 @@ public class EnemiesTests
 		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
 	}
 
-	/// Enemies: a monster's turn ends after its action, the bomb's explosion and the frog's jump.
+	/// Enemies: a monster's turn ends after its action, the bomb's explosion, the frog's jump and the
+	/// queen's summons (a friend along as the quest's helper, the party at its distances).
 	[Theory]
-	[InlineData("BOMB")]
-	[InlineData("FROG")]
-	public void EachMonsterKindsActionEndsItsTurn(string kind)
+	[InlineData("BOMB", null, null)]
+	[InlineData("FROG", null, null)]
+	[InlineData("QUEEN", "7 9", "2")]
+	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances, string partner)
 	{
 		Environment.SetEnvironmentVariable(KindVariable, kind);
-		Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd));
+		Environment.SetEnvironmentVariable(DistancesVariable, distances);
+		Environment.SetEnvironmentVariable(PartnerVariable, partner);
+		try { Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd)); }
+		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); Environment.SetEnvironmentVariable(PartnerVariable, null); }
+	}
+
+	/// Enemies: a kind's quest battle played out (the dragon lands, spits its fireballs on a turn and
+	/// dies; the bull's and the dark minotaur's charges stop at the wall).
+	[Theory]
+	[InlineData("DRAGON", "Dragon_bullet_impact' loaded")] // a fireball landed
+	[InlineData("BULL_FIRE", null)]
+	[InlineData("DARK_MINOTAUR", null)]
+	public void EachMonsterKindsBattlePlaysOut(string kind, string seen)
+	{
+		Environment.SetEnvironmentVariable(KindVariable, kind);
+		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(QuestBattle), 300);
+		Assert.DoesNotContain(log, line => line.Contains("wallHit not found"));
+		if (seen != null) Assert.Contains(log, line => line.Contains(seen));
+	}
+
+	/// Enemies: the golem breaks down under hits and sheds its parts, and dies.
+	[Fact]
+	public void GolemBreaksDownUnderHits()
+	{
+		Environment.SetEnvironmentVariable(KindVariable, "GOLEM");
+		Isolated.Run(typeof(EnemiesTests), nameof(GolemBreakdown));
 	}
 }
