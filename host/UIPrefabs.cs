@@ -135,8 +135,9 @@ public static class UIPrefabs
 		// An element equip item is a button; the equipment selection windows' first item and text
 		// play their "Attraction" tween.
 		Placeholder.Carries["ListItemEquipElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
-		// An evolve item is a button showing its base and target pieces, each an equipment item.
-		Placeholder.Carries["ListItemShinkaEquipment"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		// An evolve item is a button showing its base and target pieces, each an equipment item; an
+		// element item is a button.
+		Placeholder.Carries["ListItemShinkaEquipment"] = Placeholder.Carries["ListItemShinkaElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
 		Rule("ListItemShinkaEquipment", c => {
 			foreach (string locator in new[] { "baseListItemEquipmentLocator", "targetListItemEquipmentLocator" })
 				SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, locator), "prefab", Resources.Load("ListItemEquipment", typeof(GameObject)));

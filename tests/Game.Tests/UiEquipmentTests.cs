@@ -163,4 +163,30 @@ public class UiEquipmentTests
 
 	[Fact]
 	public void EvolveTurnsAPieceIntoItsNextForm() { Isolated.Run(typeof(UiEquipmentTests), nameof(Evolve)); }
+
+	/// Element equip, from the equipment screen's element menu (which the back key closes): the
+	/// element picked for the spare weapon goes into its slot on the server, which the screen's
+	/// piece then holds.
+	static void Element()
+	{
+		FromEquipment("buttonRecipe");
+		Menu_Equipment equipment = Opened<Menu_Equipment>();
+		ElementMenuSelectDialog menu = Field<PrefabLocator>(equipment, "m_ElementSelectLocator").GetInstance<ElementMenuSelectDialog>();
+		Assert.True(menu.IsActive);
+		equipment.OnEscape(); // the back key closes the element menu, and its button opens it again
+		Assert.False(menu.IsActive);
+		Field<EX2D_Button>(equipment, "buttonRecipe").OnButtonPressedCallBack();
+		Assert.True(menu.IsActive);
+		Field<EX2D_Button>(menu, "m_ButtonEquip").OnButtonPressedCallBack();
+		Menu_ElementEquip element = Opened<Menu_ElementEquip>();
+		Shown<ListItemEquipElement>(element).Single(p => p.CachedEquipmentModel.name == "w_0002").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Until(() => element.SelectedEquipmentModel.usedList.Count > 0, 5);
+		Assert.Equal("Fire element", Assert.Single(element.SelectedEquipmentModel.usedList).eName);
+		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0002").usedList).eName);
+		Assert.Equal(0, OnServer<ElementModels>("/element/list").elements.Single().count);
+	}
+
+	[Fact]
+	public void ElementEquipPutsAnElementIntoAPiecesSlot() { Isolated.Run(typeof(UiEquipmentTests), nameof(Element)); }
 }

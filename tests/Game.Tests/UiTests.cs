@@ -74,6 +74,7 @@ public class UiTests
 	{
 		LogIn();
 		Singleton<LocalCacheManager>.I.TutorialFlag = -1;
+		Singleton<UITutorialManager>.I.CheckUserState(GUIManager.GetMenu<Menu_Home>()); // no lesson left
 		return ToHome();
 	}
 
