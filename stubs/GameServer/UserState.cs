@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -16,7 +17,8 @@ namespace GameServer
 			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
 			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_LACK_ACTION = 80,
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
-			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033;
+			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
+			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The main monster of every quest, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
@@ -35,6 +37,14 @@ namespace GameServer
 		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
+		string mail, password; // the account transfer's, once set
+
+		/// Whether the request's mail and password are the ones this user set for the account transfer.
+		public bool Transfers(Dictionary<string, string> f)
+		{
+			string m, p;
+			return mail != null && f.TryGetValue("email", out m) && f.TryGetValue("password", out p) && m == mail && p == password;
+		}
 
 		/// The two fixed friends and every other registered user.
 		List<JsonObject> others { get { return friends.Concat(users.Where(u => u != this).Select(u => new JsonObject { ["id"] = u.my["id"].DeepClone(),
@@ -58,7 +68,10 @@ namespace GameServer
 			setting = new JsonObject { ["bgm"] = "on", ["sound"] = "on", ["stopper"] = "off", ["safety"] = "off",
 				["autorotation"] = "off", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
-			foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), 1));
+			// Three characters (two stand on a battle's field, the third in reserve), each wearing its
+			// own starter equipment.
+			for (int chara = 1; chara <= 3; chara++)
+				foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), chara));
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
@@ -103,6 +116,14 @@ namespace GameServer
 				["evolveMaterials"] = new JsonArray() };
 		}
 
+		/// A request value encrypted with the protocol's shared key and IV (AES, 256-bit blocks, CBC, base 64).
+		static string Decrypt(string value)
+		{
+			var cipher = new RijndaelManaged { BlockSize = 256 }.CreateDecryptor(Encoding.UTF8.GetBytes("SHARED_KEY_PLACEHOLDER_32_CHARS_"), Encoding.UTF8.GetBytes("SHARED_IV_PLACEHOLDER_32_CHARS__"));
+			byte[] bytes = Convert.FromBase64String(value);
+			return Encoding.UTF8.GetString(cipher.TransformFinalBlock(bytes, 0, bytes.Length));
+		}
+
 		public static JsonObject Error(int code, string message)
 		{
 			return new JsonObject { ["error"] = new JsonArray(code.ToString(), message) };
@@ -113,10 +134,10 @@ namespace GameServer
 			return new JsonArray(list.Select(o => (JsonNode)o.DeepClone()).ToArray());
 		}
 
-		JsonObject Chara()
+		JsonObject Chara(int id = 1)
 		{
-			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == p).DeepClone();
-			return new JsonObject { ["id"] = 1, ["charaId"] = 1, ["leader"] = true, ["name"] = (string)my["name"],
+			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == id && (int)e["position"] == p).DeepClone();
+			return new JsonObject { ["id"] = id, ["charaId"] = id, ["leader"] = id == 1, ["name"] = (string)my["name"],
 				["avatar"] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
 				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4),
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
@@ -141,6 +162,9 @@ namespace GameServer
 
 		/// Whether the other user follows this one (the fixed friends follow no one).
 		bool FollowsMe(int id) { return users.Any(u => (int)u.my["id"] == id && u.following.Contains((int)my["id"])); }
+
+		/// The user's characters: the leader first.
+		JsonArray Charas() { return new JsonArray(Chara(1), Chara(2), Chara(3)); }
 
 		JsonObject Friend(JsonObject other)
 		{
@@ -175,7 +199,7 @@ namespace GameServer
 				if (Field("name").Length > 0) my["name"] = Field("name");
 				return With(("my", My()));
 			case "/user/login":
-				return With(("my", My()), ("myext", MyExt()), ("charas", new JsonArray(Chara())), ("equipments", List(equipments)),
+				return With(("my", My()), ("myext", MyExt()), ("charas", Charas()), ("equipments", List(equipments)),
 					("items", List(items)), ("consumables", new JsonArray()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
@@ -193,7 +217,7 @@ namespace GameServer
 			case "/user/myext":
 				return With(("myExt", MyExt()));
 			case "/user/home":
-				return With(("my", My()), ("myExt", MyExt()), ("charas", new JsonArray(Chara())), ("count", presents.Count),
+				return With(("my", My()), ("myExt", MyExt()), ("charas", Charas()), ("count", presents.Count),
 					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()));
 			case "/user/updatetutorialflag":
 				tutorialFlag |= Id("flag");
@@ -204,7 +228,7 @@ namespace GameServer
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("id"));
 				return other == null ? Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.") : With(("status", Friend(other)));
 			case "/chara/list":
-				return With(("charas", new JsonArray(Chara())));
+				return With(("charas", Charas()));
 			case "/equipment/list":
 				return With(("equipments", List(equipments)), ("synergyRate", new JsonArray()), ("compoRates", new JsonArray()),
 					("synergyCombinations", new JsonArray()));
@@ -286,8 +310,9 @@ namespace GameServer
 			case "/quest/normallist": case "/quest/speciallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = 3,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
-				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["balloons"] = new JsonArray(),
-					["quests"] = new JsonArray(quest) })));
+				// The dungeon's quests stand in its balloons (one balloon by the town's first place).
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["balloons"] = new JsonArray(
+					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = 1, ["msg"] = "", ["quests"] = new JsonArray(quest) }) })));
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
 			case "/quest/multilist":
@@ -303,9 +328,11 @@ namespace GameServer
 				// and rewards, on one map; the layouts are in the parameter index asset.
 				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
-				// A tower floor's rescuer (partnerId) joins the party after the user's character.
+				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
-				return With(("deck", other == null ? new JsonArray(Chara()) : new JsonArray(Chara(), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
+				JsonArray deck = Charas();
+				if (other != null) deck.Add(Friend(other)["chara"].DeepClone());
+				return With(("deck", deck), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
@@ -316,8 +343,10 @@ namespace GameServer
 				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
 					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
 			case "/quest/result": case "/coop/result": case "/eventtower/result":
-				if (Field("result") == "clear") { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
-				bool clear = Field("result") == "clear";
+				// A battle's result comes as "clear,..." or "fail,..." in resultParam, encrypted as the
+				// protocol does it; a clear earns the money and experience its phases' rewards name.
+				bool clear = Field("result") == "clear" || (Field("resultParam").Length > 0 && Decrypt(Field("resultParam")).StartsWith("clear,"));
+				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
 				// A quest's first result is its first clear (the game encrypts its result parameter, which
 				// the stand-in does not read): its gift, 10 gems, comes once.
 				int firstClear;
@@ -327,6 +356,10 @@ namespace GameServer
 					("reward", new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
 					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null));
+			case "/quest/continue": // a gem revives the party
+				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
+				myExt["gold"] = (int)myExt["gold"] - 1;
+				return With(("result", "SUCCESS"), ("myExt", MyExt()));
 			case "/gacha/items":
 				return With(("ft", false), ("si", List(gachas)));
 			case "/eventtower/currentevent": // the tower event, held for a week, and its button's art
@@ -414,9 +447,18 @@ namespace GameServer
 				return With(("userLobby", guestView));
 			case "/coop/cancelhost": case "/coop/cancelguest":
 				lobbies.Remove(1);
-				return With(("result", "ok"), ("charas", new JsonArray(Chara())));
+				return With(("result", "ok"), ("charas", Charas()));
 			case "/coop/charas":
-				return With(("charas", new JsonArray(Chara())), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
+				return With(("charas", Charas()), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
+			case "/register/createslingshotaccount": // the account transfer's mail and password, which log the user in on another device
+				mail = Field("email");
+				password = Field("password");
+				myExt["isAdvancedUser"] = true;
+				myExt["advancedUserMail"] = mail;
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/register/authslingshot":
+				// reached by the user whose mail and password they are (Transfers)
+				return With(("result", "ok"));
 			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
 				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
 				if (path == "/serial/input" && (Id("id") != 0 || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
