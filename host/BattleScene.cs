@@ -70,6 +70,9 @@ public static class BattleScene
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("BattleManager", "BattleManager", cameras);
 		TutorialBattle.Build();
+		// A battle the game's own menus started (a tower floor's): the quest's data assets, as a start at Battle makes them.
+		DataTransferManager data = DataTransferManager.I;
+		if (data != null && data.BattleData != null && data.ParameterIndex != null && data.ParameterIndex.PhaseList.Count == 0) data.ParameterIndex = QuestAssets(data.BattleData);
 	}
 
 	/// What the battle's prefabs hold that their placeholders lack (beside what Prefabs gives):
@@ -77,10 +80,13 @@ public static class BattleScene
 	/// corners.
 	static void Prefabs()
 	{
-		// The status rings' thumbnails are drawn by a renderer.
+		// The status rings' thumbnails are drawn by a renderer, of a quad mesh.
 		var face = ((GameObject)Resources.Load("Prefabs/UI/Menu/Menu_FaceInGame")).GetComponent<Menu_FaceInGame>();
 		foreach (StatusRingController ring in face.GetComponentsInChildren<StatusRingController>(true))
+		{
 			ring.transform.Find("thumbnail").gameObject.AddComponent<MeshRenderer>();
+			ring.transform.Find("thumbnail").gameObject.AddComponent<MeshFilter>();
+		}
 		Placeholder.Fill(face.gameObject.AddComponent<ComboNumbersHelper>());
 		// The player's weapon, sling, combo, input and trajectory parts, and its model's generator.
 		Prefab("Prefabs/Battle/Player/Player", "Logic_Player_Input", "Logic_Player_Shield", "Logic_Player_WeaponTrans", "Sling",

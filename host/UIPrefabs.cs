@@ -78,10 +78,15 @@ public static class UIPrefabs
 			if (c.name == "UITutArrow") { Companion<PositionOrientationHandler>(c.gameObject); Companion<RotationOrientationHandler>(c.gameObject); Children(c, "ArrowSprite"); }
 			if (c.name == "UITutFrame") Children(c, "FrameSprite").Companion<exSpriteBorder>();
 		});
-		// A UI player generates its character.
-		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));
-		// The quest banner is touched through its collider.
-		Rule("Menu_Quest", c => Companion<BoxCollider>(((Menu_Quest)c).BannerLocator));
+		// A UI player generates its character, on a skeleton with a head, where its thumbnail's
+		// camera looks from; the thumbnail creator shoots through its camera.
+		Rule("UIPlayer", c => Children(SceneBuilder.Get<GameObject>(Companion<CharacterGenerator>(c.gameObject), "m_SkeletonPrefab").transform, "chr_null/Hips/Spine/Spine1/Spine2/Head"));
+		Placeholder.Carries["ThumbnailCreator"] = new[] { typeof(Camera) };
+		// The quest banner is touched through its collider; the thumbnail creator is its prefab.
+		Rule("Menu_Quest", c => {
+			Companion<BoxCollider>(((Menu_Quest)c).BannerLocator);
+			((Menu_Quest)c).ThumbnailCreator = (GameObject)Resources.Load("ThumbnailCreator", typeof(GameObject));
+		});
 		// A button is touched through its collider.
 		Rule("EX2D_Button", c => Companion<BoxCollider>(c.gameObject));
 		// Home's buttons.

@@ -123,7 +123,7 @@ public class BattleTests
 	/// on to the logged changes): each player turn is a touch on the player, dragged away from the
 	/// slime and let go, as Logic_Player_Input reads it; the slime takes its turns between; the
 	/// battle ends when the slime falls.
-	static void SoloBattle()
+	internal static void SoloBattle()
 	{
 		var log = new BattleLog();
 		Logging.GetLogger("root").AddHandler(log);
