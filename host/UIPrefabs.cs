@@ -67,6 +67,11 @@ public static class UIPrefabs
 				locator.gameObject.SetActive(false);
 			}
 		});
+		// Disintegration's places of the pieces picked, one for each piece it takes.
+		Rule("Menu_DisintMulti", c => {
+			var places = SceneBuilder.Get<List<Transform>>(c, "m_BaseItemLocatorList");
+			for (int i = places.Count; i < SceneBuilder.Get<int>(c, "m_SelectMaxCount"); i++) places.Add(Children(c, "ListItemLocators/Locator" + i).transform);
+		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
 		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh, in every
@@ -98,6 +103,21 @@ public static class UIPrefabs
 			foreach (string[] button in new[] { new[] { "m_ButtonQuest", "QuestButton" }, new[] { "m_ButtonGacha", "GachaButton" }, new[] { "m_ButtonEquip", "SoubiButton" },
 				new[] { "m_ButtonShop", "ShopButton" }, new[] { "m_ButtonCoop", "CoopButton" }, new[] { "m_ButtonBattleInvite", "BattleInviteButton" } })
 				SceneBuilder.Get<GameObject>(c, button[0]).name = button[1];
+		});
+		// A keyboard shows its text on a text mesh below it, and keeps as many characters as the
+		// longest text the game takes (a mail address).
+		Rule("Keyboard", c => {
+			((Keyboard)c).info.text_length_max = Menu_Advanced.MAILADDRESS_MAX_LEN;
+			if (c.GetComponentsInChildren<TextMesh>(true).Length == 0) Children(c, "Text").Companion<TextMesh>();
+		});
+		// A select is a button on its frame, whose list's item is a button: a sprite with its text.
+		Rule("EX2D_Select", c => {
+			Companion<EX2D_Button>(c.gameObject);
+			Companion<exSpriteBorder>(c.gameObject);
+			GameObject item = SceneBuilder.Get<GameObject>(c, "ListItem");
+			Companion<EX2D_Button>(item);
+			Companion<exSprite>(item);
+			Children(item.transform, "Text").Companion<TextMesh>();
 		});
 		// A notification badge's tween plays its "Scale" event; the login bonus's images are quads.
 		Rule("NotificationBadge", c => SceneBuilder.Get<ToggleTransformTweener>(c, "tween").gameObject.Companion<iTweenEvent>().tweenName = "Scale");

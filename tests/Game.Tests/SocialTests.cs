@@ -51,15 +51,14 @@ public class SocialTests
 	public void PresentsAreReceivedOneByOneAndAllAtOnce() { Isolated.Run(typeof(SocialTests), nameof(Presents)); }
 
 	/// A first clear's gift: the quest's first battle, won by the player's shots as the battle
-	/// test plays it, ends with the result the server answers, which carries the gift (10 gems).
+	/// test plays it, ends with the result the server answers; its gift (10 gems) goes with the
+	/// player from the result back to the menus.
 	static void FirstClearGift()
 	{
 		BattleTests.SoloBattle();
-		State_Battle_BattleEnd end = (State_Battle_BattleEnd)BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END);
-		Until(() => Field<QuestResultModel>(end, "m_QuestResult") != null, 30);
-		QuestResultModel result = Field<QuestResultModel>(end, "m_QuestResult");
-		Assert.Equal(RewardModel.TYPE.GEM, (RewardModel.TYPE)result.rewardItemType);
-		Assert.Equal(10, new RewardModel(result.rewardItemType, result.rewardItemAttributes).Gem);
+		RewardModel gift = SceneManager.I.SceneSettingModel.Reward;
+		Assert.Equal(RewardModel.TYPE.GEM, gift.Type);
+		Assert.Equal(10, gift.Gem);
 	}
 
 	[Fact]
@@ -87,10 +86,11 @@ public class SocialTests
 		Until(() => order.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Tap(Field<EX2D_Button>(order, "buttonReady"));
 		Until(() => BattleManager.I != null && BattleManager.I.State != null && BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
-		Assert.Equal(new[] { "Player", "Friend2" }, DataTransferManager.I.BattleData.deck.Select(c => c.name));
-		Assert.Equal(2, BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Friend, GetCharactersLifeState.Any).Count());
+		// The friend follows the user's three characters in the party, as its rescuer.
+		Assert.Equal(new[] { "Player", "Player", "Player", "Friend2" }, DataTransferManager.I.BattleData.deck.Select(c => c.name));
+		Assert.Equal(new[] { false, false, false, true }, BattleManager.I.PlayerParamList.Select(p => p.IsRescuer));
 		// The player retires from the face's button, confirmed in the retire dialog and the common dialog.
-		Tap(GUIManager.GetMenu<Menu_FaceInGame>(), "RetireButton");
+		Tap(Field<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(), "retireButton"));
 		Tap(Field<EX2D_Button>(GUIManager.GetMenu<Menu_InfoDialog>(), "m_ButtonRetire"));
 		Answer(d => d.ButtonYes);
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
