@@ -83,10 +83,15 @@ public static class UIPrefabs
 			if (c.name == "UITutArrow") { Companion<PositionOrientationHandler>(c.gameObject); Companion<RotationOrientationHandler>(c.gameObject); Children(c, "ArrowSprite"); }
 			if (c.name == "UITutFrame") Children(c, "FrameSprite").Companion<exSpriteBorder>();
 		});
-		// A UI player generates its character.
-		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));
-		// The quest banner is touched through its collider.
-		Rule("Menu_Quest", c => Companion<BoxCollider>(((Menu_Quest)c).BannerLocator));
+		// A UI player generates its character, on a skeleton with a head, where its thumbnail's
+		// camera looks from; the thumbnail creator shoots through its camera.
+		Rule("UIPlayer", c => Children(SceneBuilder.Get<GameObject>(Companion<CharacterGenerator>(c.gameObject), "m_SkeletonPrefab").transform, "chr_null/Hips/Spine/Spine1/Spine2/Head"));
+		Placeholder.Carries["ThumbnailCreator"] = new[] { typeof(Camera) };
+		// The quest banner is touched through its collider; the thumbnail creator is its prefab.
+		Rule("Menu_Quest", c => {
+			Companion<BoxCollider>(((Menu_Quest)c).BannerLocator);
+			((Menu_Quest)c).ThumbnailCreator = (GameObject)Resources.Load("ThumbnailCreator", typeof(GameObject));
+		});
 		// A button is touched through its collider.
 		Rule("EX2D_Button", c => Companion<BoxCollider>(c.gameObject));
 		// Home's buttons.
@@ -150,8 +155,9 @@ public static class UIPrefabs
 		// An element equip item is a button; the equipment selection windows' first item and text
 		// play their "Attraction" tween.
 		Placeholder.Carries["ListItemEquipElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
-		// An evolve item is a button showing its base and target pieces, each an equipment item.
-		Placeholder.Carries["ListItemShinkaEquipment"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		// An evolve item is a button showing its base and target pieces, each an equipment item; an
+		// element item is a button.
+		Placeholder.Carries["ListItemShinkaEquipment"] = Placeholder.Carries["ListItemShinkaElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
 		Rule("ListItemShinkaEquipment", c => {
 			foreach (string locator in new[] { "baseListItemEquipmentLocator", "targetListItemEquipmentLocator" })
 				SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, locator), "prefab", Resources.Load("ListItemEquipment", typeof(GameObject)));

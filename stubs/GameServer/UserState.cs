@@ -69,9 +69,9 @@ namespace GameServer
 				["autorotation"] = "off", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
 			// Three characters (two stand on a battle's field, the third in reserve), each wearing its
-			// own starter equipment.
+			// own starter equipment (the others a glove of their own).
 			for (int chara = 1; chara <= 3; chara++)
-				foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), chara));
+				foreach (string[] s in starters) equipments.Add(Equipment(chara > 1 && s[1] == "1" ? "w_g_000" + (chara + 2) : s[0], int.Parse(s[1]), chara));
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
@@ -143,6 +143,9 @@ namespace GameServer
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
 
+		/// The user's characters: the leader first.
+		JsonArray Charas() { return new JsonArray(Chara(1), Chara(2), Chara(3)); }
+
 		JsonObject Owned(int id) { return equipments.FirstOrDefault(e => (int)e["id"] == id); }
 
 		/// The items of an "id:count,id:count" list, or null when the user lacks one of them.
@@ -162,9 +165,6 @@ namespace GameServer
 
 		/// Whether the other user follows this one (the fixed friends follow no one).
 		bool FollowsMe(int id) { return users.Any(u => (int)u.my["id"] == id && u.following.Contains((int)my["id"])); }
-
-		/// The user's characters: the leader first.
-		JsonArray Charas() { return new JsonArray(Chara(1), Chara(2), Chara(3)); }
 
 		JsonObject Friend(JsonObject other)
 		{
@@ -330,9 +330,7 @@ namespace GameServer
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
-				JsonArray deck = Charas();
-				if (other != null) deck.Add(Friend(other)["chara"].DeepClone());
-				return With(("deck", deck), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
+				return With(("deck", other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
@@ -347,10 +345,9 @@ namespace GameServer
 				// protocol does it; a clear earns the money and experience its phases' rewards name.
 				bool clear = Field("result") == "clear" || (Field("resultParam").Length > 0 && Decrypt(Field("resultParam")).StartsWith("clear,"));
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
-				// A quest's first result is its first clear (the game encrypts its result parameter, which
-				// the stand-in does not read): its gift, 10 gems, comes once.
+				// A quest's first clear brings its gift, 10 gems, once.
 				int firstClear;
-				bool gift = battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
+				bool gift = clear && battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
 				if (gift) myExt["gold"] = (int)myExt["gold"] + 10;
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
 					("reward", new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
@@ -450,15 +447,6 @@ namespace GameServer
 				return With(("result", "ok"), ("charas", Charas()));
 			case "/coop/charas":
 				return With(("charas", Charas()), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
-			case "/register/createslingshotaccount": // the account transfer's mail and password, which log the user in on another device
-				mail = Field("email");
-				password = Field("password");
-				myExt["isAdvancedUser"] = true;
-				myExt["advancedUserMail"] = mail;
-				return With(("result", "ok"), ("myExt", MyExt()));
-			case "/register/authslingshot":
-				// reached by the user whose mail and password they are (Transfers)
-				return With(("result", "ok"));
 			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
 				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
 				if (path == "/serial/input" && (Id("id") != 0 || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
