@@ -12,6 +12,8 @@ public static class BattleScene
 	public static void Build()
 	{
 		Placeholder.Assets(Prefabs);
+		// The parameter index the battle's answer names holds that battle's assets (the lobby loads it).
+		Placeholder.CompleteAsset = asset => { if (asset is ParameterIndex && DataTransferManager.I != null && DataTransferManager.I.BattleData != null) QuestAssets(DataTransferManager.I.BattleData, (ParameterIndex)asset); };
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		// BattleManager's cameras under the camera root, each with its camera; the black one shows
 		// first.
@@ -182,9 +184,9 @@ public static class BattleScene
 	/// The quest's data assets, which the project does not hold: the parameter index (each phase's
 	/// monsters and player places, the monsters' stats) and the character list entry of each main
 	/// monster (its prefab, named after its class).
-	internal static ParameterIndex QuestAssets(UserBattleModel battle)
+	internal static ParameterIndex QuestAssets(UserBattleModel battle, ParameterIndex index = null)
 	{
-		var index = (ParameterIndex)Resources.Load(battle.parameterIndexPath);
+		index = index ?? (ParameterIndex)Resources.Load(battle.parameterIndexPath);
 		var characters = Resources.Load("resource/CharacterResourceList");
 		index.MonsterList = new System.Collections.Generic.List<MonsterParameter>();
 		index.PhaseList = new System.Collections.Generic.List<PhaseParameter>();

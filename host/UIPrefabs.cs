@@ -75,8 +75,8 @@ public static class UIPrefabs
 			if (c.name == "UITutArrow") { Companion<PositionOrientationHandler>(c.gameObject); Companion<RotationOrientationHandler>(c.gameObject); Children(c, "ArrowSprite"); }
 			if (c.name == "UITutFrame") Children(c, "FrameSprite").Companion<exSpriteBorder>();
 		});
-		// A UI player generates its character.
-		Rule("UIPlayer", c => Companion<CharacterGenerator>(c.gameObject));
+		// A UI player generates its character, whose skeleton has a head (a thumbnail's camera looks at it).
+		Rule("UIPlayer", c => Children(SceneBuilder.Get<GameObject>(Companion<CharacterGenerator>(c.gameObject), "m_SkeletonPrefab").transform, "Head"));
 		// The quest banner is touched through its collider.
 		Rule("Menu_Quest", c => Companion<BoxCollider>(((Menu_Quest)c).BannerLocator));
 		// A button is touched through its collider.
@@ -126,6 +126,20 @@ public static class UIPrefabs
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("ItemEquipmentLocator") || f.Name == "textSelectBaseMessage"))
 					((Component)f.GetValue(c)).gameObject.Companion<iTweenEvent>().tweenName = "Attraction";
 			});
+		// A quest list item is a button; its material icon sits in a group of its own, shown or hidden.
+		Placeholder.Carries["ListItemQuest"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		Rule("ListItemQuest", c => SceneBuilder.Get<Component>(c, "m_IconMaterial").transform.SetParent(Children(c, "MaterialGroup").transform, false));
+		// The lobby's background is drawn; a character select window has a slot for each of a
+		// side's three characters and a count icon for each pick (MAIN and SUB).
+		Rule("Menu_Lobby", c => Companion<MeshRenderer>(SceneBuilder.Get<GameObject>(c, "m_Background")));
+		// The thumbnail creator shoots through its own camera.
+		Placeholder.Carries["ThumbnailCreator"] = new[] { typeof(Camera) };
+		// The black background the lobby fades to is a sprite.
+		Placeholder.NamedClasses["BlackBg"] = "exSprite";
+		Rule("LobbyRegularSelectWindow", c => {
+			SceneBuilder.Set(c, "_characterSelectButtonLocators", Enumerable.Range(0, 3).Select(i => Locator(c, "CharacterSelectButton" + i, "LobbyCharacterSelectButton")).ToArray());
+			SceneBuilder.Set(c, "_lobbySelectCountIconLocators", Enumerable.Range(0, 2).Select(i => Locator(c, "SelectCountIcon" + i, "LobbySelectCountIcon")).ToArray());
+		});
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}
@@ -159,6 +173,7 @@ public static class UIPrefabs
 					for (int i = 0; il != null && i + 10 <= il.Length; i++)
 					{
 						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && UsedAtOnce(il, i + 6)) SelfAsk(type, m, BitConverter.ToInt32(il, i + 2)); // ldarg.0, then call(virt)
+						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && i + 11 <= il.Length && (il[i + 6] == 0x6F || il[i + 6] == 0x28) && UsedAtOnce(il, i + 11)) PropertyAsk(m, BitConverter.ToInt32(il, i + 2), BitConverter.ToInt32(il, i + 7)); // ldarg.0, a getter, then call(virt)
 						if (il[i] != 0x7B || (il[i + 5] != 0x6F && il[i + 5] != 0x28)) continue; // ldfld, then call(virt)
 						try
 						{
@@ -201,10 +216,30 @@ public static class UIPrefabs
 		selfAsks[type].Add(own);
 	}
 
+	/// A component asked of what a property answers (a locator's instance, say) sits on the
+	/// property's class's objects.
+	static void PropertyAsk(MethodBase m, int getterToken, int callToken)
+	{
+		MethodInfo getter = null, call = null;
+		try { getter = m.Module.ResolveMethod(getterToken) as MethodInfo; call = m.Module.ResolveMethod(callToken) as MethodInfo; } catch (Exception) { }
+		if (getter == null || call == null || !getter.Name.StartsWith("get_") || getter.GetParameters().Length > 0 || !typeof(MonoBehaviour).IsAssignableFrom(getter.ReturnType)) return;
+		if (call.Name != "GetComponent" || !call.IsGenericMethod || call.GetGenericArguments()[0].IsAbstract) return;
+		if (!selfAsks.ContainsKey(getter.ReturnType)) selfAsks[getter.ReturnType] = new HashSet<Type>();
+		selfAsks[getter.ReturnType].Add(call.GetGenericArguments()[0]);
+	}
+
 	static void Rule(string gameClass, Action<Component> rule) { Placeholder.Rules[gameClass] = rule; }
 
 	static T Companion<T>(this GameObject go) where T : Component { return (T)go.Companion(typeof(T)); }
 	static Component Companion(this GameObject go, Type type) { return go.GetComponent(type) ?? Placeholder.Fill(go.AddComponent(type)); }
+
+	/// A locator of the prefab at a child of that name.
+	static PrefabLocator Locator(Component c, string name, string prefab)
+	{
+		var locator = Children(c, name).Companion<PrefabLocator>();
+		SceneBuilder.Set(locator, "prefab", Resources.Load(prefab, typeof(GameObject)));
+		return locator;
+	}
 
 	/// Makes the child objects at the paths (below the component's object); returns the last.
 	static GameObject Children(Component c, params string[] paths)

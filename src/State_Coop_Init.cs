@@ -65,6 +65,7 @@ public class State_Coop_Init : State_Coop_Base {
         {
             Singleton<CoopManager>.I.FromId = Singleton<DataTransferManager>.I.LobbyModel.userId.ToString();
             Singleton<CoopManager>.I.ToId = Singleton<DataTransferManager>.I.LobbyModel.partnerUserId.ToString();
+            Singleton<ValnetixWebSocket>.I.toId = Singleton<CoopManager>.I.ToId;
             Singleton<CoopManager>.I.IsPlayer1 = false;
 
             // InitMessageを送る

@@ -85,6 +85,23 @@ namespace GameServer
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
 
+		/// The user's three characters, one for each of a lobby's slots: the leader and two more in the same equipment.
+		JsonArray Charas()
+		{
+			return new JsonArray(Enumerable.Range(1, 3).Select(id => { JsonObject c = Chara(); c["id"] = id; c["charaId"] = id; c["leader"] = id == 1; return (JsonNode)c; }).ToArray());
+		}
+
+		/// A lobby as this user sees it: the guest's view has the guest as its user, and not as the owner.
+		JsonObject LobbyView(JsonObject lobby)
+		{
+			JsonObject view = (JsonObject)lobby.DeepClone();
+			if ((int)lobby["userId"] == (int)my["id"]) return view;
+			view["userId"] = my["id"].DeepClone();
+			view["partnerUserId"] = lobby["userId"].DeepClone();
+			view["isOwner"] = false;
+			return view;
+		}
+
 		JsonObject Friend(JsonObject other)
 		{
 			JsonObject f = (JsonObject)other.DeepClone();
@@ -129,7 +146,7 @@ namespace GameServer
 				return With(("myExt", MyExt()));
 			case "/user/home":
 				return With(("my", My()), ("myExt", MyExt()), ("charas", new JsonArray(Chara())), ("count", presents.Count),
-					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()));
+					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()), ("canMultiPlay", true));
 			case "/user/updatetutorialflag":
 				tutorialFlag |= Id("flag");
 				return With(("tutorialFlag", tutorialFlag));
@@ -166,8 +183,9 @@ namespace GameServer
 					["quests"] = new JsonArray(quest) })));
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
-			case "/quest/multilist":
-				return With(("dungeons", new JsonArray()));
+			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
+					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
 					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
@@ -252,27 +270,25 @@ namespace GameServer
 				myExt["gold"] = (int)myExt["gold"] + 5 * taken.Count;
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
-				lobbies[1] = new JsonObject { ["userId"] = 1, ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
-					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/1", ["ownerUser"] = Friend(new JsonObject { ["id"] = 1, ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
-				return With(("userLobby", lobbies[1].DeepClone()));
+				lobbies[(int)my["id"]] = new JsonObject { ["userId"] = my["id"].DeepClone(), ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
+					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/" + my["id"], ["ownerUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
+				return With(("userLobby", lobbies[(int)my["id"]].DeepClone()));
 			case "/coop/search": case "/coop/searchnear":
 				return With(("lobbies", new JsonArray(lobbies.Values.Where(l => Id("questId") == 0 || (int)l["questId"] == Id("questId")).Select(l => l.DeepClone()).ToArray())));
 			case "/coop/apply":
 				if (!lobbies.ContainsKey(Id("targetUserId"))) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				JsonObject lobby = lobbies[Id("targetUserId")];
-				lobby["guestUser"] = Friend(others[0]);
-				lobby["partnerUserId"] = (int)others[0]["id"];
-				// The guest's view: the applying user is the guest (the first other user).
-				JsonObject guestView = (JsonObject)lobby.DeepClone();
-				guestView["userId"] = lobby["partnerUserId"].DeepClone();
-				guestView["partnerUserId"] = Id("targetUserId");
-				guestView["isOwner"] = false;
-				return With(("userLobby", guestView));
+				lobby["guestUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] });
+				lobby["partnerUserId"] = my["id"].DeepClone();
+				return With(("userLobby", LobbyView(lobby)));
 			case "/coop/cancelhost": case "/coop/cancelguest":
-				lobbies.Remove(1);
+				lobbies.Remove((int)my["id"]);
 				return With(("result", "ok"), ("charas", new JsonArray(Chara())));
-			case "/coop/charas":
-				return With(("charas", new JsonArray(Chara())), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
+			case "/coop/charas": // the two users' characters (each picks a MAIN and a SUB) and this user's view of its lobby
+				lobby = lobbies.Values.FirstOrDefault(l => (int)l["userId"] == (int)my["id"] || (int?)l["partnerUserId"] == (int)my["id"]);
+				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
+				Func<JsonNode, JsonArray> charas = id => users.FirstOrDefault(u => (int)u.my["id"] == (int?)id)?.Charas() ?? new JsonArray();
+				return With(("ownerCharas", charas(lobby["userId"])), ("guestCharas", charas(lobby["partnerUserId"])), ("userLobby", LobbyView(lobby)));
 			case "/serial/list":
 				return With(("serials", new JsonArray()));
 			case "/serial/input":

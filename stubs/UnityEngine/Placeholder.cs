@@ -75,6 +75,9 @@ namespace UnityEngine
 		/// holds beside it, as the host describes the prefabs (nothing unless it does).
 		public static Action<Component> Complete = main => { };
 
+		/// Fills a data asset (given blank) as the project's asset holds it, as the host describes it.
+		public static Action<Object> CompleteAsset = asset => { };
+
 		internal static Object Asset(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
@@ -102,7 +105,9 @@ namespace UnityEngine
 			if (game != null && type.IsAssignableFrom(game)) type = game;
 			else if (type.IsAbstract) type = null;
 			if (type == null) return null;
-			return Blank(type, name, null, 0);
+			Object asset = Blank(type, name, null, 0);
+			if (asset != null) CompleteAsset(asset);
+			return asset;
 		}
 
 		/// Runs body making assets: the objects it creates are prefab contents, not scene objects
@@ -161,7 +166,7 @@ namespace UnityEngine
 		{
 			Type[] carried;
 			if (Carries.TryGetValue(type.Name, out carried))
-				foreach (Type t in carried) if (go.GetComponent(t) == null) go.AddComponent(t);
+				foreach (Type t in carried) if (go.GetComponent(t) == null) AddCarrying(go, t);
 			return go.AddComponent(type);
 		}
 

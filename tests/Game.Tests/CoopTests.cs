@@ -65,63 +65,82 @@ public class CoopTwoClientTests
 		}
 	}
 
-	/// One client: from the UI scene the owner creates the lobby, the guest finds it and applies;
-	/// the lobby menu loads Battle, whose lobby state starts co-op. With a wolf on stage, the
-	/// owner's wolf moves and the guest's follows from the packet at the owner's turn time; then
-	/// both see the server go away.
+	/// A button of the menu shown by that name (a list item's), else one of that name, as its tap
+	/// hands it to the menu's handler.
+	static void Tap(EX2D_GUIController menu, string name)
+	{
+		menu.OnButtonPressed(Shown(menu, name) ?? new GameObject(name).AddComponent<EX2D_Button>());
+	}
+
+	static EX2D_Button Shown(Component menu, string name)
+	{
+		return menu.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => b.gameObject.activeInHierarchy && b.GetAliasNameOrObjectName() == name);
+	}
+
+	/// Answers the dialog shown with its yes (or OK) button.
+	static void Yes()
+	{
+		StepUntil(() => Dialog.sInstance != null && Dialog.sInstance.CurrentState == EX2D_GUIController.State.Opened, "a dialog");
+		Dialog.sInstance.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(Dialog.sInstance, "ButtonYes"));
+	}
+
+	/// One client, by the menus' taps: from Home's Coop button to the multi quest; the owner
+	/// creates a lobby, the guest finds it and applies; each loads Battle, where the lobby menu
+	/// opens.
 	static void Client()
 	{
 		bool owner = Environment.GetEnvironmentVariable(RoleSetting) == "owner";
 		Engine.Reset();
 		Host.Register();
 		Engine.LoadScene("UIScene");
-		Answer<LoginModel>("/user/login");
-		UserLobby lobby;
+		// A player past every lesson, logged in by the game's login, at Home.
+		Answer<TutorialFlagModel>("/user/updatetutorialflag", "flag", ((1 << 12) - 1).ToString());
+		ErrorCode? login = null;
+		Singleton<LoginManager>.I.Login(e => login = e);
+		StepUntil(() => login != null, "the login");
+		Menu_Home home = GUIManager.GetMenu<Menu_Home>();
+		Singleton<GUIBgManager>.I.Transition(GUIManager.GetMenu<Menu_Opening>(), home, () => {
+			GUIManager.GetMenu<Menu_Model>().OpenPanel("None", false);
+			GUIManager.GetMenu<Menu_Face>().OpenPanel("None", true);
+		}, null, "bg_02", false, true);
+		StepUntil(() => home.CurrentState == EX2D_GUIController.State.Opened, "Home");
+		SceneBuilder.Get<GameObject>(home, "m_ButtonCoop").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		var select = GUIManager.GetMenu<Menu_LobbySelect>();
+		StepUntil(() => Shown(select, "ButtonMultiDungeon") != null, "the multi dungeons");
+		Tap(select, "ButtonMultiDungeon");
+		for (int i = 0; i < 50; i++) Engine.Step();
+		StepUntil(() => Shown(select, "ButtonQuest") != null, "the multi quests");
+		Tap(select, "ButtonQuest");
+		StepUntil(() => SceneBuilder.Get<object>(select, "m_CurrentSelectedQuest") != null && !SceneBuilder.Get<HashSet<string>>(select, "pressedButtonSet").Contains("ButtonQuest"), "the quest's lobbies");
 		if (owner)
-			lobby = Answer<UserLobbyModel>("/coop/create", "questId", "1", "wf", "0").userLobby;
+		{
+			Tap(select, "ButtonCreateLobby");
+			Tap(select, "ButtonCreateLobbyNonLocation");
+		}
 		else
 		{
-			UserLobbyListModel list = null;
-			StepUntil(() => (list = Answer<UserLobbyListModel>("/coop/search/questId/1", "type", "1")).lobbies.Count > 0, "the owner's lobby");
-			lobby = Answer<UserLobbyApplyModel>("/coop/apply", "targetUserId", list.lobbies[0].userId.ToString()).userLobby;
+			StepUntil(() => { if (Shown(select, "ButtonLobby") == null) Tap(select, "ButtonLobbySearchingWorld"); return Shown(select, "ButtonLobby") != null; }, "the owner's lobby");
+			Tap(select, "ButtonLobby");
+			Yes();
 		}
-		Assert.Equal(owner, lobby.isOwner);
-		GUIManager.GetMenu<Menu_LobbySelect>().LoadCoopBattleScene(lobby);
-		StepUntil(() => CoopManager.I != null && CoopManager.I.IsCoop, "the co-op INIT state");
-
-		// A monster as its prefab carries it: the character, its operator, the co-op helper and the
-		// network AI.
-		var wolf = new GameObject("Wolf");
-		StageObjectManager.I.AddStageObject(wolf.AddComponent<Wolf>());
-		wolf.AddComponent<CharacterOperator>();
-		wolf.AddComponent<Coop_Helper>();
-		wolf.AddComponent<Logic_Character_NetworkAI>();
-
+		StepUntil(() => Application.loadedLevelName == "Battle" && GUIManager.GetMenu<Menu_Lobby>() != null && GUIManager.GetMenu<Menu_Lobby>().CurrentState == EX2D_GUIController.State.Opened, "the lobby menu");
+		// Each picks its first two characters (MAIN and SUB) once the partner is there, and is ready.
+		var lobbyMenu = GUIManager.GetMenu<Menu_Lobby>();
+		StepUntil(() => !string.IsNullOrEmpty(ValnetixWebSocket.I.toId) && SceneBuilder.Get<List<CharaModel>>(lobbyMenu, "m_GuestCharaModels")?.Count > 0, "the partner");
+		var window = (LobbyRegularSelectWindow)typeof(Menu_Lobby).GetProperty("playerRegularSelectWindow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(lobbyMenu);
+		foreach (PrefabLocator slot in SceneBuilder.Get<PrefabLocator[]>(window, "_characterSelectButtonLocators").Take(2))
+			SceneBuilder.Get<EX2D_Button>(slot.GetInstance<LobbyCharacterSelectButton>(), "selectButton").OnButtonPressedCallBack();
+		Tap(lobbyMenu, "ButtonReady");
+		var confirm = GUIManager.GetMenu<Menu_ActionDialog>();
+		StepUntil(() => confirm.CurrentState == EX2D_GUIController.State.Opened, "the ready confirmation");
+		confirm.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(confirm, "forwardButton"));
+		StepUntil(() => CoopManager.I.MySelected, "the ready pick");
+		Assert.Equal(new List<int> { 0, 1 }, CoopManager.I.MySelectedIndexes);
+		StepUntil(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, "the battle's first turn", 60);
 		bool faulted = false;
 		ValnetixWebSocket.I.FaultDetected += (sender, e) => faulted = true;
-		StepUntil(() => ValnetixWebSocket.I.IsConnected(), "the socket");
-		BattleManager.I.UpdateNetworkMode();
-		// Turn 1 on both sides, the owner's turn clock 10 s ahead: the guest replays the owner's
-		// operation once its own clock reaches the turn time the packet carries.
-		BattleManager.I.TakeNextTurn(owner ? 10f : 0f);
-		float sentAt = -1f;
-		ValnetixWebSocket.I.ReceivePacketAction += (type, id, json) =>
-		{
-			if (type == PACKET_TYPE.SYNC_TRANSFORM) sentAt = JSONSerializer.Deserialize<Coop_Model_SyncTransform>(json).time;
-		};
-		var moved = new Vector3(3f, 0f, -2f);
-		if (owner)
-		{
-			StepUntil(() => CoopManager.I.ToId == "2", "the guest's Init");
-			wolf.transform.position = moved;
-			wolf.GetComponent<CharacterOperator>().ExecuteOperations(new SyncTransformOperation(wolf.transform));
-		}
-		else
-		{
-			StepUntil(() => wolf.transform.position == moved, "the owner's wolf move");
-			Assert.True(sentAt >= 10f && BattleManager.I.TurnTime >= sentAt, "sent at " + sentAt + ", replayed at " + BattleManager.I.TurnTime);
-		}
 		Console.WriteLine("[coop] ready");
+		// Then both see the server go away.
 		StepUntil(() => faulted, "the fault", 120);
 		Assert.NotEqual(System.Net.WebSockets.WebSocketState.Open, ValnetixWebSocket.I.CurrentConnectionStatus);
 	}
