@@ -15,10 +15,11 @@ public static class UIPrefabs
 		Rule("TextMeshHelper", c => { if (string.IsNullOrEmpty(((TextMeshHelper)c).KeyString)) ((TextMeshHelper)c).IsDynamic = true; });
 		// A text colour tween sits on the text mesh it colours.
 		Rule("TextMeshColorTween", c => { if (c.GetComponent<TextMesh>() != null) SceneBuilder.Set(c, "textMesh", c.GetComponent<TextMesh>()); });
-		// A colour tweener's two named colours, shown and hidden (the names its callers play).
+		// A colour tweener's named colours, shown, hidden and initial (the names its callers play).
 		Rule("ToggleColorTweener", c => {
 			var colors = new ToggleColorTweener.NamedColors();
-			SceneBuilder.Set(colors, "list", new[] { new ToggleColorTweener.NamedColor { name = "Show", color = Color.white }, new ToggleColorTweener.NamedColor { name = "Hide", color = Color.clear } });
+			SceneBuilder.Set(colors, "list", new[] { new ToggleColorTweener.NamedColor { name = "Show", color = Color.white }, new ToggleColorTweener.NamedColor { name = "Hide", color = Color.clear },
+				new ToggleColorTweener.NamedColor { name = "Initial", color = Color.clear } });
 			SceneBuilder.Set(c, "colors", colors);
 		});
 		// What the code asks of an object field, that object's prefab carries: a locator's prefab
@@ -39,8 +40,10 @@ public static class UIPrefabs
 		});
 		// The header's menu turns with the screen.
 		Rule("HeaderMenu", c => Companion<PositionOrientationHandler>(c.gameObject));
-		// A scroll view helper sits on its scroll view.
-		Rule("EX2D_ScrollView_Helper", c => Companion<EX2D_ScrollView>(c.gameObject));
+		// A scroll view helper sits on its scroll view; its list item creator is optional (none).
+		Rule("EX2D_ScrollView_Helper", c => { Companion<EX2D_ScrollView>(c.gameObject); SceneBuilder.Set(c, "listItemCreator", null); });
+		// An equipment plate's name scrolls (its scroller sits on the name's text mesh).
+		Rule("EquipmentSelectionPlate", c => SceneBuilder.Set(Companion<TextMeshScroller>(((EquipmentSelectionPlate)c).TextEquipmentName.gameObject), "m_Text", ((EquipmentSelectionPlate)c).TextEquipmentName));
 		// Each setting's switch: the on and off halves, active and not, each a button.
 		Rule("Menu_Config", c => {
 			foreach (string name in new[] { "ButtonBgm", "ButtonSound", "ButtonStopper", "ButtonSafety", "ButtonRotation", "ButtonQuality" })
@@ -64,21 +67,31 @@ public static class UIPrefabs
 				locator.gameObject.SetActive(false);
 			}
 		});
+		// Disintegration's places of the pieces picked, one for each piece it takes.
+		Rule("Menu_DisintMulti", c => {
+			var places = SceneBuilder.Get<List<Transform>>(c, "m_BaseItemLocatorList");
+			for (int i = places.Count; i < SceneBuilder.Get<int>(c, "m_SelectMaxCount"); i++) places.Add(Children(c, "ListItemLocators/Locator" + i).transform);
+		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
-		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh; a recipe's
-		// piece model ("re_piece00") a mesh for its piece.
+		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh, in every
+		// scene; a recipe's piece model ("re_piece00") a mesh for its piece.
 		Rule("GameObject", c => {
-			if (Application.loadedLevelName == "UIScene" && System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			if (Application.loadedLevelName == "UIScene" && c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
 			// The menus' tutorial arrow turns with the screen and bobs its sprite; its frame is a border.
 			if (c.name == "UITutArrow") { Companion<PositionOrientationHandler>(c.gameObject); Companion<RotationOrientationHandler>(c.gameObject); Children(c, "ArrowSprite"); }
 			if (c.name == "UITutFrame") Children(c, "FrameSprite").Companion<exSpriteBorder>();
 		});
-		// A UI player generates its character, whose skeleton has a head (a thumbnail's camera looks at it).
-		Rule("UIPlayer", c => Children(SceneBuilder.Get<GameObject>(Companion<CharacterGenerator>(c.gameObject), "m_SkeletonPrefab").transform, "Head"));
-		// The quest banner is touched through its collider.
-		Rule("Menu_Quest", c => Companion<BoxCollider>(((Menu_Quest)c).BannerLocator));
+		// A UI player generates its character, on a skeleton with a head, where its thumbnail's
+		// camera looks from; the thumbnail creator shoots through its camera.
+		Rule("UIPlayer", c => Children(SceneBuilder.Get<GameObject>(Companion<CharacterGenerator>(c.gameObject), "m_SkeletonPrefab").transform, "chr_null/Hips/Spine/Spine1/Spine2/Head"));
+		Placeholder.Carries["ThumbnailCreator"] = new[] { typeof(Camera) };
+		// The quest banner is touched through its collider; the thumbnail creator is its prefab.
+		Rule("Menu_Quest", c => {
+			Companion<BoxCollider>(((Menu_Quest)c).BannerLocator);
+			((Menu_Quest)c).ThumbnailCreator = (GameObject)Resources.Load("ThumbnailCreator", typeof(GameObject));
+		});
 		// A button is touched through its collider.
 		Rule("EX2D_Button", c => Companion<BoxCollider>(c.gameObject));
 		// Home's buttons.
@@ -90,6 +103,21 @@ public static class UIPrefabs
 			foreach (string[] button in new[] { new[] { "m_ButtonQuest", "QuestButton" }, new[] { "m_ButtonGacha", "GachaButton" }, new[] { "m_ButtonEquip", "SoubiButton" },
 				new[] { "m_ButtonShop", "ShopButton" }, new[] { "m_ButtonCoop", "CoopButton" }, new[] { "m_ButtonBattleInvite", "BattleInviteButton" } })
 				SceneBuilder.Get<GameObject>(c, button[0]).name = button[1];
+		});
+		// A keyboard shows its text on a text mesh below it, and keeps as many characters as the
+		// longest text the game takes (a mail address).
+		Rule("Keyboard", c => {
+			((Keyboard)c).info.text_length_max = Menu_Advanced.MAILADDRESS_MAX_LEN;
+			if (c.GetComponentsInChildren<TextMesh>(true).Length == 0) Children(c, "Text").Companion<TextMesh>();
+		});
+		// A select is a button on its frame, whose list's item is a button: a sprite with its text.
+		Rule("EX2D_Select", c => {
+			Companion<EX2D_Button>(c.gameObject);
+			Companion<exSpriteBorder>(c.gameObject);
+			GameObject item = SceneBuilder.Get<GameObject>(c, "ListItem");
+			Companion<EX2D_Button>(item);
+			Companion<exSprite>(item);
+			Children(item.transform, "Text").Companion<TextMesh>();
 		});
 		// A notification badge's tween plays its "Scale" event; the login bonus's images are quads.
 		Rule("NotificationBadge", c => SceneBuilder.Get<ToggleTransformTweener>(c, "tween").gameObject.Companion<iTweenEvent>().tweenName = "Scale");
@@ -104,8 +132,14 @@ public static class UIPrefabs
 			Children(root, "TextOwnGemValue").Companion<TextMesh>();
 			Children(root, "ButtonTween").Companion<ToggleTransformTweener>();
 			foreach (string name in new[] { "EquipmentListPart", "ButtonViewAll_bg", "ButtonViewAll_close" }) Children(root, name).Companion<ToggleColorTweener>();
-			Children(root, "ButtonNextEqiupment").Companion<EX2D_Button>();
+			foreach (string name in new[] { "ButtonNextEqiupment", "ButtonCosmoGacha", "ButtonViewAll" }) Children(root, name).Companion<EX2D_Button>();
 		});
+		// The gacha's car shows its car and its camera, each a clone of its prefab with its motions.
+		Rule("GachaDisplayCar", c => { foreach (string name in new[] { "gacha_car00(Clone)", "UI_car_camera(Clone)" }) Children(c, name).Companion<Animation>(); });
+		// A rarity icon changes its shader.
+		Placeholder.Carries["UIRarityIcon"] = new[] { typeof(MeshRenderer), typeof(ShaderChanger) };
+		// The gacha's slime shows its treasure box's clone with its motions.
+		Rule("GachaSlimeHige", c => Children(c, "gacha_treasurebox01(Clone)").Companion<Animation>());
 		// The world assets (world/worlddata_NN) are the quest map's world parts: the first
 		// area's has three towns round the globe, each the place of the dungeon of its id, with
 		// the bundle of its pictures.
@@ -121,6 +155,13 @@ public static class UIPrefabs
 		// An element equip item is a button; the equipment selection windows' first item and text
 		// play their "Attraction" tween.
 		Placeholder.Carries["ListItemEquipElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		// An evolve item is a button showing its base and target pieces, each an equipment item; an
+		// element item is a button.
+		Placeholder.Carries["ListItemShinkaEquipment"] = Placeholder.Carries["ListItemShinkaElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		Rule("ListItemShinkaEquipment", c => {
+			foreach (string locator in new[] { "baseListItemEquipmentLocator", "targetListItemEquipmentLocator" })
+				SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, locator), "prefab", Resources.Load("ListItemEquipment", typeof(GameObject)));
+		});
 		foreach (string window in new[] { "SingleEquipmentSelectionWindow", "EquipPowerupWindow" })
 			Rule(window, c => {
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("ItemEquipmentLocator") || f.Name == "textSelectBaseMessage"))
@@ -132,14 +173,20 @@ public static class UIPrefabs
 		// The lobby's background is drawn; a character select window has a slot for each of a
 		// side's three characters and a count icon for each pick (MAIN and SUB).
 		Rule("Menu_Lobby", c => Companion<MeshRenderer>(SceneBuilder.Get<GameObject>(c, "m_Background")));
-		// The thumbnail creator shoots through its own camera.
-		Placeholder.Carries["ThumbnailCreator"] = new[] { typeof(Camera) };
 		// The black background the lobby fades to is a sprite.
 		Placeholder.NamedClasses["BlackBg"] = "exSprite";
 		Rule("LobbyRegularSelectWindow", c => {
 			SceneBuilder.Set(c, "_characterSelectButtonLocators", Enumerable.Range(0, 3).Select(i => Locator(c, "CharacterSelectButton" + i, "LobbyCharacterSelectButton")).ToArray());
 			SceneBuilder.Set(c, "_lobbySelectCountIconLocators", Enumerable.Range(0, 2).Select(i => Locator(c, "SelectCountIcon" + i, "LobbySelectCountIcon")).ToArray());
 		});
+		// A transform tweener with no places holds "Initial" and "Show", both where its object stands.
+		Rule("ToggleTransformTweener", c => {
+			if (SceneBuilder.Get<Array>(c, "transforms").Length == 0)
+				SceneBuilder.Set(c, "transforms", new[] { "Initial", "Show" }.Select(n => new ToggleTransformTweener.NamedTransform { name = n, position = c.transform.localPosition }).ToArray());
+		});
+		// The pub's comment field is a keyboard, a button with its text; the chat room's message field is a button.
+		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage/Text").Companion<TextMesh>(); Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
+		Rule("Menu_ChatRoom", c => SceneBuilder.Get<Keyboard>(c, "m_KeyboardMessage").gameObject.Companion<EX2D_Button>());
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}
@@ -157,7 +204,7 @@ public static class UIPrefabs
 	static Dictionary<Type, HashSet<Type>> selfAsks;
 
 	/// The components the game's code asks of the type's object fields (field.GetComponent<T>(),
-	/// locator.GetInstance<T>(), field.camera), found once in the game's code.
+	/// locator.GetInstance<T>(), field.camera, field.collider), found once in the game's code.
 	static IEnumerable<KeyValuePair<FieldInfo, Type>> Asked(Type owner)
 	{
 		if (asks == null)
@@ -179,8 +226,8 @@ public static class UIPrefabs
 						{
 							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
 							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
-							if (call == null || (call.Name != "get_camera" && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))))) continue;
-							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : typeof(Camera));
+							if (call == null || (call.Name != "get_camera" && (call.Name != "get_collider" || !UsedAtOnce(il, i + 10)) && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))))) continue;
+							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : call.Name == "get_collider" ? typeof(BoxCollider) : typeof(Camera));
 							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
 							asks.Add(ask);
 							if (call.Name == "GetInstance") instanceAsks.Add(ask);

@@ -1,5 +1,6 @@
 // Part of the engine stand-in: audio, animation and particles are not played here; they are plain
-// holders of the values scripts set and read (a played sound or clip reports itself as playing).
+// holders of the values scripts set and read (a played sound or clip reports itself as playing; a
+// sound that does not loop ends when its clip's length has passed, at the earliest on the next frame).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,11 +22,14 @@ namespace UnityEngine
 		public float volume = 1, pitch = 1, time;
 		public bool loop;
 		public AudioVelocityUpdateMode velocityUpdateMode;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
+		bool playing;
+		float playedAt;
+		int playedFrame;
+		public bool isPlaying { get { return playing && clip != null && (loop || Time.frameCount == playedFrame || Time.unscaledTime - playedAt < clip.length); } }
+		public void Play() { playing = clip != null; playedAt = Time.unscaledTime; playedFrame = Time.frameCount; }
 		public void Play(ulong delay) { Play(); }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
 	}
 	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
 	public class AudioListener : Behaviour
@@ -154,7 +158,8 @@ namespace UnityEngine
 	/// Keeps the parameters scripts set. There is no controller asset, so states follow a plain rule:
 	/// setting a bool or trigger parameter on enters the state the controller names for it, else the
 	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"), setting it off again
-	/// returns to "IDLE", and Play enters the named state. A state's tag is its name, or the tag the
+	/// returns to the state of a parameter the controller names that is still on, else to "IDLE", and
+	/// Play enters the named state. A state's tag is its name, or the tag the
 	/// controller names for it (a state entered by a parameter also answers to the parameter's name),
 	/// and it lasts one second, after which a state the controller chains passes into its next. Each
 	/// frame, the events of the current state's clip that its time has passed call their functions by
@@ -186,10 +191,20 @@ namespace UnityEngine
 			if (runtimeAnimatorController != null && runtimeAnimatorController.States.TryGetValue(name, out state)) return StringToHash(state);
 			return StringToHash(System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", "_").ToUpperInvariant());
 		}
+		bool Named(int parameter)
+		{
+			string name;
+			lock (names) return runtimeAnimatorController != null && names.TryGetValue(parameter, out name) && runtimeAnimatorController.States.ContainsKey(name);
+		}
 		void Switch(int id, bool on)
 		{
 			if (on) { Play(StateFor(id)); enteredBy = id; }
-			else if (enteredBy == id) { Play(StringToHash("IDLE")); enteredBy = 0; }
+			else if (enteredBy == id)
+			{
+				int held = parameters.Where(p => p.Key != id && p.Value is bool && (bool)p.Value && Named(p.Key)).Select(p => p.Key).LastOrDefault();
+				Play(held != 0 ? StateFor(held) : StringToHash("IDLE"));
+				enteredBy = held;
+			}
 		}
 		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) ? (T)v : default(T); }
 		public void SetBool(string name, bool v) { SetBool(StringToHash(name), v); }

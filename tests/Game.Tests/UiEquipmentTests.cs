@@ -70,4 +70,123 @@ public class UiEquipmentTests
 
 	[Fact]
 	public void EnhanceEvolveDisintegrationAndRecipesShowTheUsersData() { Isolated.Run(typeof(UiEquipmentTests), nameof(Powerup)); }
+
+	static T Opened<T>() where T : EX2D_GUIController
+	{
+		T menu = GUIManager.GetMenu<T>();
+		Until(() => menu.CurrentState == EX2D_GUIController.State.Opened);
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.Equal(EX2D_GUIController.State.Opened, menu.CurrentState);
+		return menu;
+	}
+
+	/// Equipment change: from Home the equipment screen shows the character's weapon; its plate
+	/// lists the weapons held, and the one picked is put on by the server, which the plate then
+	/// shows. A piece the server doesn't know (a list gone stale) is refused with its own dialog.
+	static void Change()
+	{
+		Tap(AtHome(), "SoubiButton");
+		Menu_Equipment equipment = Opened<Menu_Equipment>();
+		EquipmentSelectionPlate weapon = Field<PrefabLocator>(equipment, "_weaponSelectionPlateLocator").GetInstance<EquipmentSelectionPlate>();
+		Assert.Equal("w_0001", weapon.TextEquipmentName.text);
+		Action pickWeapon = () => Field<PrefabLocator>(weapon, "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		pickWeapon();
+		Menu_EquipmentChangeList list = Opened<Menu_EquipmentChangeList>();
+		ListItemEquipment spare = Shown<ListItemEquipment>(list).Single(i => i.equipment.name == "w_0002");
+		spare.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Until(() => weapon.TextEquipmentName.text == "w_0002");
+		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
+		Assert.Equal("w_0002", Singleton<LocalCacheManager>.I.UserChara.GetClone().charas[0].weapon.model);
+
+		pickWeapon();
+		list = Opened<Menu_EquipmentChangeList>();
+		ListItemEquipment stale = Shown<ListItemEquipment>(list).Single(i => i.equipment.name == "w_0001");
+		stale.equipment.id = 999;
+		stale.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == "Nosuchequipment.", 5);
+		Assert.Equal("Nosuchequipment.", Plain(Field<TextMesh>(dialog, "Description").text)); // the server's refusal
+		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
+	}
+
+	[Fact]
+	public void AWeaponIsPutOnTheCharacterAndAnUnknownOneRefused() { Isolated.Run(typeof(UiEquipmentTests), nameof(Change)); }
+
+	/// Opens the equipment screen from Home and taps its button of that field.
+	static void FromEquipment(string button)
+	{
+		Tap(AtHome(), "SoubiButton");
+		Field<EX2D_Button>(Opened<Menu_Equipment>(), button).OnButtonPressedCallBack();
+	}
+
+	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
+	/// disintegrated is gone on the server, which gives the user its magic stone.
+	static void Disintegrate()
+	{
+		FromEquipment("buttonDisintegration");
+		Menu_DisintMulti disint = Opened<Menu_DisintMulti>();
+		Tap(disint, "ListItemLocators");
+		Func<ListItemEquipment> spare = () => Shown<ListItemEquipment>(disint).FirstOrDefault(i => i.equipment != null && i.equipment.name == "w_0002");
+		Until(() => spare() != null, 5);
+		spare().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(disint, "ButtonOk");
+		Assert.True(Field<EX2D_Button>(disint, "m_ButtonStart").ButtonEnable);
+		Tap(disint, "ButtonStart");
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.DISINT_MSG_START), 5);
+		dialog.OnButtonPressed(dialog.ButtonYes);
+		Until(() => !Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Any(e => e.name == "w_0002"), 5);
+		Assert.DoesNotContain(OnServer<EquipmentsModel>("/equipment/list").equipments, e => e.name == "w_0002");
+		Assert.Equal(6, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "Magic stone").count);
+	}
+
+	[Fact]
+	public void DisintegrationTurnsAPieceIntoItsMaterials() { Isolated.Run(typeof(UiEquipmentTests), nameof(Disintegrate)); }
+
+	/// Evolve, from the equipment screen: the spare weapon at its top level, picked from the list,
+	/// evolves for its evolve stone and price into its next form, which the result shows.
+	static void Evolve()
+	{
+		FromEquipment("buttonShinka");
+		Menu_Shinka shinka = Opened<Menu_Shinka>();
+		ListItemShinkaEquipment spare = Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "w_0002");
+		spare.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Assert.True(Field<EX2D_Button>(shinka, "buttonStartShinka").ButtonEnable);
+		Tap(shinka, "ButtonStartShinka");
+		// The result shows the evolved piece on the gacha's stand.
+		Func<Transform> shown = () => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "w_0003(Clone)" && t.parent.name.EndsWith("weapon_anim"));
+		Until(() => shown() != null, 30);
+		Assert.NotNull(shown());
+		Assert.Equal(new[] { "w_0001", "w_0003" }, OnServer<EquipmentsModel>("/equipment/list").equipments.Where(e => e.position == 1).Select(e => e.name));
+		Assert.Equal(4900, OnServer<UserMyModel>("/user/my").my.money);
+	}
+
+	[Fact]
+	public void EvolveTurnsAPieceIntoItsNextForm() { Isolated.Run(typeof(UiEquipmentTests), nameof(Evolve)); }
+
+	/// Element equip, from the equipment screen's element menu (which the back key closes): the
+	/// element picked for the spare weapon goes into its slot on the server, which the screen's
+	/// piece then holds.
+	static void Element()
+	{
+		FromEquipment("buttonRecipe");
+		Menu_Equipment equipment = Opened<Menu_Equipment>();
+		ElementMenuSelectDialog menu = Field<PrefabLocator>(equipment, "m_ElementSelectLocator").GetInstance<ElementMenuSelectDialog>();
+		Assert.True(menu.IsActive);
+		equipment.OnEscape(); // the back key closes the element menu, and its button opens it again
+		Assert.False(menu.IsActive);
+		Field<EX2D_Button>(equipment, "buttonRecipe").OnButtonPressedCallBack();
+		Assert.True(menu.IsActive);
+		Field<EX2D_Button>(menu, "m_ButtonEquip").OnButtonPressedCallBack();
+		Menu_ElementEquip element = Opened<Menu_ElementEquip>();
+		Shown<ListItemEquipElement>(element).Single(p => p.CachedEquipmentModel.name == "w_0002").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Until(() => element.SelectedEquipmentModel.usedList.Count > 0, 5);
+		Assert.Equal("Fire element", Assert.Single(element.SelectedEquipmentModel.usedList).eName);
+		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0002").usedList).eName);
+		Assert.Equal(0, OnServer<ElementModels>("/element/list").elements.Single().count);
+	}
+
+	[Fact]
+	public void ElementEquipPutsAnElementIntoAPiecesSlot() { Isolated.Run(typeof(UiEquipmentTests), nameof(Element)); }
 }

@@ -55,12 +55,10 @@ public class UiTests
 		return menu.GetComponentsInChildren<T>(true).Where(c => c.gameObject.activeInHierarchy).ToArray();
 	}
 
-	/// Home: from the login's end the title moves to Home as the game does (a background
-	/// transition, then the model and the face with the user's status); Home opens its header, and
-	/// the face shows the money and gems the server holds.
-	static void Home()
+	/// From the login's end the title moves to Home as the game does (a background transition,
+	/// then the model and the face with the user's status).
+	internal static Menu_Home ToHome()
 	{
-		LogIn();
 		Menu_Home home = GUIManager.GetMenu<Menu_Home>();
 		Singleton<GUIBgManager>.I.Transition(GUIManager.GetMenu<Menu_Opening>(), home, () => {
 			GUIManager.GetMenu<Menu_Model>().OpenPanel("None", false);
@@ -68,6 +66,39 @@ public class UiTests
 		}, null, "bg_02", false, true);
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened);
 		Assert.Equal(EX2D_GUIController.State.Opened, home.CurrentState);
+		return home;
+	}
+
+	/// A player past every lesson at Home, logged in through the game's login call.
+	internal static Menu_Home AtHome()
+	{
+		LogIn();
+		Singleton<LocalCacheManager>.I.TutorialFlag = -1;
+		Singleton<UITutorialManager>.I.CheckUserState(GUIManager.GetMenu<Menu_Home>()); // no lesson left
+		return ToHome();
+	}
+
+	/// What the server answers to the route now.
+	internal static T OnServer<T>(string route) where T : BaseModel<T>, new()
+	{
+		T answer = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<T>(route, m => answer = m);
+		Until(() => answer != null);
+		return answer;
+	}
+
+	/// Taps the button of that name on the menu (the handler the menu wires its buttons to).
+	internal static void Tap(EX2D_GUIController menu, string button)
+	{
+		menu.OnButtonPressed(new GameObject(button).AddComponent<EX2D_Button>());
+	}
+
+	/// Home: from the login's end the title moves to Home; Home opens its header, and the face
+	/// shows the money and gems the server holds.
+	static void Home()
+	{
+		LogIn();
+		ToHome();
 		Assert.True(GUIManager.GetMenu<Menu_Header>().gameObject.activeSelf);
 		Menu_Face face = GUIManager.GetMenu<Menu_Face>();
 		Until(() => face.CurrentState == EX2D_GUIController.State.Opened);
@@ -94,6 +125,140 @@ public class UiTests
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
 		Until(() => quest.CurrentState == EX2D_GUIController.State.Opened);
 		Assert.Equal(EX2D_GUIController.State.Opened, quest.CurrentState);
+	}
+
+	/// Presses the menu's button of that name (a text field's keyboard types the text first).
+	static void Press(EX2D_GUIController menu, string name, string typed = null)
+	{
+		iPhoneKeyboard.NextText = typed;
+		EX2D_Button button = menu.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy)
+			?? new GameObject(name).AddComponent<EX2D_Button>();
+		menu.OnButtonPressed(button);
+		for (int i = 0; i < 10; i++) Engine.Step();
+	}
+
+	/// A new device's title, its questions not yet asked.
+	static Menu_Opening NewDeviceTitle()
+	{
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting))) GameServer.ApiServer.Start();
+		GameServerStart.NewDevice = true;
+		Host.Register();
+		Engine.LoadScene("UIScene");
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Menu_Opening title = GUIManager.GetMenu<Menu_Opening>(false);
+		Until(() => title.CurrentState == EX2D_GUIController.State.Opened && title.ControllerEnabled, 30);
+		return title;
+	}
+
+	/// A new device: the title's start opens the first event, whose story leads into the first battle.
+	static void NewDeviceOpening()
+	{
+		Press(NewDeviceTitle(), "ButtonStart");
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_FirstEvent>(false).CurrentState);
+		Assert.Empty(faults);
+		Until(() => Application.loadedLevelName == "Battle" && BattleManager.I != null && BattleManager.I.State.CurrentStateNo != BATTLE_STATE.SET_UP, 60);
+		Assert.True(DataTransferManager.I.IsFirstBattle);
+	}
+
+	/// After the first battle the title opens the story's first talk (the battle's end and the UI
+	/// scene's reload are the battle's part): its registration refuses an empty name and takes a
+	/// name; Google's dialog closes, the talk logs in and Home opens on the quest lesson.
+	static void NewDeviceRegistration()
+	{
+		NewDeviceTitle();
+		Menu_Talk talk = GUIManager.GetMenu<Menu_Talk>();
+		talk.SetExtendValue(new[] { 0, 0 });
+		talk.OpenPanel("None", true);
+		Menu_Registration registration = GUIManager.GetMenu<Menu_Registration>(false);
+		Until(() => registration.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.Equal(EX2D_GUIController.State.Opened, talk.CurrentState);
+
+		Press(registration, "KeyboardUserName", "  ");
+		Press(registration, "ButtonRegistration");
+		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text));
+		Dialog.sInstance.OnEscape();
+		Press(registration, "KeyboardUserName", "Hero");
+		Press(registration, "ButtonRegistration");
+		Press(registration, "Checkbox");
+		Press(registration, "ButtonOk");
+		Menu_GooglePlayGamesDialog google = GUIManager.GetMenu<Menu_GooglePlayGamesDialog>(false);
+		Until(() => google.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.True(CookieManager.HasCookie());
+		Field<EX2D_Button>(google, "buttonLogin").OnButtonPressedCallBack();
+		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal("Hero", LocalCacheManager.I.My.GetClone().my.name);
+		Assert.Equal("QuestButton", Singleton<UITutorialManager>.I.Current.targetButtonName);
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void ANewDeviceRegistersFromTheTitleAndReachesHomesLesson()
+	{
+		Isolated.Run(typeof(UiTests), nameof(NewDeviceOpening));
+		Isolated.Run(typeof(UiTests), nameof(NewDeviceRegistration));
+	}
+
+	/// A returning device answers yes to the title's question about the account transfer; the
+	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
+	/// and its answer) sets the mail and password.
+	static void TransferSetsAMailAndPassword()
+	{
+		Host.Register();
+		Engine.LoadScene("UIScene");
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_INFO_0003), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Dialog.sInstance.ButtonYes.OnButtonPressedCallBack();
+		Menu_Advanced transfer = GUIManager.GetMenu<Menu_Advanced>(false);
+		Until(() => transfer.CurrentState == EX2D_GUIController.State.Opened && transfer.ControllerEnabled, 30);
+		Assert.True(transfer.transform.Find("GroupNotice").gameObject.activeSelf);
+		Press(transfer, "ButtonOK");
+		Press(transfer, "ButtonMailAccount");
+		Press(transfer, "InputMail", "hero@example.com");
+		Press(transfer, "InputPassword", "secret123");
+		Press(transfer, "InputPassword2", "secret123");
+		Press(transfer, "InputQuestion");
+		Press(transfer, "ButtonQuestion1");
+		Press(transfer, "InputQuestionAnswer", "Slime");
+		Press(transfer, "ButtonOK");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_OK), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Assert.Empty(faults);
+	}
+
+	/// Another device logs in from the title's transfer button with that mail and password, and
+	/// takes the user's session.
+	static void TransferLogsInAnotherDevice()
+	{
+		Menu_Opening title = NewDeviceTitle();
+		Press(title, "ButtonAdvancedLogin");
+		Menu_AdvancedLogin login = GUIManager.GetMenu<Menu_AdvancedLogin>(false);
+		Until(() => login.CurrentState == EX2D_GUIController.State.Opened);
+		Press(login, "ButtonMailAccount");
+		Press(login, "InputMail", "hero@example.com");
+		Press(login, "InputPassword", "wrong");
+		Press(login, "ButtonOK");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.False(CookieManager.HasCookie());
+		Dialog.sInstance.ButtonOK.OnButtonPressedCallBack();
+		Press(login, "InputPassword", "secret123");
+		Press(login, "ButtonOK");
+		Until(() => CookieManager.HasCookie() && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Dialog.sInstance.ButtonOK.OnButtonPressedCallBack();
+		Until(() => LocalCacheManager.I.My.GetClone() != null);
+		Assert.Equal("Player", LocalCacheManager.I.My.GetClone().my.name);
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void AMailAndPasswordSetInTheTransferLogInAnotherDevice()
+	{
+		using (GameServer.ApiServer api = GameServer.ApiServer.Start())
+		{
+			Isolated.Run(typeof(UiTests), nameof(TransferSetsAMailAndPassword), apiHost: api.Host);
+			Isolated.Run(typeof(UiTests), nameof(TransferLogsInAnotherDevice), apiHost: api.Host);
+		}
 	}
 
 	[Fact]
@@ -134,20 +299,65 @@ public class UiTests
 	[Fact]
 	public void EquipmentScreensShowTheUsersEquipment() { Isolated.Run(typeof(UiTests), nameof(Equipment)); }
 
-	/// Gacha: one group for each gacha the server offers, its showcase holding the offered
+	/// Gacha: one group for each gacha the server offers, each showcase holding the offered
 	/// equipment and the user's gems.
 	static void Gacha()
 	{
 		LogIn();
 		Menu_Gacha gacha = Open<Menu_Gacha>();
 		Assert.Equal(EX2D_GUIController.State.Opened, gacha.CurrentState);
-		Assert.Single(Shown<ListItemGachaGroup>(gacha));
-		GachaShowCase showCase = Assert.Single(Shown<GachaShowCase>(gacha));
-		Assert.Equal(50, Field<int>(showCase, "m_OwnGem"));
+		Assert.Equal(2, Shown<ListItemGachaGroup>(gacha).Length);
+		Assert.All(Shown<GachaShowCase>(gacha), showCase => Assert.Equal(50, Field<int>(showCase, "m_OwnGem")));
 	}
 
 	[Fact]
 	public void GachaShowsTheGachasOnOffer() { Isolated.Run(typeof(UiTests), nameof(Gacha)); }
+
+	/// Gacha draws, from Home: the ten draws take 45 of the user's 50 gems, as the gem dialog
+	/// shows; from its result the player goes back to the gachas and draws once (5 more); a second
+	/// draw, asked from that result, is refused for too few gems (the dialog offers the shop). The
+	/// server keeps the eleven pieces drawn.
+	static void Draw()
+	{
+		Tap(AtHome(), "GachaButton");
+		Menu_Gacha gacha = GUIManager.GetMenu<Menu_Gacha>();
+		Func<string> state = () => Field<object>(gacha, "_state").ToString();
+		Until(() => gacha.CurrentState == EX2D_GUIController.State.Opened && state() == "Menu", 30);
+		Assert.Equal("Menu", state());
+		ListItemGachaGroup[] groups = Shown<ListItemGachaGroup>(gacha);
+		Assert.Equal(new[] { 1, 2 }, groups.Select(g => g.ShopItems.id).OrderBy(id => id));
+		Func<int, EX2D_Button> drawButton = id => groups.Single(g => g.ShopItems.id == id).GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "ButtonCosmoGacha");
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		GameObject gems = Field<GameObject>(dialog, "CrystalBlock");
+		int held = Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count;
+		Action<int, string> draw = (before, after) => {
+			Until(() => gems.activeInHierarchy, 5);
+			Assert.Equal(before + " " + after, gems.transform.Find("TextCurrent").GetComponent<TextMesh>().text + " " + gems.transform.Find("TextNext").GetComponent<TextMesh>().text);
+			dialog.OnButtonPressed(dialog.ButtonYes);
+			Until(() => state() == "GachaResult", 30);
+			Assert.Equal("GachaResult", state());
+			Assert.Equal(int.Parse(after), Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold);
+		};
+		drawButton(2).OnButtonPressedCallBack();
+		draw(50, "5");
+		Assert.Equal(held + 10, Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count);
+
+		Tap(gacha, "ButtonNoThanks"); // back to the gachas, which the menu opens again
+		Until(() => gacha.CurrentState != EX2D_GUIController.State.Opened, 10);
+		Until(() => state() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
+		groups = Shown<ListItemGachaGroup>(gacha);
+		drawButton(1).OnButtonPressedCallBack();
+		draw(5, "0");
+
+		Tap(gacha, "ButtonAgain");
+		Until(() => dialog.gameObject.activeSelf && Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.QUEST_RECOVER_ACTION), 5);
+		Assert.False(gems.activeInHierarchy);
+		Assert.Equal(GameString.GetString(Message.Common_msg.QUEST_RECOVER_ACTION), Plain(Field<TextMesh>(dialog, "Description").text));
+		Assert.Equal(held + 11, OnServer<EquipmentsModel>("/equipment/list").equipments.Count);
+	}
+
+	[Fact]
+	public void GachaDrawsTenAndOneAndRefusesTooFewGems() { Isolated.Run(typeof(UiTests), nameof(Draw)); }
 
 	/// Shop (unpaid): the gem packs the server sells are shown, one item each.
 	static void Shop()
@@ -161,6 +371,41 @@ public class UiTests
 
 	[Fact]
 	public void ShopShowsTheGemPacksOnSale() { Isolated.Run(typeof(UiTests), nameof(Shop)); }
+
+	/// Shop, from Home: stamina recovery spends a gem and the server refills the user's action; the
+	/// box extension spends another and the server raises the box count, which the button's text
+	/// then shows.
+	static void Extend()
+	{
+		Tap(AtHome(), "ShopButton");
+		Menu_ShopCategory shop = GUIManager.GetMenu<Menu_ShopCategory>();
+		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened);
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Field<EX2D_Button>(shop, "buttonRecoveryStamina").OnButtonPressedCallBack();
+		GameObject gems = Field<GameObject>(dialog, "CrystalBlock");
+		Until(() => gems.activeInHierarchy, 5);
+		Assert.Equal("49", gems.transform.Find("TextNext").GetComponent<TextMesh>().text);
+		dialog.OnButtonPressed(dialog.ButtonYes);
+		Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold == 49, 5);
+		MyModel my = Singleton<LocalCacheManager>.I.My.GetClone().my;
+		Assert.Equal(my.maxAction, my.action);
+		dialog.OnButtonPressed(dialog.ButtonOK);
+		Until(() => !dialog.gameObject.activeSelf, 5);
+
+		BoxExtend extend = Field<EX2D_Button>(shop, "buttonBoxExtend").GetComponent<BoxExtend>();
+		Field<EX2D_Button>(extend, "extendButton").OnButtonPressedCallBack();
+		GameObject box = Field<GameObject>(dialog, "BoxExtendBlock");
+		Until(() => box.activeInHierarchy, 5);
+		Assert.Equal("100", box.transform.Find("Box/TextMaxBox").GetComponent<TextMesh>().text);
+		dialog.OnButtonPressed(dialog.ButtonYes);
+		TextMesh count = Field<TextMesh>(extend, "textMessage");
+		Until(() => count.text.EndsWith("/105"), 5);
+		Assert.EndsWith("/105", count.text);
+		Assert.Equal(48, Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold);
+	}
+
+	[Fact]
+	public void ShopRecoversStaminaAndExtendsTheBox() { Isolated.Run(typeof(UiTests), nameof(Extend)); }
 
 	/// Friends: after following a user through the game's request, the friend list shows them.
 	static void Friends()
@@ -198,7 +443,7 @@ public class UiTests
 	[Fact]
 	public void EventTowerListsItsFloors() { Isolated.Run(typeof(UiTests), nameof(Events)); }
 
-	/// Presents, mail and the login bonus: the present box lists the user's present, the login
+	/// Presents, mail and the login bonus: the present box lists the user's presents, the login
 	/// bonus shows the day the server counts, and the mail with a friend shows their message and
 	/// the one sent.
 	static void Presents()
@@ -206,8 +451,7 @@ public class UiTests
 		LogIn();
 		Menu_Present presents = Open<Menu_Present>();
 		Assert.Equal(EX2D_GUIController.State.Opened, presents.CurrentState);
-		ListItemPresent present = Assert.Single(Shown<ListItemPresent>(presents));
-		Assert.Contains("Welcomegift", Plain(Field<TextMesh>(present, "textPresentDescription").text + Field<TextMesh>(present, "textMessage").text));
+		Assert.Contains(Shown<ListItemPresent>(presents), present => Plain(Field<TextMesh>(present, "textMessage").text) == "Welcomegift");
 
 		Menu_LoginBonus bonus = Open<Menu_LoginBonus>();
 		Assert.Equal("1", bonus.TextRoundNum.text);
