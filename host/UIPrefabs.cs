@@ -171,8 +171,8 @@ public static class UIPrefabs
 			if (SceneBuilder.Get<Array>(c, "transforms").Length == 0)
 				SceneBuilder.Set(c, "transforms", new[] { "Initial", "Show" }.Select(n => new ToggleTransformTweener.NamedTransform { name = n, position = c.transform.localPosition }).ToArray());
 		});
-		// The pub's comment field is a keyboard, a button with its text; the chat room's message field is a button.
-		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage/Text").Companion<TextMesh>(); Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
+		// The pub's comment field is a keyboard and a button; the chat room's message field is a button.
+		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
 		Rule("Menu_ChatRoom", c => SceneBuilder.Get<Keyboard>(c, "m_KeyboardMessage").gameObject.Companion<EX2D_Button>());
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));

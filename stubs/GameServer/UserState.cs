@@ -103,7 +103,7 @@ namespace GameServer
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
 			presents.Add(new JsonObject { ["id"] = "p2", ["text"] = "Starter coins", ["createdAt"] = Now, ["type"] = 2, ["attributes"] = "100" });
 			presents.Add(new JsonObject { ["id"] = "p3", ["text"] = "Friend gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "3" });
-			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = 1, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
+			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = id, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
 			for (int i = 2; i <= 3; i++)
 				friends.Add(new JsonObject { ["id"] = i, ["name"] = "Friend" + i, ["lv"] = i * 5, ["appeal"] = "", ["lastLoginAt"] = Now, ["inviteCode"] = "FRIEND" + i });
 		}

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using UnityEngine;
 using Xunit;
 using static UiTests;
@@ -8,6 +10,15 @@ using static UiTests;
 /// buttons after the game's login (the player is the server's first user, invite code PLAYER1).
 public class SocialTests
 {
+	static readonly HttpClient otherDevice = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+
+	/// A request of another device's user (its session kept), as that device's game sends it.
+	static string Other(string api, params string[] fields)
+	{
+		var form = new FormUrlEncodedContent(Enumerable.Range(0, fields.Length / 2).ToDictionary(i => fields[2 * i], i => fields[2 * i + 1]));
+		return otherDevice.PostAsync("http://" + Environment.GetEnvironmentVariable("GAME_API_HOST") + "/ajax" + api, form).Result.Content.ReadAsStringAsync().Result;
+	}
+
 	static T Answer<T>(string api, params string[] fields) where T : BaseModel<T>, new()
 	{
 		T answer = null;
@@ -20,6 +31,9 @@ public class SocialTests
 	static void Tap(EX2D_GUIController menu, string name) { menu.OnButtonPressed(new GameObject(name).AddComponent<EX2D_Button>()); Step(); }
 	static void Step(int frames = 30) { for (int i = 0; i < frames; i++) { Engine.Step(); System.Threading.Thread.Sleep(1); } }
 
+	/// Types the text into the keyboard the field opens.
+	static void Type(EX2D_Button field, string text) { iPhoneKeyboard.NextText = text; Tap(field); }
+
 	/// Answers the open common dialog with its button.
 	static void Answer(Func<Dialog, EX2D_Button> button)
 	{
@@ -28,6 +42,119 @@ public class SocialTests
 		dialog.OnButtonPressed(button(dialog));
 		Step();
 	}
+
+	/// The age check the first message or comment asks for: born in May 1990, confirmed.
+	static void GiveAge()
+	{
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Transform block = Field<GameObject>(dialog, "AgeInputBlock").transform;
+		Type(block.Find("AgeY").GetComponent<EX2D_Button>(), "1990");
+		Type(block.Find("AgeM").GetComponent<EX2D_Button>(), "5");
+		Answer(d => d.ButtonYes);
+		Answer(d => d.ButtonYes);
+	}
+
+	/// Another registered user, who follows the player, is found by the invite code typed in the
+	/// pub's search; the player follows back (mutual), mails them (an empty message is refused)
+	/// and unfollows.
+	static void FriendByCode()
+	{
+		LogIn();
+		Other("/user/create", "name", "Rival");
+		Other("/friend/follow", "id", "1");
+		Menu_Pub pub = Open<Menu_Pub>();
+		Tap(pub, "ButtonSearchFriend");
+		Type(GUIManager.GetMenu<Dialog>().KeyboardInput, "PLAYER4");
+		Answer(d => d.ButtonYes);
+		Menu_FriendSearch search = GUIManager.GetMenu<Menu_FriendSearch>();
+		Until(() => Shown<ListItemFriend>(search).Length == 1);
+		ListItemFriend found = Assert.Single(Shown<ListItemFriend>(search));
+		Assert.Equal("Rival", Field<TextMesh>(found, "textFriendName").text);
+
+		Tap(Field<EX2D_Button>(found, "buttonSelect"));
+		Menu_FriendDetail detail = GUIManager.GetMenu<Menu_FriendDetail>();
+		Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Tap(Field<EX2D_Button>(detail, "buttonFollow"));
+		Until(() => Field<EX2D_Button>(detail, "buttonSendMessage").gameObject.activeSelf, 5);
+		Assert.Contains("\"followStatus\":2", Other("/friend/followerlist"));
+
+		Tap(Field<EX2D_Button>(detail, "buttonSendMessage"));
+		GiveAge();
+		Menu_ChatRoom mail = GUIManager.GetMenu<Menu_ChatRoom>();
+		Until(() => mail.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.Equal(EX2D_GUIController.State.Closed, detail.CurrentState);
+		var field = Field<Keyboard>(mail, "m_KeyboardMessage").GetComponent<EX2D_Button>();
+		Type(field, "  ");
+		Tap(mail, "ButtonSend");
+		Assert.DoesNotContain("\"body\"", Other("/message/list", "toUserId", "1"));
+		Type(field, "Hi Rival");
+		Tap(mail, "ButtonSend");
+		Until(() => Shown<ListItemMessageBalloon>(mail).Length == 1, 5);
+		Assert.Contains("\"body\":\"Hi Rival\"", Other("/message/list", "toUserId", "1"));
+
+		mail.OnEscape();
+		Until(() => search.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Tap(Field<EX2D_Button>(Assert.Single(Shown<ListItemFriend>(search)), "buttonSelect"));
+		Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Tap(Field<EX2D_Button>(detail, "buttonUnfollow"));
+		Until(() => Field<EX2D_Button>(detail, "buttonFollow").gameObject.activeSelf, 5);
+		Assert.Contains("\"followStatus\":1", Other("/friend/list"));
+	}
+
+	[Fact]
+	public void AFriendFoundByAnotherUsersCodeIsFollowedMailedAndUnfollowed() { Isolated.Run(typeof(SocialTests), nameof(FriendByCode)); }
+
+	/// The pub: the comment field, after the age check, changes the profile comment; the
+	/// invitation screen opens over it with the invites left and the code, and on closing the
+	/// pub keeps the code.
+	static void Pub()
+	{
+		LogIn();
+		Menu_Pub pub = Open<Menu_Pub>();
+		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "");
+		GiveAge();
+		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "Looking for friends");
+		Answer(d => d.ButtonYes);
+		Until(() => Answer<UserMyModel>("/user/my").my.appeal != "");
+		Assert.Equal("Looking for friends", Answer<UserMyModel>("/user/my").my.appeal);
+		Assert.Equal("Looking for friends", Field<TextMesh>(pub, "appealComment").text);
+
+		Tap(pub, "ButtonInvitation");
+		Menu_Invitation invite = GUIManager.GetMenu<Menu_Invitation>();
+		Until(() => invite.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.Equal("5", invite.leftCountText.text);
+		invite.OnEscape();
+		Until(() => invite.CurrentState == EX2D_GUIController.State.Closed, 5);
+		Assert.Equal("PLAYER1", Field<TextMesh>(pub, "inviteCode").text);
+	}
+
+	[Fact]
+	public void ThePubChangesTheProfileCommentAndOpensTheInvitation() { Isolated.Run(typeof(SocialTests), nameof(Pub)); }
+
+	/// Serial codes, from the other menu: the campaign picked from the server's list, a wrong code
+	/// is refused, the campaign's code is accepted and its present waits in the box.
+	static void Serial()
+	{
+		LogIn();
+		Menu_Other other = Open<Menu_Other>();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		foreach (string code in new[] { "WRONG", "WELCOME" })
+		{
+			Tap(other, "ButtonSerial");
+			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
+			dialog.OnButtonPressed(Field<EX2D_Select>(dialog, "SelectionBlock").GetComponentsInChildren<EX2D_Button>(true).First(b => b.name == "SelectItem_1"));
+			Step();
+			Type(dialog.KeyboardInput, code);
+			Answer(d => d.ButtonOK);
+			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
+			Assert.Equal(code == "WELCOME", Answer<PresentsModel>("/present/list").presents.Any(p => p.text == "Welcome campaign"));
+			Answer(d => d.ButtonOK);
+		}
+	}
+
+	[Fact]
+	public void ASerialCodeIsAcceptedAndAWrongOneRefused() { Isolated.Run(typeof(SocialTests), nameof(Serial)); }
 
 	/// The present box: one present received by its own button (5 gems), then the rest at once.
 	static void Presents()
