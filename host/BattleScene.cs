@@ -12,6 +12,8 @@ public static class BattleScene
 	public static void Build()
 	{
 		Placeholder.Assets(Prefabs);
+		// The parameter index the battle's answer names holds that battle's assets (the lobby loads it).
+		Placeholder.CompleteAsset = asset => { if (asset is ParameterIndex && DataTransferManager.I != null && DataTransferManager.I.BattleData != null) QuestAssets(DataTransferManager.I.BattleData, (ParameterIndex)asset); };
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		// BattleManager's cameras under the camera root, each with its camera; the black one shows
 		// first.
@@ -72,6 +74,9 @@ public static class BattleScene
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("BattleManager", "BattleManager", cameras);
 		TutorialBattle.Build();
+		// A battle the game's own menus started (a tower floor's): the quest's data assets, as a start at Battle makes them.
+		DataTransferManager data = DataTransferManager.I;
+		if (data != null && data.BattleData != null && data.ParameterIndex != null && data.ParameterIndex.PhaseList.Count == 0) data.ParameterIndex = QuestAssets(data.BattleData);
 	}
 
 	/// What the battle's prefabs hold that their placeholders lack (beside what Prefabs gives):
@@ -79,10 +84,13 @@ public static class BattleScene
 	/// corners.
 	static void Prefabs()
 	{
-		// The status rings' thumbnails are drawn by a renderer.
+		// The status rings' thumbnails are drawn by a renderer, of a quad mesh.
 		var face = ((GameObject)Resources.Load("Prefabs/UI/Menu/Menu_FaceInGame")).GetComponent<Menu_FaceInGame>();
 		foreach (StatusRingController ring in face.GetComponentsInChildren<StatusRingController>(true))
+		{
 			ring.transform.Find("thumbnail").gameObject.AddComponent<MeshRenderer>();
+			ring.transform.Find("thumbnail").gameObject.AddComponent<MeshFilter>();
+		}
 		Placeholder.Fill(face.gameObject.AddComponent<ComboNumbersHelper>());
 		// The player's weapon, sling, combo, input, trajectory and attack effect parts, and its model's generator.
 		Prefab("Prefabs/Battle/Player/Player", "Logic_Player_Input", "Logic_Player_Shield", "Logic_Player_WeaponTrans", "Sling",
@@ -140,9 +148,9 @@ public static class BattleScene
 		Child(wall.transform, "DefaultOutlook");
 		Child(wall.transform, "ExtendedOutlook");
 		// The wall's shape: a square 16 wide, each corner a bottom and a top vertex, normals
-		// facing in (down out of the way of the casts, which test boxes).
+		// facing in; it lies on the walls' layer, which a charge's cast looks for.
 		var collider = Child(wall.transform, "Collider");
-		collider.transform.localPosition = Vector3.down * 50;
+		collider.layer = LayerMask.NameToLayer("Wall");
 		var corners = new[] { new Vector3(-8, 0, -8), new Vector3(8, 0, -8), new Vector3(8, 0, 8), new Vector3(-8, 0, 8) };
 		var shape = new Mesh { vertices = new Vector3[8], normals = new Vector3[8] };
 		for (int i = 0; i < 8; i++)
@@ -203,9 +211,9 @@ public static class BattleScene
 	/// The quest's data assets, which the project does not hold: the parameter index (each phase's
 	/// monsters and player places, the monsters' stats) and the character list entry of each main
 	/// monster (its prefab, named after its class).
-	internal static ParameterIndex QuestAssets(UserBattleModel battle)
+	internal static ParameterIndex QuestAssets(UserBattleModel battle, ParameterIndex index = null)
 	{
-		var index = (ParameterIndex)Resources.Load(battle.parameterIndexPath);
+		index = index ?? (ParameterIndex)Resources.Load(battle.parameterIndexPath);
 		var characters = Resources.Load("resource/CharacterResourceList");
 		index.MonsterList = new System.Collections.Generic.List<MonsterParameter>();
 		index.PhaseList = new System.Collections.Generic.List<PhaseParameter>();
@@ -295,6 +303,9 @@ public static class BattleScene
 			.Select(b => "chr_null/b_root/b_spine_a/b_spine_b/" + b).Concat(new[] { "b_femur_L/b_tibia_L/b_foot_L", "b_femur_R/b_tibia_R/b_foot_R", "b_tail1/b_tail2/b_tail4/b_tail5/b_tail6" }
 			.Select(b => "chr_null/b_root/b_hip/" + b)).ToArray(), new[] { "Body", "Neck", "Head", "LeftUpperArm", "RightUpperArm", "LeftForearm", "RightForearm", "LeftThigh", "RightThigh",
 			"LeftShank", "RightShank", "LeftMainWing", "RightMainWing", "LeftSubWing", "RightSubWing", "TailRoot", "TailMiddle", "TailEnd" }.Select(c => "Dragon" + c + "Collider").ToArray() } },
+		{ "Golem", new[] { new[] { "chr_null/root/Spine/Spine2/LeftArm/LeftForeArm", "chr_null/root/Spine/Spine2/RightArm/RightForeArm", "chr_null/root/Hips" },
+			new[] { "GolemBodyCollider", "GolemLeftShoulderCollider", "GolemRightShoulderCollider", "GolemLeftArmCollider", "GolemRightArmCollider", "HeadPart", "HipPart", "LeftArmPart",
+				"RightArmPart" }, new[] { "Parts_A_2", "PartsB1", "Parts_A_1", "PartsB2", "core", "eye" } } },
 		{ "DarkLightDemon", new[] { new[] { "root/top/Left_shoulder/Left_arm/Left_hand/Left_finger_01", "root/top/Right_shoulder/Right_arm/Right_hand/Right_finger_01",
 			"root/top/tail_root/tail_middle_01/tail_middle_02/tail_end" },
 			new[] { "DemonBodyCollider", "DemonLeftWingCollider", "DemonRightWingCollider", "DemonLeftArmCollider", "DemonRightArmCollider", "DemonTailCollider", "DemonTailEndCollider" } } },
@@ -311,12 +322,14 @@ public static class BattleScene
 	};
 
 	/// The motions of each monster class's model that its code waits on by a tag its parameter's name
-	/// does not give (the parameter, the state's tag, and the state it passes into at its clip's end).
+	/// does not give (the parameter, or "-" for a state the code plays by name; the state, named by its
+	/// tag or given one after a slash; and the states it passes into, one at each clip's end).
 	static readonly Dictionary<string, string[]> Motions = new Dictionary<string, string[]>
 	{
 		{ "Dryard", new[] { "Guard WIND_GUARD", "Pollen POLLEN_ATTACK" } },
-		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT" } },
+		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT", "FirstLanding FIRST_LANDING_FLAP", "FireBall ROAR IDLE", "- Damage DAMAGE_WAIT IDLE", "- Dead DEAD" } },
 		{ "GiantBit", new[] { "Charge CHARGE CHARGING" } },
+		{ "Golem", new[] { "- stone_attack_start/SMASH_WAIT", "- stone_attack/SMASH_ATTACK", "- Damage DAMAGE_WAIT IDLE" } },
 		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
 	};
 
@@ -409,8 +422,10 @@ public static class BattleScene
 			var motion = body.AddComponent<Animator>().runtimeAnimatorController = motions == null && shots == null ? null : new RuntimeAnimatorController();
 			foreach (string[] m in (motions ?? new string[0]).Select(m => m.Split(' ')))
 			{
-				motion.States[m[0]] = m[1];
-				if (m.Length > 2) motion.Next[m[1]] = m[2];
+				string[] states = m.Skip(1).Select(state => state.Split('/')[0]).ToArray();
+				foreach (string[] tagged in m.Skip(1).Select(state => state.Split('/')).Where(state => state.Length > 1)) motion.Tags[tagged[0]] = tagged[1];
+				if (m[0] != "-") motion.States[m[0]] = states[0];
+				for (int i = 1; i < states.Length; i++) motion.Next[states[i - 1]] = states[i];
 			}
 			foreach (string mesh in model.Length > 2 ? model[2] : new[] { "mesh" })
 			{
@@ -427,6 +442,8 @@ public static class BattleScene
 			foreach (string name in model[1])
 				if (name.EndsWith("Collider")) ((GameObject)Resources.Load(folder + name)).AddComponent<BoxCollider>();
 				else ((GameObject)Resources.Load(folder + name)).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+			// A part its monster throws off (a golem's head, say) flies as a body.
+			foreach (string name in model[1].Where(name => name.EndsWith("Part"))) ((GameObject)Resources.Load(folder + name)).AddComponent<Rigidbody>();
 			if (shots == null) return;
 			foreach (string[] shot in shots[0].Select(path => path.Split('/')))
 			{

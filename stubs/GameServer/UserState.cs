@@ -17,7 +17,8 @@ namespace GameServer
 			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
 			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_LACK_ACTION = 80,
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
-			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033;
+			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
+			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The main monster of every quest, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
@@ -36,6 +37,14 @@ namespace GameServer
 		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
+		string mail, password; // the account transfer's, once set
+
+		/// Whether the request's mail and password are the ones this user set for the account transfer.
+		public bool Transfers(Dictionary<string, string> f)
+		{
+			string m, p;
+			return mail != null && f.TryGetValue("email", out m) && f.TryGetValue("password", out p) && m == mail && p == password;
+		}
 
 		/// The two fixed friends and every other registered user.
 		List<JsonObject> others { get { return friends.Concat(users.Where(u => u != this).Select(u => new JsonObject { ["id"] = u.my["id"].DeepClone(),
@@ -69,7 +78,7 @@ namespace GameServer
 				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
 			items.Add(new JsonObject { ["id"] = 3, ["name"] = "Evolve stone", ["count"] = 2, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0003", ["compoFlag"] = false });
 			// A spare weapon at its top level, not worn: it evolves into w_0003 with an evolve stone, and gives a magic stone when disintegrated.
-			JsonObject spare = Equipment("w_0002", 1, 0);
+			JsonObject spare = Equipment("w_0002", 1, -1);
 			spare["level"] = 20;
 			spare["evolvePrice"] = 100;
 			spare["nextEquipmentId"] = 3;
@@ -88,13 +97,13 @@ namespace GameServer
 			{
 				draws[gachaId] = count;
 				gachas.Add(new JsonObject { ["id"] = gachaId, ["nm"] = name, ["pr"] = price, ["sAt"] = Now, ["eAt"] = Now + 86400,
-					["eqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, 0)), ["ifa"] = new JsonArray(),
+					["eqs"] = new JsonArray(Equipment("w_0002", 1, -1)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, -1)), ["ifa"] = new JsonArray(),
 					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 });
 			}
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
 			presents.Add(new JsonObject { ["id"] = "p2", ["text"] = "Starter coins", ["createdAt"] = Now, ["type"] = 2, ["attributes"] = "100" });
 			presents.Add(new JsonObject { ["id"] = "p3", ["text"] = "Friend gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "3" });
-			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = 1, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
+			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = id, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
 			for (int i = 2; i <= 3; i++)
 				friends.Add(new JsonObject { ["id"] = i, ["name"] = "Friend" + i, ["lv"] = i * 5, ["appeal"] = "", ["lastLoginAt"] = Now, ["inviteCode"] = "FRIEND" + i });
 		}
@@ -157,6 +166,17 @@ namespace GameServer
 		/// Whether the other user follows this one (the fixed friends follow no one).
 		bool FollowsMe(int id) { return users.Any(u => (int)u.my["id"] == id && u.following.Contains((int)my["id"])); }
 
+		/// A lobby as this user sees it: the guest's view has the guest as its user, and not as the owner.
+		JsonObject LobbyView(JsonObject lobby)
+		{
+			JsonObject view = (JsonObject)lobby.DeepClone();
+			if ((int)lobby["userId"] == (int)my["id"]) return view;
+			view["userId"] = my["id"].DeepClone();
+			view["partnerUserId"] = lobby["userId"].DeepClone();
+			view["isOwner"] = false;
+			return view;
+		}
+
 		JsonObject Friend(JsonObject other)
 		{
 			JsonObject f = (JsonObject)other.DeepClone();
@@ -209,7 +229,7 @@ namespace GameServer
 				return With(("myExt", MyExt()));
 			case "/user/home":
 				return With(("my", My()), ("myExt", MyExt()), ("charas", Charas()), ("count", presents.Count),
-					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()));
+					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()), ("canMultiPlay", true));
 			case "/user/updatetutorialflag":
 				tutorialFlag |= Id("flag");
 				return With(("tutorialFlag", tutorialFlag));
@@ -232,7 +252,7 @@ namespace GameServer
 				equipment = Owned(Id("equipmentId"));
 				if (equipment == null) return Error(ERR_CHARA_NOT_OWN_EQUIPMENT, "No such equipment.");
 				if ((int)equipment["position"] != Id("position")) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "Not for this place.");
-				equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == Id("position"))["equipCharaId"] = 0;
+				equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == Id("position"))["equipCharaId"] = -1;
 				equipment["equipCharaId"] = 1;
 				return With(("charas", new JsonArray(Chara())));
 			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100
@@ -306,8 +326,9 @@ namespace GameServer
 					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = 1, ["msg"] = "", ["quests"] = new JsonArray(quest) }) })));
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
-			case "/quest/multilist":
-				return With(("dungeons", new JsonArray()));
+			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
+					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
 					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
@@ -368,7 +389,7 @@ namespace GameServer
 				if (gacha == null) return Error(ERR_ITEM_NOT_EXIST, "No such gacha.");
 				if ((int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
-				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, 0)).ToList();
+				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, -1)).ToList();
 				equipments.AddRange(drawn);
 				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));
 			case "/gold/purchaseitemlist":
@@ -417,27 +438,25 @@ namespace GameServer
 				my["money"] = (int)my["money"] + taken.Where(p => (int)p["type"] == 2).Sum(p => int.Parse((string)p["attributes"]));
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
-				lobbies[1] = new JsonObject { ["userId"] = 1, ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
-					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/1", ["ownerUser"] = Friend(new JsonObject { ["id"] = 1, ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
-				return With(("userLobby", lobbies[1].DeepClone()));
+				lobbies[(int)my["id"]] = new JsonObject { ["userId"] = my["id"].DeepClone(), ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
+					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/" + my["id"], ["ownerUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
+				return With(("userLobby", lobbies[(int)my["id"]].DeepClone()));
 			case "/coop/search": case "/coop/searchnear":
 				return With(("lobbies", new JsonArray(lobbies.Values.Where(l => Id("questId") == 0 || (int)l["questId"] == Id("questId")).Select(l => l.DeepClone()).ToArray())));
 			case "/coop/apply":
 				if (!lobbies.ContainsKey(Id("targetUserId"))) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				JsonObject lobby = lobbies[Id("targetUserId")];
-				lobby["guestUser"] = Friend(others[0]);
-				lobby["partnerUserId"] = (int)others[0]["id"];
-				// The guest's view: the applying user is the guest (the first other user).
-				JsonObject guestView = (JsonObject)lobby.DeepClone();
-				guestView["userId"] = lobby["partnerUserId"].DeepClone();
-				guestView["partnerUserId"] = Id("targetUserId");
-				guestView["isOwner"] = false;
-				return With(("userLobby", guestView));
+				lobby["guestUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] });
+				lobby["partnerUserId"] = my["id"].DeepClone();
+				return With(("userLobby", LobbyView(lobby)));
 			case "/coop/cancelhost": case "/coop/cancelguest":
-				lobbies.Remove(1);
+				lobbies.Remove((int)my["id"]);
 				return With(("result", "ok"), ("charas", Charas()));
-			case "/coop/charas":
-				return With(("charas", Charas()), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
+			case "/coop/charas": // the two users' characters (each picks a MAIN and a SUB) and this user's view of its lobby
+				lobby = lobbies.Values.FirstOrDefault(l => (int)l["userId"] == (int)my["id"] || (int?)l["partnerUserId"] == (int)my["id"]);
+				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
+				Func<JsonNode, JsonArray> charas = id => users.FirstOrDefault(u => (int)u.my["id"] == (int?)id)?.Charas() ?? new JsonArray();
+				return With(("ownerCharas", charas(lobby["userId"])), ("guestCharas", charas(lobby["partnerUserId"])), ("userLobby", LobbyView(lobby)));
 			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
 				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
 				if (path == "/serial/input" && (Id("id") != 0 || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");

@@ -123,7 +123,7 @@ public class BattleTests
 	/// on to the logged changes): each player turn is a touch on the player, dragged away from the
 	/// slime and let go, as Logic_Player_Input reads it; the slime takes its turns between; the
 	/// battle ends when the slime falls, the result shows the server's reward and OK leads Home.
-	static void SoloBattle()
+	internal static void SoloBattle()
 	{
 		var log = new BattleLog();
 		Logging.GetLogger("root").AddHandler(log);
@@ -162,7 +162,7 @@ public class BattleTests
 	}
 
 	/// A touch on the player, dragged 2 units away from the target, held, and let go.
-	static void Shoot(CharacterBase player, CharacterBase target)
+	internal static void Shoot(CharacterBase player, CharacterBase target)
 	{
 		Camera camera = BattleManager.I.BattleCamera.camera;
 		Vector3 from = player.CacheTrans.position, back = from + (from - target.CacheTrans.position).normalized * 2f;

@@ -22,6 +22,10 @@ public class EnemiesTests
 	/// and rate, surfacing the next turn, skill resist, brave-skill rate).
 	static readonly Dictionary<string, int[]> Attacks = new Dictionary<string, int[]> { { "MOLE", new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } } };
 
+	/// A kind's HP where not 1000: the party of three ends the dragon's quest battle before the stones
+	/// of its meteors come to stand between them.
+	static readonly Dictionary<string, int> Healths = new Dictionary<string, int> { { "DRAGON", 600 } };
+
 	/// Kinds that are no objective (a phase of them alone ends): their phase keeps the quest's own
 	/// monster beside them.
 	static readonly string[] Companioned = { "BOMB", "GIANT_BIT" };
@@ -105,7 +109,8 @@ public class EnemiesTests
 		var monster = (MonsterParameter)ScriptableObject.CreateInstance(ParameterClass(MonsterClass(kind)));
 		monster.CharaType = kind;
 		monster.Level = index.MonsterList[0].Level;
-		monster.MaxHP = 1000;
+		monster.Atb = 25; // the quest monster's speed, so the turn setup gives it turns
+		monster.MaxHP = Healths.ContainsKey(kind.ToString()) ? Healths[kind.ToString()] : 1000;
 		monster.AttackPowers = Attacks.ContainsKey(kind.ToString()) ? Attacks[kind.ToString()] : index.MonsterList[0].AttackPowers; // else the quest's monster's attack
 		monster.AttackRatios = index.MonsterList[0].AttackRatios;
 		index.MonsterList.Add(monster);
@@ -171,11 +176,12 @@ public class EnemiesTests
 
 	/// Actions that end a kind's turn by their own last step: the state each enters, and the turns
 	/// to it (the bomb's count down to its explosion; the seed's rolls: the frog scatters bubbles,
-	/// then jumps).
+	/// then jumps; the queen summons on two players in its line).
 	static readonly Dictionary<string, object[]> Endings = new Dictionary<string, object[]>
 	{
 		{ "BOMB", new object[] { Logic_Character_State.STATE.DIE, 3 } },
 		{ "FROG", new object[] { Logic_Character_State.STATE.FROG_JUMP_ATTACK, 2 } },
+		{ "QUEEN", new object[] { Logic_Character_State.STATE.QUEEN_SUMMON, 1 } },
 	};
 
 	/// The kind's turns up to its action: each ends.
@@ -194,6 +200,64 @@ public class EnemiesTests
 			Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
 		}
 		Assert.Contains((Logic_Character_State.STATE)ending[0], states);
+	}
+
+	/// What a kind's quest battle, played out, must show: the states it passes (in order) and a check.
+	static readonly Dictionary<string, object[]> Battles = new Dictionary<string, object[]>
+	{
+		// It lands (the turn setup waits for its landing's flap), spits its fireballs on a turn and dies.
+		{ "DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_FLYING_FIRE_BALL, Logic_Character_State.STATE.DIE },
+			(Func<CharacterBase, string>)(c => Singleton<BattleManager>.I.gameObject.GetComponent<State_Battle_TurnSetup>().m_DragonFirstLandingState ? "its landing never ended" : null) } },
+		// Its charges stop at the wall (the test finds no "wallHit not found" in the log), and it dies.
+		{ "BULL_FIRE", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
+		{ "DARK_MINOTAUR", new object[] { new[] { Logic_Character_State.STATE.MINOTAUR_CHARGE_ATTACK, Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
+	};
+
+	/// A quest battle with the kind, played out the game's way: the battle's own turn setup hands out
+	/// the turns, each player's turn a shot at the monster, until the battle ends.
+	static void QuestBattle()
+	{
+		var enemy = EnterBattle();
+		var battle = Singleton<BattleManager>.I;
+		object[] expected = Battles[enemy.CharacterType.ToString()];
+		var states = new List<Logic_Character_State.STATE> { enemy.State.Current };
+		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
+		UnityEngine.Random.seed = 1;
+		for (int frame = 0; frame < 15000 && battle.State.CurrentStateNo < BATTLE_STATE.PHASE_END; frame++)
+		{
+			Engine.Step();
+			var player = battle.CurrentPlayer;
+			if (battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && player != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, enemy);
+		}
+		Console.WriteLine("[test] " + enemy.CharacterType + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
+		var order = (Logic_Character_State.STATE[])expected[0];
+		int at = 0;
+		foreach (var s in states) if (at < order.Length && s == order[at]) at++;
+		Assert.True(at == order.Length, "it never reached " + (at < order.Length ? order[at].ToString() : ""));
+		Assert.Null(((Func<CharacterBase, string>)expected[1])(enemy));
+	}
+
+	/// The golem under a player's crushing hits (a hammer's): at each level of its breakdown it sheds
+	/// parts, flying off as bodies (the head and left arm, then the hip and right arm), its meshes of
+	/// them hidden; then it dies.
+	static void GolemBreakdown()
+	{
+		var golem = (Golem)EnterBattle();
+		var player = Singleton<BattleManager>.I.StageObjectManager.NonReservePlayers.First();
+		var states = new List<Logic_Character_State.STATE>();
+		golem.State.StateChanged += (sender, e) => states.Add(golem.State.Current);
+		Func<int> shed = () => UnityEngine.Object.FindObjectsOfType<Rigidbody>().Select(r => r.name).Where(n => n.StartsWith("HeadPart") || n.StartsWith("HipPart") || n.Contains("ArmPart")).Distinct().Count();
+		var seen = new List<string>();
+		for (int hit = 0; hit < 5; hit++)
+		{
+			golem.Operator.ExecuteOperations(player.CreateDamageOperation(golem, new AttackInfo { Attack = hit < 4 ? 60 : 100000, Attributes = AttackAttributes.Crush }));
+			for (int i = 0; i < 120; i++) Engine.Step();
+			seen.Add(golem.DestructionLevel + " " + shed() + " " + new[] { golem.HeadMesh, golem.LeftShoulderMesh, golem.HipMesh, golem.RightShoulderMesh }.Count(m => !m.gameObject.activeSelf));
+		}
+		Console.WriteLine("[test] golem: " + string.Join(", ", seen) + "; states " + string.Join(" ", states));
+		Assert.Equal(new[] { "ZERO 0 0", "ONE 2 2", "ONE 2 2", "TWO 4 4" }, seen.Take(4));
+		Assert.Contains(Logic_Character_State.STATE.DIE, states);
+		Assert.Equal(Logic_Character_State.STATE.DIE, golem.State.Current);
 	}
 
 	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
@@ -223,13 +287,39 @@ public class EnemiesTests
 		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
 	}
 
-	/// Enemies: a monster's turn ends after its action, the bomb's explosion and the frog's jump.
+	/// Enemies: a monster's turn ends after its action, the bomb's explosion, the frog's jump and the
+	/// queen's summons (the party at its distances).
 	[Theory]
-	[InlineData("BOMB")]
-	[InlineData("FROG")]
-	public void EachMonsterKindsActionEndsItsTurn(string kind)
+	[InlineData("BOMB", null)]
+	[InlineData("FROG", null)]
+	[InlineData("QUEEN", "7 9")]
+	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances)
 	{
 		Environment.SetEnvironmentVariable(KindVariable, kind);
-		Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd));
+		Environment.SetEnvironmentVariable(DistancesVariable, distances);
+		try { Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd)); }
+		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
+	}
+
+	/// Enemies: a kind's quest battle played out (the dragon lands, spits its fireballs on a turn and
+	/// dies; the bull's and the dark minotaur's charges stop at the wall).
+	[Theory]
+	[InlineData("DRAGON", "Dragon_bullet_impact' loaded")] // a fireball landed
+	[InlineData("BULL_FIRE", null)]
+	[InlineData("DARK_MINOTAUR", null)]
+	public void EachMonsterKindsBattlePlaysOut(string kind, string seen)
+	{
+		Environment.SetEnvironmentVariable(KindVariable, kind);
+		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(QuestBattle), 300);
+		Assert.DoesNotContain(log, line => line.Contains("wallHit not found"));
+		if (seen != null) Assert.Contains(log, line => line.Contains(seen));
+	}
+
+	/// Enemies: the golem breaks down under hits and sheds its parts, and dies.
+	[Fact]
+	public void GolemBreaksDownUnderHits()
+	{
+		Environment.SetEnvironmentVariable(KindVariable, "GOLEM");
+		Isolated.Run(typeof(EnemiesTests), nameof(GolemBreakdown));
 	}
 }

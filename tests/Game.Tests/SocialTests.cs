@@ -19,16 +19,142 @@ public class SocialTests
 		return otherDevice.PostAsync("http://" + Environment.GetEnvironmentVariable("GAME_API_HOST") + "/ajax" + api, form).Result.Content.ReadAsStringAsync().Result;
 	}
 
-	static T Answer<T>(string api) where T : BaseModel<T>, new()
+	static T Answer<T>(string api, params string[] fields) where T : BaseModel<T>, new()
 	{
 		T answer = null;
-		Singleton<HTTPRequest2>.I.RequestAPI<T>(api, m => answer = m);
+		Singleton<HTTPRequest2>.I.RequestAPI<T>(api, HTTP.MakePostParams2(fields), m => answer = m);
 		Until(() => answer != null);
 		return answer;
 	}
 
 	static void Tap(EX2D_Button button) { button.OnButtonPressedCallBack(); Step(); }
+	static void Tap(EX2D_GUIController menu, string name) { menu.OnButtonPressed(new GameObject(name).AddComponent<EX2D_Button>()); Step(); }
 	static void Step(int frames = 30) { for (int i = 0; i < frames; i++) { Engine.Step(); System.Threading.Thread.Sleep(1); } }
+
+	/// Types the text into the keyboard the field opens.
+	static void Type(EX2D_Button field, string text) { iPhoneKeyboard.NextText = text; Tap(field); }
+
+	/// Answers the open common dialog with its button.
+	static void Answer(Func<Dialog, EX2D_Button> button)
+	{
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
+		dialog.OnButtonPressed(button(dialog));
+		Step();
+	}
+
+	/// The age check the first message or comment asks for: born in May 1990, confirmed.
+	static void GiveAge()
+	{
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Transform block = Field<GameObject>(dialog, "AgeInputBlock").transform;
+		Type(block.Find("AgeY").GetComponent<EX2D_Button>(), "1990");
+		Type(block.Find("AgeM").GetComponent<EX2D_Button>(), "5");
+		Answer(d => d.ButtonYes);
+		Answer(d => d.ButtonYes);
+	}
+
+	/// Another registered user, who follows the player, is found by the invite code typed in the
+	/// pub's search; the player follows back (mutual), mails them (an empty message is refused)
+	/// and unfollows.
+	static void FriendByCode()
+	{
+		LogIn();
+		Other("/user/create", "name", "Rival");
+		Other("/friend/follow", "id", "1");
+		Menu_Pub pub = Open<Menu_Pub>();
+		Tap(pub, "ButtonSearchFriend");
+		Type(GUIManager.GetMenu<Dialog>().KeyboardInput, "PLAYER4");
+		Answer(d => d.ButtonYes);
+		Menu_FriendSearch search = GUIManager.GetMenu<Menu_FriendSearch>();
+		Until(() => Shown<ListItemFriend>(search).Length == 1);
+		ListItemFriend found = Assert.Single(Shown<ListItemFriend>(search));
+		Assert.Equal("Rival", Field<TextMesh>(found, "textFriendName").text);
+
+		Tap(Field<EX2D_Button>(found, "buttonSelect"));
+		Menu_FriendDetail detail = GUIManager.GetMenu<Menu_FriendDetail>();
+		Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Tap(Field<EX2D_Button>(detail, "buttonFollow"));
+		Until(() => Field<EX2D_Button>(detail, "buttonSendMessage").gameObject.activeSelf, 5);
+		Assert.Contains("\"followStatus\":2", Other("/friend/followerlist"));
+
+		Tap(Field<EX2D_Button>(detail, "buttonSendMessage"));
+		GiveAge();
+		Menu_ChatRoom mail = GUIManager.GetMenu<Menu_ChatRoom>();
+		Until(() => mail.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.Equal(EX2D_GUIController.State.Closed, detail.CurrentState);
+		var field = Field<Keyboard>(mail, "m_KeyboardMessage").GetComponent<EX2D_Button>();
+		Type(field, "  ");
+		Tap(mail, "ButtonSend");
+		Assert.DoesNotContain("\"body\"", Other("/message/list", "toUserId", "1"));
+		Type(field, "Hi Rival");
+		Tap(mail, "ButtonSend");
+		Until(() => Shown<ListItemMessageBalloon>(mail).Length == 1, 5);
+		Assert.Contains("\"body\":\"Hi Rival\"", Other("/message/list", "toUserId", "1"));
+
+		mail.OnEscape();
+		Until(() => search.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Tap(Field<EX2D_Button>(Assert.Single(Shown<ListItemFriend>(search)), "buttonSelect"));
+		Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Tap(Field<EX2D_Button>(detail, "buttonUnfollow"));
+		Until(() => Field<EX2D_Button>(detail, "buttonFollow").gameObject.activeSelf, 5);
+		Assert.Contains("\"followStatus\":1", Other("/friend/list"));
+	}
+
+	[Fact]
+	public void AFriendFoundByAnotherUsersCodeIsFollowedMailedAndUnfollowed() { Isolated.Run(typeof(SocialTests), nameof(FriendByCode)); }
+
+	/// The pub: the comment field, after the age check, changes the profile comment; the
+	/// invitation screen opens over it with the invites left and the code, and on closing the
+	/// pub keeps the code.
+	static void Pub()
+	{
+		LogIn();
+		Menu_Pub pub = Open<Menu_Pub>();
+		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "");
+		GiveAge();
+		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "Looking for friends");
+		Answer(d => d.ButtonYes);
+		Until(() => Answer<UserMyModel>("/user/my").my.appeal != "");
+		Assert.Equal("Looking for friends", Answer<UserMyModel>("/user/my").my.appeal);
+		Assert.Equal("Looking for friends", Field<TextMesh>(pub, "appealComment").text);
+
+		Tap(pub, "ButtonInvitation");
+		Menu_Invitation invite = GUIManager.GetMenu<Menu_Invitation>();
+		Until(() => invite.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.Equal("5", invite.leftCountText.text);
+		invite.OnEscape();
+		Until(() => invite.CurrentState == EX2D_GUIController.State.Closed, 5);
+		Assert.Equal("PLAYER1", Field<TextMesh>(pub, "inviteCode").text);
+	}
+
+	[Fact]
+	public void ThePubChangesTheProfileCommentAndOpensTheInvitation() { Isolated.Run(typeof(SocialTests), nameof(Pub)); }
+
+	/// Serial codes, from the other menu: the campaign picked from the server's list, a wrong code
+	/// is refused, the campaign's code is accepted and its present waits in the box.
+	static void Serial()
+	{
+		LogIn();
+		Menu_Other other = Open<Menu_Other>();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		foreach (string code in new[] { "WRONG", "WELCOME" })
+		{
+			Tap(other, "ButtonSerial");
+			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
+			dialog.OnButtonPressed(Field<EX2D_Select>(dialog, "SelectionBlock").GetComponentsInChildren<EX2D_Button>(true).First(b => b.name == "SelectItem_1"));
+			Step();
+			Type(dialog.KeyboardInput, code);
+			Answer(d => d.ButtonOK);
+			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
+			Assert.Equal(code == "WELCOME", Answer<PresentsModel>("/present/list").presents.Any(p => p.text == "Welcome campaign"));
+			Answer(d => d.ButtonOK);
+		}
+	}
+
+	[Fact]
+	public void ASerialCodeIsAcceptedAndAWrongOneRefused() { Isolated.Run(typeof(SocialTests), nameof(Serial)); }
 
 	/// The present box: one present received by its own button (5 gems), then the rest at once.
 	static void Presents()
@@ -50,4 +176,55 @@ public class SocialTests
 
 	[Fact]
 	public void PresentsAreReceivedOneByOneAndAllAtOnce() { Isolated.Run(typeof(SocialTests), nameof(Presents)); }
+
+	/// A first clear's gift: the quest's first battle, won by the player's shots as the battle
+	/// test plays it, ends with the result the server answers; its gift (10 gems) goes with the
+	/// player from the result back to the menus.
+	static void FirstClearGift()
+	{
+		BattleTests.SoloBattle();
+		RewardModel gift = SceneManager.I.SceneSettingModel.Reward;
+		Assert.Equal(RewardModel.TYPE.GEM, gift.Type);
+		Assert.Equal(10, gift.Gem);
+	}
+
+	[Fact]
+	public void AFirstClearLeavesAGift() { Isolated.Run(typeof(SocialTests), nameof(FirstClearGift), 300); }
+
+	/// The event tower: the quest menu shows the tower's button while the event is held; floor 1's
+	/// quest button lists the rescuers, a friend is picked and the party confirmed; the floor's
+	/// battle starts with the rescuer in the party and ends (the player retires), its result answered.
+	static void Tower()
+	{
+		LogIn();
+		// A player past the beginners' quest lessons.
+		Answer<TutorialFlagModel>("/user/updatetutorialflag", "flag", ((int)TUTORIAL_FLAG.QUEST).ToString());
+		Singleton<LoginManager>.I.SetTutorialOn(TUTORIAL_FLAG.QUEST);
+		Menu_Quest quest = Open<Menu_Quest>();
+		Assert.True(Field<GameObject>(quest, "m_EventTowerButton").activeSelf);
+		Tap(quest, "EventTowerStart");
+		Menu_EventTowerList tower = GUIManager.GetMenu<Menu_EventTowerList>();
+		Until(() => Shown<ListItemEventTowerStage>(tower).Length == 2);
+		Tap(Field<EX2D_Button>(Shown<ListItemEventTowerStage>(tower).Single(f => Plain(Field<TextMeshHelper>(f, "textButtonQuest").text) == "StartingF:1"), "buttonQuest"));
+		Menu_FriendEventRescuerList rescuers = GUIManager.GetMenu<Menu_FriendEventRescuerList>();
+		Until(() => Shown<ListItemFriend>(rescuers).Length == 2);
+		Tap(Field<EX2D_Button>(Shown<ListItemFriend>(rescuers).Single(f => Field<TextMesh>(f, "textFriendName").text == "Friend2"), "buttonSelect"));
+		Menu_CharacterOrderSelect order = GUIManager.GetMenu<Menu_CharacterOrderSelect>();
+		Until(() => order.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Tap(Field<EX2D_Button>(order, "buttonReady"));
+		Until(() => BattleManager.I != null && BattleManager.I.State != null && BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		// The friend follows the user's three characters in the party, as its rescuer.
+		Assert.Equal(new[] { "Player", "Player", "Player", "Friend2" }, DataTransferManager.I.BattleData.deck.Select(c => c.name));
+		Assert.Equal(new[] { false, false, false, true }, BattleManager.I.PlayerParamList.Select(p => p.IsRescuer));
+		// The player retires from the face's button, confirmed in the retire dialog and the common dialog.
+		Tap(Field<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(), "retireButton"));
+		Tap(Field<EX2D_Button>(GUIManager.GetMenu<Menu_InfoDialog>(), "m_ButtonRetire"));
+		Answer(d => d.ButtonYes);
+		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
+		Until(() => Field<QuestResultModel>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END), "m_QuestResult") != null);
+		Assert.NotNull(Field<QuestResultModel>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END), "m_QuestResult").my);
+	}
+
+	[Fact]
+	public void TheTowersFloorBattleStartsWithARescuerAndEnds() { Isolated.Run(typeof(SocialTests), nameof(Tower), 300); }
 }
