@@ -129,6 +129,7 @@ public class BattleTests
 		Logging.GetLogger("root").AddHandler(log);
 		Host.Start("Battle");
 		DamageResult? expected = null;
+		var gauges = new List<int>(); // the first player's skill gauge at each of its turns
 		for (int frame = 0; frame < 12000 && !log.States.Contains("BATTLE_END"); frame++)
 		{
 			Engine.Step();
@@ -141,6 +142,7 @@ public class BattleTests
 			var hit = new AttackInfo { Attack = Mathf.RoundToInt(player.GetStats().AttackPowers[0]), Attributes = AttackAttributes.Blow,
 				Direction = (slime.CacheTrans.position - player.CacheTrans.position).normalized };
 			if (expected == null) expected = DamageUtils.CalculateDamage(player.GetStats(), slime.GetStats(), hit);
+			if (player.name == "Player0") gauges.Add(((Player)player).Status.SkillPoint);
 			Shoot(player, slime);
 		}
 		Console.WriteLine("[test] states: " + string.Join(" ", log.States));
@@ -148,6 +150,9 @@ public class BattleTests
 		Assert.Equal(new[] { "PARAM_SETUP", "SET_UP_PLAYER", "ENEMY_SETUP", "PHASE_START", "TURN_SETUP", "TURN_START", "TURN_MAIN", "TURN_END" }, log.States.Take(8));
 		Assert.StartsWith("Slime(Clone) (Slime) takes " + (expected.Value.BaseDamage + expected.Value.ComboDamage) + " damage", log.Damages[0]);
 		Assert.Contains(log.Damages, d => d.StartsWith("Player0 (Player) takes "));
+		// Its first shot's glove hits (combos of one and two) filled its gauge by its glove's points
+		// for those counts (2 + 3).
+		Assert.Equal(new[] { 0, 5 }, gauges.Take(2));
 		Assert.EndsWith("(HP 0/800)", log.Damages.Last());
 		Assert.Equal(new[] { "PHASE_END", "BATTLE_END" }, log.States.Skip(log.States.Count - 2));
 
@@ -233,7 +238,7 @@ public class BattleTests
 	}
 
 	/// Continuing pays a gem (the server's /quest/continue) and the battle goes on with the party revived.
-	static void DefeatThenContinue()
+	internal static void DefeatThenContinue()
 	{
 		var dialog = Defeat();
 		SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes").OnButtonPressedCallBack();
@@ -244,7 +249,7 @@ public class BattleTests
 	}
 
 	/// Giving up (confirmed) ends the battle, and the player is back at Home.
-	static void DefeatThenGiveUp()
+	internal static void DefeatThenGiveUp()
 	{
 		var dialog = Defeat();
 		SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonNo").OnButtonPressedCallBack();
@@ -257,20 +262,24 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void RetireEndsTheBattleAndReturnsHome()
+	{
+		Isolated.Run(typeof(BattleTests), nameof(Retire), 200);
+	}
+}
+
+/// The defeat's two ways on, each a battle of its own (run beside the other battle tests).
+public class BattleDefeatTests
+{
+	[Fact]
 	public void ADefeatsContinueForAGemResumesTheBattle()
 	{
-		Isolated.Run(typeof(BattleTests), nameof(DefeatThenContinue), 300);
+		Isolated.Run(typeof(BattleTests), nameof(BattleTests.DefeatThenContinue), 480);
 	}
 
 	[Fact]
 	public void ADefeatsGiveUpEndsTheBattle()
 	{
-		Isolated.Run(typeof(BattleTests), nameof(DefeatThenGiveUp), 300);
-	}
-
-	[Fact]
-	public void RetireEndsTheBattleAndReturnsHome()
-	{
-		Isolated.Run(typeof(BattleTests), nameof(Retire), 200);
+		Isolated.Run(typeof(BattleTests), nameof(BattleTests.DefeatThenGiveUp), 480);
 	}
 }

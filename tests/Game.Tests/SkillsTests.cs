@@ -17,14 +17,14 @@ public class SkillsTests
 
 	static SkillModel Skill(string classname, SkillType type, float rate)
 	{
-		return new SkillModel { classname = classname, skillType = (int)type, rate = rate };
+		return new SkillModel { classname = classname, skillType = (int)type, rate = rate, name = classname, description = "The skill " + classname + "." };
 	}
 
 	/// A party member as the deck names it: a blade, head and body, each with its skills.
 	static CharaModel Member(SkillModel[] weapon, SkillModel[] head = null, SkillModel[] body = null)
 	{
 		return new CharaModel { name = "P", avatar = new AvatarModel { face = "m1" },
-			weapon = new WeaponModel { model = "w_b_0001", atk = 100, skills = weapon.ToList() },
+			weapon = new WeaponModel { model = "w_b_0001", atk = 100, skills = weapon.ToList(), haveSling = weapon.Any(w => w.skillType == (int)SkillType.Sling) },
 			head = new HeadModel { model = "h_0001_%s", hp = 300, skills = (head ?? new SkillModel[0]).ToList() },
 			body = new BodyModel { model = "b_0001_%s", def = 50, skills = (body ?? new SkillModel[0]).ToList() } };
 	}
@@ -111,9 +111,10 @@ public class SkillsTests
 		Isolated.Run(typeof(SkillsTests), nameof(PassiveSkillsApply));
 	}
 
-	/// A sling skill: on the player's turn, with a full skill gauge, the skill button's operation
-	/// puts the player in sling skill mode with its weapon's sling skill; pulling and releasing the
-	/// sling fires it, and the burst around the player damages the slime.
+	/// A sling skill: on the player's turn, with a full skill gauge, the face's skill button opens
+	/// the skill selection (its description wrapped), whose sling skill button puts the player in
+	/// sling skill mode with its weapon's sling skill; pulling and releasing the sling fires it, and
+	/// the burst around the player damages the slime.
 	static void SlingSkillHits()
 	{
 		var battle = StartBattle(Member(new[] { Skill("SlingSkill_CosmicBurst", SkillType.Sling, 10) }));
@@ -126,7 +127,9 @@ public class SkillsTests
 		Assert.Equal(Logic_Character_State.STATE.ATTACK_HOLD, player.State.Current);
 
 		player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
-		player.Operator.ExecuteOperations(new PlayerSlingSkillStartOperation { SkillMode = PLAYER_SKILL_MODE.SLING_SKILL });
+		GUIManager.GetMenu<Menu_FaceInGame>(false).OnButtonPressed(new GameObject("SkillButton0").AddComponent<EX2D_Button>());
+		var select = GUIManager.GetMenu<Menu_SkillSelect>(false);
+		select.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton"));
 		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
 		Assert.IsType<SlingSkill_CosmicBurst>(player.GetComponent<SlingSkillBase>());
 
