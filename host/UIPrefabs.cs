@@ -153,6 +153,24 @@ public static class UIPrefabs
 		// An evolve item is a button showing its base and target pieces, each an equipment item; an
 		// element item is a button.
 		Placeholder.Carries["ListItemShinkaEquipment"] = Placeholder.Carries["ListItemShinkaElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		// The enhance materials' list shows a row of items the size its items take (85 by 135).
+		Rule("ItemsScrollView", c => {
+			var view = SceneBuilder.Get<EX2D_ScrollView>(c, "scrollView");
+			SceneBuilder.Set(view, "_scrollViewSize", new Vector2(480, 135));
+			SceneBuilder.Set(view.Helper, "m_ItemWidth", 85);
+			SceneBuilder.Set(view.Helper, "m_ItemHeight", 135);
+		});
+		// The enhance scale's three plates, each a locator of a plate on a body of its own.
+		Rule("GouseiItemSelectionScale", c => {
+			SceneBuilder.Set(c, "scalePlateLocators", Enumerable.Range(0, 3).Select(i => {
+				var locator = Children(c, "Plate" + i).Companion<PrefabLocator>();
+				SceneBuilder.Set(locator, "prefab", Resources.Load("GouseiItemScalePlate", typeof(GameObject)));
+				return locator;
+			}).ToArray());
+			SceneBuilder.Set(c, "scalePlateRigidbodies", Enumerable.Range(0, 3).Select(i => Children(c, "Plate" + i).Companion<Rigidbody>()).ToArray());
+		});
+		// Enhance's plus sign plays its "Appear" tween.
+		Rule("Menu_Kyoka", c => Companion<iTweenEvent>(SceneBuilder.Get<exSprite>(c, "plusSprite").gameObject).tweenName = "Appear");
 		Rule("ListItemShinkaEquipment", c => {
 			foreach (string locator in new[] { "baseListItemEquipmentLocator", "targetListItemEquipmentLocator" })
 				SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, locator), "prefab", Resources.Load("ListItemEquipment", typeof(GameObject)));

@@ -1167,7 +1167,7 @@ public partial class Menu_Kyoka : EX2D_GUIController
         var menuShaker = GUIManager.GetMenu<Menu_GouseiShaker>();
         menuShaker.SetBaseEquipmentModel(baseEquipmentModel);
         menuShaker.SetSelectedItems(selectedItems);
-        menuShaker.SetGouseiMode(GOUSEI_MODE.POWERUP);
+        menuShaker.SetGouseiMode(GOUSEI_MODE.ENHANCE);
 
         Singleton<GUIBgManager>.I.Transition(this, menuShaker, () =>
         {

@@ -145,6 +145,9 @@ namespace GameServer
 
 		JsonObject Owned(int id) { return equipments.FirstOrDefault(e => (int)e["id"] == id); }
 
+		/// The character wearing the piece, or null.
+		JsonObject WornBy(JsonObject equipment) { return (int)equipment["equipCharaId"] > 0 ? Chara((int)equipment["equipCharaId"]) : null; }
+
 		/// The items of an "id:count,id:count" list, or null when the user lacks one of them.
 		List<(JsonObject item, int count)> Materials(string list)
 		{
@@ -239,11 +242,12 @@ namespace GameServer
 				return With(("equip", equipment.DeepClone()), ("result", "ok"));
 			case "/chara/changeequipment": // the user's piece onto the character, the piece worn there before taken off
 				equipment = Owned(Id("equipmentId"));
+				JsonObject worn = equipments.FirstOrDefault(e => (int)e["equipCharaId"] == Id("charaId") && (int)e["position"] == Id("position"));
 				if (equipment == null) return Error(ERR_CHARA_NOT_OWN_EQUIPMENT, "No such equipment.");
-				if ((int)equipment["position"] != Id("position")) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "Not for this place.");
-				equipments.First(e => (int)e["equipCharaId"] == 1 && (int)e["position"] == Id("position"))["equipCharaId"] = -1;
-				equipment["equipCharaId"] = 1;
-				return With(("charas", new JsonArray(Chara())));
+				if (worn == null || (int)equipment["position"] != Id("position")) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "Not for this place.");
+				worn["equipCharaId"] = -1;
+				equipment["equipCharaId"] = Id("charaId");
+				return With(("charas", Charas()));
 			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100
 				equipment = Owned(Id("baseId"));
 				if (equipment == null) return Error(ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND, "No such equipment.");
@@ -256,7 +260,7 @@ namespace GameServer
 				equipment["level"] = Math.Min((int)equipment["maxLevel"], 1 + (int)equipment["compoExperience"] / 100);
 				equipment["atk"] = 100 + 10 * ((int)equipment["level"] - 1);
 				return With(("my", My()), ("compo", equipment.DeepClone()), ("useUserItems", new JsonArray(materials.Select(m => (JsonNode)new JsonObject { ["id"] = (int)m.item["id"], ["count"] = m.count }).ToArray())),
-					("totalMoney", price), ("totalExperience", experience), ("chara", (int)equipment["equipCharaId"] == 1 ? Chara() : null), ("mannequinModels", new JsonArray()));
+					("totalMoney", price), ("totalExperience", experience), ("chara", WornBy(equipment)), ("mannequinModels", new JsonArray()));
 			case "/equipment/evolve": // the piece becomes its next form, for its evolve materials and price
 				equipment = Owned(Id("baseId"));
 				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
@@ -268,11 +272,11 @@ namespace GameServer
 				foreach (string key in new[] { "name", "model", "rarity", "material", "cost" }) equipment[key] = equipment["nextEquipment"][key].DeepClone();
 				foreach (string key in new[] { "nextEquipment", "evolvePrice", "nextEquipmentId" }) equipment.Remove(key);
 				equipment["evolveMaterials"] = new JsonArray();
-				return With(("my", My()), ("evolve", equipment.DeepClone()), ("chara", (int)equipment["equipCharaId"] == 1 ? Chara() : null), ("overFlag", false), ("mannequinModels", new JsonArray()));
+				return With(("my", My()), ("evolve", equipment.DeepClone()), ("chara", WornBy(equipment)), ("overFlag", false), ("mannequinModels", new JsonArray()));
 			case "/equipment/reduce": // the pieces are disintegrated into the items they hold
 				var reduced = Field("ids").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => Owned(int.Parse(id))).ToList();
 				if (reduced.Count == 0 || reduced.Contains(null)) return Error(ERR_EQUIPMENT_REDUCE_NOT_EXIST, "No such equipment.");
-				if (reduced.Any(e => (int)e["equipCharaId"] == 1)) return Error(ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED, "A worn piece can't be disintegrated.");
+				if (reduced.Any(e => WornBy(e) != null)) return Error(ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED, "A worn piece can't be disintegrated.");
 				equipments.RemoveAll(reduced.Contains);
 				foreach (JsonNode got in reduced.SelectMany(e => (JsonArray)e["items"]))
 				{

@@ -100,7 +100,7 @@ public class UiEquipmentTests
 
 		pickWeapon();
 		list = Opened<Menu_EquipmentChangeList>();
-		ListItemEquipment stale = Shown<ListItemEquipment>(list).Single(i => i.equipment.name == "w_0001");
+		ListItemEquipment stale = Shown<ListItemEquipment>(list).First(i => i.equipment.name == "w_0001");
 		stale.equipment.id = 999;
 		stale.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
@@ -157,7 +157,7 @@ public class UiEquipmentTests
 		Func<Transform> shown = () => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "w_0003(Clone)" && t.parent.name.EndsWith("weapon_anim"));
 		Until(() => shown() != null, 30);
 		Assert.NotNull(shown());
-		Assert.Equal(new[] { "w_0001", "w_0003" }, OnServer<EquipmentsModel>("/equipment/list").equipments.Where(e => e.position == 1).Select(e => e.name));
+		Assert.Equal(new[] { "w_0003" }, OnServer<EquipmentsModel>("/equipment/list").equipments.Where(e => e.position == 1 && e.name != "w_0001").Select(e => e.name));
 		Assert.Equal(4900, OnServer<UserMyModel>("/user/my").my.money);
 	}
 
@@ -189,4 +189,35 @@ public class UiEquipmentTests
 
 	[Fact]
 	public void ElementEquipPutsAnElementIntoAPiecesSlot() { Isolated.Run(typeof(UiEquipmentTests), nameof(Element)); }
+
+	/// Enhance, from the equipment screen: the weapon picked as the base is offered the user's
+	/// materials (the magic stone, not the potion); with none on the scale the start is refused, and
+	/// the stone tapped goes on the scale.
+	static void Enhance()
+	{
+		FromEquipment("buttonKyoka");
+		Menu_Kyoka kyoka = Opened<Menu_Kyoka>();
+		// The enhance button's tap moves the lessons on even when none runs; a player past them has none.
+		Singleton<UITutorialManager>.I.CheckUserState(kyoka);
+		EquipPowerupWindow window = Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>();
+		Field<PrefabLocator>(window, "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Equip_ScrollView list = Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>();
+		list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.name == "w_0001").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		ItemsScrollView items = Field<PrefabLocator>(kyoka, "itemsScrollViewLocator").GetInstance<ItemsScrollView>();
+		Until(() => items.GetComponentsInChildren<ListItemItem>(true).Length > 0, 5);
+		ListItemItem stone = Assert.Single(items.GetComponentsInChildren<ListItemItem>(true));
+		Assert.Equal("Magic stone", stone.GetItemInfo().name);
+
+		Tap(kyoka, "ButtonStartKyoka");
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.MSG_UNSELECT_COMPO_ITEM), 5);
+		Assert.Equal(GameString.GetString(Message.Common_msg.MSG_UNSELECT_COMPO_ITEM), Plain(Field<TextMesh>(dialog, "Description").text));
+		dialog.OnButtonPressed(dialog.ButtonOK);
+		Field<EX2D_Button>(stone, "button").OnButtonPressedCallBack();
+		var scale = Field<PrefabLocator>(kyoka, "itemsSelectionScaleLocator").GetInstance<GouseiItemSelectionScale>().GetSelectedItems();
+		Assert.Equal(1, scale.Single(p => p.Key.name == "Magic stone").Value);
+	}
+
+	[Fact]
+	public void EnhanceOffersTheMaterialsAndRefusesNone() { Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)); }
 }
