@@ -12,6 +12,8 @@ public static class BattleScene
 	public static void Build()
 	{
 		Placeholder.Assets(Prefabs);
+		// The parameter index the battle's answer names holds that battle's assets (the lobby loads it).
+		Placeholder.CompleteAsset = asset => { if (asset is ParameterIndex && DataTransferManager.I != null && DataTransferManager.I.BattleData != null) QuestAssets(DataTransferManager.I.BattleData, (ParameterIndex)asset); };
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		// BattleManager's cameras under the camera root, each with its camera; the black one shows
 		// first.
@@ -72,6 +74,9 @@ public static class BattleScene
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("BattleManager", "BattleManager", cameras);
 		TutorialBattle.Build();
+		// A battle the game's own menus started (a tower floor's): the quest's data assets, as a start at Battle makes them.
+		DataTransferManager data = DataTransferManager.I;
+		if (data != null && data.BattleData != null && data.ParameterIndex != null && data.ParameterIndex.PhaseList.Count == 0) data.ParameterIndex = QuestAssets(data.BattleData);
 	}
 
 	/// What the battle's prefabs hold that their placeholders lack (beside what Prefabs gives):
@@ -79,10 +84,13 @@ public static class BattleScene
 	/// corners.
 	static void Prefabs()
 	{
-		// The status rings' thumbnails are drawn by a renderer.
+		// The status rings' thumbnails are drawn by a renderer, of a quad mesh.
 		var face = ((GameObject)Resources.Load("Prefabs/UI/Menu/Menu_FaceInGame")).GetComponent<Menu_FaceInGame>();
 		foreach (StatusRingController ring in face.GetComponentsInChildren<StatusRingController>(true))
+		{
 			ring.transform.Find("thumbnail").gameObject.AddComponent<MeshRenderer>();
+			ring.transform.Find("thumbnail").gameObject.AddComponent<MeshFilter>();
+		}
 		Placeholder.Fill(face.gameObject.AddComponent<ComboNumbersHelper>());
 		// The player's weapon, sling, combo, input, trajectory and attack effect parts, and its model's generator.
 		Prefab("Prefabs/Battle/Player/Player", "Logic_Player_Input", "Logic_Player_Shield", "Logic_Player_WeaponTrans", "Sling",
@@ -176,9 +184,8 @@ public static class BattleScene
 
 	/// Loads UIScene (its kept managers), logs in (past the quest lessons), asks the API server for
 	/// the quest's battle, puts it in DataTransferManager as the quest menu does, and loads Battle
-	/// the game's way. Quests 1 to 4 open with a help page; the default is past them. A friend picked
-	/// as the quest's helper (partnerId) joins the party.
-	public static void Enter(int questId = 5, int partnerId = 0)
+	/// the game's way. Quests 1 to 4 open with a help page; the default is past them.
+	public static void Enter(int questId = 5)
 	{
 		Engine.LoadScene("UIScene");
 		bool loggedIn = false;
@@ -189,8 +196,8 @@ public static class BattleScene
 		string token = LoginManager.I.GenerateToken();
 		DataTransferManager.I.BattleToken = token;
 		DataTransferManager.I.BattleType = DataTransferManager.BATTLE_TYPE.NORMAL;
-		DataTransferManager.I.BattleData = Answer<UserBattleModel>("/quest/battle", "token", token, "questId", questId.ToString(), "partnerId", partnerId.ToString());
-		DataTransferManager.I.QuestInfo = new QuestInfo { PartnerId = partnerId == 0 ? string.Empty : partnerId.ToString(), QuestId = questId.ToString() };
+		DataTransferManager.I.BattleData = Answer<UserBattleModel>("/quest/battle", "token", token, "questId", questId.ToString(), "partnerId", "0");
+		DataTransferManager.I.QuestInfo = new QuestInfo { PartnerId = string.Empty, QuestId = questId.ToString() };
 		DataTransferManager.I.ParameterIndex = QuestAssets(DataTransferManager.I.BattleData);
 		SceneManager.I.Load(SceneManager.Scene.Battle);
 	}
@@ -198,9 +205,9 @@ public static class BattleScene
 	/// The quest's data assets, which the project does not hold: the parameter index (each phase's
 	/// monsters and player places, the monsters' stats) and the character list entry of each main
 	/// monster (its prefab, named after its class).
-	internal static ParameterIndex QuestAssets(UserBattleModel battle)
+	internal static ParameterIndex QuestAssets(UserBattleModel battle, ParameterIndex index = null)
 	{
-		var index = (ParameterIndex)Resources.Load(battle.parameterIndexPath);
+		index = index ?? (ParameterIndex)Resources.Load(battle.parameterIndexPath);
 		var characters = Resources.Load("resource/CharacterResourceList");
 		index.MonsterList = new System.Collections.Generic.List<MonsterParameter>();
 		index.PhaseList = new System.Collections.Generic.List<PhaseParameter>();

@@ -69,9 +69,9 @@ namespace GameServer
 				["autorotation"] = "off", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
 			// Three characters (two stand on a battle's field, the third in reserve), each wearing its
-			// own starter equipment.
+			// own starter equipment (the others a glove of their own).
 			for (int chara = 1; chara <= 3; chara++)
-				foreach (string[] s in starters) equipments.Add(Equipment(s[0], int.Parse(s[1]), chara));
+				foreach (string[] s in starters) equipments.Add(Equipment(chara > 1 && s[1] == "1" ? "w_g_000" + (chara + 2) : s[0], int.Parse(s[1]), chara));
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
@@ -103,7 +103,7 @@ namespace GameServer
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
 			presents.Add(new JsonObject { ["id"] = "p2", ["text"] = "Starter coins", ["createdAt"] = Now, ["type"] = 2, ["attributes"] = "100" });
 			presents.Add(new JsonObject { ["id"] = "p3", ["text"] = "Friend gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "3" });
-			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = 1, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
+			messages.Add(new JsonObject { ["id"] = 1, ["fromUserId"] = 2, ["fromUserName"] = "Friend2", ["toUserId"] = id, ["body"] = "Hello", ["createdAt"] = Now, ["showAt"] = Now });
 			for (int i = 2; i <= 3; i++)
 				friends.Add(new JsonObject { ["id"] = i, ["name"] = "Friend" + i, ["lv"] = i * 5, ["appeal"] = "", ["lastLoginAt"] = Now, ["inviteCode"] = "FRIEND" + i });
 		}
@@ -143,6 +143,9 @@ namespace GameServer
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
 
+		/// The user's characters: the leader first.
+		JsonArray Charas() { return new JsonArray(Chara(1), Chara(2), Chara(3)); }
+
 		JsonObject Owned(int id) { return equipments.FirstOrDefault(e => (int)e["id"] == id); }
 
 		/// The character wearing the piece, or null.
@@ -166,8 +169,16 @@ namespace GameServer
 		/// Whether the other user follows this one (the fixed friends follow no one).
 		bool FollowsMe(int id) { return users.Any(u => (int)u.my["id"] == id && u.following.Contains((int)my["id"])); }
 
-		/// The user's characters: the leader first.
-		JsonArray Charas() { return new JsonArray(Chara(1), Chara(2), Chara(3)); }
+		/// A lobby as this user sees it: the guest's view has the guest as its user, and not as the owner.
+		JsonObject LobbyView(JsonObject lobby)
+		{
+			JsonObject view = (JsonObject)lobby.DeepClone();
+			if ((int)lobby["userId"] == (int)my["id"]) return view;
+			view["userId"] = my["id"].DeepClone();
+			view["partnerUserId"] = lobby["userId"].DeepClone();
+			view["isOwner"] = false;
+			return view;
+		}
 
 		JsonObject Friend(JsonObject other)
 		{
@@ -221,7 +232,7 @@ namespace GameServer
 				return With(("myExt", MyExt()));
 			case "/user/home":
 				return With(("my", My()), ("myExt", MyExt()), ("charas", Charas()), ("count", presents.Count),
-					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()));
+					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()), ("canMultiPlay", true));
 			case "/user/updatetutorialflag":
 				tutorialFlag |= Id("flag");
 				return With(("tutorialFlag", tutorialFlag));
@@ -319,8 +330,9 @@ namespace GameServer
 					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = 1, ["msg"] = "", ["quests"] = new JsonArray(quest) }) })));
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
-			case "/quest/multilist":
-				return With(("dungeons", new JsonArray()));
+			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
+					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
 					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
@@ -334,9 +346,7 @@ namespace GameServer
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
-				JsonArray deck = Charas();
-				if (other != null) deck.Add(Friend(other)["chara"].DeepClone());
-				return With(("deck", deck), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
+				return With(("deck", other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
@@ -351,10 +361,9 @@ namespace GameServer
 				// protocol does it; a clear earns the money and experience its phases' rewards name.
 				bool clear = Field("result") == "clear" || (Field("resultParam").Length > 0 && Decrypt(Field("resultParam")).StartsWith("clear,"));
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
-				// A quest's first result is its first clear (the game encrypts its result parameter, which
-				// the stand-in does not read): its gift, 10 gems, comes once.
+				// A quest's first clear brings its gift, 10 gems, once.
 				int firstClear;
-				bool gift = battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
+				bool gift = clear && battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
 				if (gift) myExt["gold"] = (int)myExt["gold"] + 10;
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
 					("reward", new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
@@ -433,36 +442,25 @@ namespace GameServer
 				my["money"] = (int)my["money"] + taken.Where(p => (int)p["type"] == 2).Sum(p => int.Parse((string)p["attributes"]));
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
-				lobbies[1] = new JsonObject { ["userId"] = 1, ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
-					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/1", ["ownerUser"] = Friend(new JsonObject { ["id"] = 1, ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
-				return With(("userLobby", lobbies[1].DeepClone()));
+				lobbies[(int)my["id"]] = new JsonObject { ["userId"] = my["id"].DeepClone(), ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
+					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/" + my["id"], ["ownerUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
+				return With(("userLobby", lobbies[(int)my["id"]].DeepClone()));
 			case "/coop/search": case "/coop/searchnear":
 				return With(("lobbies", new JsonArray(lobbies.Values.Where(l => Id("questId") == 0 || (int)l["questId"] == Id("questId")).Select(l => l.DeepClone()).ToArray())));
 			case "/coop/apply":
 				if (!lobbies.ContainsKey(Id("targetUserId"))) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				JsonObject lobby = lobbies[Id("targetUserId")];
-				lobby["guestUser"] = Friend(others[0]);
-				lobby["partnerUserId"] = (int)others[0]["id"];
-				// The guest's view: the applying user is the guest (the first other user).
-				JsonObject guestView = (JsonObject)lobby.DeepClone();
-				guestView["userId"] = lobby["partnerUserId"].DeepClone();
-				guestView["partnerUserId"] = Id("targetUserId");
-				guestView["isOwner"] = false;
-				return With(("userLobby", guestView));
+				lobby["guestUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] });
+				lobby["partnerUserId"] = my["id"].DeepClone();
+				return With(("userLobby", LobbyView(lobby)));
 			case "/coop/cancelhost": case "/coop/cancelguest":
-				lobbies.Remove(1);
+				lobbies.Remove((int)my["id"]);
 				return With(("result", "ok"), ("charas", Charas()));
-			case "/coop/charas":
-				return With(("charas", Charas()), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
-			case "/register/createslingshotaccount": // the account transfer's mail and password, which log the user in on another device
-				mail = Field("email");
-				password = Field("password");
-				myExt["isAdvancedUser"] = true;
-				myExt["advancedUserMail"] = mail;
-				return With(("result", "ok"), ("myExt", MyExt()));
-			case "/register/authslingshot":
-				// reached by the user whose mail and password they are (Transfers)
-				return With(("result", "ok"));
+			case "/coop/charas": // the two users' characters (each picks a MAIN and a SUB) and this user's view of its lobby
+				lobby = lobbies.Values.FirstOrDefault(l => (int)l["userId"] == (int)my["id"] || (int?)l["partnerUserId"] == (int)my["id"]);
+				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
+				Func<JsonNode, JsonArray> charas = id => users.FirstOrDefault(u => (int)u.my["id"] == (int?)id)?.Charas() ?? new JsonArray();
+				return With(("ownerCharas", charas(lobby["userId"])), ("guestCharas", charas(lobby["partnerUserId"])), ("userLobby", LobbyView(lobby)));
 			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
 				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
 				if (path == "/serial/input" && (Id("id") != 0 || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
