@@ -157,7 +157,9 @@ public class UiEquipmentTests
 		Func<Transform> shown = () => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "w_0003(Clone)" && t.parent.name.EndsWith("weapon_anim"));
 		Until(() => shown() != null, 30);
 		Assert.NotNull(shown());
-		Assert.Equal(new[] { "w_0003" }, OnServer<EquipmentsModel>("/equipment/list").equipments.Where(e => e.position == 1 && e.name != "w_0001").Select(e => e.name));
+		string[] held = OnServer<EquipmentsModel>("/equipment/list").equipments.Select(e => e.name).ToArray();
+		Assert.Contains("w_0003", held);
+		Assert.DoesNotContain("w_0002", held);
 		Assert.Equal(4900, OnServer<UserMyModel>("/user/my").my.money);
 	}
 

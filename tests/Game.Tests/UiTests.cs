@@ -407,6 +407,39 @@ public class UiTests
 	[Fact]
 	public void ShopRecoversStaminaAndExtendsTheBox() { Isolated.Run(typeof(UiTests), nameof(Extend)); }
 
+	/// Shop, from Home: a gem pack bought is asked of the store once the player's age is told (the
+	/// server keeps it); the store stand-in leaves it unpaid, so the gems stay as they were.
+	static void Purchase()
+	{
+		Tap(AtHome(), "ShopButton");
+		Menu_ShopCategory category = GUIManager.GetMenu<Menu_ShopCategory>();
+		Until(() => category.CurrentState == EX2D_GUIController.State.Opened);
+		var store = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
+		Field<EX2D_Button>(category, "buttonBuyGem").OnButtonPressedCallBack();
+		Menu_Shop shop = GUIManager.GetMenu<Menu_Shop>();
+		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened && Shown<ListItemShop>(shop).Length > 0);
+		var buy = new GameObject("BuyButton").AddComponent<EX2D_Button>();
+		buy.transform.SetParent(Shown<ListItemShop>(shop).Single().transform, false);
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		shop.OnButtonPressed(buy);
+		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.REG_AGE_TITLE), 5);
+		dialog.InputY = "1990";
+		dialog.InputM = "4";
+		dialog.OnButtonPressed(dialog.ButtonYes);
+		Until(() => Plain(Field<TextMesh>(dialog, "Description").text).StartsWith("REG_AGE_CONFIRM"), 5);
+		dialog.OnButtonPressed(dialog.ButtonYes);
+		Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone() != null && Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.isAgeAuthenticated, 5);
+		for (int i = 0; i < 30; i++) Engine.Step();
+		shop.OnButtonPressed(buy);
+		Until(() => store.Count > 0, 5);
+		Assert.Equal("[Native] purchase of gem10 not paid", Assert.Single(store));
+		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+	}
+
+	[Fact]
+	public void ShopGemPurchaseIsLeftUnpaid() { Isolated.Run(typeof(UiTests), nameof(Purchase)); }
+
 	/// Friends: after following a user through the game's request, the friend list shows them.
 	static void Friends()
 	{
