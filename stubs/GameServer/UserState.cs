@@ -447,6 +447,14 @@ namespace GameServer
 				return With(("result", "ok"), ("charas", Charas()));
 			case "/coop/charas":
 				return With(("charas", Charas()), ("partnerCharas", new JsonArray(Friend(others[0])["chara"].DeepClone())));
+			case "/register/createslingshotaccount": // the account transfer's mail and password, which log the user in on another device
+				mail = Field("email");
+				password = Field("password");
+				myExt["isAdvancedUser"] = true;
+				myExt["advancedUserMail"] = mail;
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/register/authslingshot": // reached by the user whose mail and password they are (Transfers)
+				return With(("result", "ok"));
 			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
 				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
 				if (path == "/serial/input" && (Id("id") != 0 || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
