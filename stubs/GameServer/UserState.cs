@@ -463,8 +463,7 @@ namespace GameServer
 				myExt["isAdvancedUser"] = true;
 				myExt["advancedUserMail"] = mail;
 				return With(("result", "ok"), ("myExt", MyExt()));
-			case "/register/authslingshot":
-				// reached by the user whose mail and password they are (Transfers)
+			case "/register/authslingshot": // reached by the user whose mail and password they are (Transfers)
 				return With(("result", "ok"));
 			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
 				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
