@@ -67,6 +67,8 @@ public static class BattleScene
 		foreach (GameObject part in new[] { lower.HandGem1, lower.HandGem2, lower.Frame, lower.StartButton.gameObject, allSling.UpperUI.HandshakeGem })
 			part.AddComponent<GUIAnchor>();
 		allSling.UpperUI.TimeBar.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+		// The co-op turn's countdown.
+		SceneBuilder.Add("GUI/CountDownUI", "CountDownUI");
 		SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");
 		SceneBuilder.Add("CoopManager", "AllSlingSkillManager");
 		SceneBuilder.Add("CoopManager", "CoopManager");
