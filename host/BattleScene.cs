@@ -67,6 +67,8 @@ public static class BattleScene
 		foreach (GameObject part in new[] { lower.HandGem1, lower.HandGem2, lower.Frame, lower.StartButton.gameObject, allSling.UpperUI.HandshakeGem })
 			part.AddComponent<GUIAnchor>();
 		allSling.UpperUI.TimeBar.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+		// The co-op turn's countdown.
+		SceneBuilder.Add("GUI/CountDownUI", "CountDownUI");
 		SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");
 		SceneBuilder.Add("CoopManager", "AllSlingSkillManager");
 		SceneBuilder.Add("CoopManager", "CoopManager");
@@ -117,10 +119,16 @@ public static class BattleScene
 			Transform at = skeleton.transform;
 			foreach (string name in ("chr_null/Hips/" + bone).Split('/')) at = at.Find(name) ?? Child(at, name).transform;
 		}
-		// The battle's logo animations (an asset map): the victory and clear banners move as one piece.
+		// The battle's logo animations (an asset map): the victory and clear banners move as one piece,
+		// the clear and defeat logos play as animations.
 		var logos = (AssetMap)Resources.Load("battle/ui/LogoAnimation");
 		logos.Keys = new[] { "Victory", "Clear", "Defeat", "LevelUp", "YourTurn" };
-		logos.Assets = logos.Keys.Select(key => { var logo = new GameObject(key); if (key == "Victory" || key == "Clear") logo.AddComponent<SmoothMoves.SmoothMove>(); return logo; }).ToArray();
+		logos.Assets = logos.Keys.Select(key => {
+			var logo = new GameObject(key);
+			if (key == "Victory" || key == "Clear") logo.AddComponent<SmoothMoves.SmoothMove>();
+			if (key == "Clear" || key == "Defeat") logo.AddComponent<Animation>();
+			return logo;
+		}).ToArray();
 		// The face's retire button.
 		SceneBuilder.Get<EX2D_Button>(face, "retireButton").name = "RetireButton";
 		// The result's OK and NO buttons, each showing its label.
