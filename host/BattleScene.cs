@@ -67,6 +67,12 @@ public static class BattleScene
 		foreach (GameObject part in new[] { lower.HandGem1, lower.HandGem2, lower.Frame, lower.StartButton.gameObject, allSling.UpperUI.HandshakeGem })
 			part.AddComponent<GUIAnchor>();
 		allSling.UpperUI.TimeBar.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+		// Its two co-op point bars stretch their sprite borders between two anchors.
+		foreach (AllSlingCoopPointBar bar in new[] { lower.Bar1, lower.Bar2 })
+		{
+			bar.gameObject.AddComponent<exSpriteBorder>();
+			Placeholder.Fill(bar.gameObject.AddComponent<FlexibleSpriteBorder>());
+		}
 		// The co-op turn's countdown.
 		SceneBuilder.Add("GUI/CountDownUI", "CountDownUI");
 		SceneBuilder.Add("ValnetixWebSocket", "ValnetixWebSocket");

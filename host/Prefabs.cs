@@ -77,6 +77,11 @@ public static class Prefabs
 			// Its own parts named <Class>_<Part> (a scatter of small mushrooms, say).
 			foreach (Type part in t.Assembly.GetTypes().Where(p => p.Name.StartsWith(t.Name + "_") && typeof(MonoBehaviour).IsAssignableFrom(p) && !p.IsAbstract)) Add(main, part);
 		}
+		// In co-op it sends the operations of its operator and follows its partner's by its co-op
+		// helper and network AI.
+		if (main.GetComponent<Operator>() == null) Add(main, typeof(CharacterOperator));
+		Add(main, typeof(Coop_Helper));
+		Add(main, typeof(Logic_Character_NetworkAI));
 	}
 
 	static void Add(Component main, Type part)

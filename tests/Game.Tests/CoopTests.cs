@@ -86,7 +86,7 @@ public class CoopTwoClientTests
 
 	/// One client, by the menus' taps: from Home's Coop button to the multi quest; the owner
 	/// creates a lobby, the guest finds it and applies; each loads Battle, where the lobby menu
-	/// opens.
+	/// opens; the battle runs to its end, both see the server go, and the result leads Home.
 	static void Client()
 	{
 		bool owner = Environment.GetEnvironmentVariable(RoleSetting) == "owner";
@@ -137,12 +137,32 @@ public class CoopTwoClientTests
 		StepUntil(() => CoopManager.I.MySelected, "the ready pick");
 		Assert.Equal(new List<int> { 0, 1 }, CoopManager.I.MySelectedIndexes);
 		StepUntil(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, "the battle's first turn", 60);
+		// Each shoots the slime on its own players' turns and sees the partner's shots hit it, until
+		// the slime falls.
+		CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		int hp = slime.Status.HP;
+		bool partnerHit = false;
+		StepUntil(() => {
+			var player = BattleManager.I.CurrentPlayer;
+			bool turnMain = BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN;
+			partnerHit |= turnMain && !CoopManager.I.IsMyTurn() && slime.Status.HP < hp;
+			hp = slime.Status.HP;
+			if (turnMain && player != null && hp > 0 && CoopManager.I.IsControllablePlayer(player.Id) && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD)
+				BattleTests.Shoot(player, slime);
+			return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.BATTLE_END;
+		}, "the battle's end", 180);
+		Assert.True(partnerHit, "the partner's shot was not seen");
 		bool faulted = false;
 		ValnetixWebSocket.I.FaultDetected += (sender, e) => faulted = true;
 		Console.WriteLine("[coop] ready");
 		// Then both see the server go away.
 		StepUntil(() => faulted, "the fault", 120);
 		Assert.NotEqual(System.Net.WebSockets.WebSocketState.Open, ValnetixWebSocket.I.CurrentConnectionStatus);
+		// The result's OK button leaves for Home.
+		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
+		StepUntil(() => SceneBuilder.Get<bool>(result, "isFinishResultAnim"), "the result", 60);
+		SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		StepUntil(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, "Home", 60);
 	}
 
 	/// The game closes the socket itself at the battle's end and on leaving the lobby: that is no
@@ -227,7 +247,7 @@ public class CoopTwoClientTests
 				Environment.SetEnvironmentVariable(GameServer.ApiServer.HostSetting, apiBefore);
 				Process owner = Start("owner", api.Host, ownerOutput, ready), guest = Start("guest", api.Host, guestOutput, ready);
 				var clock = Stopwatch.StartNew();
-				while (!ready.Wait(100) && !owner.HasExited && !guest.HasExited && clock.Elapsed < TimeSpan.FromSeconds(120)) { }
+				while (!ready.Wait(100) && !owner.HasExited && !guest.HasExited && clock.Elapsed < TimeSpan.FromSeconds(300)) { }
 				relay.Dispose();
 				foreach (Process p in new[] { owner, guest })
 				{
