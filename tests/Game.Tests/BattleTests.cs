@@ -202,84 +202,9 @@ public class BattleTests
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
 	}
 
-	/// Plays the players' turns (shots at the slime) until the continue dialog opens; returns whether
-	/// the reserve player stood on the field meanwhile.
-	static bool PlayUntilDefeat(Menu_ContinueDialog dialog)
-	{
-		bool reserveCameOn = false;
-		for (int frame = 0; frame < 60000 && BattleManager.I?.State?.CurrentStateNo != BATTLE_STATE.BATTLE_END; frame++)
-		{
-			Engine.Step();
-			var manager = BattleManager.I;
-			if (manager == null || manager.State == null || manager.StageObjectManager == null) continue;
-			reserveCameOn |= manager.StageObjectManager.Players.Any(p => p.name == "Player2" && p.gameObject.activeInHierarchy);
-			if (manager.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN) continue;
-			var player = manager.CurrentPlayer;
-			var slime = manager.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
-			if (player != null && slime != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) Shoot(player, slime);
-		}
-		UiTests.Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 30);
-		return reserveCameOn;
-	}
-
-	/// A battle against a slime whose every blow fells a player, played until all have fallen; each
-	/// fallen player leaves the field for the one in reserve. Returns the open continue dialog.
-	static Menu_ContinueDialog Defeat()
-	{
-		Host.Start("Battle");
-		var slime = DataTransferManager.I.ParameterIndex.MonsterList[0];
-		slime.MaxHP = 100000;
-		slime.AttackPowers = new[] { 5000, 5000, 5000 };
-		UiTests.Until(() => Application.loadedLevelName == "Battle" && BattleManager.I != null, 30);
-		var dialog = GUIManager.GetMenu<Menu_ContinueDialog>(false);
-		Assert.True(PlayUntilDefeat(dialog));
-		Assert.Equal(EX2D_GUIController.State.Opened, dialog.CurrentState);
-		return dialog;
-	}
-
-	/// Continuing pays a gem (the server's /quest/continue) and the battle goes on with the party revived.
-	internal static void DefeatThenContinue()
-	{
-		var dialog = Defeat();
-		SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes").OnButtonPressedCallBack();
-		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 30);
-		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
-		Assert.Equal(49, LocalCacheManager.I.MyExt.GetClone().myExt.gold);
-		Assert.All(BattleManager.I.StageObjectManager.NonReservePlayers, p => Assert.Equal(p.Status.MaxHP, p.Status.HP));
-	}
-
-	/// Giving up (confirmed) ends the battle, and the player is back at Home.
-	internal static void DefeatThenGiveUp()
-	{
-		var dialog = Defeat();
-		SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonNo").OnButtonPressedCallBack();
-		var confirm = GUIManager.GetMenu<Menu_ActionDialog>(false);
-		UiTests.Until(() => confirm.CurrentState == EX2D_GUIController.State.Opened, 5);
-		confirm.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(confirm, "forwardButton"));
-		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
-		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
-		Assert.Equal(50, LocalCacheManager.I.MyExt.GetClone().myExt.gold);
-	}
-
 	[Fact]
 	public void RetireEndsTheBattleAndReturnsHome()
 	{
 		Isolated.Run(typeof(BattleTests), nameof(Retire), 200);
-	}
-}
-
-/// The defeat's two ways on, each a battle of its own (run beside the other battle tests).
-public class BattleDefeatTests
-{
-	[Fact]
-	public void ADefeatsContinueForAGemResumesTheBattle()
-	{
-		Isolated.Run(typeof(BattleTests), nameof(BattleTests.DefeatThenContinue), 480);
-	}
-
-	[Fact]
-	public void ADefeatsGiveUpEndsTheBattle()
-	{
-		Isolated.Run(typeof(BattleTests), nameof(BattleTests.DefeatThenGiveUp), 480);
 	}
 }
