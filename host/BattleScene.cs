@@ -106,6 +106,11 @@ public static class BattleScene
 		// The player's motions: waiting with the sling skill and pulling it hold the sling.
 		var motions = new RuntimeAnimatorController();
 		motions.States["SlingWait"] = motions.States["SlingPull"] = "Base Layer.SlingHold";
+		// A blade's attacks, by their attack type (the combo's upper passing into the combo).
+		motions.States["Attack"] = "Attack{AttackType}";
+		string[] blade = { "GREATUPPER", "FIRSTATTACK", "SLASH", "HAMMER", "GREATSLASH", "UPPERANDSMASH", "GROUNDSMASH" };
+		for (int i = 0; i < blade.Length; i++) motions.Tags["Attack" + i] = blade[i];
+		motions.Tags[motions.Next["Attack0"] = "Combo"] = "COMBO";
 		model.AddComponent<Animator>().runtimeAnimatorController = motions;
 		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
 		// The human enemy's sling and weapon, and the generator of its looks (its equipment's models).

@@ -50,9 +50,7 @@ public partial class CharaModel
 		param.Defense = body.def;
 		param.EyeType = avatar.eye;
 		param.IsMan = IsMan();
-		// The combo rate and skill points of the weapon's type and rarity.
-		param.WeaponComboRate = BattleMasterDataCache.equipTypeParam.comboRates.GetRateData(param.WeaponParam.GetWeaponType(), param.WeaponParam.Rarity);
-		param.WeaponSkillPoints = BattleMasterDataCache.equipTypeParam.skillPointsList.GetPointsData(param.WeaponParam.GetWeaponType(), param.WeaponParam.Rarity);
+		param.TakeWeaponRates();
 		return param;
 	}
 }

@@ -74,6 +74,15 @@ public class PlayerParameter : CharacterParameter
         return WeaponComboRate.GetRateValue (comboCount);
     }
     
+    /// <summary>
+    /// Takes the combo rate and skill points of the weapon's type and rarity from the master data.
+    /// </summary>
+    public void TakeWeaponRates ()
+    {
+        WeaponComboRate = BattleMasterDataCache.equipTypeParam.comboRates.GetRateData (WeaponParam.GetWeaponType (), WeaponParam.Rarity);
+        WeaponSkillPoints = BattleMasterDataCache.equipTypeParam.skillPointsList.GetPointsData (WeaponParam.GetWeaponType (), WeaponParam.Rarity);
+    }
+    
     public float[] GetSkillPoints ()
     {
         return WeaponSkillPoints.GetPoints ();

@@ -68,6 +68,7 @@ public class State_Battle_ParamSetup : State<BattleManager>
                     Owner.PlayerParamList[i] = (PlayerParameter)UnityEngine.Object.Instantiate(Resources.Load(string.Format(tutorialPath,i), typeof(PlayerParameter)) );
                     Owner.PlayerParamList[i].WeaponParam.Skills[0].name = GameString.GetString(TUTORIAL_SKILL_NAME_KEY[i]);
                     Owner.PlayerParamList[i].WeaponParam.Skills[0].description = GameString.GetString(TUTORIAL_SKILL_DESC_KEY[i]);
+                    Owner.PlayerParamList[i].TakeWeaponRates();
                 }
             }
             else

@@ -157,7 +157,8 @@ namespace UnityEngine
 
 	/// Keeps the parameters scripts set. There is no controller asset, so states follow a plain rule:
 	/// setting a bool or trigger parameter on enters the state the controller names for it, else the
-	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"), setting it off again
+	/// state of that name in capitals ("BreathAttack" enters "BREATH_ATTACK"; an integer parameter named
+	/// in braces in the controller's state takes its value: "Attack{AttackType}"), setting it off again
 	/// returns to the state of a parameter the controller names that is still on, else to "IDLE", and
 	/// Play enters the named state. A state's tag is its name, or the tag the
 	/// controller names for it (a state entered by a parameter also answers to the parameter's name),
@@ -188,7 +189,8 @@ namespace UnityEngine
 		{
 			string name, state;
 			lock (names) if (!names.TryGetValue(parameter, out name)) return 0;
-			if (runtimeAnimatorController != null && runtimeAnimatorController.States.TryGetValue(name, out state)) return StringToHash(state);
+			if (runtimeAnimatorController != null && runtimeAnimatorController.States.TryGetValue(name, out state))
+				return StringToHash(System.Text.RegularExpressions.Regex.Replace(state, @"\{(\w+)\}", m => Get<int>(StringToHash(m.Groups[1].Value)).ToString()));
 			return StringToHash(System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", "_").ToUpperInvariant());
 		}
 		bool Named(int parameter)

@@ -150,28 +150,30 @@ public class UiTests
 		return title;
 	}
 
-	/// A new device: the title's start opens the first event, whose story leads into the first battle.
-	static void NewDeviceOpening()
+	/// A new device: the title's start opens the first event, whose story leads into the first battle,
+	/// played by touches (a tap passes each tutorial talk, each player turn is a shot) to its end; the
+	/// UI scene opens the story's first talk, whose registration refuses an empty name and takes a
+	/// name; Google's dialog closes, the talk logs in and Home opens on the quest lesson.
+	static void NewDevice()
 	{
 		Press(NewDeviceTitle(), "ButtonStart");
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_FirstEvent>(false).CurrentState);
-		Assert.Empty(faults);
 		Until(() => Application.loadedLevelName == "Battle" && BattleManager.I != null && BattleManager.I.State.CurrentStateNo != BATTLE_STATE.SET_UP, 60);
 		Assert.True(DataTransferManager.I.IsFirstBattle);
-	}
-
-	/// After the first battle the title opens the story's first talk (the battle's end and the UI
-	/// scene's reload are the battle's part): its registration refuses an empty name and takes a
-	/// name; Google's dialog closes, the talk logs in and Home opens on the quest lesson.
-	static void NewDeviceRegistration()
-	{
-		NewDeviceTitle();
-		Menu_Talk talk = GUIManager.GetMenu<Menu_Talk>();
-		talk.SetExtendValue(new[] { 0, 0 });
-		talk.OpenPanel("None", true);
+		for (int frame = 0; frame < 60000 && Application.loadedLevelName == "Battle"; frame++)
+		{
+			Engine.Step();
+			var manager = BattleManager.I;
+			if (manager == null || manager.State == null) continue;
+			if (TutorialManager.I.IsRunning && !GUIManager.GetMenu<Menu_TalkInGame>(false).IsTalking) { Input.ButtonsHeld.Add(0); Engine.Step(); Input.ButtonsHeld.Clear(); }
+			if (manager.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN) continue;
+			var player = manager.CurrentPlayer;
+			var slime = manager.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
+			if (player != null && slime != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, slime);
+		}
 		Menu_Registration registration = GUIManager.GetMenu<Menu_Registration>(false);
-		Until(() => registration.CurrentState == EX2D_GUIController.State.Opened);
-		Assert.Equal(EX2D_GUIController.State.Opened, talk.CurrentState);
+		Until(() => registration.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Talk>(false).CurrentState);
 
 		Press(registration, "KeyboardUserName", "  ");
 		Press(registration, "ButtonRegistration");
@@ -193,10 +195,9 @@ public class UiTests
 	}
 
 	[Fact]
-	public void ANewDeviceRegistersFromTheTitleAndReachesHomesLesson()
+	public void ANewDevicePlaysTheFirstBattleRegistersAndReachesHomesLesson()
 	{
-		Isolated.Run(typeof(UiTests), nameof(NewDeviceOpening));
-		Isolated.Run(typeof(UiTests), nameof(NewDeviceRegistration));
+		Isolated.Run(typeof(UiTests), nameof(NewDevice));
 	}
 
 	/// A returning device answers yes to the title's question about the account transfer; the
