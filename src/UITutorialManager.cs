@@ -447,9 +447,9 @@ public class UITutorialManager : Singleton<UITutorialManager>
 
             if (m_TutStep == -1)
             {
-                // With no match the step is set one past the key list, which makes Current null in
-                // SetCurrent.
-                m_TutStep = m_ParamKeyList.Count();
+                // With no match the step is set past the step list (its empty steps count too),
+                // which makes Current null in SetCurrent.
+                m_TutStep = m_ParamList.Count;
             }
         }
 

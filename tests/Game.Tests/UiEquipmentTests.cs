@@ -199,8 +199,6 @@ public class UiEquipmentTests
 	{
 		FromEquipment("buttonKyoka");
 		Menu_Kyoka kyoka = Opened<Menu_Kyoka>();
-		// The enhance button's tap moves the lessons on even when none runs; a player past them has none.
-		Singleton<UITutorialManager>.I.CheckUserState(kyoka);
 		EquipPowerupWindow window = Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>();
 		Field<PrefabLocator>(window, "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
 		Equip_ScrollView list = Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>();
