@@ -51,6 +51,11 @@ public static class Prefabs
 		Add(main, typeof(Rigidbody));
 		Add(main, typeof(SphereCollider));
 		Add(main, typeof(Animator));
+		// Its damage motion passes into its damage wait at the clip's end, then into its idle.
+		var animator = main.GetComponent<Animator>();
+		var motions = animator.runtimeAnimatorController ?? (animator.runtimeAnimatorController = new RuntimeAnimatorController());
+		motions.Next["Damage"] = "DAMAGE_WAIT";
+		motions.Next["DAMAGE_WAIT"] = "IDLE";
 		Add(main, typeof(CollisionDetector));
 		// A ballista's hit sphere reaches past the unit from its target within which its bump stops;
 		// it finds its barrel bone, where its shots start.
@@ -58,7 +63,7 @@ public static class Prefabs
 		// A golem breaks down under hits.
 		if (main is Golem) Add(main, typeof(GolemDestructor));
 		// An undead knight's controller: its death played backwards ends in its idle state.
-		if (main is UndeadKnight) (main.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()).Next["DeadReversed"] = "IDLE";
+		if (main is UndeadKnight) motions.Next["DeadReversed"] = "IDLE";
 		// A cockatrice, a dragon and a mini dragon watch their tails.
 		if (main is Cockatrice || main is Dragon || main is MiniDragon) Add(main, typeof(TailAttackTrigger));
 		foreach (string role in Roles)

@@ -35,8 +35,10 @@ public class Logic_Character_Move : Logic_Character_Base
         MoveDir = Owner.CacheTrans.forward;
     }
 
+    /// <summary>Starts a run the way the character faces (a caller may turn MoveDir after).</summary>
     public void StartMove(float speed, float distance)
     {
+        MoveDir = Owner.CacheTrans.forward;
         InitialPosition = Owner.CacheTrans.position;
         _previousPosition = null;
         CurrentSpeed = speed;
@@ -74,7 +76,7 @@ public class Logic_Character_Move : Logic_Character_Base
         return _moving;
     }
 
-    /// <summary>Sends OnCollisionEnter for each new contact and OnCollisionExit for each ended one.</summary>
+    /// <summary>Sends OnCollisionEnter for each new contact, OnCollisionStay for each going on and OnCollisionExit for each ended one.</summary>
     private void ReportContacts()
     {
         var contacts = new Dictionary<Collider, ContactPoint>();
@@ -98,12 +100,10 @@ public class Logic_Character_Move : Logic_Character_Base
             _touching.Remove(ended);
             Owner.SendMessage("OnCollisionExit", new Collision { collider = ended }, SendMessageOptions.DontRequireReceiver);
         }
+        // A contact that goes on is reported as staying, step after step, as the engine does.
         foreach (var contact in contacts)
         {
-            if (_touching.Add(contact.Key))
-            {
-                Owner.SendMessage("OnCollisionEnter", new Collision { collider = contact.Key, contacts = new[] { contact.Value } }, SendMessageOptions.DontRequireReceiver);
-            }
+            Owner.SendMessage(_touching.Add(contact.Key) ? "OnCollisionEnter" : "OnCollisionStay", new Collision { collider = contact.Key, contacts = new[] { contact.Value } }, SendMessageOptions.DontRequireReceiver);
         }
     }
 

@@ -202,9 +202,114 @@ public class BattleTests
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
 	}
 
+	/// Plays the players' turns (shots at the slime) until the condition holds or the battle ends.
+	static void Play(Func<bool> until)
+	{
+		for (int frame = 0; frame < 20000 && !until() && BattleManager.I?.State?.CurrentStateNo != BATTLE_STATE.BATTLE_END; frame++)
+		{
+			Engine.Step();
+			var manager = BattleManager.I;
+			if (manager == null || manager.State == null || manager.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN) continue;
+			var player = manager.CurrentPlayer;
+			var slime = manager.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
+			if (player != null && slime != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) Shoot(player, slime);
+		}
+	}
+
+	/// A battle against a slime whose every blow fells a player, played until all have fallen; each
+	/// fallen player leaves the field for the one in reserve. Returns the open continue dialog.
+	static Menu_ContinueDialog Defeat()
+	{
+		Host.Start("Battle");
+		var slime = DataTransferManager.I.ParameterIndex.MonsterList[0];
+		slime.MaxHP = 100000;
+		slime.AttackPowers = new[] { 5000, 5000, 5000 };
+		UiTests.Until(() => Application.loadedLevelName == "Battle" && BattleManager.I != null, 30);
+		bool reserveCameOn = false;
+		Play(() => (reserveCameOn |= BattleManager.I.StageObjectManager?.Players.Any(p => p.name == "Player2" && p.gameObject.activeInHierarchy) == true) && false);
+		var dialog = GUIManager.GetMenu<Menu_ContinueDialog>(false);
+		UiTests.Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.True(reserveCameOn);
+		Assert.Equal(EX2D_GUIController.State.Opened, dialog.CurrentState);
+		return dialog;
+	}
+
+	/// Continuing pays a gem (the server's /quest/continue) and the battle goes on with the party
+	/// revived, the slime taking its turns again (a revived player falls).
+	internal static void DefeatThenContinue()
+	{
+		var dialog = Defeat();
+		SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes").OnButtonPressedCallBack();
+		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 30);
+		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
+		Assert.Equal(49, LocalCacheManager.I.MyExt.GetClone().myExt.gold);
+		var revived = BattleManager.I.StageObjectManager.NonReservePlayers.ToArray();
+		Assert.All(revived, p => Assert.Equal(p.Status.MaxHP, p.Status.HP));
+		Play(() => revived.Any(p => p.Status.HP <= 0));
+		Assert.Contains(revived, p => p.Status.HP <= 0);
+	}
+
+	/// Continuing when the gems were spent meanwhile (the server holds none, the game's cache still
+	/// some): the server refuses and the game shows its refusal; the battle stays lost, and the
+	/// refusal's OK offers the continue again.
+	internal static void DefeatThenContinueRefused()
+	{
+		var dialog = Defeat();
+		foreach (string gacha in new[] { "2", "1" }) // 45 gems and 5
+		{
+			GachaGetModel drawn = null;
+			Singleton<HTTPRequest2>.I.RequestAPI<GachaGetModel>("/gacha/get", HTTP.MakePostParams2("sId", gacha), m => drawn = m);
+			UiTests.Until(() => drawn != null);
+		}
+		SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes").OnButtonPressedCallBack();
+		var refusal = GUIManager.GetMenu<Menu_ActionDialog>(false);
+		UiTests.Until(() => refusal.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal("Notenoughgems.", UiTests.Plain(SceneBuilder.Get<TextMesh>(refusal, "descText").text));
+		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
+		Assert.All(BattleManager.I.StageObjectManager.NonReservePlayers, p => Assert.Equal(0, p.Status.HP));
+		refusal.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(refusal, "forwardButton"));
+		UiTests.Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal(EX2D_GUIController.State.Opened, dialog.CurrentState);
+	}
+
+	/// Giving up (confirmed) ends the battle, and the player is back at Home.
+	internal static void DefeatThenGiveUp()
+	{
+		var dialog = Defeat();
+		SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonNo").OnButtonPressedCallBack();
+		var confirm = GUIManager.GetMenu<Menu_ActionDialog>(false);
+		UiTests.Until(() => confirm.CurrentState == EX2D_GUIController.State.Opened, 5);
+		confirm.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(confirm, "forwardButton"));
+		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
+		Assert.Equal(50, LocalCacheManager.I.MyExt.GetClone().myExt.gold);
+	}
+
 	[Fact]
 	public void RetireEndsTheBattleAndReturnsHome()
 	{
 		Isolated.Run(typeof(BattleTests), nameof(Retire), 200);
+	}
+}
+
+/// The defeat's ways on, each a battle of its own (run beside the other battle tests).
+public class BattleDefeatTests
+{
+	[Fact]
+	public void ADefeatsContinueForAGemResumesTheBattle()
+	{
+		Isolated.Run(typeof(BattleTests), nameof(BattleTests.DefeatThenContinue), 300);
+	}
+
+	[Fact]
+	public void ADefeatsContinueWithNoGemLeftIsRefused()
+	{
+		Isolated.Run(typeof(BattleTests), nameof(BattleTests.DefeatThenContinueRefused), 300);
+	}
+
+	[Fact]
+	public void ADefeatsGiveUpEndsTheBattle()
+	{
+		Isolated.Run(typeof(BattleTests), nameof(BattleTests.DefeatThenGiveUp), 300);
 	}
 }
