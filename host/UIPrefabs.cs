@@ -24,14 +24,17 @@ public static class UIPrefabs
 		});
 		// What the code asks of an object field, that object's prefab carries: a locator's prefab
 		// the class its instance is asked for, any object the components it is asked for (the UI
-		// scene's prefabs; a character's own parts are described by Prefabs).
+		// scene's prefabs; a character's own parts are described by Prefabs). A locator's instance
+		// asked for several classes is one prefab carrying them all.
 		Rule("*", c => {
+			var located = new HashSet<object>();
 			foreach (KeyValuePair<FieldInfo, Type> asked in Asked(c.GetType()))
 			{
 				object value = asked.Key.GetValue(c);
 				GameObject go = value is Component ? ((Component)value).gameObject : value as GameObject;
 				if (go == null || asked.Value.IsAbstract) continue;
-				if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
+				if (instanceAsks.Contains(asked) && !located.Add(value)) Placeholder.Assets(() => SceneBuilder.Get<GameObject>(value, "prefab").Companion(asked.Value));
+				else if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
 				else go.Companion(asked.Value);
 			}
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null && c.GetComponent<CharacterBase>() == null; t = t.BaseType)
@@ -174,6 +177,27 @@ public static class UIPrefabs
 			}).ToArray());
 			SceneBuilder.Set(c, "scalePlateRigidbodies", Enumerable.Range(0, 3).Select(i => Children(c, "Plate" + i).Companion<Rigidbody>()).ToArray());
 		});
+		// A material shot onto the scale is a locator of its item material's model.
+		Rule("GouseiPhysicalItemMaterial", c => SceneBuilder.Set(c.GetComponent<PrefabLocator>(), "prefab", Resources.Load("ItemMaterial", typeof(GameObject))));
+		// The shaker's bottle and its cap have an "Appear" place, its camera a "Normal" one, each where it stands.
+		Rule("GouseiBottleAnimationPlayer", c => { foreach (string f in new[] { "bottleAppearingAnimationTween", "bottleCapAnimationTween" }) Place(SceneBuilder.Get<ToggleTransformTweener>(c, f), "Appear"); });
+		Rule("Menu_GouseiShaker", c => Place(Companion<ToggleTransformTweener>(SceneBuilder.Get<Camera>(c, "perspectiveCamera").gameObject), "Normal"));
+		// The bottle drops its materials from a place inside it; a magic powder flies on a body.
+		Rule("GouseiItemShakeBottle", c => SceneBuilder.Set(c, "itemSpawningPosition", new[] { Children(c, "ItemSpawningPosition").transform }));
+		Placeholder.Carries["GouseiMagicalPowder"] = new[] { typeof(Rigidbody) };
+		// The enhance result's parts found by name: the experience gained, the level and its MAX mark, the piece's symbol.
+		Rule("Menu_GouseiMain", c => {
+			var main = (Menu_GouseiMain)c;
+			foreach (GameObject exp in new[] { main.GoseiResult_Exp, main.GoseiResult_SkillExp }) Children(exp.transform, "ExpNum").Companion<CountUpExSpriteFont>();
+			foreach (GameObject level in new[] { main.GoseiResult_Level, main.GoseiResult_SkillLevel }) { Children(level.transform, "LevelMax"); Children(level.transform, "LevelNum").Companion<exSpriteFont>(); }
+			Children(main.GoseiResult_Menu.transform, "Symbol").Companion<exSprite>();
+		});
+		// A rotating animation's prefab plays its clip and tells when it ends.
+		Rule("RotateAnimationPlayer", c => Placeholder.Assets(() => {
+			var animation = SceneBuilder.Get<Animation>(c, "animationPrefab");
+			if (animation.clip == null) animation.clip = new AnimationClip { name = animation.name };
+			animation.gameObject.Companion<AnimationClipEventHandler>();
+		}));
 		// Enhance's plus sign plays its "Appear" tween.
 		Rule("Menu_Kyoka", c => Companion<iTweenEvent>(SceneBuilder.Get<exSprite>(c, "plusSprite").gameObject).tweenName = "Appear");
 		Rule("ListItemShinkaEquipment", c => {
@@ -294,6 +318,13 @@ public static class UIPrefabs
 	}
 
 	static void Rule(string gameClass, Action<Component> rule) { Placeholder.Rules[gameClass] = rule; }
+
+	/// Adds a place of that name to the tweener, where its object stands.
+	static void Place(ToggleTransformTweener tweener, string name)
+	{
+		SceneBuilder.Set(tweener, "transforms", SceneBuilder.Get<ToggleTransformTweener.NamedTransform[]>(tweener, "transforms")
+			.Concat(new[] { new ToggleTransformTweener.NamedTransform { name = name, position = tweener.transform.localPosition } }).ToArray());
+	}
 
 	static T Companion<T>(this GameObject go) where T : Component { return (T)go.Companion(typeof(T)); }
 	static Component Companion(this GameObject go, Type type) { return go.GetComponent(type) ?? Placeholder.Fill(go.AddComponent(type)); }

@@ -267,11 +267,19 @@ namespace GameServer
 				int price = materials.Sum(m => (int?)m.item["compoPrice"] * m.count ?? 0), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
 				if ((int)my["money"] < price) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
 				Spend(materials, price);
-				equipment["compoExperience"] = ((int?)equipment["compoExperience"] ?? 0) + experience;
-				equipment["level"] = Math.Min((int)equipment["maxLevel"], 1 + (int)equipment["compoExperience"] / 100);
+				int from = (int)equipment["level"];
+				equipment["currentExperience"] = ((int?)equipment["currentExperience"] ?? 0) + experience;
+				equipment["level"] = Math.Min((int)equipment["maxLevel"], 1 + (int)equipment["currentExperience"] / 100);
+				equipment["levelExperience"] = 100 * ((int)equipment["level"] - 1);
+				equipment["nextLevelExperience"] = 100 * (int)equipment["level"];
 				equipment["atk"] = 100 + 10 * ((int)equipment["level"] - 1);
+				// The levels passed, from the one it had to the one it reached, with each one's experience band and attack.
+				var levels = Enumerable.Range(from, (int)equipment["level"] - from + 1).ToArray();
+				Func<Func<int, int>, JsonArray> each = f => new JsonArray(levels.Select(l => (JsonNode)f(l)).ToArray());
+				var leveling = new JsonObject { ["levels"] = each(l => l), ["atks"] = each(l => 100 + 10 * (l - 1)), ["defs"] = each(l => 50), ["hps"] = each(l => 300),
+					["currentLevelExperiences"] = each(l => 100 * (l - 1)), ["nextLevelExperiences"] = each(l => 100 * l) };
 				return With(("my", My()), ("compo", equipment.DeepClone()), ("useUserItems", new JsonArray(materials.Select(m => (JsonNode)new JsonObject { ["id"] = (int)m.item["id"], ["count"] = m.count }).ToArray())),
-					("totalMoney", price), ("totalExperience", experience), ("chara", WornBy(equipment)), ("mannequinModels", new JsonArray()));
+					("totalMoney", price), ("totalExperience", experience), ("leveling", leveling), ("chara", WornBy(equipment)), ("mannequinModels", new JsonArray()));
 			case "/equipment/evolve": // the piece becomes its next form, for its evolve materials and price
 				equipment = Owned(Id("baseId"));
 				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");

@@ -193,8 +193,8 @@ public class UiEquipmentTests
 	public void ElementEquipPutsAnElementIntoAPiecesSlot() { Isolated.Run(typeof(UiEquipmentTests), nameof(Element)); }
 
 	/// Enhance, from the equipment screen: the weapon picked as the base is offered the user's
-	/// materials (the magic stone, not the potion); with none on the scale the start is refused, and
-	/// the stone tapped goes on the scale.
+	/// materials (the magic stone, not the potion); with none on the scale the start is refused;
+	/// with the stone tapped onto the scale it enhances the piece.
 	static void Enhance()
 	{
 		FromEquipment("buttonKyoka");
@@ -216,8 +216,18 @@ public class UiEquipmentTests
 		Field<EX2D_Button>(stone, "button").OnButtonPressedCallBack();
 		var scale = Field<PrefabLocator>(kyoka, "itemsSelectionScaleLocator").GetInstance<GouseiItemSelectionScale>().GetSelectedItems();
 		Assert.Equal(1, scale.Single(p => p.Key.name == "Magic stone").Value);
+
+		// Started, the shaker shakes the bottle until the server enhances the piece, whose raised level the result shows.
+		Tap(kyoka, "ButtonStartKyoka");
+		Opened<Menu_GouseiShaker>();
+		Menu_GouseiMain result = GUIManager.GetMenu<Menu_GouseiMain>();
+		Func<string> level = () => result.GoseiResult_Level.transform.Find("LevelNum")?.GetComponent<exSpriteFont>()?.text;
+		Until(() => level() == "2", 30);
+		Assert.Equal("2", level());
+		Assert.Equal(2, OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0001" && e.equipCharaId == 1).level);
+		Assert.Equal(4, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "Magic stone").count);
 	}
 
 	[Fact]
-	public void EnhanceOffersTheMaterialsAndRefusesNone() { Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)); }
+	public void EnhanceRefusesNoMaterialsAndRaisesTheLevelWithThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)); }
 }
