@@ -78,10 +78,12 @@ public static class UIPrefabs
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
 		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh, in every
-		// scene; a recipe's piece model ("re_piece00") a mesh for its piece.
+		// scene; a recipe's piece model ("re_piece00") a mesh for its piece, in every scene.
 		Rule("GameObject", c => {
 			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
-			if (Application.loadedLevelName == "UIScene" && c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
+			if (c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
+			// A piece won (re_piece00_01) arrives by its animation.
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^re_piece[0-9]+_[0-9]+$")) Companion<Animation>(c.gameObject);
 			// The menus' tutorial arrow turns with the screen and bobs its sprite; its frame is a border.
 			if (c.name == "UITutArrow") { Companion<PositionOrientationHandler>(c.gameObject); Companion<RotationOrientationHandler>(c.gameObject); Children(c, "ArrowSprite"); }
 			if (c.name == "UITutFrame") Children(c, "FrameSprite").Companion<exSpriteBorder>();
@@ -191,6 +193,21 @@ public static class UIPrefabs
 			foreach (GameObject exp in new[] { main.GoseiResult_Exp, main.GoseiResult_SkillExp }) Children(exp.transform, "ExpNum").Companion<CountUpExSpriteFont>();
 			foreach (GameObject level in new[] { main.GoseiResult_Level, main.GoseiResult_SkillLevel }) { Children(level.transform, "LevelMax"); Children(level.transform, "LevelNum").Companion<exSpriteFont>(); }
 			Children(main.GoseiResult_Menu.transform, "Symbol").Companion<exSprite>();
+		});
+		// The recipe detail's two layouts (plain and the piece won's), each with the parts it finds by
+		// name; its advice window turns with the screen; its completion dialog; its loading indicator is drawn.
+		Rule("Menu_RecipeDetail", c => {
+			foreach (string layout in new[] { "m_rootTypeNormal", "m_rootTypeEffect" })
+			{
+				Transform root = SceneBuilder.Get<GameObject>(c, layout).transform;
+				Children(root, "ButtonClose", "CompleteInfo/Img");
+				foreach (string text in new[] { "CompleteInfo/text", "CompleteInfo/text/TotalText", "CompleteInfo/text/UpText", "Background/TitleLocator/TextTitle", "Background/TitleLocator/TextEquip" })
+					Children(root, text).Companion<TextMesh>();
+				Children(root, "Background/TitleLocator/TextEquip").Companion<TextWordWrapper>();
+			}
+			SceneBuilder.Get<PrefabLocator>(c, "_uIAdviceCharacterWindowLocator").gameObject.Companion<ScaleOrientationHandler>();
+			SceneBuilder.Get<GameObject>(c, "m_CompDialog").Companion<RecipeCompDialog>();
+			SceneBuilder.Get<GameObject>(c, "m_LoadingIndicator").Companion<MeshRenderer>();
 		});
 		// A rotating animation's prefab plays its clip and tells when it ends.
 		Rule("RotateAnimationPlayer", c => Placeholder.Assets(() => {

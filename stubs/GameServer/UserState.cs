@@ -33,6 +33,9 @@ namespace GameServer
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
+		readonly HashSet<int> pieces = new HashSet<int> { 1 }; // the recipe's pieces held
+		/// The quest whose clear drops the recipe's missing piece.
+		public const int RecipeQuest = 6;
 		readonly HashSet<string> serialsUsed = new HashSet<string>();
 		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
@@ -114,6 +117,14 @@ namespace GameServer
 				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
 				["evolveMaterials"] = new JsonArray() };
+		}
+
+		/// The one recipe, of two pieces; complete, it gives its piece, a weapon.
+		JsonObject Recipe()
+		{
+			return new JsonObject { ["id"] = 1, ["name"] = "Recipe1", ["category"] = 0, ["baseModel"] = "re_base00", ["pieceModel"] = "re_piece00", ["pieceTexture"] = "re_stone00",
+				["isCompleted"] = pieces.Count == 2, ["equipment"] = new JsonObject { ["name"] = "w_0004", ["model"] = "w_0004", ["position"] = 1, ["rarity"] = 20 },
+				["pieces"] = new JsonArray(new[] { 1, 2 }.Select(id => (JsonNode)new JsonObject { ["id"] = id, ["no"] = id, ["isHaving"] = pieces.Contains(id) }).ToArray()) };
 		}
 
 		/// A request value encrypted with the protocol's shared key and IV (AES, 256-bit blocks, CBC, base 64).
@@ -306,9 +317,8 @@ namespace GameServer
 				return With(("result", "ok"), ("my", My()));
 			case "/item/list":
 				return With(("items", List(items)));
-			case "/recipe/list": // one recipe being collected: one of its two pieces is held
-				return With(("recipes", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Recipe1", ["category"] = 0, ["baseModel"] = "re_base00", ["pieceModel"] = "re_piece00", ["pieceTexture"] = "re_stone00",
-					["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["no"] = 1, ["isHaving"] = true }, new JsonObject { ["id"] = 2, ["no"] = 2 }) })));
+			case "/recipe/list": // one recipe being collected: one of its two pieces is held until the recipe quest drops the other
+				return With(("recipes", new JsonArray(Recipe())));
 			case "/element/list": case "/element/categorylist":
 				return With(("recipes", new JsonArray()), ("elements", List(elements)), ("categories", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire", ["img"] = "elc_01" })));
 			case "/element/equip": // the element (or none, -1) into the piece's slot; the element taken out goes back to the user
@@ -373,10 +383,16 @@ namespace GameServer
 				int firstClear;
 				bool gift = clear && battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
 				if (gift) myExt["gold"] = (int)myExt["gold"] + 10;
+				// The recipe quest's clear drops the recipe's missing piece (its index); complete, the recipe's weapon is the user's.
+				int recipeQuest;
+				bool drop = clear && battles.TryGetValue(Field("token"), out recipeQuest) && recipeQuest == RecipeQuest && pieces.Add(2);
+				if (drop) equipments.Add(Equipment("w_0004", 1, -1));
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
-					("reward", new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
+					("reward", drop ? new JsonObject { ["money"] = 100, ["experience"] = 10, ["equipments"] = new JsonArray(), ["items"] = new JsonArray(), ["recipe"] = Recipe(), ["dropPieceNo"] = 1 }
+						: new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
-					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null));
+					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null),
+					("clearCache", drop ? new JsonArray("Equipments", "Recipes") : new JsonArray())); // the caches of what the drop changed
 			case "/quest/continue": // a gem revives the party
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 1;

@@ -230,4 +230,36 @@ public class UiEquipmentTests
 
 	[Fact]
 	public void EnhanceRefusesNoMaterialsAndRaisesTheLevelWithThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)); }
+
+	/// Synthesis from a recipe: the recipe quest's battle, won by the player's shots, drops the
+	/// recipe's missing piece; its result shows the recipe completed with its weapon, which the
+	/// server gives the user.
+	static void Recipe()
+	{
+		GameServer.ApiServer.Start();
+		Host.Register();
+		BattleScene.Enter(GameServer.UserState.RecipeQuest);
+		for (int frame = 0; frame < 12000 && BattleManager.I?.State?.CurrentStateNo != BATTLE_STATE.BATTLE_END; frame++)
+		{
+			Engine.Step();
+			CharacterBase player = BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN ? BattleManager.I.CurrentPlayer : null;
+			CharacterBase slime = BattleManager.I?.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
+			if (player != null && slime != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, slime);
+		}
+		Menu_RecipeDetail detail = GUIManager.GetMenu<Menu_RecipeDetail>(false);
+		RecipeCompDialog dialog = Field<GameObject>(detail, "m_CompDialog").GetComponent<RecipeCompDialog>();
+		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.Equal(string.Format(GameString.GetString(Message.Common_msg.RECIPE_COMP_MSG), "w_0004"), Field<TextMesh>(dialog, "titleText").text);
+		Assert.True(OnServer<RecipeModels>("/recipe/list").recipes.Single().isCompleted);
+		Assert.Contains(OnServer<EquipmentsModel>("/equipment/list").equipments, e => e.name == "w_0004");
+		// The dialog's button and the detail's close button let the result go on to its end.
+		dialog.OnButtonPressed(Field<EX2D_Button>(dialog, "forwardButton"));
+		Tap(detail, "ButtonClose");
+		Menu_ResultInGame result = GUIManager.GetMenu<Menu_ResultInGame>(false);
+		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
+		Assert.True(Field<bool>(result, "isFinishResultAnim"));
+	}
+
+	[Fact]
+	public void ARecipeQuestsClearCompletesTheRecipeAndGivesItsWeapon() { Isolated.Run(typeof(UiEquipmentTests), nameof(Recipe), 300); }
 }
