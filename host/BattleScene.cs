@@ -59,6 +59,8 @@ public static class BattleScene
 		SceneBuilder.Add("EffectManager", "EffectManager");
 		SceneBuilder.Add("DropItemManager", "DropItemManager");
 		SceneBuilder.Add("TutorialManager", "TutorialManager");
+		// The help page that a quest's first battle opens with (found by its class).
+		SceneBuilder.Add("BattleHelpWindow", "BattleHelpWindow");
 		// The co-op manager finds the all-sling skill manager on its own object, and the realtime
 		// client by its singleton lookup; the all-sling skill manager finds its UI by path.
 		var allSling = (AllSlingUI)SceneBuilder.Add("GUI/AllSlingUI", "AllSlingUI");

@@ -84,14 +84,22 @@ public static class UIPrefabs
 			if (c.name == "UITutFrame") Children(c, "FrameSprite").Companion<exSpriteBorder>();
 		});
 		// A UI player generates its character, on a skeleton with a head, where its thumbnail's
-		// camera looks from; the thumbnail creator shoots through its camera.
-		Rule("UIPlayer", c => Children(SceneBuilder.Get<GameObject>(Companion<CharacterGenerator>(c.gameObject), "m_SkeletonPrefab").transform, "chr_null/Hips/Spine/Spine1/Spine2/Head"));
+		// camera looks from, and an animator for its motions; the thumbnail creator shoots through its camera.
+		Rule("UIPlayer", c => {
+			GameObject skeleton = SceneBuilder.Get<GameObject>(Companion<CharacterGenerator>(c.gameObject), "m_SkeletonPrefab");
+			Children(skeleton.transform, "chr_null/Hips/Spine/Spine1/Spine2/Head");
+			Companion<Animator>(skeleton);
+		});
 		Placeholder.Carries["ThumbnailCreator"] = new[] { typeof(Camera) };
-		// The quest banner is touched through its collider; the thumbnail creator is its prefab.
+		// The quest banner is touched through its collider; the thumbnail creator is its prefab; the
+		// party confirmation has a place for each of three characters, named as the menu's handler
+		// reads them, where a party button (a button) stands.
 		Rule("Menu_Quest", c => {
 			Companion<BoxCollider>(((Menu_Quest)c).BannerLocator);
 			((Menu_Quest)c).ThumbnailCreator = (GameObject)Resources.Load("ThumbnailCreator", typeof(GameObject));
+			SceneBuilder.Set(c, "m_ConfirmPlayers_Locator", new[] { "Player1", "Player2", "Player3" }.Select(n => Children(((Menu_Quest)c).m_Confirm.transform, n).transform).ToArray());
 		});
+		Placeholder.Carries["QuestPartyConfirmSelectButton"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
 		// A button is touched through its collider.
 		Rule("EX2D_Button", c => Companion<BoxCollider>(c.gameObject));
 		// Home's buttons.
@@ -147,8 +155,19 @@ public static class UIPrefabs
 		((UIWorldPartsParam)Resources.Load("world/worlddata_01")).TownList = Enumerable.Range(1, 3).Select(id => new UIQuestTown {
 			m_Id = id, m_LocalPos = Quaternion.Euler(0, 40 * id, 0) * new Vector3(0, 0, -100), m_TextureName = "town_" + id.ToString("D2"), m_SpriteSize = new Vector2(64, 64),
 			m_PartsParam = Town("town_" + id.ToString("D2")), DefaultEarthRotate = new Vector3(0, -40 * id, 0) }).ToList();
-		// The quest map's dungeon button is a dungeon button.
-		Rule("QuestMapController", c => SceneBuilder.Set(c, "m_ButtonDungeonPrefab", Resources.Load("QuestButtonDungeon", typeof(GameObject))));
+		// The quest map's dungeon button is a dungeon button; the town's balloons stand beside the
+		// map, below the quest menu, which takes their presses.
+		Rule("QuestMapController", c => {
+			SceneBuilder.Set(c, "m_ButtonDungeonPrefab", Resources.Load("QuestButtonDungeon", typeof(GameObject)));
+			if (c.transform.parent != null) SceneBuilder.Get<Transform>(c, "m_BalloonLocatorRoot").SetParent(c.transform.parent, false);
+		});
+		// A quest balloon is a button with an icon group for each state (open, all cleared).
+		Rule("QuestBalloonController", c => SceneBuilder.Set(c, "m_ListItemBalloonPrefab", Resources.Load("ListItemQuestBalloon", typeof(GameObject))));
+		Placeholder.Carries["ListItemQuestBalloon"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		Rule("ListItemQuestBalloon", c => SceneBuilder.Set(c, "m_IconList", new[] { "Open", "Clear" }.Select((name, id) =>
+			new ListItemQuestBalloon.IconGroup { name = name, id = id, m_Grp = Children(c, name) }).ToList()));
+		// The quest list dialog's description, which the quest menu moves aside for the party.
+		Rule("QuestListDialog", c => Children(c, "Description"));
 		// A text mesh draws through a mesh renderer; a sprite shows an element of an atlas.
 		Placeholder.Carries["TextMesh"] = new[] { typeof(MeshRenderer) };
 		Rule("exSprite", c => { if (((exSprite)c).atlas == null) ((exSprite)c).atlas = ScriptableObject.CreateInstance<exAtlas>(); });
@@ -209,11 +228,12 @@ public static class UIPrefabs
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}
 
-	/// A town's parts: the bundle of its pictures.
+	/// A town's parts: the bundle of its pictures and the place of its balloon.
 	static UITownPartsParam Town(string bundle)
 	{
 		var town = ScriptableObject.CreateInstance<UITownPartsParam>();
 		town.TargetBundlePath = bundle;
+		town.BalloonPosList.Add(new UITownPartsParam.BalloonPos());
 		return town;
 	}
 

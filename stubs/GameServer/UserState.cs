@@ -325,9 +325,9 @@ namespace GameServer
 			case "/quest/normallist": case "/quest/speciallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = 3,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
-				// The dungeon's quests stand in its balloons (one balloon by the town's first place).
+				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker).
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["balloons"] = new JsonArray(
-					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = 1, ["msg"] = "", ["quests"] = new JsonArray(quest) }) })));
+					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = new JsonArray(quest) }) })));
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby

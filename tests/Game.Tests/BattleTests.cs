@@ -207,4 +207,63 @@ public class BattleTests
 	{
 		Isolated.Run(typeof(BattleTests), nameof(Retire), 200);
 	}
+
+	/// From Home as a player taps it: Home's quest button, the dungeon on the map, its balloon in
+	/// the town and the balloon's quest; the quest menu shows the party for the quest's start.
+	static Menu_Quest ToPartyConfirmation()
+	{
+		UiTests.Field<GameObject>(UiTests.AtHome(), "m_ButtonQuest").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
+		UiTests.Until(() => quest.CurrentState == EX2D_GUIController.State.Opened && quest.CurrentPage == Menu_Quest.Page.DUNGEONSELECTMAP, 30);
+		UiTests.Field<QuestMapController>(quest, "m_MapCtrl").ButtonDungeonList.Single().OnButtonPressedCallBack();
+		UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT, 10);
+		for (int i = 0; i < 10; i++) Engine.Step(); // the balloon's button finds its menu on its first frame
+		UiTests.Shown<ListItemQuestBalloon>(quest).Single().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.QUESTSELECT, 10);
+		UiTests.Shown<ListItemQuest>(quest).Single().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.CONFIRM, 10);
+		Assert.Equal(Menu_Quest.Page.CONFIRM, quest.CurrentPage);
+		for (int i = 0; i < 10; i++) Engine.Step(); // so do the party's buttons, shown now
+		return quest;
+	}
+
+	/// Quest select: the second character tapped in the party leads it, the start sends the quest's
+	/// battle request, and the battle loads with that party and comes to the first player's turn.
+	static void QuestStart()
+	{
+		Menu_Quest quest = ToPartyConfirmation();
+		UiTests.Shown<QuestPartyConfirmSelectButton>(quest).Single(b => b.name == "Player2").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Tap(quest, "ButtonQuestStart");
+		UiTests.Until(() => BattleManager.I != null && BattleManager.I.State != null && BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
+		Assert.Equal(new[] { 2, 1, 3 }, DataTransferManager.I.BattleData.deck.Select(c => c.charaId));
+	}
+
+	[Fact]
+	public void AQuestPickedInTheQuestMenuStartsABattle() { Isolated.Run(typeof(BattleTests), nameof(QuestStart), 200); }
+
+	/// With fewer action points than the quest takes (three battles spent them on the server), the
+	/// start sends no battle request: the stamina dialog offers a recovery instead.
+	static void TooFewActionPoints()
+	{
+		Menu_Quest quest = ToPartyConfirmation();
+		for (int i = 0; i < 3; i++)
+		{
+			UserBattleModel spent = null;
+			Singleton<HTTPRequest2>.I.RequestAPI<UserBattleModel>("/quest/battle", HTTP.MakePostParams2("token", "spent" + i, "questId", "1", "partnerId", "0"), m => spent = m);
+			UiTests.Until(() => spent != null);
+		}
+		var requests = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.Contains("[HTTPRequest2] RequestAPI")) requests.Add(text); });
+		UiTests.Tap(quest, "ButtonQuestStart");
+		Menu_FacebookStaminaDialog stamina = GUIManager.GetMenu<Menu_FacebookStaminaDialog>();
+		UiTests.Until(() => stamina.CurrentState == EX2D_GUIController.State.Opened, 10);
+		Assert.Equal(EX2D_GUIController.State.Opened, stamina.CurrentState);
+		Assert.Contains(requests, r => r.Contains("api : /user/my"));
+		Assert.DoesNotContain(requests, r => r.Contains("api : /quest/battle"));
+		Assert.Equal("UIScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void AQuestStartWithTooFewActionPointsOffersARecovery() { Isolated.Run(typeof(BattleTests), nameof(TooFewActionPoints), 200); }
 }
