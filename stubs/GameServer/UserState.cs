@@ -34,8 +34,8 @@ namespace GameServer
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
 		readonly HashSet<int> pieces = new HashSet<int> { 1 }; // the recipe's pieces held
-		/// The quest whose clear drops the recipe's missing piece.
-		public const int RecipeQuest = 6;
+		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
+		const int RecipeQuest = 1;
 		readonly HashSet<string> serialsUsed = new HashSet<string>();
 		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
@@ -383,9 +383,9 @@ namespace GameServer
 				int firstClear;
 				bool gift = clear && battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
 				if (gift) myExt["gold"] = (int)myExt["gold"] + 10;
-				// The recipe quest's clear drops the recipe's missing piece (its index); complete, the recipe's weapon is the user's.
+				// A solo clear of the recipe quest drops the recipe's missing piece (its index); complete, the recipe's weapon is the user's.
 				int recipeQuest;
-				bool drop = clear && battles.TryGetValue(Field("token"), out recipeQuest) && recipeQuest == RecipeQuest && pieces.Add(2);
+				bool drop = clear && path == "/quest/result" && battles.TryGetValue(Field("token"), out recipeQuest) && recipeQuest == RecipeQuest && pieces.Add(2);
 				if (drop) equipments.Add(Equipment("w_0004", 1, -1));
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
 					("reward", drop ? new JsonObject { ["money"] = 100, ["experience"] = 10, ["equipments"] = new JsonArray(), ["items"] = new JsonArray(), ["recipe"] = Recipe(), ["dropPieceNo"] = 1 }

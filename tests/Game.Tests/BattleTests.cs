@@ -210,7 +210,7 @@ public class BattleTests
 
 	/// From Home as a player taps it: Home's quest button, the dungeon on the map, its balloon in
 	/// the town and the balloon's quest; the quest menu shows the party for the quest's start.
-	static Menu_Quest ToPartyConfirmation()
+	internal static Menu_Quest ToPartyConfirmation()
 	{
 		UiTests.Field<GameObject>(UiTests.AtHome(), "m_ButtonQuest").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();

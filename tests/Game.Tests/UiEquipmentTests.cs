@@ -231,14 +231,12 @@ public class UiEquipmentTests
 	[Fact]
 	public void EnhanceRefusesNoMaterialsAndRaisesTheLevelWithThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)); }
 
-	/// Synthesis from a recipe: the recipe quest's battle, won by the player's shots, drops the
-	/// recipe's missing piece; its result shows the recipe completed with its weapon, which the
-	/// server gives the user.
+	/// Synthesis from a recipe: the quest picked from Home, its battle won by the player's shots,
+	/// drops the recipe's missing piece; its result shows the recipe completed with its weapon,
+	/// which the server gives the user.
 	static void Recipe()
 	{
-		GameServer.ApiServer.Start();
-		Host.Register();
-		BattleScene.Enter(GameServer.UserState.RecipeQuest);
+		Tap(BattleTests.ToPartyConfirmation(), "ButtonQuestStart");
 		for (int frame = 0; frame < 12000 && BattleManager.I?.State?.CurrentStateNo != BATTLE_STATE.BATTLE_END; frame++)
 		{
 			Engine.Step();
