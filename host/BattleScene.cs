@@ -14,6 +14,8 @@ public static class BattleScene
 		Placeholder.Assets(Prefabs);
 		// The parameter index the battle's answer names holds that battle's assets (the lobby loads it).
 		Placeholder.CompleteAsset = asset => { if (asset is ParameterIndex && DataTransferManager.I != null && DataTransferManager.I.BattleData != null) QuestAssets(DataTransferManager.I.BattleData, (ParameterIndex)asset); };
+		var quest = Placeholder.CompleteAsset;
+		Placeholder.CompleteAsset = asset => { quest(asset); if (asset is AssetMap && asset.name == "CircleLinkSkill") CircleLinkSkill((AssetMap)asset); };
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		// BattleManager's cameras under the camera root, each with its camera; the black one shows
 		// first.
@@ -55,6 +57,11 @@ public static class BattleScene
 		LightmapSettings.lightmaps = new[] { new LightmapData() };
 		SceneBuilder.Add("Stage", "LightMapController");
 		SceneBuilder.Add("Stage", "Stage");
+		// The floor a touch is cast onto, the scene's own: a sling skill hides the map, not the floor.
+		var floor = SceneBuilder.AddEngine<BoxCollider>("Floor");
+		floor.gameObject.layer = LayerMask.NameToLayer("Floor");
+		floor.center = Vector3.down * 0.5f;
+		floor.size = new Vector3(40, 1, 40);
 		SceneBuilder.Add("InputManager", "InputManager");
 		SceneBuilder.Add("EffectManager", "EffectManager");
 		SceneBuilder.Add("DropItemManager", "DropItemManager");
@@ -119,6 +126,8 @@ public static class BattleScene
 		motions.Tags[motions.Next["Attack0"] = "Combo"] = "COMBO";
 		model.AddComponent<Animator>().runtimeAnimatorController = motions;
 		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
+		// Its skeleton's weapon nulls, where its weapon is held (a sling skill shoots from it).
+		foreach (string hand in new[] { "Wep_null_R", "Wep_null_L" }) Child(SceneBuilder.Get<GameObject>(model.GetComponent<CharacterGenerator>(), "m_SkeletonPrefab").transform, hand);
 		// The human enemy's sling and weapon, and the generator of its looks (its equipment's models).
 		Prefab("Prefabs/Battle/Monster/Human/KingShadow", "Sling", "WeaponControl", "CharacterGenerator");
 		// Its skeleton: its animator, the bones its hits name, and its right hand's weapon null.
@@ -221,6 +230,16 @@ public static class BattleScene
 		SceneManager.I.Load(SceneManager.Scene.Battle);
 	}
 
+	/// A circle link skill's bundle: its parameters (the skill of id 1, whose circle reaches across the field) and its effect.
+	static void CircleLinkSkill(AssetMap bundle)
+	{
+		var circles = ScriptableObject.CreateInstance<CircleLinkSkillListParameter>();
+		circles.LinkSkillList = new List<CircleLinkSkillParameter> { new CircleLinkSkillParameter { Id = 1, Power = 300, Radius = 10, StopTime = 0.5f, EffectSize = 1,
+			EffectNameKey = "effect", Attribute = new List<AttackAttributes>(), Status = new List<StatusAttributes>() } };
+		bundle.Keys = new[] { "parameter", "effect" };
+		bundle.Assets = new UnityEngine.Object[] { circles, Resources.Load("Effects/LinkSkill_Circle") };
+	}
+
 	/// The quest's data assets, which the project does not hold: the parameter index (each phase's
 	/// monsters and player places, the monsters' stats) and the character list entry of each main
 	/// monster (its prefab, named after its class).
@@ -262,14 +281,9 @@ public static class BattleScene
 			SceneBuilder.Set(player, weapon + "ComboDamageUpRate", new[] { 1f, 1.1f, 1.2f, 1.3f });
 			SceneBuilder.Set(player, weapon + "SkillPoints", new[] { 1f, 2f, 3f });
 		}
-		// Each party member's body and head models: a skinned mesh each; the map's floor.
+		// Each party member's body and head models: a skinned mesh each.
 		Placeholder.Assets(() =>
 		{
-			var floor = Child(((GameObject)Resources.Load(battle.environment.modelName)).transform, "Floor");
-			floor.layer = LayerMask.NameToLayer("Floor");
-			var box = floor.AddComponent<BoxCollider>();
-			box.center = Vector3.down * 0.5f;
-			box.size = new Vector3(40, 1, 40);
 			foreach (CharaModel chara in battle.deck)
 				foreach (string path in new[] { chara.GetBodyModelPath(), chara.GetHeadModelPath() })
 				{

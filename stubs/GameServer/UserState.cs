@@ -72,6 +72,12 @@ namespace GameServer
 			// own starter equipment (the others a glove of their own).
 			for (int chara = 1; chara <= 3; chara++)
 				foreach (string[] s in starters) equipments.Add(Equipment(chara > 1 && s[1] == "1" ? "w_g_000" + (chara + 2) : s[0], int.Parse(s[1]), chara));
+			// The leader's weapon carries a sling skill; the second character's body a link skill (its asset the battle loads).
+			equipments[0]["haveSling"] = true;
+			equipments[0]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire blast", ["description"] = "A blast of fire where the shot lands.",
+				["classname"] = "SlingSkill_FireBlast", ["skillType"] = 0, ["rate"] = 10 });
+			equipments[6]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire circle", ["description"] = "A circle of fire around its wearer.",
+				["classname"] = "CircleLinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/CircleLinkSkill", ["version"] = 1 });
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",

@@ -83,7 +83,8 @@ namespace UnityEngine
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			Type game = path.Contains("/") && ModelFolders.Contains(path.Substring(0, path.IndexOf('/'))) ? null : ClassOf(name);
 			string folderClass;
-			if (game == null && path.Contains("/") && FolderClasses.TryGetValue(path.Substring(0, path.IndexOf('/')), out folderClass)) game = GameType(folderClass);
+			// A folder's prefabs carry its class, or one of that kind their name holds (an effect named after a skill carries an effect).
+			if (path.Contains("/") && FolderClasses.TryGetValue(path.Substring(0, path.IndexOf('/')), out folderClass) && (game == null || !GameType(folderClass).IsAssignableFrom(game))) game = GameType(folderClass);
 			Type folder;
 			if (type == typeof(Object) && game == null && path.Contains("/") && FolderTypes.TryGetValue(path.Substring(0, path.IndexOf('/')), out folder)) type = folder;
 			if (type == typeof(Object)) type = game != null && !typeof(Component).IsAssignableFrom(game) ? game : typeof(GameObject);

@@ -33,11 +33,6 @@ public class SkillsTests
 	/// battle's own player and enemy setup from the stage data; returns once the phase starts.
 	static BattleManager StartBattle(params CharaModel[] party)
 	{
-		return StartBattle(party, () => { });
-	}
-
-	static BattleManager StartBattle(CharaModel[] party, System.Action loaded)
-	{
 		GameServer.ApiServer.Start(); // the UI scene registers the device with it unless a session is kept
 		Engine.Reset();
 		Host.Register();
@@ -79,7 +74,6 @@ public class SkillsTests
 					mesh.sharedMaterials = new Material[0];
 				}
 		});
-		loaded();
 		battle.ChangeState(BATTLE_STATE.SET_UP_PLAYER);
 		for (int i = 0; i < 20 && battle.State.CurrentStateNo != BATTLE_STATE.PHASE_START; i++) Engine.Step();
 		Assert.Equal(BATTLE_STATE.PHASE_START, battle.State.CurrentStateNo);
@@ -111,33 +105,36 @@ public class SkillsTests
 		Isolated.Run(typeof(SkillsTests), nameof(PassiveSkillsApply));
 	}
 
-	/// A sling skill: on the player's turn, with a full skill gauge, the face's skill button opens
-	/// the skill selection (its description wrapped), whose sling skill button puts the player in
-	/// sling skill mode with its weapon's sling skill; pulling and releasing the sling fires it, and
-	/// the burst around the player damages the slime.
+	/// A quest battle as the quest menu starts it (the party is the server's deck: two characters on
+	/// the field, one in reserve), up to its first player's turn; returns that player.
+	static Player FirstTurn()
+	{
+		Host.Start("Battle");
+		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN
+			&& BattleManager.I.CurrentPlayer?.State.Current == Logic_Character_State.STATE.ATTACK_HOLD, 60);
+		return Assert.IsType<Player>(BattleManager.I.CurrentPlayer);
+	}
+
+	/// A sling skill: on the leader's turn, its gauge full, the face's skill button opens the skill
+	/// selection, whose sling skill button puts it in sling skill mode with its weapon's fire blast;
+	/// a touch on it dragged away from the slime and let go throws the blast, which lands by the
+	/// slime and burns it.
 	static void SlingSkillHits()
 	{
-		var battle = StartBattle(Member(new[] { Skill("SlingSkill_CosmicBurst", SkillType.Sling, 10) }));
-		var player = battle.StageObjectManager.Players.Single();
-		var enemy = battle.StageObjectManager.NonPlayers.Single();
-		battle.ActivePlayerId = player.Id;
-		battle.TakeNextTurn();
-		battle.ChangeState(BATTLE_STATE.TURN_MAIN);
-		Engine.Step();
-		Assert.Equal(Logic_Character_State.STATE.ATTACK_HOLD, player.State.Current);
-
+		Player player = FirstTurn();
+		var slime = BattleManager.I.StageObjectManager.NonPlayers.Single();
 		player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
 		GUIManager.GetMenu<Menu_FaceInGame>(false).OnButtonPressed(new GameObject("SkillButton0").AddComponent<EX2D_Button>());
 		var select = GUIManager.GetMenu<Menu_SkillSelect>(false);
 		select.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton"));
 		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
-		Assert.IsType<SlingSkill_CosmicBurst>(player.GetComponent<SlingSkillBase>());
+		Assert.IsType<SlingSkill_FireBlast>(player.GetComponent<SlingSkillBase>());
 
-		player.Sling.ShootAutomatically(Vector3.forward, 0.5f, 0.3f);
-		for (int i = 0; i < 30; i++) Engine.Step();
-		// A quick release bursts at 80% of attack 100 times the skill's rate 10, less half the
-		// slime's defence of 100.
-		Assert.Equal(100000 - 750, enemy.Status.HP);
+		BattleTests.Shoot(player, slime);
+		UiTests.Until(() => slime.IsDead, 10);
+		// Its first burn, the weapon's attack 100 times the skill's rate 10 less half the slime's
+		// defence of 50, is more than the slime's 800 HP.
+		Assert.Equal(0, slime.Status.HP);
 	}
 
 	[Fact]
@@ -146,50 +143,22 @@ public class SkillsTests
 		Isolated.Run(typeof(SkillsTests), nameof(SlingSkillHits));
 	}
 
-	/// A link skill: the second member's body carries a circle link skill (its parameters in the
-	/// skill's loaded asset); when the first member's blade attack runs into it, the link skill
-	/// fires around it and damages the slime nearby.
+	/// A link skill: the second character's body carries a circle link skill (its parameters in the
+	/// skill's bundle); when the leader's shot runs into it, the circle goes off around it and
+	/// reaches the slime.
 	static void LinkSkillTriggers()
 	{
-		var link = new SkillModel { classname = "CircleLinkSkill", skillType = (int)SkillType.Link, id = 7, path = "link_circle" };
-		BattleManager battle = null;
-		battle = StartBattle(new[] { Member(new SkillModel[0]), Member(new SkillModel[0], null, new[] { link }) }, () =>
-		{
-			// The skill's asset as the battle's loads bring it: the circle's parameters and effect.
-			var circles = ScriptableObject.CreateInstance<CircleLinkSkillListParameter>();
-			circles.LinkSkillList = new List<CircleLinkSkillParameter> { new CircleLinkSkillParameter { Id = 7, Power = 500, Radius = 4f,
-				EffectSize = 1f, EffectNameKey = "circle", StopTime = 0.5f, Attribute = new List<AttackAttributes>(), Status = new List<StatusAttributes>() } };
-			GameObject effect = null;
-			Placeholder.Assets(() => { effect = new GameObject("circle"); effect.AddComponent<EffectBase>(); });
-			var map = ScriptableObject.CreateInstance<AssetMap>();
-			map.Keys = new[] { "parameter", "circle" };
-			map.Assets = new UnityEngine.Object[] { circles, effect };
-			var asset = new ResourceManager.ReferenceCountingAsset();
-			asset.SetResource(map);
-			battle = BattleManager.I;
-			battle.LoadedResources[link.path] = new ResourceHolder(asset);
-		});
-		var players = battle.StageObjectManager.Players.OrderBy(p => p.Id).ToArray();
-		var enemy = battle.StageObjectManager.NonPlayers.Single();
-		Assert.Null(players[0].GetComponent<LinkSkillBase>());
-		Assert.IsType<CircleLinkSkill>(players[1].GetComponent<LinkSkillBase>());
+		Player leader = FirstTurn();
+		var ally = BattleManager.I.StageObjectManager.Players.Single(p => p != leader && p.gameObject.activeInHierarchy);
+		var slime = BattleManager.I.StageObjectManager.NonPlayers.Single();
+		Assert.Null(leader.GetComponent<LinkSkillBase>());
+		Assert.IsType<CircleLinkSkill>(ally.GetComponent<LinkSkillBase>());
 
-		battle.ActivePlayerId = players[0].Id;
-		battle.TakeNextTurn();
-		battle.ChangeState(BATTLE_STATE.TURN_MAIN);
-		Engine.Step();
-		players[0].Sling.ShootAutomatically(Vector3.right, 1f, 0.3f);
-		for (int i = 0; i < 30 && players[0].State.Current != Logic_Character_State.STATE.PLAYER_ATTACK_BLADE; i++) Engine.Step();
-		Assert.Equal(Logic_Character_State.STATE.PLAYER_ATTACK_BLADE, players[0].State.Current);
-		// The engine stand-in simulates no bodies: the contact the physics engine reports when the
-		// attacker runs into its ally.
-		var contact = new ContactPoint { point = players[1].transform.position + Vector3.left * 0.5f, normal = Vector3.left,
-			thisCollider = players[0].CacheCollider, otherCollider = players[1].CacheCollider };
-		players[0].gameObject.SendMessage("OnCollisionEnter", new Collision { collider = players[1].CacheCollider, contacts = new[] { contact } });
-		for (int i = 0; i < 60; i++) Engine.Step();
-		// The circle around the ally reaches the slime: the skill's power 500, which as a link (not
-		// a physical) attack its defence does not lower.
-		Assert.Equal(100000 - 500, enemy.Status.HP);
+		BattleTests.Shoot(leader, ally);
+		UiTests.Until(() => slime.Status.HP < 800, 10);
+		// The skill's power 300, which as a link (not a physical) attack the slime's defence does not
+		// lower, doubled by the leader's combo multiplier (1 + the first combo rate, 1).
+		Assert.Equal(800 - 600, slime.Status.HP);
 	}
 
 	[Fact]
