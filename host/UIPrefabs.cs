@@ -24,14 +24,17 @@ public static class UIPrefabs
 		});
 		// What the code asks of an object field, that object's prefab carries: a locator's prefab
 		// the class its instance is asked for, any object the components it is asked for (the UI
-		// scene's prefabs; a character's own parts are described by Prefabs).
+		// scene's prefabs; a character's own parts are described by Prefabs). A locator's instance
+		// asked for several classes is one prefab carrying them all.
 		Rule("*", c => {
+			var located = new HashSet<object>();
 			foreach (KeyValuePair<FieldInfo, Type> asked in Asked(c.GetType()))
 			{
 				object value = asked.Key.GetValue(c);
 				GameObject go = value is Component ? ((Component)value).gameObject : value as GameObject;
 				if (go == null || asked.Value.IsAbstract) continue;
-				if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
+				if (instanceAsks.Contains(asked) && !located.Add(value)) Placeholder.Assets(() => SceneBuilder.Get<GameObject>(value, "prefab").Companion(asked.Value));
+				else if (instanceAsks.Contains(asked)) SceneBuilder.Set(value, "prefab", Resources.Load(asked.Value.Name, typeof(GameObject)));
 				else go.Companion(asked.Value);
 			}
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null && c.GetComponent<CharacterBase>() == null; t = t.BaseType)
@@ -75,23 +78,33 @@ public static class UIPrefabs
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
 		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh, in every
-		// scene; a recipe's piece model ("re_piece00") a mesh for its piece.
+		// scene; a recipe's piece model ("re_piece00") a mesh for its piece, in every scene.
 		Rule("GameObject", c => {
 			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
-			if (Application.loadedLevelName == "UIScene" && c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
+			if (c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
+			// A piece won (re_piece00_01) arrives by its animation.
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^re_piece[0-9]+_[0-9]+$")) Companion<Animation>(c.gameObject);
 			// The menus' tutorial arrow turns with the screen and bobs its sprite; its frame is a border.
 			if (c.name == "UITutArrow") { Companion<PositionOrientationHandler>(c.gameObject); Companion<RotationOrientationHandler>(c.gameObject); Children(c, "ArrowSprite"); }
 			if (c.name == "UITutFrame") Children(c, "FrameSprite").Companion<exSpriteBorder>();
 		});
 		// A UI player generates its character, on a skeleton with a head, where its thumbnail's
-		// camera looks from; the thumbnail creator shoots through its camera.
-		Rule("UIPlayer", c => Children(SceneBuilder.Get<GameObject>(Companion<CharacterGenerator>(c.gameObject), "m_SkeletonPrefab").transform, "chr_null/Hips/Spine/Spine1/Spine2/Head"));
+		// camera looks from, and an animator for its motions; the thumbnail creator shoots through its camera.
+		Rule("UIPlayer", c => {
+			GameObject skeleton = SceneBuilder.Get<GameObject>(Companion<CharacterGenerator>(c.gameObject), "m_SkeletonPrefab");
+			Children(skeleton.transform, "chr_null/Hips/Spine/Spine1/Spine2/Head");
+			Companion<Animator>(skeleton);
+		});
 		Placeholder.Carries["ThumbnailCreator"] = new[] { typeof(Camera) };
-		// The quest banner is touched through its collider; the thumbnail creator is its prefab.
+		// The quest banner is touched through its collider; the thumbnail creator is its prefab; the
+		// party confirmation has a place for each of three characters, named as the menu's handler
+		// reads them, where a party button (a button) stands.
 		Rule("Menu_Quest", c => {
 			Companion<BoxCollider>(((Menu_Quest)c).BannerLocator);
 			((Menu_Quest)c).ThumbnailCreator = (GameObject)Resources.Load("ThumbnailCreator", typeof(GameObject));
+			SceneBuilder.Set(c, "m_ConfirmPlayers_Locator", new[] { "Player1", "Player2", "Player3" }.Select(n => Children(((Menu_Quest)c).m_Confirm.transform, n).transform).ToArray());
 		});
+		Placeholder.Carries["QuestPartyConfirmSelectButton"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
 		// A button is touched through its collider.
 		Rule("EX2D_Button", c => Companion<BoxCollider>(c.gameObject));
 		// Home's buttons.
@@ -147,8 +160,19 @@ public static class UIPrefabs
 		((UIWorldPartsParam)Resources.Load("world/worlddata_01")).TownList = Enumerable.Range(1, 3).Select(id => new UIQuestTown {
 			m_Id = id, m_LocalPos = Quaternion.Euler(0, 40 * id, 0) * new Vector3(0, 0, -100), m_TextureName = "town_" + id.ToString("D2"), m_SpriteSize = new Vector2(64, 64),
 			m_PartsParam = Town("town_" + id.ToString("D2")), DefaultEarthRotate = new Vector3(0, -40 * id, 0) }).ToList();
-		// The quest map's dungeon button is a dungeon button.
-		Rule("QuestMapController", c => SceneBuilder.Set(c, "m_ButtonDungeonPrefab", Resources.Load("QuestButtonDungeon", typeof(GameObject))));
+		// The quest map's dungeon button is a dungeon button; the town's balloons stand beside the
+		// map, below the quest menu, which takes their presses.
+		Rule("QuestMapController", c => {
+			SceneBuilder.Set(c, "m_ButtonDungeonPrefab", Resources.Load("QuestButtonDungeon", typeof(GameObject)));
+			if (c.transform.parent != null) SceneBuilder.Get<Transform>(c, "m_BalloonLocatorRoot").SetParent(c.transform.parent, false);
+		});
+		// A quest balloon is a button with an icon group for each state (open, all cleared).
+		Rule("QuestBalloonController", c => SceneBuilder.Set(c, "m_ListItemBalloonPrefab", Resources.Load("ListItemQuestBalloon", typeof(GameObject))));
+		Placeholder.Carries["ListItemQuestBalloon"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		Rule("ListItemQuestBalloon", c => SceneBuilder.Set(c, "m_IconList", new[] { "Open", "Clear" }.Select((name, id) =>
+			new ListItemQuestBalloon.IconGroup { name = name, id = id, m_Grp = Children(c, name) }).ToList()));
+		// The quest list dialog's description, which the quest menu moves aside for the party.
+		Rule("QuestListDialog", c => Children(c, "Description"));
 		// A text mesh draws through a mesh renderer; a sprite shows an element of an atlas.
 		Placeholder.Carries["TextMesh"] = new[] { typeof(MeshRenderer) };
 		Rule("exSprite", c => { if (((exSprite)c).atlas == null) ((exSprite)c).atlas = ScriptableObject.CreateInstance<exAtlas>(); });
@@ -174,6 +198,42 @@ public static class UIPrefabs
 			}).ToArray());
 			SceneBuilder.Set(c, "scalePlateRigidbodies", Enumerable.Range(0, 3).Select(i => Children(c, "Plate" + i).Companion<Rigidbody>()).ToArray());
 		});
+		// A material shot onto the scale is a locator of its item material's model.
+		Rule("GouseiPhysicalItemMaterial", c => SceneBuilder.Set(c.GetComponent<PrefabLocator>(), "prefab", Resources.Load("ItemMaterial", typeof(GameObject))));
+		// The shaker's bottle and its cap have an "Appear" place, its camera a "Normal" one, each where it stands.
+		Rule("GouseiBottleAnimationPlayer", c => { foreach (string f in new[] { "bottleAppearingAnimationTween", "bottleCapAnimationTween" }) Place(SceneBuilder.Get<ToggleTransformTweener>(c, f), "Appear"); });
+		Rule("Menu_GouseiShaker", c => Place(Companion<ToggleTransformTweener>(SceneBuilder.Get<Camera>(c, "perspectiveCamera").gameObject), "Normal"));
+		// The bottle drops its materials from a place inside it; a magic powder flies on a body.
+		Rule("GouseiItemShakeBottle", c => SceneBuilder.Set(c, "itemSpawningPosition", new[] { Children(c, "ItemSpawningPosition").transform }));
+		Placeholder.Carries["GouseiMagicalPowder"] = new[] { typeof(Rigidbody) };
+		// The enhance result's parts found by name: the experience gained, the level and its MAX mark, the piece's symbol.
+		Rule("Menu_GouseiMain", c => {
+			var main = (Menu_GouseiMain)c;
+			foreach (GameObject exp in new[] { main.GoseiResult_Exp, main.GoseiResult_SkillExp }) Children(exp.transform, "ExpNum").Companion<CountUpExSpriteFont>();
+			foreach (GameObject level in new[] { main.GoseiResult_Level, main.GoseiResult_SkillLevel }) { Children(level.transform, "LevelMax"); Children(level.transform, "LevelNum").Companion<exSpriteFont>(); }
+			Children(main.GoseiResult_Menu.transform, "Symbol").Companion<exSprite>();
+		});
+		// The recipe detail's two layouts (plain and the piece won's), each with the parts it finds by
+		// name; its advice window turns with the screen; its completion dialog; its loading indicator is drawn.
+		Rule("Menu_RecipeDetail", c => {
+			foreach (string layout in new[] { "m_rootTypeNormal", "m_rootTypeEffect" })
+			{
+				Transform root = SceneBuilder.Get<GameObject>(c, layout).transform;
+				Children(root, "ButtonClose", "CompleteInfo/Img");
+				foreach (string text in new[] { "CompleteInfo/text", "CompleteInfo/text/TotalText", "CompleteInfo/text/UpText", "Background/TitleLocator/TextTitle", "Background/TitleLocator/TextEquip" })
+					Children(root, text).Companion<TextMesh>();
+				Children(root, "Background/TitleLocator/TextEquip").Companion<TextWordWrapper>();
+			}
+			SceneBuilder.Get<PrefabLocator>(c, "_uIAdviceCharacterWindowLocator").gameObject.Companion<ScaleOrientationHandler>();
+			SceneBuilder.Get<GameObject>(c, "m_CompDialog").Companion<RecipeCompDialog>();
+			SceneBuilder.Get<GameObject>(c, "m_LoadingIndicator").Companion<MeshRenderer>();
+		});
+		// A rotating animation's prefab plays its clip and tells when it ends.
+		Rule("RotateAnimationPlayer", c => Placeholder.Assets(() => {
+			var animation = SceneBuilder.Get<Animation>(c, "animationPrefab");
+			if (animation.clip == null) animation.clip = new AnimationClip { name = animation.name };
+			animation.gameObject.Companion<AnimationClipEventHandler>();
+		}));
 		// Enhance's plus sign plays its "Appear" tween.
 		Rule("Menu_Kyoka", c => Companion<iTweenEvent>(SceneBuilder.Get<exSprite>(c, "plusSprite").gameObject).tweenName = "Appear");
 		Rule("ListItemShinkaEquipment", c => {
@@ -209,11 +269,12 @@ public static class UIPrefabs
 		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
 	}
 
-	/// A town's parts: the bundle of its pictures.
+	/// A town's parts: the bundle of its pictures and the place of its balloon.
 	static UITownPartsParam Town(string bundle)
 	{
 		var town = ScriptableObject.CreateInstance<UITownPartsParam>();
 		town.TargetBundlePath = bundle;
+		town.BalloonPosList.Add(new UITownPartsParam.BalloonPos());
 		return town;
 	}
 
@@ -294,6 +355,13 @@ public static class UIPrefabs
 	}
 
 	static void Rule(string gameClass, Action<Component> rule) { Placeholder.Rules[gameClass] = rule; }
+
+	/// Adds a place of that name to the tweener, where its object stands.
+	static void Place(ToggleTransformTweener tweener, string name)
+	{
+		SceneBuilder.Set(tweener, "transforms", SceneBuilder.Get<ToggleTransformTweener.NamedTransform[]>(tweener, "transforms")
+			.Concat(new[] { new ToggleTransformTweener.NamedTransform { name = name, position = tweener.transform.localPosition } }).ToArray());
+	}
 
 	static T Companion<T>(this GameObject go) where T : Component { return (T)go.Companion(typeof(T)); }
 	static Component Companion(this GameObject go, Type type) { return go.GetComponent(type) ?? Placeholder.Fill(go.AddComponent(type)); }

@@ -33,6 +33,9 @@ namespace GameServer
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
+		readonly HashSet<int> pieces = new HashSet<int> { 1 }; // the recipe's pieces held
+		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
+		const int RecipeQuest = 1;
 		readonly HashSet<string> serialsUsed = new HashSet<string>();
 		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
@@ -72,6 +75,12 @@ namespace GameServer
 			// own starter equipment (the others a glove of their own).
 			for (int chara = 1; chara <= 3; chara++)
 				foreach (string[] s in starters) equipments.Add(Equipment(chara > 1 && s[1] == "1" ? "w_g_000" + (chara + 2) : s[0], int.Parse(s[1]), chara));
+			// The leader's weapon carries a sling skill; the second character's body a link skill (its asset the battle loads).
+			equipments[0]["haveSling"] = true;
+			equipments[0]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire blast", ["description"] = "A blast of fire where the shot lands.",
+				["classname"] = "SlingSkill_FireBlast", ["skillType"] = 0, ["rate"] = 10 });
+			equipments[6]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire circle", ["description"] = "A circle of fire around its wearer.",
+				["classname"] = "CircleLinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/CircleLinkSkill", ["version"] = 1 });
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
@@ -114,6 +123,14 @@ namespace GameServer
 				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
 				["evolveMaterials"] = new JsonArray() };
+		}
+
+		/// The one recipe, of two pieces; complete, it gives its piece, a weapon.
+		JsonObject Recipe()
+		{
+			return new JsonObject { ["id"] = 1, ["name"] = "Recipe1", ["category"] = 0, ["baseModel"] = "re_base00", ["pieceModel"] = "re_piece00", ["pieceTexture"] = "re_stone00",
+				["isCompleted"] = pieces.Count == 2, ["equipment"] = new JsonObject { ["name"] = "w_0004", ["model"] = "w_0004", ["position"] = 1, ["rarity"] = 20 },
+				["pieces"] = new JsonArray(new[] { 1, 2 }.Select(id => (JsonNode)new JsonObject { ["id"] = id, ["no"] = id, ["isHaving"] = pieces.Contains(id) }).ToArray()) };
 		}
 
 		/// A request value encrypted with the protocol's shared key and IV (AES, 256-bit blocks, CBC, base 64).
@@ -267,11 +284,19 @@ namespace GameServer
 				int price = materials.Sum(m => (int?)m.item["compoPrice"] * m.count ?? 0), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
 				if ((int)my["money"] < price) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
 				Spend(materials, price);
-				equipment["compoExperience"] = ((int?)equipment["compoExperience"] ?? 0) + experience;
-				equipment["level"] = Math.Min((int)equipment["maxLevel"], 1 + (int)equipment["compoExperience"] / 100);
+				int from = (int)equipment["level"];
+				equipment["currentExperience"] = ((int?)equipment["currentExperience"] ?? 0) + experience;
+				equipment["level"] = Math.Min((int)equipment["maxLevel"], 1 + (int)equipment["currentExperience"] / 100);
+				equipment["levelExperience"] = 100 * ((int)equipment["level"] - 1);
+				equipment["nextLevelExperience"] = 100 * (int)equipment["level"];
 				equipment["atk"] = 100 + 10 * ((int)equipment["level"] - 1);
+				// The levels passed, from the one it had to the one it reached, with each one's experience band and attack.
+				var levels = Enumerable.Range(from, (int)equipment["level"] - from + 1).ToArray();
+				Func<Func<int, int>, JsonArray> each = f => new JsonArray(levels.Select(l => (JsonNode)f(l)).ToArray());
+				var leveling = new JsonObject { ["levels"] = each(l => l), ["atks"] = each(l => 100 + 10 * (l - 1)), ["defs"] = each(l => 50), ["hps"] = each(l => 300),
+					["currentLevelExperiences"] = each(l => 100 * (l - 1)), ["nextLevelExperiences"] = each(l => 100 * l) };
 				return With(("my", My()), ("compo", equipment.DeepClone()), ("useUserItems", new JsonArray(materials.Select(m => (JsonNode)new JsonObject { ["id"] = (int)m.item["id"], ["count"] = m.count }).ToArray())),
-					("totalMoney", price), ("totalExperience", experience), ("chara", WornBy(equipment)), ("mannequinModels", new JsonArray()));
+					("totalMoney", price), ("totalExperience", experience), ("leveling", leveling), ("chara", WornBy(equipment)), ("mannequinModels", new JsonArray()));
 			case "/equipment/evolve": // the piece becomes its next form, for its evolve materials and price
 				equipment = Owned(Id("baseId"));
 				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
@@ -298,9 +323,8 @@ namespace GameServer
 				return With(("result", "ok"), ("my", My()));
 			case "/item/list":
 				return With(("items", List(items)));
-			case "/recipe/list": // one recipe being collected: one of its two pieces is held
-				return With(("recipes", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Recipe1", ["category"] = 0, ["baseModel"] = "re_base00", ["pieceModel"] = "re_piece00", ["pieceTexture"] = "re_stone00",
-					["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["no"] = 1, ["isHaving"] = true }, new JsonObject { ["id"] = 2, ["no"] = 2 }) })));
+			case "/recipe/list": // one recipe being collected: one of its two pieces is held until the recipe quest drops the other
+				return With(("recipes", new JsonArray(Recipe())));
 			case "/element/list": case "/element/categorylist":
 				return With(("recipes", new JsonArray()), ("elements", List(elements)), ("categories", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire", ["img"] = "elc_01" })));
 			case "/element/equip": // the element (or none, -1) into the piece's slot; the element taken out goes back to the user
@@ -325,9 +349,9 @@ namespace GameServer
 			case "/quest/normallist": case "/quest/speciallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = 3,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
-				// The dungeon's quests stand in its balloons (one balloon by the town's first place).
+				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker).
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["balloons"] = new JsonArray(
-					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = 1, ["msg"] = "", ["quests"] = new JsonArray(quest) }) })));
+					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = new JsonArray(quest) }) })));
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
@@ -365,10 +389,16 @@ namespace GameServer
 				int firstClear;
 				bool gift = clear && battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
 				if (gift) myExt["gold"] = (int)myExt["gold"] + 10;
+				// A solo clear of the recipe quest drops the recipe's missing piece (its index); complete, the recipe's weapon is the user's.
+				int recipeQuest;
+				bool drop = clear && path == "/quest/result" && battles.TryGetValue(Field("token"), out recipeQuest) && recipeQuest == RecipeQuest && pieces.Add(2);
+				if (drop) equipments.Add(Equipment("w_0004", 1, -1));
 				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
-					("reward", new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
+					("reward", drop ? new JsonObject { ["money"] = 100, ["experience"] = 10, ["equipments"] = new JsonArray(), ["items"] = new JsonArray(), ["recipe"] = Recipe(), ["dropPieceNo"] = 1 }
+						: new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
-					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null));
+					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null),
+					("clearCache", drop ? new JsonArray("Equipments", "Recipes") : new JsonArray())); // the caches of what the drop changed
 			case "/quest/continue": // a gem revives the party
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 1;

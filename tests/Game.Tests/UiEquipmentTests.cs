@@ -193,8 +193,8 @@ public class UiEquipmentTests
 	public void ElementEquipPutsAnElementIntoAPiecesSlot() { Isolated.Run(typeof(UiEquipmentTests), nameof(Element)); }
 
 	/// Enhance, from the equipment screen: the weapon picked as the base is offered the user's
-	/// materials (the magic stone, not the potion); with none on the scale the start is refused, and
-	/// the stone tapped goes on the scale.
+	/// materials (the magic stone, not the potion); with none on the scale the start is refused;
+	/// with the stone tapped onto the scale it enhances the piece.
 	static void Enhance()
 	{
 		FromEquipment("buttonKyoka");
@@ -216,8 +216,48 @@ public class UiEquipmentTests
 		Field<EX2D_Button>(stone, "button").OnButtonPressedCallBack();
 		var scale = Field<PrefabLocator>(kyoka, "itemsSelectionScaleLocator").GetInstance<GouseiItemSelectionScale>().GetSelectedItems();
 		Assert.Equal(1, scale.Single(p => p.Key.name == "Magic stone").Value);
+
+		// Started, the shaker shakes the bottle until the server enhances the piece, whose raised level the result shows.
+		Tap(kyoka, "ButtonStartKyoka");
+		Opened<Menu_GouseiShaker>();
+		Menu_GouseiMain result = GUIManager.GetMenu<Menu_GouseiMain>();
+		Func<string> level = () => result.GoseiResult_Level.transform.Find("LevelNum")?.GetComponent<exSpriteFont>()?.text;
+		Until(() => level() == "2", 30);
+		Assert.Equal("2", level());
+		Assert.Equal(2, OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0001" && e.equipCharaId == 1).level);
+		Assert.Equal(4, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "Magic stone").count);
 	}
 
 	[Fact]
-	public void EnhanceOffersTheMaterialsAndRefusesNone() { Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)); }
+	public void EnhanceRefusesNoMaterialsAndRaisesTheLevelWithThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)); }
+
+	/// Synthesis from a recipe: the quest picked from Home, its battle won by the player's shots,
+	/// drops the recipe's missing piece; its result shows the recipe completed with its weapon,
+	/// which the server gives the user.
+	static void Recipe()
+	{
+		Tap(BattleTests.ToPartyConfirmation(), "ButtonQuestStart");
+		for (int frame = 0; frame < 12000 && BattleManager.I?.State?.CurrentStateNo != BATTLE_STATE.BATTLE_END; frame++)
+		{
+			Engine.Step();
+			CharacterBase player = BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN ? BattleManager.I.CurrentPlayer : null;
+			CharacterBase slime = BattleManager.I?.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
+			if (player != null && slime != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, slime);
+		}
+		Menu_RecipeDetail detail = GUIManager.GetMenu<Menu_RecipeDetail>(false);
+		RecipeCompDialog dialog = Field<GameObject>(detail, "m_CompDialog").GetComponent<RecipeCompDialog>();
+		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.Equal(string.Format(GameString.GetString(Message.Common_msg.RECIPE_COMP_MSG), "w_0004"), Field<TextMesh>(dialog, "titleText").text);
+		Assert.True(OnServer<RecipeModels>("/recipe/list").recipes.Single().isCompleted);
+		Assert.Contains(OnServer<EquipmentsModel>("/equipment/list").equipments, e => e.name == "w_0004");
+		// The dialog's button and the detail's close button let the result go on to its end.
+		dialog.OnButtonPressed(Field<EX2D_Button>(dialog, "forwardButton"));
+		Tap(detail, "ButtonClose");
+		Menu_ResultInGame result = GUIManager.GetMenu<Menu_ResultInGame>(false);
+		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
+		Assert.True(Field<bool>(result, "isFinishResultAnim"));
+	}
+
+	[Fact]
+	public void ARecipeQuestsClearCompletesTheRecipeAndGivesItsWeapon() { Isolated.Run(typeof(UiEquipmentTests), nameof(Recipe), 300); }
 }
