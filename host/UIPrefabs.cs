@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 
 public static class UIPrefabs
@@ -319,14 +320,41 @@ public static class UIPrefabs
 	}
 
 	/// An answer that is not kept to be checked for null first (stloc, ldloc, then ldnull, a branch
-	/// or an operator call) nor kept in a field: what is asked so is not optional.
+	/// or an operator call) or further on (its local loaded, then ldnull or a branch) nor kept in a
+	/// field: what is asked so is not optional.
 	static bool UsedAtOnce(byte[] il, int next)
 	{
 		if (next >= il.Length || il[next] == 0x7D) return false;
 		int load = il[next] >= 0x0A && il[next] <= 0x0D ? next + 1 : il[next] == 0x13 ? next + 2 : -1;
 		if (load < 0) return true;
 		int test = load < il.Length && il[load] >= 0x06 && il[load] <= 0x09 ? load + 1 : load < il.Length && il[load] == 0x11 ? load + 2 : -1;
-		return test < 0 || test >= il.Length || (il[test] != 0x14 && il[test] != 0x28 && il[test] != 0x2C && il[test] != 0x2D && il[test] != 0x39 && il[test] != 0x3A);
+		if (test >= 0 && test < il.Length && (il[test] == 0x14 || il[test] == 0x28 || il[test] == 0x2C || il[test] == 0x2D || il[test] == 0x39 || il[test] == 0x3A)) return false;
+		int local = il[next] == 0x13 ? il[next + 1] : il[next] - 0x0A;
+		for (int i = load, loaded = -1; i < il.Length; i += Size(il, i))
+		{
+			if (loaded >= 0 && (il[i] == 0x14 || il[i] == 0x2C || il[i] == 0x2D || il[i] == 0x39 || il[i] == 0x3A)) return false;
+			loaded = il[i] >= 0x06 && il[i] <= 0x09 ? il[i] - 0x06 : il[i] == 0x11 ? il[i + 1] : -1;
+			if (loaded != local) loaded = -1;
+		}
+		return true;
+	}
+
+	static Dictionary<short, OpCode> opCodes;
+
+	/// The length of the IL instruction at i, its operand's included.
+	static int Size(byte[] il, int i)
+	{
+		opCodes ??= typeof(OpCodes).GetFields().Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
+		var op = opCodes[il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i]];
+		switch (op.OperandType)
+		{
+			case OperandType.InlineNone: return op.Size;
+			case OperandType.ShortInlineBrTarget: case OperandType.ShortInlineI: case OperandType.ShortInlineVar: return op.Size + 1;
+			case OperandType.InlineVar: return op.Size + 2;
+			case OperandType.InlineI8: case OperandType.InlineR: return op.Size + 8;
+			case OperandType.InlineSwitch: return op.Size + 4 + 4 * BitConverter.ToInt32(il, i + op.Size);
+			default: return op.Size + 4;
+		}
 	}
 
 	/// A component that asks its own object for a component (GetComponent<T>(), collider) sits on

@@ -168,7 +168,7 @@ public class UiEquipmentTests
 
 	/// Element equip, from the equipment screen's element menu (which the back key closes): the
 	/// element picked for the spare weapon goes into its slot on the server, which the screen's
-	/// piece then holds.
+	/// piece then holds; the list's empty choice takes it out and gives it back.
 	static void Element()
 	{
 		FromEquipment("buttonRecipe");
@@ -187,6 +187,16 @@ public class UiEquipmentTests
 		Assert.Equal("Fire element", Assert.Single(element.SelectedEquipmentModel.usedList).eName);
 		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0002").usedList).eName);
 		Assert.Equal(0, OnServer<ElementModels>("/element/list").elements.Single().count);
+		GameObject namePart = Field<GameObject>(element.equipmentElementSlotView, "selectedElementNamePart");
+		Assert.True(namePart.activeSelf);
+
+		// The list's empty choice takes it out again: the slot shows no element, which is back in the list.
+		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().id == ElementModel.EMPTY_ELEMENT_ID).GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Until(() => element.SelectedEquipmentModel.usedList.Count == 0, 5);
+		Assert.Empty(element.SelectedEquipmentModel.usedList);
+		Assert.False(namePart.activeSelf);
+		Assert.Empty(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0002").usedList);
+		Assert.Equal(1, Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetElementInfo().count);
 	}
 
 	[Fact]
