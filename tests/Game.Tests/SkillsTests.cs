@@ -115,17 +115,29 @@ public class SkillsTests
 		return Assert.IsType<Player>(BattleManager.I.CurrentPlayer);
 	}
 
-	/// A sling skill: on the leader's turn, its gauge full, the face's skill button opens the skill
-	/// selection, whose sling skill button puts it in sling skill mode with its weapon's fire blast;
-	/// a touch on it dragged away from the slime and let go throws the blast, which lands by the
-	/// slime and burns it.
+	/// A sling skill: on the leader's turn, its gauge empty, the face's skill button opens the skill
+	/// selection with the sling skill button shut and the want of points told, and its cancel
+	/// closes it; its gauge full, the sling skill button puts it in sling skill mode with its
+	/// weapon's fire blast; a touch on it dragged away from the slime and let go throws the blast,
+	/// which lands by the slime and burns it.
 	static void SlingSkillHits()
 	{
 		Player player = FirstTurn();
 		var slime = BattleManager.I.StageObjectManager.NonPlayers.Single();
-		player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
-		GUIManager.GetMenu<Menu_FaceInGame>(false).OnButtonPressed(new GameObject("SkillButton0").AddComponent<EX2D_Button>());
+		var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
 		var select = GUIManager.GetMenu<Menu_SkillSelect>(false);
+		var skillButton = new GameObject("SkillButton0").AddComponent<EX2D_Button>();
+		face.OnButtonPressed(skillButton);
+		Assert.False(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton").collider.enabled);
+		TextMesh notEnough = SceneBuilder.Get<TextMesh>(select, "notenoughSling");
+		Assert.True(notEnough.renderer.enabled);
+		Assert.Equal(GameString.GetStringInGame("SKILL_NOT_ENOUGH_SP"), notEnough.text);
+		select.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(select, "cancelButton"));
+		Assert.Equal(Logic_Character_State.STATE.ATTACK_HOLD, player.State.Current);
+		UiTests.Until(() => !select.gameObject.activeSelf, 5);
+
+		player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
+		face.OnButtonPressed(skillButton);
 		select.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton"));
 		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
 		Assert.IsType<SlingSkill_FireBlast>(player.GetComponent<SlingSkillBase>());
