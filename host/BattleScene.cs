@@ -29,6 +29,12 @@ public static class BattleScene
 		}
 		// The all-sling skill's title draws through its overlay camera.
 		SceneBuilder.AddEngine<Camera>("Camera/CutInOverlayCamera");
+		// A player's cut-in shows through a cut-in camera (the host's the upper, a guest's the lower), moved by its controller.
+		foreach (string cutIn in new[] { "Camera/UpperCutInCameraController", "Camera/LowerCutInCameraController" })
+		{
+			SceneBuilder.AddEngine<Camera>(cutIn);
+			SceneBuilder.Add(cutIn, "CutInCameraController");
+		}
 		SceneBuilder.Add("Camera/BattleCamera", "ChaseCameraController");
 		SceneBuilder.Add("Camera/BattleCamera", "InputCameraController");
 		// The effect camera's phase move: its path and its target's.
@@ -76,6 +82,9 @@ public static class BattleScene
 		foreach (GameObject part in new[] { lower.HandGem1, lower.HandGem2, lower.Frame, lower.StartButton.gameObject, allSling.UpperUI.HandshakeGem })
 			part.AddComponent<GUIAnchor>();
 		allSling.UpperUI.TimeBar.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+		// Its title fades in by its emission and out by its colour.
+		allSling.Logo.gameObject.AddComponent<GUIEmissionFader>();
+		allSling.Logo.gameObject.AddComponent<GUIColorFader>();
 		// Its two co-op point bars stretch their sprite borders between two anchors.
 		foreach (AllSlingCoopPointBar bar in new[] { lower.Bar1, lower.Bar2 })
 		{
@@ -113,8 +122,6 @@ public static class BattleScene
 		Prefab("Prefabs/Battle/Player/Player", "Logic_Player_Input", "Logic_Player_Shield", "Logic_Player_WeaponTrans", "Sling",
 			"ComboCounter", "WeaponControl", "TrajectoryDrawer", "AttackTrajectoryController", "HumanBones", "EffectPlayer", "WeaponAttackEffectPlayer", "PlayerWeaponSettings");
 		var player = (GameObject)Resources.Load("Prefabs/Battle/Player/Player");
-		// The bones its attack effects follow.
-		foreach (string bone in new[] { "Hips_root", "RightHand", "LeftHand" }) Child(player.transform, bone);
 		// A player makes its own resistances (its prefab names none, so passive skills stay its own).
 		SceneBuilder.Set(player.GetComponent("Player"), "attack_resist_param", null);
 		var model = Child(player.transform, "Model");
@@ -126,21 +133,23 @@ public static class BattleScene
 		string[] blade = { "GREATUPPER", "FIRSTATTACK", "SLASH", "HAMMER", "GREATSLASH", "UPPERANDSMASH", "GROUNDSMASH" };
 		for (int i = 0; i < blade.Length; i++) motions.Tags["Attack" + i] = blade[i];
 		motions.Tags[motions.Next["Attack0"] = "Combo"] = "COMBO";
+		// Its damage motion passes into its damage wait, then into its idle (as a monster's).
+		motions.Next["Damage"] = "DAMAGE_WAIT";
+		motions.Next["DAMAGE_WAIT"] = "IDLE";
 		model.AddComponent<Animator>().runtimeAnimatorController = motions;
-		Placeholder.Fill(model.AddComponent<CharacterGenerator>());
-		// Its skeleton's weapon nulls, where its weapon is held (a sling skill shoots from it).
-		foreach (string hand in new[] { "Wep_null_R", "Wep_null_L" }) Child(SceneBuilder.Get<GameObject>(model.GetComponent<CharacterGenerator>(), "m_SkeletonPrefab").transform, hand);
+		// Its skeleton prefab, which the generator clones under the model as "Skeleton(Clone)": the
+		// bones the player and its attack effects follow, and the weapon nulls in its hands.
+		var generator = model.AddComponent<CharacterGenerator>();
+		SceneBuilder.Set(generator, "m_SkeletonPrefab", Bones(new GameObject("Skeleton"), "Hips_root",
+			"Spine/Spine1/Spine2/RightArm/RightForeArm/RightHand/Wep_null_R", "Spine/Spine1/Spine2/LeftArm/LeftForeArm/LeftHand/Wep_null_L"));
+		Placeholder.Fill(generator);
 		// The human enemy's sling and weapon, and the generator of its looks (its equipment's models).
 		Prefab("Prefabs/Battle/Monster/Human/KingShadow", "Sling", "WeaponControl", "CharacterGenerator");
 		// Its skeleton: its animator, the bones its hits name, and its right hand's weapon null.
 		var skeleton = SceneBuilder.Get<GameObject>(((GameObject)Resources.Load("Prefabs/Battle/Monster/Human/KingShadow")).GetComponent<CharacterGenerator>(), "m_SkeletonPrefab");
 		skeleton.AddComponent<Animator>();
-		foreach (string bone in new[] { "Hips_root/Back_bone", "Hips_root/LeftUpLeg/LeftLeg", "Hips_root/RightUpLeg/RightLeg", "Spine/Spine1/Spine2/Head", "Spine/Spine1/Spine2/LeftArm/LeftForeArm",
-			"Spine/Spine1/Spine2/RightArm/RightForeArm/Wep_null_R" })
-		{
-			Transform at = skeleton.transform;
-			foreach (string name in ("chr_null/Hips/" + bone).Split('/')) at = at.Find(name) ?? Child(at, name).transform;
-		}
+		Bones(skeleton, "Hips_root/Back_bone", "Hips_root/LeftUpLeg/LeftLeg", "Hips_root/RightUpLeg/RightLeg", "Spine/Spine1/Spine2/Head", "Spine/Spine1/Spine2/LeftArm/LeftForeArm",
+			"Spine/Spine1/Spine2/RightArm/RightForeArm/Wep_null_R");
 		// The battle's logo animations (an asset map): the victory and clear banners move as one piece,
 		// the clear and defeat logos play as animations.
 		var logos = (AssetMap)Resources.Load("battle/ui/LogoAnimation");
@@ -210,6 +219,17 @@ public static class BattleScene
 		var go = new GameObject(name);
 		go.transform.SetParent(parent, false);
 		return go;
+	}
+
+	/// A human skeleton's bones at the paths below its hips (made where missing); returns the skeleton.
+	static GameObject Bones(GameObject skeleton, params string[] bones)
+	{
+		foreach (string bone in bones)
+		{
+			Transform at = skeleton.transform;
+			foreach (string name in ("chr_null/Hips/" + bone).Split('/')) at = at.Find(name) ?? Child(at, name).transform;
+		}
+		return skeleton;
 	}
 
 	/// Loads UIScene (its kept managers), logs in (past the quest lessons), asks the API server for

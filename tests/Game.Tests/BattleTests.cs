@@ -112,10 +112,12 @@ public class BattleTests
 	class BattleLog : LogHandler
 	{
 		public readonly List<string> States = new List<string>(), Damages = new List<string>();
+		public int DamageTimeouts;
 		public override void Write(Logger logger, Level level, string message)
 		{
 			if (message.StartsWith("Changing battle state into ")) States.Add(message.Substring(27));
 			if (message.Contains(" takes ")) Damages.Add(message);
+			if (message.StartsWith("Waiting for DAMAGE_WAIT")) DamageTimeouts++;
 		}
 	}
 
@@ -150,6 +152,8 @@ public class BattleTests
 		Assert.Equal(new[] { "PARAM_SETUP", "SET_UP_PLAYER", "ENEMY_SETUP", "PHASE_START", "TURN_SETUP", "TURN_START", "TURN_MAIN", "TURN_END" }, log.States.Take(8));
 		Assert.StartsWith("Slime(Clone) (Slime) takes " + (expected.Value.BaseDamage + expected.Value.ComboDamage) + " damage", log.Damages[0]);
 		Assert.Contains(log.Damages, d => d.StartsWith("Player0 (Player) takes "));
+		// A hurt player's damage motion passed into its damage wait (no 15 s timeout).
+		Assert.Equal(0, log.DamageTimeouts);
 		// Its first shot's glove hits (combos of one and two) filled its gauge by its glove's points
 		// for those counts (2 + 3).
 		Assert.Equal(new[] { 0, 5 }, gauges.Take(2));

@@ -141,6 +141,9 @@ public class SkillsTests
 		select.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton"));
 		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
 		Assert.IsType<SlingSkill_FireBlast>(player.GetComponent<SlingSkillBase>());
+		// A glove fights with the left hand, so the skill leaves it where it is (a right-handed weapon
+		// would go to the left hand's null).
+		Assert.Same(player.CharacterGenerator.RightWeaponNull, player.WeaponControl.Weapon.transform.parent);
 
 		BattleTests.Shoot(player, slime);
 		UiTests.Until(() => slime.IsDead, 10);
