@@ -186,6 +186,24 @@ namespace GameServer
 		/// Whether the other user follows this one (the fixed friends follow no one).
 		bool FollowsMe(int id) { return users.Any(u => (int)u.my["id"] == id && u.following.Contains((int)my["id"])); }
 
+		/// The lobby this user owns or has joined, or null.
+		JsonObject MyLobby() { return lobbies.Values.FirstOrDefault(l => (int)l["userId"] == (int)my["id"] || (int?)l["partnerUserId"] == (int)my["id"]); }
+
+		/// The characters of the user of that id (none for no user).
+		JsonArray CharasOf(JsonNode id) { return users.FirstOrDefault(u => (int)u.my["id"] == (int?)id)?.Charas() ?? new JsonArray(); }
+
+		/// A co-op battle's party by the lobby's picks (each "main,sub", indexes into its user's
+		/// characters), in the order of the players' ids: the owner's MAIN, the guest's MAIN, the
+		/// owner's SUB, the guest's SUB.
+		JsonArray CoopDeck(string mine, string partners)
+		{
+			JsonObject lobby = MyLobby();
+			bool owner = (int)lobby["userId"] == (int)my["id"];
+			int[][] picks = new[] { owner ? mine : partners, owner ? partners : mine }.Select(p => p.Split(',').Select(int.Parse).ToArray()).ToArray();
+			JsonArray[] charas = { CharasOf(lobby["userId"]), CharasOf(lobby["partnerUserId"]) };
+			return new JsonArray(Enumerable.Range(0, 4).Select(i => charas[i % 2][picks[i % 2][i / 2]].DeepClone()).ToArray());
+		}
+
 		/// A lobby as this user sees it: the guest's view has the guest as its user, and not as the owner.
 		JsonObject LobbyView(JsonObject lobby)
 		{
@@ -361,6 +379,7 @@ namespace GameServer
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
 					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
 			case "/quest/battle": case "/coop/battle": case "/eventtower/battle":
+				if (path == "/coop/battle" && MyLobby() == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
 				battles[Field("token")] = Id("questId");
@@ -370,7 +389,7 @@ namespace GameServer
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
-				return With(("deck", other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
+				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
@@ -487,10 +506,9 @@ namespace GameServer
 				lobbies.Remove((int)my["id"]);
 				return With(("result", "ok"), ("charas", Charas()));
 			case "/coop/charas": // the two users' characters (each picks a MAIN and a SUB) and this user's view of its lobby
-				lobby = lobbies.Values.FirstOrDefault(l => (int)l["userId"] == (int)my["id"] || (int?)l["partnerUserId"] == (int)my["id"]);
+				lobby = MyLobby();
 				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
-				Func<JsonNode, JsonArray> charas = id => users.FirstOrDefault(u => (int)u.my["id"] == (int?)id)?.Charas() ?? new JsonArray();
-				return With(("ownerCharas", charas(lobby["userId"])), ("guestCharas", charas(lobby["partnerUserId"])), ("userLobby", LobbyView(lobby)));
+				return With(("ownerCharas", CharasOf(lobby["userId"])), ("guestCharas", CharasOf(lobby["partnerUserId"])), ("userLobby", LobbyView(lobby)));
 			case "/register/createslingshotaccount": // the account transfer's mail and password, which log the user in on another device
 				mail = Field("email");
 				password = Field("password");

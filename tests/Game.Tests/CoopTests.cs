@@ -140,17 +140,24 @@ public class CoopTwoClientTests
 		// Each shoots the slime on its own players' turns and sees the partner's shots hit it, until
 		// the slime falls.
 		CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		// The party is the four picks, in the players' ids; the slime's turn is no client's own.
+		Assert.Equal(4, StageObjectManager.I.Players.Count());
+		Assert.False(CoopManager.I.IsControllablePlayer(slime.Id));
 		int hp = slime.Status.HP;
-		bool partnerHit = false;
+		bool partnerHit = false, myTurn = false;
 		StepUntil(() => {
 			var player = BattleManager.I.CurrentPlayer;
 			bool turnMain = BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN;
 			partnerHit |= turnMain && !CoopManager.I.IsMyTurn() && slime.Status.HP < hp;
 			hp = slime.Status.HP;
 			if (turnMain && player != null && hp > 0 && CoopManager.I.IsControllablePlayer(player.Id) && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD)
+			{
 				BattleTests.Shoot(player, slime);
+				myTurn = true;
+			}
 			return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.BATTLE_END;
 		}, "the battle's end", 180);
+		Assert.True(myTurn, "no turn of its own was taken");
 		Assert.True(partnerHit, "the partner's shot was not seen");
 		bool faulted = false;
 		ValnetixWebSocket.I.FaultDetected += (sender, e) => faulted = true;
