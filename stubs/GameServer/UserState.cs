@@ -471,8 +471,10 @@ namespace GameServer
 				return With(("user", other.DeepClone()), ("chara", Chara()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", FollowsMe((int)other["id"])));
 			case "/friend/follow": case "/friend/unfollow": case "/friend/deletefollower":
 				if (!others.Any(o => (int)o["id"] == Id("id"))) return Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.");
-				if (path != "/friend/follow" && !following.Contains(Id("id"))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not followed.");
-				if (path == "/friend/follow") following.Add(Id("id")); else following.Remove(Id("id"));
+				if (path != "/friend/follow" && !(path == "/friend/deletefollower" ? FollowsMe(Id("id")) : following.Contains(Id("id")))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not followed.");
+				// A follower taken off no longer follows this user.
+				if (path == "/friend/deletefollower") users.First(u => (int)u.my["id"] == Id("id")).following.Remove((int)my["id"]);
+				else if (path == "/friend/follow") following.Add(Id("id")); else following.Remove(Id("id"));
 				return With(("result", "ok"), ("my", My()));
 			case "/message/send": case "/message/list":
 				if (path == "/message/send")
