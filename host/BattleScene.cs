@@ -12,10 +12,12 @@ public static class BattleScene
 	public static void Build()
 	{
 		Placeholder.Assets(Prefabs);
-		// The parameter index the battle's answer names holds that battle's assets (the lobby loads it).
-		Placeholder.CompleteAsset = asset => { if (asset is ParameterIndex && DataTransferManager.I != null && DataTransferManager.I.BattleData != null) QuestAssets(DataTransferManager.I.BattleData, (ParameterIndex)asset); };
-		var quest = Placeholder.CompleteAsset;
-		Placeholder.CompleteAsset = asset => { quest(asset); if (asset is AssetMap && asset.name == "CircleLinkSkill") CircleLinkSkill((AssetMap)asset); };
+		// The parameter index the battle's answer names holds that battle's assets (the lobby loads it);
+		// a circle link skill's bundle its parameters and effect.
+		Placeholder.CompleteAsset = asset => {
+			if (asset is ParameterIndex && DataTransferManager.I != null && DataTransferManager.I.BattleData != null) QuestAssets(DataTransferManager.I.BattleData, (ParameterIndex)asset);
+			if (asset is AssetMap && asset.name == "CircleLinkSkill") CircleLinkSkill((AssetMap)asset);
+		};
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		// BattleManager's cameras under the camera root, each with its camera; the black one shows
 		// first.

@@ -261,7 +261,7 @@ public static class UIPrefabs
 		// A transform tweener with no places holds "Initial" and "Show", both where its object stands.
 		Rule("ToggleTransformTweener", c => {
 			if (SceneBuilder.Get<Array>(c, "transforms").Length == 0)
-				SceneBuilder.Set(c, "transforms", new[] { "Initial", "Show" }.Select(n => new ToggleTransformTweener.NamedTransform { name = n, position = c.transform.localPosition }).ToArray());
+				foreach (string place in new[] { "Initial", "Show" }) Place((ToggleTransformTweener)c, place);
 		});
 		// The pub's comment field is a keyboard and a button; the chat room's message field is a button.
 		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
