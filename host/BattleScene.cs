@@ -102,9 +102,11 @@ public static class BattleScene
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("BattleManager", "BattleManager", cameras);
 		TutorialBattle.Build();
-		// A battle the game's own menus started (a tower floor's): the quest's data assets, as a start at Battle makes them.
+		// A battle the game's own menus started (a tower floor's, or the next floor's, whose index was
+		// loaded for the floor before): the quest's data assets, as a start at Battle makes them.
 		DataTransferManager data = DataTransferManager.I;
-		if (data != null && data.BattleData != null && data.ParameterIndex != null && data.ParameterIndex.PhaseList.Count == 0) data.ParameterIndex = QuestAssets(data.BattleData);
+		if (data != null && data.BattleData != null && data.ParameterIndex != null
+			&& data.BattleData.battle.battle.Any(b => data.ParameterIndex.PhaseList.All(p => p.Difficulty != b.layoutNo))) data.ParameterIndex = QuestAssets(data.BattleData);
 	}
 
 	/// What the battle's prefabs hold that their placeholders lack (beside what Prefabs gives):

@@ -3,8 +3,9 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Starts a tower battle on the server and loads what the battle needs (enemy models and the
-/// parameter index), for the screens that start one outside the quest map.
+/// Starts a tower battle on the server (its floor's quest and rescuer handed to the battle as a tower
+/// quest) and loads what the battle needs (enemy models and the parameter index), for the screens
+/// that start one outside the quest map.
 /// </summary>
 public class QuestBattleHelper
 {
@@ -40,6 +41,7 @@ public class QuestBattleHelper
 				if (result.GetErrorCode() == ErrorCode.NON_ERROR) {
 					m_QuestBattleToken = string.Empty;
 					Singleton<DataTransferManager>.I.BattleData = result;
+					Singleton<DataTransferManager>.I.QuestInfo = new QuestInfo(questId.ToString(), partnerId.ToString(), true);
 					if (onSuccessGotoBattle != null)
 						onSuccessGotoBattle(result);
 				} else if (isRetry) {

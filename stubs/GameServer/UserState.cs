@@ -15,7 +15,7 @@ namespace GameServer
 			ERR_EQUIPMENT_NOT_OWN = 22, ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND = 24, ERR_EQUIPMENT_COMPO_LACK_MONEY = 31,
 			ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH = 33, ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT = 34, ERR_EQUIPMENT_REDUCE_NOT_EXIST = 40,
 			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
-			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_LACK_ACTION = 80,
+			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_LACK_ACTION = 80, ERR_QUEST_NOT_EXIST_QUEST_DATA = 82,
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
@@ -40,6 +40,9 @@ namespace GameServer
 		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
+		/// The tower's floors (floor n's quest is 100 + n) and the one being climbed: those below it are cleared.
+		const int TowerFloors = 2;
+		int towerFloor = 1;
 		string mail, password; // the account transfer's, once set
 
 		/// Whether the request's mail and password are the ones this user set for the account transfer.
@@ -378,7 +381,7 @@ namespace GameServer
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
 					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
-			case "/quest/battle": case "/coop/battle": case "/eventtower/battle":
+			case "/quest/battle": case "/coop/battle": case "/eventtower/battle": // a tower floor's token is its run's event token, which the next floor and the result send
 				if (path == "/coop/battle" && MyLobby() == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
@@ -389,13 +392,13 @@ namespace GameServer
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
-				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = "Forest 1",
+				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
 					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),
-					("tutorialFlag", tutorialFlag), ("tutorials", new JsonArray()));
+					("tutorialFlag", tutorialFlag), ("tutorials", new JsonArray()), ("eventToken", path == "/eventtower/battle" ? Field("token") : null));
 			case "/quest/enemyequipment": // each human enemy variation ("type_variation,variation|..."): the starter weapon, head and body
 				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
 					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
@@ -403,6 +406,10 @@ namespace GameServer
 				// A battle's result comes as "clear,..." or "fail,..." in resultParam, encrypted as the
 				// protocol does it; a clear earns the money and experience its phases' rewards name.
 				bool clear = Field("result") == "clear" || (Field("resultParam").Length > 0 && Decrypt(Field("resultParam")).StartsWith("clear,"));
+				// A tower floor's result names its stage, the floor its run's event token fought; a clear opens the next floor, which it offers.
+				int towerStage, nextStage = 0;
+				if (path == "/eventtower/result" && (!battles.TryGetValue(Field("eventToken"), out towerStage) || towerStage != Id("stageId"))) return Error(ERR_QUEST_NOT_EXIST_QUEST_DATA, "No such floor battle.");
+				if (path == "/eventtower/result" && clear && Id("stageId") - 100 < TowerFloors) { nextStage = Id("stageId") + 1; towerFloor = Math.Max(towerFloor, nextStage - 100); }
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
 				// A quest's first clear brings its gift, 10 gems, once.
 				int firstClear;
@@ -417,7 +424,8 @@ namespace GameServer
 						: new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
 					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null),
-					("clearCache", drop ? new JsonArray("Equipments", "Recipes") : new JsonArray())); // the caches of what the drop changed
+					("clearCache", drop ? new JsonArray("Equipments", "Recipes") : new JsonArray()), // the caches of what the drop changed
+					("nextStageId", nextStage));
 			case "/quest/continue": // a gem revives the party
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 1;
@@ -427,8 +435,8 @@ namespace GameServer
 			case "/eventtower/currentevent": // the tower event, held for a week, and its button's art
 				return With(("eventId", 1), ("eventEndAt", Now + 7 * 86400), ("ebabp", "tower_button"), ("ebabv", 1));
 			case "/eventtower/list":
-				var floors = Enumerable.Range(1, 2).Select(n => (JsonNode)new JsonObject { ["bid"] = n, ["ssid"] = n, ["ss"] = n, ["isloc"] = n > 1, ["iscur"] = n == 1,
-					["isclr"] = false, ["bi"] = "boss_" + n, ["biv"] = 1, ["rwd"] = new JsonArray(),
+				var floors = Enumerable.Range(1, TowerFloors).Select(n => (JsonNode)new JsonObject { ["bid"] = n, ["ssid"] = 100 + n, ["ss"] = n, ["isloc"] = n > towerFloor, ["iscur"] = n == towerFloor,
+					["isclr"] = n < towerFloor, ["bi"] = "boss_" + n, ["biv"] = 1, ["rwd"] = new JsonArray(),
 					["qst"] = new JsonObject { ["id"] = 100 + n, ["name"] = "Tower " + n, ["requiredAction"] = 5 } });
 				return With(("lst", new JsonArray(floors.ToArray())), ("bi", "tower_title"), ("biv", 1), ("ba", "tower_bg"), ("bav", 1), ("ca", "tower_clear"),
 					("cav", 1), ("liab", "ListItemEventTowerStage"), ("liabv", 1), ("hnbp", "tower_help"), ("rnbp", "tower_ranking"), ("unit", "F"), ("maxStage", false), ("hid", 6), ("rid", 7));

@@ -207,7 +207,7 @@ public class BattleTests
 	}
 
 	/// Plays the players' turns (shots at the slime) until the condition holds or the battle ends.
-	static void Play(Func<bool> until)
+	internal static void Play(Func<bool> until)
 	{
 		for (int frame = 0; frame < 20000 && !until() && BattleManager.I?.State?.CurrentStateNo != BATTLE_STATE.BATTLE_END; frame++)
 		{

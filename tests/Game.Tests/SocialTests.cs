@@ -193,10 +193,14 @@ public class SocialTests
 
 	/// The event tower: the quest menu shows the tower's button while the event is held; floor 1's
 	/// quest button lists the rescuers, a friend is picked and the party confirmed; the floor's
-	/// battle starts with the rescuer in the party and ends (the player retires), its result answered.
+	/// battle, its quest (101) in tower mode with the rescuer in the party, is won by shots, its
+	/// tower result offers floor 2, whose battle the result's button starts; the player retires
+	/// there, its result answered, with no exception.
 	static void Tower()
 	{
 		LogIn();
+		var faults = new System.Collections.Generic.List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
 		// A player past the beginners' quest lessons.
 		Answer<TutorialFlagModel>("/user/updatetutorialflag", "flag", ((int)TUTORIAL_FLAG.QUEST).ToString());
 		Singleton<LoginManager>.I.SetTutorialOn(TUTORIAL_FLAG.QUEST);
@@ -213,9 +217,24 @@ public class SocialTests
 		Until(() => order.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Tap(Field<EX2D_Button>(order, "buttonReady"));
 		Until(() => BattleManager.I != null && BattleManager.I.State != null && BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		// The floor's quest, fought as a tower battle.
+		Assert.Equal(("101", "Tower 1"), (DataTransferManager.I.QuestInfo.QuestId, BattleManager.I.BattleData.QuestName));
+		Assert.IsType<State_Battle_BattleEnd_Tower>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END));
 		// The friend follows the user's three characters in the party, as its rescuer.
 		Assert.Equal(new[] { "Player", "Player", "Player", "Friend2" }, DataTransferManager.I.BattleData.deck.Select(c => c.name));
 		Assert.Equal(new[] { false, false, false, true }, BattleManager.I.PlayerParamList.Select(p => p.IsRescuer));
+		// Won by shots: the tower's result offers the next floor, which the result's button starts.
+		BattleTests.Play(() => false);
+		var end = BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END);
+		Until(() => Field<QuestResultModel>(end, "m_QuestResult") != null, 30);
+		Assert.True(SceneManager.I.m_IsCleared);
+		Assert.Equal(102, Field<QuestResultModel>(end, "m_QuestResult").nextStageId);
+		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
+		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
+		Tap(Field<GameObject>(result, "button").GetComponent<EX2D_Button>());
+		Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN && DataTransferManager.I.QuestInfo.QuestId == "102", 60);
+		Assert.Equal(("102", "Tower 2"), (DataTransferManager.I.QuestInfo.QuestId, BattleManager.I.BattleData.QuestName));
+		Assert.IsType<State_Battle_BattleEnd_Tower>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END));
 		// The player retires from the face's button, confirmed in the retire dialog and the common dialog.
 		Tap(Field<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(), "retireButton"));
 		Tap(Field<EX2D_Button>(GUIManager.GetMenu<Menu_InfoDialog>(), "m_ButtonRetire"));
@@ -223,8 +242,9 @@ public class SocialTests
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
 		Until(() => Field<QuestResultModel>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END), "m_QuestResult") != null);
 		Assert.NotNull(Field<QuestResultModel>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END), "m_QuestResult").my);
+		Assert.Empty(faults);
 	}
 
 	[Fact]
-	public void TheTowersFloorBattleStartsWithARescuerAndEnds() { Isolated.Run(typeof(SocialTests), nameof(Tower), 300); }
+	public void ATowerFloorIsWonAsItsQuestAndTheNextFloorRetired() { Isolated.Run(typeof(SocialTests), nameof(Tower), 300); }
 }
