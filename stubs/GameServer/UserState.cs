@@ -94,10 +94,8 @@ namespace GameServer
 			spare["nextEquipment"] = new JsonObject { ["name"] = "w_0003", ["model"] = "w_0003", ["rarity"] = 20, ["material"] = 1, ["cost"] = 6 };
 			spare["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 1, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
 			spare["items"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 1, ["model"] = "i_0002" });
-			spare["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" });
-			spare["usedList"] = new JsonArray();
 			equipments.Add(spare);
-			// An element whose one piece fits a slot of that shape.
+			// An element whose one piece fits a slot of that shape (each piece has one).
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
 				["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "piece_01", ["slotShape"] = new JsonObject { ["id"] = 1, ["img"] = "slot_01" } }) });
@@ -122,7 +120,7 @@ namespace GameServer
 			return new JsonObject { ["id"] = nextId++, ["equipmentId"] = nextId, ["name"] = model, ["model"] = model, ["position"] = position,
 				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
-				["evolveMaterials"] = new JsonArray() };
+				["evolveMaterials"] = new JsonArray(), ["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" }), ["usedList"] = new JsonArray() };
 		}
 
 		/// The one recipe, of two pieces; complete, it gives its piece, a weapon.

@@ -168,7 +168,8 @@ public class UiEquipmentTests
 
 	/// Element equip, from the equipment screen's element menu (which the back key closes): the
 	/// element picked for the spare weapon goes into its slot on the server, which the screen's
-	/// piece then holds; the list's empty choice takes it out and gives it back.
+	/// piece then holds; the list's empty choice takes it out and gives it back, and a worn body
+	/// takes it into its own slot.
 	static void Element()
 	{
 		FromEquipment("buttonRecipe");
@@ -197,6 +198,13 @@ public class UiEquipmentTests
 		Assert.False(namePart.activeSelf);
 		Assert.Empty(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0002").usedList);
 		Assert.Equal(1, Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetElementInfo().count);
+
+		// A worn piece has its slot too: back at the pieces (the back key), the body tapped takes the element.
+		element.OnEscape();
+		Shown<ListItemEquipElement>(element).First(p => p.CachedEquipmentModel.name == "b_0001_%s").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Until(() => element.SelectedEquipmentModel.usedList.Count > 0, 5);
+		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.First(e => e.name == "b_0001_%s").usedList).eName);
 	}
 
 	[Fact]
