@@ -42,8 +42,12 @@ public static class UIPrefabs
 				if (selfAsks.ContainsKey(t))
 					foreach (Type own in selfAsks[t]) c.gameObject.Companion(own);
 		});
-		// The header's menu turns with the screen.
-		Rule("HeaderMenu", c => Companion<PositionOrientationHandler>(c.gameObject));
+		// The header's menu turns with the screen and holds a button for each the header's handler tells apart.
+		Rule("HeaderMenu", c => {
+			Companion<PositionOrientationHandler>(c.gameObject);
+			foreach (string name in new[] { "MenuOpenButton", "MenuCloseButton", "MailButton", "OtherButton", "PubButton", "HelpButton", "InfoButton", "StaminaButton" })
+				Children(c, name).Companion<EX2D_Button>();
+		});
 		// A scroll view helper sits on its scroll view; its list item creator is optional (none).
 		Rule("EX2D_ScrollView_Helper", c => { Companion<EX2D_ScrollView>(c.gameObject); SceneBuilder.Set(c, "listItemCreator", null); });
 		// An equipment plate's name scrolls (its scroller sits on the name's text mesh).
@@ -53,6 +57,7 @@ public static class UIPrefabs
 			foreach (string name in new[] { "ButtonBgm", "ButtonSound", "ButtonStopper", "ButtonSafety", "ButtonRotation", "ButtonQuality" })
 				foreach (string half in new[] { "ActiveOn", "DeactiveOn", "ActiveOff", "DeactiveOff" })
 					Children(c, "ConfigSwitchesParent/ConfigSwitches/" + name + "/" + half).Companion<EX2D_Button>();
+			SceneBuilder.Get<GameObject>(c, "m_ButtonSerial").Companion<EX2D_Button>().name = "ButtonSerial"; // the serial button, named as the handler reads it
 		});
 		// The login bonus's day items are buttons.
 		Rule("ListItemDailyBonus", c => { Companion<BoxCollider>(c.gameObject); Companion<EX2D_Button>(c.gameObject); });

@@ -517,9 +517,9 @@ namespace GameServer
 				return With(("result", "ok"), ("myExt", MyExt()));
 			case "/register/authslingshot": // reached by the user whose mail and password they are (Transfers)
 				return With(("result", "ok"));
-			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
+			case "/serial/list": case "/serial/input": // one campaign (picked by its id) whose code gives a present of 10 gems, once
 				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
-				if (path == "/serial/input" && (Id("id") != 0 || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
+				if (path == "/serial/input" && (Id("id") != (int)campaign["id"] || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
 				if (path == "/serial/input" && !serialsUsed.Add(Field("code"))) return Error(SERIAL_CODE_IS_ALREADY_USED, "This code was used.");
 				if (path == "/serial/input") presents.Add(new JsonObject { ["id"] = "s1", ["text"] = "Welcome campaign", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "10" });
 				return With(("serials", new JsonArray(campaign)));

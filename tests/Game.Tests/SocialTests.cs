@@ -29,6 +29,8 @@ public class SocialTests
 
 	static void Tap(EX2D_Button button) { button.OnButtonPressedCallBack(); Step(); }
 	static void Tap(EX2D_GUIController menu, string name) { menu.OnButtonPressed(new GameObject(name).AddComponent<EX2D_Button>()); Step(); }
+	/// Taps the button of that name that the screen holds.
+	static void Press(Component menu, string name) { Tap(Shown<EX2D_Button>(menu).First(b => b.name == name)); }
 	static void Step(int frames = 30) { for (int i = 0; i < frames; i++) { Engine.Step(); System.Threading.Thread.Sleep(1); } }
 
 	/// Types the text into the keyboard the field opens.
@@ -132,23 +134,28 @@ public class SocialTests
 	[Fact]
 	public void ThePubChangesTheProfileCommentAndOpensTheInvitation() { Isolated.Run(typeof(SocialTests), nameof(Pub)); }
 
-	/// Serial codes, from the other menu: the campaign picked from the server's list, a wrong code
-	/// is refused, the campaign's code is accepted and its present waits in the box.
+	/// Serial codes, from the header's settings: the campaign picked from the server's list, a
+	/// wrong code is refused (109), the campaign's code is accepted and its present waits in the
+	/// box, and a second time it is refused (110).
 	static void Serial()
 	{
-		LogIn();
-		Menu_Other other = Open<Menu_Other>();
+		AtHome();
+		Press(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
+		Press(GUIManager.GetMenu<Menu_Header>(), "OtherButton");
+		Menu_Config config = GUIManager.GetMenu<Menu_Config>();
+		Until(() => config.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
-		foreach (string code in new[] { "WRONG", "WELCOME" })
+		foreach (var (code, refusal) in new[] { ("WRONG", ErrorCode.SERIAL_CODE_IS_INVALID), ("WELCOME", ErrorCode.ERR_NONE), ("WELCOME", ErrorCode.SERIAL_CODE_IS_ALREADY_USED) })
 		{
-			Tap(other, "ButtonSerial");
+			Press(config, "ButtonSerial");
 			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
 			dialog.OnButtonPressed(Field<EX2D_Select>(dialog, "SelectionBlock").GetComponentsInChildren<EX2D_Button>(true).First(b => b.name == "SelectItem_1"));
 			Step();
 			Type(dialog.KeyboardInput, code);
-			Answer(d => d.ButtonOK);
+			Answer(d => d.ButtonYes);
 			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
-			Assert.Equal(code == "WELCOME", Answer<PresentsModel>("/present/list").presents.Any(p => p.text == "Welcome campaign"));
+			if (refusal != ErrorCode.ERR_NONE) Assert.Equal(((int)refusal).ToString(), Field<TextMesh>(dialog, "m_ErrorCode").text);
+			Assert.Equal(code == "WELCOME" ? 1 : 0, Answer<PresentsModel>("/present/list").presents.Count(p => p.text == "Welcome campaign"));
 			Answer(d => d.ButtonOK);
 		}
 	}
