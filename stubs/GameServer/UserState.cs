@@ -402,10 +402,10 @@ namespace GameServer
 				// protocol does it; a clear earns the money and experience its phases' rewards name.
 				bool clear = Field("result") == "clear" || (Field("resultParam").Length > 0 && Decrypt(Field("resultParam")).StartsWith("clear,"));
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
-				// A quest's first clear brings its gift, 10 gems, once.
-				int firstClear;
+				// A quest's first clear brings its gift, 10 gems, once, into the present box.
+				int firstClear = 0;
 				bool gift = clear && battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
-				if (gift) myExt["gold"] = (int)myExt["gold"] + 10;
+				if (gift) presents.Add(new JsonObject { ["id"] = "c" + firstClear, ["text"] = "First clear gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "10" });
 				// A solo clear of the recipe quest drops the recipe's missing piece (its index); complete, the recipe's weapon is the user's.
 				int recipeQuest;
 				bool drop = clear && path == "/quest/result" && battles.TryGetValue(Field("token"), out recipeQuest) && recipeQuest == RecipeQuest && pieces.Add(2);
@@ -466,7 +466,7 @@ namespace GameServer
 			case "/friend/search":
 				other = others.FirstOrDefault(o => (string)o["inviteCode"] == Field("code"));
 				if (other == null) return Error(ERR_FRIEND_NOT_EXIST_INVITE_CODE, "No user has this invite code.");
-				return With(("user", other.DeepClone()), ("chara", Chara()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", FollowsMe((int)other["id"])));
+				return With(("user", other.DeepClone()), ("chara", Friend(other)["chara"].DeepClone()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", FollowsMe((int)other["id"])));
 			case "/friend/follow": case "/friend/unfollow": case "/friend/deletefollower":
 				if (!others.Any(o => (int)o["id"] == Id("id"))) return Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.");
 				if (path != "/friend/follow" && !(path == "/friend/deletefollower" ? FollowsMe(Id("id")) : following.Contains(Id("id")))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not followed.");

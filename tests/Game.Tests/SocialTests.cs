@@ -86,6 +86,7 @@ public class SocialTests
 		Menu_ChatRoom mail = GUIManager.GetMenu<Menu_ChatRoom>();
 		Until(() => mail.CurrentState == EX2D_GUIController.State.Opened);
 		Assert.Equal(EX2D_GUIController.State.Closed, detail.CurrentState);
+		Assert.Equal("Rival", Field<TextMesh>(mail, "m_TextFriendName").text); // the friend's name, not the player's
 		var field = Field<Keyboard>(mail, "m_KeyboardMessage").GetComponent<EX2D_Button>();
 		Type(field, "  ");
 		Tap(mail, "ButtonSend");
@@ -186,13 +187,22 @@ public class SocialTests
 
 	/// A first clear's gift: the quest's first battle, won by the player's shots as the battle
 	/// test plays it, ends with the result the server answers; its gift (10 gems) goes with the
-	/// player from the result back to the menus.
+	/// player from the result back to the menus, and waits in the present box (the header's),
+	/// where it is received.
 	static void FirstClearGift()
 	{
 		BattleTests.SoloBattle();
 		RewardModel gift = SceneManager.I.SceneSettingModel.Reward;
 		Assert.Equal(RewardModel.TYPE.GEM, gift.Type);
 		Assert.Equal(10, gift.Gem);
+		Assert.Equal(50, Answer<UserMyExtModel>("/user/myext").myExt.gold);
+		Press(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
+		Press(GUIManager.GetMenu<Menu_Header>(), "MailButton");
+		Menu_Present box = GUIManager.GetMenu<Menu_Present>();
+		Until(() => Shown<ListItemPresent>(box).Length == 4, 5);
+		Tap(Field<EX2D_Button>(Shown<ListItemPresent>(box).Single(p => Plain(Field<TextMesh>(p, "textMessage").text) == "Firstcleargift"), "buttonReceive"));
+		Until(() => Shown<ListItemPresent>(box).Length == 3, 5);
+		Assert.Equal(60, Answer<UserMyExtModel>("/user/myext").myExt.gold);
 	}
 
 	[Fact]
