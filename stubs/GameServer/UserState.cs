@@ -15,7 +15,7 @@ namespace GameServer
 			ERR_EQUIPMENT_NOT_OWN = 22, ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND = 24, ERR_EQUIPMENT_COMPO_LACK_MONEY = 31,
 			ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH = 33, ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT = 34, ERR_EQUIPMENT_REDUCE_NOT_EXIST = 40,
 			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
-			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_LACK_ACTION = 80, ERR_QUEST_NOT_EXIST_QUEST_DATA = 82,
+			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_CANNOT_PLAY_QUEST = 77, ERR_QUEST_LACK_ACTION = 80, ERR_QUEST_NOT_EXIST_QUEST_DATA = 82,
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
@@ -381,6 +381,7 @@ namespace GameServer
 					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
 			case "/quest/battle": case "/coop/battle": case "/eventtower/battle": // a tower floor's token is its run's event token, which the next floor and the result send
 				if (path == "/coop/battle" && MyLobby() == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
+				if (path == "/eventtower/battle" && (Id("questId") <= 100 || Id("questId") > 100 + towerFloor)) return Error(ERR_QUEST_CANNOT_PLAY_QUEST, "This floor is not open.");
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
 				battles[Field("token")] = Id("questId");
