@@ -117,6 +117,8 @@ public static class UIPrefabs
 			foreach (string[] button in new[] { new[] { "m_ButtonQuest", "QuestButton" }, new[] { "m_ButtonGacha", "GachaButton" }, new[] { "m_ButtonEquip", "SoubiButton" },
 				new[] { "m_ButtonShop", "ShopButton" }, new[] { "m_ButtonCoop", "CoopButton" }, new[] { "m_ButtonBattleInvite", "BattleInviteButton" } })
 				SceneBuilder.Get<GameObject>(c, button[0]).name = button[1];
+			// The login bonus's time (and the day's icon put beside it) stands on its button.
+			((Menu_Home)c).m_TextLoginBonusTime.transform.SetParent(Children(c, "ButtonLoginBonus").Companion<EX2D_Button>().transform, false);
 		});
 		// A keyboard shows its text on a text mesh below it, and keeps as many characters as the
 		// longest text the game takes (a mail address).
@@ -267,7 +269,7 @@ public static class UIPrefabs
 		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
 		Rule("Menu_ChatRoom", c => SceneBuilder.Get<Keyboard>(c, "m_KeyboardMessage").gameObject.Companion<EX2D_Button>());
 		// The footer's two buttons and the start and end points of its tips.
-		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
+		Rule("Menu_Footer", c => { Children(c, "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"); foreach (string b in Menu_Footer.DEFAULT_BUTTON_NAME) Children(c, b).Companion<EX2D_Button>(); });
 	}
 
 	/// A town's parts: the bundle of its pictures and the place of its balloon.

@@ -418,7 +418,7 @@ public class Menu_LoginBonus : EX2D_GUIController
     }
     public override void OnEscape()
     {
-        Close("None");
+        Change(LB_STATE.CLOSE);
     }
 
     public override void OnButtonLongPressed(EX2D_Button iButton)

@@ -100,8 +100,9 @@ namespace UnityEngine
 	{
 		public bool enabled = true, castShadows, receiveShadows;
 		Material[] mats = { new Material(Shader.Find("Default-Material")) };
-		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
+		// As the engine's: a renderer left with no material gives a new default one when its material is read.
+		public Material material { get { if (sharedMaterial == null) material = new Material(Shader.Find("Default-Material")); return mats[0]; } set { mats = new[] { value }; } }
+		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { material = value; } }
 		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
 		public Material[] sharedMaterials { get { return mats; } set { materials = value; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }

@@ -477,18 +477,14 @@ public class UiTests
 	[Fact]
 	public void EventTowerListsItsFloors() { Isolated.Run(typeof(UiTests), nameof(Events)); }
 
-	/// Presents, mail and the login bonus: the present box lists the user's presents, the login
-	/// bonus shows the day the server counts, and the mail with a friend shows their message and
-	/// the one sent.
+	/// Presents and mail: the present box lists the user's presents, and the mail with a friend
+	/// shows their message and the one sent.
 	static void Presents()
 	{
 		LogIn();
 		Menu_Present presents = Open<Menu_Present>();
 		Assert.Equal(EX2D_GUIController.State.Opened, presents.CurrentState);
 		Assert.Contains(Shown<ListItemPresent>(presents), present => Plain(Field<TextMesh>(present, "textMessage").text) == "Welcomegift");
-
-		Menu_LoginBonus bonus = Open<Menu_LoginBonus>();
-		Assert.Equal("1", bonus.TextRoundNum.text);
 
 		Menu_ChatRoom mail = GUIManager.GetMenu<Menu_ChatRoom>();
 		mail.SetFriendInfo(null, 2);
@@ -502,7 +498,38 @@ public class UiTests
 	}
 
 	[Fact]
-	public void PresentsAndLoginBonusShowTheUsersData() { Isolated.Run(typeof(UiTests), nameof(Presents)); }
+	public void PresentsAndMailShowTheUsersData() { Isolated.Run(typeof(UiTests), nameof(Presents)); }
+
+	/// Home's returns and its login bonus: the co-op menu's back (the footer's) opens Home again,
+	/// which asks the server for the login bonus once more; Home's login bonus button opens the login
+	/// bonus on the day the server counts, whose close button returns Home, and so does its back
+	/// key. Nothing throws.
+	static void LoginBonus()
+	{
+		Menu_Home home = AtHome();
+		faults.Clear();
+		Func<EX2D_GUIController, string, EX2D_Button> button = (menu, name) => menu.GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == name);
+		button(home, "CoopButton").OnButtonPressedCallBack();
+		Menu_LobbySelect coop = GUIManager.GetMenu<Menu_LobbySelect>();
+		Until(() => coop.CurrentState == EX2D_GUIController.State.Opened && GUIManager.GetMenu<Menu_Footer>().ControllerEnabled);
+		button(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack").OnButtonPressedCallBack();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && coop.CurrentState == EX2D_GUIController.State.Closed);
+		Menu_LoginBonus bonus = GUIManager.GetMenu<Menu_LoginBonus>();
+		foreach (Action close in new Action[] { () => button(bonus, "m_ButtonClose").OnButtonPressedCallBack(), bonus.OnEscape })
+		{
+			for (int i = 0; i < 30; i++) Engine.Step();
+			button(home, "ButtonLoginBonus").OnButtonPressedCallBack();
+			Until(() => bonus.CurrectState == Menu_LoginBonus.LB_STATE.OPEN);
+			Assert.Equal("1", bonus.TextRoundNum.text);
+			close();
+			Until(() => home.CurrentState == EX2D_GUIController.State.Opened && bonus.CurrentState == EX2D_GUIController.State.Closed);
+			Assert.Equal(EX2D_GUIController.State.Opened, home.CurrentState);
+		}
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void HomeReturnsAndItsLoginBonusOpensAndCloses() { Isolated.Run(typeof(UiTests), nameof(LoginBonus)); }
 
 	/// Config and help: each switch shows the user's setting from the server (sound on, stopper
 	/// off); help opens the server's help list in the web view, and its own pages.
