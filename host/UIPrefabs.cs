@@ -42,8 +42,8 @@ public static class UIPrefabs
 				if (selfAsks.ContainsKey(t))
 					foreach (Type own in selfAsks[t]) c.gameObject.Companion(own);
 		});
-		// The header's menu turns with the screen.
-		Rule("HeaderMenu", c => Companion<PositionOrientationHandler>(c.gameObject));
+		// The header's menu turns with the screen and holds the stamina button.
+		Rule("HeaderMenu", c => { Companion<PositionOrientationHandler>(c.gameObject); Children(c, "StaminaButton").Companion<EX2D_Button>(); });
 		// A scroll view helper sits on its scroll view; its list item creator is optional (none).
 		Rule("EX2D_ScrollView_Helper", c => { Companion<EX2D_ScrollView>(c.gameObject); SceneBuilder.Set(c, "listItemCreator", null); });
 		// An equipment plate's name scrolls (its scroller sits on the name's text mesh).

@@ -29,6 +29,7 @@ public static class UIScene
 		// which hands on to the title (Menu_Opening).
 		AddGUIManager("Menu_Movie");
 		SceneBuilder.Add("ShopReceiver", "ShopReceiver");
+		SceneBuilder.Add("FacebookReceiver", "FacebookReceiver");
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		UITutorial.Build();

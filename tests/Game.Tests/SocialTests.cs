@@ -177,6 +177,24 @@ public class SocialTests
 	[Fact]
 	public void PresentsAreReceivedOneByOneAndAllAtOnce() { Isolated.Run(typeof(SocialTests), nameof(Presents)); }
 
+	/// Facebook's login: at Home the header's stamina asks a player not signed in to log in; the
+	/// dialog's login button asks the sign-in, which answers not signed in, as the game's dialog says.
+	static void FacebookLogin()
+	{
+		AtHome();
+		Tap(GUIManager.GetMenu<Menu_Header>().GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "StaminaButton"));
+		Menu_FacebookLoginDialog login = GUIManager.GetMenu<Menu_FacebookLoginDialog>();
+		Until(() => login.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Tap(login.GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "buttonFacebookLogin"));
+		Func<string> said = () => Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text);
+		Until(() => said() == "FailedtologinFacebook.", 90);
+		Assert.Equal("FailedtologinFacebook.", said());
+		Assert.False(FacebookService.IsLoggedIn);
+	}
+
+	[Fact]
+	public void FacebooksLoginAnswersNotSignedIn() { Isolated.Run(typeof(SocialTests), nameof(FacebookLogin)); }
+
 	/// A first clear's gift: the quest's first battle, won by the player's shots as the battle
 	/// test plays it, ends with the result the server answers; its gift (10 gems) goes with the
 	/// player from the result back to the menus.
