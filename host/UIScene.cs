@@ -29,7 +29,12 @@ public static class UIScene
 		// which hands on to the title (Menu_Opening).
 		AddGUIManager("Menu_Movie");
 		SceneBuilder.Add("ShopReceiver", "ShopReceiver");
+		// The receiver the app's Java Facebook helper answers; that helper's stand-in: no one signs in
+		// here, so a login answers an error.
 		SceneBuilder.Add("FacebookReceiver", "FacebookReceiver");
+		AndroidJavaObject.Classes[Property.BundleIdentifier + ".FacebookHelper"] = (method, args) => {
+			if (method == "login") GameObject.Find("FacebookReceiver").SendMessage("OnLoginCompleted", "{\"error\":\"not signed in\"}");
+		};
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager");
 		UITutorial.Build();

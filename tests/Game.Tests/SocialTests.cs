@@ -187,7 +187,7 @@ public class SocialTests
 		Until(() => login.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Tap(login.GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "buttonFacebookLogin"));
 		Func<string> said = () => Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text);
-		Until(() => said() == "FailedtologinFacebook.", 90);
+		Until(() => said() == "FailedtologinFacebook.", 5);
 		Assert.Equal("FailedtologinFacebook.", said());
 		Assert.False(FacebookService.IsLoggedIn);
 	}
