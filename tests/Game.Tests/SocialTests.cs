@@ -241,7 +241,7 @@ public class SocialTests
 		Singleton<LoginManager>.I.SetTutorialOn(TUTORIAL_FLAG.QUEST);
 		Menu_Quest quest = Open<Menu_Quest>();
 		Assert.True(Field<GameObject>(quest, "m_EventTowerButton").activeSelf);
-		Tap(quest, "EventTowerStart");
+		Press(quest, "EventTowerStart");
 		Menu_EventTowerList tower = GUIManager.GetMenu<Menu_EventTowerList>();
 		Until(() => Shown<ListItemEventTowerStage>(tower).Length == 2);
 		Tap(Field<EX2D_Button>(Shown<ListItemEventTowerStage>(tower).Single(f => Plain(Field<TextMeshHelper>(f, "textButtonQuest").text) == "StartingF:1"), "buttonQuest"));
