@@ -258,10 +258,12 @@ public static class UIPrefabs
 			SceneBuilder.Set(c, "_characterSelectButtonLocators", Enumerable.Range(0, 3).Select(i => Locator(c, "CharacterSelectButton" + i, "LobbyCharacterSelectButton")).ToArray());
 			SceneBuilder.Set(c, "_lobbySelectCountIconLocators", Enumerable.Range(0, 2).Select(i => Locator(c, "SelectCountIcon" + i, "LobbySelectCountIcon")).ToArray());
 		});
-		// A transform tweener with no places holds "Initial" and "Show", both where its object stands.
+		// A transform tweener with no places holds "Initial" and "Show", and each place that the game
+		// classes it stands below play (the equipment screen's "Right" and "Left"), all where its object stands.
 		Rule("ToggleTransformTweener", c => {
 			if (SceneBuilder.Get<Array>(c, "transforms").Length == 0)
-				foreach (string place in new[] { "Initial", "Show" }) Place((ToggleTransformTweener)c, place);
+				foreach (string place in new[] { "Initial", "Show" }.Concat(c.gameObject.GetComponentsInParent(typeof(MonoBehaviour), true).SelectMany(p => Played(p.GetType()))).Distinct())
+					Place((ToggleTransformTweener)c, place);
 		});
 		// The pub's comment field is a keyboard and a button; the chat room's message field is a button.
 		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
@@ -380,6 +382,123 @@ public static class UIPrefabs
 		if (call.Name != "GetComponent" || !call.IsGenericMethod || call.GetGenericArguments()[0].IsAbstract) return;
 		if (!selfAsks.ContainsKey(getter.ReturnType)) selfAsks[getter.ReturnType] = new HashSet<Type>();
 		selfAsks[getter.ReturnType].Add(call.GetGenericArguments()[0]);
+	}
+
+	/// The places the class's code plays on a transform tweener (PlayTween("Show"), Set("Right")),
+	/// directly or through a method of its own that hands its first argument on to the tweener.
+	static string[] Played(Type type)
+	{
+		if (played.ContainsKey(type)) return played[type];
+		MethodBase[] methods = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+		Func<MethodBase, bool> tweens = m => m != null && m.DeclaringType == typeof(ToggleTransformTweener) && (m.Name == "PlayTween" || m.Name == "Set");
+		MethodBase[] handOn = methods.Where(m => Literals(m, 0x03).Any(a => tweens(a.Value))).ToArray(); // ldarg.1, then the tweener's call
+		return played[type] = methods.SelectMany(m => Literals(m, 0x72).Where(a => tweens(a.Value) || handOn.Contains(a.Value))
+			.Select(a => m.Module.ResolveString(a.Key))).Concat(type.BaseType != null && type.BaseType.Assembly == type.Assembly ? Played(type.BaseType) : new string[0]).Distinct().ToArray();
+	}
+	static readonly Dictionary<Type, string[]> played = new Dictionary<Type, string[]>();
+
+	/// Each instruction of the method of that opcode (ldstr: its string's token), with the method
+	/// it calls (a call or callvirt), else that the first call after it calls (null if none).
+	static IEnumerable<KeyValuePair<int, MethodBase>> Literals(MethodBase m, byte opcode)
+	{
+		byte[] il = null;
+		try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
+		var offsets = new List<int>();
+		for (int i = 0; il != null && i < il.Length; i += Size(il, i)) offsets.Add(i);
+		for (int k = 0; k < offsets.Count; k++)
+		{
+			if (il[offsets[k]] != opcode) continue;
+			int call = opcode == 0x28 || opcode == 0x6F ? k : k + 1;
+			while (call < offsets.Count && il[offsets[call]] != 0x28 && il[offsets[call]] != 0x6F) call++;
+			MethodBase called = null;
+			try { if (call < offsets.Count) called = m.Module.ResolveMethod(BitConverter.ToInt32(il, offsets[call] + 1)); } catch (Exception) { }
+			yield return new KeyValuePair<int, MethodBase>(opcode == 0x72 ? BitConverter.ToInt32(il, offsets[k] + 1) : offsets[k], called);
+		}
+	}
+
+	/// Each button that a handler (a class's OnButtonPressed) tells apart by its name stands under
+	/// that name, in every scene: where the prefab holds no button of that name, the handler's own
+	/// object field of that name (its "m_", underscores and case aside), else its children of that
+	/// name, else, where the handler reads the button's parent's list item, that item's button whose
+	/// name the name ends with ("BuyButton": the shop item's button); a name the game's code gives an
+	/// object itself, or a class's (a list item's), stands where the game puts it, and any other name
+	/// at the handler's own object.
+	public static void Buttons(Component main)
+	{
+		if (handlers == null) Handlers();
+		foreach (KeyValuePair<Type, List<string>> handler in handlers.Where(h => h.Key.IsInstanceOfType(main)))
+			foreach (string name in handler.Value.Where(n => !main.GetComponentsInChildren<EX2D_Button>(true).Any(b => b.name == n)))
+			{
+				object value = NamedField(main.GetType(), name)?.GetValue(main);
+				GameObject field = value is Component ? ((Component)value).gameObject : value as GameObject;
+				GameObject[] held = field != null && field.transform.IsChildOf(main.transform) ? new[] { field }
+					: main.GetComponentsInChildren<Transform>(true).Where(t => t != main.transform && t.name == name).Select(t => t.gameObject).ToArray();
+				if (held.Length == 0 && (given.Contains(name) || Placeholder.GameType(name) != null || ItemButtons(handler.Key, name).Any())) continue;
+				foreach (GameObject button in held.Length > 0 ? held : new[] { Children(main, name) })
+				{
+					button.name = name;
+					button.Companion<EX2D_Button>();
+				}
+			}
+		foreach (KeyValuePair<Type, List<string>> handler in handlers)
+			foreach (string name in handler.Value)
+				foreach (FieldInfo item in ItemButtons(handler.Key, name).Where(f => f.DeclaringType.IsInstanceOfType(main)))
+				{
+					var button = (EX2D_Button)item.GetValue(main);
+					if (button != null && button.transform.parent == main.transform) button.name = name;
+				}
+	}
+
+	static Dictionary<Type, List<string>> handlers;
+	static Dictionary<Type, List<Type>> itemsRead;
+	static HashSet<string> given;
+
+	/// Finds, once in the game's code, the names each handler compares its button's with, the list
+	/// items whose button it takes as the button's parent (button.transform.parent.GetComponent<T>(),
+	/// in the handler or its closures) and the names the code gives objects (ldstr, then set_name or
+	/// a call of its own: a list item's Setup names its button).
+	static void Handlers()
+	{
+		handlers = new Dictionary<Type, List<string>>();
+		itemsRead = new Dictionary<Type, List<Type>>();
+		given = new HashSet<string>();
+		foreach (Type type in typeof(PrefabLocator).Assembly.GetTypes())
+			foreach (MethodBase m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				bool handler = m.Name == "OnButtonPressed" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(EX2D_Button);
+				foreach (KeyValuePair<int, MethodBase> literal in Literals(m, 0x72).Where(a => a.Value != null))
+				{
+					string text = m.Module.ResolveString(literal.Key);
+					if (literal.Value.Name == "set_name" || literal.Value.DeclaringType?.Assembly == type.Assembly) given.Add(text); // handed to set_name or to the game's own code
+					if (handler && literal.Value.DeclaringType == typeof(string) && (literal.Value.Name == "op_Equality" || literal.Value.Name == "Equals"))
+						(handlers.ContainsKey(type) ? handlers[type] : handlers[type] = new List<string>()).Add(text);
+				}
+				Type owner = handler ? type : m.Name.Contains("<OnButtonPressed>") ? type.DeclaringType : null;
+				MethodBase[] calls = owner == null ? new MethodBase[0] : Literals(m, 0x6F).Select(a => a.Value).ToArray(); // each callvirt's own method
+				for (int i = 0; i + 2 < calls.Length; i++)
+					if (calls[i]?.Name == "get_transform" && calls[i + 1]?.Name == "get_parent" && calls[i + 2]?.Name == "GetComponent" && calls[i + 2].IsGenericMethod)
+						(itemsRead.ContainsKey(owner) ? itemsRead[owner] : itemsRead[owner] = new List<Type>()).Add(calls[i + 2].GetGenericArguments()[0]);
+			}
+	}
+
+	/// The class's object field (a component or object) named as the button, "m_", underscores and case aside, or null.
+	static FieldInfo NamedField(Type type, string name)
+	{
+		for (Type t = type; t != null && t.Assembly == type.Assembly; t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (Plain(f.Name) == Plain(name) && (typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject))) return f;
+		return null;
+	}
+
+	static string Plain(string name) { return (name.StartsWith("m_") ? name.Substring(2) : name).Replace("_", "").ToLowerInvariant(); }
+
+	/// The button fields of the list items the handler reads as its button's parent whose names
+	/// the name, which no field of the handler holds, ends with.
+	static IEnumerable<FieldInfo> ItemButtons(Type handler, string name)
+	{
+		if (!itemsRead.ContainsKey(handler) || NamedField(handler, name) != null) return new FieldInfo[0];
+		return itemsRead[handler].SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+			.Where(f => f.FieldType == typeof(EX2D_Button) && Plain(name).EndsWith(Plain(f.Name)));
 	}
 
 	static void Rule(string gameClass, Action<Component> rule) { Placeholder.Rules[gameClass] = rule; }

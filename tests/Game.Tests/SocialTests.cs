@@ -28,7 +28,7 @@ public class SocialTests
 	}
 
 	static void Tap(EX2D_Button button) { button.OnButtonPressedCallBack(); Step(); }
-	static void Tap(EX2D_GUIController menu, string name) { menu.OnButtonPressed(new GameObject(name).AddComponent<EX2D_Button>()); Step(); }
+	static void Tap(EX2D_GUIController menu, string name) { UiTests.Tap(menu, name); Step(); }
 	static void Step(int frames = 30) { for (int i = 0; i < frames; i++) { Engine.Step(); System.Threading.Thread.Sleep(1); } }
 
 	/// Types the text into the keyboard the field opens.

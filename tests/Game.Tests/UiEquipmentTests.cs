@@ -82,7 +82,7 @@ public class UiEquipmentTests
 
 	/// Equipment change: from Home the equipment screen shows the character's weapon; its plate
 	/// lists the weapons held, and the one picked is put on by the server, which the plate then
-	/// shows. A piece the server doesn't know (a list gone stale) is refused with its own dialog.
+	/// shows; its arrows switch the character whose pieces the plates show. A piece the server doesn't know (a list gone stale) is refused with its own dialog.
 	static void Change()
 	{
 		Tap(AtHome(), "SoubiButton");
@@ -97,6 +97,16 @@ public class UiEquipmentTests
 		Until(() => weapon.TextEquipmentName.text == "w_0002");
 		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
 		Assert.Equal("w_0002", Singleton<LocalCacheManager>.I.UserChara.GetClone().charas[0].weapon.model);
+
+		// The arrows switch the character: the plates show the second character's pieces, then the first's again.
+		Func<string, EquipmentModel> shown = plate => Field<PrefabLocator>(Field<PrefabLocator>(equipment, plate).GetInstance<EquipmentSelectionPlate>(), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().equipment;
+		Field<EX2D_Button>(equipment, "buttonRightArrow").OnButtonPressedCallBack();
+		Until(() => weapon.TextEquipmentName.text == "w_g_0004");
+		Assert.Equal("w_g_0004", weapon.TextEquipmentName.text);
+		Assert.All(new[] { "_headSelectionPlateLocator", "_bodySelectionPlateLocator" }, plate => Assert.Equal(2, shown(plate).equipCharaId));
+		Field<EX2D_Button>(equipment, "buttonLeftArrow").OnButtonPressedCallBack();
+		Until(() => weapon.TextEquipmentName.text == "w_0002");
+		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
 
 		pickWeapon();
 		list = Opened<Menu_EquipmentChangeList>();

@@ -87,10 +87,19 @@ public class UiTests
 		return answer;
 	}
 
-	/// Taps the button of that name on the menu (the handler the menu wires its buttons to).
+	/// The screen's shown button of that name (among its children, its list items' too); the test
+	/// fails when the screen holds none.
+	internal static EX2D_Button Button(Component screen, string name)
+	{
+		EX2D_Button button = screen.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy);
+		Assert.True(button != null, screen.name + " shows no button " + name);
+		return button;
+	}
+
+	/// Taps the menu's button of that name (the handler the menu wires its buttons to).
 	internal static void Tap(EX2D_GUIController menu, string button)
 	{
-		menu.OnButtonPressed(new GameObject(button).AddComponent<EX2D_Button>());
+		menu.OnButtonPressed(Button(menu, button));
 	}
 
 	/// Home: from the login's end the title moves to Home; Home opens its header, and the face
@@ -131,9 +140,7 @@ public class UiTests
 	static void Press(EX2D_GUIController menu, string name, string typed = null)
 	{
 		iPhoneKeyboard.NextText = typed;
-		EX2D_Button button = menu.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy)
-			?? new GameObject(name).AddComponent<EX2D_Button>();
-		menu.OnButtonPressed(button);
+		Tap(menu, name);
 		for (int i = 0; i < 10; i++) Engine.Step();
 	}
 
@@ -420,8 +427,7 @@ public class UiTests
 		Field<EX2D_Button>(category, "buttonBuyGem").OnButtonPressedCallBack();
 		Menu_Shop shop = GUIManager.GetMenu<Menu_Shop>();
 		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened && Shown<ListItemShop>(shop).Length > 0);
-		var buy = new GameObject("BuyButton").AddComponent<EX2D_Button>();
-		buy.transform.SetParent(Shown<ListItemShop>(shop).Single().transform, false);
+		EX2D_Button buy = Button(Shown<ListItemShop>(shop).Single(), "BuyButton");
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		shop.OnButtonPressed(buy);
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.REG_AGE_TITLE), 5);
@@ -496,7 +502,7 @@ public class UiTests
 		Func<string[]> balloons = () => Shown<ListItemMessageBalloon>(mail).Select(b => Plain(Field<AutoNewLineTextMesh>(b, "textMessage").text)).ToArray();
 		Assert.Equal(new[] { "Hello" }, balloons());
 		Field<Keyboard>(mail, "m_KeyboardMessage").InputText = "Hi";
-		mail.OnButtonPressed(new GameObject("ButtonSend").AddComponent<EX2D_Button>());
+		Tap(mail, "ButtonSend");
 		Until(() => balloons().Length == 2, 5);
 		Assert.Equal(new[] { "Hello", "Hi" }, balloons());
 	}
@@ -518,7 +524,7 @@ public class UiTests
 		Assert.True(shown("ButtonStopper/ActiveOff"));
 
 		Menu_Other other = Open<Menu_Other>();
-		other.OnButtonPressed(new GameObject("ButtonHelp").AddComponent<EX2D_Button>());
+		Tap(other, "ButtonHelp");
 		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>();
 		Until(() => web.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Assert.Equal("/help/list", Field<string>(web, "m_Url"));
@@ -534,17 +540,16 @@ public class UiTests
 	{
 		LogIn();
 		Menu_Registration registration = Open<Menu_Registration>();
-		var button = new GameObject("ButtonRegistration").AddComponent<EX2D_Button>();
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		registration.KeyboardUserName.InputText = "   ";
-		registration.OnButtonPressed(button);
+		Tap(registration, "ButtonRegistration");
 		Engine.Step();
 		Assert.True(Field<GameObject>(registration, "RegistGrp").activeSelf);
 		Assert.True(dialog.gameObject.activeSelf);
 		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Plain(Field<TextMesh>(dialog, "Description").text));
 
 		registration.KeyboardUserName.InputText = "Hero";
-		registration.OnButtonPressed(button);
+		Tap(registration, "ButtonRegistration");
 		Assert.False(Field<GameObject>(registration, "RegistGrp").activeSelf);
 	}
 
