@@ -42,8 +42,12 @@ public static class UIPrefabs
 				if (selfAsks.ContainsKey(t))
 					foreach (Type own in selfAsks[t]) c.gameObject.Companion(own);
 		});
-		// The header's menu turns with the screen.
-		Rule("HeaderMenu", c => Companion<PositionOrientationHandler>(c.gameObject));
+		// The header's menu turns with the screen and holds a button for each the header's handler tells apart.
+		Rule("HeaderMenu", c => {
+			Companion<PositionOrientationHandler>(c.gameObject);
+			foreach (string name in new[] { "MenuOpenButton", "MenuCloseButton", "MailButton", "OtherButton", "PubButton", "HelpButton", "InfoButton", "StaminaButton" })
+				Children(c, name).Companion<EX2D_Button>();
+		});
 		// A scroll view helper sits on its scroll view; its list item creator is optional (none).
 		Rule("EX2D_ScrollView_Helper", c => { Companion<EX2D_ScrollView>(c.gameObject); SceneBuilder.Set(c, "listItemCreator", null); });
 		// An equipment plate's name scrolls (its scroller sits on the name's text mesh).
@@ -53,6 +57,7 @@ public static class UIPrefabs
 			foreach (string name in new[] { "ButtonBgm", "ButtonSound", "ButtonStopper", "ButtonSafety", "ButtonRotation", "ButtonQuality" })
 				foreach (string half in new[] { "ActiveOn", "DeactiveOn", "ActiveOff", "DeactiveOff" })
 					Children(c, "ConfigSwitchesParent/ConfigSwitches/" + name + "/" + half).Companion<EX2D_Button>();
+			SceneBuilder.Get<GameObject>(c, "m_ButtonSerial").Companion<EX2D_Button>().name = "ButtonSerial"; // the serial button, named as the handler reads it
 		});
 		// The login bonus's day items are buttons.
 		Rule("ListItemDailyBonus", c => { Companion<BoxCollider>(c.gameObject); Companion<EX2D_Button>(c.gameObject); });
@@ -117,6 +122,8 @@ public static class UIPrefabs
 			foreach (string[] button in new[] { new[] { "m_ButtonQuest", "QuestButton" }, new[] { "m_ButtonGacha", "GachaButton" }, new[] { "m_ButtonEquip", "SoubiButton" },
 				new[] { "m_ButtonShop", "ShopButton" }, new[] { "m_ButtonCoop", "CoopButton" }, new[] { "m_ButtonBattleInvite", "BattleInviteButton" } })
 				SceneBuilder.Get<GameObject>(c, button[0]).name = button[1];
+			// The login bonus's time (and the day's icon put beside it) stands on its button.
+			((Menu_Home)c).m_TextLoginBonusTime.transform.SetParent(Children(c, "ButtonLoginBonus").Companion<EX2D_Button>().transform, false);
 		});
 		// A keyboard shows its text on a text mesh below it, and keeps as many characters as the
 		// longest text the game takes (a mail address).
@@ -269,7 +276,7 @@ public static class UIPrefabs
 		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
 		Rule("Menu_ChatRoom", c => SceneBuilder.Get<Keyboard>(c, "m_KeyboardMessage").gameObject.Companion<EX2D_Button>());
 		// The footer's two buttons and the start and end points of its tips.
-		Rule("Menu_Footer", c => Children(c, "ButtonBack", "ButtonHome", "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"));
+		Rule("Menu_Footer", c => { Children(c, "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"); foreach (string b in Menu_Footer.DEFAULT_BUTTON_NAME) Children(c, b).Companion<EX2D_Button>(); });
 	}
 
 	/// A town's parts: the bundle of its pictures and the place of its balloon.
