@@ -424,24 +424,27 @@ public static class UIPrefabs
 	}
 
 	/// Each button that a handler (a class's OnButtonPressed) tells apart by its name stands under
-	/// that name, in every scene: where the prefab holds no button of that name, the handler's own
-	/// object field of that name (its "m_", underscores and case aside), else its children of that
-	/// name, else, where the handler reads the button's parent's list item, that item's button whose
-	/// name the name ends with ("BuyButton": the shop item's button); a name the game's code gives an
-	/// object itself, or a class's (a list item's), stands where the game puts it, and any other name
-	/// at the handler's own object.
+	/// that name, in every scene: where the prefab (or one its locators place) holds no button of
+	/// that name, the handler's own object field of that name (its "m_", underscores and case
+	/// aside), else its children of that name, else, where the handler reads the button's parent's
+	/// list item, that item's button whose name the name ends with ("BuyButton": the shop item's
+	/// button); a name the game's code gives an object itself, or a class's (a list item's), stands
+	/// where the game puts it, and any other name at the handler's own object.
 	public static void Buttons(Component main)
 	{
 		if (handlers == null) Handlers();
+		// The buttons the prefab holds, those of the prefabs its locators place included.
+		var held = new HashSet<string>(main.GetComponentsInChildren<PrefabLocator>(true).Select(l => SceneBuilder.Get<GameObject>(l, "prefab")).Where(p => p != null)
+			.Concat(new[] { main.gameObject }).SelectMany(p => p.GetComponentsInChildren<EX2D_Button>(true)).Select(b => b.name));
 		foreach (KeyValuePair<Type, List<string>> handler in handlers.Where(h => h.Key.IsInstanceOfType(main)))
-			foreach (string name in handler.Value.Where(n => !main.GetComponentsInChildren<EX2D_Button>(true).Any(b => b.name == n)))
+			foreach (string name in handler.Value.Where(n => !held.Contains(n)))
 			{
 				object value = NamedField(main.GetType(), name)?.GetValue(main);
 				GameObject field = value is Component ? ((Component)value).gameObject : value as GameObject;
-				GameObject[] held = field != null && field.transform.IsChildOf(main.transform) ? new[] { field }
+				GameObject[] named = field != null && field.transform.IsChildOf(main.transform) ? new[] { field }
 					: main.GetComponentsInChildren<Transform>(true).Where(t => t != main.transform && t.name == name).Select(t => t.gameObject).ToArray();
-				if (held.Length == 0 && (given.Contains(name) || Placeholder.GameType(name) != null || ItemButtons(handler.Key, name).Any())) continue;
-				foreach (GameObject button in held.Length > 0 ? held : new[] { Children(main, name) })
+				if (named.Length == 0 && (given.Contains(name) || Placeholder.GameType(name) != null || ItemButtons(handler.Key, name).Any())) continue;
+				foreach (GameObject button in named.Length > 0 ? named : new[] { Children(main, name) })
 				{
 					button.name = name;
 					button.Companion<EX2D_Button>();
