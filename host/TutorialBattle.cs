@@ -1,7 +1,8 @@
 // The start: what the Battle scene and the game's data hold for the first battle, which comes with
 // no battle data from the server, in their plainest working form: the battle manager's party list
 // of three slots and its tutorial battle (a map and one phase against a slime, with the phase's
-// parameter index), the tutorial party's parameters and the opening tutorial's steps.
+// parameter index), the tutorial party's parameters, and the steps of the opening and of the quest
+// lesson (which a quest battle takes while the server's tutorial flag lacks QUEST).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,6 +13,13 @@ public static class TutorialBattle
 		var manager = GameObject.Find("BattleManager").GetComponent<BattleManager>();
 		// The three slots the tutorial party fills (a quest's party replaces the list).
 		manager.PlayerParamList = new List<PlayerParameter>(new PlayerParameter[3]);
+		var index = (TutorialParamIndex)Resources.Load("Data/TutorialParam/TutorialParamIndex");
+		if (index.TutorialOpParams.Count == 0) // the data asset is filled once
+		{
+			// Each lesson's first step: its first talk as the battle's first phase starts.
+			index.TutorialOpParams.Add(PhaseStartTalk(Message.Ingame_msg.TUTORIAL_01_OPENING));
+			index.TutorialQuest2Params.Add(PhaseStartTalk(Message.Ingame_msg.TUTORIAL_02_SKILL1));
+		}
 		// The rest is the first battle's alone; a quest's battle brings its own assets.
 		if (DataTransferManager.I == null || !DataTransferManager.I.IsFirstBattle) return;
 		// The tutorial battle's assets, as a quest's battle data would name them; the party wears one
@@ -25,14 +33,13 @@ public static class TutorialBattle
 			Wall = new WallData { Path = "wall_square", LocalScale = Vector2.one } };
 		manager.BattleData = new BattleData { MapPath = battle.environment.modelName, MapSphere = new Sphere(Vector3.zero, 20),
 			Phases = new List<PhaseData> { phase }, QuestType = QuestType.Normal };
-		var index = (TutorialParamIndex)Resources.Load("Data/TutorialParam/TutorialParamIndex");
-		if (index.TutorialOpParams.Count > 0) return; // the data assets are filled once
 		// The tutorial party: one sling skill each (rising, falling, all round), which the parameter
 		// setup names.
 		string[] skills = { "SlingSkill_FireBird", "SlingSkill_IceBlast", "SlingSkill_Hammer" };
 		for (int i = 0; i < 3; i++)
 		{
 			var player = (PlayerParameter)Resources.Load("Data/Character/Player/TutorialPlayer_" + i, typeof(PlayerParameter));
+			if (player.WeaponParam.Skills.Count > 0) return; // the data assets are filled once
 			player.MaxHP = 100;
 			player.HeadPath = chara.GetHeadModelPath();
 			player.BodyPath = chara.GetBodyModelPath();
@@ -40,11 +47,14 @@ public static class TutorialBattle
 			player.WeaponParam.Name = "w_b_0001";
 			player.WeaponParam.Skills.Add(new SkillModel { classname = skills[i] });
 		}
-		// The opening's first step: the opening talk as the battle's first phase starts.
+	}
+
+	static TutorialParam PhaseStartTalk(Message.Ingame_msg talk)
+	{
 		var step = ScriptableObject.CreateInstance<TutorialParam>();
 		step.targetBattleState = BATTLE_STATE.PHASE_START.ToString();
-		step.talkKeyStrings.Add(Message.Ingame_msg.TUTORIAL_01_OPENING.ToString());
+		step.talkKeyStrings.Add(talk.ToString());
 		step.autoCloseTalk = true;
-		index.TutorialOpParams.Add(step);
+		return step;
 	}
 }

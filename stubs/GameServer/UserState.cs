@@ -20,6 +20,9 @@ namespace GameServer
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
+		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
+		const int QUEST = 1 << 1, QUEST2 = 1 << 3, GACHA = 1 << 5;
+
 		/// The main monster of every quest, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
 
@@ -383,6 +386,10 @@ namespace GameServer
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
 				battles[Field("token")] = Id("questId");
+				// A quest battle takes the quest lesson while QUEST is not held, so it is answered the
+				// flag it starts under; from then the user has taken it (as the game sets it on the answer).
+				int battleFlag = tutorialFlag;
+				if (path == "/quest/battle") tutorialFlag |= QUEST;
 				// One phase of the quest's main monster (the game's CHARA_TYPE number), its layout
 				// and rewards, on one map; the layouts are in the parameter index asset.
 				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
@@ -395,7 +402,7 @@ namespace GameServer
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
 					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),
-					("tutorialFlag", tutorialFlag), ("tutorials", new JsonArray()));
+					("tutorialFlag", battleFlag), ("tutorials", new JsonArray()));
 			case "/quest/enemyequipment": // each human enemy variation ("type_variation,variation|..."): the starter weapon, head and body
 				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
 					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
@@ -404,6 +411,8 @@ namespace GameServer
 				// protocol does it; a clear earns the money and experience its phases' rewards name.
 				bool clear = Field("result") == "clear" || (Field("resultParam").Length > 0 && Decrypt(Field("resultParam")).StartsWith("clear,"));
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
+				// QUEST2 is the user who cleared the quest lesson's quest.
+				if (clear && path == "/quest/result" && (tutorialFlag & QUEST) != 0) tutorialFlag |= QUEST2;
 				// A quest's first clear brings its gift, 10 gems, once.
 				int firstClear;
 				bool gift = clear && battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
@@ -440,8 +449,10 @@ namespace GameServer
 			case "/gacha/get":
 				JsonObject gacha = gachas.FirstOrDefault(g => (int)g["id"] == Id("sId"));
 				if (gacha == null) return Error(ERR_ITEM_NOT_EXIST, "No such gacha.");
-				if ((int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
-				myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
+				// The gacha lesson's draw (QUEST2 held, GACHA not) is free, and ends the lesson.
+				bool lesson = (tutorialFlag & (QUEST2 | GACHA)) == QUEST2;
+				if (!lesson && (int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
+				if (lesson) tutorialFlag |= GACHA; else myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
 				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, -1)).ToList();
 				equipments.AddRange(drawn);
 				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));

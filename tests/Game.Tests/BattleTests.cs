@@ -161,13 +161,27 @@ public class BattleTests
 		Assert.Equal(new[] { "PHASE_END", "BATTLE_END" }, log.States.Skip(log.States.Count - 2));
 
 		// The result shows what the server's /quest/result gave; its OK button leaves for Home.
-		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
-		UiTests.Until(() => SceneBuilder.Get<bool>(result, "isFinishResultAnim"), 60);
+		var result = Result();
 		Assert.Equal("100", SceneBuilder.Get<TextMesh>(result, "moneyNumText").text);
 		Assert.Equal("10", SceneBuilder.Get<TextMesh>(result, "expNumText").text);
+		ResultToHome(result);
+	}
+
+	/// The battle's result, its animation finished.
+	internal static Menu_ResultInGame Result()
+	{
+		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
+		UiTests.Until(() => SceneBuilder.Get<bool>(result, "isFinishResultAnim"), 60);
+		return result;
+	}
+
+	/// The result's OK button leaves for Home.
+	internal static Menu_Home ResultToHome(Menu_ResultInGame result)
+	{
 		SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
 		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
+		return GUIManager.GetMenu<Menu_Home>(false);
 	}
 
 	/// A touch on the player, dragged 2 units away from the target, held, and let go.
@@ -206,18 +220,27 @@ public class BattleTests
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
 	}
 
-	/// Plays the players' turns (shots at the slime) until the condition holds or the battle ends.
-	static void Play(Func<bool> until)
+	/// Plays the battle by touches until the condition holds or the battle ends: a tap passes each
+	/// tutorial talk, each player turn is a shot at the slime.
+	internal static void Play(Func<bool> until, int frames = 20000)
 	{
-		for (int frame = 0; frame < 20000 && !until() && BattleManager.I?.State?.CurrentStateNo != BATTLE_STATE.BATTLE_END; frame++)
+		for (int frame = 0; frame < frames && !until() && BattleManager.I?.State?.CurrentStateNo != BATTLE_STATE.BATTLE_END; frame++)
 		{
 			Engine.Step();
 			var manager = BattleManager.I;
-			if (manager == null || manager.State == null || manager.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN) continue;
+			if (manager == null || manager.State == null) continue;
+			PassTalk();
+			if (manager.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN) continue;
 			var player = manager.CurrentPlayer;
 			var slime = manager.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
 			if (player != null && slime != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) Shoot(player, slime);
 		}
+	}
+
+	/// A tap passes the tutorial's talk once it is told.
+	static void PassTalk()
+	{
+		if (TutorialManager.I?.IsRunning == true && !GUIManager.GetMenu<Menu_TalkInGame>(false).IsTalking) { Input.ButtonsHeld.Add(0); Engine.Step(); Input.ButtonsHeld.Clear(); }
 	}
 
 	/// A battle against a slime whose every blow fells a player, played until all have fallen; each
@@ -295,11 +318,11 @@ public class BattleTests
 		Isolated.Run(typeof(BattleTests), nameof(Retire), 200);
 	}
 
-	/// From Home as a player taps it: Home's quest button, the dungeon on the map, its balloon in
+	/// From Home (a player past the lessons, unless given) as a player taps it: Home's quest button, the dungeon on the map, its balloon in
 	/// the town and the balloon's quest; the quest menu shows the party for the quest's start.
-	internal static Menu_Quest ToPartyConfirmation()
+	internal static Menu_Quest ToPartyConfirmation(Menu_Home home = null)
 	{
-		UiTests.Field<GameObject>(UiTests.AtHome(), "m_ButtonQuest").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Field<GameObject>(home ?? UiTests.AtHome(), "m_ButtonQuest").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
 		UiTests.Until(() => quest.CurrentState == EX2D_GUIController.State.Opened && quest.CurrentPage == Menu_Quest.Page.DUNGEONSELECTMAP, 30);
 		UiTests.Field<QuestMapController>(quest, "m_MapCtrl").ButtonDungeonList.Single().OnButtonPressedCallBack();
@@ -315,13 +338,18 @@ public class BattleTests
 	}
 
 	/// Quest select: the second character tapped in the party leads it, the start sends the quest's
-	/// battle request, and the battle loads with that party and comes to the first player's turn.
+	/// battle request, and the battle loads with that party and comes to the first player's turn. The
+	/// server's flag lacks QUEST and the quest's help was seen, so the battle takes the quest lesson: its
+	/// talk as the phase starts, passed by a tap.
 	static void QuestStart()
 	{
 		Menu_Quest quest = ToPartyConfirmation();
+		PlayerPrefs.SetString(TutorialManager.QuestHelpImg_Skill, string.Empty);
 		UiTests.Shown<QuestPartyConfirmSelectButton>(quest).Single(b => b.name == "Player2").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
 		UiTests.Tap(quest, "ButtonQuestStart");
-		UiTests.Until(() => BattleManager.I != null && BattleManager.I.State != null && BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		UiTests.Until(() => TutorialManager.I?.IsRunning == true, 60);
+		Assert.Equal(BATTLE_STATE.PHASE_START.ToString(), TutorialManager.I.CurrentQueue.targetBattleState);
+		UiTests.Until(() => { PassTalk(); return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; }, 60);
 		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
 		Assert.Equal(new[] { 2, 1, 3 }, DataTransferManager.I.BattleData.deck.Select(c => c.charaId));
 	}

@@ -160,17 +160,8 @@ public class UiTests
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_FirstEvent>(false).CurrentState);
 		Until(() => Application.loadedLevelName == "Battle" && BattleManager.I != null && BattleManager.I.State.CurrentStateNo != BATTLE_STATE.SET_UP, 60);
 		Assert.True(DataTransferManager.I.IsFirstBattle);
-		for (int frame = 0; frame < 60000 && Application.loadedLevelName == "Battle"; frame++)
-		{
-			Engine.Step();
-			var manager = BattleManager.I;
-			if (manager == null || manager.State == null) continue;
-			if (TutorialManager.I.IsRunning && !GUIManager.GetMenu<Menu_TalkInGame>(false).IsTalking) { Input.ButtonsHeld.Add(0); Engine.Step(); Input.ButtonsHeld.Clear(); }
-			if (manager.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN) continue;
-			var player = manager.CurrentPlayer;
-			var slime = manager.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
-			if (player != null && slime != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, slime);
-		}
+		BattleTests.Play(() => false, 60000);
+		Until(() => Application.loadedLevelName == "UIScene", 60);
 		Menu_Registration registration = GUIManager.GetMenu<Menu_Registration>(false);
 		Until(() => registration.CurrentState == EX2D_GUIController.State.Opened, 60);
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Talk>(false).CurrentState);
@@ -199,6 +190,39 @@ public class UiTests
 	{
 		Isolated.Run(typeof(UiTests), nameof(NewDevice));
 	}
+
+	/// A new player's lessons follow by play: Home's quest lesson leads into the first quest battle,
+	/// whose lesson (the quest's help) runs and which is won by shots; back at Home the gacha lesson
+	/// shows, leads to the gacha's draw, which the server gives free and counts as the lesson, and
+	/// Home then shows the co-op lesson.
+	static void NewPlayersLessons()
+	{
+		NewDevice();
+		Press(BattleTests.ToPartyConfirmation(GUIManager.GetMenu<Menu_Home>(false)), "ButtonQuestStart");
+		Until(() => Application.loadedLevelName == "Battle" && BattleManager.I?.State != null, 60);
+		BattleTests.Play(() => false);
+		Assert.True(SceneManager.I.m_IsCleared);
+		Assert.True(PlayerPrefs.HasKey(TutorialManager.QuestHelpImg_Skill)); // the quest's lesson, its help, was read
+		Menu_Home home = BattleTests.ResultToHome(BattleTests.Result());
+		UITutorialManager tutorial = Singleton<UITutorialManager>.I;
+		Assert.Equal("GachaButton", tutorial.Current.targetButtonName);
+		Press(home, "GachaButton");
+		Menu_Gacha gacha = GUIManager.GetMenu<Menu_Gacha>();
+		Until(() => tutorial.IsMatchMenu(typeof(Menu_Gacha)) && gacha.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Shown<ListItemGachaGroup>(gacha).Single(g => g.ShopItems.id == 1).GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "ButtonCosmoGacha").OnButtonPressedCallBack();
+		Until(() => Field<object>(gacha, "_state").ToString() == "GachaResult", 30);
+		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+		Assert.True(Singleton<LoginManager>.I.CheckTutorial(TUTORIAL_FLAG.GACHA));
+		Press(gacha, "ButtonNoThanks");
+		Until(() => Field<object>(gacha, "_state").ToString() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
+		gacha.OnEscape();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal("CoopButton", tutorial.Current.targetButtonName);
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void ANewPlayersLessonsFollowByPlay() { Isolated.Run(typeof(UiTests), nameof(NewPlayersLessons), 300); }
 
 	/// A returning device answers yes to the title's question about the account transfer; the
 	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
