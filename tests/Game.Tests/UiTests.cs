@@ -213,7 +213,7 @@ public class UiTests
 		Until(() => Field<object>(gacha, "_state").ToString() == "GachaResult", 30);
 		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
 		Assert.True(Singleton<LoginManager>.I.CheckTutorial(TUTORIAL_FLAG.GACHA));
-		Press(gacha, "ButtonNoThanks");
+		gacha.OnEscape(); // the back key, from the result to the gachas and from them to Home
 		Until(() => Field<object>(gacha, "_state").ToString() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
 		gacha.OnEscape();
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
