@@ -82,7 +82,7 @@ public class UiTests
 	internal static T OnServer<T>(string route) where T : BaseModel<T>, new()
 	{
 		T answer = null;
-		Singleton<HTTPRequest2>.I.RequestAPI<T>(route, m => answer = m);
+		Singleton<HTTPRequest2>.I.RequestAPI<T>(route, new Dictionary<string, string>(), m => answer = m); // a request with no data is answered from the game's cache
 		Until(() => answer != null);
 		return answer;
 	}
@@ -211,7 +211,9 @@ public class UiTests
 		Until(() => tutorial.IsMatchMenu(typeof(Menu_Gacha)) && gacha.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Shown<ListItemGachaGroup>(gacha).Single(g => g.ShopItems.id == 1).GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "ButtonCosmoGacha").OnButtonPressedCallBack();
 		Until(() => Field<object>(gacha, "_state").ToString() == "GachaResult", 30);
-		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+		UserHomeModel server = OnServer<UserHomeModel>("/user/home");
+		Assert.Equal(50, server.myExt.gold);
+		Assert.Equal((int)TUTORIAL_FLAG.GACHA, server.tutorialFlag & (int)TUTORIAL_FLAG.GACHA);
 		Assert.True(Singleton<LoginManager>.I.CheckTutorial(TUTORIAL_FLAG.GACHA));
 		gacha.OnEscape(); // the back key, from the result to the gachas and from them to Home
 		Until(() => Field<object>(gacha, "_state").ToString() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
