@@ -28,7 +28,7 @@ public class SocialTests
 	}
 
 	static void Tap(EX2D_Button button) { button.OnButtonPressedCallBack(); Step(); }
-	static void Tap(EX2D_GUIController menu, string name) { menu.OnButtonPressed(new GameObject(name).AddComponent<EX2D_Button>()); Step(); }
+	static void Tap(EX2D_GUIController menu, string name) { UiTests.Tap(menu, name); Step(); }
 	/// Taps the button of that name that the screen holds.
 	static void Press(Component menu, string name) { Tap(Shown<EX2D_Button>(menu).First(b => b.name == name)); }
 	static void Step(int frames = 30) { for (int i = 0; i < frames; i++) { Engine.Step(); System.Threading.Thread.Sleep(1); } }

@@ -82,15 +82,24 @@ public class UiTests
 	internal static T OnServer<T>(string route) where T : BaseModel<T>, new()
 	{
 		T answer = null;
-		Singleton<HTTPRequest2>.I.RequestAPI<T>(route, m => answer = m);
+		Singleton<HTTPRequest2>.I.RequestAPI<T>(route, new Dictionary<string, string>(), m => answer = m); // a request with no data is answered from the game's cache
 		Until(() => answer != null);
 		return answer;
 	}
 
-	/// Taps the button of that name on the menu (the handler the menu wires its buttons to).
+	/// The screen's shown button of that name (among its children, its list items' too); the test
+	/// fails when the screen holds none.
+	internal static EX2D_Button Button(Component screen, string name)
+	{
+		EX2D_Button button = screen.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy);
+		Assert.True(button != null, screen.name + " shows no button " + name);
+		return button;
+	}
+
+	/// Taps the menu's button of that name (the handler the menu wires its buttons to).
 	internal static void Tap(EX2D_GUIController menu, string button)
 	{
-		menu.OnButtonPressed(new GameObject(button).AddComponent<EX2D_Button>());
+		menu.OnButtonPressed(Button(menu, button));
 	}
 
 	/// Home: from the login's end the title moves to Home; Home opens its header, and the face
@@ -131,9 +140,7 @@ public class UiTests
 	static void Press(EX2D_GUIController menu, string name, string typed = null)
 	{
 		iPhoneKeyboard.NextText = typed;
-		EX2D_Button button = menu.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy)
-			?? new GameObject(name).AddComponent<EX2D_Button>();
-		menu.OnButtonPressed(button);
+		Tap(menu, name);
 		for (int i = 0; i < 10; i++) Engine.Step();
 	}
 
@@ -160,17 +167,8 @@ public class UiTests
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_FirstEvent>(false).CurrentState);
 		Until(() => Application.loadedLevelName == "Battle" && BattleManager.I != null && BattleManager.I.State.CurrentStateNo != BATTLE_STATE.SET_UP, 60);
 		Assert.True(DataTransferManager.I.IsFirstBattle);
-		for (int frame = 0; frame < 60000 && Application.loadedLevelName == "Battle"; frame++)
-		{
-			Engine.Step();
-			var manager = BattleManager.I;
-			if (manager == null || manager.State == null) continue;
-			if (TutorialManager.I.IsRunning && !GUIManager.GetMenu<Menu_TalkInGame>(false).IsTalking) { Input.ButtonsHeld.Add(0); Engine.Step(); Input.ButtonsHeld.Clear(); }
-			if (manager.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN) continue;
-			var player = manager.CurrentPlayer;
-			var slime = manager.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
-			if (player != null && slime != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, slime);
-		}
+		BattleTests.Play(() => false, 60000);
+		Until(() => Application.loadedLevelName == "UIScene", 60);
 		Menu_Registration registration = GUIManager.GetMenu<Menu_Registration>(false);
 		Until(() => registration.CurrentState == EX2D_GUIController.State.Opened, 60);
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Talk>(false).CurrentState);
@@ -199,6 +197,41 @@ public class UiTests
 	{
 		Isolated.Run(typeof(UiTests), nameof(NewDevice));
 	}
+
+	/// A new player's lessons follow by play: Home's quest lesson leads into the first quest battle,
+	/// whose lesson (the quest's help) runs and which is won by shots; back at Home the gacha lesson
+	/// shows, leads to the gacha's draw, which the server gives free and counts as the lesson, and
+	/// Home then shows the co-op lesson.
+	static void NewPlayersLessons()
+	{
+		NewDevice();
+		Press(BattleTests.ToPartyConfirmation(GUIManager.GetMenu<Menu_Home>(false)), "ButtonQuestStart");
+		Until(() => Application.loadedLevelName == "Battle" && BattleManager.I?.State != null, 60);
+		BattleTests.Play(() => false);
+		Assert.True(SceneManager.I.m_IsCleared);
+		Assert.True(PlayerPrefs.HasKey(TutorialManager.QuestHelpImg_Skill)); // the quest's lesson, its help, was read
+		Menu_Home home = BattleTests.ResultToHome(BattleTests.Result());
+		UITutorialManager tutorial = Singleton<UITutorialManager>.I;
+		Assert.Equal("GachaButton", tutorial.Current.targetButtonName);
+		Press(home, "GachaButton");
+		Menu_Gacha gacha = GUIManager.GetMenu<Menu_Gacha>();
+		Until(() => tutorial.IsMatchMenu(typeof(Menu_Gacha)) && gacha.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Shown<ListItemGachaGroup>(gacha).Single(g => g.ShopItems.id == 1).GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "ButtonCosmoGacha").OnButtonPressedCallBack();
+		Until(() => Field<object>(gacha, "_state").ToString() == "GachaResult", 30);
+		UserHomeModel server = OnServer<UserHomeModel>("/user/home");
+		Assert.Equal(50, server.myExt.gold);
+		Assert.Equal((int)TUTORIAL_FLAG.GACHA, server.tutorialFlag & (int)TUTORIAL_FLAG.GACHA);
+		Assert.True(Singleton<LoginManager>.I.CheckTutorial(TUTORIAL_FLAG.GACHA));
+		gacha.OnEscape(); // the back key, from the result to the gachas and from them to Home
+		Until(() => Field<object>(gacha, "_state").ToString() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
+		gacha.OnEscape();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal("CoopButton", tutorial.Current.targetButtonName);
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void ANewPlayersLessonsFollowByPlay() { Isolated.Run(typeof(UiTests), nameof(NewPlayersLessons), 300); }
 
 	/// A returning device answers yes to the title's question about the account transfer; the
 	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
@@ -420,8 +453,7 @@ public class UiTests
 		Field<EX2D_Button>(category, "buttonBuyGem").OnButtonPressedCallBack();
 		Menu_Shop shop = GUIManager.GetMenu<Menu_Shop>();
 		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened && Shown<ListItemShop>(shop).Length > 0);
-		var buy = new GameObject("BuyButton").AddComponent<EX2D_Button>();
-		buy.transform.SetParent(Shown<ListItemShop>(shop).Single().transform, false);
+		EX2D_Button buy = Button(Shown<ListItemShop>(shop).Single(), "BuyButton");
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		shop.OnButtonPressed(buy);
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.REG_AGE_TITLE), 5);
@@ -492,7 +524,7 @@ public class UiTests
 		Func<string[]> balloons = () => Shown<ListItemMessageBalloon>(mail).Select(b => Plain(Field<AutoNewLineTextMesh>(b, "textMessage").text)).ToArray();
 		Assert.Equal(new[] { "Hello" }, balloons());
 		Field<Keyboard>(mail, "m_KeyboardMessage").InputText = "Hi";
-		mail.OnButtonPressed(new GameObject("ButtonSend").AddComponent<EX2D_Button>());
+		Tap(mail, "ButtonSend");
 		Until(() => balloons().Length == 2, 5);
 		Assert.Equal(new[] { "Hello", "Hi" }, balloons());
 	}
@@ -545,7 +577,7 @@ public class UiTests
 		Assert.True(shown("ButtonStopper/ActiveOff"));
 
 		Menu_Other other = Open<Menu_Other>();
-		other.OnButtonPressed(new GameObject("ButtonHelp").AddComponent<EX2D_Button>());
+		Tap(other, "ButtonHelp");
 		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>();
 		Until(() => web.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Assert.Equal("/help/list", Field<string>(web, "m_Url"));
@@ -561,17 +593,16 @@ public class UiTests
 	{
 		LogIn();
 		Menu_Registration registration = Open<Menu_Registration>();
-		var button = new GameObject("ButtonRegistration").AddComponent<EX2D_Button>();
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		registration.KeyboardUserName.InputText = "   ";
-		registration.OnButtonPressed(button);
+		Tap(registration, "ButtonRegistration");
 		Engine.Step();
 		Assert.True(Field<GameObject>(registration, "RegistGrp").activeSelf);
 		Assert.True(dialog.gameObject.activeSelf);
 		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Plain(Field<TextMesh>(dialog, "Description").text));
 
 		registration.KeyboardUserName.InputText = "Hero";
-		registration.OnButtonPressed(button);
+		Tap(registration, "ButtonRegistration");
 		Assert.False(Field<GameObject>(registration, "RegistGrp").activeSelf);
 	}
 
