@@ -57,7 +57,7 @@ public static class Host
 		// human enemy's), the friend a friendly human NPC.
 		Placeholder.NamedClasses["KingShadow"] = "HumanEnemy";
 		Placeholder.NamedClasses["NPCFriend"] = "FriendlyHumanNPC";
-		Placeholder.Complete = main => { Prefabs.Complete(main); TitlePrefabs.Complete(main); };
+		Placeholder.Complete = main => { Prefabs.Complete(main); TitlePrefabs.Complete(main); UIPrefabs.Buttons(main); };
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);
 		Add("Battle", BattleScene.Build);

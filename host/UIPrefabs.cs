@@ -306,7 +306,7 @@ public static class UIPrefabs
 						{
 							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
 							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
-							if (call == null || (call.Name != "get_camera" && (call.Name != "get_collider" || !UsedAtOnce(il, i + 10)) && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))))) continue;
+							if (call == null || (call.Name != "get_camera" && (call.Name != "get_collider" || !UsedAtOnce(il, i + 10)) && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !(UsedAtOnce(il, i + 10) || KeptForALambda(m, il, i + 10))))))) continue;
 							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : call.Name == "get_collider" ? typeof(BoxCollider) : typeof(Camera));
 							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
 							asks.Add(ask);
@@ -335,6 +335,22 @@ public static class UIPrefabs
 			if (loaded >= 0 && (il[i] == 0x14 || il[i] == 0x2C || il[i] == 0x2D || il[i] == 0x39 || il[i] == 0x3A)) return false;
 			loaded = il[i] >= 0x06 && il[i] <= 0x09 ? il[i] - 0x06 : il[i] == 0x11 ? il[i + 1] : -1;
 			if (loaded != local) loaded = -1;
+		}
+		return true;
+	}
+
+	/// An answer kept in a closure's field (a local its lambdas share), which neither the method nor
+	/// its lambdas check for null.
+	static bool KeptForALambda(MethodBase m, byte[] il, int next)
+	{
+		FieldInfo kept = null;
+		try { kept = il[next] == 0x7D ? m.Module.ResolveField(BitConverter.ToInt32(il, next + 1)) : null; } catch (Exception) { }
+		if (kept == null || !kept.DeclaringType.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)) return false;
+		foreach (MethodBase user in kept.DeclaringType.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly).Concat(new[] { m }))
+		{
+			byte[] code = user.GetMethodBody()?.GetILAsByteArray();
+			for (int i = 0; code != null && i + 5 < code.Length; i += Size(code, i))
+				if (code[i] == 0x7B && BitConverter.ToInt32(code, i + 1) == BitConverter.ToInt32(il, next + 1) && (code[i + 5] == 0x14 || code[i + 5] == 0x28 || code[i + 5] == 0x2C || code[i + 5] == 0x2D || code[i + 5] == 0x39 || code[i + 5] == 0x3A)) return false;
 		}
 		return true;
 	}
@@ -380,6 +396,56 @@ public static class UIPrefabs
 		if (call.Name != "GetComponent" || !call.IsGenericMethod || call.GetGenericArguments()[0].IsAbstract) return;
 		if (!selfAsks.ContainsKey(getter.ReturnType)) selfAsks[getter.ReturnType] = new HashSet<Type>();
 		selfAsks[getter.ReturnType].Add(call.GetGenericArguments()[0]);
+	}
+
+	static Dictionary<Type, HashSet<string>> handled;
+	static HashSet<string> namedInCode;
+
+	/// Each button a handler (OnButtonPressed) tells apart by a name it compares, under that name: the
+	/// object of the handler's field of that name, a button's or an object's (m_ButtonReady for
+	/// "ButtonReady"; a keyboard's field holds a keyboard, not a button), else the object
+	/// of that name below the handler's, else one made there, unless the code names such objects
+	/// itself (a list item named "ButtonLobby", a status ring's "SkillButton" and its player's
+	/// number). Each is a button. Given a prefab's class, once the prefab holds its other parts.
+	public static void Buttons(Component c)
+	{
+		if (handled == null)
+		{
+			handled = new Dictionary<Type, HashSet<string>>();
+			namedInCode = new HashSet<string>();
+			foreach (Type type in typeof(EX2D_Button).Assembly.GetTypes())
+				foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					byte[] il = null;
+					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
+					bool handler = m.Name == "OnButtonPressed" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(EX2D_Button);
+					for (int i = 0; il != null && i < il.Length; i += Size(il, i))
+					{
+						if (il[i] != 0x72) continue; // ldstr
+						string text = m.Module.ResolveString(BitConverter.ToInt32(il, i + 1));
+						MethodBase next = null;
+						try { next = i + 10 <= il.Length && (il[i + 5] == 0x28 || il[i + 5] == 0x6F) ? m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) : null; } catch (Exception) { }
+						bool compared = next != null && next.DeclaringType == typeof(string) && (next.Name == "op_Equality" || next.Name == "Equals");
+						bool kept = next != null && next.DeclaringType.Namespace == "System.Collections.Generic"; // a name kept in a set of pressed buttons
+						if (!compared && !kept) namedInCode.Add(text);
+						else if (handler) (handled.TryGetValue(type, out var names) ? names : handled[type] = new HashSet<string>()).Add(text);
+					}
+				}
+		}
+		Func<string, string> plain = n => n.Replace("_", "").ToLowerInvariant();
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+			foreach (string name in handled.TryGetValue(t, out var names) ? names : new HashSet<string>())
+			{
+				FieldInfo field = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+					.FirstOrDefault(f => (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) && plain(f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name) == plain(name));
+				GameObject button = field?.GetValue(c) is Component ? ((Component)field.GetValue(c)).gameObject : field?.GetValue(c) as GameObject;
+				if (button != null && button.transform.IsChildOf(c.transform) && field.FieldType != typeof(GameObject) && !(field.GetValue(c) is EX2D_Button)) continue; // another part (a keyboard)
+				if (button != null && button.transform.IsChildOf(c.transform)) button.name = name;
+				else if (!namedInCode.Contains(name) && !namedInCode.Contains(name.TrimEnd("0123456789".ToCharArray())))
+					button = c.GetComponentsInChildren<Transform>(true).FirstOrDefault(b => b.name == name)?.gameObject ?? Children(c, name);
+				else continue;
+				button.Companion<EX2D_Button>();
+			}
 	}
 
 	static void Rule(string gameClass, Action<Component> rule) { Placeholder.Rules[gameClass] = rule; }

@@ -65,11 +65,13 @@ public class CoopTwoClientTests
 		}
 	}
 
-	/// A button of the menu shown by that name (a list item's), else one of that name, as its tap
-	/// hands it to the menu's handler.
+	/// The button of the menu shown by that name (its own or a list item's), as its tap hands it to
+	/// the menu's handler; there must be one.
 	static void Tap(EX2D_GUIController menu, string name)
 	{
-		menu.OnButtonPressed(Shown(menu, name) ?? new GameObject(name).AddComponent<EX2D_Button>());
+		EX2D_Button button = Shown(menu, name);
+		Assert.True(button != null, "no button " + name + " shown on " + menu.name);
+		menu.OnButtonPressed(button);
 	}
 
 	static EX2D_Button Shown(Component menu, string name)

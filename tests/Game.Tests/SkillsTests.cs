@@ -126,8 +126,8 @@ public class SkillsTests
 		var slime = BattleManager.I.StageObjectManager.NonPlayers.Single();
 		var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
 		var select = GUIManager.GetMenu<Menu_SkillSelect>(false);
-		var skillButton = new GameObject("SkillButton0").AddComponent<EX2D_Button>();
-		face.OnButtonPressed(skillButton);
+		EX2D_Button skillButton = UiTests.Shown<EX2D_Button>(face).Single(b => b.name == "SkillButton0");
+		skillButton.OnButtonPressedCallBack();
 		Assert.False(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton").collider.enabled);
 		TextMesh notEnough = SceneBuilder.Get<TextMesh>(select, "notenoughSling");
 		Assert.True(notEnough.renderer.enabled);
@@ -137,7 +137,7 @@ public class SkillsTests
 		UiTests.Until(() => !select.gameObject.activeSelf, 5);
 
 		player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
-		face.OnButtonPressed(skillButton);
+		skillButton.OnButtonPressedCallBack();
 		select.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton"));
 		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
 		Assert.IsType<SlingSkill_FireBlast>(player.GetComponent<SlingSkillBase>());

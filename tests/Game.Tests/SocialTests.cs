@@ -177,15 +177,29 @@ public class SocialTests
 	[Fact]
 	public void PresentsAreReceivedOneByOneAndAllAtOnce() { Isolated.Run(typeof(SocialTests), nameof(Presents)); }
 
-	/// A first clear's gift: the quest's first battle, won by the player's shots as the battle
-	/// test plays it, ends with the result the server answers; its gift (10 gems) goes with the
-	/// player from the result back to the menus.
+	/// A first clear's gift: the quest's first battle, started from the quest menu and won by the
+	/// player's shots, ends with the result the server answers; its gift (10 gems) goes with the
+	/// player from the result back to the quest menu, which shows it; its OK leaves the menu on the
+	/// town's balloons, whose back key returns to the map.
 	static void FirstClearGift()
 	{
-		BattleTests.SoloBattle();
-		RewardModel gift = SceneManager.I.SceneSettingModel.Reward;
+		UiTests.Tap(BattleTests.ToPartyConfirmation(), "ButtonQuestStart");
+		BattleTests.PlayToTheEnd();
+		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
+		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
+		Field<GameObject>(result, "button").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_GiftItem>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+		var giftMenu = GUIManager.GetMenu<Menu_GiftItem>();
+		RewardModel gift = Field<SceneSettingModel>(giftMenu, "m_SettingModel").Reward;
 		Assert.Equal(RewardModel.TYPE.GEM, gift.Type);
 		Assert.Equal(10, gift.Gem);
+		UiTests.Tap(giftMenu, "ButtonOK");
+		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
+		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT && quest.ControllerEnabled, 10);
+		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
+		quest.OnEscape();
+		Until(() => quest.CurrentPage == Menu_Quest.Page.DUNGEONSELECTMAP, 10);
+		Assert.Equal(Menu_Quest.Page.DUNGEONSELECTMAP, quest.CurrentPage);
 	}
 
 	[Fact]

@@ -247,13 +247,7 @@ public class UiEquipmentTests
 	static void Recipe()
 	{
 		Tap(BattleTests.ToPartyConfirmation(), "ButtonQuestStart");
-		for (int frame = 0; frame < 12000 && BattleManager.I?.State?.CurrentStateNo != BATTLE_STATE.BATTLE_END; frame++)
-		{
-			Engine.Step();
-			CharacterBase player = BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN ? BattleManager.I.CurrentPlayer : null;
-			CharacterBase slime = BattleManager.I?.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
-			if (player != null && slime != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, slime);
-		}
+		BattleTests.PlayToTheEnd();
 		Menu_RecipeDetail detail = GUIManager.GetMenu<Menu_RecipeDetail>(false);
 		RecipeCompDialog dialog = Field<GameObject>(detail, "m_CompDialog").GetComponent<RecipeCompDialog>();
 		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 60);
