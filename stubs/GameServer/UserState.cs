@@ -94,10 +94,8 @@ namespace GameServer
 			spare["nextEquipment"] = new JsonObject { ["name"] = "w_0003", ["model"] = "w_0003", ["rarity"] = 20, ["material"] = 1, ["cost"] = 6 };
 			spare["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 1, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
 			spare["items"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 1, ["model"] = "i_0002" });
-			spare["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" });
-			spare["usedList"] = new JsonArray();
 			equipments.Add(spare);
-			// An element whose one piece fits a slot of that shape.
+			// An element whose one piece fits a slot of that shape (each piece has one).
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
 				["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "piece_01", ["slotShape"] = new JsonObject { ["id"] = 1, ["img"] = "slot_01" } }) });
@@ -122,7 +120,7 @@ namespace GameServer
 			return new JsonObject { ["id"] = nextId++, ["equipmentId"] = nextId, ["name"] = model, ["model"] = model, ["position"] = position,
 				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
-				["evolveMaterials"] = new JsonArray() };
+				["evolveMaterials"] = new JsonArray(), ["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" }), ["usedList"] = new JsonArray() };
 		}
 
 		/// The one recipe, of two pieces; complete, it gives its piece, a weapon.
@@ -404,10 +402,10 @@ namespace GameServer
 				// protocol does it; a clear earns the money and experience its phases' rewards name.
 				bool clear = Field("result") == "clear" || (Field("resultParam").Length > 0 && Decrypt(Field("resultParam")).StartsWith("clear,"));
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
-				// A quest's first clear brings its gift, 10 gems, once.
-				int firstClear;
+				// A quest's first clear brings its gift, 10 gems, once, into the present box.
+				int firstClear = 0;
 				bool gift = clear && battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
-				if (gift) myExt["gold"] = (int)myExt["gold"] + 10;
+				if (gift) presents.Add(new JsonObject { ["id"] = "c" + firstClear, ["text"] = "First clear gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "10" });
 				// A solo clear of the recipe quest drops the recipe's missing piece (its index); complete, the recipe's weapon is the user's.
 				int recipeQuest;
 				bool drop = clear && path == "/quest/result" && battles.TryGetValue(Field("token"), out recipeQuest) && recipeQuest == RecipeQuest && pieces.Add(2);
@@ -468,7 +466,7 @@ namespace GameServer
 			case "/friend/search":
 				other = others.FirstOrDefault(o => (string)o["inviteCode"] == Field("code"));
 				if (other == null) return Error(ERR_FRIEND_NOT_EXIST_INVITE_CODE, "No user has this invite code.");
-				return With(("user", other.DeepClone()), ("chara", Chara()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", FollowsMe((int)other["id"])));
+				return With(("user", other.DeepClone()), ("chara", Friend(other)["chara"].DeepClone()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", FollowsMe((int)other["id"])));
 			case "/friend/follow": case "/friend/unfollow": case "/friend/deletefollower":
 				if (!others.Any(o => (int)o["id"] == Id("id"))) return Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.");
 				if (path != "/friend/follow" && !(path == "/friend/deletefollower" ? FollowsMe(Id("id")) : following.Contains(Id("id")))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not followed.");
@@ -519,9 +517,9 @@ namespace GameServer
 				return With(("result", "ok"), ("myExt", MyExt()));
 			case "/register/authslingshot": // reached by the user whose mail and password they are (Transfers)
 				return With(("result", "ok"));
-			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
+			case "/serial/list": case "/serial/input": // one campaign (picked by its id) whose code gives a present of 10 gems, once
 				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
-				if (path == "/serial/input" && (Id("id") != 0 || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
+				if (path == "/serial/input" && (Id("id") != (int)campaign["id"] || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
 				if (path == "/serial/input" && !serialsUsed.Add(Field("code"))) return Error(SERIAL_CODE_IS_ALREADY_USED, "This code was used.");
 				if (path == "/serial/input") presents.Add(new JsonObject { ["id"] = "s1", ["text"] = "Welcome campaign", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "10" });
 				return With(("serials", new JsonArray(campaign)));
