@@ -409,10 +409,10 @@ public static class UIPrefabs
 
 	/// Each button a handler (OnButtonPressed) tells apart by a name it compares, under that name: the
 	/// object of the handler's field of that name, a button's or an object's (m_ButtonReady for
-	/// "ButtonReady"; a keyboard's field holds a keyboard, not a button), else the object
-	/// of that name below the handler's, else one made there, unless the code names such objects
-	/// itself (a list item named "ButtonLobby", a status ring's "SkillButton" and its player's
-	/// number). Each is a button. Given a prefab's class, once the prefab holds its other parts.
+	/// "ButtonReady"; a keyboard's field holds a keyboard, not a button), else the object of that
+	/// name below the handler's or in a prefab it locates, else one made there, unless the code
+	/// names such objects itself (a list item named "ButtonLobby", a status ring's "SkillButton" and
+	/// its player's number). Each is a button. Given a prefab's class, once it holds its other parts.
 	public static void Buttons(Component c)
 	{
 		if (handled == null)
@@ -447,6 +447,7 @@ public static class UIPrefabs
 				GameObject button = field?.GetValue(c) is Component ? ((Component)field.GetValue(c)).gameObject : field?.GetValue(c) as GameObject;
 				if (button != null && button.transform.IsChildOf(c.transform) && field.FieldType != typeof(GameObject) && !(field.GetValue(c) is EX2D_Button)) continue; // another part (a keyboard)
 				if (button != null && button.transform.IsChildOf(c.transform)) button.name = name;
+				else if (c.GetComponentsInChildren<PrefabLocator>(true).Any(l => SceneBuilder.Get<GameObject>(l, "prefab")?.GetComponentsInChildren<Transform>(true).Any(b => b.name == name) == true)) continue;
 				else if (!namedInCode.Contains(name) && !namedInCode.Contains(name.TrimEnd("0123456789".ToCharArray())))
 					button = c.GetComponentsInChildren<Transform>(true).FirstOrDefault(b => b.name == name)?.gameObject ?? Children(c, name);
 				else continue;

@@ -207,7 +207,7 @@ public class SocialTests
 	/// player's shots, ends with the result the server answers; its gift (10 gems) goes with the
 	/// player from the result back to the quest menu, which shows it; its OK leaves the menu on the
 	/// town's balloons, whose back key returns to the map. The gift waits in the present box (the
-	/// header's), where it is received.
+	/// header's, at Home), where it is received.
 	static void FirstClearGift()
 	{
 		UiTests.Tap(BattleTests.ToPartyConfirmation(), "ButtonQuestStart");
@@ -228,6 +228,8 @@ public class SocialTests
 		Until(() => quest.CurrentPage == Menu_Quest.Page.DUNGEONSELECTMAP, 10);
 		Assert.Equal(Menu_Quest.Page.DUNGEONSELECTMAP, quest.CurrentPage);
 		Assert.Equal(50, Answer<UserMyExtModel>("/user/myext").myExt.gold);
+		Press(GUIManager.GetMenu<Menu_Footer>(), "ButtonHome");
+		Until(() => GUIManager.GetMenu<Menu_Home>().CurrentState == EX2D_GUIController.State.Opened, 10);
 		Press(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
 		Press(GUIManager.GetMenu<Menu_Header>(), "MailButton");
 		Menu_Present box = GUIManager.GetMenu<Menu_Present>();
