@@ -210,7 +210,9 @@ public class SocialTests
 	/// header's, at Home), where it is received.
 	static void FirstClearGift()
 	{
-		UiTests.Tap(BattleTests.ToPartyConfirmation(), "ButtonQuestStart");
+		Menu_Home home = AtHome();
+		Answer<TutorialFlagModel>("/user/updatetutorialflag", "flag", ((1 << 12) - 1).ToString()); // a player past every lesson
+		UiTests.Tap(BattleTests.ToPartyConfirmation(home), "ButtonQuestStart");
 		BattleTests.PlayToTheEnd();
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
