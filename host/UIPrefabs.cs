@@ -57,7 +57,6 @@ public static class UIPrefabs
 			foreach (string name in new[] { "ButtonBgm", "ButtonSound", "ButtonStopper", "ButtonSafety", "ButtonRotation", "ButtonQuality" })
 				foreach (string half in new[] { "ActiveOn", "DeactiveOn", "ActiveOff", "DeactiveOff" })
 					Children(c, "ConfigSwitchesParent/ConfigSwitches/" + name + "/" + half).Companion<EX2D_Button>();
-			SceneBuilder.Get<GameObject>(c, "m_ButtonSerial").Companion<EX2D_Button>().name = "ButtonSerial"; // the serial button, named as the handler reads it
 		});
 		// The login bonus's day items are buttons.
 		Rule("ListItemDailyBonus", c => { Companion<BoxCollider>(c.gameObject); Companion<EX2D_Button>(c.gameObject); });
@@ -316,7 +315,7 @@ public static class UIPrefabs
 						{
 							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
 							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
-							if (call == null || (call.Name != "get_camera" && (call.Name != "get_collider" || !UsedAtOnce(il, i + 10)) && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !UsedAtOnce(il, i + 10)))))) continue;
+							if (call == null || (call.Name != "get_camera" && (call.Name != "get_collider" || !UsedAtOnce(il, i + 10)) && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !(UsedAtOnce(il, i + 10) || KeptForALambda(m, il, i + 10))))))) continue;
 							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : call.Name == "get_collider" ? typeof(BoxCollider) : typeof(Camera));
 							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
 							asks.Add(ask);
@@ -345,6 +344,22 @@ public static class UIPrefabs
 			if (loaded >= 0 && (il[i] == 0x14 || il[i] == 0x2C || il[i] == 0x2D || il[i] == 0x39 || il[i] == 0x3A)) return false;
 			loaded = il[i] >= 0x06 && il[i] <= 0x09 ? il[i] - 0x06 : il[i] == 0x11 ? il[i + 1] : -1;
 			if (loaded != local) loaded = -1;
+		}
+		return true;
+	}
+
+	/// An answer kept in a closure's field (a local its lambdas share), which neither the method nor
+	/// its lambdas check for null.
+	static bool KeptForALambda(MethodBase m, byte[] il, int next)
+	{
+		FieldInfo kept = null;
+		try { kept = il[next] == 0x7D ? m.Module.ResolveField(BitConverter.ToInt32(il, next + 1)) : null; } catch (Exception) { }
+		if (kept == null || !kept.DeclaringType.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)) return false;
+		foreach (MethodBase user in kept.DeclaringType.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly).Concat(new[] { m }))
+		{
+			byte[] code = user.GetMethodBody()?.GetILAsByteArray();
+			for (int i = 0; code != null && i + 5 < code.Length; i += Size(code, i))
+				if (code[i] == 0x7B && BitConverter.ToInt32(code, i + 1) == BitConverter.ToInt32(il, next + 1) && (code[i + 5] == 0x14 || code[i + 5] == 0x28 || code[i + 5] == 0x2C || code[i + 5] == 0x2D || code[i + 5] == 0x39 || code[i + 5] == 0x3A)) return false;
 		}
 		return true;
 	}
@@ -429,7 +444,8 @@ public static class UIPrefabs
 	/// that name, the handler's own object field of that name (its "m_", underscores and case
 	/// aside), else its children of that name, else, where the handler reads the button's parent's
 	/// list item, that item's button whose name the name ends with ("BuyButton": the shop item's
-	/// button); a name the game's code gives an object itself, or a class's (a list item's), stands
+	/// button); a name the game's code gives an object itself (with a number after it too: a status
+	/// ring's "SkillButton" and its player's), or a class's (a list item's), stands
 	/// where the game puts it, and any other name at the handler's own object.
 	public static void Buttons(Component main)
 	{
@@ -444,7 +460,7 @@ public static class UIPrefabs
 				GameObject field = value is Component ? ((Component)value).gameObject : value as GameObject;
 				GameObject[] named = field != null && field.transform.IsChildOf(main.transform) ? new[] { field }
 					: main.GetComponentsInChildren<Transform>(true).Where(t => t != main.transform && t.name == name).Select(t => t.gameObject).ToArray();
-				if (named.Length == 0 && (given.Contains(name) || Placeholder.GameType(name) != null || ItemButtons(handler.Key, name).Any())) continue;
+				if (named.Length == 0 && (given.Contains(name) || given.Contains(name.TrimEnd("0123456789".ToCharArray())) || Placeholder.GameType(name) != null || ItemButtons(handler.Key, name).Any())) continue;
 				foreach (GameObject button in named.Length > 0 ? named : new[] { Children(main, name) })
 				{
 					button.name = name;
