@@ -18,7 +18,7 @@ static class PlayerHand
 		{
 			Console.WriteLine("[host] the player presses Start on the title");
 			started = true;
-			title.OnButtonPressed(new GameObject("ButtonStart").AddComponent<EX2D_Button>());
+			title.OnButtonPressed(Array.Find(title.GetComponentsInChildren<EX2D_Button>(true), b => b.name == "ButtonStart"));
 		}
 		Dialog dialog = Dialog.sInstance;
 		if (dialog == null || !dialog.gameObject.activeInHierarchy || dialog.GetState() != EX2D_GUIController.State.Opened) { shown = -1; return; }
