@@ -53,11 +53,15 @@ public class Logic_Character_Move : Logic_Character_Base
         _moving = false;
     }
 
-    /// <summary>One step of the run; false once the distance is covered (or nothing runs).</summary>
+    /// <summary>A body slower than this sleeps, as the engine's sleep threshold (0.005 of kinetic energy per mass) puts it.</summary>
+    private const float SleepSpeed = 0.1f;
+
+    /// <summary>One step of the run; false once the distance is covered, the speed is spent (a slowed run sleeps) or nothing runs.</summary>
     public bool UpdateMove()
     {
-        if (!_moving)
+        if (!_moving || CurrentSpeed < SleepSpeed)
         {
+            _moving = false;
             return false;
         }
         Vector3 position = Owner.CacheTrans.position;

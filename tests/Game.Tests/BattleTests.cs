@@ -161,13 +161,20 @@ public class BattleTests
 		Assert.Equal(new[] { "PHASE_END", "BATTLE_END" }, log.States.Skip(log.States.Count - 2));
 
 		// The result shows what the server's /quest/result gave; its OK button leaves for Home.
+		Result();
+		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
+	}
+
+	/// The battle's result shows the money and experience the server's /quest/result gave; its OK
+	/// button leaves the battle.
+	static void Result()
+	{
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 		UiTests.Until(() => SceneBuilder.Get<bool>(result, "isFinishResultAnim"), 60);
 		Assert.Equal("100", SceneBuilder.Get<TextMesh>(result, "moneyNumText").text);
 		Assert.Equal("10", SceneBuilder.Get<TextMesh>(result, "expNumText").text);
 		SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
-		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
-		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
 	}
 
 	/// A touch on the player, dragged 2 units away from the target, held, and let go.
@@ -314,20 +321,29 @@ public class BattleTests
 		return quest;
 	}
 
-	/// Quest select: the second character tapped in the party leads it, the start sends the quest's
-	/// battle request, and the battle loads with that party and comes to the first player's turn.
-	static void QuestStart()
+	/// Quest select: the character tapped in the party leads it (the deck it gives, in the
+	/// characters' ids), the start sends the quest's battle request, and the battle loads with that
+	/// party; won by shots, it shows its result, whose OK goes back to the quest menu.
+	static void QuestStart(string leader, string deck)
 	{
 		Menu_Quest quest = ToPartyConfirmation();
-		UiTests.Shown<QuestPartyConfirmSelectButton>(quest).Single(b => b.name == "Player2").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Shown<QuestPartyConfirmSelectButton>(quest).Single(b => b.name == leader).GetComponent<EX2D_Button>().OnButtonPressedCallBack();
 		UiTests.Tap(quest, "ButtonQuestStart");
 		UiTests.Until(() => BattleManager.I != null && BattleManager.I.State != null && BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
 		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
-		Assert.Equal(new[] { 2, 1, 3 }, DataTransferManager.I.BattleData.deck.Select(c => c.charaId));
+		Assert.Equal(deck, string.Join(",", DataTransferManager.I.BattleData.deck.Select(c => c.charaId)));
+		Play(() => false);
+		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
+		Result();
+		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Quest>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Quest>(false).CurrentState);
 	}
 
-	[Fact]
-	public void AQuestPickedInTheQuestMenuStartsABattle() { Isolated.Run(typeof(BattleTests), nameof(QuestStart), 200); }
+	[Theory]
+	[InlineData("Player1", "1,2,3")]
+	[InlineData("Player2", "2,1,3")]
+	[InlineData("Player3", "3,1,2")]
+	public void AQuestPickedInTheQuestMenuIsWonByTheLeader(string leader, string deck) { Isolated.Run(typeof(BattleTests), nameof(QuestStart), 300, null, leader, deck); }
 
 	/// With fewer action points than the quest takes (three battles spent them on the server), the
 	/// start sends no battle request: the stamina dialog offers a recovery instead.

@@ -8,10 +8,11 @@ using Xunit;
 /// engine, its scenes and singletons, and the server stand-ins are each one per process.
 public static class Isolated
 {
-	/// Runs type.method and fails with its output unless it passed. Returns the lines it printed.
-	public static string[] Run(Type type, string method, int timeoutSeconds = 180, string apiHost = null)
+	/// Runs type.method (with the string arguments given) and fails with its output unless it
+	/// passed. Returns the lines it printed.
+	public static string[] Run(Type type, string method, int timeoutSeconds = 180, string apiHost = null, params string[] args)
 	{
-		var start = new ProcessStartInfo("dotnet", "exec \"" + type.Assembly.Location + "\" run " + type.FullName + " " + method)
+		var start = new ProcessStartInfo("dotnet", "exec \"" + type.Assembly.Location + "\" run " + type.FullName + " " + method + string.Concat(args.Select(a => " " + a)))
 		{
 			RedirectStandardOutput = true,
 			RedirectStandardError = true,
