@@ -382,6 +382,7 @@ public static class BattleScene
 		{ "GiantBit", new[] { "Charge CHARGE CHARGING" } },
 		{ "Golem", new[] { "- stone_attack_start/SMASH_WAIT", "- stone_attack/SMASH_ATTACK", "- Damage DAMAGE_WAIT IDLE" } },
 		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
+		{ "Minotaur", new[] { "- Damage DAMAGE_WAIT IDLE", "- Guard_Damage GUARD_DAMAGE_WAIT Guard_Idle" } },
 	};
 
 	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its

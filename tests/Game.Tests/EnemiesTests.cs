@@ -210,7 +210,10 @@ public class EnemiesTests
 			(Func<CharacterBase, string>)(c => Singleton<BattleManager>.I.gameObject.GetComponent<State_Battle_TurnSetup>().m_DragonFirstLandingState ? "its landing never ended" : null) } },
 		// Its charges stop at the wall (the test finds no "wallHit not found" in the log), and it dies.
 		{ "BULL_FIRE", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
-		{ "DARK_MINOTAUR", new object[] { new[] { Logic_Character_State.STATE.MINOTAUR_CHARGE_ATTACK, Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
+		// Its charge stops at the wall; hurt, its damage motion passes into its damage wait, and its
+		// dark attack, after a hurt, ends its turn; it dies.
+		{ "DARK_MINOTAUR", new object[] { new[] { Logic_Character_State.STATE.MINOTAUR_CHARGE_ATTACK, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.MINOTAUR_DARK_ATTACK,
+			Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
 	};
 
 	/// A quest battle with the kind, played out the game's way: the battle's own turn setup hands out
@@ -302,16 +305,18 @@ public class EnemiesTests
 	}
 
 	/// Enemies: a kind's quest battle played out (the dragon lands, spits its fireballs on a turn and
-	/// dies; the bull's and the dark minotaur's charges stop at the wall).
+	/// dies; the bull's and the dark minotaur's charges stop at the wall; the dark minotaur's dark
+	/// attack ends its turn).
 	[Theory]
 	[InlineData("DRAGON", "Dragon_bullet_impact' loaded")] // a fireball landed
 	[InlineData("BULL_FIRE", null)]
-	[InlineData("DARK_MINOTAUR", null)]
-	public void EachMonsterKindsBattlePlaysOut(string kind, string seen)
+	[InlineData("DARK_MINOTAUR", null, "Waiting for DAMAGE_WAIT is timeout")] // its damage motion passed into its damage wait
+	public void EachMonsterKindsBattlePlaysOut(string kind, string seen, string unseen = null)
 	{
 		Environment.SetEnvironmentVariable(KindVariable, kind);
 		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(QuestBattle), 300);
 		Assert.DoesNotContain(log, line => line.Contains("wallHit not found"));
+		if (unseen != null) Assert.DoesNotContain(log, line => line.Contains(unseen));
 		if (seen != null) Assert.Contains(log, line => line.Contains(seen));
 	}
 
