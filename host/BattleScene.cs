@@ -15,6 +15,7 @@ public static class BattleScene
 		// The parameter index the battle's answer names holds that battle's assets (the lobby loads it);
 		// a circle link skill's bundle its parameters and effect.
 		Placeholder.CompleteAsset = asset => {
+			Host.NameSounds(asset);
 			if (asset is ParameterIndex && DataTransferManager.I != null && DataTransferManager.I.BattleData != null) QuestAssets(DataTransferManager.I.BattleData, (ParameterIndex)asset);
 			if (asset is AssetMap && asset.name == "CircleLinkSkill") CircleLinkSkill((AssetMap)asset);
 		};

@@ -19,6 +19,7 @@ public static class Host
 		// Folders of Resources that hold sounds rather than prefabs.
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
+		Placeholder.CompleteAsset = NameSounds;
 		// The battle's bundles (its logo animations) are asset maps, of no game class.
 		Placeholder.FolderTypes["battle"] = typeof(AssetMap);
 		Placeholder.ModelFolders.Add("battle");
@@ -65,6 +66,15 @@ public static class Host
 		Add("ModelViewer", ToolScenes.ModelViewer);
 		Add("StageEditor", ToolScenes.StageEditor);
 	}
+	/// The battle's and the menus' sound parameters name each sound as the game's code asks for it
+	/// (by its field's name), its clip a blank one under SE/.
+	public static void NameSounds(UnityEngine.Object asset)
+	{
+		if (asset is BattleSEParameter || asset is UISEParameter)
+			foreach (FieldInfo field in asset.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.FieldType == typeof(string)))
+				field.SetValue(asset, field.Name);
+	}
+
 	static void Add(string name, Action build)
 	{
 		Engine.Scenes[name] = build;

@@ -321,19 +321,30 @@ public class BattleTests
 		return quest;
 	}
 
+	/// The sounds the scene's sound effect channels play now.
+	static string[] Playing() { return SceneBuilder.Get<List<AudioSource>>(Sounds.I, "m_SEPlayerList").Where(s => s.isPlaying).Select(s => s.clip.name).ToArray(); }
+
 	/// Quest select: the character tapped in the party leads it (the deck it gives, in the
-	/// characters' ids), the start sends the quest's battle request, and the battle loads with that
-	/// party; won by shots, it shows its result, whose OK goes back to the quest menu.
+	/// characters' ids; the tap plays its click, which ends), the start sends the quest's battle
+	/// request, and the battle loads with that party; won by shots, whose glove hits play their
+	/// sound, it shows its result, whose OK goes back to the quest menu.
 	static void QuestStart(string leader, string deck)
 	{
 		Menu_Quest quest = ToPartyConfirmation();
 		UiTests.Shown<QuestPartyConfirmSelectButton>(quest).Single(b => b.name == leader).GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Assert.Contains("Click", Playing());
+		UiTests.Until(() => !Playing().Contains("Click"), 5);
+		Assert.DoesNotContain("Click", Playing());
 		UiTests.Tap(quest, "ButtonQuestStart");
 		UiTests.Until(() => BattleManager.I != null && BattleManager.I.State != null && BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
 		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
 		Assert.Equal(deck, string.Join(",", DataTransferManager.I.BattleData.deck.Select(c => c.charaId)));
-		Play(() => false);
+		var heard = new HashSet<string>();
+		Play(() => { heard.UnionWith(Playing()); return false; });
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
+		Assert.Contains("Player_AttackNuckle", heard);
+		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle"), 5);
+		Assert.DoesNotContain("Player_AttackNuckle", Playing());
 		Result();
 		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Quest>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Quest>(false).CurrentState);
