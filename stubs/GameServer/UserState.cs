@@ -20,6 +20,9 @@ namespace GameServer
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
+		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
+		const int QUEST = 1 << 1, QUEST2 = 1 << 3, GACHA = 1 << 5;
+
 		/// The main monster of every quest, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
 
@@ -94,10 +97,8 @@ namespace GameServer
 			spare["nextEquipment"] = new JsonObject { ["name"] = "w_0003", ["model"] = "w_0003", ["rarity"] = 20, ["material"] = 1, ["cost"] = 6 };
 			spare["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 1, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
 			spare["items"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 1, ["model"] = "i_0002" });
-			spare["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" });
-			spare["usedList"] = new JsonArray();
 			equipments.Add(spare);
-			// An element whose one piece fits a slot of that shape.
+			// An element whose one piece fits a slot of that shape (each piece has one).
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
 				["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "piece_01", ["slotShape"] = new JsonObject { ["id"] = 1, ["img"] = "slot_01" } }) });
@@ -122,7 +123,7 @@ namespace GameServer
 			return new JsonObject { ["id"] = nextId++, ["equipmentId"] = nextId, ["name"] = model, ["model"] = model, ["position"] = position,
 				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
-				["evolveMaterials"] = new JsonArray() };
+				["evolveMaterials"] = new JsonArray(), ["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" }), ["usedList"] = new JsonArray() };
 		}
 
 		/// The one recipe, of two pieces; complete, it gives its piece, a weapon.
@@ -383,6 +384,10 @@ namespace GameServer
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
 				battles[Field("token")] = Id("questId");
+				// A quest battle takes the quest lesson while QUEST is not held, so it is answered the
+				// flag it starts under; from then the user has taken it (as the game sets it on the answer).
+				int battleFlag = tutorialFlag;
+				if (path == "/quest/battle") tutorialFlag |= QUEST;
 				// One phase of the quest's main monster (the game's CHARA_TYPE number), its layout
 				// and rewards, on one map; the layouts are in the parameter index asset.
 				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
@@ -395,7 +400,7 @@ namespace GameServer
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
 					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),
-					("tutorialFlag", tutorialFlag), ("tutorials", new JsonArray()));
+					("tutorialFlag", battleFlag), ("tutorials", new JsonArray()));
 			case "/quest/enemyequipment": // each human enemy variation ("type_variation,variation|..."): the starter weapon, head and body
 				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
 					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
@@ -404,10 +409,12 @@ namespace GameServer
 				// protocol does it; a clear earns the money and experience its phases' rewards name.
 				bool clear = Field("result") == "clear" || (Field("resultParam").Length > 0 && Decrypt(Field("resultParam")).StartsWith("clear,"));
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
-				// A quest's first clear brings its gift, 10 gems, once.
-				int firstClear;
+				// QUEST2 is the user who cleared the quest lesson's quest.
+				if (clear && path == "/quest/result" && (tutorialFlag & QUEST) != 0) tutorialFlag |= QUEST2;
+				// A quest's first clear brings its gift, 10 gems, once, into the present box.
+				int firstClear = 0;
 				bool gift = clear && battles.TryGetValue(Field("token"), out firstClear) && cleared.Add(firstClear);
-				if (gift) myExt["gold"] = (int)myExt["gold"] + 10;
+				if (gift) presents.Add(new JsonObject { ["id"] = "c" + firstClear, ["text"] = "First clear gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "10" });
 				// A solo clear of the recipe quest drops the recipe's missing piece (its index); complete, the recipe's weapon is the user's.
 				int recipeQuest;
 				bool drop = clear && path == "/quest/result" && battles.TryGetValue(Field("token"), out recipeQuest) && recipeQuest == RecipeQuest && pieces.Add(2);
@@ -440,8 +447,10 @@ namespace GameServer
 			case "/gacha/get":
 				JsonObject gacha = gachas.FirstOrDefault(g => (int)g["id"] == Id("sId"));
 				if (gacha == null) return Error(ERR_ITEM_NOT_EXIST, "No such gacha.");
-				if ((int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
-				myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
+				// The gacha lesson's draw (QUEST2 held, GACHA not) is free, and ends the lesson.
+				bool lesson = (tutorialFlag & (QUEST2 | GACHA)) == QUEST2;
+				if (!lesson && (int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
+				if (lesson) tutorialFlag |= GACHA; else myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
 				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, -1)).ToList();
 				equipments.AddRange(drawn);
 				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));
@@ -468,7 +477,7 @@ namespace GameServer
 			case "/friend/search":
 				other = others.FirstOrDefault(o => (string)o["inviteCode"] == Field("code"));
 				if (other == null) return Error(ERR_FRIEND_NOT_EXIST_INVITE_CODE, "No user has this invite code.");
-				return With(("user", other.DeepClone()), ("chara", Chara()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", FollowsMe((int)other["id"])));
+				return With(("user", other.DeepClone()), ("chara", Friend(other)["chara"].DeepClone()), ("isFollowing", following.Contains((int)other["id"])), ("isFollower", FollowsMe((int)other["id"])));
 			case "/friend/follow": case "/friend/unfollow": case "/friend/deletefollower":
 				if (!others.Any(o => (int)o["id"] == Id("id"))) return Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.");
 				if (path != "/friend/follow" && !(path == "/friend/deletefollower" ? FollowsMe(Id("id")) : following.Contains(Id("id")))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not followed.");
@@ -519,9 +528,9 @@ namespace GameServer
 				return With(("result", "ok"), ("myExt", MyExt()));
 			case "/register/authslingshot": // reached by the user whose mail and password they are (Transfers)
 				return With(("result", "ok"));
-			case "/serial/list": case "/serial/input": // one campaign (picked by its place in the list) whose code gives a present of 10 gems, once
+			case "/serial/list": case "/serial/input": // one campaign (picked by its id) whose code gives a present of 10 gems, once
 				var campaign = new JsonObject { ["id"] = 1, ["name"] = "Welcome campaign", ["endDate"] = Now + 86400 * 30 };
-				if (path == "/serial/input" && (Id("id") != 0 || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
+				if (path == "/serial/input" && (Id("id") != (int)campaign["id"] || Field("code") != "WELCOME")) return Error(SERIAL_CODE_IS_INVALID, "This code is not valid.");
 				if (path == "/serial/input" && !serialsUsed.Add(Field("code"))) return Error(SERIAL_CODE_IS_ALREADY_USED, "This code was used.");
 				if (path == "/serial/input") presents.Add(new JsonObject { ["id"] = "s1", ["text"] = "Welcome campaign", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "10" });
 				return With(("serials", new JsonArray(campaign)));

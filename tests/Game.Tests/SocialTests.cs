@@ -28,7 +28,9 @@ public class SocialTests
 	}
 
 	static void Tap(EX2D_Button button) { button.OnButtonPressedCallBack(); Step(); }
-	static void Tap(EX2D_GUIController menu, string name) { menu.OnButtonPressed(new GameObject(name).AddComponent<EX2D_Button>()); Step(); }
+	static void Tap(EX2D_GUIController menu, string name) { UiTests.Tap(menu, name); Step(); }
+	/// Taps the button of that name that the screen holds.
+	static void Press(Component menu, string name) { Tap(Shown<EX2D_Button>(menu).First(b => b.name == name)); }
 	static void Step(int frames = 30) { for (int i = 0; i < frames; i++) { Engine.Step(); System.Threading.Thread.Sleep(1); } }
 
 	/// Types the text into the keyboard the field opens.
@@ -84,6 +86,7 @@ public class SocialTests
 		Menu_ChatRoom mail = GUIManager.GetMenu<Menu_ChatRoom>();
 		Until(() => mail.CurrentState == EX2D_GUIController.State.Opened);
 		Assert.Equal(EX2D_GUIController.State.Closed, detail.CurrentState);
+		Assert.Equal("Rival", Field<TextMesh>(mail, "m_TextFriendName").text); // the friend's name, not the player's
 		var field = Field<Keyboard>(mail, "m_KeyboardMessage").GetComponent<EX2D_Button>();
 		Type(field, "  ");
 		Tap(mail, "ButtonSend");
@@ -132,23 +135,28 @@ public class SocialTests
 	[Fact]
 	public void ThePubChangesTheProfileCommentAndOpensTheInvitation() { Isolated.Run(typeof(SocialTests), nameof(Pub)); }
 
-	/// Serial codes, from the other menu: the campaign picked from the server's list, a wrong code
-	/// is refused, the campaign's code is accepted and its present waits in the box.
+	/// Serial codes, from the header's settings: the campaign picked from the server's list, a
+	/// wrong code is refused (109), the campaign's code is accepted and its present waits in the
+	/// box, and a second time it is refused (110).
 	static void Serial()
 	{
-		LogIn();
-		Menu_Other other = Open<Menu_Other>();
+		AtHome();
+		Press(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
+		Press(GUIManager.GetMenu<Menu_Header>(), "OtherButton");
+		Menu_Config config = GUIManager.GetMenu<Menu_Config>();
+		Until(() => config.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
-		foreach (string code in new[] { "WRONG", "WELCOME" })
+		foreach (var (code, refusal) in new[] { ("WRONG", ErrorCode.SERIAL_CODE_IS_INVALID), ("WELCOME", ErrorCode.ERR_NONE), ("WELCOME", ErrorCode.SERIAL_CODE_IS_ALREADY_USED) })
 		{
-			Tap(other, "ButtonSerial");
+			Press(config, "ButtonSerial");
 			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
 			dialog.OnButtonPressed(Field<EX2D_Select>(dialog, "SelectionBlock").GetComponentsInChildren<EX2D_Button>(true).First(b => b.name == "SelectItem_1"));
 			Step();
 			Type(dialog.KeyboardInput, code);
-			Answer(d => d.ButtonOK);
+			Answer(d => d.ButtonYes);
 			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
-			Assert.Equal(code == "WELCOME", Answer<PresentsModel>("/present/list").presents.Any(p => p.text == "Welcome campaign"));
+			if (refusal != ErrorCode.ERR_NONE) Assert.Equal(((int)refusal).ToString(), Field<TextMesh>(dialog, "m_ErrorCode").text);
+			Assert.Equal(code == "WELCOME" ? 1 : 0, Answer<PresentsModel>("/present/list").presents.Count(p => p.text == "Welcome campaign"));
 			Answer(d => d.ButtonOK);
 		}
 	}
@@ -177,15 +185,42 @@ public class SocialTests
 	[Fact]
 	public void PresentsAreReceivedOneByOneAndAllAtOnce() { Isolated.Run(typeof(SocialTests), nameof(Presents)); }
 
+	/// Facebook's login: at Home the header's stamina asks a player not signed in to log in; the
+	/// dialog's login button asks the sign-in, which answers not signed in, as the game's dialog says.
+	static void FacebookLogin()
+	{
+		AtHome();
+		Tap(GUIManager.GetMenu<Menu_Header>().GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "StaminaButton"));
+		Menu_FacebookLoginDialog login = GUIManager.GetMenu<Menu_FacebookLoginDialog>();
+		Until(() => login.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Tap(login.GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "buttonFacebookLogin"));
+		Func<string> said = () => Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text);
+		Until(() => said() == "FailedtologinFacebook.", 5);
+		Assert.Equal("FailedtologinFacebook.", said());
+		Assert.False(FacebookService.IsLoggedIn);
+	}
+
+	[Fact]
+	public void FacebooksLoginAnswersNotSignedIn() { Isolated.Run(typeof(SocialTests), nameof(FacebookLogin)); }
+
 	/// A first clear's gift: the quest's first battle, won by the player's shots as the battle
 	/// test plays it, ends with the result the server answers; its gift (10 gems) goes with the
-	/// player from the result back to the menus.
+	/// player from the result back to the menus, and waits in the present box (the header's),
+	/// where it is received.
 	static void FirstClearGift()
 	{
 		BattleTests.SoloBattle();
 		RewardModel gift = SceneManager.I.SceneSettingModel.Reward;
 		Assert.Equal(RewardModel.TYPE.GEM, gift.Type);
 		Assert.Equal(10, gift.Gem);
+		Assert.Equal(50, Answer<UserMyExtModel>("/user/myext").myExt.gold);
+		Press(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
+		Press(GUIManager.GetMenu<Menu_Header>(), "MailButton");
+		Menu_Present box = GUIManager.GetMenu<Menu_Present>();
+		Until(() => Shown<ListItemPresent>(box).Length == 4, 5);
+		Tap(Field<EX2D_Button>(Shown<ListItemPresent>(box).Single(p => Plain(Field<TextMesh>(p, "textMessage").text) == "Firstcleargift"), "buttonReceive"));
+		Until(() => Shown<ListItemPresent>(box).Length == 3, 5);
+		Assert.Equal(60, Answer<UserMyExtModel>("/user/myext").myExt.gold);
 	}
 
 	[Fact]

@@ -82,7 +82,7 @@ public class UiEquipmentTests
 
 	/// Equipment change: from Home the equipment screen shows the character's weapon; its plate
 	/// lists the weapons held, and the one picked is put on by the server, which the plate then
-	/// shows. A piece the server doesn't know (a list gone stale) is refused with its own dialog.
+	/// shows; its arrows switch the character whose pieces the plates show. A piece the server doesn't know (a list gone stale) is refused with its own dialog.
 	static void Change()
 	{
 		Tap(AtHome(), "SoubiButton");
@@ -97,6 +97,16 @@ public class UiEquipmentTests
 		Until(() => weapon.TextEquipmentName.text == "w_0002");
 		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
 		Assert.Equal("w_0002", Singleton<LocalCacheManager>.I.UserChara.GetClone().charas[0].weapon.model);
+
+		// The arrows switch the character: the plates show the second character's pieces, then the first's again.
+		Func<string, EquipmentModel> shown = plate => Field<PrefabLocator>(Field<PrefabLocator>(equipment, plate).GetInstance<EquipmentSelectionPlate>(), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().equipment;
+		Field<EX2D_Button>(equipment, "buttonRightArrow").OnButtonPressedCallBack();
+		Until(() => weapon.TextEquipmentName.text == "w_g_0004");
+		Assert.Equal("w_g_0004", weapon.TextEquipmentName.text);
+		Assert.All(new[] { "_headSelectionPlateLocator", "_bodySelectionPlateLocator" }, plate => Assert.Equal(2, shown(plate).equipCharaId));
+		Field<EX2D_Button>(equipment, "buttonLeftArrow").OnButtonPressedCallBack();
+		Until(() => weapon.TextEquipmentName.text == "w_0002");
+		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
 
 		pickWeapon();
 		list = Opened<Menu_EquipmentChangeList>();
@@ -168,7 +178,8 @@ public class UiEquipmentTests
 
 	/// Element equip, from the equipment screen's element menu (which the back key closes): the
 	/// element picked for the spare weapon goes into its slot on the server, which the screen's
-	/// piece then holds; the list's empty choice takes it out and gives it back.
+	/// piece then holds; the list's empty choice takes it out and gives it back, and a worn body
+	/// takes it into its own slot.
 	static void Element()
 	{
 		FromEquipment("buttonRecipe");
@@ -197,6 +208,13 @@ public class UiEquipmentTests
 		Assert.False(namePart.activeSelf);
 		Assert.Empty(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0002").usedList);
 		Assert.Equal(1, Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetElementInfo().count);
+
+		// A worn piece has its slot too: back at the pieces (the back key), the body tapped takes the element.
+		element.OnEscape();
+		Shown<ListItemEquipElement>(element).First(p => p.CachedEquipmentModel.name == "b_0001_%s").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Until(() => element.SelectedEquipmentModel.usedList.Count > 0, 5);
+		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.First(e => e.name == "b_0001_%s").usedList).eName);
 	}
 
 	[Fact]
