@@ -15,6 +15,7 @@ public static class BattleScene
 		// The parameter index the battle's answer names holds that battle's assets (the lobby loads it);
 		// a circle link skill's bundle its parameters and effect.
 		Placeholder.CompleteAsset = asset => {
+			Host.NameSounds(asset);
 			if (asset is ParameterIndex && DataTransferManager.I != null && DataTransferManager.I.BattleData != null) QuestAssets(DataTransferManager.I.BattleData, (ParameterIndex)asset);
 			if (asset is AssetMap && asset.name == "CircleLinkSkill") CircleLinkSkill((AssetMap)asset);
 		};
@@ -384,6 +385,7 @@ public static class BattleScene
 		{ "GiantBit", new[] { "Charge CHARGE CHARGING" } },
 		{ "Golem", new[] { "- stone_attack_start/SMASH_WAIT", "- stone_attack/SMASH_ATTACK", "- Damage DAMAGE_WAIT IDLE" } },
 		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
+		{ "Minotaur", new[] { "- Damage DAMAGE_WAIT IDLE", "- Guard_Damage GUARD_DAMAGE_WAIT Guard_Idle" } },
 	};
 
 	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its

@@ -349,25 +349,45 @@ public class BattleTests
 		return quest;
 	}
 
-	/// Quest select: the second character tapped in the party leads it, the start sends the quest's
-	/// battle request, and the battle loads with that party and comes to the first player's turn. The
+	/// The sounds the scene's sound effect channels play now.
+	static string[] Playing() { return SceneBuilder.Get<List<AudioSource>>(Sounds.I, "m_SEPlayerList").Where(s => s.isPlaying).Select(s => s.clip.name).ToArray(); }
+
+	/// Quest select: the character tapped in the party leads it (the deck it gives, in the
+	/// characters' ids; the tap plays its click, which ends), the start sends the quest's battle
+	/// request, and the battle loads with that party and comes to the first player's turn. The
 	/// server's flag lacks QUEST and the quest's help was seen, so the battle takes the quest lesson: its
-	/// talk as the phase starts, passed by a tap.
-	static void QuestStart()
+	/// talk as the phase starts, passed by a tap. Won by shots, whose glove hits play their sound, it
+	/// shows its result, whose OK leads Home (where the lessons go on).
+	static void QuestStart(string leader, string deck)
 	{
 		Menu_Quest quest = ToPartyConfirmation();
 		PlayerPrefs.SetString(TutorialManager.QuestHelpImg_Skill, string.Empty);
-		UiTests.Shown<QuestPartyConfirmSelectButton>(quest).Single(b => b.name == "Player2").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Shown<QuestPartyConfirmSelectButton>(quest).Single(b => b.name == leader).GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Assert.Contains("Click", Playing());
+		UiTests.Until(() => !Playing().Contains("Click"), 5);
+		Assert.DoesNotContain("Click", Playing());
 		UiTests.Tap(quest, "ButtonQuestStart");
 		UiTests.Until(() => TutorialManager.I?.IsRunning == true, 60);
 		Assert.Equal(BATTLE_STATE.PHASE_START.ToString(), TutorialManager.I.CurrentQueue.targetBattleState);
 		UiTests.Until(() => { PassTalk(); return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; }, 60);
 		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
-		Assert.Equal(new[] { 2, 1, 3 }, DataTransferManager.I.BattleData.deck.Select(c => c.charaId));
+		Assert.Equal(deck, string.Join(",", DataTransferManager.I.BattleData.deck.Select(c => c.charaId)));
+		var heard = new HashSet<string>();
+		Play(() => { heard.UnionWith(Playing()); return false; });
+		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
+		Assert.Contains("Player_AttackNuckle", heard);
+		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle"), 5);
+		Assert.DoesNotContain("Player_AttackNuckle", Playing());
+		var result = Result();
+		Assert.Equal("100", SceneBuilder.Get<TextMesh>(result, "moneyNumText").text);
+		ResultToHome(result);
 	}
 
-	[Fact]
-	public void AQuestPickedInTheQuestMenuStartsABattle() { Isolated.Run(typeof(BattleTests), nameof(QuestStart), 200); }
+	[Theory]
+	[InlineData("Player1", "1,2,3")]
+	[InlineData("Player2", "2,1,3")]
+	[InlineData("Player3", "3,1,2")]
+	public void AQuestPickedInTheQuestMenuIsWonByTheLeader(string leader, string deck) { Isolated.Run(typeof(BattleTests), nameof(QuestStart), 300, null, leader, deck); }
 
 	/// With fewer action points than the quest takes (three battles spent them on the server), the
 	/// start sends no battle request: the stamina dialog offers a recovery instead.
