@@ -65,14 +65,7 @@ public class CoopTwoClientTests
 		}
 	}
 
-	/// The button of the menu shown by that name (its own or a list item's), as its tap hands it to
-	/// the menu's handler; there must be one.
-	static void Tap(EX2D_GUIController menu, string name)
-	{
-		EX2D_Button button = Shown(menu, name);
-		Assert.True(button != null, "no button " + name + " shown on " + menu.name);
-		menu.OnButtonPressed(button);
-	}
+	static void Tap(EX2D_GUIController menu, string name) { UiTests.Tap(menu, name); }
 
 	static EX2D_Button Shown(Component menu, string name)
 	{

@@ -126,7 +126,7 @@ public class SkillsTests
 		var slime = BattleManager.I.StageObjectManager.NonPlayers.Single();
 		var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
 		var select = GUIManager.GetMenu<Menu_SkillSelect>(false);
-		EX2D_Button skillButton = UiTests.Shown<EX2D_Button>(face).Single(b => b.name == "SkillButton0");
+		EX2D_Button skillButton = UiTests.Button(face, "SkillButton0");
 		skillButton.OnButtonPressedCallBack();
 		Assert.False(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton").collider.enabled);
 		TextMesh notEnough = SceneBuilder.Get<TextMesh>(select, "notenoughSling");

@@ -30,7 +30,7 @@ public class SocialTests
 	static void Tap(EX2D_Button button) { button.OnButtonPressedCallBack(); Step(); }
 	static void Tap(EX2D_GUIController menu, string name) { UiTests.Tap(menu, name); Step(); }
 	/// Taps the button of that name that the screen holds.
-	static void Press(Component menu, string name) { Tap(Shown<EX2D_Button>(menu).First(b => b.name == name)); }
+	static void Press(Component menu, string name) { Tap(UiTests.Button(menu, name)); }
 	static void Step(int frames = 30) { for (int i = 0; i < frames; i++) { Engine.Step(); System.Threading.Thread.Sleep(1); } }
 
 	/// Types the text into the keyboard the field opens.
@@ -190,10 +190,10 @@ public class SocialTests
 	static void FacebookLogin()
 	{
 		AtHome();
-		Tap(GUIManager.GetMenu<Menu_Header>().GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "StaminaButton"));
+		Press(GUIManager.GetMenu<Menu_Header>(), "StaminaButton");
 		Menu_FacebookLoginDialog login = GUIManager.GetMenu<Menu_FacebookLoginDialog>();
 		Until(() => login.CurrentState == EX2D_GUIController.State.Opened, 5);
-		Tap(login.GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "buttonFacebookLogin"));
+		Press(login, "buttonFacebookLogin");
 		Func<string> said = () => Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text);
 		Until(() => said() == "FailedtologinFacebook.", 5);
 		Assert.Equal("FailedtologinFacebook.", said());

@@ -87,11 +87,11 @@ public class UiTests
 		return answer;
 	}
 
-	/// The screen's shown button of that name (among its children, its list items' too); the test
-	/// fails when the screen holds none.
+	/// The screen's shown button of that name, or of that alias as its handler reads it (among its
+	/// children, its list items' too); the test fails when the screen holds none.
 	internal static EX2D_Button Button(Component screen, string name)
 	{
-		EX2D_Button button = screen.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy);
+		EX2D_Button button = screen.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => (b.name == name || b.GetAliasNameOrObjectName() == name) && b.gameObject.activeInHierarchy);
 		Assert.True(button != null, screen.name + " shows no button " + name);
 		return button;
 	}
