@@ -184,18 +184,6 @@ public class BattleTests
 		return GUIManager.GetMenu<Menu_Home>(false);
 	}
 
-	/// The battle the quest menu started, played to its end: each player's turn a shot at the slime.
-	internal static void PlayToTheEnd()
-	{
-		for (int frame = 0; frame < 12000 && BattleManager.I?.State?.CurrentStateNo != BATTLE_STATE.BATTLE_END; frame++)
-		{
-			Engine.Step();
-			CharacterBase player = BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN ? BattleManager.I.CurrentPlayer : null;
-			CharacterBase slime = BattleManager.I?.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).FirstOrDefault();
-			if (player != null && slime != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) Shoot(player, slime);
-		}
-	}
-
 	/// A touch on the player, dragged 2 units away from the target, held, and let go.
 	internal static void Shoot(CharacterBase player, CharacterBase target)
 	{

@@ -213,7 +213,7 @@ public class SocialTests
 		Menu_Home home = AtHome();
 		Answer<TutorialFlagModel>("/user/updatetutorialflag", "flag", ((1 << 12) - 1).ToString()); // a player past every lesson
 		UiTests.Tap(BattleTests.ToPartyConfirmation(home), "ButtonQuestStart");
-		BattleTests.PlayToTheEnd();
+		BattleTests.Play(() => false);
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
 		Field<GameObject>(result, "button").GetComponent<EX2D_Button>().OnButtonPressedCallBack();

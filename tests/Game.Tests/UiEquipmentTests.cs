@@ -265,7 +265,7 @@ public class UiEquipmentTests
 	static void Recipe()
 	{
 		Tap(BattleTests.ToPartyConfirmation(), "ButtonQuestStart");
-		BattleTests.PlayToTheEnd();
+		BattleTests.Play(() => false);
 		Menu_RecipeDetail detail = GUIManager.GetMenu<Menu_RecipeDetail>(false);
 		RecipeCompDialog dialog = Field<GameObject>(detail, "m_CompDialog").GetComponent<RecipeCompDialog>();
 		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 60);
