@@ -14,11 +14,12 @@ static class PlayerHand
 	{
 		Input.KeysDown.Clear();
 		var title = GameServerStart.NewDevice && !started && Application.loadedLevelName == "UIScene" && GUIManager.I != null ? GUIManager.GetMenu<Menu_Opening>(false) : null;
-		if (title != null && title.CurrentState == EX2D_GUIController.State.Opened && title.ControllerEnabled)
+		EX2D_Button start = title != null ? Array.Find(title.GetComponentsInChildren<EX2D_Button>(), b => b.name == "ButtonStart") : null;
+		if (start != null && start.CallBackClass == title.gameObject && title.CurrentState == EX2D_GUIController.State.Opened && title.ControllerEnabled)
 		{
 			Console.WriteLine("[host] the player presses Start on the title");
 			started = true;
-			title.OnButtonPressed(Array.Find(title.GetComponentsInChildren<EX2D_Button>(true), b => b.name == "ButtonStart"));
+			start.OnButtonPressedCallBack(); // as its touch's end does
 		}
 		Dialog dialog = Dialog.sInstance;
 		if (dialog == null || !dialog.gameObject.activeInHierarchy || dialog.GetState() != EX2D_GUIController.State.Opened) { shown = -1; return; }

@@ -42,6 +42,8 @@ public static class UIPrefabs
 				if (selfAsks.ContainsKey(t))
 					foreach (Type own in selfAsks[t]) c.gameObject.Companion(own);
 		});
+		// A screen whose class handles the device's back key (overrides OnEscape) takes it.
+		Rule("EX2D_GUIController", c => { if (c.GetType().GetMethod("OnEscape", Type.EmptyTypes).DeclaringType != typeof(EX2D_GUIController)) ((EX2D_GUIController)c).BackKeyEnabled = true; });
 		// The header's menu turns with the screen and holds a button for each the header's handler tells apart.
 		Rule("HeaderMenu", c => {
 			Companion<PositionOrientationHandler>(c.gameObject);
@@ -407,35 +409,49 @@ public static class UIPrefabs
 		selfAsks[getter.ReturnType].Add(call.GetGenericArguments()[0]);
 	}
 
-	/// The places the class's code plays on a transform tweener (PlayTween("Show"), Set("Right")),
-	/// directly or through a method of its own that hands its first argument on to the tweener.
+	/// The places the class's code plays on a transform tweener (PlayTween("Show"), Set("Right"),
+	/// PlayTween("Center" + suffix)), directly or through a method of its own that hands its first
+	/// argument on to the tweener.
 	static string[] Played(Type type)
 	{
 		if (played.ContainsKey(type)) return played[type];
 		MethodBase[] methods = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 		Func<MethodBase, bool> tweens = m => m != null && m.DeclaringType == typeof(ToggleTransformTweener) && (m.Name == "PlayTween" || m.Name == "Set");
 		MethodBase[] handOn = methods.Where(m => Literals(m, 0x03).Any(a => tweens(a.Value))).ToArray(); // ldarg.1, then the tweener's call
+		// A place joined to other text stands joined to each text the class's own methods give back ("Coop", "Show"), and alone.
+		string[] returned = methods.OfType<MethodInfo>().Where(m => m.ReturnType == typeof(string)).SelectMany(m => Literals(m, 0x72).Select(a => m.Module.ResolveString(a.Key))).Concat(new[] { "" }).ToArray();
 		return played[type] = methods.SelectMany(m => Literals(m, 0x72).Where(a => tweens(a.Value) || handOn.Contains(a.Value))
-			.Select(a => m.Module.ResolveString(a.Key))).Concat(type.BaseType != null && type.BaseType.Assembly == type.Assembly ? Played(type.BaseType) : new string[0]).Distinct().ToArray();
+			.SelectMany(a => returned.Where(g => a.Joined != 0 || g == "").Select(g => a.Joined < 0 ? g + m.Module.ResolveString(a.Key) : m.Module.ResolveString(a.Key) + g))).Concat(type.BaseType != null && type.BaseType.Assembly == type.Assembly ? Played(type.BaseType) : new string[0]).Distinct().ToArray();
 	}
 	static readonly Dictionary<Type, string[]> played = new Dictionary<Type, string[]>();
 
 	/// Each instruction of the method of that opcode (ldstr: its string's token), with the method
-	/// it calls (a call or callvirt), else that the first call after it calls (null if none).
-	static IEnumerable<KeyValuePair<int, MethodBase>> Literals(MethodBase m, byte opcode)
+	/// it calls (a call or callvirt), else that the first call after it calls (null if none); a
+	/// literal joined to other text (getters and ToString, then String.Concat) is followed to the call the joined
+	/// text goes to, Joined telling where it stands in it (1 first, -1 last, 0 not joined).
+	static IEnumerable<(int Key, MethodBase Value, int Joined)> Literals(MethodBase m, byte opcode)
 	{
 		byte[] il = null;
 		try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
 		var offsets = new List<int>();
 		for (int i = 0; il != null && i < il.Length; i += Size(il, i)) offsets.Add(i);
+		Func<int, int> next = c => { while (c < offsets.Count && il[offsets[c]] != 0x28 && il[offsets[c]] != 0x6F) c++; return c; };
+		Func<int, MethodBase> resolve = c => { try { return c < offsets.Count ? m.Module.ResolveMethod(BitConverter.ToInt32(il, offsets[c] + 1)) : null; } catch (Exception) { return null; } };
+		Func<MethodBase, bool> getter = c => c != null && (c.Name.StartsWith("get_") || c.Name == "ToString") && c.GetParameters().Length == 0;
+		Func<MethodBase, bool> join = c => c != null && c.DeclaringType == typeof(string) && c.Name == "Concat";
 		for (int k = 0; k < offsets.Count; k++)
 		{
 			if (il[offsets[k]] != opcode) continue;
-			int call = opcode == 0x28 || opcode == 0x6F ? k : k + 1;
-			while (call < offsets.Count && il[offsets[call]] != 0x28 && il[offsets[call]] != 0x6F) call++;
-			MethodBase called = null;
-			try { if (call < offsets.Count) called = m.Module.ResolveMethod(BitConverter.ToInt32(il, offsets[call] + 1)); } catch (Exception) { }
-			yield return new KeyValuePair<int, MethodBase>(opcode == 0x72 ? BitConverter.ToInt32(il, offsets[k] + 1) : offsets[k], called);
+			int call = next(opcode == 0x28 || opcode == 0x6F ? k : k + 1), joined = 0;
+			int after = call;
+			while (opcode == 0x72 && getter(resolve(after))) after = next(after + 1);
+			if (opcode == 0x72 && join(resolve(after)))
+			{
+				joined = after == k + 1 ? -1 : 1;
+				while (getter(resolve(after)) || join(resolve(after))) after = next(after + 1);
+				call = after;
+			}
+			yield return (opcode == 0x72 ? BitConverter.ToInt32(il, offsets[k] + 1) : offsets[k], resolve(call), joined);
 		}
 	}
 
@@ -449,7 +465,7 @@ public static class UIPrefabs
 	/// where the game puts it, and any other name at the handler's own object.
 	public static void Buttons(Component main)
 	{
-		if (handlers == null) Handlers();
+		if (handlers == null) { Handlers(); if (Environment.GetEnvironmentVariable("PROBE") != null) foreach (var h in handlers) foreach (var n in h.Value) Console.WriteLine("[probe] handler " + h.Key.Name + " " + n + (given.Contains(n) || given.Contains(n.TrimEnd("0123456789".ToCharArray())) ? " given" : "")); }
 		// The buttons the prefab holds, those of the prefabs its locators place included.
 		var held = new HashSet<string>(main.GetComponentsInChildren<PrefabLocator>(true).Select(l => SceneBuilder.Get<GameObject>(l, "prefab")).Where(p => p != null)
 			.Concat(new[] { main.gameObject }).SelectMany(p => p.GetComponentsInChildren<EX2D_Button>(true)).Select(b => b.name));
@@ -483,7 +499,8 @@ public static class UIPrefabs
 	/// Finds, once in the game's code, the names each handler compares its button's with, the list
 	/// items whose button it takes as the button's parent (button.transform.parent.GetComponent<T>(),
 	/// in the handler or its closures) and the names the code gives objects (ldstr, then set_name or
-	/// a call of its own: a list item's Setup names its button).
+	/// a call of its own that names an object: a list item's Setup names its button; a name handed
+	/// to a tweener or an animator is not given).
 	static void Handlers()
 	{
 		handlers = new Dictionary<Type, List<string>>();
@@ -493,10 +510,10 @@ public static class UIPrefabs
 			foreach (MethodBase m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
 				bool handler = m.Name == "OnButtonPressed" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(EX2D_Button);
-				foreach (KeyValuePair<int, MethodBase> literal in Literals(m, 0x72).Where(a => a.Value != null))
+				foreach (var literal in Literals(m, 0x72).Where(a => a.Value != null))
 				{
 					string text = m.Module.ResolveString(literal.Key);
-					if (literal.Value.Name == "set_name" || literal.Value.DeclaringType?.Assembly == type.Assembly) given.Add(text); // handed to set_name or to the game's own code
+					if (literal.Value.Name == "set_name" || (literal.Value.DeclaringType?.Assembly == type.Assembly && Names(literal.Value))) given.Add(text); // handed to set_name or to the game's own code that names an object
 					if (handler && literal.Value.DeclaringType == typeof(string) && (literal.Value.Name == "op_Equality" || literal.Value.Name == "Equals"))
 						(handlers.ContainsKey(type) ? handlers[type] : handlers[type] = new List<string>()).Add(text);
 				}
@@ -507,6 +524,24 @@ public static class UIPrefabs
 						(itemsRead.ContainsKey(owner) ? itemsRead[owner] : itemsRead[owner] = new List<Type>()).Add(calls[i + 2].GetGenericArguments()[0]);
 			}
 	}
+
+	/// Whether the method names an object (sets a name or a button's alias), itself or through
+	/// another method of its class.
+	static bool Names(MethodBase m)
+	{
+		if (naming.ContainsKey(m)) return naming[m];
+		naming[m] = false;
+		byte[] il = null;
+		try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
+		for (int i = 0; il != null && i < il.Length; i += Size(il, i))
+		{
+			MemberInfo member = null;
+			try { if (il[i] == 0x28 || il[i] == 0x6F || il[i] == 0x7D) member = m.Module.ResolveMember(BitConverter.ToInt32(il, i + 1)); } catch (Exception) { }
+			if (member != null && (member.Name == "set_name" || member.Name == "AliasName" || (member.DeclaringType == m.DeclaringType && member is MethodBase && Names((MethodBase)member)))) return naming[m] = true;
+		}
+		return false;
+	}
+	static readonly Dictionary<MethodBase, bool> naming = new Dictionary<MethodBase, bool>();
 
 	/// The class's object field (a component or object) named as the button, "m_", underscores and case aside, or null.
 	static FieldInfo NamedField(Type type, string name)

@@ -88,18 +88,32 @@ public class UiTests
 	}
 
 	/// The screen's shown button of that name, or of that alias as its handler reads it (among its
-	/// children, its list items' too); the test fails when the screen holds none.
+	/// children, its list items' too), once it shows; the test fails when the screen shows none.
 	internal static EX2D_Button Button(Component screen, string name)
 	{
-		EX2D_Button button = screen.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => (b.name == name || b.GetAliasNameOrObjectName() == name) && b.gameObject.activeInHierarchy);
+		Func<EX2D_Button> shown = () => screen.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => (b.name == name || b.GetAliasNameOrObjectName() == name) && b.gameObject.activeInHierarchy);
+		Until(() => shown() != null, 5);
+		EX2D_Button button = shown();
 		Assert.True(button != null, screen.name + " shows no button " + name);
 		return button;
 	}
 
-	/// Taps the menu's button of that name (the handler the menu wires its buttons to).
-	internal static void Tap(EX2D_GUIController menu, string button)
+	/// Taps the menu's button of that name.
+	internal static void Tap(EX2D_GUIController menu, string button) { Tap(Button(menu, button)); }
+
+	/// Taps the button as a touch does: through its own callback, once the screen it is bound to
+	/// takes touches; the test fails on a button bound to no screen, disabled, or not the one the
+	/// screen's current lesson names.
+	internal static void Tap(EX2D_Button button)
 	{
-		menu.OnButtonPressed(Button(menu, button));
+		UITutorialManager lesson = Singleton<UITutorialManager>.I;
+		Func<EX2D_GUIController> bound = () => button.CallBackClass?.GetComponent<EX2D_GUIController>();
+		Func<bool> takes = () => bound() != null && bound().ControllerEnabled && !bound().IsMoving() && button.transform.IsChildOf(bound().transform) && button.ButtonEnable && button.enabled && button.collider.enabled
+			&& (Singleton<GUIBgManager>.I?.IsFading == false || bound().gameObject.layer == LayerMask.NameToLayer("Dialog"))
+			&& !(Application.loadedLevelName == "UIScene" && lesson != null && lesson.IsMatchMenu(null, bound().name.Replace("(Clone)", "")) && !lesson.IsMatchButton(button.name.Replace("(Clone)", "")));
+		Until(takes, 5);
+		Assert.True(takes(), button.name + " takes no touch: bound to " + (bound() == null ? "no screen" : bound().name + ", its controller enabled " + bound().ControllerEnabled) + ", enabled " + button.ButtonEnable + " " + button.collider.enabled);
+		button.OnButtonPressedCallBack();
 	}
 
 	/// Home: from the login's end the title moves to Home; Home opens its header, and the face
@@ -145,7 +159,7 @@ public class UiTests
 	}
 
 	/// A new device's title, its questions not yet asked.
-	static Menu_Opening NewDeviceTitle()
+	internal static Menu_Opening NewDeviceTitle()
 	{
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting))) GameServer.ApiServer.Start();
 		GameServerStart.NewDevice = true;
@@ -532,36 +546,76 @@ public class UiTests
 	[Fact]
 	public void PresentsAndMailShowTheUsersData() { Isolated.Run(typeof(UiTests), nameof(Presents)); }
 
-	/// Home's returns and its login bonus: the co-op menu's back (the footer's) opens Home again,
-	/// which asks the server for the login bonus once more; Home's login bonus button opens the login
-	/// bonus on the day the server counts, whose close button returns Home, and so does its back
-	/// key. Nothing throws.
+	/// The device's back key, pressed for a frame once no fade runs (during one no screen takes it).
+	internal static void Back()
+	{
+		Until(() => Singleton<GUIBgManager>.I?.IsFading != true, 5);
+		Input.KeysDown.Add(KeyCode.Escape);
+		Engine.Step();
+		Input.KeysDown.Clear();
+		for (int i = 0; i < 10; i++) Engine.Step();
+	}
+
+	/// Home's returns, its login bonus and its header's pages, from the title (whose question the
+	/// player declines with the back key) and the news Home opens, closed: the co-op menu's back (the
+	/// footer's) opens Home again, which asks the server for the login bonus once more; Home's login
+	/// bonus button opens the login bonus on the day the server counts, whose close button returns
+	/// Home, and so does the back key; the header's help and news open the web view, which its Close
+	/// button and the back key close, and Home takes touches again; the header's settings are left by
+	/// the back key. Nothing throws.
 	static void LoginBonus()
 	{
-		Menu_Home home = AtHome();
-		faults.Clear();
-		Func<EX2D_GUIController, string, EX2D_Button> button = (menu, name) => menu.GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == name);
-		button(home, "CoopButton").OnButtonPressedCallBack();
+		GameServer.ApiServer.Start();
+		Host.Register();
+		Engine.LoadScene("UIScene");
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
+		TutorialFlagModel past = null; // a player past every lesson
+		Singleton<HTTPRequest2>.I.RequestAPI<TutorialFlagModel>("/user/updatetutorialflag", HTTP.MakePostParams2("flag", ((1 << 12) - 1).ToString()), m => past = m);
+		Until(() => past != null);
+		Back();
+		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
+		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>(false);
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && web.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Tap(web, "Close"); // the news Home opens on entering
+		Tap(home, "CoopButton");
 		Menu_LobbySelect coop = GUIManager.GetMenu<Menu_LobbySelect>();
-		Until(() => coop.CurrentState == EX2D_GUIController.State.Opened && GUIManager.GetMenu<Menu_Footer>().ControllerEnabled);
-		button(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack").OnButtonPressedCallBack();
+		Until(() => coop.CurrentState == EX2D_GUIController.State.Opened);
+		Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack");
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && coop.CurrentState == EX2D_GUIController.State.Closed);
 		Menu_LoginBonus bonus = GUIManager.GetMenu<Menu_LoginBonus>();
-		foreach (Action close in new Action[] { () => button(bonus, "m_ButtonClose").OnButtonPressedCallBack(), bonus.OnEscape })
+		foreach (Action close in new Action[] { () => Tap(bonus, "m_ButtonClose"), Back })
 		{
-			for (int i = 0; i < 30; i++) Engine.Step();
-			button(home, "ButtonLoginBonus").OnButtonPressedCallBack();
+			Tap(home, "ButtonLoginBonus");
 			Until(() => bonus.CurrectState == Menu_LoginBonus.LB_STATE.OPEN);
 			Assert.Equal("1", bonus.TextRoundNum.text);
 			close();
 			Until(() => home.CurrentState == EX2D_GUIController.State.Opened && bonus.CurrentState == EX2D_GUIController.State.Closed);
 			Assert.Equal(EX2D_GUIController.State.Opened, home.CurrentState);
 		}
+		Menu_Header header = GUIManager.GetMenu<Menu_Header>();
+		foreach (string page in new[] { "HelpButton", "InfoButton" })
+			foreach (Action close in new Action[] { () => Tap(web, "Close"), Back })
+			{
+				Tap(header, "MenuOpenButton");
+				Tap(header, page);
+				Until(() => web.CurrentState == EX2D_GUIController.State.Opened);
+				close();
+				Until(() => web.CurrentState == EX2D_GUIController.State.Closed && home.ControllerEnabled);
+				Assert.True(home.ControllerEnabled, page + ": Home takes no touch");
+			}
+		Tap(header, "MenuOpenButton");
+		Tap(header, "OtherButton");
+		Menu_Config config = GUIManager.GetMenu<Menu_Config>();
+		Until(() => config.CurrentState == EX2D_GUIController.State.Opened);
+		Back();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && config.CurrentState == EX2D_GUIController.State.Closed);
+		Assert.Equal(EX2D_GUIController.State.Closed, config.CurrentState);
 		Assert.Empty(faults);
 	}
 
 	[Fact]
-	public void HomeReturnsAndItsLoginBonusOpensAndCloses() { Isolated.Run(typeof(UiTests), nameof(LoginBonus)); }
+	public void HomesReturnsLoginBonusAndPagesAreLeftByTheirButtonsAndTheBackKey() { Isolated.Run(typeof(UiTests), nameof(LoginBonus)); }
 
 	/// Config and help: each switch shows the user's setting from the server (sound on, stopper
 	/// off); help opens the server's help list in the web view, and its own pages.
