@@ -41,9 +41,21 @@ public static class UIPrefabs
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null && c.GetComponent<CharacterBase>() == null; t = t.BaseType)
 				if (selfAsks.ContainsKey(t))
 					foreach (Type own in selfAsks[t]) c.gameObject.Companion(own);
+			// A list item creator adds its items to the helper of the scroll view its holder shows them in.
+			object[] held = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Select(f => f.GetValue(c)).ToArray();
+			EX2D_ScrollView view = held.OfType<EX2D_ScrollView>().FirstOrDefault();
+			foreach (Component creator in held.OfType<Component>().Where(h => view != null && Creates(h.GetType())))
+				SceneBuilder.Set(creator, "m_Helper", view.Helper);
 		});
 		// A screen whose class handles the device's back key (overrides OnEscape) takes it.
-		Rule("EX2D_GUIController", c => { if (c.GetType().GetMethod("OnEscape", Type.EmptyTypes).DeclaringType != typeof(EX2D_GUIController)) ((EX2D_GUIController)c).BackKeyEnabled = true; });
+		// The parts a screen shows beside itself (its header, footer, title, face and model) stand off
+		// the GUI stack, which passes the touches from screen to screen: the game opens them with
+		// their screen and closes them apart from it (the title and footer it shows by Open, which
+		// pushes nothing), and the header takes touches while its owner does.
+		Rule("EX2D_GUIController", c => {
+			if (c.GetType().GetMethod("OnEscape", Type.EmptyTypes).DeclaringType != typeof(EX2D_GUIController)) ((EX2D_GUIController)c).BackKeyEnabled = true;
+			if (new[] { "Menu_Header", "Menu_Footer", "Menu_Title", "Menu_Face", "Menu_Model" }.Contains(c.GetType().Name)) SceneBuilder.Set(c, "m_UsingGUIStack", false);
+		});
 		// The header's menu turns with the screen and holds a button for each the header's handler tells apart.
 		Rule("HeaderMenu", c => {
 			Companion<PositionOrientationHandler>(c.gameObject);
@@ -561,6 +573,14 @@ public static class UIPrefabs
 		if (!itemsRead.ContainsKey(handler) || NamedField(handler, name) != null) return new FieldInfo[0];
 		return itemsRead[handler].SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
 			.Where(f => f.FieldType == typeof(EX2D_Button) && Plain(name).EndsWith(Plain(f.Name)));
+	}
+
+	/// Whether the class is a scroll view's list item creator.
+	static bool Creates(Type type)
+	{
+		for (Type t = type; t != null; t = t.BaseType)
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(ScrollViewListItemCreatorBase<>)) return true;
+		return false;
 	}
 
 	static void Rule(string gameClass, Action<Component> rule) { Placeholder.Rules[gameClass] = rule; }

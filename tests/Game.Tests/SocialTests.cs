@@ -27,7 +27,7 @@ public class SocialTests
 		return answer;
 	}
 
-	static void Tap(EX2D_Button button) { button.OnButtonPressedCallBack(); Step(); }
+	static void Tap(EX2D_Button button) { UiTests.Tap(button); Step(); }
 	static void Tap(EX2D_GUIController menu, string name) { UiTests.Tap(menu, name); Step(); }
 	/// Taps the button of that name that the screen holds.
 	static void Press(Component menu, string name) { Tap(UiTests.Button(menu, name)); }
@@ -41,8 +41,7 @@ public class SocialTests
 	{
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
-		dialog.OnButtonPressed(button(dialog));
-		Step();
+		Tap(button(dialog));
 	}
 
 	/// The age check the first message or comment asks for: born in May 1990, confirmed.
@@ -150,8 +149,8 @@ public class SocialTests
 		{
 			Press(config, "ButtonSerial");
 			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
-			dialog.OnButtonPressed(Field<EX2D_Select>(dialog, "SelectionBlock").GetComponentsInChildren<EX2D_Button>(true).First(b => b.name == "SelectItem_1"));
-			Step();
+			Press(dialog, "ButtonSelection"); // the campaign's list opens
+			Press(Field<EX2D_Select>(dialog, "SelectionBlock"), "SelectItem_1");
 			Type(dialog.KeyboardInput, code);
 			Answer(d => d.ButtonYes);
 			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
@@ -186,7 +185,8 @@ public class SocialTests
 	public void PresentsAreReceivedOneByOneAndAllAtOnce() { Isolated.Run(typeof(SocialTests), nameof(Presents)); }
 
 	/// Facebook's login: at Home the header's stamina asks a player not signed in to log in; the
-	/// dialog's login button asks the sign-in, which answers not signed in, as the game's dialog says.
+	/// dialog's login button asks the sign-in, which answers not signed in, as the game's dialog says;
+	/// once it is closed, the header's achievements open Google Play Games' dialog.
 	static void FacebookLogin()
 	{
 		AtHome();
@@ -198,6 +198,15 @@ public class SocialTests
 		Until(() => said() == "FailedtologinFacebook.", 5);
 		Assert.Equal("FailedtologinFacebook.", said());
 		Assert.False(FacebookService.IsLoggedIn);
+		// The failed login's OK and the dialog's cancel lead back to Home, whose header's
+		// achievements then ask to sign in to Google Play Games.
+		Answer(d => d.ButtonOK);
+		Press(login, "buttonCancel");
+		Press(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
+		Press(GUIManager.GetMenu<Menu_Header>(), "JissekiButton");
+		Menu_GooglePlayGamesDialog google = GUIManager.GetMenu<Menu_GooglePlayGamesDialog>();
+		Until(() => google.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.Equal(EX2D_GUIController.State.Opened, google.CurrentState);
 	}
 
 	[Fact]

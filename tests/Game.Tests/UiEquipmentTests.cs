@@ -176,24 +176,29 @@ public class UiEquipmentTests
 	[Fact]
 	public void EvolveTurnsAPieceIntoItsNextForm() { Isolated.Run(typeof(UiEquipmentTests), nameof(Evolve)); }
 
-	/// Element equip, from the equipment screen's element menu (which the back key closes): the
+	/// Element equip, from the equipment screen (Home reached from the title) and its element menu
+	/// (which the back key closes): the
 	/// element picked for the spare weapon goes into its slot on the server, which the screen's
-	/// piece then holds; the list's empty choice takes it out and gives it back, and a worn body
-	/// takes it into its own slot.
+	/// piece then holds; back at the pieces (the back key) the weapon picked again shows it in its
+	/// slot, and the list's empty choice takes it out and gives it back; a worn body takes it into
+	/// its own slot.
 	static void Element()
 	{
-		FromEquipment("buttonRecipe");
+		Tap(FromTheTitle(), "SoubiButton");
 		Menu_Equipment equipment = Opened<Menu_Equipment>();
+		Tap(Field<EX2D_Button>(equipment, "buttonRecipe"));
 		ElementMenuSelectDialog menu = Field<PrefabLocator>(equipment, "m_ElementSelectLocator").GetInstance<ElementMenuSelectDialog>();
 		Assert.True(menu.IsActive);
-		equipment.OnEscape(); // the back key closes the element menu, and its button opens it again
+		Back(); // the back key closes the element menu, and its button opens it again
 		Assert.False(menu.IsActive);
-		Field<EX2D_Button>(equipment, "buttonRecipe").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(equipment, "buttonRecipe"));
 		Assert.True(menu.IsActive);
-		Field<EX2D_Button>(menu, "m_ButtonEquip").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(menu, "m_ButtonEquip"));
 		Menu_ElementEquip element = Opened<Menu_ElementEquip>();
-		Shown<ListItemEquipElement>(element).Single(p => p.CachedEquipmentModel.name == "w_0002").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
-		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Func<string, EX2D_Button> piece = name => Shown<ListItemEquipElement>(element).First(p => p.CachedEquipmentModel.name == name).GetComponent<EX2D_Button>();
+		Func<Func<ElementModel, bool>, EX2D_Button> choice = pick => Shown<ListItemShinkaElement>(element).Single(e => pick(e.GetElementInfo())).GetComponent<EX2D_Button>();
+		Tap(piece("w_0002"));
+		Tap(choice(e => e.name == "Fire element"));
 		Until(() => element.SelectedEquipmentModel.usedList.Count > 0, 5);
 		Assert.Equal("Fire element", Assert.Single(element.SelectedEquipmentModel.usedList).eName);
 		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0002").usedList).eName);
@@ -201,18 +206,23 @@ public class UiEquipmentTests
 		GameObject namePart = Field<GameObject>(element.equipmentElementSlotView, "selectedElementNamePart");
 		Assert.True(namePart.activeSelf);
 
-		// The list's empty choice takes it out again: the slot shows no element, which is back in the list.
-		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().id == ElementModel.EMPTY_ELEMENT_ID).GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		// Picked again after the back key, the weapon's slot tapped shows its element, and the
+		// list's empty choice takes it out: the slot shows no element, which is back in the list.
+		Back();
+		Tap(piece("w_0002"));
+		Tap(Field<EX2D_Button>(Shown<EquipmentSlotIcon>(element.equipmentElementSlotView).Single(), "m_Button"));
+		Assert.True(namePart.activeSelf);
+		Tap(choice(e => e.id == ElementModel.EMPTY_ELEMENT_ID));
 		Until(() => element.SelectedEquipmentModel.usedList.Count == 0, 5);
 		Assert.Empty(element.SelectedEquipmentModel.usedList);
 		Assert.False(namePart.activeSelf);
 		Assert.Empty(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0002").usedList);
 		Assert.Equal(1, Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetElementInfo().count);
 
-		// A worn piece has its slot too: back at the pieces (the back key), the body tapped takes the element.
-		element.OnEscape();
-		Shown<ListItemEquipElement>(element).First(p => p.CachedEquipmentModel.name == "b_0001_%s").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
-		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		// A worn piece has its slot too: back at the pieces, the body tapped takes the element.
+		Back();
+		Tap(piece("b_0001_%s"));
+		Tap(choice(e => e.name == "Fire element"));
 		Until(() => element.SelectedEquipmentModel.usedList.Count > 0, 5);
 		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.First(e => e.name == "b_0001_%s").usedList).eName);
 	}

@@ -69,13 +69,16 @@ public class UiTests
 		return home;
 	}
 
-	/// A player past every lesson at Home, logged in through the game's login call.
+	/// A player past every lesson at Home, logged in through the game's login call, the news Home
+	/// opens on entering closed.
 	internal static Menu_Home AtHome()
 	{
 		LogIn();
 		Singleton<LocalCacheManager>.I.TutorialFlag = -1;
 		Singleton<UITutorialManager>.I.CheckUserState(GUIManager.GetMenu<Menu_Home>()); // no lesson left
-		return ToHome();
+		Menu_Home home = ToHome();
+		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close");
+		return home;
 	}
 
 	/// What the server answers to the route now.
@@ -102,7 +105,7 @@ public class UiTests
 	internal static void Tap(EX2D_GUIController menu, string button) { Tap(Button(menu, button)); }
 
 	/// Taps the button as a touch does: through its own callback, once the screen it is bound to
-	/// takes touches; the test fails on a button bound to no screen, disabled, or not the one the
+	/// takes touches, in a frame run to its end; the test fails on a button bound to no screen, disabled, or not the one the
 	/// screen's current lesson names.
 	internal static void Tap(EX2D_Button button)
 	{
@@ -114,6 +117,7 @@ public class UiTests
 		Until(takes, 5);
 		Assert.True(takes(), button.name + " takes no touch: bound to " + (bound() == null ? "no screen" : bound().name + ", its controller enabled " + bound().ControllerEnabled) + ", enabled " + button.ButtonEnable + " " + button.collider.enabled);
 		button.OnButtonPressedCallBack();
+		Engine.Step(); // the touch's frame runs to its end
 	}
 
 	/// Home: from the login's end the title moves to Home; Home opens its header, and the face
@@ -556,6 +560,26 @@ public class UiTests
 		for (int i = 0; i < 10; i++) Engine.Step();
 	}
 
+	/// Home reached from the title, whose question the player declines with the back key, by a
+	/// player past every lesson; the news Home opens on entering closed by its Close button.
+	internal static Menu_Home FromTheTitle()
+	{
+		GameServer.ApiServer.Start();
+		Host.Register();
+		Engine.LoadScene("UIScene");
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
+		TutorialFlagModel past = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<TutorialFlagModel>("/user/updatetutorialflag", HTTP.MakePostParams2("flag", ((1 << 12) - 1).ToString()), m => past = m);
+		Until(() => past != null);
+		Back();
+		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
+		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>(false);
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && web.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Tap(web, "Close");
+		return home;
+	}
+
 	/// Home's returns, its login bonus and its header's pages, from the title (whose question the
 	/// player declines with the back key) and the news Home opens, closed: the co-op menu's back (the
 	/// footer's) opens Home again, which asks the server for the login bonus once more; Home's login
@@ -565,19 +589,8 @@ public class UiTests
 	/// the back key. Nothing throws.
 	static void LoginBonus()
 	{
-		GameServer.ApiServer.Start();
-		Host.Register();
-		Engine.LoadScene("UIScene");
-		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
-		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
-		TutorialFlagModel past = null; // a player past every lesson
-		Singleton<HTTPRequest2>.I.RequestAPI<TutorialFlagModel>("/user/updatetutorialflag", HTTP.MakePostParams2("flag", ((1 << 12) - 1).ToString()), m => past = m);
-		Until(() => past != null);
-		Back();
-		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
+		Menu_Home home = FromTheTitle();
 		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>(false);
-		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && web.CurrentState == EX2D_GUIController.State.Opened, 30);
-		Tap(web, "Close"); // the news Home opens on entering
 		Tap(home, "CoopButton");
 		Menu_LobbySelect coop = GUIManager.GetMenu<Menu_LobbySelect>();
 		Until(() => coop.CurrentState == EX2D_GUIController.State.Opened);
