@@ -50,6 +50,9 @@ public static class BattleScene
 		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
+		// The GUI's background manager, whose fades the menus' touches wait out (no background here).
+		SceneBuilder.AddEngine<Camera>("GUI/GUIBGManager").orthographic = true;
+		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager", "m_Background", SceneBuilder.Add("GUI/GUIBGManager/Background", "exSprite"));
 		SceneBuilder.Add("GUI/Menu", null);
 		// The battle's own GUI: the in-game menus by their class names, as in the UI scene.
 		UIScene.AddGUIManager("");

@@ -433,7 +433,7 @@ namespace GameServer
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
 					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null),
 					("clearCache", drop ? new JsonArray("Equipments", "Recipes") : new JsonArray()), // the caches of what the drop changed
-					("nextStageId", nextStage));
+					("nextStageId", nextStage), ("dispPanel", path == "/quest/result" ? 1 : 0)); // a quest's result returns to its town on the quest menu (QUEST_MENU)
 			case "/quest/continue": // a gem revives the party
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 1;

@@ -175,12 +175,13 @@ public class BattleTests
 		return result;
 	}
 
-	/// The result's OK button leaves for Home.
+	/// The result's OK button leaves for Home, whose news (opened on entering) is closed.
 	internal static Menu_Home ResultToHome(Menu_ResultInGame result)
 	{
-		SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Tap(SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>());
 		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
+		UiTests.Tap(GUIManager.GetMenu<Menu_WebView>(), "Close"); // the news Home opens on entering
 		return GUIManager.GetMenu<Menu_Home>(false);
 	}
 
@@ -210,11 +211,11 @@ public class BattleTests
 	{
 		Host.Start("Battle");
 		UiTests.Until(() => BattleManager.I != null && BattleManager.I.State != null && BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
-		SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(false), "retireButton").OnButtonPressedCallBack();
-		SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_InfoDialog>(false), "m_ButtonRetire").OnButtonPressedCallBack();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(false), "retireButton"));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_InfoDialog>(false), "m_ButtonRetire"));
 		Dialog dialog = Dialog.sInstance;
 		UiTests.Until(() => dialog.GetState() == EX2D_GUIController.State.Opened, 5);
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		UiTests.Tap(dialog.ButtonYes);
 		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
 		Assert.False(SceneManager.I.m_IsCleared);
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
@@ -266,7 +267,7 @@ public class BattleTests
 	internal static void DefeatThenContinue()
 	{
 		var dialog = Defeat();
-		SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes").OnButtonPressedCallBack();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes"));
 		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 30);
 		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
 		Assert.Equal(49, LocalCacheManager.I.MyExt.GetClone().myExt.gold);
@@ -288,13 +289,13 @@ public class BattleTests
 			Singleton<HTTPRequest2>.I.RequestAPI<GachaGetModel>("/gacha/get", HTTP.MakePostParams2("sId", gacha), m => drawn = m);
 			UiTests.Until(() => drawn != null);
 		}
-		SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes").OnButtonPressedCallBack();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes"));
 		var refusal = GUIManager.GetMenu<Menu_ActionDialog>(false);
 		UiTests.Until(() => refusal.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("Notenoughgems.", UiTests.Plain(SceneBuilder.Get<TextMesh>(refusal, "descText").text));
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
 		Assert.All(BattleManager.I.StageObjectManager.NonReservePlayers, p => Assert.Equal(0, p.Status.HP));
-		refusal.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(refusal, "forwardButton"));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(refusal, "forwardButton"));
 		UiTests.Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal(EX2D_GUIController.State.Opened, dialog.CurrentState);
 	}
@@ -303,10 +304,10 @@ public class BattleTests
 	internal static void DefeatThenGiveUp()
 	{
 		var dialog = Defeat();
-		SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonNo").OnButtonPressedCallBack();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonNo"));
 		var confirm = GUIManager.GetMenu<Menu_ActionDialog>(false);
 		UiTests.Until(() => confirm.CurrentState == EX2D_GUIController.State.Opened, 5);
-		confirm.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(confirm, "forwardButton"));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(confirm, "forwardButton"));
 		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
 		Assert.Equal(50, LocalCacheManager.I.MyExt.GetClone().myExt.gold);
@@ -322,15 +323,15 @@ public class BattleTests
 	/// the town and the balloon's quest; the quest menu shows the party for the quest's start.
 	internal static Menu_Quest ToPartyConfirmation(Menu_Home home = null)
 	{
-		UiTests.Field<GameObject>(home ?? UiTests.AtHome(), "m_ButtonQuest").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Tap(UiTests.Field<GameObject>(home ?? UiTests.AtHome(), "m_ButtonQuest").GetComponent<EX2D_Button>());
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
 		UiTests.Until(() => quest.CurrentState == EX2D_GUIController.State.Opened && quest.CurrentPage == Menu_Quest.Page.DUNGEONSELECTMAP, 30);
-		UiTests.Field<QuestMapController>(quest, "m_MapCtrl").ButtonDungeonList.Single().OnButtonPressedCallBack();
+		UiTests.Tap(UiTests.Field<QuestMapController>(quest, "m_MapCtrl").ButtonDungeonList.Single());
 		UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT, 10);
 		for (int i = 0; i < 10; i++) Engine.Step(); // the balloon's button finds its menu on its first frame
-		UiTests.Shown<ListItemQuestBalloon>(quest).Single().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Tap(UiTests.Shown<ListItemQuestBalloon>(quest).Single().GetComponent<EX2D_Button>());
 		UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.QUESTSELECT, 10);
-		UiTests.Shown<ListItemQuest>(quest).Single().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Tap(UiTests.Shown<ListItemQuest>(quest).Single().GetComponent<EX2D_Button>());
 		UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.CONFIRM, 10);
 		Assert.Equal(Menu_Quest.Page.CONFIRM, quest.CurrentPage);
 		for (int i = 0; i < 10; i++) Engine.Step(); // so do the party's buttons, shown now
@@ -350,7 +351,7 @@ public class BattleTests
 	{
 		Menu_Quest quest = ToPartyConfirmation();
 		PlayerPrefs.SetString(TutorialManager.QuestHelpImg_Skill, string.Empty);
-		UiTests.Shown<QuestPartyConfirmSelectButton>(quest).Single(b => b.name == leader).GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Tap(UiTests.Shown<QuestPartyConfirmSelectButton>(quest).Single(b => b.name == leader).GetComponent<EX2D_Button>());
 		Assert.Contains("Click", Playing());
 		UiTests.Until(() => !Playing().Contains("Click"), 5);
 		Assert.DoesNotContain("Click", Playing());

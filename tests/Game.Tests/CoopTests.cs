@@ -76,7 +76,7 @@ public class CoopTwoClientTests
 	static void Yes()
 	{
 		StepUntil(() => Dialog.sInstance != null && Dialog.sInstance.CurrentState == EX2D_GUIController.State.Opened, "a dialog");
-		Dialog.sInstance.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(Dialog.sInstance, "ButtonYes"));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(Dialog.sInstance, "ButtonYes"));
 	}
 
 	/// One client, by the menus' taps: from Home's Coop button to the multi quest; the owner
@@ -99,7 +99,7 @@ public class CoopTwoClientTests
 			GUIManager.GetMenu<Menu_Face>().OpenPanel("None", true);
 		}, null, "bg_02", false, true);
 		StepUntil(() => home.CurrentState == EX2D_GUIController.State.Opened, "Home");
-		SceneBuilder.Get<GameObject>(home, "m_ButtonCoop").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Tap(SceneBuilder.Get<GameObject>(home, "m_ButtonCoop").GetComponent<EX2D_Button>());
 		var select = GUIManager.GetMenu<Menu_LobbySelect>();
 		StepUntil(() => Shown(select, "ButtonMultiDungeon") != null, "the multi dungeons");
 		Tap(select, "ButtonMultiDungeon");
@@ -124,11 +124,11 @@ public class CoopTwoClientTests
 		StepUntil(() => !string.IsNullOrEmpty(ValnetixWebSocket.I.toId) && SceneBuilder.Get<List<CharaModel>>(lobbyMenu, "m_GuestCharaModels")?.Count > 0, "the partner");
 		var window = (LobbyRegularSelectWindow)typeof(Menu_Lobby).GetProperty("playerRegularSelectWindow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(lobbyMenu);
 		foreach (PrefabLocator slot in SceneBuilder.Get<PrefabLocator[]>(window, "_characterSelectButtonLocators").Take(2))
-			SceneBuilder.Get<EX2D_Button>(slot.GetInstance<LobbyCharacterSelectButton>(), "selectButton").OnButtonPressedCallBack();
+			UiTests.Tap(SceneBuilder.Get<EX2D_Button>(slot.GetInstance<LobbyCharacterSelectButton>(), "selectButton"));
 		Tap(lobbyMenu, "ButtonReady");
 		var confirm = GUIManager.GetMenu<Menu_ActionDialog>();
 		StepUntil(() => confirm.CurrentState == EX2D_GUIController.State.Opened, "the ready confirmation");
-		confirm.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(confirm, "forwardButton"));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(confirm, "forwardButton"));
 		StepUntil(() => CoopManager.I.MySelected, "the ready pick");
 		Assert.Equal(new List<int> { 0, 1 }, CoopManager.I.MySelectedIndexes);
 		StepUntil(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, "the battle's first turn", 60);
@@ -163,7 +163,7 @@ public class CoopTwoClientTests
 		// The result's OK button leaves for Home.
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 		StepUntil(() => SceneBuilder.Get<bool>(result, "isFinishResultAnim"), "the result", 60);
-		SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Tap(SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>());
 		StepUntil(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, "Home", 60);
 	}
 

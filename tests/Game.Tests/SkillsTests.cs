@@ -127,18 +127,18 @@ public class SkillsTests
 		var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
 		var select = GUIManager.GetMenu<Menu_SkillSelect>(false);
 		EX2D_Button skillButton = UiTests.Button(face, "SkillButton0");
-		skillButton.OnButtonPressedCallBack();
+		UiTests.Tap(skillButton);
 		Assert.False(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton").collider.enabled);
 		TextMesh notEnough = SceneBuilder.Get<TextMesh>(select, "notenoughSling");
 		Assert.True(notEnough.renderer.enabled);
 		Assert.Equal(GameString.GetStringInGame("SKILL_NOT_ENOUGH_SP"), notEnough.text);
-		select.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(select, "cancelButton"));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(select, "cancelButton"));
 		Assert.Equal(Logic_Character_State.STATE.ATTACK_HOLD, player.State.Current);
 		UiTests.Until(() => !select.gameObject.activeSelf, 5);
 
 		player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
-		skillButton.OnButtonPressedCallBack();
-		select.OnButtonPressed(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton"));
+		UiTests.Tap(skillButton);
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(select, "slingSkillButton"));
 		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
 		Assert.IsType<SlingSkill_FireBlast>(player.GetComponent<SlingSkillBase>());
 		// A glove fights with the left hand, so the skill leaves it where it is (a right-handed weapon

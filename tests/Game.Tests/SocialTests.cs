@@ -215,7 +215,7 @@ public class SocialTests
 	/// A first clear's gift: the quest's first battle, started from the quest menu and won by the
 	/// player's shots, ends with the result the server answers; its gift (10 gems) goes with the
 	/// player from the result back to the quest menu, which shows it; its OK leaves the menu on the
-	/// town's balloons, whose back key returns to the map. The gift waits in the present box (the
+	/// town's balloons under the dungeon's title, whose back key returns to the map. The gift waits in the present box (the
 	/// header's, at Home), where it is received.
 	static void FirstClearGift()
 	{
@@ -225,7 +225,7 @@ public class SocialTests
 		BattleTests.Play(() => false);
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
-		Field<GameObject>(result, "button").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Tap(Field<GameObject>(result, "button").GetComponent<EX2D_Button>());
 		Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_GiftItem>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
 		var giftMenu = GUIManager.GetMenu<Menu_GiftItem>();
 		RewardModel gift = Field<SceneSettingModel>(giftMenu, "m_SettingModel").Reward;
@@ -235,7 +235,11 @@ public class SocialTests
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
 		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT && quest.ControllerEnabled, 10);
 		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
-		quest.OnEscape();
+		Assert.Single(Shown<ListItemQuestBalloon>(quest));
+		QuestCaption title = Field<QuestCaption>(quest, "m_QuestTitle");
+		Assert.True(title.gameObject.activeInHierarchy);
+		Assert.Equal("Forest", title.Text.text);
+		Back();
 		Until(() => quest.CurrentPage == Menu_Quest.Page.DUNGEONSELECTMAP, 10);
 		Assert.Equal(Menu_Quest.Page.DUNGEONSELECTMAP, quest.CurrentPage);
 		Assert.Equal(50, Answer<UserMyExtModel>("/user/myext").myExt.gold);

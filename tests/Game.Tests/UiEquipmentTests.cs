@@ -89,22 +89,22 @@ public class UiEquipmentTests
 		Menu_Equipment equipment = Opened<Menu_Equipment>();
 		EquipmentSelectionPlate weapon = Field<PrefabLocator>(equipment, "_weaponSelectionPlateLocator").GetInstance<EquipmentSelectionPlate>();
 		Assert.Equal("w_0001", weapon.TextEquipmentName.text);
-		Action pickWeapon = () => Field<PrefabLocator>(weapon, "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Action pickWeapon = () => Tap(Field<PrefabLocator>(weapon, "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
 		pickWeapon();
 		Menu_EquipmentChangeList list = Opened<Menu_EquipmentChangeList>();
 		ListItemEquipment spare = Shown<ListItemEquipment>(list).Single(i => i.equipment.name == "w_0002");
-		spare.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(spare.GetComponent<EX2D_Button>());
 		Until(() => weapon.TextEquipmentName.text == "w_0002");
 		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
 		Assert.Equal("w_0002", Singleton<LocalCacheManager>.I.UserChara.GetClone().charas[0].weapon.model);
 
 		// The arrows switch the character: the plates show the second character's pieces, then the first's again.
 		Func<string, EquipmentModel> shown = plate => Field<PrefabLocator>(Field<PrefabLocator>(equipment, plate).GetInstance<EquipmentSelectionPlate>(), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().equipment;
-		Field<EX2D_Button>(equipment, "buttonRightArrow").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(equipment, "buttonRightArrow"));
 		Until(() => weapon.TextEquipmentName.text == "w_g_0004");
 		Assert.Equal("w_g_0004", weapon.TextEquipmentName.text);
 		Assert.All(new[] { "_headSelectionPlateLocator", "_bodySelectionPlateLocator" }, plate => Assert.Equal(2, shown(plate).equipCharaId));
-		Field<EX2D_Button>(equipment, "buttonLeftArrow").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(equipment, "buttonLeftArrow"));
 		Until(() => weapon.TextEquipmentName.text == "w_0002");
 		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
 
@@ -112,7 +112,7 @@ public class UiEquipmentTests
 		list = Opened<Menu_EquipmentChangeList>();
 		ListItemEquipment stale = Shown<ListItemEquipment>(list).First(i => i.equipment.name == "w_0001");
 		stale.equipment.id = 999;
-		stale.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(stale.GetComponent<EX2D_Button>());
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == "Nosuchequipment.", 5);
 		Assert.Equal("Nosuchequipment.", Plain(Field<TextMesh>(dialog, "Description").text)); // the server's refusal
@@ -126,7 +126,7 @@ public class UiEquipmentTests
 	static void FromEquipment(string button)
 	{
 		Tap(AtHome(), "SoubiButton");
-		Field<EX2D_Button>(Opened<Menu_Equipment>(), button).OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(Opened<Menu_Equipment>(), button));
 	}
 
 	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
@@ -138,13 +138,13 @@ public class UiEquipmentTests
 		Tap(disint, "ListItemLocators");
 		Func<ListItemEquipment> spare = () => Shown<ListItemEquipment>(disint).FirstOrDefault(i => i.equipment != null && i.equipment.name == "w_0002");
 		Until(() => spare() != null, 5);
-		spare().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(spare().GetComponent<EX2D_Button>());
 		Tap(disint, "ButtonOk");
 		Assert.True(Field<EX2D_Button>(disint, "m_ButtonStart").ButtonEnable);
 		Tap(disint, "ButtonStart");
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.DISINT_MSG_START), 5);
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		Tap(dialog.ButtonYes);
 		Until(() => !Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Any(e => e.name == "w_0002"), 5);
 		Assert.DoesNotContain(OnServer<EquipmentsModel>("/equipment/list").equipments, e => e.name == "w_0002");
 		Assert.Equal(6, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "Magic stone").count);
@@ -160,7 +160,7 @@ public class UiEquipmentTests
 		FromEquipment("buttonShinka");
 		Menu_Shinka shinka = Opened<Menu_Shinka>();
 		ListItemShinkaEquipment spare = Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "w_0002");
-		spare.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(spare.GetComponent<EX2D_Button>());
 		Assert.True(Field<EX2D_Button>(shinka, "buttonStartShinka").ButtonEnable);
 		Tap(shinka, "ButtonStartShinka");
 		// The result shows the evolved piece on the gacha's stand.
@@ -238,9 +238,9 @@ public class UiEquipmentTests
 		FromEquipment("buttonKyoka");
 		Menu_Kyoka kyoka = Opened<Menu_Kyoka>();
 		EquipPowerupWindow window = Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>();
-		Field<PrefabLocator>(window, "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(Field<PrefabLocator>(window, "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
 		Equip_ScrollView list = Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>();
-		list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.name == "w_0001").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.name == "w_0001").GetComponent<EX2D_Button>());
 		ItemsScrollView items = Field<PrefabLocator>(kyoka, "itemsScrollViewLocator").GetInstance<ItemsScrollView>();
 		Until(() => items.GetComponentsInChildren<ListItemItem>(true).Length > 0, 5);
 		ListItemItem stone = Assert.Single(items.GetComponentsInChildren<ListItemItem>(true));
@@ -250,8 +250,8 @@ public class UiEquipmentTests
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.MSG_UNSELECT_COMPO_ITEM), 5);
 		Assert.Equal(GameString.GetString(Message.Common_msg.MSG_UNSELECT_COMPO_ITEM), Plain(Field<TextMesh>(dialog, "Description").text));
-		dialog.OnButtonPressed(dialog.ButtonOK);
-		Field<EX2D_Button>(stone, "button").OnButtonPressedCallBack();
+		Tap(dialog.ButtonOK);
+		Tap(Field<EX2D_Button>(stone, "button"));
 		var scale = Field<PrefabLocator>(kyoka, "itemsSelectionScaleLocator").GetInstance<GouseiItemSelectionScale>().GetSelectedItems();
 		Assert.Equal(1, scale.Single(p => p.Key.name == "Magic stone").Value);
 
@@ -283,7 +283,7 @@ public class UiEquipmentTests
 		Assert.True(OnServer<RecipeModels>("/recipe/list").recipes.Single().isCompleted);
 		Assert.Contains(OnServer<EquipmentsModel>("/equipment/list").equipments, e => e.name == "w_0004");
 		// The dialog's button and the detail's close button let the result go on to its end.
-		dialog.OnButtonPressed(Field<EX2D_Button>(dialog, "forwardButton"));
+		Tap(Field<EX2D_Button>(dialog, "forwardButton"));
 		Tap(detail, "ButtonClose");
 		Menu_ResultInGame result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);

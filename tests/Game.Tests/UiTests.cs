@@ -115,7 +115,8 @@ public class UiTests
 			&& (Singleton<GUIBgManager>.I?.IsFading == false || bound().gameObject.layer == LayerMask.NameToLayer("Dialog"))
 			&& !(Application.loadedLevelName == "UIScene" && lesson != null && lesson.IsMatchMenu(null, bound().name.Replace("(Clone)", "")) && !lesson.IsMatchButton(button.name.Replace("(Clone)", "")));
 		Until(takes, 5);
-		Assert.True(takes(), button.name + " takes no touch: bound to " + (bound() == null ? "no screen" : bound().name + ", its controller enabled " + bound().ControllerEnabled) + ", enabled " + button.ButtonEnable + " " + button.collider.enabled);
+		Assert.True(takes(), button.name + " takes no touch: bound to " + (bound() == null ? "no screen" : bound().name + ", its controller enabled " + bound().ControllerEnabled + ", moving " + bound().IsMoving())
+			+ ", enabled " + button.ButtonEnable + " " + button.collider.enabled + ", fading " + Singleton<GUIBgManager>.I?.IsFading + ", lesson's button " + lesson?.Current?.targetButtonName);
 		button.OnButtonPressedCallBack();
 		Engine.Step(); // the touch's frame runs to its end
 	}
@@ -147,7 +148,7 @@ public class UiTests
 		Assert.True(tutorial.CacheTalk.gameObject.activeSelf);
 		GameObject button = Field<GameObject>(GUIManager.GetMenu<Menu_Home>(), "m_ButtonQuest");
 		Assert.Same(button.transform, Field<GameObject>(tutorial, "m_Arrow").transform.parent);
-		button.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(button.GetComponent<EX2D_Button>());
 		Assert.Null(tutorial.Current);
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
 		Until(() => quest.CurrentState == EX2D_GUIController.State.Opened);
@@ -194,7 +195,7 @@ public class UiTests
 		Press(registration, "KeyboardUserName", "  ");
 		Press(registration, "ButtonRegistration");
 		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text));
-		Dialog.sInstance.OnEscape();
+		Back();
 		Press(registration, "KeyboardUserName", "Hero");
 		Press(registration, "ButtonRegistration");
 		Press(registration, "Checkbox");
@@ -202,7 +203,7 @@ public class UiTests
 		Menu_GooglePlayGamesDialog google = GUIManager.GetMenu<Menu_GooglePlayGamesDialog>(false);
 		Until(() => google.CurrentState == EX2D_GUIController.State.Opened);
 		Assert.True(CookieManager.HasCookie());
-		Field<EX2D_Button>(google, "buttonLogin").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(google, "buttonLogin"));
 		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("Hero", LocalCacheManager.I.My.GetClone().my.name);
@@ -234,15 +235,15 @@ public class UiTests
 		Press(home, "GachaButton");
 		Menu_Gacha gacha = GUIManager.GetMenu<Menu_Gacha>();
 		Until(() => tutorial.IsMatchMenu(typeof(Menu_Gacha)) && gacha.CurrentState == EX2D_GUIController.State.Opened, 30);
-		Shown<ListItemGachaGroup>(gacha).Single(g => g.ShopItems.id == 1).GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "ButtonCosmoGacha").OnButtonPressedCallBack();
+		Tap(Shown<ListItemGachaGroup>(gacha).Single(g => g.ShopItems.id == 1).GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "ButtonCosmoGacha"));
 		Until(() => Field<object>(gacha, "_state").ToString() == "GachaResult", 30);
 		UserHomeModel server = OnServer<UserHomeModel>("/user/home");
 		Assert.Equal(50, server.myExt.gold);
 		Assert.Equal((int)TUTORIAL_FLAG.GACHA, server.tutorialFlag & (int)TUTORIAL_FLAG.GACHA);
 		Assert.True(Singleton<LoginManager>.I.CheckTutorial(TUTORIAL_FLAG.GACHA));
-		gacha.OnEscape(); // the back key, from the result to the gachas and from them to Home
+		Back(); // the back key, from the result to the gachas and from them to Home
 		Until(() => Field<object>(gacha, "_state").ToString() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
-		gacha.OnEscape();
+		Back();
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("CoopButton", tutorial.Current.targetButtonName);
 		Assert.Empty(faults);
@@ -261,7 +262,7 @@ public class UiTests
 		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
 		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_INFO_0003), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
-		Dialog.sInstance.ButtonYes.OnButtonPressedCallBack();
+		Tap(Dialog.sInstance.ButtonYes);
 		Menu_Advanced transfer = GUIManager.GetMenu<Menu_Advanced>(false);
 		Until(() => transfer.CurrentState == EX2D_GUIController.State.Opened && transfer.ControllerEnabled, 30);
 		Assert.True(transfer.transform.Find("GroupNotice").gameObject.activeSelf);
@@ -293,11 +294,11 @@ public class UiTests
 		Press(login, "ButtonOK");
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Assert.False(CookieManager.HasCookie());
-		Dialog.sInstance.ButtonOK.OnButtonPressedCallBack();
+		Tap(Dialog.sInstance.ButtonOK);
 		Press(login, "InputPassword", "secret123");
 		Press(login, "ButtonOK");
 		Until(() => CookieManager.HasCookie() && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
-		Dialog.sInstance.ButtonOK.OnButtonPressedCallBack();
+		Tap(Dialog.sInstance.ButtonOK);
 		Until(() => LocalCacheManager.I.My.GetClone() != null);
 		Assert.Equal("Player", LocalCacheManager.I.My.GetClone().my.name);
 		Assert.Empty(faults);
@@ -326,7 +327,7 @@ public class UiTests
 		Assert.Equal(new[] { 1 }, Field<DungeonidsModel>(quest, "m_AreaModel").dungeonids);
 		QuestMapController map = Field<QuestMapController>(quest, "m_MapCtrl");
 		Assert.Equal(new[] { 1 }, map.ButtonDungeonList.Select(b => b.id));
-		map.ButtonDungeonList[0].OnButtonPressedCallBack();
+		Tap(map.ButtonDungeonList[0]);
 		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT, 5);
 		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
 		Assert.Equal("Forest", quest.SelectedDungeonInfo.dungeon_name);
@@ -385,12 +386,12 @@ public class UiTests
 		Action<int, string> draw = (before, after) => {
 			Until(() => gems.activeInHierarchy, 5);
 			Assert.Equal(before + " " + after, gems.transform.Find("TextCurrent").GetComponent<TextMesh>().text + " " + gems.transform.Find("TextNext").GetComponent<TextMesh>().text);
-			dialog.OnButtonPressed(dialog.ButtonYes);
+			Tap(dialog.ButtonYes);
 			Until(() => state() == "GachaResult", 30);
 			Assert.Equal("GachaResult", state());
 			Assert.Equal(int.Parse(after), Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold);
 		};
-		drawButton(2).OnButtonPressedCallBack();
+		Tap(drawButton(2));
 		draw(50, "5");
 		Assert.Equal(held + 10, Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count);
 
@@ -398,7 +399,7 @@ public class UiTests
 		Until(() => gacha.CurrentState != EX2D_GUIController.State.Opened, 10);
 		Until(() => state() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
 		groups = Shown<ListItemGachaGroup>(gacha);
-		drawButton(1).OnButtonPressedCallBack();
+		Tap(drawButton(1));
 		draw(5, "0");
 
 		Tap(gacha, "ButtonAgain");
@@ -433,23 +434,23 @@ public class UiTests
 		Menu_ShopCategory shop = GUIManager.GetMenu<Menu_ShopCategory>();
 		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened);
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
-		Field<EX2D_Button>(shop, "buttonRecoveryStamina").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(shop, "buttonRecoveryStamina"));
 		GameObject gems = Field<GameObject>(dialog, "CrystalBlock");
 		Until(() => gems.activeInHierarchy, 5);
 		Assert.Equal("49", gems.transform.Find("TextNext").GetComponent<TextMesh>().text);
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		Tap(dialog.ButtonYes);
 		Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold == 49, 5);
 		MyModel my = Singleton<LocalCacheManager>.I.My.GetClone().my;
 		Assert.Equal(my.maxAction, my.action);
-		dialog.OnButtonPressed(dialog.ButtonOK);
+		Tap(dialog.ButtonOK);
 		Until(() => !dialog.gameObject.activeSelf, 5);
 
 		BoxExtend extend = Field<EX2D_Button>(shop, "buttonBoxExtend").GetComponent<BoxExtend>();
-		Field<EX2D_Button>(extend, "extendButton").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(extend, "extendButton"));
 		GameObject box = Field<GameObject>(dialog, "BoxExtendBlock");
 		Until(() => box.activeInHierarchy, 5);
 		Assert.Equal("100", box.transform.Find("Box/TextMaxBox").GetComponent<TextMesh>().text);
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		Tap(dialog.ButtonYes);
 		TextMesh count = Field<TextMesh>(extend, "textMessage");
 		Until(() => count.text.EndsWith("/105"), 5);
 		Assert.EndsWith("/105", count.text);
@@ -468,21 +469,21 @@ public class UiTests
 		Until(() => category.CurrentState == EX2D_GUIController.State.Opened);
 		var store = new List<string>();
 		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
-		Field<EX2D_Button>(category, "buttonBuyGem").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(category, "buttonBuyGem"));
 		Menu_Shop shop = GUIManager.GetMenu<Menu_Shop>();
 		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened && Shown<ListItemShop>(shop).Length > 0);
 		EX2D_Button buy = Button(Shown<ListItemShop>(shop).Single(), "BuyButton");
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
-		shop.OnButtonPressed(buy);
+		Tap(buy);
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.REG_AGE_TITLE), 5);
 		dialog.InputY = "1990";
 		dialog.InputM = "4";
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		Tap(dialog.ButtonYes);
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text).StartsWith("REG_AGE_CONFIRM"), 5);
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		Tap(dialog.ButtonYes);
 		Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone() != null && Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.isAgeAuthenticated, 5);
 		for (int i = 0; i < 30; i++) Engine.Step();
-		shop.OnButtonPressed(buy);
+		Tap(buy);
 		Until(() => store.Count > 0, 5);
 		Assert.Equal("[Native] purchase of gem10 not paid", Assert.Single(store));
 		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
@@ -518,7 +519,7 @@ public class UiTests
 		Assert.Equal(2, floors.Length);
 		Assert.Equal(new[] { "StartingF:1", "StartingF:2" }, floors.Select(f => Plain(Field<TextMeshHelper>(f, "textButtonQuest").text)).OrderBy(n => n));
 
-		Field<EX2D_Button>(tower, "buttonRanking").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(tower, "buttonRanking"));
 		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>();
 		Until(() => web.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Assert.Equal("/news/show/id/7", Field<string>(web, "m_Url"));
@@ -668,6 +669,7 @@ public class UiTests
 		Assert.True(dialog.gameObject.activeSelf);
 		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Plain(Field<TextMesh>(dialog, "Description").text));
 
+		Tap(dialog.ButtonOK); // the refusal closed
 		registration.KeyboardUserName.InputText = "Hero";
 		Tap(registration, "ButtonRegistration");
 		Assert.False(Field<GameObject>(registration, "RegistGrp").activeSelf);
