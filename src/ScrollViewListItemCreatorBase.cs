@@ -98,7 +98,7 @@ public abstract class ScrollViewListItemCreatorBase<T> : MonoBehaviour
 		m_Page = Mathf.Clamp(m_Page, 1, maxPage);
 		int start = applyPage ? (m_Page - 1) * m_Limit : 0;
 		int count = Mathf.Min(m_ViewModels.Count - start, applyPage ? m_Limit : m_ViewModels.Count);
-		List<GameObject> old = m_Items;
+		List<GameObject> old = m_Items.FindAll(helper.Items.Contains); // what the helper cleared away is not kept
 		m_Items = new List<GameObject>();
 		foreach (GameObject item in old)
 			helper.Items.Remove(item);

@@ -175,13 +175,12 @@ public class BattleTests
 		return result;
 	}
 
-	/// The result's OK button leaves for Home, whose news (opened on entering) is closed.
+	/// The result's OK button leaves for Home.
 	internal static Menu_Home ResultToHome(Menu_ResultInGame result)
 	{
 		UiTests.Tap(SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>());
 		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
-		UiTests.Tap(GUIManager.GetMenu<Menu_WebView>(), "Close"); // the news Home opens on entering
 		return GUIManager.GetMenu<Menu_Home>(false);
 	}
 

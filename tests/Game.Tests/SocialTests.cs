@@ -97,6 +97,7 @@ public class SocialTests
 
 		mail.OnEscape();
 		Until(() => search.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Step(); // the list shown again is made anew
 		Tap(Field<EX2D_Button>(Assert.Single(Shown<ListItemFriend>(search)), "buttonSelect"));
 		Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Tap(Field<EX2D_Button>(detail, "buttonUnfollow"));
@@ -119,6 +120,7 @@ public class SocialTests
 		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "Looking for friends");
 		Answer(d => d.ButtonYes);
 		Until(() => Answer<UserMyModel>("/user/my").my.appeal != "");
+		Answer(d => d.ButtonOK); // the change told
 		Assert.Equal("Looking for friends", Answer<UserMyModel>("/user/my").my.appeal);
 		Assert.Equal("Looking for friends", Field<TextMesh>(pub, "appealComment").text);
 

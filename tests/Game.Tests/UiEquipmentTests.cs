@@ -211,6 +211,7 @@ public class UiEquipmentTests
 		Back();
 		Tap(piece("w_0002"));
 		Tap(Field<EX2D_Button>(Shown<EquipmentSlotIcon>(element.equipmentElementSlotView).Single(), "m_Button"));
+		Engine.Step(); // the list's items of the piece's first pick go at the frame's end
 		Assert.True(namePart.activeSelf);
 		Tap(choice(e => e.id == ElementModel.EMPTY_ELEMENT_ID));
 		Until(() => element.SelectedEquipmentModel.usedList.Count == 0, 5);
@@ -231,8 +232,8 @@ public class UiEquipmentTests
 	public void ElementEquipPutsAnElementIntoAPiecesSlot() { Isolated.Run(typeof(UiEquipmentTests), nameof(Element)); }
 
 	/// Enhance, from the equipment screen: the weapon picked as the base is offered the user's
-	/// materials (the magic stone, not the potion); with none on the scale the start is refused;
-	/// with the stone tapped onto the scale it enhances the piece.
+	/// materials (the magic stone, not the potion); with none on the scale the start takes no
+	/// touch; with the stone tapped onto the scale it enhances the piece.
 	static void Enhance()
 	{
 		FromEquipment("buttonKyoka");
@@ -246,11 +247,7 @@ public class UiEquipmentTests
 		ListItemItem stone = Assert.Single(items.GetComponentsInChildren<ListItemItem>(true));
 		Assert.Equal("Magic stone", stone.GetItemInfo().name);
 
-		Tap(kyoka, "ButtonStartKyoka");
-		Dialog dialog = GUIManager.GetMenu<Dialog>();
-		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.MSG_UNSELECT_COMPO_ITEM), 5);
-		Assert.Equal(GameString.GetString(Message.Common_msg.MSG_UNSELECT_COMPO_ITEM), Plain(Field<TextMesh>(dialog, "Description").text));
-		Tap(dialog.ButtonOK);
+		Assert.False(Button(kyoka, "ButtonStartKyoka").collider.enabled); // the start takes no touch
 		Tap(Field<EX2D_Button>(stone, "button"));
 		var scale = Field<PrefabLocator>(kyoka, "itemsSelectionScaleLocator").GetInstance<GouseiItemSelectionScale>().GetSelectedItems();
 		Assert.Equal(1, scale.Single(p => p.Key.name == "Magic stone").Value);
@@ -267,7 +264,7 @@ public class UiEquipmentTests
 	}
 
 	[Fact]
-	public void EnhanceRefusesNoMaterialsAndRaisesTheLevelWithThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)); }
+	public void EnhanceTakesNoStartWithoutMaterialsAndRaisesTheLevelWithThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)); }
 
 	/// Synthesis from a recipe: the quest picked from Home, its battle won by the player's shots,
 	/// drops the recipe's missing piece; its result shows the recipe completed with its weapon,

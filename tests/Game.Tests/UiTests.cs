@@ -105,20 +105,19 @@ public class UiTests
 	internal static void Tap(EX2D_GUIController menu, string button) { Tap(Button(menu, button)); }
 
 	/// Taps the button as a touch does: through its own callback, once the screen it is bound to
-	/// takes touches, in a frame run to its end; the test fails on a button bound to no screen, disabled, or not the one the
+	/// takes touches; the test fails on a button bound to no screen, disabled, or not the one the
 	/// screen's current lesson names.
 	internal static void Tap(EX2D_Button button)
 	{
 		UITutorialManager lesson = Singleton<UITutorialManager>.I;
 		Func<EX2D_GUIController> bound = () => button.CallBackClass?.GetComponent<EX2D_GUIController>();
-		Func<bool> takes = () => bound() != null && bound().ControllerEnabled && !bound().IsMoving() && button.transform.IsChildOf(bound().transform) && button.ButtonEnable && button.enabled && button.collider.enabled
+		Func<bool> takes = () => bound() != null && bound().ControllerEnabled && !bound().IsMoving() && button.transform.IsChildOf(bound().transform) && button.ButtonEnable && button.enabled && button.GetComponent<Collider>()?.enabled == true
 			&& (Singleton<GUIBgManager>.I?.IsFading == false || bound().gameObject.layer == LayerMask.NameToLayer("Dialog"))
 			&& !(Application.loadedLevelName == "UIScene" && lesson != null && lesson.IsMatchMenu(null, bound().name.Replace("(Clone)", "")) && !lesson.IsMatchButton(button.name.Replace("(Clone)", "")));
 		Until(takes, 5);
 		Assert.True(takes(), button.name + " takes no touch: bound to " + (bound() == null ? "no screen" : bound().name + ", its controller enabled " + bound().ControllerEnabled + ", moving " + bound().IsMoving())
-			+ ", enabled " + button.ButtonEnable + " " + button.collider.enabled + ", fading " + Singleton<GUIBgManager>.I?.IsFading + ", lesson's button " + lesson?.Current?.targetButtonName);
+			+ ", enabled " + button.ButtonEnable + " " + button.GetComponent<Collider>()?.enabled + ", fading " + Singleton<GUIBgManager>.I?.IsFading + ", lesson's button " + lesson?.Current?.targetButtonName);
 		button.OnButtonPressedCallBack();
-		Engine.Step(); // the touch's frame runs to its end
 	}
 
 	/// Home: from the login's end the title moves to Home; Home opens its header, and the face
@@ -208,6 +207,7 @@ public class UiTests
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("Hero", LocalCacheManager.I.My.GetClone().my.name);
 		Assert.Equal("QuestButton", Singleton<UITutorialManager>.I.Current.targetButtonName);
+		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close"); // the news Home opens on entering
 		Assert.Empty(faults);
 	}
 
