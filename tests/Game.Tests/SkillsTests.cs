@@ -119,7 +119,7 @@ public class SkillsTests
 	/// selection with the sling skill button shut and the want of points told, and its cancel
 	/// closes it; its gauge full, the sling skill button puts it in sling skill mode with its
 	/// weapon's fire blast; a touch on it dragged away from the slime and let go throws the blast,
-	/// which lands by the slime and burns it.
+	/// which lands by the slime and burns it; the skill's end spends the gauge.
 	static void SlingSkillHits()
 	{
 		Player player = FirstTurn();
@@ -150,6 +150,8 @@ public class SkillsTests
 		// Its first burn, the weapon's attack 100 times the skill's rate 10 less half the slime's
 		// defence of 50, is more than the slime's 800 HP.
 		Assert.Equal(0, slime.Status.HP);
+		UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.SLING_HOLD, 20);
+		Assert.Equal(0, player.Status.SkillPoint);
 	}
 
 	[Fact]
