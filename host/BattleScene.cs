@@ -381,11 +381,11 @@ public static class BattleScene
 	static readonly Dictionary<string, string[]> Motions = new Dictionary<string, string[]>
 	{
 		{ "Dryard", new[] { "Guard WIND_GUARD", "Pollen POLLEN_ATTACK" } },
-		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT", "FirstLanding FIRST_LANDING_FLAP", "FireBall ROAR IDLE", "- Damage DAMAGE_WAIT IDLE", "- Dead DEAD" } },
+		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT", "FirstLanding FIRST_LANDING_FLAP", "FireBall ROAR IDLE", "- Dead DEAD" } },
 		{ "GiantBit", new[] { "Charge CHARGE CHARGING" } },
-		{ "Golem", new[] { "- stone_attack_start/SMASH_WAIT", "- stone_attack/SMASH_ATTACK", "- Damage DAMAGE_WAIT IDLE" } },
+		{ "Golem", new[] { "- stone_attack_start/SMASH_WAIT", "- stone_attack/SMASH_ATTACK" } },
 		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
-		{ "Minotaur", new[] { "- Damage DAMAGE_WAIT IDLE", "- Guard_Damage GUARD_DAMAGE_WAIT Guard_Idle" } },
+		{ "Minotaur", new[] { "- Guard_Damage GUARD_DAMAGE_WAIT Guard_Idle" } },
 	};
 
 	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its
@@ -474,7 +474,7 @@ public static class BattleScene
 		Placeholder.Assets(() =>
 		{
 			var body = (GameObject)Resources.Load(folder + "model");
-			var motion = body.AddComponent<Animator>().runtimeAnimatorController = motions == null && shots == null ? null : new RuntimeAnimatorController();
+			var motion = global::Prefabs.Controller(body.AddComponent<Animator>());
 			foreach (string[] m in (motions ?? new string[0]).Select(m => m.Split(' ')))
 			{
 				string[] states = m.Skip(1).Select(state => state.Split('/')[0]).ToArray();

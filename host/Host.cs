@@ -66,11 +66,12 @@ public static class Host
 		Add("ModelViewer", ToolScenes.ModelViewer);
 		Add("StageEditor", ToolScenes.StageEditor);
 	}
-	/// The battle's and the menus' sound parameters name each sound as the game's code asks for it
-	/// (by its field's name), its clip a blank one under SE/.
+	/// The sound parameters whose clips lie under SE/ (the battle's, the menus' and a monster's own
+	/// that names no bundle) name each sound as the game's code asks for it (by its field's name), its
+	/// clip a blank one under SE/.
 	public static void NameSounds(UnityEngine.Object asset)
 	{
-		if (asset is BattleSEParameter || asset is UISEParameter)
+		if (asset is SEParameter && !(asset is AssetBundleSEParameter))
 			foreach (FieldInfo field in asset.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.FieldType == typeof(string)))
 				field.SetValue(asset, field.Name);
 	}

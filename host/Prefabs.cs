@@ -51,11 +51,7 @@ public static class Prefabs
 		Add(main, typeof(Rigidbody));
 		Add(main, typeof(SphereCollider));
 		Add(main, typeof(Animator));
-		// Its damage motion passes into its damage wait at the clip's end, then into its idle.
-		var animator = main.GetComponent<Animator>();
-		var motions = animator.runtimeAnimatorController ?? (animator.runtimeAnimatorController = new RuntimeAnimatorController());
-		motions.Next["Damage"] = "DAMAGE_WAIT";
-		motions.Next["DAMAGE_WAIT"] = "IDLE";
+		var motions = Controller(main.GetComponent<Animator>());
 		Add(main, typeof(CollisionDetector));
 		// A ballista's hit sphere reaches past the unit from its target within which its bump stops;
 		// it finds its barrel bone, where its shots start.
@@ -87,6 +83,16 @@ public static class Prefabs
 		if (main.GetComponent<Operator>() == null) Add(main, typeof(CharacterOperator));
 		Add(main, typeof(Coop_Helper));
 		Add(main, typeof(Logic_Character_NetworkAI));
+	}
+
+	/// A character's animator's controller (its own, or its model's, which the game plays): its damage
+	/// motion passes into its damage wait at the clip's end, then into its idle.
+	public static RuntimeAnimatorController Controller(Animator animator)
+	{
+		var motions = animator.runtimeAnimatorController ?? (animator.runtimeAnimatorController = new RuntimeAnimatorController());
+		motions.Next["Damage"] = "DAMAGE_WAIT";
+		motions.Next["DAMAGE_WAIT"] = "IDLE";
+		return motions;
 	}
 
 	static void Add(Component main, Type part)

@@ -134,7 +134,8 @@ public abstract class Logic_Character_State : Logic_Character_Base
 
     public STATE Current { get { return m_StateManager.CurrentStateNo; } }
 
-    public STATE Prev { get { return m_StateManager.PrevStateNo; } }
+    /// <summary>The state before the current one (a state entered again keeps it).</summary>
+    public STATE Prev { get; private set; }
 
     public State<CharacterBase> currentState { get { return m_StateManager.GetState(Current); } }
 
@@ -172,6 +173,7 @@ public abstract class Logic_Character_State : Logic_Character_Base
         {
             return;
         }
+        if (state != Current) Prev = Current;
         m_StateManager.Change(state);
         if (StateChanged != null)
         {

@@ -44,7 +44,8 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type> named = new Dictionary<string, Type>();
 
 		/// The asset type of an untyped load under a top folder that holds no prefabs (e.g. "BGM"
-		/// holds audio clips), as the host describes the project's folders.
+		/// holds audio clips; so a sound named like a component class is no prefab of it), as the
+		/// host describes the project's folders.
 		public static readonly Dictionary<string, Type> FolderTypes = new Dictionary<string, Type>();
 
 		/// The components that a placeholder object carrying the class of that name also carries
@@ -86,7 +87,7 @@ namespace UnityEngine
 			// A folder's prefabs carry its class, or one of that kind their name holds (an effect named after a skill carries an effect).
 			if (path.Contains("/") && FolderClasses.TryGetValue(path.Substring(0, path.IndexOf('/')), out folderClass) && (game == null || !GameType(folderClass).IsAssignableFrom(game))) game = GameType(folderClass);
 			Type folder;
-			if (type == typeof(Object) && game == null && path.Contains("/") && FolderTypes.TryGetValue(path.Substring(0, path.IndexOf('/')), out folder)) type = folder;
+			if (type == typeof(Object) && (game == null || typeof(Component).IsAssignableFrom(game)) && path.Contains("/") && FolderTypes.TryGetValue(path.Substring(0, path.IndexOf('/')), out folder)) type = folder;
 			if (type == typeof(Object)) type = game != null && !typeof(Component).IsAssignableFrom(game) ? game : typeof(GameObject);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{

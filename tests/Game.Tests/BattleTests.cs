@@ -344,8 +344,8 @@ public class BattleTests
 	/// characters' ids; the tap plays its click, which ends), the start sends the quest's battle
 	/// request, and the battle loads with that party and comes to the first player's turn. The
 	/// server's flag lacks QUEST and the quest's help was seen, so the battle takes the quest lesson: its
-	/// talk as the phase starts, passed by a tap. Won by shots, whose glove hits play their sound, it
-	/// shows its result, whose OK leads Home (where the lessons go on).
+	/// talk as the phase starts, passed by a tap. Won by shots, whose glove hits play their sound (and
+	/// the slime's hurts its own), it shows its result, whose OK leads Home (where the lessons go on).
 	static void QuestStart(string leader, string deck)
 	{
 		Menu_Quest quest = ToPartyConfirmation();
@@ -364,8 +364,10 @@ public class BattleTests
 		Play(() => { heard.UnionWith(Playing()); return false; });
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
 		Assert.Contains("Player_AttackNuckle", heard);
-		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle"), 5);
+		Assert.Contains("Slime_Damage", heard);
+		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle") && !Playing().Contains("Slime_Damage"), 5);
 		Assert.DoesNotContain("Player_AttackNuckle", Playing());
+		Assert.DoesNotContain("Slime_Damage", Playing());
 		var result = Result();
 		Assert.Equal("100", SceneBuilder.Get<TextMesh>(result, "moneyNumText").text);
 		ResultToHome(result);
@@ -375,7 +377,10 @@ public class BattleTests
 	[InlineData("Player1", "1,2,3")]
 	[InlineData("Player2", "2,1,3")]
 	[InlineData("Player3", "3,1,2")]
-	public void AQuestPickedInTheQuestMenuIsWonByTheLeader(string leader, string deck) { Isolated.Run(typeof(BattleTests), nameof(QuestStart), 300, null, leader, deck); }
+	public void AQuestPickedInTheQuestMenuIsWonByTheLeader(string leader, string deck)
+	{
+		Assert.DoesNotContain(Isolated.Run(typeof(BattleTests), nameof(QuestStart), 300, null, leader, deck), line => line.Contains("AudioClip path is null"));
+	}
 
 	/// With fewer action points than the quest takes (three battles spent them on the server), the
 	/// start sends no battle request: the stamina dialog offers a recovery instead.

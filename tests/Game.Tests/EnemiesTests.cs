@@ -212,6 +212,11 @@ public class EnemiesTests
 		{ "BULL_FIRE", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
 		// Its charge stops at the wall; hurt, its damage motion passes into its damage wait, and its
 		// dark attack, after a hurt, ends its turn; it dies.
+		// Hurt by a glove's two hits, it waits out its damage once and acts on its turn; it dies.
+		{ "MINI_DRAGON", new object[] { new[] { Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.WAIT,
+			Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
+		{ "MINI_DRAGON_DARK", new object[] { new[] { Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.WAIT,
+			Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
 		{ "DARK_MINOTAUR", new object[] { new[] { Logic_Character_State.STATE.MINOTAUR_CHARGE_ATTACK, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.MINOTAUR_DARK_ATTACK,
 			Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
 	};
@@ -306,17 +311,19 @@ public class EnemiesTests
 
 	/// Enemies: a kind's quest battle played out (the dragon lands, spits its fireballs on a turn and
 	/// dies; the bull's and the dark minotaur's charges stop at the wall; the dark minotaur's dark
-	/// attack ends its turn).
+	/// attack ends its turn); each hurt passes from its damage motion into its damage wait.
 	[Theory]
 	[InlineData("DRAGON", "Dragon_bullet_impact' loaded")] // a fireball landed
 	[InlineData("BULL_FIRE", null)]
-	[InlineData("DARK_MINOTAUR", null, "Waiting for DAMAGE_WAIT is timeout")] // its damage motion passed into its damage wait
-	public void EachMonsterKindsBattlePlaysOut(string kind, string seen, string unseen = null)
+	[InlineData("MINI_DRAGON", null)]
+	[InlineData("MINI_DRAGON_DARK", null)]
+	[InlineData("DARK_MINOTAUR", null)]
+	public void EachMonsterKindsBattlePlaysOut(string kind, string seen)
 	{
 		Environment.SetEnvironmentVariable(KindVariable, kind);
 		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(QuestBattle), 300);
 		Assert.DoesNotContain(log, line => line.Contains("wallHit not found"));
-		if (unseen != null) Assert.DoesNotContain(log, line => line.Contains(unseen));
+		Assert.DoesNotContain(log, line => line.Contains("Waiting for DAMAGE_WAIT is timeout"));
 		if (seen != null) Assert.Contains(log, line => line.Contains(seen));
 	}
 

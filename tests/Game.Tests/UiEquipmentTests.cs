@@ -257,7 +257,10 @@ public class UiEquipmentTests
 	}
 
 	[Fact]
-	public void EnhanceRefusesNoMaterialsAndRaisesTheLevelWithThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)); }
+	public void EnhanceRefusesNoMaterialsAndRaisesTheLevelWithThem()
+	{
+		Assert.DoesNotContain(Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)), line => line.Contains("Audioclip is not found"));
+	}
 
 	/// Synthesis from a recipe: the quest picked from Home, its battle won by the player's shots,
 	/// drops the recipe's missing piece; its result shows the recipe completed with its weapon,
