@@ -1,8 +1,8 @@
 // The start: the developer tools' scenes, which no scene of the game's table loads: the model
 // viewer (the viewer, its skeleton with the character generator, the orbiting camera) and the stage
 // editor (its root and systems). `dotnet run --project host -- ModelViewer` or `-- StageEditor`
-// opens one; the viewer shows the models it kept from its last run (set here as a developer would
-// type them); its models are described by the UI's prefab rules.
+// opens one; the viewer shows the models it kept from its last run, else its default; its models are
+// described by the UI's prefab rules.
 using UnityEngine;
 
 public static class ToolScenes
@@ -19,8 +19,6 @@ public static class ToolScenes
 		SceneBuilder.Add("Skeleton", "CharacterGenerator", "m_SkeletonPrefab", skeleton);
 		SceneBuilder.Add("Skeleton", "WeaponControl");
 		SceneBuilder.Add("ModelViewer", "SSB_ModelViewer", "skeleton", SceneBuilder.Add("Skeleton", "SSB_PlayerSkeleton"));
-		foreach (string part in new[] { "head", "body" }) PlayerPrefs.SetString(part, part[0] + "_0001_m1");
-		PlayerPrefs.SetString("weapon", "w_b_0001");
 	}
 
 	public static void StageEditor()

@@ -27,14 +27,14 @@ public partial class CharaModel
 
 	/// <summary>
 	/// The character equipment of that gender is shown on (see CharaModels); without the user's
-	/// characters, a bare figure of that gender wearing no models.
+	/// characters, a figure of that gender in the first equipment's models.
 	/// </summary>
 	public static CharaModel GetMannequinModel(GENDER gender, CharaModels charas = null)
 	{
 		if (charas != null)
 			return charas.GetCharaForEquipmentDetail(gender);
 		return new CharaModel { avatar = new AvatarModel { face = gender == GENDER.FEMALE ? "f1" : "m1" },
-			weapon = new WeaponModel { model = "" }, head = new HeadModel { model = "" }, body = new BodyModel { model = "" } };
+			weapon = new WeaponModel { model = "w_0001" }, head = new HeadModel { model = "h_0001_%s" }, body = new BodyModel { model = "b_0001_%s" } };
 	}
 
 	/// <summary>

@@ -394,7 +394,7 @@ namespace UnityEngine
 		}
 
 		/// Runs one frame: time, pending scene loads, Start, FixedUpdate, Update, animation events,
-		/// delayed calls, coroutines, LateUpdate, end-of-frame coroutines and delayed destroys.
+		/// delayed calls, coroutines, LateUpdate, OnGUI, end-of-frame coroutines and delayed destroys.
 		public static void Step()
 		{
 			Time.Advance(FrameTime);
@@ -407,6 +407,7 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(false);
 			foreach (MonoBehaviour b in Live()) if (b.started && b.isActiveAndEnabled) Send(b, "LateUpdate");
+			GUI.Pass(() => { foreach (MonoBehaviour b in Live()) if (b.started && b.isActiveAndEnabled) Send(b, "OnGUI"); });
 			RunCoroutines(true);
 			foreach (var d in doomed.ToArray())
 				if (Time.time >= d.Value) { doomed.Remove(d); DestroyNow(d.Key); }

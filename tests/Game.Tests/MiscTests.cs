@@ -103,9 +103,9 @@ public class MiscTests
 		Isolated.Run(typeof(MiscTests), nameof(FirstBattleRunsTheOpeningTutorialStep));
 	}
 
-	/// The developer tools open as their scenes would: the model viewer loads the models kept from
-	/// its last run onto its skeleton and shows the weapon in its place; the stage editor's root
-	/// clears its lists and removes itself on its first frame.
+	/// The developer tools open as their scenes would: the model viewer, with no models kept, loads
+	/// its default (the mannequin's, with its default weapon) onto its skeleton and shows the weapon
+	/// in its place; the stage editor's root clears its lists and removes itself on its first frame.
 	static void OpenTheTools()
 	{
 		Host.Register();
@@ -114,6 +114,7 @@ public class MiscTests
 		SSB_PlayerSkeleton skeleton = SSB_ModelViewer.I.skeleton;
 		Assert.Equal("b_0001_m1", skeleton.CharaModel.GetBodyModelPath());
 		GameObject weapon = skeleton.CacheGenerator.GetWeaponObject();
+		Assert.Equal("w_b_1001_03", weapon.name.Replace("(Clone)", ""));
 		Assert.True(weapon.activeSelf);
 		Assert.False(skeleton.gameObject.activeSelf);
 		Assert.Equal(new Vector3(0.5f, 0.3f, -5f), weapon.transform.position);
@@ -131,31 +132,51 @@ public class MiscTests
 		Isolated.Run(typeof(MiscTests), nameof(OpenTheTools));
 	}
 
-	/// The model viewer's "Show Chara" (show the character, reload) with other models typed in
-	/// builds them onto its skeleton, keeps them for its next run, and a motion plays on the animator
-	/// its controller is set on.
-	static void ReloadTheViewerWithOtherModels()
+	/// The model viewer's controls, as a developer uses them: other models typed into its Head, Body
+	/// and Weapon fields and "Reload Model" build them onto its skeleton and keep them for its next
+	/// start; "Show Chara" shows the character, whose first slider moves it, and a motion plays on
+	/// the animator its controller is set on; "Show Weapon" shows the weapon again.
+	static void UseTheViewersControls()
 	{
 		Host.Register();
 		Engine.LoadScene("ModelViewer");
 		for (int i = 0; i < 10; i++) Engine.Step();
 		SSB_ModelViewer viewer = SSB_ModelViewer.I;
-		foreach (var typed in new[] { ("head", "h_0002_f1"), ("body", "b_0003_f1_1_1"), ("weapon", "w_s_0002") }) SceneBuilder.Set(viewer, typed.Item1, typed.Item2);
-		foreach (string step in new[] { "ShowBody", "Reload" }) typeof(SSB_ModelViewer).GetMethod(step, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(viewer, null);
+		foreach (var typed in new[] { (0, "h_0002_f1"), (1, "b_0003_f1_1_1"), (2, "w_s_0002") }) GUI.Type(typed.Item1, typed.Item2);
+		GUI.Press("Reload Model");
 		for (int i = 0; i < 10; i++) Engine.Step();
-		Assert.Equal("b_0003_f1_1_1", viewer.skeleton.CharaModel.GetBodyModelPath());
 		Assert.Equal("h_0002_f1", PlayerPrefs.GetString("head"));
-		Assert.Equal("w_s_0002", viewer.skeleton.CacheGenerator.GetWeaponObject().name.Replace("(Clone)", ""));
+		GameObject weapon = viewer.skeleton.CacheGenerator.GetWeaponObject();
+		Assert.Equal("w_s_0002", weapon.name.Replace("(Clone)", ""));
+		Assert.True(weapon.activeSelf);
+
+		GUI.Press("Show Chara");
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.True(viewer.skeleton.gameObject.activeSelf);
+		Assert.False(viewer.skeleton.CacheGenerator.GetWeaponObject().activeSelf);
+		Assert.Equal(new Vector3(-0.1f, 0f, -5f), viewer.skeleton.transform.position);
+		GUI.Drag(0, 1.5f);
+		Engine.Step();
+		Assert.Equal(new Vector3(1.5f, 0f, -5f), viewer.skeleton.transform.position);
 
 		Animator animator = SceneBuilder.Get<Animator>(viewer, "skeletonAnim");
 		Assert.Same(viewer.skeletonController, animator.runtimeAnimatorController);
 		typeof(SSB_ModelViewer).GetMethod("PlayAnim", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(viewer, new object[] { Animator.StringToHash("Attack") });
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
+
+		GUI.Press("Show Weapon");
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.False(viewer.skeleton.gameObject.activeSelf);
+		Assert.True(viewer.skeleton.CacheGenerator.GetWeaponObject().activeSelf);
+
+		Engine.LoadScene("ModelViewer");
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.Equal("b_0003_f1_1_1", SSB_ModelViewer.I.skeleton.CharaModel.GetBodyModelPath());
 	}
 
 	[Fact]
-	public void TheModelViewerReloadsWithOtherModelsAndPlaysAMotion()
+	public void TheModelViewersControlsLoadKeepShowAndMoveModels()
 	{
-		Isolated.Run(typeof(MiscTests), nameof(ReloadTheViewerWithOtherModels));
+		Isolated.Run(typeof(MiscTests), nameof(UseTheViewersControls));
 	}
 }
