@@ -20,6 +20,15 @@ public static class Host
 		Placeholder.FolderTypes["BGM"] = typeof(AudioClip);
 		Placeholder.FolderTypes["SE"] = typeof(AudioClip);
 		Placeholder.CompleteAsset = NameSounds;
+		// The sound bundles the game downloads (the skills', each monster's, the six voices') hold the
+		// clips their parameters name.
+		foreach (Type bundled in typeof(AssetBundleSEParameter).Assembly.GetTypes().Where(t => typeof(AssetBundleSEParameter).IsAssignableFrom(t) && !t.IsAbstract))
+			Placeholder.Bundles[((AssetBundleSEParameter)ScriptableObject.CreateInstance(bundled)).ASSETBUNDLE_URL] = SoundNames(bundled);
+		foreach (FieldInfo voices in typeof(VoiceParameter).GetFields().Where(f => f.IsLiteral))
+		{
+			Placeholder.FolderTypes[(string)voices.GetRawConstantValue()] = typeof(AudioClip);
+			Placeholder.Bundles[(string)voices.GetRawConstantValue()] = SoundNames(typeof(VoiceParameter));
+		}
 		// The battle's bundles (its logo animations) are asset maps, of no game class.
 		Placeholder.FolderTypes["battle"] = typeof(AssetMap);
 		Placeholder.ModelFolders.Add("battle");
@@ -66,14 +75,19 @@ public static class Host
 		Add("ModelViewer", ToolScenes.ModelViewer);
 		Add("StageEditor", ToolScenes.StageEditor);
 	}
-	/// The sound parameters whose clips lie under SE/ (the battle's, the menus' and a monster's own
-	/// that names no bundle) name each sound as the game's code asks for it (by its field's name), its
-	/// clip a blank one under SE/.
+	/// The sound parameters (the battle's, the menus', the skills', a monster's, the voices') name
+	/// each sound as the game's code asks for it (by its field's name), its clip a blank one under
+	/// SE/ or in the parameter's bundle.
 	public static void NameSounds(UnityEngine.Object asset)
 	{
-		if (asset is SEParameter && !(asset is AssetBundleSEParameter))
-			foreach (FieldInfo field in asset.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.FieldType == typeof(string)))
-				field.SetValue(asset, field.Name);
+		if (asset is SEParameter || asset is VoiceParameter)
+			foreach (string name in SoundNames(asset.GetType())) asset.GetType().GetField(name).SetValue(asset, name);
+	}
+
+	/// The sounds a sound parameter of the type names: its string fields.
+	static string[] SoundNames(Type parameter)
+	{
+		return parameter.GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.FieldType == typeof(string)).Select(f => f.Name).ToArray();
 	}
 
 	static void Add(string name, Action build)

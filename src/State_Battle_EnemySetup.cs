@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -16,10 +17,19 @@ public class State_Battle_EnemySetup : State_Battle_Base
 	IEnumerator Setup()
 	{
 		var phase = Owner.CurrentPhaseData;
-		// Each monster's downloadable parts (model, effects, sub models) are loaded first.
+		// Each monster's downloadable parts (model, effects, sub models) are loaded first, and the
+		// bundle of its sounds, held with the battle's loaded resources.
 		foreach (var monster in phase.GetMonsterList())
-			foreach (var load in StageObjectResourceProvider.GetCharacterResource((int)monster.Monster, monster.VariationNo).Prepare())
+		{
+			var resource = StageObjectResourceProvider.GetCharacterResource((int)monster.Monster, monster.VariationNo);
+			foreach (var load in resource.Prepare())
 				yield return load;
+			var prefab = resource.GetPrefab<Monster>();
+			string sounds = prefab != null ? prefab.GetSEAssetBundlePath(monster.Monster) : null;
+			if (sounds != null && !Owner.LoadedResources.ContainsKey(sounds))
+				yield return Singleton<ResourceManager>.I.Load(new List<LoadCommand> { new LoadCommand(sounds, Singleton<LoginManager>.I.SE_Version) },
+					holders => { if (holders != null) Owner.LoadedResources[sounds] = holders[sounds]; });
+		}
 		foreach (var monster in phase.GetMonsterList())
 		{
 			var parameter = Owner.ParameterIndex.GetMonsterParameter(monster.Monster, phase.MonsterLevel + monster.LevelOffset, monster.VariationNo);

@@ -53,6 +53,11 @@ namespace UnityEngine
 		/// project's prefabs; they are added first, as the class's required components are.
 		public static readonly Dictionary<string, Type[]> Carries = new Dictionary<string, Type[]>();
 
+		/// Bundles the game downloads, which the project's Resources do not hold (a sound parameter's
+		/// bundle), by path, with the names of the assets each holds, as the host describes them; a
+		/// blank bundle downloaded from the path holds the blank asset of each name under the path.
+		public static readonly Dictionary<string, string[]> Bundles = new Dictionary<string, string[]>();
+
 		/// Top folders that hold models rather than prefabs: their assets carry no game class, even one
 		/// of their name, as the host describes the project's folders.
 		public static readonly HashSet<string> ModelFolders = new HashSet<string>();

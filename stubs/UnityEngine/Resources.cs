@@ -13,6 +13,8 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type type)
 		{
+			// A bundle the game downloads is none of the project's resources.
+			if (Placeholder.Bundles.ContainsKey(path)) return null;
 			// A prefab is one asset whatever type it is asked for.
 			var prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) ? Load(path) as GameObject : null;
 			Object found = prefab == null || type == typeof(GameObject) ? prefab : prefab.GetComponent(type);

@@ -71,7 +71,7 @@ namespace UnityEngine
 			if (image == null) { image = new Texture2D(2, 2); image.LoadImage(bytes); }
 			return image;
 		}
-		public AssetBundle assetBundle { get { return AssetBundle.CreateFromMemoryImmediate(bytes); } }
+		public AssetBundle assetBundle { get { return AssetBundle.CreateFromMemoryImmediate(bytes, url); } }
 		public void Dispose() { }
 		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 

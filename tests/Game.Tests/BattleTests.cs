@@ -197,6 +197,26 @@ public class BattleTests
 		Input.touches = new Touch[0];
 	}
 
+	/// Listens to the game's sound channels at each frame's end: the clips they start and end.
+	internal class SoundWatch : MonoBehaviour
+	{
+		public readonly List<string> Started = new List<string>(), Ended = new List<string>();
+		readonly Dictionary<AudioSource, AudioClip> playing = new Dictionary<AudioSource, AudioClip>();
+
+		void LateUpdate()
+		{
+			foreach (AudioSource source in Singleton<Sounds>.I.GetComponentsInChildren<AudioSource>())
+			{
+				AudioClip was, now = source.isPlaying ? source.clip : null;
+				playing.TryGetValue(source, out was);
+				if (was == now) continue;
+				if (was != null) Ended.Add(was.name);
+				if (now != null) Started.Add(now.name);
+				playing[source] = now;
+			}
+		}
+	}
+
 	[Fact]
 	public void ASoloBattleRunsFromSetupToItsEnd()
 	{

@@ -228,6 +228,7 @@ public class EnemiesTests
 		var enemy = EnterBattle();
 		var battle = Singleton<BattleManager>.I;
 		object[] expected = Battles[enemy.CharacterType.ToString()];
+		var sounds = new GameObject("sounds").AddComponent<BattleTests.SoundWatch>();
 		var states = new List<Logic_Character_State.STATE> { enemy.State.Current };
 		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
 		UnityEngine.Random.seed = 1;
@@ -238,6 +239,7 @@ public class EnemiesTests
 			if (battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && player != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, enemy);
 		}
 		Console.WriteLine("[test] " + enemy.CharacterType + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
+		foreach (string sound in sounds.Ended.Distinct()) Console.WriteLine("[test] sound ended: " + sound);
 		var order = (Logic_Character_State.STATE[])expected[0];
 		int at = 0;
 		foreach (var s in states) if (at < order.Length && s == order[at]) at++;
@@ -311,10 +313,12 @@ public class EnemiesTests
 
 	/// Enemies: a kind's quest battle played out (the dragon lands, spits its fireballs on a turn and
 	/// dies; the bull's and the dark minotaur's charges stop at the wall; the dark minotaur's dark
-	/// attack ends its turn); each hurt passes from its damage motion into its damage wait.
+	/// attack ends its turn); each hurt passes from its damage motion into its damage wait; every
+	/// sound asked for is named and found (the bull's and the minotaur's charges ask their own
+	/// bundles first for the battle's collide sound, which the bull then plays from the battle's).
 	[Theory]
 	[InlineData("DRAGON", "Dragon_bullet_impact' loaded")] // a fireball landed
-	[InlineData("BULL_FIRE", null)]
+	[InlineData("BULL_FIRE", "sound ended: Bull_Attack")] // its own sound, from its bundle
 	[InlineData("MINI_DRAGON", null)]
 	[InlineData("MINI_DRAGON_DARK", null)]
 	[InlineData("DARK_MINOTAUR", null)]
@@ -324,6 +328,7 @@ public class EnemiesTests
 		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(QuestBattle), 300);
 		Assert.DoesNotContain(log, line => line.Contains("wallHit not found"));
 		Assert.DoesNotContain(log, line => line.Contains("Waiting for DAMAGE_WAIT is timeout"));
+		Assert.DoesNotContain(log, line => line.Contains("AudioClip path is null") || line.Contains("not contain") && !line.EndsWith(": Common_Collide"));
 		if (seen != null) Assert.Contains(log, line => line.Contains(seen));
 	}
 

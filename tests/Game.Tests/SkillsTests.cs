@@ -119,10 +119,12 @@ public class SkillsTests
 	/// selection with the sling skill button shut and the want of points told, and its cancel
 	/// closes it; its gauge full, the sling skill button puts it in sling skill mode with its
 	/// weapon's fire blast; a touch on it dragged away from the slime and let go throws the blast,
-	/// which lands by the slime and burns it; the skill's end spends the gauge.
+	/// which lands by the slime and burns it, its sound (from the skills' sound bundle) played and
+	/// ended; the skill's end spends the gauge.
 	static void SlingSkillHits()
 	{
 		Player player = FirstTurn();
+		var sounds = new GameObject("sounds").AddComponent<BattleTests.SoundWatch>();
 		var slime = BattleManager.I.StageObjectManager.NonPlayers.Single();
 		var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
 		var select = GUIManager.GetMenu<Menu_SkillSelect>(false);
@@ -152,6 +154,8 @@ public class SkillsTests
 		Assert.Equal(0, slime.Status.HP);
 		UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.SLING_HOLD, 20);
 		Assert.Equal(0, player.Status.SkillPoint);
+		Assert.Contains(Singleton<Sounds>.I.SkillSE.Skill_Dragon, sounds.Started);
+		Assert.Contains(Singleton<Sounds>.I.SkillSE.Skill_Dragon, sounds.Ended);
 	}
 
 	[Fact]
