@@ -28,15 +28,16 @@ public class MiscTests
 	}
 
 	/// Starts a battle as the UI scene does: its lasting managers hand the battle on, and the scene
-	/// manager loads the Battle scene from the host's table; runs until the battle leaves SET_UP.
+	/// manager loads the Battle scene from the host's table; runs until the battle leaves SET_UP. Its
+	/// network managers (the battle downloads its sound bundles) talk to the API stand-in.
 	static void StartBattle(bool firstBattle)
 	{
 		Host.Register();
 		SceneBuilder.Add("SceneManager", "SceneManager");
 		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
-		SceneBuilder.Add("UserSettings", "UserSettings");
-		SceneBuilder.Add("LoginManager", "LoginManager");
+		GameServerStart.Run();
+		GameServerStart.Build();
 		Engine.Step();
 		DataTransferManager.I.IsFirstBattle = firstBattle;
 		SceneManager.I.Load(SceneManager.Scene.Battle);
