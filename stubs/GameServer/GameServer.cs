@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -64,8 +65,13 @@ namespace GameServer
 					}
 			string path = request.Url.AbsolutePath;
 			// Outside the API the host serves the game's art (images, bundles): the project holds
-			// none, so each file is blank.
-			if (!path.StartsWith("/ajax")) { context.Response.Close(); return; }
+			// none, so each file is blank, an image a blank image.
+			if (!path.StartsWith("/ajax"))
+			{
+				if (path.EndsWith(".png") || path.EndsWith(".jpg")) { context.Response.ContentType = "image/png"; context.Response.OutputStream.Write(BlankImage, 0, BlankImage.Length); }
+				context.Response.Close();
+				return;
+			}
 			path = path.Substring(5);
 			string session = request.Headers["Cookie"] ?? "";
 			JsonObject answer;
@@ -95,6 +101,40 @@ namespace GameServer
 			context.Response.OutputStream.Write(body, 0, body.Length);
 			context.Response.Close();
 		}
+
+		/// A white image, 512 pixels square, as a PNG file (8-bit grey, each row unfiltered).
+		static readonly byte[] BlankImage = Png(512, 512);
+
+		static byte[] Png(int width, int height)
+		{
+			var rows = new byte[(width + 1) * height];
+			for (int i = 0; i < rows.Length; i++) rows[i] = i % (width + 1) == 0 ? (byte)0 : (byte)255;
+			var deflated = new MemoryStream();
+			using (var z = new ZLibStream(deflated, CompressionLevel.Optimal, true)) z.Write(rows, 0, rows.Length);
+			var png = new MemoryStream();
+			png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
+			Chunk(png, "IHDR", BigEndian(width).Concat(BigEndian(height)).Concat(new byte[] { 8, 0, 0, 0, 0 }).ToArray());
+			Chunk(png, "IDAT", deflated.ToArray());
+			Chunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+
+		/// A PNG chunk: its data's length, its type and data, and their CRC-32.
+		static void Chunk(Stream png, string type, byte[] data)
+		{
+			byte[] typed = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in typed)
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+			}
+			png.Write(BigEndian(data.Length));
+			png.Write(typed);
+			png.Write(BigEndian((int)~crc));
+		}
+
+		static byte[] BigEndian(int value) { return new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value }; }
 
 		public void Dispose()
 		{

@@ -87,6 +87,11 @@ namespace GameServer
 				["classname"] = "SlingSkill_FireBlast", ["skillType"] = 0, ["rate"] = 10 });
 			equipments[6]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire circle", ["description"] = "A circle of fire around its wearer.",
 				["classname"] = "CircleLinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/CircleLinkSkill", ["version"] = 1 });
+			// The leader's head carries a passive skill (its own defence), the second character's head a party passive skill (the party's attack).
+			equipments[1]["skills"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Guard", ["description"] = "Raises its wearer's defence.",
+				["classname"] = "DefenceBuffPassiveSkill", ["skillType"] = 1, ["rate"] = 20 });
+			equipments[5]["skills"] = new JsonArray(new JsonObject { ["id"] = 3, ["name"] = "War cry", ["description"] = "Raises the party's attack.",
+				["classname"] = "AttackBuffPartyPassiveSkill", ["skillType"] = 1, ["rate"] = 10 });
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
@@ -371,8 +376,8 @@ namespace GameServer
 			case "/quest/normallist": case "/quest/speciallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = 3,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
-				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker).
-				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["balloons"] = new JsonArray(
+				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker); it names the recipe its quest drops a piece of.
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["recipe"] = Recipe(), ["balloons"] = new JsonArray(
 					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = new JsonArray(quest) }) })));
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));

@@ -194,7 +194,8 @@ namespace UnityEngine
 		public TextureWrapMode wrapMode { get; set; }
 	}
 
-	/// Pixels are held as colours (white until set); image bytes are kept but not decoded.
+	/// Pixels are held as colours (white until set, made when first read or set); image bytes are
+	/// kept but not decoded: a PNG's size is read from its header, as the engine takes the image's size.
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
@@ -204,14 +205,33 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			this.width = width; this.height = height; this.format = format;
-			pixels = new Color[width * height];
-			for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.white;
 		}
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+		Color[] Pixels
+		{
+			get
+			{
+				if (pixels != null) return pixels;
+				pixels = new Color[width * height];
+				for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.white;
+				return pixels;
+			}
+		}
+		public Color GetPixel(int x, int y) { return Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
+		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = c; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-		public bool LoadImage(byte[] data) { encoded = data; return data != null && data.Length > 0; }
+		public bool LoadImage(byte[] data)
+		{
+			encoded = data;
+			// A PNG: its signature, then the IHDR chunk's width and height (big-endian).
+			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+			{
+				width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+				height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+				pixels = null;
+			}
+			return data != null && data.Length > 0;
+		}
 		public byte[] EncodeToPNG() { return encoded ?? new byte[0]; }
 		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
 		/// Lays the textures out left to right in one row; returns each one's rect in the atlas (0..1).

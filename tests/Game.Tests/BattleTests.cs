@@ -342,10 +342,11 @@ public class BattleTests
 
 	/// Quest select: the character tapped in the party leads it (the deck it gives, in the
 	/// characters' ids; the tap plays its click, which ends), the start sends the quest's battle
-	/// request, and the battle loads with that party and comes to the first player's turn. The
-	/// server's flag lacks QUEST and the quest's help was seen, so the battle takes the quest lesson: its
-	/// talk as the phase starts, passed by a tap. Won by shots, whose glove hits play their sound, it
-	/// shows its result, whose OK leads Home (where the lessons go on).
+	/// request, and the battle loads with that party and comes to the first player's turn, the
+	/// passive skills its pieces carry applied. The server's flag lacks QUEST and the quest's help
+	/// was seen, so the battle takes the quest lesson: its talk as the phase starts, passed by a tap.
+	/// Won by shots, whose glove hits play their sound, it shows its result, whose OK leads Home
+	/// (where the lessons go on).
 	static void QuestStart(string leader, string deck)
 	{
 		Menu_Quest quest = ToPartyConfirmation();
@@ -360,6 +361,15 @@ public class BattleTests
 		UiTests.Until(() => { PassTalk(); return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; }, 60);
 		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
 		Assert.Equal(deck, string.Join(",", DataTransferManager.I.BattleData.deck.Select(c => c.charaId)));
+		// The worn passive skills: the first character's head raises its own defence, the second
+		// character's head (a party skill) the whole party's attack.
+		var players = BattleManager.I.StageObjectManager.Players.OrderBy(p => p.Id).ToArray();
+		Assert.Equal(3, players.Length);
+		for (int i = 0; i < players.Length; i++)
+		{
+			Assert.Equal(1.1f, players[i].Status.AttackMultiplier, 3);
+			Assert.Equal(deck.Split(',')[i] == "1" ? 1.2f : 1f, players[i].Status.DefenseMultiplier, 3);
+		}
 		var heard = new HashSet<string>();
 		Play(() => { heard.UnionWith(Playing()); return false; });
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);

@@ -199,17 +199,31 @@ public class UiTests
 	}
 
 	/// A new player's lessons follow by play: Home's quest lesson leads into the first quest battle,
-	/// whose lesson (the quest's help) runs and which is won by shots; back at Home the gacha lesson
-	/// shows, leads to the gacha's draw, which the server gives free and counts as the lesson, and
-	/// Home then shows the co-op lesson.
+	/// whose help window opens (its picture the server's blank image) and holds the battle until the
+	/// player's tap closes it; the quest's lesson runs and the battle is won by shots; back at Home
+	/// the gacha lesson shows, leads to the gacha's draw, which the server gives free and counts as
+	/// the lesson, and Home then shows the co-op lesson.
 	static void NewPlayersLessons()
 	{
 		NewDevice();
 		Press(BattleTests.ToPartyConfirmation(GUIManager.GetMenu<Menu_Home>(false)), "ButtonQuestStart");
 		Until(() => Application.loadedLevelName == "Battle" && BattleManager.I?.State != null, 60);
+		Menu_HelpInGame help = GUIManager.GetMenu<Menu_HelpInGame>(false);
+		BattleHelpWindow window = GUIManager.I.BattleHelpWindow;
+		Until(() => help.CurrentState == EX2D_GUIController.State.Opened && window.helpImageLoaded && !window.IsTalking, 60);
+		Assert.True(Field<Transform>(window, "dialogRoot").gameObject.activeInHierarchy);
+		BATTLE_STATE held = BattleManager.I.State.CurrentStateNo;
+		for (int i = 0; i < 100; i++) Engine.Step();
+		Assert.Equal(held, BattleManager.I.State.CurrentStateNo);
+		Assert.False(PlayerPrefs.HasKey(TutorialManager.QuestHelpImg_Skill));
+		Input.ButtonsHeld.Add(0); // the player's tap, which the help reads
+		Engine.Step();
+		Input.ButtonsHeld.Clear();
+		Until(() => help.CurrentState == EX2D_GUIController.State.Closed, 10);
+		Assert.False(Field<Transform>(window, "dialogRoot").gameObject.activeInHierarchy);
+		Assert.True(PlayerPrefs.HasKey(TutorialManager.QuestHelpImg_Skill)); // read
 		BattleTests.Play(() => false);
 		Assert.True(SceneManager.I.m_IsCleared);
-		Assert.True(PlayerPrefs.HasKey(TutorialManager.QuestHelpImg_Skill)); // the quest's lesson, its help, was read
 		Menu_Home home = BattleTests.ResultToHome(BattleTests.Result());
 		UITutorialManager tutorial = Singleton<UITutorialManager>.I;
 		Assert.Equal("GachaButton", tutorial.Current.targetButtonName);
@@ -312,6 +326,19 @@ public class UiTests
 		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT, 5);
 		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
 		Assert.Equal("Forest", quest.SelectedDungeonInfo.dungeon_name);
+		// The town's recipe button opens the recipe detail on the dungeon's recipe (its one piece
+		// held, not completed), and the detail's close button closes it.
+		Tap(quest, "ButtonRecipe");
+		Menu_RecipeDetail detail = GUIManager.GetMenu<Menu_RecipeDetail>(false);
+		Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 10);
+		Assert.Equal(EX2D_GUIController.State.Opened, detail.CurrentState);
+		Assert.Equal("Recipe1", detail.Recipe.name);
+		Assert.Equal(" ？？？", Field<TextMesh>(detail, "m_TextTitle").text);
+		Assert.False(quest.ControllerEnabled);
+		Tap(detail, "ButtonClose");
+		Until(() => !detail.gameObject.activeSelf, 10);
+		Assert.False(detail.gameObject.activeSelf);
+		Assert.True(quest.ControllerEnabled);
 	}
 
 	[Fact]
