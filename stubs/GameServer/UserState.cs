@@ -87,11 +87,11 @@ namespace GameServer
 				["classname"] = "SlingSkill_FireBlast", ["skillType"] = 0, ["rate"] = 10 });
 			equipments[6]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire circle", ["description"] = "A circle of fire around its wearer.",
 				["classname"] = "CircleLinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/CircleLinkSkill", ["version"] = 1 });
-			// The leader's head carries a passive skill (its own defence), the second character's head a party passive skill (the party's attack).
-			equipments[1]["skills"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Guard", ["description"] = "Raises its wearer's defence.",
-				["classname"] = "DefenceBuffPassiveSkill", ["skillType"] = 1, ["rate"] = 20 });
-			equipments[5]["skills"] = new JsonArray(new JsonObject { ["id"] = 3, ["name"] = "War cry", ["description"] = "Raises the party's attack.",
-				["classname"] = "AttackBuffPartyPassiveSkill", ["skillType"] = 1, ["rate"] = 10 });
+			// The second character's head carries a party passive skill (the party's defence); the third's a passive skill (its own attack).
+			equipments[5]["skills"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Guard wall", ["description"] = "Raises the party's defence.",
+				["classname"] = "DefenceBuffPartyPassiveSkill", ["skillType"] = 1, ["rate"] = 20 });
+			equipments[9]["skills"] = new JsonArray(new JsonObject { ["id"] = 3, ["name"] = "Strength", ["description"] = "Raises its wearer's attack.",
+				["classname"] = "AttackBuffPassiveSkill", ["skillType"] = 1, ["rate"] = 10 });
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",

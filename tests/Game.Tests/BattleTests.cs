@@ -361,14 +361,14 @@ public class BattleTests
 		UiTests.Until(() => { PassTalk(); return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; }, 60);
 		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
 		Assert.Equal(deck, string.Join(",", DataTransferManager.I.BattleData.deck.Select(c => c.charaId)));
-		// The worn passive skills: the first character's head raises its own defence, the second
-		// character's head (a party skill) the whole party's attack.
+		// The worn passive skills: the second character's head (a party skill) raises the whole
+		// party's defence, the third character's head its own attack.
 		var players = BattleManager.I.StageObjectManager.Players.OrderBy(p => p.Id).ToArray();
 		Assert.Equal(3, players.Length);
 		for (int i = 0; i < players.Length; i++)
 		{
-			Assert.Equal(1.1f, players[i].Status.AttackMultiplier, 3);
-			Assert.Equal(deck.Split(',')[i] == "1" ? 1.2f : 1f, players[i].Status.DefenseMultiplier, 3);
+			Assert.Equal(deck.Split(',')[i] == "3" ? 1.1f : 1f, players[i].Status.AttackMultiplier, 3);
+			Assert.Equal(1.2f, players[i].Status.DefenseMultiplier, 3);
 		}
 		var heard = new HashSet<string>();
 		Play(() => { heard.UnionWith(Playing()); return false; });

@@ -172,9 +172,8 @@ public class SkillsTests
 		BattleTests.Shoot(leader, ally);
 		UiTests.Until(() => slime.Status.HP < 800, 10);
 		// The skill's power 300, which as a link (not a physical) attack the slime's defence does not
-		// lower, doubled by the leader's combo multiplier (1 + the first combo rate, 1) and raised a
-		// tenth by the party's attack (the second character's party passive skill).
-		Assert.Equal(800 - 660, slime.Status.HP);
+		// lower, doubled by the leader's combo multiplier (1 + the first combo rate, 1).
+		Assert.Equal(800 - 600, slime.Status.HP);
 	}
 
 	[Fact]
