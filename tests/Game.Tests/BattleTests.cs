@@ -197,6 +197,26 @@ public class BattleTests
 		Input.touches = new Touch[0];
 	}
 
+	/// Listens to the game's sound channels at each frame's end: the clips they start and end.
+	internal class SoundWatch : MonoBehaviour
+	{
+		public readonly List<string> Started = new List<string>(), Ended = new List<string>();
+		readonly Dictionary<AudioSource, AudioClip> playing = new Dictionary<AudioSource, AudioClip>();
+
+		void LateUpdate()
+		{
+			foreach (AudioSource source in Singleton<Sounds>.I.GetComponentsInChildren<AudioSource>())
+			{
+				AudioClip was, now = source.isPlaying ? source.clip : null;
+				playing.TryGetValue(source, out was);
+				if (was == now) continue;
+				if (was != null) Ended.Add(was.name);
+				if (now != null) Started.Add(now.name);
+				playing[source] = now;
+			}
+		}
+	}
+
 	[Fact]
 	public void ASoloBattleRunsFromSetupToItsEnd()
 	{
@@ -342,10 +362,11 @@ public class BattleTests
 
 	/// Quest select: the character tapped in the party leads it (the deck it gives, in the
 	/// characters' ids; the tap plays its click, which ends), the start sends the quest's battle
-	/// request, and the battle loads with that party and comes to the first player's turn. The
-	/// server's flag lacks QUEST and the quest's help was seen, so the battle takes the quest lesson: its
-	/// talk as the phase starts, passed by a tap. Won by shots, whose glove hits play their sound, it
-	/// shows its result, whose OK leads Home (where the lessons go on).
+	/// request, and the battle loads with that party and comes to the first player's turn, the
+	/// passive skills its pieces carry applied. The server's flag lacks QUEST and the quest's help
+	/// was seen, so the battle takes the quest lesson: its talk as the phase starts, passed by a tap.
+	/// Won by shots, whose glove hits play their sound (and the slime's hurts its own), it shows its
+	/// result, whose OK leads Home (where the lessons go on).
 	static void QuestStart(string leader, string deck)
 	{
 		Menu_Quest quest = ToPartyConfirmation();
@@ -360,12 +381,23 @@ public class BattleTests
 		UiTests.Until(() => { PassTalk(); return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; }, 60);
 		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
 		Assert.Equal(deck, string.Join(",", DataTransferManager.I.BattleData.deck.Select(c => c.charaId)));
+		// The worn passive skills: the second character's head (a party skill) raises the whole
+		// party's defence, the third character's head its own attack.
+		var players = BattleManager.I.StageObjectManager.Players.OrderBy(p => p.Id).ToArray();
+		Assert.Equal(3, players.Length);
+		for (int i = 0; i < players.Length; i++)
+		{
+			Assert.Equal(deck.Split(',')[i] == "3" ? 1.1f : 1f, players[i].Status.AttackMultiplier, 3);
+			Assert.Equal(1.2f, players[i].Status.DefenseMultiplier, 3);
+		}
 		var heard = new HashSet<string>();
 		Play(() => { heard.UnionWith(Playing()); return false; });
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
 		Assert.Contains("Player_AttackNuckle", heard);
-		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle"), 5);
+		Assert.Contains("Slime_Damage", heard);
+		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle") && !Playing().Contains("Slime_Damage"), 5);
 		Assert.DoesNotContain("Player_AttackNuckle", Playing());
+		Assert.DoesNotContain("Slime_Damage", Playing());
 		var result = Result();
 		Assert.Equal("100", SceneBuilder.Get<TextMesh>(result, "moneyNumText").text);
 		ResultToHome(result);
@@ -375,7 +407,10 @@ public class BattleTests
 	[InlineData("Player1", "1,2,3")]
 	[InlineData("Player2", "2,1,3")]
 	[InlineData("Player3", "3,1,2")]
-	public void AQuestPickedInTheQuestMenuIsWonByTheLeader(string leader, string deck) { Isolated.Run(typeof(BattleTests), nameof(QuestStart), 300, null, leader, deck); }
+	public void AQuestPickedInTheQuestMenuIsWonByTheLeader(string leader, string deck)
+	{
+		Assert.DoesNotContain(Isolated.Run(typeof(BattleTests), nameof(QuestStart), 300, null, leader, deck), line => line.Contains("AudioClip path is null"));
+	}
 
 	/// With fewer action points than the quest takes (three battles spent them on the server), the
 	/// start sends no battle request: the stamina dialog offers a recovery instead.
