@@ -430,7 +430,8 @@ public static class UIPrefabs
 		MethodBase[] methods = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 		Func<MethodBase, bool> tweens = m => m != null && m.DeclaringType == typeof(ToggleTransformTweener) && (m.Name == "PlayTween" || m.Name == "Set");
 		MethodBase[] handOn = methods.Where(m => Literals(m, 0x03).Any(a => tweens(a.Value))).ToArray(); // ldarg.1, then the tweener's call
-		// A place joined to other text stands joined to each text the class's own methods give back ("Coop", "Show"), and alone.
+		// A place joined to other text stands joined to each text the class's own methods give back
+		// ("Coop", "Show"), and alone.
 		string[] returned = methods.OfType<MethodInfo>().Where(m => m.ReturnType == typeof(string)).SelectMany(m => Literals(m, 0x72).Select(a => m.Module.ResolveString(a.Key))).Concat(new[] { "" }).ToArray();
 		return played[type] = methods.SelectMany(m => Literals(m, 0x72).Where(a => tweens(a.Value) || handOn.Contains(a.Value))
 			.SelectMany(a => returned.Where(g => a.Joined != 0 || g == "").Select(g => a.Joined < 0 ? g + m.Module.ResolveString(a.Key) : m.Module.ResolveString(a.Key) + g))).Concat(type.BaseType != null && type.BaseType.Assembly == type.Assembly ? Played(type.BaseType) : new string[0]).Distinct().ToArray();
@@ -439,8 +440,8 @@ public static class UIPrefabs
 
 	/// Each instruction of the method of that opcode (ldstr: its string's token), with the method
 	/// it calls (a call or callvirt), else that the first call after it calls (null if none); a
-	/// literal joined to other text (getters and ToString, then String.Concat) is followed to the call the joined
-	/// text goes to, Joined telling where it stands in it (1 first, -1 last, 0 not joined).
+	/// literal joined to other text (getters and ToString, then String.Concat) is followed to the
+	/// call the joined text goes to, Joined telling where it stands in it (1 first, -1 last, 0 not).
 	static IEnumerable<(int Key, MethodBase Value, int Joined)> Literals(MethodBase m, byte opcode)
 	{
 		byte[] il = null;
@@ -477,7 +478,7 @@ public static class UIPrefabs
 	/// where the game puts it, and any other name at the handler's own object.
 	public static void Buttons(Component main)
 	{
-		if (handlers == null) { Handlers(); if (Environment.GetEnvironmentVariable("PROBE") != null) foreach (var h in handlers) foreach (var n in h.Value) Console.WriteLine("[probe] handler " + h.Key.Name + " " + n + (given.Contains(n) || given.Contains(n.TrimEnd("0123456789".ToCharArray())) ? " given" : "")); }
+		if (handlers == null) Handlers();
 		// The buttons the prefab holds, those of the prefabs its locators place included.
 		var held = new HashSet<string>(main.GetComponentsInChildren<PrefabLocator>(true).Select(l => SceneBuilder.Get<GameObject>(l, "prefab")).Where(p => p != null)
 			.Concat(new[] { main.gameObject }).SelectMany(p => p.GetComponentsInChildren<EX2D_Button>(true)).Select(b => b.name));
