@@ -27,7 +27,7 @@ public class SocialTests
 		return answer;
 	}
 
-	static void Tap(EX2D_Button button) { button.OnButtonPressedCallBack(); Step(); }
+	static void Tap(EX2D_Button button) { UiTests.Tap(button); Step(); }
 	static void Tap(EX2D_GUIController menu, string name) { UiTests.Tap(menu, name); Step(); }
 	/// Taps the button of that name that the screen holds.
 	static void Press(Component menu, string name) { Tap(UiTests.Button(menu, name)); }
@@ -41,8 +41,7 @@ public class SocialTests
 	{
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
-		dialog.OnButtonPressed(button(dialog));
-		Step();
+		Tap(button(dialog));
 	}
 
 	/// The age check the first message or comment asks for: born in May 1990, confirmed.
@@ -98,6 +97,7 @@ public class SocialTests
 
 		mail.OnEscape();
 		Until(() => search.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Step(); // the list shown again is made anew
 		Tap(Field<EX2D_Button>(Assert.Single(Shown<ListItemFriend>(search)), "buttonSelect"));
 		Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Tap(Field<EX2D_Button>(detail, "buttonUnfollow"));
@@ -120,6 +120,7 @@ public class SocialTests
 		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "Looking for friends");
 		Answer(d => d.ButtonYes);
 		Until(() => Answer<UserMyModel>("/user/my").my.appeal != "");
+		Answer(d => d.ButtonOK); // the change told
 		Assert.Equal("Looking for friends", Answer<UserMyModel>("/user/my").my.appeal);
 		Assert.Equal("Looking for friends", Field<TextMesh>(pub, "appealComment").text);
 
@@ -150,8 +151,8 @@ public class SocialTests
 		{
 			Press(config, "ButtonSerial");
 			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
-			dialog.OnButtonPressed(Field<EX2D_Select>(dialog, "SelectionBlock").GetComponentsInChildren<EX2D_Button>(true).First(b => b.name == "SelectItem_1"));
-			Step();
+			Press(dialog, "ButtonSelection"); // the campaign's list opens
+			Press(Field<EX2D_Select>(dialog, "SelectionBlock"), "SelectItem_1");
 			Type(dialog.KeyboardInput, code);
 			Answer(d => d.ButtonYes);
 			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
@@ -186,7 +187,8 @@ public class SocialTests
 	public void PresentsAreReceivedOneByOneAndAllAtOnce() { Isolated.Run(typeof(SocialTests), nameof(Presents)); }
 
 	/// Facebook's login: at Home the header's stamina asks a player not signed in to log in; the
-	/// dialog's login button asks the sign-in, which answers not signed in, as the game's dialog says.
+	/// dialog's login button asks the sign-in, which answers not signed in, as the game's dialog says;
+	/// once it is closed, the header's achievements open Google Play Games' dialog.
 	static void FacebookLogin()
 	{
 		AtHome();
@@ -198,6 +200,15 @@ public class SocialTests
 		Until(() => said() == "FailedtologinFacebook.", 5);
 		Assert.Equal("FailedtologinFacebook.", said());
 		Assert.False(FacebookService.IsLoggedIn);
+		// The failed login's OK and the dialog's cancel lead back to Home, whose header's
+		// achievements then ask to sign in to Google Play Games.
+		Answer(d => d.ButtonOK);
+		Press(login, "buttonCancel");
+		Press(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
+		Press(GUIManager.GetMenu<Menu_Header>(), "JissekiButton");
+		Menu_GooglePlayGamesDialog google = GUIManager.GetMenu<Menu_GooglePlayGamesDialog>();
+		Until(() => google.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.Equal(EX2D_GUIController.State.Opened, google.CurrentState);
 	}
 
 	[Fact]
@@ -206,7 +217,7 @@ public class SocialTests
 	/// A first clear's gift: the quest's first battle, started from the quest menu and won by the
 	/// player's shots, ends with the result the server answers; its gift (10 gems) goes with the
 	/// player from the result back to the quest menu, which shows it; its OK leaves the menu on the
-	/// town's balloons, whose back key returns to the map. The gift waits in the present box (the
+	/// town's balloons under the dungeon's title, whose back key returns to the map. The gift waits in the present box (the
 	/// header's, at Home), where it is received.
 	static void FirstClearGift()
 	{
@@ -216,7 +227,7 @@ public class SocialTests
 		BattleTests.Play(() => false);
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
-		Field<GameObject>(result, "button").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		UiTests.Tap(Field<GameObject>(result, "button").GetComponent<EX2D_Button>());
 		Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_GiftItem>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
 		var giftMenu = GUIManager.GetMenu<Menu_GiftItem>();
 		RewardModel gift = Field<SceneSettingModel>(giftMenu, "m_SettingModel").Reward;
@@ -226,7 +237,11 @@ public class SocialTests
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
 		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT && quest.ControllerEnabled, 10);
 		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
-		quest.OnEscape();
+		Assert.Single(Shown<ListItemQuestBalloon>(quest));
+		QuestCaption title = Field<QuestCaption>(quest, "m_QuestTitle");
+		Assert.True(title.gameObject.activeInHierarchy);
+		Assert.Equal("Forest", title.Text.text);
+		Back();
 		Until(() => quest.CurrentPage == Menu_Quest.Page.DUNGEONSELECTMAP, 10);
 		Assert.Equal(Menu_Quest.Page.DUNGEONSELECTMAP, quest.CurrentPage);
 		Assert.Equal(50, Answer<UserMyExtModel>("/user/myext").myExt.gold);

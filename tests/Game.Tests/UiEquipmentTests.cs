@@ -89,22 +89,22 @@ public class UiEquipmentTests
 		Menu_Equipment equipment = Opened<Menu_Equipment>();
 		EquipmentSelectionPlate weapon = Field<PrefabLocator>(equipment, "_weaponSelectionPlateLocator").GetInstance<EquipmentSelectionPlate>();
 		Assert.Equal("w_0001", weapon.TextEquipmentName.text);
-		Action pickWeapon = () => Field<PrefabLocator>(weapon, "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Action pickWeapon = () => Tap(Field<PrefabLocator>(weapon, "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
 		pickWeapon();
 		Menu_EquipmentChangeList list = Opened<Menu_EquipmentChangeList>();
 		ListItemEquipment spare = Shown<ListItemEquipment>(list).Single(i => i.equipment.name == "w_0002");
-		spare.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(spare.GetComponent<EX2D_Button>());
 		Until(() => weapon.TextEquipmentName.text == "w_0002");
 		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
 		Assert.Equal("w_0002", Singleton<LocalCacheManager>.I.UserChara.GetClone().charas[0].weapon.model);
 
 		// The arrows switch the character: the plates show the second character's pieces, then the first's again.
 		Func<string, EquipmentModel> shown = plate => Field<PrefabLocator>(Field<PrefabLocator>(equipment, plate).GetInstance<EquipmentSelectionPlate>(), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().equipment;
-		Field<EX2D_Button>(equipment, "buttonRightArrow").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(equipment, "buttonRightArrow"));
 		Until(() => weapon.TextEquipmentName.text == "w_g_0004");
 		Assert.Equal("w_g_0004", weapon.TextEquipmentName.text);
 		Assert.All(new[] { "_headSelectionPlateLocator", "_bodySelectionPlateLocator" }, plate => Assert.Equal(2, shown(plate).equipCharaId));
-		Field<EX2D_Button>(equipment, "buttonLeftArrow").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(equipment, "buttonLeftArrow"));
 		Until(() => weapon.TextEquipmentName.text == "w_0002");
 		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
 
@@ -112,7 +112,7 @@ public class UiEquipmentTests
 		list = Opened<Menu_EquipmentChangeList>();
 		ListItemEquipment stale = Shown<ListItemEquipment>(list).First(i => i.equipment.name == "w_0001");
 		stale.equipment.id = 999;
-		stale.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(stale.GetComponent<EX2D_Button>());
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == "Nosuchequipment.", 5);
 		Assert.Equal("Nosuchequipment.", Plain(Field<TextMesh>(dialog, "Description").text)); // the server's refusal
@@ -126,7 +126,7 @@ public class UiEquipmentTests
 	static void FromEquipment(string button)
 	{
 		Tap(AtHome(), "SoubiButton");
-		Field<EX2D_Button>(Opened<Menu_Equipment>(), button).OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(Opened<Menu_Equipment>(), button));
 	}
 
 	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
@@ -138,13 +138,13 @@ public class UiEquipmentTests
 		Tap(disint, "ListItemLocators");
 		Func<ListItemEquipment> spare = () => Shown<ListItemEquipment>(disint).FirstOrDefault(i => i.equipment != null && i.equipment.name == "w_0002");
 		Until(() => spare() != null, 5);
-		spare().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(spare().GetComponent<EX2D_Button>());
 		Tap(disint, "ButtonOk");
 		Assert.True(Field<EX2D_Button>(disint, "m_ButtonStart").ButtonEnable);
 		Tap(disint, "ButtonStart");
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.DISINT_MSG_START), 5);
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		Tap(dialog.ButtonYes);
 		Until(() => !Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Any(e => e.name == "w_0002"), 5);
 		Assert.DoesNotContain(OnServer<EquipmentsModel>("/equipment/list").equipments, e => e.name == "w_0002");
 		Assert.Equal(6, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "Magic stone").count);
@@ -160,7 +160,7 @@ public class UiEquipmentTests
 		FromEquipment("buttonShinka");
 		Menu_Shinka shinka = Opened<Menu_Shinka>();
 		ListItemShinkaEquipment spare = Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "w_0002");
-		spare.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(spare.GetComponent<EX2D_Button>());
 		Assert.True(Field<EX2D_Button>(shinka, "buttonStartShinka").ButtonEnable);
 		Tap(shinka, "ButtonStartShinka");
 		// The result shows the evolved piece on the gacha's stand.
@@ -176,24 +176,29 @@ public class UiEquipmentTests
 	[Fact]
 	public void EvolveTurnsAPieceIntoItsNextForm() { Isolated.Run(typeof(UiEquipmentTests), nameof(Evolve)); }
 
-	/// Element equip, from the equipment screen's element menu (which the back key closes): the
+	/// Element equip, from the equipment screen (Home reached from the title) and its element menu
+	/// (which the back key closes): the
 	/// element picked for the spare weapon goes into its slot on the server, which the screen's
-	/// piece then holds; the list's empty choice takes it out and gives it back, and a worn body
-	/// takes it into its own slot.
+	/// piece then holds; back at the pieces (the back key) the weapon picked again shows it in its
+	/// slot, and the list's empty choice takes it out and gives it back; a worn body takes it into
+	/// its own slot.
 	static void Element()
 	{
-		FromEquipment("buttonRecipe");
+		Tap(FromTheTitle(), "SoubiButton");
 		Menu_Equipment equipment = Opened<Menu_Equipment>();
+		Tap(Field<EX2D_Button>(equipment, "buttonRecipe"));
 		ElementMenuSelectDialog menu = Field<PrefabLocator>(equipment, "m_ElementSelectLocator").GetInstance<ElementMenuSelectDialog>();
 		Assert.True(menu.IsActive);
-		equipment.OnEscape(); // the back key closes the element menu, and its button opens it again
+		Back(); // the back key closes the element menu, and its button opens it again
 		Assert.False(menu.IsActive);
-		Field<EX2D_Button>(equipment, "buttonRecipe").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(equipment, "buttonRecipe"));
 		Assert.True(menu.IsActive);
-		Field<EX2D_Button>(menu, "m_ButtonEquip").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(menu, "m_ButtonEquip"));
 		Menu_ElementEquip element = Opened<Menu_ElementEquip>();
-		Shown<ListItemEquipElement>(element).Single(p => p.CachedEquipmentModel.name == "w_0002").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
-		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Func<string, EX2D_Button> piece = name => Shown<ListItemEquipElement>(element).First(p => p.CachedEquipmentModel.name == name).GetComponent<EX2D_Button>();
+		Func<Func<ElementModel, bool>, EX2D_Button> choice = pick => Shown<ListItemShinkaElement>(element).Single(e => pick(e.GetElementInfo())).GetComponent<EX2D_Button>();
+		Tap(piece("w_0002"));
+		Tap(choice(e => e.name == "Fire element"));
 		Until(() => element.SelectedEquipmentModel.usedList.Count > 0, 5);
 		Assert.Equal("Fire element", Assert.Single(element.SelectedEquipmentModel.usedList).eName);
 		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0002").usedList).eName);
@@ -201,18 +206,24 @@ public class UiEquipmentTests
 		GameObject namePart = Field<GameObject>(element.equipmentElementSlotView, "selectedElementNamePart");
 		Assert.True(namePart.activeSelf);
 
-		// The list's empty choice takes it out again: the slot shows no element, which is back in the list.
-		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().id == ElementModel.EMPTY_ELEMENT_ID).GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		// Picked again after the back key, the weapon's slot tapped shows its element, and the
+		// list's empty choice takes it out: the slot shows no element, which is back in the list.
+		Back();
+		Tap(piece("w_0002"));
+		Tap(Field<EX2D_Button>(Shown<EquipmentSlotIcon>(element.equipmentElementSlotView).Single(), "m_Button"));
+		Engine.Step(); // the list's items of the piece's first pick go at the frame's end
+		Assert.True(namePart.activeSelf);
+		Tap(choice(e => e.id == ElementModel.EMPTY_ELEMENT_ID));
 		Until(() => element.SelectedEquipmentModel.usedList.Count == 0, 5);
 		Assert.Empty(element.SelectedEquipmentModel.usedList);
 		Assert.False(namePart.activeSelf);
 		Assert.Empty(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0002").usedList);
 		Assert.Equal(1, Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetElementInfo().count);
 
-		// A worn piece has its slot too: back at the pieces (the back key), the body tapped takes the element.
-		element.OnEscape();
-		Shown<ListItemEquipElement>(element).First(p => p.CachedEquipmentModel.name == "b_0001_%s").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
-		Shown<ListItemShinkaElement>(element).Single(e => e.GetElementInfo().name == "Fire element").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		// A worn piece has its slot too: back at the pieces, the body tapped takes the element.
+		Back();
+		Tap(piece("b_0001_%s"));
+		Tap(choice(e => e.name == "Fire element"));
 		Until(() => element.SelectedEquipmentModel.usedList.Count > 0, 5);
 		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.First(e => e.name == "b_0001_%s").usedList).eName);
 	}
@@ -221,27 +232,23 @@ public class UiEquipmentTests
 	public void ElementEquipPutsAnElementIntoAPiecesSlot() { Isolated.Run(typeof(UiEquipmentTests), nameof(Element)); }
 
 	/// Enhance, from the equipment screen: the weapon picked as the base is offered the user's
-	/// materials (the magic stone, not the potion); with none on the scale the start is refused;
-	/// with the stone tapped onto the scale it enhances the piece.
+	/// materials (the magic stone, not the potion); with none on the scale the start takes no
+	/// touch; with the stone tapped onto the scale it enhances the piece.
 	static void Enhance()
 	{
 		FromEquipment("buttonKyoka");
 		Menu_Kyoka kyoka = Opened<Menu_Kyoka>();
 		EquipPowerupWindow window = Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>();
-		Field<PrefabLocator>(window, "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(Field<PrefabLocator>(window, "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
 		Equip_ScrollView list = Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>();
-		list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.name == "w_0001").GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.name == "w_0001").GetComponent<EX2D_Button>());
 		ItemsScrollView items = Field<PrefabLocator>(kyoka, "itemsScrollViewLocator").GetInstance<ItemsScrollView>();
 		Until(() => items.GetComponentsInChildren<ListItemItem>(true).Length > 0, 5);
 		ListItemItem stone = Assert.Single(items.GetComponentsInChildren<ListItemItem>(true));
 		Assert.Equal("Magic stone", stone.GetItemInfo().name);
 
-		Tap(kyoka, "ButtonStartKyoka");
-		Dialog dialog = GUIManager.GetMenu<Dialog>();
-		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.MSG_UNSELECT_COMPO_ITEM), 5);
-		Assert.Equal(GameString.GetString(Message.Common_msg.MSG_UNSELECT_COMPO_ITEM), Plain(Field<TextMesh>(dialog, "Description").text));
-		dialog.OnButtonPressed(dialog.ButtonOK);
-		Field<EX2D_Button>(stone, "button").OnButtonPressedCallBack();
+		Assert.False(Button(kyoka, "ButtonStartKyoka").collider.enabled); // the start takes no touch
+		Tap(Field<EX2D_Button>(stone, "button"));
 		var scale = Field<PrefabLocator>(kyoka, "itemsSelectionScaleLocator").GetInstance<GouseiItemSelectionScale>().GetSelectedItems();
 		Assert.Equal(1, scale.Single(p => p.Key.name == "Magic stone").Value);
 
@@ -257,7 +264,7 @@ public class UiEquipmentTests
 	}
 
 	[Fact]
-	public void EnhanceRefusesNoMaterialsAndRaisesTheLevelWithThem()
+	public void EnhanceTakesNoStartWithoutMaterialsAndRaisesTheLevelWithThem()
 	{
 		Assert.DoesNotContain(Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)), line => line.Contains("Audioclip is not found"));
 	}
@@ -276,7 +283,7 @@ public class UiEquipmentTests
 		Assert.True(OnServer<RecipeModels>("/recipe/list").recipes.Single().isCompleted);
 		Assert.Contains(OnServer<EquipmentsModel>("/equipment/list").equipments, e => e.name == "w_0004");
 		// The dialog's button and the detail's close button let the result go on to its end.
-		dialog.OnButtonPressed(Field<EX2D_Button>(dialog, "forwardButton"));
+		Tap(Field<EX2D_Button>(dialog, "forwardButton"));
 		Tap(detail, "ButtonClose");
 		Menu_ResultInGame result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);

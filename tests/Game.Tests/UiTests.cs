@@ -69,13 +69,16 @@ public class UiTests
 		return home;
 	}
 
-	/// A player past every lesson at Home, logged in through the game's login call.
+	/// A player past every lesson at Home, logged in through the game's login call, the news Home
+	/// opens on entering closed.
 	internal static Menu_Home AtHome()
 	{
 		LogIn();
 		Singleton<LocalCacheManager>.I.TutorialFlag = -1;
 		Singleton<UITutorialManager>.I.CheckUserState(GUIManager.GetMenu<Menu_Home>()); // no lesson left
-		return ToHome();
+		Menu_Home home = ToHome();
+		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close");
+		return home;
 	}
 
 	/// What the server answers to the route now.
@@ -88,18 +91,33 @@ public class UiTests
 	}
 
 	/// The screen's shown button of that name, or of that alias as its handler reads it (among its
-	/// children, its list items' too); the test fails when the screen holds none.
+	/// children, its list items' too), once it shows; the test fails when the screen shows none.
 	internal static EX2D_Button Button(Component screen, string name)
 	{
-		EX2D_Button button = screen.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => (b.name == name || b.GetAliasNameOrObjectName() == name) && b.gameObject.activeInHierarchy);
+		Func<EX2D_Button> shown = () => screen.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => (b.name == name || b.GetAliasNameOrObjectName() == name) && b.gameObject.activeInHierarchy);
+		Until(() => shown() != null, 5);
+		EX2D_Button button = shown();
 		Assert.True(button != null, screen.name + " shows no button " + name);
 		return button;
 	}
 
-	/// Taps the menu's button of that name (the handler the menu wires its buttons to).
-	internal static void Tap(EX2D_GUIController menu, string button)
+	/// Taps the menu's button of that name.
+	internal static void Tap(EX2D_GUIController menu, string button) { Tap(Button(menu, button)); }
+
+	/// Taps the button as a touch does: through its own callback, once the screen it is bound to
+	/// takes touches; the test fails on a button bound to no screen, disabled, or not the one the
+	/// screen's current lesson names.
+	internal static void Tap(EX2D_Button button)
 	{
-		menu.OnButtonPressed(Button(menu, button));
+		UITutorialManager lesson = Singleton<UITutorialManager>.I;
+		Func<EX2D_GUIController> bound = () => button.CallBackClass?.GetComponent<EX2D_GUIController>();
+		Func<bool> takes = () => bound() != null && bound().ControllerEnabled && !bound().IsMoving() && button.transform.IsChildOf(bound().transform) && button.ButtonEnable && button.enabled && button.GetComponent<Collider>()?.enabled == true
+			&& (Singleton<GUIBgManager>.I?.IsFading == false || bound().gameObject.layer == LayerMask.NameToLayer("Dialog"))
+			&& !(Application.loadedLevelName == "UIScene" && lesson != null && lesson.IsMatchMenu(null, bound().name.Replace("(Clone)", "")) && !lesson.IsMatchButton(button.name.Replace("(Clone)", "")));
+		Until(takes, 5);
+		Assert.True(takes(), button.name + " takes no touch: bound to " + (bound() == null ? "no screen" : bound().name + ", its controller enabled " + bound().ControllerEnabled + ", moving " + bound().IsMoving())
+			+ ", enabled " + button.ButtonEnable + " " + button.GetComponent<Collider>()?.enabled + ", fading " + Singleton<GUIBgManager>.I?.IsFading + ", lesson's button " + lesson?.Current?.targetButtonName);
+		button.OnButtonPressedCallBack();
 	}
 
 	/// Home: from the login's end the title moves to Home; Home opens its header, and the face
@@ -129,7 +147,7 @@ public class UiTests
 		Assert.True(tutorial.CacheTalk.gameObject.activeSelf);
 		GameObject button = Field<GameObject>(GUIManager.GetMenu<Menu_Home>(), "m_ButtonQuest");
 		Assert.Same(button.transform, Field<GameObject>(tutorial, "m_Arrow").transform.parent);
-		button.GetComponent<EX2D_Button>().OnButtonPressedCallBack();
+		Tap(button.GetComponent<EX2D_Button>());
 		Assert.Null(tutorial.Current);
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
 		Until(() => quest.CurrentState == EX2D_GUIController.State.Opened);
@@ -145,7 +163,7 @@ public class UiTests
 	}
 
 	/// A new device's title, its questions not yet asked.
-	static Menu_Opening NewDeviceTitle()
+	internal static Menu_Opening NewDeviceTitle()
 	{
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting))) GameServer.ApiServer.Start();
 		GameServerStart.NewDevice = true;
@@ -176,7 +194,7 @@ public class UiTests
 		Press(registration, "KeyboardUserName", "  ");
 		Press(registration, "ButtonRegistration");
 		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text));
-		Dialog.sInstance.OnEscape();
+		Back();
 		Press(registration, "KeyboardUserName", "Hero");
 		Press(registration, "ButtonRegistration");
 		Press(registration, "Checkbox");
@@ -184,11 +202,12 @@ public class UiTests
 		Menu_GooglePlayGamesDialog google = GUIManager.GetMenu<Menu_GooglePlayGamesDialog>(false);
 		Until(() => google.CurrentState == EX2D_GUIController.State.Opened);
 		Assert.True(CookieManager.HasCookie());
-		Field<EX2D_Button>(google, "buttonLogin").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(google, "buttonLogin"));
 		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("Hero", LocalCacheManager.I.My.GetClone().my.name);
 		Assert.Equal("QuestButton", Singleton<UITutorialManager>.I.Current.targetButtonName);
+		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close"); // the news Home opens on entering
 		Assert.Empty(faults);
 	}
 
@@ -230,15 +249,15 @@ public class UiTests
 		Press(home, "GachaButton");
 		Menu_Gacha gacha = GUIManager.GetMenu<Menu_Gacha>();
 		Until(() => tutorial.IsMatchMenu(typeof(Menu_Gacha)) && gacha.CurrentState == EX2D_GUIController.State.Opened, 30);
-		Shown<ListItemGachaGroup>(gacha).Single(g => g.ShopItems.id == 1).GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "ButtonCosmoGacha").OnButtonPressedCallBack();
+		Tap(Shown<ListItemGachaGroup>(gacha).Single(g => g.ShopItems.id == 1).GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "ButtonCosmoGacha"));
 		Until(() => Field<object>(gacha, "_state").ToString() == "GachaResult", 30);
 		UserHomeModel server = OnServer<UserHomeModel>("/user/home");
 		Assert.Equal(50, server.myExt.gold);
 		Assert.Equal((int)TUTORIAL_FLAG.GACHA, server.tutorialFlag & (int)TUTORIAL_FLAG.GACHA);
 		Assert.True(Singleton<LoginManager>.I.CheckTutorial(TUTORIAL_FLAG.GACHA));
-		gacha.OnEscape(); // the back key, from the result to the gachas and from them to Home
+		Back(); // the back key, from the result to the gachas and from them to Home
 		Until(() => Field<object>(gacha, "_state").ToString() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
-		gacha.OnEscape();
+		Back();
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("CoopButton", tutorial.Current.targetButtonName);
 		Assert.Empty(faults);
@@ -257,7 +276,7 @@ public class UiTests
 		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
 		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_INFO_0003), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
-		Dialog.sInstance.ButtonYes.OnButtonPressedCallBack();
+		Tap(Dialog.sInstance.ButtonYes);
 		Menu_Advanced transfer = GUIManager.GetMenu<Menu_Advanced>(false);
 		Until(() => transfer.CurrentState == EX2D_GUIController.State.Opened && transfer.ControllerEnabled, 30);
 		Assert.True(transfer.transform.Find("GroupNotice").gameObject.activeSelf);
@@ -289,11 +308,11 @@ public class UiTests
 		Press(login, "ButtonOK");
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Assert.False(CookieManager.HasCookie());
-		Dialog.sInstance.ButtonOK.OnButtonPressedCallBack();
+		Tap(Dialog.sInstance.ButtonOK);
 		Press(login, "InputPassword", "secret123");
 		Press(login, "ButtonOK");
 		Until(() => CookieManager.HasCookie() && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
-		Dialog.sInstance.ButtonOK.OnButtonPressedCallBack();
+		Tap(Dialog.sInstance.ButtonOK);
 		Until(() => LocalCacheManager.I.My.GetClone() != null);
 		Assert.Equal("Player", LocalCacheManager.I.My.GetClone().my.name);
 		Assert.Empty(faults);
@@ -322,7 +341,7 @@ public class UiTests
 		Assert.Equal(new[] { 1 }, Field<DungeonidsModel>(quest, "m_AreaModel").dungeonids);
 		QuestMapController map = Field<QuestMapController>(quest, "m_MapCtrl");
 		Assert.Equal(new[] { 1 }, map.ButtonDungeonList.Select(b => b.id));
-		map.ButtonDungeonList[0].OnButtonPressedCallBack();
+		Tap(map.ButtonDungeonList[0]);
 		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT, 5);
 		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
 		Assert.Equal("Forest", quest.SelectedDungeonInfo.dungeon_name);
@@ -394,12 +413,12 @@ public class UiTests
 		Action<int, string> draw = (before, after) => {
 			Until(() => gems.activeInHierarchy, 5);
 			Assert.Equal(before + " " + after, gems.transform.Find("TextCurrent").GetComponent<TextMesh>().text + " " + gems.transform.Find("TextNext").GetComponent<TextMesh>().text);
-			dialog.OnButtonPressed(dialog.ButtonYes);
+			Tap(dialog.ButtonYes);
 			Until(() => state() == "GachaResult", 30);
 			Assert.Equal("GachaResult", state());
 			Assert.Equal(int.Parse(after), Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold);
 		};
-		drawButton(2).OnButtonPressedCallBack();
+		Tap(drawButton(2));
 		draw(50, "5");
 		Assert.Equal(held + 10, Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count);
 
@@ -407,7 +426,7 @@ public class UiTests
 		Until(() => gacha.CurrentState != EX2D_GUIController.State.Opened, 10);
 		Until(() => state() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
 		groups = Shown<ListItemGachaGroup>(gacha);
-		drawButton(1).OnButtonPressedCallBack();
+		Tap(drawButton(1));
 		draw(5, "0");
 
 		Tap(gacha, "ButtonAgain");
@@ -442,23 +461,23 @@ public class UiTests
 		Menu_ShopCategory shop = GUIManager.GetMenu<Menu_ShopCategory>();
 		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened);
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
-		Field<EX2D_Button>(shop, "buttonRecoveryStamina").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(shop, "buttonRecoveryStamina"));
 		GameObject gems = Field<GameObject>(dialog, "CrystalBlock");
 		Until(() => gems.activeInHierarchy, 5);
 		Assert.Equal("49", gems.transform.Find("TextNext").GetComponent<TextMesh>().text);
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		Tap(dialog.ButtonYes);
 		Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold == 49, 5);
 		MyModel my = Singleton<LocalCacheManager>.I.My.GetClone().my;
 		Assert.Equal(my.maxAction, my.action);
-		dialog.OnButtonPressed(dialog.ButtonOK);
+		Tap(dialog.ButtonOK);
 		Until(() => !dialog.gameObject.activeSelf, 5);
 
 		BoxExtend extend = Field<EX2D_Button>(shop, "buttonBoxExtend").GetComponent<BoxExtend>();
-		Field<EX2D_Button>(extend, "extendButton").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(extend, "extendButton"));
 		GameObject box = Field<GameObject>(dialog, "BoxExtendBlock");
 		Until(() => box.activeInHierarchy, 5);
 		Assert.Equal("100", box.transform.Find("Box/TextMaxBox").GetComponent<TextMesh>().text);
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		Tap(dialog.ButtonYes);
 		TextMesh count = Field<TextMesh>(extend, "textMessage");
 		Until(() => count.text.EndsWith("/105"), 5);
 		Assert.EndsWith("/105", count.text);
@@ -477,21 +496,21 @@ public class UiTests
 		Until(() => category.CurrentState == EX2D_GUIController.State.Opened);
 		var store = new List<string>();
 		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
-		Field<EX2D_Button>(category, "buttonBuyGem").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(category, "buttonBuyGem"));
 		Menu_Shop shop = GUIManager.GetMenu<Menu_Shop>();
 		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened && Shown<ListItemShop>(shop).Length > 0);
 		EX2D_Button buy = Button(Shown<ListItemShop>(shop).Single(), "BuyButton");
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
-		shop.OnButtonPressed(buy);
+		Tap(buy);
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.REG_AGE_TITLE), 5);
 		dialog.InputY = "1990";
 		dialog.InputM = "4";
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		Tap(dialog.ButtonYes);
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text).StartsWith("REG_AGE_CONFIRM"), 5);
-		dialog.OnButtonPressed(dialog.ButtonYes);
+		Tap(dialog.ButtonYes);
 		Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone() != null && Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.isAgeAuthenticated, 5);
 		for (int i = 0; i < 30; i++) Engine.Step();
-		shop.OnButtonPressed(buy);
+		Tap(buy);
 		Until(() => store.Count > 0, 5);
 		Assert.Equal("[Native] purchase of gem10 not paid", Assert.Single(store));
 		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
@@ -527,7 +546,7 @@ public class UiTests
 		Assert.Equal(2, floors.Length);
 		Assert.Equal(new[] { "StartingF:1", "StartingF:2" }, floors.Select(f => Plain(Field<TextMeshHelper>(f, "textButtonQuest").text)).OrderBy(n => n));
 
-		Field<EX2D_Button>(tower, "buttonRanking").OnButtonPressedCallBack();
+		Tap(Field<EX2D_Button>(tower, "buttonRanking"));
 		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>();
 		Until(() => web.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Assert.Equal("/news/show/id/7", Field<string>(web, "m_Url"));
@@ -559,36 +578,85 @@ public class UiTests
 	[Fact]
 	public void PresentsAndMailShowTheUsersData() { Isolated.Run(typeof(UiTests), nameof(Presents)); }
 
-	/// Home's returns and its login bonus: the co-op menu's back (the footer's) opens Home again,
-	/// which asks the server for the login bonus once more; Home's login bonus button opens the login
-	/// bonus on the day the server counts, whose close button returns Home, and so does its back
-	/// key. Nothing throws.
+	/// The device's back key, pressed for a frame once no fade runs (during one no screen takes it).
+	internal static void Back()
+	{
+		Until(() => Singleton<GUIBgManager>.I?.IsFading != true, 5);
+		Input.KeysDown.Add(KeyCode.Escape);
+		Engine.Step();
+		Input.KeysDown.Clear();
+		for (int i = 0; i < 10; i++) Engine.Step();
+	}
+
+	/// Home reached from the title, whose question the player declines with the back key, by a
+	/// player past every lesson; the news Home opens on entering closed by its Close button.
+	internal static Menu_Home FromTheTitle()
+	{
+		GameServer.ApiServer.Start();
+		Host.Register();
+		Engine.LoadScene("UIScene");
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
+		TutorialFlagModel past = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<TutorialFlagModel>("/user/updatetutorialflag", HTTP.MakePostParams2("flag", ((1 << 12) - 1).ToString()), m => past = m);
+		Until(() => past != null);
+		Back();
+		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
+		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>(false);
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && web.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Tap(web, "Close");
+		return home;
+	}
+
+	/// Home's returns, its login bonus and its header's pages, from the title (whose question the
+	/// player declines with the back key) and the news Home opens, closed: the co-op menu's back (the
+	/// footer's) opens Home again, which asks the server for the login bonus once more; Home's login
+	/// bonus button opens the login bonus on the day the server counts, whose close button returns
+	/// Home, and so does the back key; the header's help and news open the web view, which its Close
+	/// button and the back key close, and Home takes touches again; the header's settings are left by
+	/// the back key. Nothing throws.
 	static void LoginBonus()
 	{
-		Menu_Home home = AtHome();
-		faults.Clear();
-		Func<EX2D_GUIController, string, EX2D_Button> button = (menu, name) => menu.GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == name);
-		button(home, "CoopButton").OnButtonPressedCallBack();
+		Menu_Home home = FromTheTitle();
+		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>(false);
+		Tap(home, "CoopButton");
 		Menu_LobbySelect coop = GUIManager.GetMenu<Menu_LobbySelect>();
-		Until(() => coop.CurrentState == EX2D_GUIController.State.Opened && GUIManager.GetMenu<Menu_Footer>().ControllerEnabled);
-		button(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack").OnButtonPressedCallBack();
+		Until(() => coop.CurrentState == EX2D_GUIController.State.Opened);
+		Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack");
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && coop.CurrentState == EX2D_GUIController.State.Closed);
 		Menu_LoginBonus bonus = GUIManager.GetMenu<Menu_LoginBonus>();
-		foreach (Action close in new Action[] { () => button(bonus, "m_ButtonClose").OnButtonPressedCallBack(), bonus.OnEscape })
+		foreach (Action close in new Action[] { () => Tap(bonus, "m_ButtonClose"), Back })
 		{
-			for (int i = 0; i < 30; i++) Engine.Step();
-			button(home, "ButtonLoginBonus").OnButtonPressedCallBack();
+			Tap(home, "ButtonLoginBonus");
 			Until(() => bonus.CurrectState == Menu_LoginBonus.LB_STATE.OPEN);
 			Assert.Equal("1", bonus.TextRoundNum.text);
 			close();
 			Until(() => home.CurrentState == EX2D_GUIController.State.Opened && bonus.CurrentState == EX2D_GUIController.State.Closed);
 			Assert.Equal(EX2D_GUIController.State.Opened, home.CurrentState);
 		}
+		Menu_Header header = GUIManager.GetMenu<Menu_Header>();
+		foreach (string page in new[] { "HelpButton", "InfoButton" })
+			foreach (Action close in new Action[] { () => Tap(web, "Close"), Back })
+			{
+				Tap(header, "MenuOpenButton");
+				Tap(header, page);
+				Until(() => web.CurrentState == EX2D_GUIController.State.Opened);
+				close();
+				Until(() => web.CurrentState == EX2D_GUIController.State.Closed && home.ControllerEnabled);
+				Assert.True(home.ControllerEnabled, page + ": Home takes no touch");
+			}
+		Tap(header, "MenuOpenButton");
+		Tap(header, "OtherButton");
+		Menu_Config config = GUIManager.GetMenu<Menu_Config>();
+		Until(() => config.CurrentState == EX2D_GUIController.State.Opened);
+		Back();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && config.CurrentState == EX2D_GUIController.State.Closed);
+		Assert.Equal(EX2D_GUIController.State.Closed, config.CurrentState);
 		Assert.Empty(faults);
 	}
 
 	[Fact]
-	public void HomeReturnsAndItsLoginBonusOpensAndCloses() { Isolated.Run(typeof(UiTests), nameof(LoginBonus)); }
+	public void HomesReturnsLoginBonusAndPagesAreLeftByTheirButtonsAndTheBackKey() { Isolated.Run(typeof(UiTests), nameof(LoginBonus)); }
 
 	/// Config and help: each switch shows the user's setting from the server (sound on, stopper
 	/// off); help opens the server's help list in the web view, and its own pages.
@@ -628,6 +696,7 @@ public class UiTests
 		Assert.True(dialog.gameObject.activeSelf);
 		Assert.Equal(GameString.GetString(Message.Common_msg.REG_NAME_ERROR), Plain(Field<TextMesh>(dialog, "Description").text));
 
+		Tap(dialog.ButtonOK); // the refusal closed
 		registration.KeyboardUserName.InputText = "Hero";
 		Tap(registration, "ButtonRegistration");
 		Assert.False(Field<GameObject>(registration, "RegistGrp").activeSelf);
