@@ -269,6 +269,8 @@ public static class UIPrefabs
 			});
 		// A quest list item is a button; its material icon sits in a group of its own, shown or hidden.
 		Placeholder.Carries["ListItemQuest"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		// So is a lobby list item (its button is touched through its collider).
+		Placeholder.Carries["ListItemLobby"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
 		Rule("ListItemQuest", c => SceneBuilder.Get<Component>(c, "m_IconMaterial").transform.SetParent(Children(c, "MaterialGroup").transform, false));
 		// The lobby's background is drawn; a character select window has a slot for each of a
 		// side's three characters and a count icon for each pick (MAIN and SUB).

@@ -107,6 +107,15 @@ public class CoopTwoClientTests
 		StepUntil(() => Shown(select, "ButtonQuest") != null, "the multi quests");
 		Tap(select, "ButtonQuest");
 		StepUntil(() => SceneBuilder.Get<object>(select, "m_CurrentSelectedQuest") != null && !SceneBuilder.Get<HashSet<string>>(select, "pressedButtonSet").Contains("ButtonQuest"), "the quest's lobbies");
+		// A search's answer; one that finds no lobby says so in a dialog, which the player answers with its OK.
+		Action answered = () =>
+		{
+			StepUntil(() => !SceneBuilder.Get<HashSet<string>>(select, "pressedButtonSet").Overlaps(new[] { "ButtonQuest", "ButtonLobbySearchingWorld" }), "the search");
+			if (Dialog.sInstance.CurrentState != EX2D_GUIController.State.Opening && Dialog.sInstance.CurrentState != EX2D_GUIController.State.Opened) return;
+			UiTests.Tap(Dialog.sInstance.ButtonOK);
+			StepUntil(() => select.ControllerEnabled, "the lobbies again");
+		};
+		answered();
 		if (owner)
 		{
 			Tap(select, "ButtonCreateLobby");
@@ -114,7 +123,7 @@ public class CoopTwoClientTests
 		}
 		else
 		{
-			StepUntil(() => { if (Shown(select, "ButtonLobby") == null) Tap(select, "ButtonLobbySearchingWorld"); return Shown(select, "ButtonLobby") != null; }, "the owner's lobby");
+			StepUntil(() => { if (Shown(select, "ButtonLobby") != null) return true; Tap(select, "ButtonLobbySearchingWorld"); answered(); return false; }, "the owner's lobby");
 			Tap(select, "ButtonLobby");
 			Yes();
 		}

@@ -235,10 +235,10 @@ public class SocialTests
 		Assert.Equal(10, gift.Gem);
 		UiTests.Tap(giftMenu, "ButtonOK");
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
-		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT && quest.ControllerEnabled, 10);
+		QuestCaption title = Field<QuestCaption>(quest, "m_QuestTitle");
+		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT && quest.ControllerEnabled && title.gameObject.activeInHierarchy, 20); // once the town is loaded
 		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
 		Assert.Single(Shown<ListItemQuestBalloon>(quest));
-		QuestCaption title = Field<QuestCaption>(quest, "m_QuestTitle");
 		Assert.True(title.gameObject.activeInHierarchy);
 		Assert.Equal("Forest", title.Text.text);
 		Back();
