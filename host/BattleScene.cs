@@ -271,7 +271,7 @@ public static class BattleScene
 	}
 
 	/// The quest's data assets, which the project does not hold: the parameter index (each phase's
-	/// monsters and player places, the monsters' stats) and the character list entry of each main
+	/// monsters and player places, the monsters' stats) and the character list entry of each phase's
 	/// monster (its prefab, named after its class).
 	internal static ParameterIndex QuestAssets(UserBattleModel battle, ParameterIndex index = null)
 	{
@@ -285,23 +285,22 @@ public static class BattleScene
 		foreach (BattleDataModel model in battle.battle.battle)
 		{
 			var kind = (CHARA_TYPE)model.mainEnemy;
-			var monster = ScriptableObject.CreateInstance<SlimeParameter>();
-			monster.CharaType = kind;
-			monster.Level = model.level;
-			monster.MaxHP = 800;
-			monster.Defense = 50;
-			monster.Atb = 25;
-			monster.AttackPowers = new[] { 30, 30, 30 };
-			monster.AttackRatios = new[] { new MonsterAttackRatio { MinHP = 0, MaxHP = 100, Ratio = new[] { 1f } } };
-			index.MonsterList.Add(monster);
 			var phase = ScriptableObject.CreateInstance<PhaseParameter>();
 			phase.MainMonster = kind;
 			phase.Difficulty = model.layoutNo;
 			phase.No = model.no;
 			phase.MonsterList = new System.Collections.Generic.List<Character> { new Character { Monster = kind, Position = new Vector3(0, 0, 4), Rotation = 180 } };
-			phase.PlayerLocation = new[] { new LocationParameter { Position = new Vector3(-2, 0, -4) }, new LocationParameter { Position = new Vector3(2, 0, -4) } };
+			// A kind that alone is no objective (a phase of it alone ends) has the quest's own monster beside it.
+			if (Companioned.Contains(kind)) phase.MonsterList.Add(new Character { Monster = CHARA_TYPE.SLIME, Position = new Vector3(6, 0, 4), Rotation = 180 });
+			// The slime reaches the party at the field's near side; another kind's party stands within its reach, 2 before it.
+			phase.PlayerLocation = kind == CHARA_TYPE.SLIME ? new[] { new LocationParameter { Position = new Vector3(-2, 0, -4) }, new LocationParameter { Position = new Vector3(2, 0, -4) } }
+				: new[] { new LocationParameter { Position = new Vector3(-0.5f, 0, 2) }, new LocationParameter { Position = new Vector3(0.5f, 0, 2) } };
 			index.PhaseList.Add(phase);
-			resources.AddRange(MonsterResources(kind));
+			foreach (CHARA_TYPE monster in phase.MonsterList.Select(c => c.Monster).Distinct().Where(m => !index.MonsterList.Any(p => p.CharaType == m)))
+			{
+				index.MonsterList.Add(MonsterStats(monster, model.level));
+				resources.AddRange(MonsterResources(monster));
+			}
 		}
 		SceneBuilder.Set(characters, "resources", resources.ToArray());
 		// The players' combo damage rates and skill points of each weapon type.
@@ -323,6 +322,47 @@ public static class BattleScene
 				}
 		});
 		return index;
+	}
+
+	/// A kind's own attack table where its AI reads more than three attacks: the mole's (attacks, element
+	/// rate, scratch and quake odds 0 so it dives, defence-up turn and rate, surfacing the next turn, skill
+	/// resist, brave-skill rate).
+	static readonly Dictionary<CHARA_TYPE, int[]> Attacks = new Dictionary<CHARA_TYPE, int[]> { { CHARA_TYPE.MOLE, new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } } };
+
+	/// A kind's HP where not 2400 (which lasts several of its turns; the slime's 800): the party ends the
+	/// dragon's battle before the stones of its meteors come to stand between them.
+	static readonly Dictionary<CHARA_TYPE, int> Healths = new Dictionary<CHARA_TYPE, int> { { CHARA_TYPE.SLIME, 800 }, { CHARA_TYPE.DRAGON, 600 } };
+
+	/// Kinds that are no objective: a phase of them alone ends.
+	static readonly CHARA_TYPE[] Companioned = { CHARA_TYPE.BOMB, CHARA_TYPE.GIANT_BIT };
+
+	/// A monster kind's stats, of the parameter class its monster class reads.
+	static MonsterParameter MonsterStats(CHARA_TYPE kind, int level)
+	{
+		string prefab = CharacterParameter.GetPrefabPath(kind);
+		var monster = (MonsterParameter)ScriptableObject.CreateInstance(ParameterClass(Placeholder.ClassOf(prefab.Substring(prefab.LastIndexOf('/') + 1))));
+		monster.CharaType = kind;
+		monster.Level = level;
+		monster.MaxHP = Healths.ContainsKey(kind) ? Healths[kind] : 2400;
+		monster.Defense = 50;
+		monster.Atb = 25;
+		monster.AttackPowers = Attacks.ContainsKey(kind) ? Attacks[kind] : new[] { 30, 30, 30 };
+		monster.AttackRatios = new[] { new MonsterAttackRatio { MinHP = 0, MaxHP = 100, Ratio = new[] { 1f } } };
+		return monster;
+	}
+
+	/// The parameter class a monster class reads: its own <Class>Parameter, else the type of the
+	/// Parameter it casts to.
+	static Type ParameterClass(Type monster)
+	{
+		for (Type t = monster; t != typeof(CharacterBase); t = t.BaseType)
+		{
+			Type own = Placeholder.GameType(t.Name + "Parameter");
+			if (own != null && typeof(MonsterParameter).IsAssignableFrom(own)) return own;
+			var property = t.GetProperty("Parameter", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly);
+			if (property != null && typeof(MonsterParameter).IsAssignableFrom(property.PropertyType)) return property.PropertyType;
+		}
+		return typeof(MonsterParameter);
 	}
 
 	/// The bones (paths under the model), sub models (a collider, else a mesh), where not the one

@@ -2,7 +2,7 @@
 // Placeholder.Complete). A character carries a body, collider and animator, its collision
 // detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
 // base class's (Logic_Monster_*, Logic_Character_*; a human enemy's Logic_Human_*), its
-// <Class>EffectPlayer, <Class>Operator and <Class>_<Part> parts (a jumper's jump attacks on
+// <Class>EffectPlayer, <Class>SoundPlayer, <Class>Operator and <Class>_<Part> parts (a jumper's jump attacks on
 // itself); a monster holds its <Class>SEParameter.
 // The HP ring's ring object is drawn by a renderer; the in-game face holds a status ring for each
 // of the four players under each of its two ring roots (solo and co-op).
@@ -72,6 +72,7 @@ public static class Prefabs
 		for (Type t = main.GetType(); typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType)
 		{
 			Add(main, Placeholder.GameType(t.Name + "EffectPlayer"));
+			Add(main, Placeholder.GameType(t.Name + "SoundPlayer"));
 			if (main.GetComponent<Operator>() == null) Add(main, Placeholder.GameType(t.Name + "Operator"));
 			// Its resistance changer (a dryard's guard and bloom raise its resistances through it).
 			Add(main, Placeholder.GameType(t.Name + "ResistChanger"));

@@ -23,6 +23,7 @@ public class MiniDragonBreathAttackState : State<CharacterBase>
         Owner.Effect.BreathWaitEffect.End();
         Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("BreathStart"), false);
         Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("BreathAttack"), true);
+		((Logic_MiniDragon_Sound)Owner.Sound).BreathSE();
 
 		// ブレス攻撃開始
 		var coroutine = UnityUtils.WaitUntil(this, () => Owner.CacheAnimator.GetCurrentAnimatorStateInfo(0).tagHash == AnimatorHashes.GetHash("BREATH_ATTACK"));

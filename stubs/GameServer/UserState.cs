@@ -23,8 +23,15 @@ namespace GameServer
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
 		const int QUEST = 1 << 1, QUEST2 = 1 << 3, GACHA = 1 << 5;
 
-		/// The main monster of every quest, as the game numbers its kinds (the slime).
+		/// The main monster of the Forest's, co-op and tower quests, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
+
+		/// A quest for each monster kind the game fights (the bee, which has no AI, aside), named after
+		/// the kind: quest 1000 + the kind's number, one phase of that kind.
+		static readonly (int kind, string name)[] MonsterQuests = { (20, "Bull"), (4, "Ballista"), (9, "Bat"), (44, "Dragon"), (19, "Bomb"), (179, "Plant"),
+			(202, "Slime"), (31, "Cockatrice"), (232, "Undead knight"), (40, "Dark light demon"), (159, "Minotaur"), (45, "Drain bat"), (52, "Dryard"),
+			(83, "Golem"), (56, "Frog"), (72, "Giant bit"), (85, "Holy dragon"), (88, "Iron giant"), (123, "Mimic"), (142, "Mini dragon"), (114, "King shadow"),
+			(151, "Mini dryard"), (168, "Mole"), (176, "Mushroom"), (198, "Queen"), (214, "Slime flower"), (228, "Sticky frog"), (238, "Wolf blue") };
 
 		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 		public readonly string Token = Guid.NewGuid().ToString("N");
@@ -376,9 +383,12 @@ namespace GameServer
 			case "/quest/normallist": case "/quest/speciallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = 3,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
-				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker); it names the recipe its quest drops a piece of.
+				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker): the Forest's, then the monsters'; it names the recipe its quest drops a piece of.
+				var quests = new JsonArray(quest);
+				foreach (var (kind, name) in MonsterQuests)
+					quests.Add(new JsonObject { ["id"] = 1000 + kind, ["name"] = name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() });
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["recipe"] = Recipe(), ["balloons"] = new JsonArray(
-					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = new JsonArray(quest) }) })));
+					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = quests }) })));
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
@@ -397,13 +407,14 @@ namespace GameServer
 				// flag it starts under; from then the user has taken it (as the game sets it on the answer).
 				int battleFlag = tutorialFlag;
 				if (path == "/quest/battle") tutorialFlag |= QUEST;
-				// One phase of the quest's main monster (the game's CHARA_TYPE number), its layout
-				// and rewards, on one map; the layouts are in the parameter index asset.
-				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = QuestMonster, ["layoutNo"] = Id("questId"), ["no"] = 1,
+				// One phase of the quest's main monster (the game's CHARA_TYPE number: a monster's quest's
+				// kind, else the slime), its layout and rewards, on one map; the layouts are in the parameter index asset.
+				var (mainEnemy, questName) = MonsterQuests.FirstOrDefault(q => path == "/quest/battle" && 1000 + q.kind == Id("questId"));
+				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = questName == null ? QuestMonster : mainEnemy, ["layoutNo"] = Id("questId"), ["no"] = 1,
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
-				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : "Forest 1",
+				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : questName ?? "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,

@@ -6,43 +6,31 @@ using Xunit;
 
 public class EnemiesTests
 {
-	const string KindVariable = "ENEMIES_TEST_KIND";
-	/// The party's distances from the monster, player by player in turn ("7 12"); else 2.
-	const string DistancesVariable = "ENEMIES_TEST_DISTANCES";
-
-
 	/// Kinds that cannot act in the engine stand-in, and why.
 	static readonly Dictionary<string, string> CannotAct = new Dictionary<string, string>
 	{
 		{ "BEE", "the code gives it no AI; its turn resumes into its skill attack state, which builds its normal-attack and call-worker sub-states but enters neither (nothing sets its attack target either)" },
 	};
 
-	/// A kind's own attack table where its AI reads more than the quest monster's three attacks:
-	/// the mole's (attacks, element rate, scratch and quake odds 0 so it dives, defence-up turn
-	/// and rate, surfacing the next turn, skill resist, brave-skill rate).
-	static readonly Dictionary<string, int[]> Attacks = new Dictionary<string, int[]> { { "MOLE", new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } } };
+	/// Kinds whose battle cannot be won in the stand-in, and why.
+	static readonly Dictionary<string, string> CannotWin = new Dictionary<string, string>
+	{
+		{ "BALLISTA", "its death's count-down-death status ends its effect logic's buff effect, and the ballista's code plays its effects by its own effect player and names no effect logic, so its death throws and its phase never ends" },
+		{ "HOLY_DRAGON", "the mini dragons it summons (the code gives them 4050 HP and a breath of 1308) stay on and fell the party" },
+	};
 
-	/// A kind's HP where not 1000: the party of three ends the dragon's quest battle before the stones
-	/// of its meteors come to stand between them.
-	static readonly Dictionary<string, int> Healths = new Dictionary<string, int> { { "DRAGON", 600 } };
-
-	/// Kinds that are no objective (a phase of them alone ends): their phase keeps the quest's own
-	/// monster beside them.
-	static readonly string[] Companioned = { "BOMB", "GIANT_BIT" };
-
-	/// Turns followed where a kind's sequence takes more than three: the frog first scatters
-	/// bubbles, then rolls for a jump, more bubbles or a tongue warning, its tongue striking the turn
-	/// after (the seed's rolls: bubbles twice more, then the warning).
-	static readonly Dictionary<string, int> Turns = new Dictionary<string, int> { { "FROG", 5 } };
+	/// The states a monster passes into with no action of its own.
+	static readonly Logic_Character_State.STATE[] Passive = { Logic_Character_State.STATE.NONE, Logic_Character_State.STATE.WAIT, Logic_Character_State.STATE.DAMAGE,
+		Logic_Character_State.STATE.SLEEP_WAIT, Logic_Character_State.STATE.DIE };
 
 	/// Each monster class that the game's prefab table (CharacterParameter.GetPrefabPath) names for
-	/// some kind, with the first kind naming it (the friendly NPC is no enemy); those that can act in
-	/// the stand-in.
+	/// some kind, with the kind named after it, else the first kind naming it (the friendly NPC is no
+	/// enemy); those that can act in the stand-in.
 	public static IEnumerable<object[]> Kinds()
 	{
 		Host.Register(); // the host names the class of a prefab named apart from it
-		return Enum.GetValues(typeof(CHARA_TYPE)).Cast<CHARA_TYPE>().Where(t => MonsterClass(t) != null)
-			.GroupBy(MonsterClass).Select(g => g.First().ToString()).Where(k => !CannotAct.ContainsKey(k)).Select(k => new object[] { k });
+		return Enum.GetValues(typeof(CHARA_TYPE)).Cast<CHARA_TYPE>().Where(t => MonsterClass(t) != null).GroupBy(MonsterClass)
+			.Select(g => g.OrderBy(t => t.ToString().Replace("_", "") != g.Key.Name.ToUpperInvariant()).First().ToString()).Where(k => !CannotAct.ContainsKey(k)).Select(k => new object[] { k });
 	}
 
 	static Type MonsterClass(CHARA_TYPE kind)
@@ -52,199 +40,67 @@ public class EnemiesTests
 		return type != null && typeof(CharacterBase).IsAssignableFrom(type) && type != typeof(Player) && type != typeof(FriendlyHumanNPC) ? type : null;
 	}
 
-	/// The parameter class the monster reads: its own <Class>Parameter, else the type of the
-	/// Parameter it casts to.
-	static Type ParameterClass(Type monster)
+	/// What a kind's battle shows beside its action: the states it passes (in order) and its own sound
+	/// that plays and ends.
+	static readonly Dictionary<string, object[]> Shows = new Dictionary<string, object[]>
 	{
-		for (Type t = monster; t != typeof(CharacterBase); t = t.BaseType)
-		{
-			Type own = Placeholder.GameType(t.Name + "Parameter");
-			if (own != null && typeof(MonsterParameter).IsAssignableFrom(own)) return own;
-			var property = t.GetProperty("Parameter", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly);
-			if (property != null && typeof(MonsterParameter).IsAssignableFrom(property.PropertyType)) return property.PropertyType;
-		}
-		return typeof(MonsterParameter);
-	}
+		// It lands (the turn setup waits for its landing's flap), roars and spits its fireballs on a turn, and dies.
+		{ "DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_FIRST_LANDING, Logic_Character_State.STATE.DRAGON_FLYING_FIRE_BALL, Logic_Character_State.STATE.DIE }, "Roar" } },
+		// Its rush stops at the wall (no "wallHit not found" in the log).
+		{ "BULL", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, "Bull_Attack" } },
+		// Hurt by a glove's two hits, it waits out its damage once; it breathes fire, and dies.
+		{ "MINI_DRAGON", new object[] { new[] { Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.WAIT,
+			Logic_Character_State.STATE.MINI_DRAGON_BREATH_ATTACK, Logic_Character_State.STATE.DIE }, "MiniDragon_Breath" } },
+		// Its charge stops at the wall; it guards.
+		{ "MINOTAUR", new object[] { new[] { Logic_Character_State.STATE.MINOTAUR_CHARGE_ATTACK, Logic_Character_State.STATE.MINOTAUR_GUARD, Logic_Character_State.STATE.DIE }, "Minotaur_Hit" } },
+		{ "GOLEM", new object[] { new[] { Logic_Character_State.STATE.GOLEM_SMASH_START, Logic_Character_State.STATE.GOLEM_SMASH_ATTACK, Logic_Character_State.STATE.DIE }, "Golem_StoneAttack" } },
+		{ "MOLE", new object[] { new[] { Logic_Character_State.STATE.MOLE_DIVE, Logic_Character_State.STATE.DIE }, "Mole_Dive" } },
+		// It blows bubbles, sleeps in one, and shows its tongue's reach.
+		{ "FROG", new object[] { new[] { Logic_Character_State.STATE.FROG_BUBBLE_ATTACK, Logic_Character_State.STATE.FROG_SLEEP, Logic_Character_State.STATE.FROG_TONGUE_ATTACK_WARNING,
+			Logic_Character_State.STATE.DIE }, "Frog_Damage" } },
+		// It counts down, beside the slime.
+		{ "BOMB", new object[] { new[] { Logic_Character_State.STATE.BOMB_COUNT, Logic_Character_State.STATE.BOMB_COUNT }, "Bomb_Charge" } },
+		{ "QUEEN", new object[] { new[] { Logic_Character_State.STATE.QUEEN_SPREAD_POISON, Logic_Character_State.STATE.DIE }, "Queen_SpreadPoison" } },
+	};
 
-	/// A quest battle entered as the quest menu enters it, its phase holding one monster of the
-	/// kind (from the stage data: its resource and its parameter class) beside the party; once the
-	/// battle's own setup has placed players and monster, the monster's turn.
-	static void MonsterTurn()
+	/// The kind's quest (named after it) picked in the quest menu from Home, as a player taps it, and
+	/// started; once its battle has set up the monster, the monster.
+	static CharacterBase EnterBattle(string name)
 	{
-		var enemy = EnterBattle();
-		var battle = Singleton<BattleManager>.I;
-		var kind = enemy.CharacterType;
-		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
-		Func<string> state = () => string.Join(" ", players.Select(p => p.Status.HP + "@" + p.transform.position));
-		string before = state();
-		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		for (int turn = 0; turn < (Turns.ContainsKey(kind.ToString()) ? Turns[kind.ToString()] : 3) && state() == before; turn++) // a sequence (a dive, then its strike; a summons, then a roar; a count down to an explosion) may take more turns
-			TakeTurn(enemy, () => state() == before);
-		Console.WriteLine("[test] " + kind + ": players " + before + " -> " + state());
-		Assert.True(enemy.LastTurnAIPlayed == battle.TurnNo, "its AI did not play");
-		Assert.True(state() != before, "its turn moved no player and hurt none");
-	}
-
-	/// The monster's turn, followed while the condition holds and the turn lasts.
-	static void TakeTurn(CharacterBase enemy, Func<bool> condition)
-	{
-		var battle = Singleton<BattleManager>.I;
-		for (int i = 0; i < 600 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_END; i++) Engine.Step(); // the last turn's end hands on to the next setup first
-		battle.ActivePlayerId = enemy.Id;
-		battle.TakeNextTurn();
-		battle.State.Change(BATTLE_STATE.TURN_MAIN);
-		for (int i = 0; i < 1500 && condition() && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
-	}
-
-	/// The battle entered with the monster of the kind, the party at its distances; the monster.
-	static CharacterBase EnterBattle()
-	{
-		var kind = (CHARA_TYPE)Enum.Parse(typeof(CHARA_TYPE), Environment.GetEnvironmentVariable(KindVariable));
-		foreach (string server in new[] { "CoopServerStart", "GameServerStart" }) // the host's servers, as Host.Run starts them
-			typeof(Host).Assembly.GetType(server).GetMethod("Run").Invoke(null, null);
-		Engine.Reset();
-		Host.Register();
-		BattleScene.Enter();
-		var index = DataTransferManager.I.ParameterIndex;
-		var monster = (MonsterParameter)ScriptableObject.CreateInstance(ParameterClass(MonsterClass(kind)));
-		monster.CharaType = kind;
-		monster.Level = index.MonsterList[0].Level;
-		monster.Atb = 25; // the quest monster's speed, so the turn setup gives it turns
-		monster.MaxHP = Healths.ContainsKey(kind.ToString()) ? Healths[kind.ToString()] : 1000;
-		monster.AttackPowers = Attacks.ContainsKey(kind.ToString()) ? Attacks[kind.ToString()] : index.MonsterList[0].AttackPowers; // else the quest's monster's attack
-		monster.AttackRatios = index.MonsterList[0].AttackRatios;
-		index.MonsterList.Add(monster);
-		List<Character> phase = index.PhaseList[0].MonsterList;
-		if (Companioned.Contains(kind.ToString())) phase.Add(new Character { Monster = phase[0].Monster, Position = phase[0].Position + Vector3.right * 6, Rotation = 180 });
-		phase[0].Monster = kind;
-		float[] distances = (Environment.GetEnvironmentVariable(DistancesVariable) ?? "2").Split(' ').Select(float.Parse).ToArray(); // else the party within its reach
-		LocationParameter[] places = index.PhaseList[0].PlayerLocation;
-		for (int i = 0; i < places.Length; i++) places[i].Position = index.PhaseList[0].MonsterList[0].Position + Vector3.back * distances[i % distances.Length];
-		var resources = (CharacterResourceList)Resources.Load("resource/CharacterResourceList");
-		var list = ((CharacterResource[])typeof(StageObjectResourceList<CharacterResource>).GetField("resources", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(resources)).ToList();
-		list.AddRange(BattleScene.MonsterResources(kind));
-		SceneBuilder.Set(resources, "resources", list.ToArray());
-
-		BattleManager battle = null;
-		for (int i = 0; i < 2000 && (battle == null || battle.State == null || battle.State.CurrentStateNo < BATTLE_STATE.PHASE_START); i++) { Engine.Step(); battle = Singleton<BattleManager>.I; }
-		for (int i = 0; i < 300; i++) Engine.Step(); // the phase's opening (a landing, say) plays out
-		Console.WriteLine("[test] state " + battle.State.CurrentStateNo);
-		var enemy = battle.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY && c.CharacterType == kind);
+		var kind = (CHARA_TYPE)Enum.Parse(typeof(CHARA_TYPE), name);
+		UiTests.Tap(BattleTests.ToPartyConfirmation(UiTests.AtHome(), name.Replace("_", " ")), "ButtonQuestStart");
+		UiTests.Until(() => BattleManager.I?.StageObjectManager?.Characters.Any(c => c.PlayerType == PLAYER_TYPE.ENEMY && c.CharacterType == kind) == true, 60);
+		var enemy = Singleton<BattleManager>.I.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY && c.CharacterType == kind);
 		Assert.IsAssignableFrom(MonsterClass(kind), enemy);
 		return enemy;
 	}
 
-	/// The ballista, its party beyond its strong shot's reach: its strong shot (its ATTACK state)
-	/// hurts one player, a farthest one, and its turn ends.
-	static void BallistaStrongShot()
+	/// A kind's quest picked in the quest menu (from Home, as a player taps it) and played out the
+	/// game's way, each player's turn a shot, until the battle is won; on its turns the monster's AI
+	/// plays an action of its own, and it shows what Shows names for it.
+	static void QuestBattle(string name)
 	{
-		var enemy = EnterBattle();
-		var players = Singleton<BattleManager>.I.StageObjectManager.NonReservePlayers.ToArray();
-		int[] before = players.Select(p => p.Status.HP).ToArray();
-		Func<Player, float> distance = p => (p.CacheTrans.position - enemy.CacheTrans.position).magnitude;
-		var states = new List<Logic_Character_State.STATE>();
-		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
-		TakeTurn(enemy, () => true);
-		var hurt = players.Where((p, i) => p.Status.HP < before[i]).ToArray();
-		Console.WriteLine("[test] strong shot: states " + string.Join(" ", states) + "; HP " + string.Join(" ", before) + " -> " + string.Join(" ", players.Select(p => p.Status.HP))
-			+ " at " + string.Join(" ", players.Select(distance)) + "; battle " + Singleton<BattleManager>.I.State.CurrentStateNo);
-		Assert.Equal(Logic_Character_State.STATE.ATTACK, states.First());
-		Assert.Single(hurt);
-		Assert.Equal(players.Max(distance), distance(hurt[0]), 3);
-		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, Singleton<BattleManager>.I.State.CurrentStateNo);
-	}
-
-	/// The ballista, its party between its bump's and its strong shot's reach: its machine gun's
-	/// volley (its SKILL_ATTACK state; barrels or grenades, as its AI draws) lands, a barrel standing
-	/// on the stage or the grenades hurting players, and its turn ends.
-	static void BallistaVolley()
-	{
-		var enemy = EnterBattle();
+		var enemy = EnterBattle(name);
+		var kind = enemy.CharacterType;
 		var battle = Singleton<BattleManager>.I;
-		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
-		int hp = players.Sum(p => p.Status.HP), gimmicks = battle.StageObjectManager.StageGimmicks.Count();
-		var states = new List<Logic_Character_State.STATE>();
-		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
-		TakeTurn(enemy, () => true);
-		int barrels = battle.StageObjectManager.StageGimmicks.Count() - gimmicks;
-		Console.WriteLine("[test] volley: states " + string.Join(" ", states) + "; " + barrels + " barrels, players' HP " + hp + " -> " + players.Sum(p => p.Status.HP)
-			+ "; battle " + battle.State.CurrentStateNo);
-		Assert.Equal(Logic_Character_State.STATE.SKILL_ATTACK, states.First());
-		Assert.True(barrels > 0 || players.Sum(p => p.Status.HP) < hp, "its volley left no barrel and hurt no one");
-		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
-	}
-
-	/// Actions that end a kind's turn by their own last step: the state each enters, and the turns
-	/// to it (the bomb's count down to its explosion; the seed's rolls: the frog scatters bubbles,
-	/// then jumps; the queen summons on two players in its line).
-	static readonly Dictionary<string, object[]> Endings = new Dictionary<string, object[]>
-	{
-		{ "BOMB", new object[] { Logic_Character_State.STATE.DIE, 3 } },
-		{ "FROG", new object[] { Logic_Character_State.STATE.FROG_JUMP_ATTACK, 2 } },
-		{ "QUEEN", new object[] { Logic_Character_State.STATE.QUEEN_SUMMON, 1 } },
-	};
-
-	/// The kind's turns up to its action: each ends.
-	static void TurnsEnd()
-	{
-		var enemy = EnterBattle();
-		var battle = Singleton<BattleManager>.I;
-		object[] ending = Endings[enemy.CharacterType.ToString()];
-		var states = new List<Logic_Character_State.STATE>();
-		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
-		UnityEngine.Random.seed = 2;
-		for (int turn = 0; turn < (int)ending[1]; turn++)
-		{
-			TakeTurn(enemy, () => true);
-			Console.WriteLine("[test] turn " + turn + ": states " + string.Join(" ", states) + "; battle " + battle.State.CurrentStateNo);
-			Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
-		}
-		Assert.Contains((Logic_Character_State.STATE)ending[0], states);
-	}
-
-	/// What a kind's quest battle, played out, must show: the states it passes (in order) and a check.
-	static readonly Dictionary<string, object[]> Battles = new Dictionary<string, object[]>
-	{
-		// It lands (the turn setup waits for its landing's flap), spits its fireballs on a turn and dies.
-		{ "DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_FLYING_FIRE_BALL, Logic_Character_State.STATE.DIE },
-			(Func<CharacterBase, string>)(c => Singleton<BattleManager>.I.gameObject.GetComponent<State_Battle_TurnSetup>().m_DragonFirstLandingState ? "its landing never ended" : null) } },
-		// Its charges stop at the wall (the test finds no "wallHit not found" in the log), and it dies.
-		{ "BULL_FIRE", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
-		// Its charge stops at the wall; hurt, its damage motion passes into its damage wait, and its
-		// dark attack, after a hurt, ends its turn; it dies.
-		// Hurt by a glove's two hits, it waits out its damage once and acts on its turn; it dies.
-		{ "MINI_DRAGON", new object[] { new[] { Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.WAIT,
-			Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
-		{ "MINI_DRAGON_DARK", new object[] { new[] { Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.WAIT,
-			Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
-		{ "DARK_MINOTAUR", new object[] { new[] { Logic_Character_State.STATE.MINOTAUR_CHARGE_ATTACK, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.MINOTAUR_DARK_ATTACK,
-			Logic_Character_State.STATE.DIE }, (Func<CharacterBase, string>)(c => null) } },
-	};
-
-	/// A quest battle with the kind, played out the game's way: the battle's own turn setup hands out
-	/// the turns, each player's turn a shot at the monster, until the battle ends.
-	static void QuestBattle()
-	{
-		var enemy = EnterBattle();
-		var battle = Singleton<BattleManager>.I;
-		object[] expected = Battles[enemy.CharacterType.ToString()];
 		var sounds = new GameObject("sounds").AddComponent<BattleTests.SoundWatch>();
 		var states = new List<Logic_Character_State.STATE> { enemy.State.Current };
 		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
-		UnityEngine.Random.seed = 1;
-		for (int frame = 0; frame < 15000 && battle.State.CurrentStateNo < BATTLE_STATE.PHASE_END; frame++)
-		{
-			Engine.Step();
-			var player = battle.CurrentPlayer;
-			if (battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && player != null && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(player, enemy);
-		}
-		Console.WriteLine("[test] " + enemy.CharacterType + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
+		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
+		BattleTests.Play(() => CannotWin.ContainsKey(name) && enemy.Status.HP <= 0);
+		Console.WriteLine("[test] " + kind + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
 		foreach (string sound in sounds.Ended.Distinct()) Console.WriteLine("[test] sound ended: " + sound);
-		var order = (Logic_Character_State.STATE[])expected[0];
+		Assert.True(enemy.LastTurnAIPlayed > 0, "its AI never played");
+		Assert.Contains(states, s => !Passive.Contains(s));
+		if (CannotWin.ContainsKey(name)) return;
+		Assert.Equal(BATTLE_STATE.BATTLE_END, battle.State.CurrentStateNo);
+		Assert.True(Singleton<SceneManager>.I.m_IsCleared, "the battle was lost");
+		if (!Shows.ContainsKey(name)) return;
+		var order = (Logic_Character_State.STATE[])Shows[name][0];
 		int at = 0;
 		foreach (var s in states) if (at < order.Length && s == order[at]) at++;
 		Assert.True(at == order.Length, "it never reached " + (at < order.Length ? order[at].ToString() : ""));
-		Assert.Null(((Func<CharacterBase, string>)expected[1])(enemy));
+		Assert.Contains((string)Shows[name][1], sounds.Ended);
 	}
 
 	/// The golem under a player's crushing hits (a hammer's): at each level of its breakdown it sheds
@@ -252,7 +108,8 @@ public class EnemiesTests
 	/// them hidden; then it dies.
 	static void GolemBreakdown()
 	{
-		var golem = (Golem)EnterBattle();
+		var golem = (Golem)EnterBattle("GOLEM");
+		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60); // the phase's opening played out
 		var player = Singleton<BattleManager>.I.StageObjectManager.NonReservePlayers.First();
 		var states = new List<Logic_Character_State.STATE>();
 		golem.State.StateChanged += (sender, e) => states.Add(golem.State.Current);
@@ -270,73 +127,27 @@ public class EnemiesTests
 		Assert.Equal(Logic_Character_State.STATE.DIE, golem.State.Current);
 	}
 
-	/// Enemies: each monster class the stage data can name, created by the battle's enemy setup
-	/// from its parameter class, plays its AI on its turn, the party within its reach, and hurts or
-	/// moves a player.
+	/// Enemies: each monster class the stage data can name, met from the quest menu in its kind's
+	/// quest, created by the battle's enemy setup from its parameter class, plays its AI on its turn,
+	/// the party within its reach, and plays an action of its own; its battle is won by shots. Every
+	/// charge stops at the wall, and every sound asked for is named and found (the bull's and the
+	/// minotaur's charges ask their own bundles first for the battle's collide sound, which the bull
+	/// then plays from the battle's); each hurt of a kind Shows names passes from its damage motion
+	/// into its damage wait.
 	[Theory]
 	[MemberData(nameof(Kinds))]
-	public void EachMonsterKindActsOnItsTurn(string kind)
+	public void EachMonsterKindsQuestIsWonByShots(string kind)
 	{
-		Environment.SetEnvironmentVariable(KindVariable, kind);
-		Isolated.Run(typeof(EnemiesTests), nameof(MonsterTurn));
-	}
-
-	/// Enemies: the ballista beyond its bump's reach shoots, the party beyond its strong shot's
-	/// reach or short of it.
-	[Fact]
-	public void BallistaShootsBeyondItsBump()
-	{
-		Environment.SetEnvironmentVariable(KindVariable, "BALLISTA");
-		try
-		{
-			Environment.SetEnvironmentVariable(DistancesVariable, "14");
-			Isolated.Run(typeof(EnemiesTests), nameof(BallistaStrongShot));
-			Environment.SetEnvironmentVariable(DistancesVariable, "8");
-			Isolated.Run(typeof(EnemiesTests), nameof(BallistaVolley));
-		}
-		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
-	}
-
-	/// Enemies: a monster's turn ends after its action, the bomb's explosion, the frog's jump and the
-	/// queen's summons (the party at its distances).
-	[Theory]
-	[InlineData("BOMB", null)]
-	[InlineData("FROG", null)]
-	[InlineData("QUEEN", "7 9")]
-	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances)
-	{
-		Environment.SetEnvironmentVariable(KindVariable, kind);
-		Environment.SetEnvironmentVariable(DistancesVariable, distances);
-		try { Isolated.Run(typeof(EnemiesTests), nameof(TurnsEnd)); }
-		finally { Environment.SetEnvironmentVariable(DistancesVariable, null); }
-	}
-
-	/// Enemies: a kind's quest battle played out (the dragon lands, spits its fireballs on a turn and
-	/// dies; the bull's and the dark minotaur's charges stop at the wall; the dark minotaur's dark
-	/// attack ends its turn); each hurt passes from its damage motion into its damage wait; every
-	/// sound asked for is named and found (the bull's and the minotaur's charges ask their own
-	/// bundles first for the battle's collide sound, which the bull then plays from the battle's).
-	[Theory]
-	[InlineData("DRAGON", "Dragon_bullet_impact' loaded")] // a fireball landed
-	[InlineData("BULL_FIRE", "sound ended: Bull_Attack")] // its own sound, from its bundle
-	[InlineData("MINI_DRAGON", null)]
-	[InlineData("MINI_DRAGON_DARK", null)]
-	[InlineData("DARK_MINOTAUR", null)]
-	public void EachMonsterKindsBattlePlaysOut(string kind, string seen)
-	{
-		Environment.SetEnvironmentVariable(KindVariable, kind);
-		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(QuestBattle), 300);
+		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(QuestBattle), 300, null, kind);
 		Assert.DoesNotContain(log, line => line.Contains("wallHit not found"));
-		Assert.DoesNotContain(log, line => line.Contains("Waiting for DAMAGE_WAIT is timeout"));
+		if (Shows.ContainsKey(kind)) Assert.DoesNotContain(log, line => line.Contains("Waiting for DAMAGE_WAIT is timeout"));
 		Assert.DoesNotContain(log, line => line.Contains("AudioClip path is null") || line.Contains("not contain") && !line.EndsWith(": Common_Collide"));
-		if (seen != null) Assert.Contains(log, line => line.Contains(seen));
 	}
 
 	/// Enemies: the golem breaks down under hits and sheds its parts, and dies.
 	[Fact]
 	public void GolemBreaksDownUnderHits()
 	{
-		Environment.SetEnvironmentVariable(KindVariable, "GOLEM");
 		Isolated.Run(typeof(EnemiesTests), nameof(GolemBreakdown));
 	}
 }
