@@ -48,13 +48,14 @@ public static class UIPrefabs
 				SceneBuilder.Set(creator, "m_Helper", view.Helper);
 		});
 		// A screen whose class handles the device's back key (overrides OnEscape) takes it.
-		// The parts a screen shows beside itself (its header, footer, title, face and model) stand off
-		// the GUI stack, which passes the touches from screen to screen: the game opens them with
-		// their screen and closes them apart from it (the title and footer it shows by Open, which
-		// pushes nothing), and the header takes touches while its owner does.
+		// A screen the game shows apart from the GUI stack, which passes the touches from screen to
+		// screen, stands off it (its close would pop another): one shown by Open (the footer, Google's
+		// dialog, the lesson's talk) and the first panel (the movie); so do the parts a screen shows
+		// beside itself (its header, title, face and model): the game opens them with their screen
+		// and closes them apart from it, and the header takes touches while its owner does.
 		Rule("EX2D_GUIController", c => {
 			if (c.GetType().GetMethod("OnEscape", Type.EmptyTypes).DeclaringType != typeof(EX2D_GUIController)) ((EX2D_GUIController)c).BackKeyEnabled = true;
-			if (new[] { "Menu_Header", "Menu_Footer", "Menu_Title", "Menu_Face", "Menu_Model" }.Contains(c.GetType().Name)) SceneBuilder.Set(c, "m_UsingGUIStack", false);
+			if (new[] { "Menu_Header", "Menu_Title", "Menu_Face", "Menu_Model" }.Contains(c.GetType().Name) || OffStack(c.GetType())) SceneBuilder.Set(c, "m_UsingGUIStack", false);
 		});
 		// The header's menu turns with the screen and holds a button for each the header's handler tells apart.
 		Rule("HeaderMenu", c => {
@@ -291,6 +292,16 @@ public static class UIPrefabs
 		// The pub's comment field is a keyboard and a button; the chat room's message field is a button.
 		Rule("Menu_Pub", c => { Children(c, "KeyboardMessage").Companion<Keyboard>(); Children(c, "KeyboardMessage").Companion<EX2D_Button>(); });
 		Rule("Menu_ChatRoom", c => SceneBuilder.Get<Keyboard>(c, "m_KeyboardMessage").gameObject.Companion<EX2D_Button>());
+		// The equipment list's tabs: an enabled and a disabled button for each view it switches
+		// between (its equipment and its recipes), bound by their place in the lists.
+		Rule("ListView_Tab", c => {
+			int views = Enum.GetValues(typeof(Menu_EquipmentList).GetNestedType("EQUIPLIST_VIEW", BindingFlags.NonPublic)).Cast<int>().Count(v => v >= 0);
+			foreach (string list in new[] { "m_EnableList", "m_DesableList" })
+				if (SceneBuilder.Get<List<EX2D_Button>>(c, list).Count == 0)
+					SceneBuilder.Get<List<EX2D_Button>>(c, list).AddRange(Enumerable.Range(0, views).Select(i => Children(c, list.Substring(2) + i).Companion<EX2D_Button>()));
+		});
+		// A recipe item is touched through its collider named RecipeModel, which the recipe list's touch looks for.
+		Rule("ListItemRecipe", c => Children(c, "RecipeModel").Companion<BoxCollider>());
 		// The footer's two buttons and the start and end points of its tips.
 		Rule("Menu_Footer", c => { Children(c, "FooterBackground/LocatorStart", "FooterBackground/LocatorEnd"); foreach (string b in Menu_Footer.DEFAULT_BUTTON_NAME) Children(c, b).Companion<EX2D_Button>(); });
 	}
@@ -576,6 +587,93 @@ public static class UIPrefabs
 		if (!itemsRead.ContainsKey(handler) || NamedField(handler, name) != null) return new FieldInfo[0];
 		return itemsRead[handler].SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
 			.Where(f => f.FieldType == typeof(EX2D_Button) && Plain(name).EndsWith(Plain(f.Name)));
+	}
+
+	static Dictionary<Type, HashSet<string>> shows;
+	static HashSet<Type> closesBelow;
+
+	/// Whether the game's code shows the screen apart from the GUI stack: never by OpenPanel by its
+	/// class nor handed on to a method that takes a screen (a transition, which opens it by
+	/// OpenPanel), but by its Open (which pushes nothing), or, the first panel, which the GUI manager
+	/// opens itself, closing itself at once above another it opens by OpenPanel (its pop would take
+	/// the other). Found once in the game's code, each call's screen the class it was loaded as.
+	static bool OffStack(Type screen)
+	{
+		if (shows == null)
+		{
+			shows = new Dictionary<Type, HashSet<string>>();
+			closesBelow = new HashSet<Type>();
+			foreach (Type type in typeof(PrefabLocator).Assembly.GetTypes())
+				foreach (MethodBase m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type owner = type, opened = null;
+					while (owner.DeclaringType != null && owner.Name.StartsWith("<")) owner = owner.DeclaringType;
+					foreach (var call in Calls(m))
+					{
+						ParameterInfo[] parameters = call.Method.GetParameters();
+						int first = call.Operands.Length - parameters.Length;
+						for (int p = 0; p < parameters.Length; p++)
+							if (call.Operands[first + p] != null && typeof(EX2D_GUIController).IsAssignableFrom(parameters[p].ParameterType)) Shown(call.Operands[first + p], "OpenPanel");
+						Type on = first == 1 ? call.Operands[0] : null;
+						if (call.Branch) opened = null;
+						if (on == null || !typeof(EX2D_GUIController).IsAssignableFrom(call.Method.DeclaringType)) continue;
+						if (call.Method.Name == "OpenPanel" || (call.Method.Name == "Open" && call.Virtual)) Shown(on, call.Method.Name);
+						if ((call.Method.Name == "ClosePanel" || call.Method.Name == "Close") && on == owner && opened != null) closesBelow.Add(owner);
+						opened = call.Method.Name == "OpenPanel" && on != owner ? on : null;
+					}
+				}
+		}
+		return !Shows(screen, "OpenPanel") && (Shows(screen, "Open") || closesBelow.Contains(screen));
+	}
+
+	static void Shown(Type screen, string how) { (shows.ContainsKey(screen) ? shows[screen] : shows[screen] = new HashSet<string>()).Add(how); }
+	static bool Shows(Type screen, string how) { return shows.ContainsKey(screen) && shows[screen].Contains(how); }
+
+	/// Each call (call, callvirt, newobj) of the method, with the screen class each of its operands
+	/// (the receiver first) was loaded as (a method's, field's, local's or this's class; null where
+	/// none), whether it is a callvirt and whether a branch lies between it and the call before it.
+	static IEnumerable<(MethodBase Method, Type[] Operands, bool Virtual, bool Branch)> Calls(MethodBase m)
+	{
+		byte[] il = null;
+		IList<LocalVariableInfo> locals = null;
+		try { il = m.GetMethodBody()?.GetILAsByteArray(); locals = m.GetMethodBody()?.LocalVariables; } catch (Exception) { }
+		var offsets = new List<int>();
+		for (int i = 0; il != null && i < il.Length; i += Size(il, i)) offsets.Add(i);
+		Func<int, MethodBase> method = o => { try { return il[o] == 0x28 || il[o] == 0x6F || il[o] == 0x73 ? m.Module.ResolveMethod(BitConverter.ToInt32(il, o + 1)) : null; } catch (Exception) { return null; } };
+		Func<int, OpCode> op = o => opCodes[il[o] == 0xFE ? (short)(0xFE00 | il[o + 1]) : il[o]];
+		Func<int, int> pushes = o => op(o).StackBehaviourPush == StackBehaviour.Push0 ? 0 : op(o).StackBehaviourPush == StackBehaviour.Push1_push1 ? 2
+			: op(o).StackBehaviourPush != StackBehaviour.Varpush ? 1 : method(o) is MethodInfo && ((MethodInfo)method(o)).ReturnType == typeof(void) ? 0 : 1;
+		Func<int, int> pops = o => op(o).StackBehaviourPop == StackBehaviour.Pop0 ? 0 : op(o).StackBehaviourPop != StackBehaviour.Varpop ? op(o).StackBehaviourPop.ToString().Split('_').Length
+			: method(o) == null ? 0 : method(o).GetParameters().Length + (method(o).IsStatic || il[o] == 0x73 ? 0 : 1);
+		bool branch = false;
+		for (int k = 0; k < offsets.Count; k++)
+		{
+			branch |= op(offsets[k]).FlowControl == FlowControl.Branch || op(offsets[k]).FlowControl == FlowControl.Cond_Branch;
+			MethodBase call = method(offsets[k]);
+			if (call == null) continue;
+			var operands = new Type[pops(offsets[k])];
+			for (int n = 0; n < operands.Length; n++)
+			{
+				int j = k - 1;
+				for (int depth = operands.Length - 1 - n; j >= 0 && depth >= pushes(offsets[j]); j--) depth += pops(offsets[j]) - pushes(offsets[j]);
+				if (j < 0) continue;
+				int o = offsets[j];
+				Type loaded = null;
+				try
+				{
+					if (il[o] == 0x28 || il[o] == 0x6F) loaded = (method(o) as MethodInfo)?.ReturnType;
+					else if (il[o] == 0x7B || il[o] == 0x7E) loaded = m.Module.ResolveField(BitConverter.ToInt32(il, o + 1)).FieldType;
+					else if (il[o] >= 0x06 && il[o] <= 0x09) loaded = locals[il[o] - 0x06].LocalType;
+					else if (il[o] == 0x11) loaded = locals[il[o + 1]].LocalType;
+					else if (il[o] == 0x02 && !m.IsStatic) loaded = m.DeclaringType;
+					else if (il[o] == 0x74) loaded = m.Module.ResolveType(BitConverter.ToInt32(il, o + 1));
+				}
+				catch (Exception) { }
+				operands[n] = loaded != null && typeof(EX2D_GUIController).IsAssignableFrom(loaded) ? loaded : null;
+			}
+			yield return (call, operands, il[offsets[k]] == 0x6F, branch);
+			branch = false;
+		}
 	}
 
 	/// Whether the class is a scroll view's list item creator.

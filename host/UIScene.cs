@@ -22,7 +22,7 @@ public static class UIScene
 		SceneBuilder.Add("GUI/GUIBGManager", "GUIBgManager", "m_Background", SceneBuilder.Add("GUI/GUIBGManager/Background", "exSprite"));
 		SceneBuilder.Add("GUIAtlasManager", "GUIAtlasManager");
 		SceneBuilder.AddEngine<Camera>("GUI/DialogCamera").orthographic = true;
-		SceneBuilder.Add("GUI/Menu", null);
+		SceneBuilder.Add("GUI/Menu", null).transform.localPosition = new Vector3(0, 0, 100); // the menus stand in front of the GUI camera, which touches them through its rays
 		// GUIManager loads every menu by its class name from the menu list of its one group "Menu";
 		// the prefab is the stand-in's placeholder carrying that class. The common dialog is made
 		// from its prefab in Initialize and drawn by its own camera. The first panel is the movie,

@@ -167,11 +167,23 @@ public class BattleTests
 		ResultToHome(result);
 	}
 
-	/// The battle's result, its animation finished.
+	/// The battle's result, its animation finished; the recipe it shows a piece dropped for (the
+	/// quest menu's Forest quest's, completed, its dialog first) closed by the player's taps.
 	internal static Menu_ResultInGame Result()
 	{
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
-		UiTests.Until(() => SceneBuilder.Get<bool>(result, "isFinishResultAnim"), 60);
+		Func<bool> finished = () => SceneBuilder.Get<bool>(result, "isFinishResultAnim");
+		Func<bool> recipe = () => SceneBuilder.Get<bool>(result, "waitingCloseRecipeWindow") && GUIManager.GetMenu<Menu_RecipeDetail>(false).CurrentState == EX2D_GUIController.State.Opened;
+		UiTests.Until(() => finished() || recipe(), 60);
+		if (recipe())
+		{
+			Menu_RecipeDetail detail = GUIManager.GetMenu<Menu_RecipeDetail>(false);
+			RecipeCompDialog completed = SceneBuilder.Get<GameObject>(detail, "m_CompDialog").GetComponent<RecipeCompDialog>();
+			UiTests.Until(() => completed.CurrentState == EX2D_GUIController.State.Opened, 30);
+			if (completed.CurrentState == EX2D_GUIController.State.Opened) UiTests.Tap(SceneBuilder.Get<EX2D_Button>(completed, "forwardButton"));
+			UiTests.Tap(detail, "ButtonClose");
+			UiTests.Until(finished, 60);
+		}
 		return result;
 	}
 

@@ -67,7 +67,7 @@ public class SocialTests
 		Menu_Pub pub = Open<Menu_Pub>();
 		Tap(pub, "ButtonSearchFriend");
 		Type(GUIManager.GetMenu<Dialog>().KeyboardInput, "PLAYER4");
-		Answer(d => d.ButtonYes);
+		Answer(d => d.ButtonYesEx);
 		Menu_FriendSearch search = GUIManager.GetMenu<Menu_FriendSearch>();
 		Until(() => Shown<ListItemFriend>(search).Length == 1);
 		ListItemFriend found = Assert.Single(Shown<ListItemFriend>(search));
@@ -154,7 +154,7 @@ public class SocialTests
 			Press(dialog, "ButtonSelection"); // the campaign's list opens
 			Press(Field<EX2D_Select>(dialog, "SelectionBlock"), "SelectItem_1");
 			Type(dialog.KeyboardInput, code);
-			Answer(d => d.ButtonYes);
+			Answer(d => d.ButtonYesEx);
 			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 5);
 			if (refusal != ErrorCode.ERR_NONE) Assert.Equal(((int)refusal).ToString(), Field<TextMesh>(dialog, "m_ErrorCode").text);
 			Assert.Equal(code == "WELCOME" ? 1 : 0, Answer<PresentsModel>("/present/list").presents.Count(p => p.text == "Welcome campaign"));
@@ -188,7 +188,8 @@ public class SocialTests
 
 	/// Facebook's login: at Home the header's stamina asks a player not signed in to log in; the
 	/// dialog's login button asks the sign-in, which answers not signed in, as the game's dialog says;
-	/// once it is closed, the header's achievements open Google Play Games' dialog.
+	/// once it is closed, the header's achievements open Google Play Games' dialog, whose close leaves
+	/// Home under the login dialog asked again.
 	static void FacebookLogin()
 	{
 		AtHome();
@@ -209,6 +210,16 @@ public class SocialTests
 		Menu_GooglePlayGamesDialog google = GUIManager.GetMenu<Menu_GooglePlayGamesDialog>();
 		Until(() => google.CurrentState == EX2D_GUIController.State.Opened, 5);
 		Assert.Equal(EX2D_GUIController.State.Opened, google.CurrentState);
+		// Its close leaves Home on the GUI stack: asked again, Facebook's dialog holds Home's touches
+		// until it is cancelled.
+		Tap(Field<EX2D_Button>(google, "buttonClose"));
+		Until(() => google.CurrentState == EX2D_GUIController.State.Closed, 5);
+		Press(GUIManager.GetMenu<Menu_Header>(), "StaminaButton");
+		Until(() => login.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.False(GUIManager.GetMenu<Menu_Home>().ControllerEnabled);
+		Press(login, "buttonCancel");
+		Until(() => GUIManager.GetMenu<Menu_Home>().ControllerEnabled, 5);
+		Assert.True(GUIManager.GetMenu<Menu_Home>().ControllerEnabled);
 	}
 
 	[Fact]
@@ -225,9 +236,7 @@ public class SocialTests
 		Answer<TutorialFlagModel>("/user/updatetutorialflag", "flag", ((1 << 12) - 1).ToString()); // a player past every lesson
 		UiTests.Tap(BattleTests.ToPartyConfirmation(home), "ButtonQuestStart");
 		BattleTests.Play(() => false);
-		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
-		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
-		UiTests.Tap(Field<GameObject>(result, "button").GetComponent<EX2D_Button>());
+		UiTests.Tap(Field<GameObject>(BattleTests.Result(), "button").GetComponent<EX2D_Button>());
 		Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_GiftItem>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
 		var giftMenu = GUIManager.GetMenu<Menu_GiftItem>();
 		RewardModel gift = Field<SceneSettingModel>(giftMenu, "m_SettingModel").Reward;

@@ -283,11 +283,7 @@ public class UiEquipmentTests
 		Assert.True(OnServer<RecipeModels>("/recipe/list").recipes.Single().isCompleted);
 		Assert.Contains(OnServer<EquipmentsModel>("/equipment/list").equipments, e => e.name == "w_0004");
 		// The dialog's button and the detail's close button let the result go on to its end.
-		Tap(Field<EX2D_Button>(dialog, "forwardButton"));
-		Tap(detail, "ButtonClose");
-		Menu_ResultInGame result = GUIManager.GetMenu<Menu_ResultInGame>(false);
-		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
-		Assert.True(Field<bool>(result, "isFinishResultAnim"));
+		Assert.True(Field<bool>(BattleTests.Result(), "isFinishResultAnim"));
 	}
 
 	[Fact]

@@ -19,12 +19,15 @@ public class UiTests
 		Host.Register();
 		Engine.LoadScene("UIScene");
 		Engine.Step();
-		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Application.RegisterLogCallback(Record);
 		ErrorCode? login = null;
 		Singleton<LoginManager>.I.Login(e => login = e);
 		Until(() => login != null);
 		Assert.Equal(ErrorCode.ERR_NONE, login);
 	}
+
+	/// Records what throws, and a screen's close that pops another off the GUI stack.
+	static void Record(string text, string stack, LogType type) { if (type == LogType.Exception || text.StartsWith("Pop controller")) faults.Add(text); }
 
 	internal static void Until(Func<bool> done, int seconds = 20)
 	{
@@ -105,13 +108,13 @@ public class UiTests
 	internal static void Tap(EX2D_GUIController menu, string button) { Tap(Button(menu, button)); }
 
 	/// Taps the button as a touch does: through its own callback, once the screen it is bound to
-	/// takes touches; the test fails on a button bound to no screen, disabled, or not the one the
-	/// screen's current lesson names.
+	/// takes touches; the test fails on a button bound to no screen, not shown, disabled, or not the
+	/// one the screen's current lesson names.
 	internal static void Tap(EX2D_Button button)
 	{
 		UITutorialManager lesson = Singleton<UITutorialManager>.I;
 		Func<EX2D_GUIController> bound = () => button.CallBackClass?.GetComponent<EX2D_GUIController>();
-		Func<bool> takes = () => bound() != null && bound().ControllerEnabled && !bound().IsMoving() && button.transform.IsChildOf(bound().transform) && button.ButtonEnable && button.enabled && button.GetComponent<Collider>()?.enabled == true
+		Func<bool> takes = () => bound() != null && bound().ControllerEnabled && !bound().IsMoving() && button.transform.IsChildOf(bound().transform) && button.gameObject.activeInHierarchy && button.ButtonEnable && button.enabled && button.GetComponent<Collider>()?.enabled == true
 			&& (Singleton<GUIBgManager>.I?.IsFading == false || bound().gameObject.layer == LayerMask.NameToLayer("Dialog"))
 			&& !(Application.loadedLevelName == "UIScene" && lesson != null && lesson.IsMatchMenu(null, bound().name.Replace("(Clone)", "")) && !lesson.IsMatchButton(button.name.Replace("(Clone)", "")));
 		Until(takes, 5);
@@ -169,7 +172,7 @@ public class UiTests
 		GameServerStart.NewDevice = true;
 		Host.Register();
 		Engine.LoadScene("UIScene");
-		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Application.RegisterLogCallback(Record);
 		Menu_Opening title = GUIManager.GetMenu<Menu_Opening>(false);
 		Until(() => title.CurrentState == EX2D_GUIController.State.Opened && title.ControllerEnabled, 30);
 		return title;
@@ -178,7 +181,8 @@ public class UiTests
 	/// A new device: the title's start opens the first event, whose story leads into the first battle,
 	/// played by touches (a tap passes each tutorial talk, each player turn is a shot) to its end; the
 	/// UI scene opens the story's first talk, whose registration refuses an empty name and takes a
-	/// name; Google's dialog closes, the talk logs in and Home opens on the quest lesson.
+	/// name; Google's dialog closes, the talk logs in and Home opens on the quest lesson, whose talk a
+	/// tap closes, and the news below it its Close button. No screen's close pops another.
 	static void NewDevice()
 	{
 		Press(NewDeviceTitle(), "ButtonStart");
@@ -187,6 +191,7 @@ public class UiTests
 		Assert.True(DataTransferManager.I.IsFirstBattle);
 		BattleTests.Play(() => false, 60000);
 		Until(() => Application.loadedLevelName == "UIScene", 60);
+		Application.RegisterLogCallback(Record); // the battle's scene took the log
 		Menu_Registration registration = GUIManager.GetMenu<Menu_Registration>(false);
 		Until(() => registration.CurrentState == EX2D_GUIController.State.Opened, 60);
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Talk>(false).CurrentState);
@@ -207,7 +212,13 @@ public class UiTests
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("Hero", LocalCacheManager.I.My.GetClone().my.name);
 		Assert.Equal("QuestButton", Singleton<UITutorialManager>.I.Current.targetButtonName);
-		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close"); // the news Home opens on entering
+		Menu_TalkOutGame talk = Singleton<UITutorialManager>.I.CacheTalk;
+		Until(() => talk.CurrentState == EX2D_GUIController.State.Opened && !talk.IsTalking, 10);
+		Input.ButtonsHeld.Add(0); // the player's tap, which closes the lesson's talk once it has spoken
+		Engine.Step();
+		Input.ButtonsHeld.Clear();
+		Until(() => talk.CurrentState == EX2D_GUIController.State.Closed, 5);
+		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close"); // the news Home opens on entering, below the talk
 		Assert.Empty(faults);
 	}
 
@@ -273,7 +284,7 @@ public class UiTests
 	{
 		Host.Register();
 		Engine.LoadScene("UIScene");
-		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Application.RegisterLogCallback(Record);
 		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_INFO_0003), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
 		Tap(Dialog.sInstance.ButtonYes);
@@ -363,14 +374,29 @@ public class UiTests
 	[Fact]
 	public void QuestSelectOpensOnTheUsersDungeons() { Isolated.Run(typeof(UiTests), nameof(Quest)); }
 
-	/// Equipment: the list shows every piece the user holds, and synthesis opens on the user's
-	/// items.
+	/// Equipment: the list shows every piece the user holds, its recipe tab the server's recipe,
+	/// whose touch opens its detail; synthesis opens on the user's items.
 	static void Equipment()
 	{
 		LogIn();
 		Menu_EquipmentList list = Open<Menu_EquipmentList>();
 		Assert.Equal(EX2D_GUIController.State.Opened, list.CurrentState);
 		Assert.Equal(Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count, Shown<ListItemEquipment>(list).Length);
+		Assert.Empty(Shown<ListItemRecipe>(list));
+		Tap(Field<PrefabLocator>(list, "_listviewHeaderLocator").GetInstance<ListView_Tab>().DesableList[1]);
+		Until(() => Shown<ListItemRecipe>(list).Length > 0, 5);
+		ListItemRecipe recipe = Assert.Single(Shown<ListItemRecipe>(list));
+		Assert.Empty(Shown<ListItemEquipment>(list));
+		Vector3 at = GameObject.Find("GUI").camera.WorldToScreenPoint(recipe.transform.Find("RecipeModel").position);
+		foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+		{
+			Input.touches = new[] { new Touch { position = at, phase = phase } };
+			Engine.Step();
+		}
+		Input.touches = new Touch[0];
+		Menu_RecipeDetail detail = GUIManager.GetMenu<Menu_RecipeDetail>(false);
+		Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 10);
+		Assert.Equal("Recipe1", detail.Recipe.name);
 
 		Menu_GouseiMain gousei = Open<Menu_GouseiMain>();
 		Assert.Equal(EX2D_GUIController.State.Opened, gousei.CurrentState);
@@ -595,7 +621,7 @@ public class UiTests
 		GameServer.ApiServer.Start();
 		Host.Register();
 		Engine.LoadScene("UIScene");
-		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) faults.Add(text); });
+		Application.RegisterLogCallback(Record);
 		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
 		TutorialFlagModel past = null;
 		Singleton<HTTPRequest2>.I.RequestAPI<TutorialFlagModel>("/user/updatetutorialflag", HTTP.MakePostParams2("flag", ((1 << 12) - 1).ToString()), m => past = m);
@@ -613,8 +639,9 @@ public class UiTests
 	/// footer's) opens Home again, which asks the server for the login bonus once more; Home's login
 	/// bonus button opens the login bonus on the day the server counts, whose close button returns
 	/// Home, and so does the back key; the header's help and news open the web view, which its Close
-	/// button and the back key close, and Home takes touches again; the header's settings are left by
-	/// the back key. Nothing throws.
+	/// button and the back key close, and Home takes touches again; the header's settings, their
+	/// music and sound switched off, are left by the back key, and Home takes touches. Nothing throws
+	/// and no screen's close pops another off the GUI stack.
 	static void LoginBonus()
 	{
 		Menu_Home home = FromTheTitle();
@@ -649,9 +676,15 @@ public class UiTests
 		Tap(header, "OtherButton");
 		Menu_Config config = GUIManager.GetMenu<Menu_Config>();
 		Until(() => config.CurrentState == EX2D_GUIController.State.Opened);
+		foreach (string setting in new[] { "ButtonBgm", "ButtonSound" })
+		{
+			Tap(config.transform.Find("ConfigSwitchesParent/ConfigSwitches/" + setting + "/DeactiveOff").GetComponent<EX2D_Button>());
+			Until(() => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/" + setting + "/ActiveOff").gameObject.activeSelf && config.ControllerEnabled, 5);
+		}
 		Back();
-		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && config.CurrentState == EX2D_GUIController.State.Closed);
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && config.CurrentState == EX2D_GUIController.State.Closed && home.ControllerEnabled);
 		Assert.Equal(EX2D_GUIController.State.Closed, config.CurrentState);
+		Assert.True(home.ControllerEnabled);
 		Assert.Empty(faults);
 	}
 
