@@ -1,7 +1,8 @@
 /// <summary>
-/// Packet kind SLING_SKILL_END; it carries only the shared header.
+/// Network form of PlayerSlingSkillEndOperation; it carries only the shared header.
 /// </summary>
-public class Coop_Model_SlingSkillEnd : Coop_Model_Base
+[OperationPacketAttribute(typeof(PlayerSlingSkillEndOperation), typeof(HeaderOnlyPacketConverter<PlayerSlingSkillEndOperation, Coop_Model_SlingSkillEnd>))]
+public class Coop_Model_SlingSkillEnd : Coop_Model_OperationPacket
 {
     public Coop_Model_SlingSkillEnd()
     {

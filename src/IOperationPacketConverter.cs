@@ -11,3 +11,21 @@ public interface IOperationPacketConverter
         Operation operation
         );
 }
+
+/// <summary>
+/// Converts an operation that has no fields and its packet, which carries only the shared header.
+/// </summary>
+public class HeaderOnlyPacketConverter<TOperation, TPacket> : IOperationPacketConverter
+    where TOperation : Operation, new()
+    where TPacket : Coop_Model_OperationPacket, new()
+{
+    public Operation ToOperation(Coop_Model_OperationPacket packet)
+    {
+        return new TOperation();
+    }
+
+    public Coop_Model_OperationPacket ToPacket(Operation operation)
+    {
+        return new TPacket();
+    }
+}

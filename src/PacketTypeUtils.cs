@@ -77,6 +77,10 @@ internal static class PacketTypeUtils
             case PACKET_TYPE.PLAYER_RUBBER_STATE:
                 return typeof(Coop_Model_PlayerRubberState);
 
+            // Coop_Model_PlayerStop
+            case PACKET_TYPE.PLAYER_STOP:
+                return typeof(Coop_Model_PlayerStop);
+
             // Coop_Model_PlayerAddCoopPoints
             case PACKET_TYPE.PLAYER_ADD_COOP_POINTS:
                 return typeof(Coop_Model_PlayerAddCoopPoints);

@@ -652,9 +652,12 @@ public abstract class WeaponAttackState : State<CharacterBase>, ICollisionDetect
 
     public void FinishAttack()
     {
+        // The transform sync goes first, so the attack ends where it stopped on every peer.
+        var syncTransformOperation = new SyncTransformOperation(Owner.CacheTrans);
         var characterStateOperation = new CharacterStateOperation();
         var finishTurnOperation = new FinishTurnOperation();
         Owner.Operator.ExecuteOperations(
+            syncTransformOperation,
             characterStateOperation,
             finishTurnOperation);
     }

@@ -185,10 +185,12 @@ public class BattleTests
 	}
 
 	/// A touch on the player, dragged 2 units away from the target, held, and let go.
-	internal static void Shoot(CharacterBase player, CharacterBase target)
+	internal static void Shoot(CharacterBase player, CharacterBase target) { Shoot(player, target.CacheTrans.position); }
+
+	internal static void Shoot(CharacterBase player, Vector3 target)
 	{
 		Camera camera = BattleManager.I.BattleCamera.camera;
-		Vector3 from = player.CacheTrans.position, back = from + (from - target.CacheTrans.position).normalized * 2f;
+		Vector3 from = player.CacheTrans.position, back = from + (from - target).normalized * 2f;
 		foreach (Vector3 at in new[] { from, back, back, back, back })
 		{
 			Input.touches = new[] { new Touch { position = camera.WorldToScreenPoint(at) } };

@@ -72,6 +72,18 @@ public class CoopTwoClientTests
 		return menu.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => b.gameObject.activeInHierarchy && b.GetAliasNameOrObjectName() == name);
 	}
 
+	/// Where a shot aims to bank off a wall into the target: the target mirrored in a wall (the field's
+	/// walls stand 8 from its centre, less the player's radius), the nearest whose path passes clear
+	/// of the other characters.
+	static Vector3 Banked(CharacterBase player, CharacterBase target)
+	{
+		Vector3 from = player.CacheTrans.position, at = target.CacheTrans.position;
+		float wall = 8f - player.GetSphere().radius;
+		Func<Vector3, Vector3, float> off = (aim, c) => { Vector3 way = aim - from; return (from + way * Mathf.Clamp01(Vector3.Dot(c - from, way) / way.sqrMagnitude) - c).magnitude; };
+		return new[] { new Vector3(2 * wall - at.x, at.y, at.z), new Vector3(-2 * wall - at.x, at.y, at.z), new Vector3(at.x, at.y, 2 * wall - at.z), new Vector3(at.x, at.y, -2 * wall - at.z) }
+			.OrderBy(aim => StageObjectManager.I.NonReserveCharacters.Any(c => c != player && off(aim, c.CacheTrans.position) < 1.5f)).ThenBy(aim => (aim - from).magnitude).First();
+	}
+
 	/// Answers the dialog shown with its yes (or OK) button.
 	static void Yes()
 	{
@@ -107,11 +119,12 @@ public class CoopTwoClientTests
 		StepUntil(() => Shown(select, "ButtonQuest") != null, "the multi quests");
 		Tap(select, "ButtonQuest");
 		StepUntil(() => SceneBuilder.Get<object>(select, "m_CurrentSelectedQuest") != null && !SceneBuilder.Get<HashSet<string>>(select, "pressedButtonSet").Contains("ButtonQuest"), "the quest's lobbies");
-		// A search's answer; one that finds no lobby says so in a dialog, which the player answers with its OK.
+		// A search's answer; one that finds no lobby says so in an OK dialog, which the player answers (the
+		// title's question, left open behind Home, shows no OK).
 		Action answered = () =>
 		{
 			StepUntil(() => !SceneBuilder.Get<HashSet<string>>(select, "pressedButtonSet").Overlaps(new[] { "ButtonQuest", "ButtonLobbySearchingWorld" }), "the search");
-			if (Dialog.sInstance.CurrentState != EX2D_GUIController.State.Opening && Dialog.sInstance.CurrentState != EX2D_GUIController.State.Opened) return;
+			if (Dialog.sInstance.CurrentState != EX2D_GUIController.State.Opening && Dialog.sInstance.CurrentState != EX2D_GUIController.State.Opened || !Dialog.sInstance.ButtonOK.gameObject.activeSelf) return;
 			UiTests.Tap(Dialog.sInstance.ButtonOK);
 			StepUntil(() => select.ControllerEnabled, "the lobbies again");
 		};
@@ -142,26 +155,42 @@ public class CoopTwoClientTests
 		Assert.Equal(new List<int> { 0, 1 }, CoopManager.I.MySelectedIndexes);
 		StepUntil(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, "the battle's first turn", 60);
 		// Each shoots the slime on its own players' turns and sees the partner's shots hit it, until
-		// the slime falls.
+		// the slime falls; it banks its shots off a wall until one rebounds into the slime, and at each
+		// players' turn's end prints the slime's HP and where the player stands with its combo.
 		CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
 		// The party is the four picks, in the players' ids; the slime's turn is no client's own.
 		Assert.Equal(4, StageObjectManager.I.Players.Count());
 		Assert.False(CoopManager.I.IsControllablePlayer(slime.Id));
-		int hp = slime.Status.HP;
-		bool partnerHit = false, myTurn = false;
+		int hp = slime.Status.HP, turnEnded = 0;
+		bool partnerHit = false, myTurn = false, rebounded = false, bankHit = false;
+		foreach (Player mine in StageObjectManager.I.Players.Where(p => CoopManager.I.IsControllablePlayer(p.Id)))
+			mine.Operator.OperationsExecuting += (sender, e) => {
+				foreach (Operation operation in e.Operations)
+				{
+					rebounded |= operation is PlayerStartRunningReboundOperation;
+					bankHit |= rebounded && (operation as PlayerStartAttackOperation)?.MainTarget == slime;
+				}
+			};
 		StepUntil(() => {
 			var player = BattleManager.I.CurrentPlayer;
 			bool turnMain = BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN;
 			partnerHit |= turnMain && !CoopManager.I.IsMyTurn() && slime.Status.HP < hp;
 			hp = slime.Status.HP;
+			if (BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_END && turnEnded != BattleManager.I.TurnNo && BattleManager.I.CurrentCharacter is Player)
+			{
+				turnEnded = BattleManager.I.TurnNo;
+				Console.WriteLine("[coop] turn " + turnEnded + " ends: slime " + hp + ", " + player.Id + " at " + player.CacheTrans.position.ToString("F2") + " combo " + player.ComboCounter.ComboCount);
+			}
 			if (turnMain && player != null && hp > 0 && CoopManager.I.IsControllablePlayer(player.Id) && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD)
 			{
-				BattleTests.Shoot(player, slime);
+				rebounded = false;
+				BattleTests.Shoot(player, bankHit ? slime.CacheTrans.position : Banked(player, slime));
 				myTurn = true;
 			}
 			return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.BATTLE_END;
 		}, "the battle's end", 180);
 		Assert.True(myTurn, "no turn of its own was taken");
+		Assert.True(bankHit, "no shot rebounded into the slime");
 		Assert.True(partnerHit, "the partner's shot was not seen");
 		bool faulted = false;
 		ValnetixWebSocket.I.FaultDetected += (sender, e) => faulted = true;
@@ -266,6 +295,11 @@ public class CoopTwoClientTests
 					if (System.IO.Directory.Exists(p.StartInfo.Environment["GAME_DATA_DIR"])) System.IO.Directory.Delete(p.StartInfo.Environment["GAME_DATA_DIR"], true);
 				}
 				Assert.True(owner.ExitCode == 0 && guest.ExitCode == 0, Tail("owner", ownerOutput) + "\n" + Tail("guest", guestOutput));
+				// Each players' turn ends the same on both screens, and each operation a shot runs goes as a packet.
+				Func<StringBuilder, string> turns = output => string.Join("\n", output.ToString().Split('\n').Where(l => l.StartsWith("[coop] turn")));
+				Assert.Contains("ends:", turns(ownerOutput));
+				Assert.Equal(turns(ownerOutput), turns(guestOutput));
+				Assert.DoesNotContain("NOT defined", ownerOutput.ToString() + guestOutput);
 			}
 		}
 		finally

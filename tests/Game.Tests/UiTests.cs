@@ -90,12 +90,16 @@ public class UiTests
 		return answer;
 	}
 
+	/// Seconds of wall clock a button may take to be shown and bound: a game on a loaded machine runs
+	/// few frames a second.
+	const int ButtonWait = 30;
+
 	/// The screen's shown button of that name, or of that alias as its handler reads it (among its
 	/// children, its list items' too), once it shows; the test fails when the screen shows none.
 	internal static EX2D_Button Button(Component screen, string name)
 	{
 		Func<EX2D_Button> shown = () => screen.GetComponentsInChildren<EX2D_Button>(true).FirstOrDefault(b => (b.name == name || b.GetAliasNameOrObjectName() == name) && b.gameObject.activeInHierarchy);
-		Until(() => shown() != null, 5);
+		Until(() => shown() != null, ButtonWait);
 		EX2D_Button button = shown();
 		Assert.True(button != null, screen.name + " shows no button " + name);
 		return button;
@@ -114,7 +118,7 @@ public class UiTests
 		Func<bool> takes = () => bound() != null && bound().ControllerEnabled && !bound().IsMoving() && button.transform.IsChildOf(bound().transform) && button.ButtonEnable && button.enabled && button.GetComponent<Collider>()?.enabled == true
 			&& (Singleton<GUIBgManager>.I?.IsFading == false || bound().gameObject.layer == LayerMask.NameToLayer("Dialog"))
 			&& !(Application.loadedLevelName == "UIScene" && lesson != null && lesson.IsMatchMenu(null, bound().name.Replace("(Clone)", "")) && !lesson.IsMatchButton(button.name.Replace("(Clone)", "")));
-		Until(takes, 5);
+		Until(takes, ButtonWait);
 		Assert.True(takes(), button.name + " takes no touch: bound to " + (bound() == null ? "no screen" : bound().name + ", its controller enabled " + bound().ControllerEnabled + ", moving " + bound().IsMoving())
 			+ ", enabled " + button.ButtonEnable + " " + button.GetComponent<Collider>()?.enabled + ", fading " + Singleton<GUIBgManager>.I?.IsFading + ", lesson's button " + lesson?.Current?.targetButtonName);
 		button.OnButtonPressedCallBack();
