@@ -101,6 +101,9 @@ public static class UIPrefabs
 		Rule("GameObject", c => {
 			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			if (c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
+			// The transformable glove's model plays its transformation (Trans, TransLoop, Untrans) on
+			// an animator of its own child (the weapon's own animator is taken off as it is worn).
+			if (c.name == "w_g_0004") Companion<WeaponTransAnimator>(c.gameObject);
 			// A piece won (re_piece00_01) arrives by its animation.
 			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^re_piece[0-9]+_[0-9]+$")) Companion<Animation>(c.gameObject);
 			// The menus' tutorial arrow turns with the screen and bobs its sprite; its frame is a border.

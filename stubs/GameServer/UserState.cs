@@ -87,6 +87,10 @@ namespace GameServer
 				["classname"] = "SlingSkill_FireBlast", ["skillType"] = 0, ["rate"] = 10 });
 			equipments[6]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire circle", ["description"] = "A circle of fire around its wearer.",
 				["classname"] = "CircleLinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/CircleLinkSkill", ["version"] = 1 });
+			// The second character's glove transforms while its gauge holds half the points (a B weapon: untransformed it fights as a C).
+			equipments[4]["hasTrans"] = true;
+			equipments[4]["transReqSp"] = 50;
+			equipments[4]["rarity"] = 20;
 			// The second character's head carries a party passive skill (the party's defence); the third's a passive skill (its own attack).
 			equipments[5]["skills"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Guard wall", ["description"] = "Raises the party's defence.",
 				["classname"] = "DefenceBuffPartyPassiveSkill", ["skillType"] = 1, ["rate"] = 20 });

@@ -135,21 +135,31 @@ public class MiscTests
 
 	/// The model viewer's controls, as a developer uses them: other models typed into its Head, Body
 	/// and Weapon fields and "Reload Model" build them onto its skeleton and keep them for its next
-	/// start; "Show Chara" shows the character, whose first slider moves it, and a motion plays on
-	/// the animator its controller is set on; "Show Weapon" shows the weapon again.
+	/// start, its T and U keys play the transformable glove's transformation and its way back; "Show
+	/// Chara" shows the character, whose first slider moves it, and a motion plays on the animator
+	/// its controller is set on; "Show Weapon" shows the weapon again.
 	static void UseTheViewersControls()
 	{
 		Host.Register();
 		Engine.LoadScene("ModelViewer");
 		for (int i = 0; i < 10; i++) Engine.Step();
 		SSB_ModelViewer viewer = SSB_ModelViewer.I;
-		foreach (var typed in new[] { (0, "h_0002_f1"), (1, "b_0003_f1_1_1"), (2, "w_s_0002") }) GUI.Type(typed.Item1, typed.Item2);
+		foreach (var typed in new[] { (0, "h_0002_f1"), (1, "b_0003_f1_1_1"), (2, "w_g_0004") }) GUI.Type(typed.Item1, typed.Item2);
 		GUI.Press("Reload Model");
 		for (int i = 0; i < 10; i++) Engine.Step();
 		Assert.Equal("h_0002_f1", PlayerPrefs.GetString("head"));
 		GameObject weapon = viewer.skeleton.CacheGenerator.GetWeaponObject();
-		Assert.Equal("w_s_0002", weapon.name.Replace("(Clone)", ""));
+		Assert.Equal("w_g_0004", weapon.name.Replace("(Clone)", ""));
 		Assert.True(weapon.activeSelf);
+		// The transformation goes on into its loop.
+		Animator trans = SceneBuilder.Get<Animator>(weapon.GetComponent<WeaponTransAnimator>(), "m_Animator");
+		Action<KeyCode> press = key => { Input.KeysUp.Add(key); Engine.Step(); Input.KeysUp.Clear(); };
+		press(KeyCode.T);
+		Assert.True(trans.GetCurrentAnimatorStateInfo(0).IsName("Trans"));
+		UiTests.Until(() => trans.GetCurrentAnimatorStateInfo(0).IsName("TransLoop"), 5);
+		Assert.True(trans.GetCurrentAnimatorStateInfo(0).IsName("TransLoop"));
+		press(KeyCode.U);
+		Assert.True(trans.GetCurrentAnimatorStateInfo(0).IsName("Untrans"));
 
 		GUI.Press("Show Chara");
 		for (int i = 0; i < 10; i++) Engine.Step();

@@ -107,9 +107,10 @@ public class SkillsTests
 
 	/// A quest battle as the quest menu starts it (the party is the server's deck: two characters on
 	/// the field, one in reserve), up to its first player's turn; returns that player.
-	static Player FirstTurn()
+	static Player FirstTurn(bool strongSlime = false)
 	{
 		Host.Start("Battle");
+		if (strongSlime) DataTransferManager.I.ParameterIndex.MonsterList[0].MaxHP = 100000;
 		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN
 			&& BattleManager.I.CurrentPlayer?.State.Current == Logic_Character_State.STATE.ATTACK_HOLD, 60);
 		return Assert.IsType<Player>(BattleManager.I.CurrentPlayer);
@@ -162,6 +163,45 @@ public class SkillsTests
 	public void SlingSkillOfTheWeaponHitsAndDamagesAnEnemy()
 	{
 		Isolated.Run(typeof(SkillsTests), nameof(SlingSkillHits));
+	}
+
+	/// A transformable weapon (the second character's glove, its requirement half the gauge): with
+	/// its gauge at the requirement, its shot starts with the close-up (the stage's camera clears to
+	/// black) in which the glove plays its transformation, then runs on, at its own rarity's combo
+	/// rate; its turn ends transformed; at its next turn's end, its gauge below the requirement, it
+	/// turns back.
+	static void WeaponTransforms()
+	{
+		Player leader = FirstTurn(strongSlime: true);
+		var slime = BattleManager.I.StageObjectManager.NonPlayers.Single();
+		var holder = (Player)BattleManager.I.StageObjectManager.Players.Single(p => p.name == "Player1");
+		Animator weapon = SceneBuilder.Get<Animator>(holder.GetComponentInChildren<WeaponTransAnimator>(), "m_Animator");
+		Camera camera = BattleManager.I.BattleCamera.camera;
+		System.Func<bool> holdersTurn = () => BattleManager.I.CurrentPlayer == holder && holder.State.Current == Logic_Character_State.STATE.ATTACK_HOLD;
+		BattleTests.Shoot(leader, slime);
+		UiTests.Until(holdersTurn, 60);
+		holder.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT / 2 });
+		UiTests.Until(() => { BattleTests.Shoot(holder, slime); return !holdersTurn(); }, 10);
+		Assert.True(holder.WeaponTrans.IsTransed);
+		Assert.True(weapon.GetCurrentAnimatorStateInfo(0).IsName("Trans"));
+		Assert.Equal(CameraClearFlags.Color, camera.clearFlags);
+		UiTests.Until(() => camera.clearFlags == CameraClearFlags.Depth, 5);
+		Assert.True(weapon.GetCurrentAnimatorStateInfo(0).IsName("TransLoop"));
+		Assert.Same(BattleMasterDataCache.equipTypeParam.comboRates.GetRateData(WeaponParameter.TYPE.GLOVE, RARITY_TYPE.B), holder.Parameter.WeaponComboRate);
+
+		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_SETUP, 30);
+		Assert.True(holder.WeaponTrans.IsTransed);
+		holder.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = -Logic_Player_Status.MAX_SKILL_POINT });
+		BattleTests.Play(() => !holder.WeaponTrans.IsTransed);
+		Assert.Same(holder, BattleManager.I.CurrentPlayer);
+		Assert.True(weapon.GetCurrentAnimatorStateInfo(0).IsName("Untrans"));
+		Assert.Same(BattleMasterDataCache.equipTypeParam.comboRates.GetRateData(WeaponParameter.TYPE.GLOVE, RARITY_TYPE.C), holder.Parameter.WeaponComboRate);
+	}
+
+	[Fact]
+	public void ATransformableWeaponTransformsAtItsGaugesRequirement()
+	{
+		Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms));
 	}
 
 	/// A link skill: the second character's body carries a circle link skill (its parameters in the
