@@ -30,8 +30,11 @@ public class EnemiesTests
 	{
 		Host.Register(); // the host names the class of a prefab named apart from it
 		return Enum.GetValues(typeof(CHARA_TYPE)).Cast<CHARA_TYPE>().Where(t => MonsterClass(t) != null).GroupBy(MonsterClass)
-			.Select(g => g.OrderBy(t => t.ToString().Replace("_", "") != g.Key.Name.ToUpperInvariant()).First().ToString()).Where(k => !CannotAct.ContainsKey(k)).Select(k => new object[] { k });
+			.Select(g => g.OrderBy(t => t.ToString().Replace("_", "") != g.Key.Name.ToUpperInvariant()).First().ToString()).Where(k => !CannotAct.ContainsKey(k)).Concat(Variants).Select(k => new object[] { k });
 	}
+
+	/// Kinds of a monster class with actions or sounds of their own beside the class's kind's.
+	static readonly string[] Variants = { "BULL_FIRE", "DARK_MINOTAUR", "MINI_DRAGON_DARK" };
 
 	static Type MonsterClass(CHARA_TYPE kind)
 	{
@@ -48,6 +51,14 @@ public class EnemiesTests
 		{ "DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_FIRST_LANDING, Logic_Character_State.STATE.DRAGON_FLYING_FIRE_BALL, Logic_Character_State.STATE.DIE }, "Roar" } },
 		// Its rush stops at the wall (no "wallHit not found" in the log).
 		{ "BULL", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, "Bull_Attack" } },
+		// Its rush stops at the wall; it plays its own attack sound, from its bundle.
+		{ "BULL_FIRE", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, "Bull_Attack" } },
+		// Its charge stops at the wall; hurt, it waits out its damage, and its dark attack, after a hurt, ends its turn.
+		{ "DARK_MINOTAUR", new object[] { new[] { Logic_Character_State.STATE.MINOTAUR_CHARGE_ATTACK, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.MINOTAUR_DARK_ATTACK,
+			Logic_Character_State.STATE.DIE }, "Minotaur_Hit" } },
+		// Hurt by a glove's two hits, it waits out its damage once, and dies.
+		{ "MINI_DRAGON_DARK", new object[] { new[] { Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.WAIT,
+			Logic_Character_State.STATE.DIE }, "MiniDragon_Damage" } },
 		// Hurt by a glove's two hits, it waits out its damage once; it breathes fire, and dies.
 		{ "MINI_DRAGON", new object[] { new[] { Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.WAIT,
 			Logic_Character_State.STATE.MINI_DRAGON_BREATH_ATTACK, Logic_Character_State.STATE.DIE }, "MiniDragon_Breath" } },
