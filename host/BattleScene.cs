@@ -540,8 +540,14 @@ public static class BattleScene
 			foreach (string name in model[1])
 				if (name.EndsWith("Collider")) ((GameObject)Resources.Load(folder + name)).AddComponent<BoxCollider>();
 				else ((GameObject)Resources.Load(folder + name)).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
-			// A part its monster throws off (a golem's head, say) flies as a body.
-			foreach (string name in model[1].Where(name => name.EndsWith("Part"))) ((GameObject)Resources.Load(folder + name)).AddComponent<Rigidbody>();
+			// A part its monster throws off (a golem's head, say; the ballista's rider) flies as a body.
+			foreach (string name in model[1].Where(name => name.EndsWith("Part") || name.EndsWith("NakaNoHito"))) ((GameObject)Resources.Load(folder + name)).AddComponent<Rigidbody>();
+			// The broken ballista's parts lie under its first child.
+			foreach (string name in model[1].Where(name => name.EndsWith("BrokenBallista")))
+			{
+				var parts = Child(((GameObject)Resources.Load(folder + name)).transform, "parts").transform;
+				for (int i = 1; i <= 4; i++) Child(parts, "parts_0" + i).AddComponent<MeshRenderer>();
+			}
 			if (shots == null) return;
 			foreach (string[] shot in shots[0].Select(path => path.Split('/')))
 			{

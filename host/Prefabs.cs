@@ -54,8 +54,8 @@ public static class Prefabs
 		var motions = Controller(main.GetComponent<Animator>());
 		Add(main, typeof(CollisionDetector));
 		// A ballista's hit sphere reaches past the unit from its target within which its bump stops;
-		// it finds its barrel bone, where its shots start.
-		if (main is Ballista) { main.GetComponent<SphereCollider>().radius = 2; Add(main, typeof(BallistaBones)); }
+		// it finds its barrel bone, where its shots start; ridden by a slime, it carries the slime's effect logic.
+		if (main is Ballista) { main.GetComponent<SphereCollider>().radius = 2; Add(main, typeof(BallistaBones)); Add(main, typeof(Logic_Slime_Effect)); }
 		// A golem breaks down under hits.
 		if (main is Golem) Add(main, typeof(GolemDestructor));
 		// An undead knight's controller: its death played backwards ends in its idle state.

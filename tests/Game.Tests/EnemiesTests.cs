@@ -15,7 +15,6 @@ public class EnemiesTests
 	/// Kinds whose battle cannot be won in the stand-in, and why.
 	static readonly Dictionary<string, string> CannotWin = new Dictionary<string, string>
 	{
-		{ "BALLISTA", "its death's count-down-death status ends its effect logic's buff effect, and the ballista's code plays its effects by its own effect player and names no effect logic, so its death throws and its phase never ends" },
 		{ "HOLY_DRAGON", "the mini dragons it summons (the code gives them 4050 HP and a breath of 1308) stay on and fell the party" },
 	};
 
