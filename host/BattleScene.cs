@@ -327,7 +327,12 @@ public static class BattleScene
 	/// A kind's own attack table where its AI reads more than three attacks: the mole's (attacks, element
 	/// rate, scratch and quake odds 0 so it dives, defence-up turn and rate, surfacing the next turn, skill
 	/// resist, brave-skill rate).
-	static readonly Dictionary<CHARA_TYPE, int[]> Attacks = new Dictionary<CHARA_TYPE, int[]> { { CHARA_TYPE.MOLE, new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } } };
+	/// The holy dragon's: its six attacks and element rate; its actions' odds by its HP's quarter, its roar's and bomb's reach,
+	/// its summons' counts and odds, as its code's own; the mini dragons it summons of the quest monsters' speed, HP, defence,
+	/// level and attacks (else its code's fixed ones, past a quest's level, stand).
+	static readonly Dictionary<CHARA_TYPE, int[]> Attacks = new Dictionary<CHARA_TYPE, int[]> { { CHARA_TYPE.MOLE, new[] { 30, 30, 30, 100, 0, 0, 0, 100, 1, 99, 0 } },
+		{ CHARA_TYPE.HOLY_DRAGON, new[] { 30, 30, 30, 30, 30, 30, 100, 50, 40, 25, 10, 15, 20, 20, 25, 10, 10, 20, 25, 15, 15, 15, 15, 10, 2, 10, 15, 20, 25, 3, 5, 10, 7, 5, 3, 5, 10, 25,
+			25, 800, 50, 1, 30, 30, 30, 100, 6 } } };
 
 	/// A kind's HP where not 2400 (which lasts several of its turns; the slime's 800): the party ends the
 	/// dragon's battle before the stones of its meteors come to stand between them.

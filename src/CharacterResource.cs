@@ -98,6 +98,8 @@ public class CharacterResource : StageObjectResource
 		return resistParameter;
 	}
 
+	public int[] DependentCharacterIds { get { return dependentCharacterIds; } }
+
 	public CharacterResource GetDependentCharactersResource(int index)
 	{
 		return StageObjectResourceProvider.GetCharacterResource(dependentCharacterIds[index]);

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -24,11 +25,15 @@ public class State_Battle_EnemySetup : State_Battle_Base
 			var resource = StageObjectResourceProvider.GetCharacterResource((int)monster.Monster, monster.VariationNo);
 			foreach (var load in resource.Prepare())
 				yield return load;
-			var prefab = resource.GetPrefab<Monster>();
-			string sounds = prefab != null ? prefab.GetSEAssetBundlePath(monster.Monster) : null;
-			if (sounds != null && !Owner.LoadedResources.ContainsKey(sounds))
-				yield return Singleton<ResourceManager>.I.Load(new List<LoadCommand> { new LoadCommand(sounds, Singleton<LoginManager>.I.SE_Version) },
-					holders => { if (holders != null) Owner.LoadedResources[sounds] = holders[sounds]; });
+			// So are those of the characters it brings along (a dragon's summons).
+			foreach (int kind in new[] { (int)monster.Monster }.Concat(resource.DependentCharacterIds))
+			{
+				var prefab = (kind == (int)monster.Monster ? resource : StageObjectResourceProvider.GetCharacterResource(kind)).GetPrefab<Monster>();
+				string sounds = prefab != null ? prefab.GetSEAssetBundlePath((CHARA_TYPE)kind) : null;
+				if (sounds != null && !Owner.LoadedResources.ContainsKey(sounds))
+					yield return Singleton<ResourceManager>.I.Load(new List<LoadCommand> { new LoadCommand(sounds, Singleton<LoginManager>.I.SE_Version) },
+						holders => { if (holders != null) Owner.LoadedResources[sounds] = holders[sounds]; });
+			}
 		}
 		foreach (var monster in phase.GetMonsterList())
 		{

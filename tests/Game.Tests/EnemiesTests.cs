@@ -12,12 +12,6 @@ public class EnemiesTests
 		{ "BEE", "the code gives it no AI; its turn resumes into its skill attack state, which builds its normal-attack and call-worker sub-states but enters neither (nothing sets its attack target either)" },
 	};
 
-	/// Kinds whose battle cannot be won in the stand-in, and why.
-	static readonly Dictionary<string, string> CannotWin = new Dictionary<string, string>
-	{
-		{ "HOLY_DRAGON", "the mini dragons it summons (the code gives them 4050 HP and a breath of 1308) stay on and fell the party" },
-	};
-
 	/// The states a monster passes into with no action of its own.
 	static readonly Logic_Character_State.STATE[] Passive = { Logic_Character_State.STATE.NONE, Logic_Character_State.STATE.WAIT, Logic_Character_State.STATE.DAMAGE,
 		Logic_Character_State.STATE.SLEEP_WAIT, Logic_Character_State.STATE.DIE };
@@ -68,6 +62,8 @@ public class EnemiesTests
 		// It blows bubbles, sleeps in one, and shows its tongue's reach.
 		{ "FROG", new object[] { new[] { Logic_Character_State.STATE.FROG_BUBBLE_ATTACK, Logic_Character_State.STATE.FROG_SLEEP, Logic_Character_State.STATE.FROG_TONGUE_ATTACK_WARNING,
 			Logic_Character_State.STATE.DIE }, "Frog_Damage" } },
+		// It summons mini dragons, whose own sounds play from their bundle, and dies.
+		{ "HOLY_DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_SUMMON, Logic_Character_State.STATE.DIE }, "MiniDragon_Idle" } },
 		// It counts down, beside the slime.
 		{ "BOMB", new object[] { new[] { Logic_Character_State.STATE.BOMB_COUNT, Logic_Character_State.STATE.BOMB_COUNT }, "Bomb_Charge" } },
 		{ "QUEEN", new object[] { new[] { Logic_Character_State.STATE.QUEEN_SPREAD_POISON, Logic_Character_State.STATE.DIE }, "Queen_SpreadPoison" } },
@@ -97,12 +93,11 @@ public class EnemiesTests
 		var states = new List<Logic_Character_State.STATE> { enemy.State.Current };
 		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		BattleTests.Play(() => CannotWin.ContainsKey(name) && enemy.Status.HP <= 0);
+		BattleTests.Play(() => false);
 		Console.WriteLine("[test] " + kind + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
 		foreach (string sound in sounds.Ended.Distinct()) Console.WriteLine("[test] sound ended: " + sound);
 		Assert.True(enemy.LastTurnAIPlayed > 0, "its AI never played");
 		Assert.Contains(states, s => !Passive.Contains(s));
-		if (CannotWin.ContainsKey(name)) return;
 		Assert.Equal(BATTLE_STATE.BATTLE_END, battle.State.CurrentStateNo);
 		Assert.True(Singleton<SceneManager>.I.m_IsCleared, "the battle was lost");
 		if (!Shows.ContainsKey(name)) return;
