@@ -117,6 +117,7 @@ public class SocialTests
 		Menu_Pub pub = Open<Menu_Pub>();
 		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "");
 		GiveAge();
+		Until(() => iPhoneKeyboard.NextText == null, 5); // the age given, the comment's keyboard opens on the first text
 		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "Looking for friends");
 		Answer(d => d.ButtonYes);
 		Until(() => Answer<UserMyModel>("/user/my").my.appeal != "");
