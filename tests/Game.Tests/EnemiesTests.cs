@@ -12,13 +12,6 @@ public class EnemiesTests
 		{ "BEE", "the code gives it no AI; its turn resumes into its skill attack state, which builds its normal-attack and call-worker sub-states but enters neither (nothing sets its attack target either)" },
 	};
 
-	/// Kinds whose battle cannot be won in the stand-in, and why.
-	static readonly Dictionary<string, string> CannotWin = new Dictionary<string, string>
-	{
-		{ "BALLISTA", "its death's count-down-death status ends its effect logic's buff effect, and the ballista's code plays its effects by its own effect player and names no effect logic, so its death throws and its phase never ends" },
-		{ "HOLY_DRAGON", "the mini dragons it summons (the code gives them 4050 HP and a breath of 1308) stay on and fell the party" },
-	};
-
 	/// The states a monster passes into with no action of its own.
 	static readonly Logic_Character_State.STATE[] Passive = { Logic_Character_State.STATE.NONE, Logic_Character_State.STATE.WAIT, Logic_Character_State.STATE.DAMAGE,
 		Logic_Character_State.STATE.SLEEP_WAIT, Logic_Character_State.STATE.DIE };
@@ -30,8 +23,11 @@ public class EnemiesTests
 	{
 		Host.Register(); // the host names the class of a prefab named apart from it
 		return Enum.GetValues(typeof(CHARA_TYPE)).Cast<CHARA_TYPE>().Where(t => MonsterClass(t) != null).GroupBy(MonsterClass)
-			.Select(g => g.OrderBy(t => t.ToString().Replace("_", "") != g.Key.Name.ToUpperInvariant()).First().ToString()).Where(k => !CannotAct.ContainsKey(k)).Select(k => new object[] { k });
+			.Select(g => g.OrderBy(t => t.ToString().Replace("_", "") != g.Key.Name.ToUpperInvariant()).First().ToString()).Where(k => !CannotAct.ContainsKey(k)).Concat(Variants).Select(k => new object[] { k });
 	}
+
+	/// Kinds of a monster class with actions or sounds of their own beside the class's kind's.
+	static readonly string[] Variants = { "BULL_FIRE", "DARK_MINOTAUR", "MINI_DRAGON_DARK" };
 
 	static Type MonsterClass(CHARA_TYPE kind)
 	{
@@ -48,6 +44,14 @@ public class EnemiesTests
 		{ "DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_FIRST_LANDING, Logic_Character_State.STATE.DRAGON_FLYING_FIRE_BALL, Logic_Character_State.STATE.DIE }, "Roar" } },
 		// Its rush stops at the wall (no "wallHit not found" in the log).
 		{ "BULL", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, "Bull_Attack" } },
+		// Its rush stops at the wall; it plays its own attack sound, from its bundle.
+		{ "BULL_FIRE", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, "Bull_Attack" } },
+		// Its charge stops at the wall; hurt, it waits out its damage, and its dark attack, after a hurt, ends its turn.
+		{ "DARK_MINOTAUR", new object[] { new[] { Logic_Character_State.STATE.MINOTAUR_CHARGE_ATTACK, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.MINOTAUR_DARK_ATTACK,
+			Logic_Character_State.STATE.DIE }, "Minotaur_Hit" } },
+		// Hurt by a glove's two hits, it waits out its damage once, and dies.
+		{ "MINI_DRAGON_DARK", new object[] { new[] { Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.WAIT,
+			Logic_Character_State.STATE.DIE }, "MiniDragon_Damage" } },
 		// Hurt by a glove's two hits, it waits out its damage once; it breathes fire, and dies.
 		{ "MINI_DRAGON", new object[] { new[] { Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.DAMAGE, Logic_Character_State.STATE.WAIT,
 			Logic_Character_State.STATE.MINI_DRAGON_BREATH_ATTACK, Logic_Character_State.STATE.DIE }, "MiniDragon_Breath" } },
@@ -58,6 +62,8 @@ public class EnemiesTests
 		// It blows bubbles, sleeps in one, and shows its tongue's reach.
 		{ "FROG", new object[] { new[] { Logic_Character_State.STATE.FROG_BUBBLE_ATTACK, Logic_Character_State.STATE.FROG_SLEEP, Logic_Character_State.STATE.FROG_TONGUE_ATTACK_WARNING,
 			Logic_Character_State.STATE.DIE }, "Frog_Damage" } },
+		// It summons mini dragons, whose own sounds play from their bundle, and dies.
+		{ "HOLY_DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_SUMMON, Logic_Character_State.STATE.DIE }, "MiniDragon_Idle" } },
 		// It counts down, beside the slime.
 		{ "BOMB", new object[] { new[] { Logic_Character_State.STATE.BOMB_COUNT, Logic_Character_State.STATE.BOMB_COUNT }, "Bomb_Charge" } },
 		{ "QUEEN", new object[] { new[] { Logic_Character_State.STATE.QUEEN_SPREAD_POISON, Logic_Character_State.STATE.DIE }, "Queen_SpreadPoison" } },
@@ -87,12 +93,11 @@ public class EnemiesTests
 		var states = new List<Logic_Character_State.STATE> { enemy.State.Current };
 		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		BattleTests.Play(() => CannotWin.ContainsKey(name) && enemy.Status.HP <= 0);
+		BattleTests.Play(() => false);
 		Console.WriteLine("[test] " + kind + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
 		foreach (string sound in sounds.Ended.Distinct()) Console.WriteLine("[test] sound ended: " + sound);
 		Assert.True(enemy.LastTurnAIPlayed > 0, "its AI never played");
 		Assert.Contains(states, s => !Passive.Contains(s));
-		if (CannotWin.ContainsKey(name)) return;
 		Assert.Equal(BATTLE_STATE.BATTLE_END, battle.State.CurrentStateNo);
 		Assert.True(Singleton<SceneManager>.I.m_IsCleared, "the battle was lost");
 		if (!Shows.ContainsKey(name)) return;
