@@ -108,6 +108,54 @@ public class EnemiesTests
 		Assert.Contains((string)Shows[name][1], sounds.Ended);
 	}
 
+	/// The monster's turn, handed to it, followed while the turn lasts.
+	static void TakeTurn(CharacterBase enemy)
+	{
+		var battle = Singleton<BattleManager>.I;
+		for (int i = 0; i < 600 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_END; i++) Engine.Step(); // the last turn's end hands on to the next setup first
+		battle.ActivePlayerId = enemy.Id;
+		battle.TakeNextTurn();
+		battle.State.Change(BATTLE_STATE.TURN_MAIN);
+		for (int i = 0; i < 1500 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; i++) Engine.Step();
+	}
+
+	/// A kind's quest entered from the quest menu; once the first player's turn has opened, the
+	/// party stood at the distances before the monster, and the monster's turns handed to it: each
+	/// ends, and it enters the state (the first it enters, if so named). The ballista's strong shot
+	/// hurts one player, a farthest one; its volley leaves a barrel standing or hurts players.
+	static void HandedTurns(string name, string distances, string state, string first, string turns)
+	{
+		var enemy = EnterBattle(name);
+		var battle = Singleton<BattleManager>.I;
+		UiTests.Until(() => battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60); // the phase's opening played out
+		var players = battle.StageObjectManager.NonReservePlayers.ToArray();
+		float[] at = distances.Split(',').Select(float.Parse).ToArray();
+		for (int i = 0; i < players.Length; i++) players[i].CacheTrans.position = enemy.CacheTrans.position + Vector3.back * at[i % at.Length];
+		int[] before = players.Select(p => p.Status.HP).ToArray();
+		int gimmicks = battle.StageObjectManager.StageGimmicks.Count();
+		Func<Player, float> distance = p => (p.CacheTrans.position - enemy.CacheTrans.position).magnitude;
+		var states = new List<Logic_Character_State.STATE>();
+		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
+		UnityEngine.Random.seed = 2; // the AI's choices, repeatable
+		for (int turn = 0; turn < int.Parse(turns); turn++)
+		{
+			TakeTurn(enemy);
+			Console.WriteLine("[test] turn " + turn + ": states " + string.Join(" ", states) + "; HP " + string.Join(" ", players.Select(p => p.Status.HP)) + " at " + string.Join(" ", players.Select(distance))
+				+ "; battle " + battle.State.CurrentStateNo);
+			Assert.NotEqual(BATTLE_STATE.TURN_MAIN, battle.State.CurrentStateNo);
+		}
+		var expected = (Logic_Character_State.STATE)Enum.Parse(typeof(Logic_Character_State.STATE), state);
+		if (bool.Parse(first)) Assert.Equal(expected, states.First());
+		Assert.Contains(expected, states);
+		var hurt = players.Where((p, i) => p.Status.HP < before[i]).ToArray();
+		if (name == "BALLISTA" && expected == Logic_Character_State.STATE.ATTACK)
+		{
+			Assert.Single(hurt);
+			Assert.Equal(players.Max(distance), distance(hurt[0]), 3);
+		}
+		if (name == "BALLISTA" && expected == Logic_Character_State.STATE.SKILL_ATTACK) Assert.True(battle.StageObjectManager.StageGimmicks.Count() > gimmicks || hurt.Any(), "its volley left no barrel and hurt no one");
+	}
+
 	/// The golem under a player's crushing hits (a hammer's): at each level of its breakdown it sheds
 	/// parts, flying off as bodies (the head and left arm, then the hip and right arm), its meshes of
 	/// them hidden; then it dies.
@@ -147,6 +195,20 @@ public class EnemiesTests
 		Assert.DoesNotContain(log, line => line.Contains("wallHit not found"));
 		if (Shows.ContainsKey(kind)) Assert.DoesNotContain(log, line => line.Contains("Waiting for DAMAGE_WAIT is timeout"));
 		Assert.DoesNotContain(log, line => line.Contains("AudioClip path is null") || line.Contains("not contain") && !line.EndsWith(": Common_Collide"));
+	}
+
+	/// Enemies: a monster's action, its turns handed to it, the party at its distances: the ballista
+	/// beyond its strong shot's reach shoots its strong shot, between its bump's and its strong shot's
+	/// its volley; the bomb counts down to its explosion, the frog jumps, the queen summons; each turn ends.
+	[Theory]
+	[InlineData("BALLISTA", "14", "ATTACK", true, 1)]
+	[InlineData("BALLISTA", "8", "SKILL_ATTACK", true, 1)]
+	[InlineData("BOMB", "2", "DIE", false, 3)]
+	[InlineData("FROG", "2", "FROG_JUMP_ATTACK", false, 2)]
+	[InlineData("QUEEN", "7,9", "QUEEN_SUMMON", false, 1)]
+	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances, string state, bool first, int turns)
+	{
+		Isolated.Run(typeof(EnemiesTests), nameof(HandedTurns), 300, null, kind, distances, state, first.ToString(), turns.ToString());
 	}
 
 	/// Enemies: the golem breaks down under hits and sheds its parts, and dies.
