@@ -37,13 +37,13 @@ public static class Host
 		// Every effect prefab carries an effect, which the effect manager pools and plays.
 		Placeholder.FolderClasses["Effects"] = "EffectBase";
 		// An effect whose code asks for its own class carries it (the combo and damage numbers, the
-		// labels, the coin and treasure drops); a sling skill's trajectory and impact points carry their point, its bullets a bullet.
+		// labels, the coin and treasure drops); a sling skill's trajectory and impact points carry their point, its bullets (an effect parameter's glove, blade or rod bullet too) a bullet.
 		foreach (string effect in new[] { "Common_ComboLinkLabel ComboLinkLabelEffect", "Common_ComboNumbers ComboNumbers", "Common_DamageNumbers DamageNumbers",
 			"Common_Weakness WeaknessEffect", "EmotionBalloon EmotionBalloon", "Coin_Drop DropItemEffect", "TreasureBoxGimmick DropItemEffect" })
 			Placeholder.NamedClasses[effect.Split(' ')[0]] = effect.Split(' ')[1];
 		Placeholder.Rules["EffectBase"] = c => {
 			if (c.name == "SlingSkill_TrajectoryPoint" || c.name == "SlingSkill_ImpactPoint") Placeholder.Fill(c.gameObject.AddComponent(c.name.EndsWith("ImpactPoint") ? typeof(TrajectoryImpactPoint) : typeof(TrajectoryPoint)));
-			if (c.name.StartsWith("bullet")) c.gameObject.AddComponent<SlingSkillBullet>();
+			if (c.name.StartsWith("bullet") || c.name.EndsWith("Bullet")) c.gameObject.AddComponent<SlingSkillBullet>();
 		};
 		// An effect can follow its owner (a chaser, idle unless given a target).
 		Placeholder.Carries["EffectBase"] = new[] { typeof(Chaser) };

@@ -95,7 +95,11 @@ namespace GameServer
 				["classname"] = "SlingSkill_FireBlast", ["skillType"] = 0, ["rate"] = 10 });
 			equipments[6]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire circle", ["description"] = "A circle of fire around its wearer.",
 				["classname"] = "CircleLinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/CircleLinkSkill", ["version"] = 1 });
-			// The second character's glove transforms while its gauge holds half the points (a B weapon: untransformed it fights as a C).
+			// The second character's glove transforms while its gauge holds half the points (a B weapon: untransformed it fights as a C);
+			// it carries the glove's sling skill, which spends the gauge.
+			equipments[4]["haveSling"] = true;
+			equipments[4]["skills"] = new JsonArray(new JsonObject { ["id"] = 4, ["name"] = "Glove shot", ["description"] = "Three bouncing shots that burst where they land.",
+				["classname"] = "SlingSkill_Glove", ["skillType"] = 0, ["rate"] = 10 });
 			equipments[4]["hasTrans"] = true;
 			equipments[4]["transReqSp"] = 50;
 			equipments[4]["rarity"] = 20;
@@ -388,10 +392,12 @@ namespace GameServer
 			case "/quest/normallist": case "/quest/speciallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = 3,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
-				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker): the Forest's, then the monsters'; it names the recipe its quest drops a piece of.
-				var quests = new JsonArray(quest);
+				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker): the monsters' from the last, then the Forest's,
+				// as the quest menu shows a balloon's quests from its last; it names the recipe its quest drops a piece of.
+				var quests = new JsonArray();
 				foreach (var (kind, name) in MonsterQuests)
-					quests.Add(new JsonObject { ["id"] = 1000 + kind, ["name"] = name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() });
+					quests.Insert(0, new JsonObject { ["id"] = 1000 + kind, ["name"] = name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() });
+				quests.Add(quest);
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["recipe"] = Recipe(), ["balloons"] = new JsonArray(
 					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = quests }) })));
 			case "/quest/dungeonlist":

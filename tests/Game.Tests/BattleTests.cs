@@ -353,8 +353,8 @@ public class BattleTests
 	}
 
 	/// From Home (a player past the lessons, unless given) as a player taps it: Home's quest button, the dungeon on the map, its balloon in
-	/// the town and the balloon's quest of that name (the Forest's first, unless given); the quest menu shows the party for the quest's start.
-	internal static Menu_Quest ToPartyConfirmation(Menu_Home home = null, string name = "Forest 1")
+	/// the town and the balloon's quest of that name, else its top one, the Forest's first; the quest menu shows the party for the quest's start.
+	internal static Menu_Quest ToPartyConfirmation(Menu_Home home = null, string name = null)
 	{
 		UiTests.Tap(UiTests.Field<GameObject>(home ?? UiTests.AtHome(), "m_ButtonQuest").GetComponent<EX2D_Button>());
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
@@ -364,7 +364,10 @@ public class BattleTests
 		for (int i = 0; i < 10; i++) Engine.Step(); // the balloon's button finds its menu on its first frame
 		UiTests.Tap(UiTests.Shown<ListItemQuestBalloon>(quest).Single().GetComponent<EX2D_Button>());
 		UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.QUESTSELECT, 10);
-		UiTests.Tap(UiTests.Shown<ListItemQuest>(quest).Single(q => string.Equals(UiTests.Plain(q.TextQuestName.text), UiTests.Plain(name), StringComparison.OrdinalIgnoreCase)).GetComponent<EX2D_Button>());
+		ListItemQuest picked = name == null ? quest.m_QuestScrollViewHelper.Items[0].GetComponent<ListItemQuest>()
+			: UiTests.Shown<ListItemQuest>(quest).Single(q => string.Equals(UiTests.Plain(q.TextQuestName.text), UiTests.Plain(name), StringComparison.OrdinalIgnoreCase));
+		if (name == null) Assert.Equal("Forest1", UiTests.Plain(picked.TextQuestName.text));
+		UiTests.Tap(picked.GetComponent<EX2D_Button>());
 		UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.CONFIRM, 10);
 		Assert.Equal(Menu_Quest.Page.CONFIRM, quest.CurrentPage);
 		for (int i = 0; i < 10; i++) Engine.Step(); // so do the party's buttons, shown now

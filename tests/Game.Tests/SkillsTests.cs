@@ -168,8 +168,10 @@ public class SkillsTests
 	/// A transformable weapon (the second character's glove, its requirement half the gauge): with
 	/// its gauge at the requirement, its shot starts with the close-up (the stage's camera clears to
 	/// black) in which the glove plays its transformation, then runs on, at its own rarity's combo
-	/// rate; its turn ends transformed; at its next turn's end, its gauge below the requirement, it
-	/// turns back.
+	/// rate; its turn ends transformed; at its next turn, its gauge full, the face's skill button and
+	/// the skill select's sling skill button put it in sling skill mode with the glove's own skill,
+	/// whose shot spends the gauge, and at that turn's end, its gauge below the requirement, it turns
+	/// back.
 	static void WeaponTransforms()
 	{
 		Player leader = FirstTurn(strongSlime: true);
@@ -191,8 +193,19 @@ public class SkillsTests
 
 		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_SETUP, 30);
 		Assert.True(holder.WeaponTrans.IsTransed);
-		holder.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = -Logic_Player_Status.MAX_SKILL_POINT });
-		BattleTests.Play(() => !holder.WeaponTrans.IsTransed);
+		BattleTests.Play(() => BattleManager.I.CurrentPlayer != holder);
+		BattleTests.Play(() => BattleManager.I.CurrentPlayer == holder);
+		UiTests.Until(holdersTurn, 30);
+		holder.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
+		var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
+		UiTests.Tap(UiTests.Button(face, "SkillButton" + System.Array.FindIndex(face.StatusRings, r => r.Player == holder)));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_SkillSelect>(false), "slingSkillButton"));
+		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, holder.State.Current);
+		Assert.IsType<SlingSkill_Glove>(holder.GetComponent<SlingSkillBase>());
+		BattleTests.Shoot(holder, slime);
+		UiTests.Until(() => holder.State.Current != Logic_Character_State.STATE.SLING_HOLD, 20);
+		Assert.Equal(0, holder.Status.SkillPoint);
+		UiTests.Until(() => !holder.WeaponTrans.IsTransed, 30);
 		Assert.Same(holder, BattleManager.I.CurrentPlayer);
 		Assert.True(weapon.GetCurrentAnimatorStateInfo(0).IsName("Untrans"));
 		Assert.Same(BattleMasterDataCache.equipTypeParam.comboRates.GetRateData(WeaponParameter.TYPE.GLOVE, RARITY_TYPE.C), holder.Parameter.WeaponComboRate);
