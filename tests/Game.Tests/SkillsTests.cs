@@ -107,10 +107,9 @@ public class SkillsTests
 
 	/// A quest battle as the quest menu starts it (the party is the server's deck: two characters on
 	/// the field, one in reserve), up to its first player's turn; returns that player.
-	static Player FirstTurn(bool strongSlime = false)
+	static Player FirstTurn()
 	{
 		Host.Start("Battle");
-		if (strongSlime) DataTransferManager.I.ParameterIndex.MonsterList[0].MaxHP = 100000;
 		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN
 			&& BattleManager.I.CurrentPlayer?.State.Current == Logic_Character_State.STATE.ATTACK_HOLD, 60);
 		return Assert.IsType<Player>(BattleManager.I.CurrentPlayer);
@@ -165,25 +164,34 @@ public class SkillsTests
 		Isolated.Run(typeof(SkillsTests), nameof(SlingSkillHits));
 	}
 
-	/// A transformable weapon (the second character's glove, its requirement half the gauge): with
-	/// its gauge at the requirement, its shot starts with the close-up (the stage's camera clears to
-	/// black) in which the glove plays its transformation, then runs on, at its own rarity's combo
-	/// rate; its turn ends transformed; at its next turn, its gauge full, the face's skill button and
-	/// the skill select's sling skill button put it in sling skill mode with the glove's own skill,
-	/// whose shot spends the gauge, and at that turn's end, its gauge below the requirement, it turns
-	/// back.
+	/// A transformable weapon (the second character's glove, its requirement half the gauge), in the
+	/// holy dragon's quest picked in the quest menu: each turn a shot at the newest monster (so the
+	/// dragon lives on and summons) fills the holder's gauge by its glove's combos; with its gauge at
+	/// the requirement, its shot starts with the close-up (the stage's camera clears to black) in
+	/// which the glove plays its transformation, then runs on, at its own rarity's combo rate; its
+	/// turn ends transformed; at its next turn, its gauge full, the face's skill button and the skill
+	/// select's sling skill button put it in sling skill mode with the glove's own skill, whose shot
+	/// spends the gauge, and at that turn's end, its gauge below the requirement, it turns back.
+	/// A shot fills the gauge by five points at most (2 and 3, the glove's two hits), and the quest
+	/// is won, or its summons fell the party, with the gauge near half: the rest is added.
 	static void WeaponTransforms()
 	{
-		Player leader = FirstTurn(strongSlime: true);
-		var slime = BattleManager.I.StageObjectManager.NonPlayers.Single();
+		UiTests.Tap(BattleTests.ToPartyConfirmation(UiTests.AtHome(), "Holy dragon"), "ButtonQuestStart");
+		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		UnityEngine.Random.seed = 1; // the dragon's choices, repeatable
 		var holder = (Player)BattleManager.I.StageObjectManager.Players.Single(p => p.name == "Player1");
 		Animator weapon = SceneBuilder.Get<Animator>(holder.GetComponentInChildren<WeaponTransAnimator>(), "m_Animator");
 		Camera camera = BattleManager.I.BattleCamera.camera;
 		System.Func<bool> holdersTurn = () => BattleManager.I.CurrentPlayer == holder && holder.State.Current == Logic_Character_State.STATE.ATTACK_HOLD;
-		BattleTests.Shoot(leader, slime);
-		UiTests.Until(holdersTurn, 60);
-		holder.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT / 2 });
-		UiTests.Until(() => { BattleTests.Shoot(holder, slime); return !holdersTurn(); }, 10);
+		System.Func<CharacterBase> newest = () => BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).Last();
+		System.Func<bool> atNewest = () => {
+			if (BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && BattleManager.I.CurrentPlayer?.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(BattleManager.I.CurrentPlayer, newest());
+			return false;
+		};
+		BattleTests.Play(() => holdersTurn() && holder.Status.SkillPoint >= Logic_Player_Status.MAX_SKILL_POINT / 2 || atNewest());
+		Assert.True(holdersTurn());
+		Assert.False(holder.WeaponTrans.IsTransed);
+		UiTests.Until(() => { BattleTests.Shoot(holder, newest()); return !holdersTurn(); }, 10);
 		Assert.True(holder.WeaponTrans.IsTransed);
 		Assert.True(weapon.GetCurrentAnimatorStateInfo(0).IsName("Trans"));
 		Assert.Equal(CameraClearFlags.Color, camera.clearFlags);
@@ -193,16 +201,15 @@ public class SkillsTests
 
 		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_SETUP, 30);
 		Assert.True(holder.WeaponTrans.IsTransed);
-		BattleTests.Play(() => BattleManager.I.CurrentPlayer != holder);
-		BattleTests.Play(() => BattleManager.I.CurrentPlayer == holder);
-		UiTests.Until(holdersTurn, 30);
+		BattleTests.Play(() => holdersTurn() || atNewest());
+		Assert.True(holdersTurn());
 		holder.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
 		var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
 		UiTests.Tap(UiTests.Button(face, "SkillButton" + System.Array.FindIndex(face.StatusRings, r => r.Player == holder)));
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_SkillSelect>(false), "slingSkillButton"));
 		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, holder.State.Current);
 		Assert.IsType<SlingSkill_Glove>(holder.GetComponent<SlingSkillBase>());
-		BattleTests.Shoot(holder, slime);
+		BattleTests.Shoot(holder, newest());
 		UiTests.Until(() => holder.State.Current != Logic_Character_State.STATE.SLING_HOLD, 20);
 		Assert.Equal(0, holder.Status.SkillPoint);
 		UiTests.Until(() => !holder.WeaponTrans.IsTransed, 30);
@@ -214,7 +221,7 @@ public class SkillsTests
 	[Fact]
 	public void ATransformableWeaponTransformsAtItsGaugesRequirement()
 	{
-		Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms));
+		Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms), 300);
 	}
 
 	/// A link skill: the second character's body carries a circle link skill (its parameters in the
