@@ -429,7 +429,7 @@ public static class BattleScene
 	static readonly Dictionary<string, string[]> Motions = new Dictionary<string, string[]>
 	{
 		{ "Dryard", new[] { "Guard WIND_GUARD", "Pollen POLLEN_ATTACK" } },
-		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT", "FirstLanding FIRST_LANDING_FLAP", "FireBall ROAR IDLE", "- Dead DEAD" } },
+		{ "Dragon", new[] { "Fly FLYING_FLAP FLYING_IDLE", "Meteor METEOR METEOR_WAIT", "FirstLanding FIRST_LANDING_FLAP FIRST_ROAR", "FireBall ROAR IDLE", "- Dead DEAD" } },
 		{ "GiantBit", new[] { "Charge CHARGE CHARGING" } },
 		{ "Golem", new[] { "- stone_attack_start/SMASH_WAIT", "- stone_attack/SMASH_ATTACK" } },
 		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
@@ -437,13 +437,15 @@ public static class BattleScene
 	};
 
 	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its
-	/// chaser until shot (a slash names a child its code finds); and the events of its model's clips
-	/// (state, time in seconds, function), which loose them.
+	/// chaser until shot (a slash names a child its code finds); the events of its model's clips
+	/// (state, time in seconds, function), which loose them or sound its attacks; and the logic parts
+	/// its model carries whose functions they call.
 	static readonly Dictionary<string, string[][]> Shots = new Dictionary<string, string[][]>
 	{
 		{ "Ballista", new[] { new[] { "SubAssets_Ballista_BarrelProjectile/Trail", "SubAssets_Ballista_Grenade" }, new[] { "STRONG_SHOT 0.5 OnTakeStrongShot",
 			"MACHINE_GUN 0.1 OnReloadMachineGunShot", "MACHINE_GUN 0.3 OnTakeMachineGunShot", "MACHINE_GUN 0.5 OnReloadMachineGunShot",
 			"MACHINE_GUN 0.7 OnTakeMachineGunShot", "MACHINE_GUN 0.9 OnEndMachineGunShot" } } },
+		{ "Bat", new[] { new string[0], new[] { "SP_ATTACK 0.3 SpAttackSE", "SONIC_ATTACK 0.6 SonicAttackSE" }, new[] { "Logic_Bat_Sound" } } },
 	};
 
 	/// The characters each monster class brings along (its resource's dependent characters, as its
@@ -565,6 +567,7 @@ public static class BattleScene
 				if (!motion.Clips.ContainsKey(e[0])) motion.Clips[e[0]] = new AnimationClip();
 				motion.Clips[e[0]].AddEvent(new AnimationEvent { time = float.Parse(e[1], System.Globalization.CultureInfo.InvariantCulture), functionName = e[2] });
 			}
+			foreach (string part in shots.Length > 2 ? shots[2] : new string[0]) body.AddComponent(Placeholder.GameType(part));
 		});
 		return resource;
 	}

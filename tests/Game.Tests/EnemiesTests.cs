@@ -37,11 +37,12 @@ public class EnemiesTests
 	}
 
 	/// What a kind's battle shows beside its action: the states it passes (in order) and its own sound
-	/// that plays and ends.
+	/// that plays and ends (where named, starting in the state named after it).
 	static readonly Dictionary<string, object[]> Shows = new Dictionary<string, object[]>
 	{
-		// It lands (the turn setup waits for its landing's flap), roars and spits its fireballs on a turn, and dies.
-		{ "DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_FIRST_LANDING, Logic_Character_State.STATE.DRAGON_FLYING_FIRE_BALL, Logic_Character_State.STATE.DIE }, "Roar" } },
+		// It lands (the turn setup waits for its landing's flap) with a roar, roars and spits its fireballs on a turn, and dies.
+		{ "DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_FIRST_LANDING, Logic_Character_State.STATE.DRAGON_FLYING_FIRE_BALL, Logic_Character_State.STATE.DIE }, "Roar",
+			Logic_Character_State.STATE.DRAGON_FIRST_LANDING } },
 		// Its rush stops at the wall (no "wallHit not found" in the log).
 		{ "BULL", new object[] { new[] { Logic_Character_State.STATE.SKILL_ATTACK, Logic_Character_State.STATE.DIE }, "Bull_Attack" } },
 		// Its rush stops at the wall; it plays its own attack sound, from its bundle.
@@ -62,6 +63,8 @@ public class EnemiesTests
 		// It blows bubbles, sleeps in one, and shows its tongue's reach.
 		{ "FROG", new object[] { new[] { Logic_Character_State.STATE.FROG_BUBBLE_ATTACK, Logic_Character_State.STATE.FROG_SLEEP, Logic_Character_State.STATE.FROG_TONGUE_ATTACK_WARNING,
 			Logic_Character_State.STATE.DIE }, "Frog_Damage" } },
+		// Its sonic attack sounds, and it dies.
+		{ "DRAIN_BAT", new object[] { new[] { Logic_Character_State.STATE.BAT_SONIC_ATTACK, Logic_Character_State.STATE.DIE }, "Bat_Sonic_Attack" } },
 		// It summons mini dragons, whose own sounds play from their bundle, and dies.
 		{ "HOLY_DRAGON", new object[] { new[] { Logic_Character_State.STATE.DRAGON_SUMMON, Logic_Character_State.STATE.DIE }, "MiniDragon_Idle" } },
 		// It counts down, beside the slime.
@@ -93,19 +96,28 @@ public class EnemiesTests
 		var states = new List<Logic_Character_State.STATE> { enemy.State.Current };
 		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
-		BattleTests.Play(() => false);
+		var show = Shows.ContainsKey(name) ? Shows[name] : new object[0];
+		var heard = new List<string>(); // the sounds started in the state Shows names for its sound
+		int started = 0;
+		BattleTests.Play(() =>
+		{
+			if (show.Length > 2 && enemy.State.Current == (Logic_Character_State.STATE)show[2]) heard.AddRange(sounds.Started.Skip(started));
+			started = sounds.Started.Count;
+			return false;
+		});
 		Console.WriteLine("[test] " + kind + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
 		foreach (string sound in sounds.Ended.Distinct()) Console.WriteLine("[test] sound ended: " + sound);
 		Assert.True(enemy.LastTurnAIPlayed > 0, "its AI never played");
 		Assert.Contains(states, s => !Passive.Contains(s));
 		Assert.Equal(BATTLE_STATE.BATTLE_END, battle.State.CurrentStateNo);
 		Assert.True(Singleton<SceneManager>.I.m_IsCleared, "the battle was lost");
-		if (!Shows.ContainsKey(name)) return;
-		var order = (Logic_Character_State.STATE[])Shows[name][0];
+		if (show.Length == 0) return;
+		var order = (Logic_Character_State.STATE[])show[0];
 		int at = 0;
 		foreach (var s in states) if (at < order.Length && s == order[at]) at++;
 		Assert.True(at == order.Length, "it never reached " + (at < order.Length ? order[at].ToString() : ""));
-		Assert.Contains((string)Shows[name][1], sounds.Ended);
+		Assert.Contains((string)show[1], sounds.Ended);
+		if (show.Length > 2) Assert.Contains((string)show[1], heard);
 	}
 
 	/// The monster's turn, handed to it, followed while the turn lasts.
@@ -121,9 +133,10 @@ public class EnemiesTests
 
 	/// A kind's quest entered from the quest menu; once the first player's turn has opened, the
 	/// party stood at the distances before the monster, and the monster's turns handed to it: each
-	/// ends, and it enters the state (the first it enters, if so named). The ballista's strong shot
-	/// hurts one player, a farthest one; its volley leaves a barrel standing or hurts players.
-	static void HandedTurns(string name, string distances, string state, string first, string turns)
+	/// ends, and it enters the state (the first it enters, if so named), its sound, unless "-", played.
+	/// The ballista's strong shot hurts one player, a farthest one; its volley leaves a barrel standing
+	/// or hurts players.
+	static void HandedTurns(string name, string distances, string state, string first, string turns, string sound)
 	{
 		var enemy = EnterBattle(name);
 		var battle = Singleton<BattleManager>.I;
@@ -136,6 +149,7 @@ public class EnemiesTests
 		Func<Player, float> distance = p => (p.CacheTrans.position - enemy.CacheTrans.position).magnitude;
 		var states = new List<Logic_Character_State.STATE>();
 		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
+		var sounds = new GameObject("sounds").AddComponent<BattleTests.SoundWatch>();
 		UnityEngine.Random.seed = 2; // the AI's choices, repeatable
 		for (int turn = 0; turn < int.Parse(turns); turn++)
 		{
@@ -147,6 +161,7 @@ public class EnemiesTests
 		var expected = (Logic_Character_State.STATE)Enum.Parse(typeof(Logic_Character_State.STATE), state);
 		if (bool.Parse(first)) Assert.Equal(expected, states.First());
 		Assert.Contains(expected, states);
+		if (sound != "-") Assert.Contains(sound, sounds.Ended);
 		var hurt = players.Where((p, i) => p.Status.HP < before[i]).ToArray();
 		if (name == "BALLISTA" && expected == Logic_Character_State.STATE.ATTACK)
 		{
@@ -199,16 +214,18 @@ public class EnemiesTests
 
 	/// Enemies: a monster's action, its turns handed to it, the party at its distances: the ballista
 	/// beyond its strong shot's reach shoots its strong shot, between its bump's and its strong shot's
-	/// its volley; the bomb counts down to its explosion, the frog jumps, the queen summons; each turn ends.
+	/// its volley; the bomb counts down to its explosion, the frog jumps, the queen summons, the bat's
+	/// special attack sounds; each turn ends.
 	[Theory]
 	[InlineData("BALLISTA", "14", "ATTACK", true, 1)]
 	[InlineData("BALLISTA", "8", "SKILL_ATTACK", true, 1)]
 	[InlineData("BOMB", "2", "DIE", false, 3)]
 	[InlineData("FROG", "2", "FROG_JUMP_ATTACK", false, 2)]
 	[InlineData("QUEEN", "7,9", "QUEEN_SUMMON", false, 1)]
-	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances, string state, bool first, int turns)
+	[InlineData("BAT", "2", "BAT_SP_ATTACK", false, 2, "Bat_Sp_Attack")]
+	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances, string state, bool first, int turns, string sound = "-")
 	{
-		Isolated.Run(typeof(EnemiesTests), nameof(HandedTurns), 300, null, kind, distances, state, first.ToString(), turns.ToString());
+		Isolated.Run(typeof(EnemiesTests), nameof(HandedTurns), 300, null, kind, distances, state, first.ToString(), turns.ToString(), sound);
 	}
 
 	/// Enemies: the golem breaks down under hits and sheds its parts, and dies.
