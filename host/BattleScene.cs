@@ -153,9 +153,9 @@ public static class BattleScene
 		Placeholder.Fill(generator);
 		// The human enemy's sling and weapon, and the generator of its looks (its equipment's models).
 		Prefab("Prefabs/Battle/Monster/Human/KingShadow", "Sling", "WeaponControl", "CharacterGenerator");
-		// Its skeleton: its animator, the bones its hits name, and its right hand's weapon null.
+		// Its skeleton: its animator (a character's motions), the bones its hits name, and its right hand's weapon null.
 		var skeleton = SceneBuilder.Get<GameObject>(((GameObject)Resources.Load("Prefabs/Battle/Monster/Human/KingShadow")).GetComponent<CharacterGenerator>(), "m_SkeletonPrefab");
-		skeleton.AddComponent<Animator>();
+		global::Prefabs.Controller(skeleton.AddComponent<Animator>());
 		Bones(skeleton, "Hips_root/Back_bone", "Hips_root/LeftUpLeg/LeftLeg", "Hips_root/RightUpLeg/RightLeg", "Spine/Spine1/Spine2/Head", "Spine/Spine1/Spine2/LeftArm/LeftForeArm",
 			"Spine/Spine1/Spine2/RightArm/RightForeArm/Wep_null_R");
 		// The battle's logo animations (an asset map): the victory and clear banners move as one piece,
@@ -335,8 +335,9 @@ public static class BattleScene
 			25, 800, 50, 1, 30, 30, 30, 100, 6 } } };
 
 	/// A kind's HP where not 2400 (which lasts several of its turns; the slime's 800): the party ends the
-	/// dragon's battle before the stones of its meteors come to stand between them.
-	static readonly Dictionary<CHARA_TYPE, int> Healths = new Dictionary<CHARA_TYPE, int> { { CHARA_TYPE.SLIME, 800 }, { CHARA_TYPE.DRAGON, 600 } };
+	/// dragon's battle before the stones of its meteors come to stand between them, and the mole's by the
+	/// first hit after its second dive.
+	static readonly Dictionary<CHARA_TYPE, int> Healths = new Dictionary<CHARA_TYPE, int> { { CHARA_TYPE.SLIME, 800 }, { CHARA_TYPE.DRAGON, 600 }, { CHARA_TYPE.MOLE, 1800 } };
 
 	/// Kinds that are no objective: a phase of them alone ends.
 	static readonly CHARA_TYPE[] Companioned = { CHARA_TYPE.BOMB, CHARA_TYPE.GIANT_BIT };
@@ -381,6 +382,7 @@ public static class BattleScene
 			new[] { "DryardMainBodyCollider", "BodyCollider", "SlingSkillCollider", "Tentacle" } } },
 		{ "Mole", new[] { new[] { "e_n_mole" }, new[] { "SlingSkillCollider" } } },
 		{ "Mimic", new[] { new string[0], new string[0] } },
+		{ "Queen", new[] { new string[0], new[] { "SlingSkillCollider" } } },
 		{ "SlimeFlower", new[] { new[] { "chr_null/Waist/spine/head/Slime_Flower_hana" }, new string[0], new[] { "mesh" }, new[] { "chr_null/Waist/spine/head/Slime_Flower_hana" } } },
 		{ "Ballista", new[] { new[] { "root/barisuta/houdan", "root/wheel_back_l", "root/wheel_back_r" }, new[] { "SubAssets_Ballista_Arrow", "SubAssets_Ballista_Barrel", "SubAssets_Ballista_BarrelProjectile",
 			"SubAssets_Ballista_BrokenBallista", "SubAssets_Ballista_BrokenBarrel", "SubAssets_Ballista_Grenade", "SubAssets_Ballista_NakaNoHito" }, new[] { "slime" } } },
@@ -434,6 +436,9 @@ public static class BattleScene
 		{ "Golem", new[] { "- stone_attack_start/SMASH_WAIT", "- stone_attack/SMASH_ATTACK" } },
 		{ "IronGiant", new[] { "AttackBlade ATK_BLADE", "AttackMagic ATK_MAGIC", "AttackBeam ATK_BEAM" } },
 		{ "Minotaur", new[] { "- Guard_Damage GUARD_DAMAGE_WAIT Guard_Idle" } },
+		{ "Mole", new[] { "- DiveDamage DIVE_DAMAGE_WAIT" } },
+		{ "Mimic", new[] { "- CloseDamage CLOSE_DAMAGE_WAIT" } },
+		{ "DarkLightDemon", new[] { "NormalDamage Damage", "DownDamage DOWN_DAMAGE DOWN_DAMAGE_WAIT", "LightningWaitDamage LIGHTNING_WAIT_DAMAGE LIGHTNING_IDLE_DAMAGE_WAIT" } },
 	};
 
 	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its

@@ -69,6 +69,10 @@ public class EnemiesTests
 		{ "QUEEN", new object[] { new[] { Logic_Character_State.STATE.QUEEN_SPREAD_POISON, Logic_Character_State.STATE.DIE }, "Queen_SpreadPoison" } },
 	};
 
+	/// Kinds beside those Shows names whose hurts pass into their damage waits: a closed mimic's, a downed or
+	/// lightning-struck dark light demon's, a human's.
+	static readonly string[] DamageWaits = { "MIMIC", "DARK_LIGHT_DEMON", "KING_SHADOW" };
+
 	/// The kind's quest (named after it) picked in the quest menu from Home, as a player taps it, and
 	/// started; once its battle has set up the monster, the monster.
 	static CharacterBase EnterBattle(string name)
@@ -106,6 +110,9 @@ public class EnemiesTests
 		foreach (var s in states) if (at < order.Length && s == order[at]) at++;
 		Assert.True(at == order.Length, "it never reached " + (at < order.Length ? order[at].ToString() : ""));
 		Assert.Contains((string)Shows[name][1], sounds.Ended);
+		// The mole's killing hit lands right after its dive, taken underground.
+		if (kind == CHARA_TYPE.MOLE) Assert.Equal(new[] { Logic_Character_State.STATE.MOLE_DIVE, Logic_Character_State.STATE.WAIT, Logic_Character_State.STATE.DAMAGE,
+			Logic_Character_State.STATE.DIE }, states.Skip(states.Count - 4));
 	}
 
 	/// The monster's turn, handed to it, followed while the turn lasts.
@@ -185,15 +192,16 @@ public class EnemiesTests
 	/// the party within its reach, and plays an action of its own; its battle is won by shots. Every
 	/// charge stops at the wall, and every sound asked for is named and found (the bull's and the
 	/// minotaur's charges ask their own bundles first for the battle's collide sound, which the bull
-	/// then plays from the battle's); each hurt of a kind Shows names passes from its damage motion
-	/// into its damage wait.
+	/// then plays from the battle's); each hurt of a kind Shows or DamageWaits names passes from its
+	/// damage motion into its damage wait, and no model lacks its sling skill collider (the queen's).
 	[Theory]
 	[MemberData(nameof(Kinds))]
 	public void EachMonsterKindsQuestIsWonByShots(string kind)
 	{
 		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(QuestBattle), 300, null, kind);
 		Assert.DoesNotContain(log, line => line.Contains("wallHit not found"));
-		if (Shows.ContainsKey(kind)) Assert.DoesNotContain(log, line => line.Contains("Waiting for DAMAGE_WAIT is timeout"));
+		if (Shows.ContainsKey(kind) || DamageWaits.Contains(kind)) Assert.DoesNotContain(log, line => line.Contains("Waiting for DAMAGE_WAIT is timeout"));
+		Assert.DoesNotContain(log, line => line.Contains("Not Found SlingSkill Collider"));
 		Assert.DoesNotContain(log, line => line.Contains("AudioClip path is null") || line.Contains("not contain") && !line.EndsWith(": Common_Collide"));
 	}
 
