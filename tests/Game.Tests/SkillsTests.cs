@@ -165,15 +165,15 @@ public class SkillsTests
 	}
 
 	/// A transformable weapon (the second character's glove, its requirement half the gauge), in the
-	/// holy dragon's quest picked in the quest menu: each turn a shot at the newest monster (so the
-	/// dragon lives on and summons) fills the holder's gauge by its glove's combos; with its gauge at
-	/// the requirement, its shot starts with the close-up (the stage's camera clears to black) in
-	/// which the glove plays its transformation, then runs on, at its own rarity's combo rate; its
-	/// turn ends transformed; at its next turn, its gauge full, the face's skill button and the skill
-	/// select's sling skill button put it in sling skill mode with the glove's own skill, whose shot
-	/// spends the gauge, and at that turn's end, its gauge below the requirement, it turns back.
-	/// A shot fills the gauge by five points at most (2 and 3, the glove's two hits), and the quest
-	/// is won, or its summons fell the party, with the gauge near half: the rest is added.
+	/// holy dragon's quest picked in the quest menu, the holder's shots at the newest monster and the
+	/// leader's away from them (so the dragon lives on and summons): the glove's hits fill the
+	/// holder's gauge; with it at the requirement, its shot starts with the close-up (the stage's
+	/// camera clears to black) in which the glove plays its transformation, then runs on, at its own
+	/// rarity's combo rate; its turn ends transformed. The summons fell the party (its hits fill five
+	/// points a shot, so the quest never lasts to a full gauge), and the continue revives it with full
+	/// gauges: at the holder's turn, the face's skill button and the skill select's sling skill button
+	/// put it in sling skill mode with the glove's own skill, whose shot spends the gauge, and at that
+	/// turn's end, its gauge below the requirement, it turns back.
 	static void WeaponTransforms()
 	{
 		UiTests.Tap(BattleTests.ToPartyConfirmation(UiTests.AtHome(), "Holy dragon"), "ButtonQuestStart");
@@ -184,11 +184,13 @@ public class SkillsTests
 		Camera camera = BattleManager.I.BattleCamera.camera;
 		System.Func<bool> holdersTurn = () => BattleManager.I.CurrentPlayer == holder && holder.State.Current == Logic_Character_State.STATE.ATTACK_HOLD;
 		System.Func<CharacterBase> newest = () => BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).Last();
-		System.Func<bool> atNewest = () => {
-			if (BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && BattleManager.I.CurrentPlayer?.State.Current == Logic_Character_State.STATE.ATTACK_HOLD) BattleTests.Shoot(BattleManager.I.CurrentPlayer, newest());
+		System.Func<bool> shots = () => {
+			CharacterBase player = BattleManager.I.CurrentPlayer;
+			if (BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && player?.State.Current == Logic_Character_State.STATE.ATTACK_HOLD)
+				BattleTests.Shoot(player, player == holder ? newest().CacheTrans.position : player.CacheTrans.position + Vector3.back);
 			return false;
 		};
-		BattleTests.Play(() => holdersTurn() && holder.Status.SkillPoint >= Logic_Player_Status.MAX_SKILL_POINT / 2 || atNewest());
+		BattleTests.Play(() => holdersTurn() && holder.Status.SkillPoint >= Logic_Player_Status.MAX_SKILL_POINT / 2 || shots());
 		Assert.True(holdersTurn());
 		Assert.False(holder.WeaponTrans.IsTransed);
 		UiTests.Until(() => { BattleTests.Shoot(holder, newest()); return !holdersTurn(); }, 10);
@@ -201,9 +203,14 @@ public class SkillsTests
 
 		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_SETUP, 30);
 		Assert.True(holder.WeaponTrans.IsTransed);
-		BattleTests.Play(() => holdersTurn() || atNewest());
-		Assert.True(holdersTurn());
-		holder.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
+		BattleTests.Play(shots);
+		var dialog = GUIManager.GetMenu<Menu_ContinueDialog>(false);
+		UiTests.Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 30);
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes"));
+		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 30);
+		BattleTests.Play(() => BattleManager.I.CurrentPlayer == holder || shots());
+		UiTests.Until(holdersTurn, 30);
+		Assert.Equal(Logic_Player_Status.MAX_SKILL_POINT, holder.Status.SkillPoint);
 		var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
 		UiTests.Tap(UiTests.Button(face, "SkillButton" + System.Array.FindIndex(face.StatusRings, r => r.Player == holder)));
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_SkillSelect>(false), "slingSkillButton"));
@@ -221,7 +228,7 @@ public class SkillsTests
 	[Fact]
 	public void ATransformableWeaponTransformsAtItsGaugesRequirement()
 	{
-		Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms), 300);
+		Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms), 420);
 	}
 
 	/// A link skill: the second character's body carries a circle link skill (its parameters in the
