@@ -56,7 +56,7 @@ public static class BattleScene
 		SceneBuilder.Add("GUI/Menu", null);
 		// The battle's own GUI: the in-game menus by their class names, as in the UI scene.
 		UIScene.AddGUIManager("");
-		SceneBuilder.Add("OrientationManager", "OrientationManager");
+		SceneBuilder.Add("OrientationManager", "OrientationManager", "m_GUICamera", GameObject.Find("GUI").camera); // it sizes the GUI camera to the screen's orientation
 		SceneBuilder.Add("HTTPRequest2", "HTTPRequest2");
 		SceneBuilder.Add("CookieManager", "CookieManager");
 		SceneBuilder.Add("Sounds", "Sounds");

@@ -240,7 +240,10 @@ public static class UIPrefabs
 			Children(main.GoseiResult_Menu.transform, "Symbol").Companion<exSprite>();
 		});
 		// The recipe detail's two layouts (plain and the piece won's), each with the parts it finds by
-		// name; its advice window turns with the screen; its completion dialog; its loading indicator is drawn.
+		// name; its advice window turns with the screen, and its place is touched (to show and hide the
+		// hint) through its collider named UIAdviceWindowLocator, which the detail's touch looks for, a
+		// unit before the detail's parts (as a list's items stand before it); its completion dialog; its
+		// loading indicator is drawn.
 		Rule("Menu_RecipeDetail", c => {
 			foreach (string layout in new[] { "m_rootTypeNormal", "m_rootTypeEffect" })
 			{
@@ -250,7 +253,10 @@ public static class UIPrefabs
 					Children(root, text).Companion<TextMesh>();
 				Children(root, "Background/TitleLocator/TextEquip").Companion<TextWordWrapper>();
 			}
-			SceneBuilder.Get<PrefabLocator>(c, "_uIAdviceCharacterWindowLocator").gameObject.Companion<ScaleOrientationHandler>();
+			GameObject advice = SceneBuilder.Get<PrefabLocator>(c, "_uIAdviceCharacterWindowLocator").gameObject;
+			advice.Companion<ScaleOrientationHandler>();
+			advice.Companion<BoxCollider>().center = Vector3.back;
+			advice.name = "UIAdviceWindowLocator";
 			SceneBuilder.Get<GameObject>(c, "m_CompDialog").Companion<RecipeCompDialog>();
 			SceneBuilder.Get<GameObject>(c, "m_LoadingIndicator").Companion<MeshRenderer>();
 		});
@@ -302,6 +308,14 @@ public static class UIPrefabs
 			foreach (string list in new[] { "m_EnableList", "m_DesableList" })
 				if (SceneBuilder.Get<List<EX2D_Button>>(c, list).Count == 0)
 					SceneBuilder.Get<List<EX2D_Button>>(c, list).AddRange(Enumerable.Range(0, views).Select(i => Children(c, list.Substring(2) + i).Companion<EX2D_Button>()));
+		});
+		// The recipe list's scroll view turns with the screen: it spans the screen (the menus' 800 by 450
+		// in landscape) at its centre, as many lines as its items fit across.
+		Rule("Recipe_ScrollView", c => {
+			var turns = Companion<ScrollViewOrientationHandler>(((Recipe_ScrollView)c).scrollView.gameObject);
+			turns.LandscapeSize = turns.PortraitSize = Vector2.one;
+			turns.SetPosition(Vector2.one / 2, Vector2.one / 2);
+			turns.Root = null;
 		});
 		// A recipe item is touched through its collider named RecipeModel, which the recipe list's touch looks for.
 		Rule("ListItemRecipe", c => Children(c, "RecipeModel").Companion<BoxCollider>());
@@ -597,7 +611,8 @@ public static class UIPrefabs
 
 	/// Whether the game's code shows the screen apart from the GUI stack: never by OpenPanel by its
 	/// class nor handed on to a method that takes a screen (a transition, which opens it by
-	/// OpenPanel), but by its Open (which pushes nothing), or, the first panel, which the GUI manager
+	/// OpenPanel), but by its Open (which pushes nothing; a method of its own that calls its base's
+	/// Open too, not an override of Open handing it on), or, the first panel, which the GUI manager
 	/// opens itself, closing itself at once above another it opens by OpenPanel (its pop would take
 	/// the other). Found once in the game's code, each call's screen the class it was loaded as.
 	static bool OffStack(Type screen)
@@ -620,7 +635,7 @@ public static class UIPrefabs
 						Type on = first == 1 ? call.Operands[0] : null;
 						if (call.Branch) opened = null;
 						if (on == null || !typeof(EX2D_GUIController).IsAssignableFrom(call.Method.DeclaringType)) continue;
-						if (call.Method.Name == "OpenPanel" || (call.Method.Name == "Open" && call.Virtual)) Shown(on, call.Method.Name);
+						if (call.Method.Name == "OpenPanel" || (call.Method.Name == "Open" && (call.Virtual || ((MethodInfo)m).GetBaseDefinition().DeclaringType == type))) Shown(on, call.Method.Name);
 						if ((call.Method.Name == "ClosePanel" || call.Method.Name == "Close") && on == owner && opened != null) closesBelow.Add(owner);
 						opened = call.Method.Name == "OpenPanel" && on != owner ? on : null;
 					}

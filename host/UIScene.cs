@@ -14,7 +14,9 @@ public static class UIScene
 		SceneBuilder.Add("Sounds", "Sounds");
 		SceneBuilder.Add("ResourceManager", "ResourceManager");
 		GameServerStart.Build();
-		SceneBuilder.AddEngine<Camera>("GUI").orthographic = true;
+		Camera gui = SceneBuilder.AddEngine<Camera>("GUI");
+		gui.orthographic = true;
+		gui.transform.position = new Vector3(0, 0, -100); // its cameras stand back from the plane where the menus and dialogs are made, the menus' place below it there
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUIClip").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUI/GUIBGManager").orthographic = true;
@@ -36,7 +38,7 @@ public static class UIScene
 			if (method == "login") GameObject.Find("FacebookReceiver").SendMessage("OnLoginCompleted", "{\"error\":\"not signed in\"}");
 		};
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
-		SceneBuilder.Add("OrientationManager", "OrientationManager");
+		SceneBuilder.Add("OrientationManager", "OrientationManager", "m_GUICamera", GameObject.Find("GUI").camera); // it sizes the GUI camera to the screen's orientation
 		UITutorial.Build();
 		TalkEvents.Build();
 		// The scene's tutorial manager holds no arrow or frame: it loads their prefabs.

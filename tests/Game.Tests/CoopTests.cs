@@ -300,6 +300,8 @@ public class CoopTwoClientTests
 				Assert.Contains("ends:", turns(ownerOutput));
 				Assert.Equal(turns(ownerOutput), turns(guestOutput));
 				Assert.DoesNotContain("NOT defined", ownerOutput.ToString() + guestOutput);
+				// The ready confirmation's close pops no other screen.
+				Assert.DoesNotContain("Pop controller is not equal!!! Menu_ActionDialog", ownerOutput.ToString() + guestOutput);
 			}
 		}
 		finally

@@ -271,7 +271,7 @@ public class UiEquipmentTests
 
 	/// Synthesis from a recipe: the quest picked from Home, its battle won by the player's shots,
 	/// drops the recipe's missing piece; its result shows the recipe completed with its weapon,
-	/// which the server gives the user.
+	/// which the server gives the user; the completion dialog's close pops no other screen.
 	static void Recipe()
 	{
 		Tap(BattleTests.ToPartyConfirmation(), "ButtonQuestStart");
@@ -287,5 +287,8 @@ public class UiEquipmentTests
 	}
 
 	[Fact]
-	public void ARecipeQuestsClearCompletesTheRecipeAndGivesItsWeapon() { Isolated.Run(typeof(UiEquipmentTests), nameof(Recipe), 300); }
+	public void ARecipeQuestsClearCompletesTheRecipeAndGivesItsWeapon()
+	{
+		Assert.DoesNotContain(Isolated.Run(typeof(UiEquipmentTests), nameof(Recipe), 300), line => line.Contains("Pop controller is not equal!!! m_CompDialog"));
+	}
 }

@@ -379,10 +379,11 @@ public class UiTests
 	public void QuestSelectOpensOnTheUsersDungeons() { Isolated.Run(typeof(UiTests), nameof(Quest)); }
 
 	/// Equipment: the list shows every piece the user holds, its recipe tab the server's recipe,
-	/// whose touch opens its detail; synthesis opens on the user's items.
+	/// whose touch where it is shown opens its detail, where a touch on the hint's place shows and
+	/// hides the hint; synthesis opens on the user's items.
 	static void Equipment()
 	{
-		LogIn();
+		FromTheTitle();
 		Menu_EquipmentList list = Open<Menu_EquipmentList>();
 		Assert.Equal(EX2D_GUIController.State.Opened, list.CurrentState);
 		Assert.Equal(Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count, Shown<ListItemEquipment>(list).Length);
@@ -391,19 +392,34 @@ public class UiTests
 		Until(() => Shown<ListItemRecipe>(list).Length > 0, 5);
 		ListItemRecipe recipe = Assert.Single(Shown<ListItemRecipe>(list));
 		Assert.Empty(Shown<ListItemEquipment>(list));
-		Vector3 at = GameObject.Find("GUI").camera.WorldToScreenPoint(recipe.transform.Find("RecipeModel").position);
+		Touch(recipe.transform.Find("RecipeModel"));
+		Menu_RecipeDetail detail = GUIManager.GetMenu<Menu_RecipeDetail>(false);
+		Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 10);
+		Assert.Equal("Recipe1", detail.Recipe.name);
+		// A touch on the hint's place shows the missing piece's hint, another hides it.
+		PrefabLocator advice = Field<PrefabLocator>(detail, "_uIAdviceCharacterWindowLocator");
+		foreach (bool shown in new[] { true, false })
+		{
+			for (int i = 0; i < 20; i++) Engine.Step(); // a touch within 0.2 s of the last is not taken
+			Touch(advice.transform);
+			Assert.Equal(shown, advice.GetInstance<UIAdviceCharacterWindow>().gameObject.activeSelf);
+		}
+
+		Menu_GouseiMain gousei = Open<Menu_GouseiMain>();
+		Assert.Equal(EX2D_GUIController.State.Opened, gousei.CurrentState);
+	}
+
+	/// Touches the screen where the GUI camera shows the object (a point on the screen) and lets go.
+	static void Touch(Transform shown)
+	{
+		Vector3 at = GameObject.Find("GUI").camera.WorldToScreenPoint(shown.position);
+		Assert.True(new Rect(0, 0, Screen.width, Screen.height).Contains(at), shown.name + " is shown off the screen, at " + at);
 		foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
 		{
 			Input.touches = new[] { new Touch { position = at, phase = phase } };
 			Engine.Step();
 		}
 		Input.touches = new Touch[0];
-		Menu_RecipeDetail detail = GUIManager.GetMenu<Menu_RecipeDetail>(false);
-		Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 10);
-		Assert.Equal("Recipe1", detail.Recipe.name);
-
-		Menu_GouseiMain gousei = Open<Menu_GouseiMain>();
-		Assert.Equal(EX2D_GUIController.State.Opened, gousei.CurrentState);
 	}
 
 	[Fact]
