@@ -16,7 +16,7 @@ public static class UIScene
 		GameServerStart.Build();
 		Camera gui = SceneBuilder.AddEngine<Camera>("GUI");
 		gui.orthographic = true;
-		gui.transform.position = new Vector3(0, 0, -100); // its cameras stand back from the plane where the menus and dialogs are made, the menus' place below it there
+		gui.transform.position = new Vector3(0, 0, -100); // its cameras stand back from the plane where the menus are made (the origin), which their place below it keeps
 		SceneBuilder.AddEngine<Camera>("GUIPerspectiveCamera");
 		SceneBuilder.AddEngine<Camera>("GUIClip").orthographic = true;
 		SceneBuilder.AddEngine<Camera>("GUI/GUIBGManager").orthographic = true;

@@ -168,7 +168,8 @@ public class BattleTests
 	}
 
 	/// The battle's result, its animation finished; the recipe it shows a piece dropped for (the
-	/// quest menu's Forest quest's, completed, its dialog first) closed by the player's taps.
+	/// quest menu's Forest quest's, completed, its dialog first, closed before the detail) closed by
+	/// the player's taps.
 	internal static Menu_ResultInGame Result()
 	{
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
@@ -181,6 +182,7 @@ public class BattleTests
 			RecipeCompDialog completed = SceneBuilder.Get<GameObject>(detail, "m_CompDialog").GetComponent<RecipeCompDialog>();
 			UiTests.Until(() => completed.CurrentState == EX2D_GUIController.State.Opened, 30);
 			if (completed.CurrentState == EX2D_GUIController.State.Opened) UiTests.Tap(SceneBuilder.Get<EX2D_Button>(completed, "forwardButton"));
+			UiTests.Until(() => completed.CurrentState == EX2D_GUIController.State.Closed, 10);
 			UiTests.Tap(detail, "ButtonClose");
 			UiTests.Until(finished, 60);
 		}
