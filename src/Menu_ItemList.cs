@@ -22,10 +22,16 @@ public class Menu_ItemList : EX2D_GUIController
 	protected override void OnLoadedData()
 	{
 		base.OnLoadedData();
+		GUIManager.OpenFooter(this, OnEscape, () => ShowHome());
+	}
+
+	/// The list's items are made by a coroutine of its own, which runs once the screen shows.
+	public override void OnOpened()
+	{
+		base.OnOpened();
 		m_ItemsScrollView.Init();
 		m_ItemsScrollView.SetParentController(this);
 		m_ItemsScrollView.SetItems(m_ItemModels.items, this, null);
-		GUIManager.OpenFooter(this, OnEscape, () => ShowHome());
 	}
 
 	public override void OnEscape()

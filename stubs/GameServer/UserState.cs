@@ -18,6 +18,7 @@ namespace GameServer
 			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_CANNOT_PLAY_QUEST = 77, ERR_QUEST_LACK_ACTION = 80, ERR_QUEST_NOT_EXIST_QUEST_DATA = 82,
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
+			ERR_CONSUMABLE_USE_ALREADY_FULL_ACTION = 1001, ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH = 1002,
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
@@ -39,7 +40,7 @@ namespace GameServer
 
 		readonly JsonObject my, myExt, setting;
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
-		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>();
+		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>();
 		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
@@ -109,6 +110,8 @@ namespace GameServer
 			equipments[9]["skills"] = new JsonArray(new JsonObject { ["id"] = 3, ["name"] = "Strength", ["description"] = "Raises its wearer's attack.",
 				["classname"] = "AttackBuffPassiveSkill", ["skillType"] = 1, ["rate"] = 10 });
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
+			// A stamina item: used, it refills the user's action.
+			consumables.Add(new JsonObject { ["id"] = 1, ["name"] = "Stamina potion", ["desc"] = "Refills stamina.", ["model"] = "c_0001", ["modelVersion"] = 1, ["count"] = 2 });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
 				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
@@ -274,7 +277,7 @@ namespace GameServer
 				return With(("my", My()));
 			case "/user/login":
 				return With(("my", My()), ("myext", MyExt()), ("charas", Charas()), ("equipments", List(equipments)),
-					("items", List(items)), ("consumables", new JsonArray()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
+					("items", List(items)), ("consumables", List(consumables)), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
 					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()));
@@ -364,6 +367,13 @@ namespace GameServer
 					else item["count"] = (int)item["count"] + (int)got["count"];
 				}
 				return With(("result", "ok"), ("my", My()));
+			case "/consumable/use": // one stamina item refills the user's action
+				JsonObject consumable = consumables.FirstOrDefault(c => (int)c["id"] == Id("id"));
+				if (consumable == null || (int)consumable["count"] < 1) return Error(ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH, "No such item.");
+				if ((int)my["action"] >= (int)my["maxAction"]) return Error(ERR_CONSUMABLE_USE_ALREADY_FULL_ACTION, "Stamina is full.");
+				consumable["count"] = (int)consumable["count"] - 1;
+				my["action"] = my["maxAction"].DeepClone();
+				return With(("my", My()), ("myext", MyExt()), ("consumables", List(consumables)));
 			case "/item/list":
 				return With(("items", List(items)));
 			case "/recipe/list": // one recipe being collected: one of its two pieces is held until the recipe quest drops the other

@@ -432,7 +432,8 @@ public class BattleTests
 	}
 
 	/// With fewer action points than the quest takes (three battles spent them on the server), the
-	/// start sends no battle request: the stamina dialog offers a recovery instead.
+	/// start sends no battle request: the lack of stamina dialog offers the user's stamina item, whose
+	/// use (confirmed) refills the action and spends one; the refill's OK then starts the battle.
 	static void TooFewActionPoints()
 	{
 		Menu_Quest quest = ToPartyConfirmation();
@@ -445,16 +446,24 @@ public class BattleTests
 		var requests = new List<string>();
 		Application.RegisterLogCallback((text, stack, type) => { if (text.Contains("[HTTPRequest2] RequestAPI")) requests.Add(text); });
 		UiTests.Tap(quest, "ButtonQuestStart");
-		Menu_FacebookStaminaDialog stamina = GUIManager.GetMenu<Menu_FacebookStaminaDialog>();
-		UiTests.Until(() => stamina.CurrentState == EX2D_GUIController.State.Opened, 10);
-		Assert.Equal(EX2D_GUIController.State.Opened, stamina.CurrentState);
+		Menu_LackStaminaDialog lack = GUIManager.GetMenu<Menu_LackStaminaDialog>();
+		UiTests.Until(() => lack.CurrentState == EX2D_GUIController.State.Opened, 10);
 		Assert.Contains(requests, r => r.Contains("api : /user/my"));
 		Assert.DoesNotContain(requests, r => r.Contains("api : /quest/battle"));
-		Assert.Equal("UIScene", Application.loadedLevelName);
+		ListItemLackStamina potion = UiTests.Shown<ListItemLackStamina>(lack).Single(i => UiTests.Field<TextMesh>(i, "name").text == "Stamina potion x2");
+		UiTests.Tap(UiTests.Field<EX2D_Button>(potion, "button"));
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		UiTests.Tap(dialog.ButtonYes);
+		UiTests.Until(() => Singleton<LocalCacheManager>.I.Consumables.GetClone().consumables.Single().count == 1, 10);
+		Assert.Equal(1, Singleton<LocalCacheManager>.I.Consumables.GetClone().consumables.Single().count);
+		Assert.Equal(20, UiTests.OnServer<UserMyModel>("/user/my").my.action);
+		UiTests.Tap(dialog.ButtonOK);
+		UiTests.Until(() => requests.Any(r => r.Contains("api : /quest/battle")), 10);
+		Assert.Contains(requests, r => r.Contains("api : /quest/battle"));
 	}
 
 	[Fact]
-	public void AQuestStartWithTooFewActionPointsOffersARecovery() { Isolated.Run(typeof(BattleTests), nameof(TooFewActionPoints), 200); }
+	public void AQuestStartWithTooFewActionPointsOffersTheStaminaItem() { Isolated.Run(typeof(BattleTests), nameof(TooFewActionPoints), 200); }
 }
 
 /// The defeat's ways on, each a battle of its own (run beside the other battle tests).

@@ -129,6 +129,19 @@ public class UiEquipmentTests
 		Tap(Field<EX2D_Button>(Opened<Menu_Equipment>(), button));
 	}
 
+	/// The item list, from the equipment screen: it lists the material items the user holds (the
+	/// potion is none).
+	static void Items()
+	{
+		FromEquipment("buttonItemList");
+		Menu_ItemList list = Opened<Menu_ItemList>();
+		Until(() => Shown<ListItemItem>(list).Length == 2, 5);
+		Assert.Equal(new[] { "Evolve stone", "Magic stone" }, Shown<ListItemItem>(list).Select(i => i.GetItemInfo().name).OrderBy(n => n));
+	}
+
+	[Fact]
+	public void TheItemListListsTheUsersItems() { Isolated.Run(typeof(UiEquipmentTests), nameof(Items)); }
+
 	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
 	/// disintegrated is gone on the server, which gives the user its magic stone.
 	static void Disintegrate()
