@@ -208,6 +208,12 @@ public static class UIPrefabs
 		// An evolve item is a button showing its base and target pieces, each an equipment item; an
 		// element item is a button.
 		Placeholder.Carries["ListItemShinkaEquipment"] = Placeholder.Carries["ListItemShinkaElement"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		// An element category item is a button, its button field its own (the press handler asks the button for the item).
+		Placeholder.Carries["ListItemElementCategory"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		Rule("ListItemElementCategory", c => {
+			UnityEngine.Object.DestroyImmediate(SceneBuilder.Get<EX2D_Button>(c, "m_Button").gameObject);
+			SceneBuilder.Set(c, "m_Button", c.GetComponent<EX2D_Button>());
+		});
 		// The enhance materials' list shows a row of items the size its items take (85 by 135).
 		Rule("ItemsScrollView", c => {
 			var view = SceneBuilder.Get<EX2D_ScrollView>(c, "scrollView");

@@ -19,6 +19,7 @@ namespace GameServer
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
 			ERR_CONSUMABLE_USE_ALREADY_FULL_ACTION = 1001, ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH = 1002,
+			ERR_ELEMENT_EVOLVE_ELEMENT_NOTHING = 1022, ERR_ELEMENT_EVOLVE_LACK_MONEY = 1023, ERR_ELEMENT_EVOLVE_MATERIAL_NOT_ENOUGH = 1024,
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
@@ -40,7 +41,7 @@ namespace GameServer
 
 		readonly JsonObject my, myExt, setting;
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
-		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>();
+		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>(), evolvable = new List<JsonObject>();
 		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
@@ -129,6 +130,10 @@ namespace GameServer
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
 				["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "piece_01", ["slotShape"] = new JsonObject { ["id"] = 1, ["img"] = "slot_01" } }) });
+			// The element the fire element evolves into, for one fire element and 100 coins.
+			evolvable.Add(new JsonObject { ["id"] = 2, ["name"] = "Great fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 20, ["evolvePrice"] = 100,
+				["skills"] = new JsonArray(), ["mdl"] = "el_0002", ["img"] = "el_0002", ["pieces"] = elements[0]["pieces"].DeepClone(),
+				["evolves"] = new JsonArray(new JsonObject { ["id"] = 1, ["count"] = 1, ["evolveCount"] = 1, ["categoryId"] = 1, ["rarity"] = 10, ["img"] = "el_0001", ["skills"] = new JsonArray() }) });
 			// The gachas on offer, one draw and ten draws (their pieces are shown, not owned).
 			foreach (var (gachaId, name, price, count) in new[] { (1, "Basic gacha", 5, 1), (2, "Ten draws", 45, 10) })
 			{
@@ -202,6 +207,13 @@ namespace GameServer
 			var taken = list.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(':'))
 				.Select(p => (item: items.FirstOrDefault(i => (int)i["id"] == int.Parse(p[0])), count: int.Parse(p[1]))).ToList();
 			return taken.Count == 0 || taken.Any(t => t.item == null || t.count < 1 || (int)t.item["count"] < t.count) ? null : taken;
+		}
+
+		/// The user's elements an element evolves from, with the counts it takes, or null when one is short.
+		List<(JsonObject element, int count)> EvolveMaterials(JsonObject evolving)
+		{
+			var taken = ((JsonArray)evolving["evolves"]).Select(m => (element: elements.FirstOrDefault(e => (int)e["id"] == (int)m["id"]), count: (int)m["evolveCount"])).ToList();
+			return taken.Any(t => t.element == null || (int)t.element["count"] < t.count) ? null : taken;
 		}
 
 		void Spend(IEnumerable<(JsonObject item, int count)> taken, int money)
@@ -379,7 +391,22 @@ namespace GameServer
 			case "/recipe/list": // one recipe being collected: one of its two pieces is held until the recipe quest drops the other
 				return With(("recipes", new JsonArray(Recipe())));
 			case "/element/list": case "/element/categorylist":
-				return With(("recipes", new JsonArray()), ("elements", List(elements)), ("categories", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire", ["img"] = "elc_01" })));
+				return With(("recipes", new JsonArray()), ("elements", List(elements)), ("categorys", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire", ["img"] = "elc_01" })));
+			case "/element/evolvelist": // each element the user's elements evolve into: 1 while its materials and price are held, else 3
+				return With(("elements", new JsonArray(evolvable.Select(e => (JsonNode)new JsonObject { ["element"] = e.DeepClone(),
+					["isOwned"] = elements.Any(o => (int)o["id"] == (int)e["id"] && (int)o["count"] > 0), ["isEvolve"] = EvolveMaterials(e) != null && (int)my["money"] >= (int)e["evolvePrice"] ? 1 : 3 }).ToArray())));
+			case "/element/evolve": // the element is made of its materials, which are spent with its price
+				JsonObject evolving = evolvable.FirstOrDefault(e => (int)e["id"] == Id("id"));
+				if (evolving == null) return Error(ERR_ELEMENT_EVOLVE_ELEMENT_NOTHING, "No such element.");
+				var spent = EvolveMaterials(evolving);
+				if (spent == null) return Error(ERR_ELEMENT_EVOLVE_MATERIAL_NOT_ENOUGH, "Not enough materials.");
+				if ((int)my["money"] < (int)evolving["evolvePrice"]) return Error(ERR_ELEMENT_EVOLVE_LACK_MONEY, "Not enough money.");
+				foreach (var (material, count) in spent) material["count"] = (int)material["count"] - count;
+				my["money"] = (int)my["money"] - (int)evolving["evolvePrice"];
+				JsonObject made = elements.FirstOrDefault(e => (int)e["id"] == Id("id"));
+				if (made == null) { made = (JsonObject)evolving.DeepClone(); made["count"] = 0; elements.Add(made); }
+				made["count"] = (int)made["count"] + 1;
+				return With(("my", My()), ("evolved", made.DeepClone()));
 			case "/element/equip": // the element (or none, -1) into the piece's slot; the element taken out goes back to the user
 				equipment = Owned(Id("id"));
 				JsonObject element = elements.FirstOrDefault(e => (int)e["id"] == Id("elementId"));

@@ -142,6 +142,58 @@ public class UiEquipmentTests
 	[Fact]
 	public void TheItemListListsTheUsersItems() { Isolated.Run(typeof(UiEquipmentTests), nameof(Items)); }
 
+	/// Opens the equipment screen's element menu from Home and taps its button of that field.
+	static void FromElementMenu(string button)
+	{
+		FromEquipment("buttonRecipe");
+		Tap(Field<EX2D_Button>(Field<PrefabLocator>(GUIManager.GetMenu<Menu_Equipment>(), "m_ElementSelectLocator").GetInstance<ElementMenuSelectDialog>(), button));
+	}
+
+	/// The element list, from the equipment screen's element menu: it lists the user's element,
+	/// whose tap shows it in the element's dialog.
+	static void Elements()
+	{
+		FromElementMenu("m_ButtonList");
+		Menu_ElementList list = Opened<Menu_ElementList>();
+		ListItemEquipment fire = Assert.Single(Shown<ListItemEquipment>(list).Where(i => i.element != null));
+		Assert.Equal("Fire element", fire.element.name);
+		Tap(fire.GetComponent<EX2D_Button>());
+		ElementDataDialog dialog = Field<PrefabLocator>(list, "_elementDataDialogLocator").GetInstance<ElementDataDialog>();
+		Assert.True(dialog.gameObject.activeInHierarchy);
+		Assert.Equal("Fire element", Field<PrefabLocator>(dialog, "m_ListItemLocator").GetInstance<ListItemEquipment>().element.name);
+	}
+
+	[Fact]
+	public void TheElementListShowsTheUsersElement() { Isolated.Run(typeof(UiEquipmentTests), nameof(Elements)); }
+
+	/// Element evolution, from the element menu: the element picked in its category evolves for the
+	/// fire element and its price into the great fire element; picked again, its material short,
+	/// the start takes no touch.
+	static void ElementEvolve()
+	{
+		FromElementMenu("m_ButtonEvolve");
+		Menu_ElementKyoka kyoka = Opened<Menu_ElementKyoka>();
+		Tap(Assert.Single(Shown<ListItemElementCategory>(kyoka)).GetComponent<EX2D_Button>());
+		Func<ListItemShinkaElement> great = () => Shown<ListItemShinkaElement>(kyoka).SingleOrDefault(e => e.GetElementInfo().name == "Great fire element");
+		Until(() => great() != null, 5);
+		Tap(great().GetComponent<EX2D_Button>());
+		Tap(kyoka, "ButtonStartShinka");
+		Until(() => OnServer<ElementModels>("/element/list").elements.Any(e => e.name == "Great fire element"), 10);
+		ElementModels held = OnServer<ElementModels>("/element/list");
+		Assert.Equal(1, held.elements.Single(e => e.name == "Great fire element").count);
+		Assert.Equal(0, held.elements.Single(e => e.name == "Fire element").count);
+		Assert.Equal(4900, OnServer<UserMyModel>("/user/my").my.money);
+
+		// Its result dialog closed, the element picked again lacks its material: the start takes no touch.
+		Tap(Field<EX2D_Button>(Field<PrefabLocator>(kyoka, "_elementDataDialogLocator").GetInstance<ElementDataDialog>(), "m_ButtonClose"));
+		Collider start = Field<EX2D_Button>(kyoka, "buttonStartShinka").collider;
+		Until(() => !start.enabled, 5);
+		Assert.False(start.enabled);
+	}
+
+	[Fact]
+	public void AnElementEvolvesForItsMaterialsAndNotWithoutThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(ElementEvolve)); }
+
 	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
 	/// disintegrated is gone on the server, which gives the user its magic stone.
 	static void Disintegrate()
