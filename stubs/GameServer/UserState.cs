@@ -130,6 +130,8 @@ namespace GameServer
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
 				["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "piece_01", ["slotShape"] = new JsonObject { ["id"] = 1, ["img"] = "slot_01" } }) });
+			// The third character's head holds a fire element in its slot.
+			equipments[9]["usedList"] = new JsonArray(new JsonObject { ["sIndex"] = 0, ["eId"] = 1, ["eName"] = "Fire element", ["canRmv"] = true, ["pieces"] = elements[0]["pieces"].DeepClone() });
 			// The element the fire element evolves into, for one fire element and 100 coins.
 			evolvable.Add(new JsonObject { ["id"] = 2, ["name"] = "Great fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 20, ["evolvePrice"] = 100,
 				["skills"] = new JsonArray(), ["mdl"] = "el_0002", ["img"] = "el_0002", ["pieces"] = elements[0]["pieces"].DeepClone(),

@@ -194,6 +194,25 @@ public class UiEquipmentTests
 	[Fact]
 	public void AnElementEvolvesForItsMaterialsAndNotWithoutThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(ElementEvolve)); }
 
+	/// The element info, from a piece's detail (its list's tap) whose slot holds an element: its slot
+	/// shows the element's piece.
+	static void ElementInfo()
+	{
+		FromEquipment("buttonEquipmentList");
+		Menu_EquipmentList list = Opened<Menu_EquipmentList>();
+		Func<ListItemEquipment> piece = () => Shown<ListItemEquipment>(list).FirstOrDefault(i => i.equipment != null && i.equipment.usedList.Count > 0);
+		Until(() => piece() != null, 5);
+		Tap(piece().GetComponent<EX2D_Button>());
+		Tap(Field<EX2D_Button>(Opened<Menu_EquipmentDetail>(), "buttonElementInfo"));
+		Menu_ElementInfo info = Opened<Menu_ElementInfo>();
+		GameObject element = Field<exSprite>(Assert.Single(Shown<EquipmentSlotIcon>(Field<PrefabLocator>(info, "elementSlotViewLocator").GetInstance<ElementSlotView>())), "m_ElementIconSprite").gameObject;
+		Until(() => element.activeSelf, 5);
+		Assert.True(element.activeSelf);
+	}
+
+	[Fact]
+	public void TheElementInfoShowsAPiecesElement() { Isolated.Run(typeof(UiEquipmentTests), nameof(ElementInfo)); }
+
 	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
 	/// disintegrated is gone on the server, which gives the user its magic stone.
 	static void Disintegrate()
