@@ -213,6 +213,27 @@ public class UiEquipmentTests
 	[Fact]
 	public void TheElementInfoShowsAPiecesElement() { Isolated.Run(typeof(UiEquipmentTests), nameof(ElementInfo)); }
 
+	/// The character list, from the shop's character change: its arrow shows the second character,
+	/// whose pick opens that character's equipment change; the change's back (the footer's) returns to the list.
+	static void Characters()
+	{
+		Tap(AtHome(), "ShopButton");
+		Tap(Field<EX2D_Button>(Opened<Menu_ShopCategory>(), "buttonCharacterChange"));
+		Menu_SelectCharacterList list = Opened<Menu_SelectCharacterList>();
+		Assert.Equal("Player", Field<TextMesh>(list, "textCharacterName").text);
+		Tap(Field<EX2D_Button>(list, "buttonRightArrow"));
+		Until(() => Field<int>(list, "_currentCharaIndex") == 1, 5);
+		Tap(Field<EX2D_Button>(list, "buttonOk"));
+		Menu_EquipmentChange change = Opened<Menu_EquipmentChange>();
+		Assert.Equal(Singleton<LocalCacheManager>.I.UserChara.GetClone().charas[1].charaId, change.SelectedCharacterID);
+		Assert.Equal("Player", Text(change, "TextCharaName"));
+		Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack");
+		Opened<Menu_SelectCharacterList>();
+	}
+
+	[Fact]
+	public void TheCharacterListsPickOpensItsEquipmentChange() { Isolated.Run(typeof(UiEquipmentTests), nameof(Characters)); }
+
 	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
 	/// disintegrated is gone on the server, which gives the user its magic stone.
 	static void Disintegrate()
