@@ -14,7 +14,7 @@ namespace GameServer
 		public const int ERR_CHARA_INVALID_EQUIPMENT_POSITION = 7, ERR_CHARA_NOT_OWN_EQUIPMENT = 9, ERR_GOLD_LACK_GOLD = 12,
 			ERR_EQUIPMENT_NOT_OWN = 22, ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND = 24, ERR_EQUIPMENT_COMPO_LACK_MONEY = 31,
 			ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH = 33, ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT = 34, ERR_EQUIPMENT_REDUCE_NOT_EXIST = 40,
-			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
+			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_ENOUGH = 55, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
 			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_CANNOT_PLAY_QUEST = 77, ERR_QUEST_LACK_ACTION = 80, ERR_QUEST_NOT_EXIST_QUEST_DATA = 82,
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
@@ -117,6 +117,8 @@ namespace GameServer
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
 				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
 			items.Add(new JsonObject { ["id"] = 3, ["name"] = "Evolve stone", ["count"] = 2, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0003", ["compoFlag"] = false });
+			// The gender change item: one changes a piece's gender.
+			items.Add(new JsonObject { ["id"] = 4, ["name"] = "Gender ticket", ["count"] = 2, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0004", ["compoFlag"] = false, ["egcn"] = 1 });
 			// A spare weapon at its top level, not worn: it evolves into w_0003 with an evolve stone, and gives a magic stone when disintegrated.
 			JsonObject spare = Equipment("w_0002", 1, -1);
 			spare["level"] = 20;
@@ -126,6 +128,10 @@ namespace GameServer
 			spare["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 1, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
 			spare["items"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 1, ["model"] = "i_0002" });
 			equipments.Add(spare);
+			// A spare female head, not worn.
+			JsonObject head = Equipment("h_0001_%s", 2, -1);
+			head["gender"] = 2;
+			equipments.Add(head);
 			// An element whose one piece fits a slot of that shape (each piece has one).
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
@@ -291,7 +297,7 @@ namespace GameServer
 				return With(("my", My()));
 			case "/user/login":
 				return With(("my", My()), ("myext", MyExt()), ("charas", Charas()), ("equipments", List(equipments)),
-					("items", List(items)), ("consumables", List(consumables)), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
+					("items", List(items)), ("consumables", List(consumables)), ("egci", items.First(i => (string)i["name"] == "Gender ticket").DeepClone()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
 					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()));
@@ -369,6 +375,15 @@ namespace GameServer
 				foreach (string key in new[] { "nextEquipment", "evolvePrice", "nextEquipmentId" }) equipment.Remove(key);
 				equipment["evolveMaterials"] = new JsonArray();
 				return With(("my", My()), ("evolve", equipment.DeepClone()), ("chara", WornBy(equipment)), ("overFlag", false), ("mannequinModels", new JsonArray()));
+			case "/equipment/gender": // the piece's gender changed, for the gender change item
+				equipment = Owned(Id("id"));
+				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
+				JsonObject ticket = items.FirstOrDefault(i => (int)i["id"] == Id("itemId"));
+				materials = ticket == null ? null : Materials(Id("itemId") + ":" + ((int?)ticket["egcn"] ?? 1));
+				if (materials == null) return Error(ERR_ITEM_NOT_ENOUGH, "Not enough items.");
+				Spend(materials, 0);
+				equipment["gender"] = (int?)equipment["gender"] == 1 ? 2 : 1;
+				return With(("gce", equipment.DeepClone()), ("ui", ticket.DeepClone()), ("uc", Charas()));
 			case "/equipment/reduce": // the pieces are disintegrated into the items they hold
 				var reduced = Field("ids").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => Owned(int.Parse(id))).ToList();
 				if (reduced.Count == 0 || reduced.Contains(null)) return Error(ERR_EQUIPMENT_REDUCE_NOT_EXIST, "No such equipment.");

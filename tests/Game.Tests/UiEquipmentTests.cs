@@ -234,6 +234,31 @@ public class UiEquipmentTests
 	[Fact]
 	public void TheCharacterListsPickOpensItsEquipmentChange() { Isolated.Run(typeof(UiEquipmentTests), nameof(Characters)); }
 
+	/// The gender change, from the spare head's detail (its list's tap): the dialog's change spends
+	/// a gender change item and the server makes the female piece male, which the detail then shows.
+	static void Gender()
+	{
+		FromEquipment("buttonEquipmentList");
+		Menu_EquipmentList list = Opened<Menu_EquipmentList>();
+		Func<ListItemEquipment> head = () => Shown<ListItemEquipment>(list).FirstOrDefault(i => i.equipment != null && i.equipment.gender == (int)GENDER.FEMALE);
+		Until(() => head() != null, 5);
+		int id = head().equipment.id;
+		Tap(head().GetComponent<EX2D_Button>());
+		Menu_EquipmentDetail detail = Opened<Menu_EquipmentDetail>();
+		Tap(Field<EX2D_Button>(detail, "buttonGenderChange_F"));
+		Tap(Field<EX2D_Button>(Opened<Menu_GenderChangeDialog>(), "buttonChange"));
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == Plain(GameString.GetString(Message.Common_msg.CHANGE_GENDER_COMPLETE)), 10);
+		Tap(dialog.ButtonOK);
+		Until(() => Field<EX2D_Button>(detail, "buttonGenderChange_M").gameObject.activeSelf, 10);
+		Assert.True(Field<EX2D_Button>(detail, "buttonGenderChange_M").gameObject.activeSelf);
+		Assert.Equal((int)GENDER.MALE, OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.id == id).gender);
+		Assert.Equal(1, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "Gender ticket").count);
+	}
+
+	[Fact]
+	public void AGenderChangeSpendsAnItemAndChangesThePiecesGender() { Isolated.Run(typeof(UiEquipmentTests), nameof(Gender)); }
+
 	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
 	/// disintegrated is gone on the server, which gives the user its magic stone.
 	static void Disintegrate()
