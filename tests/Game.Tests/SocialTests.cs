@@ -13,10 +13,20 @@ public class SocialTests
 	static readonly HttpClient otherDevice = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
 
 	/// A request of another device's user (its session kept), as that device's game sends it.
-	static string Other(string api, params string[] fields)
+	static string Other(string api, params string[] fields) { return On(otherDevice, api, fields); }
+
+	/// A device of its own, whose game registers its user under that name.
+	static HttpClient Device(string name)
+	{
+		var device = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+		On(device, "/user/create", "name", name);
+		return device;
+	}
+
+	static string On(HttpClient device, string api, params string[] fields)
 	{
 		var form = new FormUrlEncodedContent(Enumerable.Range(0, fields.Length / 2).ToDictionary(i => fields[2 * i], i => fields[2 * i + 1]));
-		return otherDevice.PostAsync("http://" + Environment.GetEnvironmentVariable("GAME_API_HOST") + "/ajax" + api, form).Result.Content.ReadAsStringAsync().Result;
+		return device.PostAsync("http://" + Environment.GetEnvironmentVariable("GAME_API_HOST") + "/ajax" + api, form).Result.Content.ReadAsStringAsync().Result;
 	}
 
 	static T Answer<T>(string api, params string[] fields) where T : BaseModel<T>, new()
@@ -107,6 +117,50 @@ public class SocialTests
 
 	[Fact]
 	public void AFriendFoundByAnotherUsersCodeIsFollowedMailedAndUnfollowed() { Isolated.Run(typeof(SocialTests), nameof(FriendByCode)); }
+
+	/// The pub's lists, with users of other devices: one the player follows, one following the
+	/// player and one both. The following and the follower lists show just theirs, and a row opens
+	/// that user's detail; the mutual list, after the age check, shows the one both, whose row opens
+	/// the mail with them.
+	static void PubLists()
+	{
+		LogIn();
+		Device("Followed");
+		On(Device("Follower"), "/friend/follow", "id", "1");
+		On(Device("Mutual"), "/friend/follow", "id", "1");
+		Answer<FollowModel>("/friend/follow", "id", "4");
+		Answer<FollowModel>("/friend/follow", "id", "6");
+		Menu_Pub pub = Open<Menu_Pub>();
+		Func<Component, string[]> names = list => Shown<ListItemFriend>(list).Select(f => Field<TextMesh>(f, "textFriendName").text).OrderBy(n => n).ToArray();
+		foreach (var (button, list, shown, row) in new (string, Menu_FriendListBase, string[], string)[] {
+			("ButtonFriendList", GUIManager.GetMenu<Menu_FriendFollowingList>(), new[] { "Followed", "Mutual" }, "Followed"),
+			("ButtonFollowerList", GUIManager.GetMenu<Menu_FriendFollowerList>(), new[] { "Follower", "Mutual" }, "Follower") })
+		{
+			Tap(pub, button);
+			Until(() => list.CurrentState == EX2D_GUIController.State.Opened && names(list).Length > 0, 10);
+			Assert.Equal(shown, names(list));
+			Tap(Field<EX2D_Button>(Shown<ListItemFriend>(list).Single(f => Field<TextMesh>(f, "textFriendName").text == row), "buttonSelect"));
+			Menu_FriendDetail detail = GUIManager.GetMenu<Menu_FriendDetail>();
+			Until(() => detail.CurrentState == EX2D_GUIController.State.Opened, 5);
+			Assert.Equal(row, Field<TextMesh>(detail, "textCharacterName").text);
+			detail.OnEscape();
+			Until(() => detail.CurrentState == EX2D_GUIController.State.Closed, 5);
+			list.OnEscape();
+			Until(() => pub.CurrentState == EX2D_GUIController.State.Opened, 10);
+		}
+		Tap(pub, "ButtonMessage");
+		GiveAge();
+		var mutual = GUIManager.GetMenu<Menu_FriendMutualList>();
+		Until(() => mutual.CurrentState == EX2D_GUIController.State.Opened && names(mutual).Length > 0, 10);
+		Assert.Equal(new[] { "Mutual" }, names(mutual));
+		Tap(Field<EX2D_Button>(Shown<ListItemFriend>(mutual).Single(), "buttonSelect"));
+		Menu_ChatRoom mail = GUIManager.GetMenu<Menu_ChatRoom>();
+		Until(() => mail.CurrentState == EX2D_GUIController.State.Opened, 10);
+		Assert.Equal("Mutual", Field<TextMesh>(mail, "m_TextFriendName").text);
+	}
+
+	[Fact]
+	public void ThePubsListsShowTheFollowedTheFollowersAndTheMutual() { Isolated.Run(typeof(SocialTests), nameof(PubLists)); }
 
 	/// The pub: the comment field, after the age check, changes the profile comment; the
 	/// invitation screen opens over it with the invites left and the code, and on closing the
