@@ -51,6 +51,7 @@ namespace GameServer
 		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
+		bool watchGiven; // the gift of a friend met on the quest map, given once
 		/// The tower's floors (floor n's quest is 100 + n) and the one being climbed: those below it are cleared.
 		const int TowerFloors = 2;
 		int towerFloor = 1;
@@ -407,7 +408,13 @@ namespace GameServer
 					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
-					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
+					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
+					("reward", following.Count == 0 || watchGiven ? null : new JsonObject { ["rewardItemId"] = 1, ["rewardItemType"] = 1, ["rewardItemCount"] = 1, ["rewardItemAttributes"] = "5", ["rewardItemOrder"] = 1 }));
+			case "/quest/assignuserwatch": // the map friend's gift (5 gems) goes to the present box
+				if (following.Count == 0 || watchGiven || Id("order") != 1) return Error(ERR_PRESENT_NOT_EXIST_PRESENT, "No such gift.");
+				watchGiven = true;
+				presents.Add(new JsonObject { ["id"] = "w1", ["text"] = "Friend's gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
+				return With(("result", "ok"));
 			case "/quest/battle": case "/coop/battle": case "/eventtower/battle": // a tower floor's token is its run's event token, which the next floor and the result send
 				if (path == "/coop/battle" && MyLobby() == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				if (path == "/eventtower/battle" && (Id("questId") <= 100 || Id("questId") > 100 + towerFloor)) return Error(ERR_QUEST_CANNOT_PLAY_QUEST, "This floor is not open.");

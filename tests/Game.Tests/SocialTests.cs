@@ -162,6 +162,32 @@ public class SocialTests
 	[Fact]
 	public void ThePubsListsShowTheFollowedTheFollowersAndTheMutual() { Isolated.Run(typeof(SocialTests), nameof(PubLists)); }
 
+	/// A friend on the quest map: past the co-op lesson, a user of another device whom the player
+	/// follows stands on the map; its touch opens its detail and the dialog of its gift (5 gems),
+	/// which waits in the present box, once.
+	static void MapFriend()
+	{
+		Menu_Home home = AtHome();
+		Device("Friend");
+		Answer<FollowModel>("/friend/follow", "id", "4");
+		UiTests.Tap(Field<GameObject>(home, "m_ButtonQuest").GetComponent<EX2D_Button>());
+		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
+		Until(() => quest.CurrentState == EX2D_GUIController.State.Opened && quest.CurrentPage == Menu_Quest.Page.DUNGEONSELECTMAP, 30);
+		Assert.True(Field<ListItemCharacterConfirm>(quest, "m_FriendLocator").gameObject.activeInHierarchy);
+		Tap(quest, "MapFriend");
+		Menu_MapFriend gift = GUIManager.GetMenu<Menu_MapFriend>();
+		Until(() => gift.CurrentState == EX2D_GUIController.State.Opened, 10);
+		Assert.Equal("Friend", Field<TextMesh>(GUIManager.GetMenu<Menu_FriendDetail>(), "textCharacterName").text);
+		Assert.True(Field<Transform>(gift, "m_ItemGrp").gameObject.activeSelf && Field<exSprite>(gift, "m_RewardIconOther").gameObject.activeSelf); // the gift's gems shown
+		Until(() => Answer<PresentsModel>("/present/list").presents.Any(p => p.text == "Friend's gift"), 10);
+		Tap(gift, "ButtonOK");
+		Until(() => gift.CurrentState == EX2D_GUIController.State.Closed, 10);
+		Assert.Single(Answer<PresentsModel>("/present/list").presents, p => p.text == "Friend's gift");
+	}
+
+	[Fact]
+	public void AFollowedFriendOnTheQuestMapGivesItsGift() { Isolated.Run(typeof(SocialTests), nameof(MapFriend)); }
+
 	/// The pub: the comment field, after the age check, changes the profile comment; the
 	/// invitation screen opens over it with the invites left and the code, and on closing the
 	/// pub keeps the code.
