@@ -52,6 +52,7 @@ namespace GameServer
 		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
 		bool watchGiven; // the gift of a friend met on the quest map, given once
+		JsonObject coopInvite; // a mutual follower's invitation to their lobby, which Home offers
 		/// The tower's floors (floor n's quest is 100 + n) and the one being climbed: those below it are cleared.
 		const int TowerFloors = 2;
 		int towerFloor = 1;
@@ -293,7 +294,7 @@ namespace GameServer
 				return With(("myExt", MyExt()));
 			case "/user/home":
 				return With(("my", My()), ("myExt", MyExt()), ("charas", Charas()), ("count", presents.Count),
-					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()), ("canMultiPlay", true));
+					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()), ("canMultiPlay", true), ("coopInvite", coopInvite?.DeepClone()));
 			case "/user/updatetutorialflag":
 				tutorialFlag |= Id("flag");
 				return With(("tutorialFlag", tutorialFlag));
@@ -545,16 +546,23 @@ namespace GameServer
 				my["money"] = (int)my["money"] + taken.Where(p => (int)p["type"] == 2).Sum(p => int.Parse((string)p["attributes"]));
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
-				lobbies[(int)my["id"]] = new JsonObject { ["userId"] = my["id"].DeepClone(), ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
+				lobbies[(int)my["id"]] = new JsonObject { ["userId"] = my["id"].DeepClone(), ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"), ["iKey"] = Guid.NewGuid().ToString("N"),
 					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/" + my["id"], ["ownerUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
 				return With(("userLobby", lobbies[(int)my["id"]].DeepClone()));
 			case "/coop/search": case "/coop/searchnear":
 				return With(("lobbies", new JsonArray(lobbies.Values.Where(l => Id("questId") == 0 || (int)l["questId"] == Id("questId")).Select(l => l.DeepClone()).ToArray())));
-			case "/coop/apply":
-				if (!lobbies.ContainsKey(Id("targetUserId"))) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
-				JsonObject lobby = lobbies[Id("targetUserId")];
+			case "/friend/mutualinvite": // to a mutual follower, by the lobby's key
+				UserState invited = users.FirstOrDefault(u => (int)u.my["id"] == Id("toUserId"));
+				if (invited == null || !following.Contains(Id("toUserId")) || !FollowsMe(Id("toUserId"))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not a mutual follower.");
+				if ((string)MyLobby()?["iKey"] != Field("lbt")) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
+				invited.coopInvite = new JsonObject { ["lobbyToken"] = Field("lbt"), ["name"] = (string)my["name"], ["requiredTicket"] = 0, ["ticket"] = 0 };
+				return With(("result", "ok"));
+			case "/coop/apply": case "/coop/find/": // a lobby found by its owner, or by the key of an invitation
+				JsonObject lobby = path == "/coop/find/" ? lobbies.Values.FirstOrDefault(l => (string)l["iKey"] == Field("lobbyToken")) : lobbies.GetValueOrDefault(Id("targetUserId"));
+				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				lobby["guestUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] });
 				lobby["partnerUserId"] = my["id"].DeepClone();
+				if (path == "/coop/find/") coopInvite = null;
 				return With(("userLobby", LobbyView(lobby)));
 			case "/coop/cancelhost": case "/coop/cancelguest":
 				lobbies.Remove((int)my["id"]);

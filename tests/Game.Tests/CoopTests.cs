@@ -91,26 +91,70 @@ public class CoopTwoClientTests
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(Dialog.sInstance, "ButtonYes"));
 	}
 
+	/// Answers the OK dialog shown.
+	static void OK()
+	{
+		StepUntil(() => Dialog.sInstance != null && Dialog.sInstance.CurrentState == EX2D_GUIController.State.Opened && Dialog.sInstance.ButtonOK.gameObject.activeSelf, "an OK dialog");
+		UiTests.Tap(Dialog.sInstance.ButtonOK);
+	}
+
 	/// One client, by the menus' taps: from Home's Coop button to the multi quest; the owner
 	/// creates a lobby, the guest finds it and applies; each loads Battle, where the lobby menu
 	/// opens; the battle runs to its end, both see the server go, and the result leads Home.
+	/// Or an invitation: the inviter and the invited user (who registers on its device) follow each
+	/// other; the inviter's lobby with friends invites the invited user from its mutual followers and
+	/// its battle starts; the invited user, whose Home shows the invitation, joins it from there;
+	/// both come to the battle's first turn.
 	static void Client()
 	{
-		bool owner = Environment.GetEnvironmentVariable(RoleSetting) == "owner";
+		string role = Environment.GetEnvironmentVariable(RoleSetting);
 		Engine.Reset();
 		Host.Register();
 		Engine.LoadScene("UIScene");
+		if (role == "invited") Answer<UserMyModel>("/user/create", "name", "Invitee");
 		// A player past every lesson, logged in by the game's login, at Home.
 		Answer<TutorialFlagModel>("/user/updatetutorialflag", "flag", ((1 << 12) - 1).ToString());
 		ErrorCode? login = null;
 		Singleton<LoginManager>.I.Login(e => login = e);
 		StepUntil(() => login != null, "the login");
+		// The inviter logs in first (the server's first user, 1), then the invited user registers (4) and
+		// follows the inviter, waiting for the invitation; the inviter follows back once it is there.
+		if (role == "inviter") Console.WriteLine("[coop] ready");
+		if (role == "invited")
+		{
+			Answer<FollowModel>("/friend/follow", "id", "1");
+			StepUntil(() => Answer<UserHomeModel>("/user/home").coopInvite != null, "the invitation", 180);
+		}
+		if (role == "inviter") StepUntil(() => !Answer<FollowModel>("/friend/follow", "id", "4").IsError() && Answer<FriendsModel>("/friend/mutuallist").friends.Count == 1, "the invited user", 120);
 		Menu_Home home = GUIManager.GetMenu<Menu_Home>();
 		Singleton<GUIBgManager>.I.Transition(GUIManager.GetMenu<Menu_Opening>(), home, () => {
 			GUIManager.GetMenu<Menu_Model>().OpenPanel("None", false);
 			GUIManager.GetMenu<Menu_Face>().OpenPanel("None", true);
 		}, null, "bg_02", false, true);
 		StepUntil(() => home.CurrentState == EX2D_GUIController.State.Opened, "Home");
+		if (role == "invited") InvitedJoins(home); else ToLobby(home, role);
+		ReadyInLobby();
+		if (role == "invited" || role == "inviter")
+		{
+			Assert.Equal(4, StageObjectManager.I.Players.Count());
+			return;
+		}
+		Play();
+	}
+
+	/// Home's invitation: asked and confirmed, the lobby found by its key, its owner named.
+	static void InvitedJoins(Menu_Home home)
+	{
+		Tap(home, "BattleInviteButton");
+		Yes();
+		OK();
+	}
+
+	/// From Home's Coop button to the multi quest's lobbies: the owner creates a lobby, the guest
+	/// finds it and applies, the inviter creates one with friends and invites its mutual follower.
+	static void ToLobby(Menu_Home home, string role)
+	{
+		bool owner = role == "owner";
 		UiTests.Tap(SceneBuilder.Get<GameObject>(home, "m_ButtonCoop").GetComponent<EX2D_Button>());
 		var select = GUIManager.GetMenu<Menu_LobbySelect>();
 		StepUntil(() => Shown(select, "ButtonMultiDungeon") != null, "the multi dungeons");
@@ -129,7 +173,21 @@ public class CoopTwoClientTests
 			StepUntil(() => select.ControllerEnabled, "the lobbies again");
 		};
 		answered();
-		if (owner)
+		if (role == "inviter")
+		{
+			Tap(select, "ButtonCreateLobby");
+			Tap(select, "ButtonCreateLobbyFriend");
+			StepUntil(() => SceneBuilder.Get<UserLobby>(select, "m_UserLobby") != null, "the lobby with friends");
+			UiTests.Tap(SceneBuilder.Get<EX2D_Button>(select, "buttonInvitationMutualFollower"));
+			var mutual = GUIManager.GetMenu<Menu_LobbyMutualFollowerList>();
+			StepUntil(() => mutual.CurrentState == EX2D_GUIController.State.Opened && UiTests.Shown<ListItemFriend>(mutual).Length > 0, "the mutual followers");
+			ListItemFriend invited = Assert.Single(UiTests.Shown<ListItemFriend>(mutual));
+			Assert.Equal("Invitee", SceneBuilder.Get<TextMesh>(invited, "textFriendName").text);
+			UiTests.Tap(SceneBuilder.Get<EX2D_Button>(invited, "buttonSelect"));
+			Yes();
+			OK();
+		}
+		else if (owner)
 		{
 			Tap(select, "ButtonCreateLobby");
 			Tap(select, "ButtonCreateLobbyNonLocation");
@@ -140,6 +198,12 @@ public class CoopTwoClientTests
 			Tap(select, "ButtonLobby");
 			Yes();
 		}
+	}
+
+	/// In Battle's lobby menu each picks its first two characters (MAIN and SUB) once the partner
+	/// is there and is ready; the battle comes to its first turn.
+	static void ReadyInLobby()
+	{
 		StepUntil(() => Application.loadedLevelName == "Battle" && GUIManager.GetMenu<Menu_Lobby>() != null && GUIManager.GetMenu<Menu_Lobby>().CurrentState == EX2D_GUIController.State.Opened, "the lobby menu");
 		// Each picks its first two characters (MAIN and SUB) once the partner is there, and is ready.
 		var lobbyMenu = GUIManager.GetMenu<Menu_Lobby>();
@@ -154,6 +218,11 @@ public class CoopTwoClientTests
 		StepUntil(() => CoopManager.I.MySelected, "the ready pick");
 		Assert.Equal(new List<int> { 0, 1 }, CoopManager.I.MySelectedIndexes);
 		StepUntil(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, "the battle's first turn", 60);
+	}
+
+	/// The battle played to its end on both clients, the server gone, the result leading Home.
+	static void Play()
+	{
 		// Each shoots the slime on its own players' turns and sees the partner's shots hit it, until
 		// the slime falls; it banks its shots off a wall until one rebounds into the slime, and at each
 		// players' turn's end prints the slime's HP and where the player stands with its combo.
@@ -266,6 +335,41 @@ public class CoopTwoClientTests
 	{
 		string[] lines = output.ToString().Split('\n').Where(l => !l.StartsWith(" ") && !l.Contains("[Exception]") && !l.Contains("Error") && !l.StartsWith("Response:")).ToArray();
 		return role + ":\n" + string.Join("\n", lines.Skip(Math.Max(0, lines.Length - 25)));
+	}
+
+	/// The invitation, between two clients of one server, the invited one started once the inviter
+	/// has registered: the invited user joins the inviter's lobby and both come to its battle.
+	[Fact]
+	public void AnInvitedMutualFollowerJoinsTheLobbysBattleFromHome()
+	{
+		string apiBefore = Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting);
+		string coopBefore = Environment.GetEnvironmentVariable("GAME_COOP_HOST");
+		StringBuilder inviterOutput = new StringBuilder(), invitedOutput = new StringBuilder();
+		try
+		{
+			using (var relay = new CoopServer.CoopRealtimeServer())
+			{
+				Environment.SetEnvironmentVariable("GAME_COOP_HOST", relay.Url);
+				using (var api = GameServer.ApiServer.Start())
+				using (var ready = new CountdownEvent(1))
+				{
+					Environment.SetEnvironmentVariable(GameServer.ApiServer.HostSetting, apiBefore);
+					Process inviter = Start("inviter", api.Host, inviterOutput, ready);
+					ready.Wait(TimeSpan.FromSeconds(120));
+					Process invited = Start("invited", api.Host, invitedOutput, new CountdownEvent(1));
+					foreach (Process p in new[] { inviter, invited })
+					{
+						if (!p.WaitForExit(300000)) { p.Kill(true); p.WaitForExit(); }
+						if (System.IO.Directory.Exists(p.StartInfo.Environment["GAME_DATA_DIR"])) System.IO.Directory.Delete(p.StartInfo.Environment["GAME_DATA_DIR"], true);
+					}
+					Assert.True(inviter.ExitCode == 0 && invited.ExitCode == 0, Tail("inviter", inviterOutput) + "\n" + Tail("invited", invitedOutput));
+				}
+			}
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_COOP_HOST", coopBefore);
+		}
 	}
 
 	/// The stand-ins run here; the settings that point at them are handed to the two clients and
