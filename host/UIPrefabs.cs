@@ -97,10 +97,10 @@ public static class UIPrefabs
 		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
-		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh, in every
-		// scene; a recipe's piece model ("re_piece00") a mesh for its piece, in every scene.
+		// A character model part (body "b_0001_m1", head "h_0001_f1", the leader making's "h_m1_0000_01_0")
+		// is a skinned mesh, in every scene; a recipe's piece model ("re_piece00") a mesh for its piece, in every scene.
 		Rule("GameObject", c => {
-			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_([mf][0-9]_)?[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			if (c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
 			// The transformable glove's model plays its transformation (Trans, TransLoop, Untrans) on
 			// an animator of its own child (the weapon's own animator is taken off as it is worn).

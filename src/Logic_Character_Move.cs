@@ -87,7 +87,8 @@ public class Logic_Character_Move : Logic_Character_Base
         Vector3 center = Owner.CacheTrans.position;
         foreach (var other in StageObjectManager.I.StageObjects)
         {
-            if (other == Owner || !other.gameObject.activeInHierarchy || !other.CacheCollider || !other.CacheCollider.enabled) continue;
+            // A body whose own collider is off (a lance's charge) goes through the stage objects and meets the walls alone.
+            if (other == Owner || (Owner.CacheCollider && !Owner.CacheCollider.enabled) || !other.gameObject.activeInHierarchy || !other.CacheCollider || !other.CacheCollider.enabled) continue;
             if (!Owner.GetSphere().Intersects(other.GetSphere())) continue;
             Vector3 normal = (center - other.CacheTrans.position).ProjectOnPlane(Vector3.up).normalized;
             contacts[other.CacheCollider] = Contact(other.CacheCollider, center - normal * Owner.Radius, normal);

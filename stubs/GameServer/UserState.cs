@@ -51,6 +51,10 @@ namespace GameServer
 		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
+		/// The leader's looks (its face, whose letter is its gender, and its eyes), which the registration sets.
+		readonly JsonObject leaderAvatar = new JsonObject { ["face"] = "m1", ["eye"] = 1 };
+		/// The weapons a new player picks from at registration (the registration's 1 to 3), as the game's initial weapon select shows them.
+		static readonly string[] InitialWeapons = { "w_b_1001_01", "w_l_1003_01", "w_h_1002_01" };
 		/// The tower's floors (floor n's quest is 100 + n) and the one being climbed: those below it are cleared.
 		const int TowerFloors = 2;
 		int towerFloor = 1;
@@ -180,7 +184,7 @@ namespace GameServer
 		{
 			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == id && (int)e["position"] == p).DeepClone();
 			return new JsonObject { ["id"] = id, ["charaId"] = id, ["leader"] = id == 1, ["name"] = (string)my["name"],
-				["avatar"] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
+				["avatar"] = id == 1 ? leaderAvatar.DeepClone() : new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
 				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4),
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
@@ -269,8 +273,15 @@ namespace GameServer
 			if (questAt > 0) { f["questId"] = path.Substring(questAt + 9); path = path.Substring(0, questAt); }
 			switch (path)
 			{
-			case "/user/create":
+			case "/user/create": // the name, the leader's face and eyes, and the weapon it starts with
 				if (Field("name").Length > 0) my["name"] = Field("name");
+				if (Field("leaderFace").Length > 0) leaderAvatar["face"] = Field("leaderFace");
+				if (Id("leaderEye") > 0) leaderAvatar["eye"] = Id("leaderEye");
+				if (Id("initWeapon") >= 1 && Id("initWeapon") <= InitialWeapons.Length)
+				{
+					equipments[0]["model"] = InitialWeapons[Id("initWeapon") - 1];
+					equipments[0]["name"] = InitialWeapons[Id("initWeapon") - 1];
+				}
 				return With(("my", My()));
 			case "/user/login":
 				return With(("my", My()), ("myext", MyExt()), ("charas", Charas()), ("equipments", List(equipments)),

@@ -184,9 +184,11 @@ public class UiTests
 
 	/// A new device: the title's start opens the first event, whose story leads into the first battle,
 	/// played by touches (a tap passes each tutorial talk, each player turn is a shot) to its end; the
-	/// UI scene opens the story's first talk, whose registration refuses an empty name and takes a
-	/// name; Google's dialog closes, the talk logs in and Home opens on the quest lesson, whose talk a
-	/// tap closes, and the news below it its Close button. No screen's close pops another.
+	/// UI scene opens the story's first talk, in which the player makes the leader (a woman, the second
+	/// face and eyes) and picks a weapon (the second, the lance), and whose registration refuses an
+	/// empty name and takes a name; Google's dialog closes, the talk logs in and Home opens on the quest
+	/// lesson, its leader as made and armed, whose talk a tap closes, and the news below it its Close
+	/// button. No screen's close pops another.
 	static void NewDevice()
 	{
 		Press(NewDeviceTitle(), "ButtonStart");
@@ -196,9 +198,21 @@ public class UiTests
 		BattleTests.Play(() => false, 60000);
 		Until(() => Application.loadedLevelName == "UIScene", 60);
 		Application.RegisterLogCallback(Record); // the battle's scene took the log
+		Menu_InitializeCharaSelect leader = GUIManager.GetMenu<Menu_InitializeCharaSelect>(false);
+		Until(() => leader.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Talk>(false).CurrentState);
+		Press(leader, "GenderNext");
+		Press(leader, "FaceNext");
+		Press(leader, "EyeNext");
+		Press(leader, "ButtonCharaOK");
+		Tap(Dialog.sInstance.ButtonYes);
+		Menu_InitialWeaponSelect weapon = GUIManager.GetMenu<Menu_InitialWeaponSelect>(false);
+		Until(() => weapon.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Press(weapon, "ButtonNext");
+		Press(weapon, "ButtonOK");
+		Tap(Dialog.sInstance.ButtonYes);
 		Menu_Registration registration = GUIManager.GetMenu<Menu_Registration>(false);
 		Until(() => registration.CurrentState == EX2D_GUIController.State.Opened, 60);
-		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Talk>(false).CurrentState);
 
 		Press(registration, "KeyboardUserName", "  ");
 		Press(registration, "ButtonRegistration");
@@ -215,6 +229,8 @@ public class UiTests
 		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("Hero", LocalCacheManager.I.My.GetClone().my.name);
+		CharaModel shown = Field<List<UIPlayer>>(home, "m_UICharacters")[0].CharaModel; // the leader Home shows
+		Assert.Equal(("f2", 2, "w_l_1003_01"), (shown.avatar.face, shown.avatar.eye, shown.weapon.model));
 		Assert.Equal("QuestButton", Singleton<UITutorialManager>.I.Current.targetButtonName);
 		Menu_TalkOutGame talk = Singleton<UITutorialManager>.I.CacheTalk;
 		Until(() => talk.CurrentState == EX2D_GUIController.State.Opened && !talk.IsTalking, 10);
