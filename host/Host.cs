@@ -67,6 +67,8 @@ public static class Host
 		// human enemy's), the friend a friendly human NPC.
 		Placeholder.NamedClasses["KingShadow"] = "HumanEnemy";
 		Placeholder.NamedClasses["NPCFriend"] = "FriendlyHumanNPC";
+		// The event area point effect is its turn counter.
+		Placeholder.NamedClasses["eventareapoint"] = "EventAreaPointUI";
 		Placeholder.Complete = main => { Prefabs.Complete(main); TitlePrefabs.Complete(main); UIPrefabs.Buttons(main); };
 		Add("Splash", SplashScene.Build);
 		Add("UIScene", UIScene.Build);

@@ -673,6 +673,8 @@ public class Menu_Opening : EX2D_GUIController
 		Singleton<DataTransferManager>.I.BattleData = result;
 		Singleton<DataTransferManager>.I.BattleData.tutorialFlag = m_SaveData.TutorialFlag;
 		Singleton<DataTransferManager>.I.QuestInfo = m_SaveData.QuestInfo.Clone<QuestInfo>();
+		Singleton<DataTransferManager>.I.QuestInfo.IsFinalQuest = result.maxStage;
+		Singleton<DataTransferManager>.I.QuestInfo.IsBossStage = result.isBossStage;
 		Singleton<DataTransferManager>.I.InitialInfo = m_SaveData.InitialInfo.Clone<QuestInitialInfo>();
 		if(!string.IsNullOrEmpty(m_SaveData.Token)) {
 			Singleton<DataTransferManager>.I.BattleToken = m_SaveData.Token;

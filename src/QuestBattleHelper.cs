@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Starts a tower battle on the server (its floor's quest and rescuer handed to the battle as a tower
-/// quest) and loads what the battle needs (enemy models and the parameter index), for the screens
+/// quest, with whether the answer names it the last or a boss floor) and loads what the battle needs (enemy models and the parameter index), for the screens
 /// that start one outside the quest map.
 /// </summary>
 public class QuestBattleHelper
@@ -41,7 +41,7 @@ public class QuestBattleHelper
 				if (result.GetErrorCode() == ErrorCode.NON_ERROR) {
 					m_QuestBattleToken = string.Empty;
 					Singleton<DataTransferManager>.I.BattleData = result;
-					Singleton<DataTransferManager>.I.QuestInfo = new QuestInfo(questId.ToString(), partnerId.ToString(), true);
+					Singleton<DataTransferManager>.I.QuestInfo = new QuestInfo(questId.ToString(), partnerId.ToString(), true) { IsFinalQuest = result.maxStage, IsBossStage = result.isBossStage };
 					if (onSuccessGotoBattle != null)
 						onSuccessGotoBattle(result);
 				} else if (isRetry) {

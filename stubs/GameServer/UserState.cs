@@ -54,6 +54,9 @@ namespace GameServer
 		/// The tower's floors (floor n's quest is 100 + n) and the one being climbed: those below it are cleared.
 		const int TowerFloors = 2;
 		int towerFloor = 1;
+		/// A tower run's area points: the turns its floors may take (a run is its event token), and each run's left.
+		const int RunTurns = 30;
+		readonly Dictionary<string, int> runTurns = new Dictionary<string, int>();
 		string mail, password; // the account transfer's, once set
 
 		/// Whether the request's mail and password are the ones this user set for the account transfer.
@@ -257,6 +260,9 @@ namespace GameServer
 			return o;
 		}
 
+		/// A tower run's area points, from those left before a floor to those left now.
+		static JsonObject AreaPoints(int previous, int current) { return new JsonObject { ["previousTurn"] = previous, ["currentTurn"] = current, ["maxTurn"] = RunTurns }; }
+
 		JsonNode My() { return my.DeepClone(); }
 		JsonNode MyExt() { return myExt.DeepClone(); }
 
@@ -414,6 +420,7 @@ namespace GameServer
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
 				battles[Field("token")] = Id("questId");
+				if (path == "/eventtower/battle") runTurns.TryAdd(Field("token"), RunTurns);
 				// A quest battle takes the quest lesson while QUEST is not held, so it is answered the
 				// flag it starts under; from then the user has taken it (as the game sets it on the answer).
 				int battleFlag = tutorialFlag;
@@ -431,7 +438,11 @@ namespace GameServer
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
 					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),
-					("tutorialFlag", battleFlag), ("tutorials", new JsonArray()), ("eventToken", path == "/eventtower/battle" ? Field("token") : null));
+					("tutorialFlag", battleFlag), ("tutorials", new JsonArray()), ("eventToken", path == "/eventtower/battle" ? Field("token") : null),
+					// A tower floor is fought against its boss (the list names each floor's); the last one ends the run. A new run has all its area points.
+					("isBossStage", path == "/eventtower/battle"), ("maxStage", path == "/eventtower/battle" && Id("questId") - 100 == TowerFloors),
+					("continuousPoint", path == "/eventtower/battle" ? AreaPoints(runTurns[Field("token")], runTurns[Field("token")]) : null),
+					("continuousReward", path == "/eventtower/battle" ? new JsonObject { ["title"] = "Tower run", ["message"] = "Climb the floors within the run's turns.", ["items"] = new JsonArray(), ["equipments"] = new JsonArray(), ["elements"] = new JsonArray() } : null));
 			case "/quest/enemyequipment": // each human enemy variation ("type_variation,variation|..."): the starter weapon, head and body
 				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
 					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
@@ -443,6 +454,10 @@ namespace GameServer
 				int towerStage, nextStage = 0;
 				if (path == "/eventtower/result" && (!battles.TryGetValue(Field("eventToken"), out towerStage) || towerStage != Id("stageId"))) return Error(ERR_QUEST_NOT_EXIST_QUEST_DATA, "No such floor battle.");
 				if (path == "/eventtower/result" && clear && Id("stageId") - 100 < TowerFloors) { nextStage = Id("stageId") + 1; towerFloor = Math.Max(towerFloor, nextStage - 100); }
+				// A cleared floor spends its turns from the run's area points (the result's turn is what its turn limit leaves, which a floor does not set:
+				// minus the turns it took); a floor lost or retired loses them all.
+				int turnsBefore = path == "/eventtower/result" ? runTurns[Field("eventToken")] : 0;
+				if (path == "/eventtower/result") runTurns[Field("eventToken")] = clear ? Math.Max(0, turnsBefore + Id("turn")) : 0;
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
 				// QUEST2 is the user who cleared the quest lesson's quest.
 				if (clear && path == "/quest/result" && (tutorialFlag & QUEST) != 0) tutorialFlag |= QUEST2;
@@ -460,8 +475,9 @@ namespace GameServer
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
 					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null),
 					("clearCache", drop ? new JsonArray("Equipments", "Recipes") : new JsonArray()), // the caches of what the drop changed
-					("nextStageId", nextStage), ("dispPanel", path == "/quest/result" ? 1 : 0)); // a quest's result returns to its town on the quest menu (QUEST_MENU)
-			case "/quest/continue": // a gem revives the party
+					("nextStageId", nextStage), ("dispPanel", path == "/quest/result" ? 1 : 0), // a quest's result returns to its town on the quest menu (QUEST_MENU)
+					("continuousPoint", path == "/eventtower/result" ? AreaPoints(turnsBefore, runTurns[Field("eventToken")]) : null));
+			case "/quest/continue": case "/eventtower/continue": // a gem revives the party
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 1;
 				return With(("result", "SUCCESS"), ("myExt", MyExt()));

@@ -269,12 +269,11 @@ public class SocialTests
 	[Fact]
 	public void AFirstClearLeavesAGift() { Isolated.Run(typeof(SocialTests), nameof(FirstClearGift), 300); }
 
-	/// The event tower: the quest menu shows the tower's button while the event is held; floor 1's
-	/// quest button lists the rescuers, a friend is picked and the party confirmed; the floor's
-	/// battle, its quest (101) in tower mode with the rescuer in the party, is won by shots, its
-	/// tower result offers floor 2, whose battle the result's button starts; the player retires
-	/// there, its result answered, with no exception.
-	static void Tower()
+	/// From the quest menu's tower button (shown while the event is held) to floor 1's first turn: its
+	/// quest button lists the rescuers, a friend is picked and the party confirmed; setUp is given the
+	/// floor's parameter index as the battle scene loads, before the battle is set up from it. Returns
+	/// the exceptions logged from the login on.
+	static System.Collections.Generic.List<string> ToTowerFloor(Action<ParameterIndex> setUp = null)
 	{
 		LogIn();
 		var faults = new System.Collections.Generic.List<string>();
@@ -293,36 +292,142 @@ public class SocialTests
 		Tap(Field<EX2D_Button>(Shown<ListItemFriend>(rescuers).Single(f => Field<TextMesh>(f, "textFriendName").text == "Friend2"), "buttonSelect"));
 		Menu_CharacterOrderSelect order = GUIManager.GetMenu<Menu_CharacterOrderSelect>();
 		Until(() => order.CurrentState == EX2D_GUIController.State.Opened, 5);
-		Tap(Field<EX2D_Button>(order, "buttonReady"));
+		UiTests.Tap(Field<EX2D_Button>(order, "buttonReady"));
+		Until(() => Application.loadedLevelName == "Battle", 60);
+		setUp?.Invoke(DataTransferManager.I.ParameterIndex);
 		Until(() => BattleManager.I != null && BattleManager.I.State != null && BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		return faults;
+	}
+
+	/// The floor's battle won by shots, until its result has played; returns the result screen.
+	static Menu_ResultInGame WinTowerFloor()
+	{
+		BattleTests.Play(() => false);
+		Until(() => TowerResult() != null, 30);
+		Assert.True(SceneManager.I.m_IsCleared);
+		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
+		// The area points move from those the run had before the floor down to those it has left.
+		var seen = new System.Collections.Generic.List<string>();
+		Until(() => { seen.Add(Points(result)); return Field<bool>(result, "isFinishResultAnim") && Points(result) == TowerResult().continuousPoint.currentTurn + "/30"; }, 60);
+		Assert.Equal(TowerResult().continuousPoint.previousTurn + "/30", seen.First(t => t != null));
+		Assert.Equal(TowerResult().continuousPoint.currentTurn + "/30", Points(result));
+		Assert.True(TowerResult().continuousPoint.currentTurn < TowerResult().continuousPoint.previousTurn);
+		return result;
+	}
+
+	static QuestResultModel TowerResult() { return Field<QuestResultModel>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END), "m_QuestResult"); }
+
+	static string Label(Menu_ResultInGame result, string button)
+	{
+		GameObject shown = Field<GameObject>(result, button);
+		return shown.activeSelf ? Plain(shown.GetComponentInChildren<TextMesh>().text) : null;
+	}
+
+	/// The event tower: floor 1's battle, its quest (101) in tower mode with the rescuer in the party,
+	/// is won by shots; its result shows the run's area points counting down and, floor 1 being a
+	/// boss floor, offers floor 2 and a break; floor 2's battle, which the result's button starts,
+	/// won, its result shows the points counting down again and ends the run: its OK leads Home.
+	static void Tower()
+	{
+		var faults = ToTowerFloor();
 		// The floor's quest, fought as a tower battle.
 		Assert.Equal(("101", "Tower 1"), (DataTransferManager.I.QuestInfo.QuestId, BattleManager.I.BattleData.QuestName));
 		Assert.IsType<State_Battle_BattleEnd_Tower>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END));
 		// The friend follows the user's three characters in the party, as its rescuer.
 		Assert.Equal(new[] { "Player", "Player", "Player", "Friend2" }, DataTransferManager.I.BattleData.deck.Select(c => c.name));
 		Assert.Equal(new[] { false, false, false, true }, BattleManager.I.PlayerParamList.Select(p => p.IsRescuer));
-		// Won by shots: the tower's result offers the next floor, which the result's button starts.
-		BattleTests.Play(() => false);
-		var end = BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END);
-		Until(() => Field<QuestResultModel>(end, "m_QuestResult") != null, 30);
-		Assert.True(SceneManager.I.m_IsCleared);
-		Assert.Equal(102, Field<QuestResultModel>(end, "m_QuestResult").nextStageId);
-		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
-		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
+		// Won by shots: the boss floor's result offers the next floor and a break; its button starts the next floor.
+		var result = WinTowerFloor();
+		Assert.Equal(102, TowerResult().nextStageId);
+		Assert.Equal(("Proceed", "Takeabreak"), (Label(result, "button"), Label(result, "buttonNo")));
+		int left = TowerResult().continuousPoint.currentTurn;
 		Tap(Field<GameObject>(result, "button").GetComponent<EX2D_Button>());
 		Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN && DataTransferManager.I.QuestInfo.QuestId == "102", 60);
 		Assert.Equal(("102", "Tower 2"), (DataTransferManager.I.QuestInfo.QuestId, BattleManager.I.BattleData.QuestName));
 		Assert.IsType<State_Battle_BattleEnd_Tower>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END));
-		// The player retires from the face's button, confirmed in the retire dialog and the common dialog.
-		Tap(Field<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(), "retireButton"));
-		Tap(Field<EX2D_Button>(GUIManager.GetMenu<Menu_InfoDialog>(), "m_ButtonRetire"));
-		Answer(d => d.ButtonYes);
-		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
-		Until(() => Field<QuestResultModel>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END), "m_QuestResult") != null);
-		Assert.NotNull(Field<QuestResultModel>(BattleManager.I.State.GetState(BATTLE_STATE.BATTLE_END), "m_QuestResult").my);
+		// The last floor, won: the run's points go on down from those floor 1 left, and its result only ends the run.
+		result = WinTowerFloor();
+		Assert.Equal((left, 0), (TowerResult().continuousPoint.previousTurn, TowerResult().nextStageId));
+		Assert.Equal(("OK", null), (Label(result, "button"), Label(result, "buttonNo")));
+		Tap(Field<GameObject>(result, "button").GetComponent<EX2D_Button>());
+		Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
+		Assert.Null(SerializeHelper.Deserialize<CheckBattleExistSaveModel>(SerializeHelper.CHECK_BATTLE_EXIST_SAVE_DATA));
 		Assert.Empty(faults);
 	}
 
 	[Fact]
-	public void ATowerFloorIsWonAsItsQuestAndTheNextFloorRetired() { Isolated.Run(typeof(SocialTests), nameof(Tower), 300); }
+	public void ATowerRunIsClimbedToItsLastFloor() { Isolated.Run(typeof(SocialTests), nameof(Tower), 400); }
+
+	/// A boss floor's break: the result's "Take a break", confirmed, leads Home with the run's save
+	/// (the next floor's, written at the result) cleared.
+	static void TowerBreak()
+	{
+		ToTowerFloor();
+		var result = WinTowerFloor();
+		Assert.NotNull(SerializeHelper.Deserialize<CheckBattleExistSaveModel>(SerializeHelper.CHECK_BATTLE_EXIST_SAVE_DATA));
+		Tap(Field<GameObject>(result, "buttonNo").GetComponent<EX2D_Button>());
+		Answer(d => d.ButtonYes);
+		Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
+		Assert.Null(SerializeHelper.Deserialize<CheckBattleExistSaveModel>(SerializeHelper.CHECK_BATTLE_EXIST_SAVE_DATA));
+	}
+
+	[Fact]
+	public void ATowerBossFloorsBreakLeadsHome() { Isolated.Run(typeof(SocialTests), nameof(TowerBreak), 300); }
+
+	/// The area points the screen's turn counter shows (left/most), or null while it has none.
+	static string Points(Component screen)
+	{
+		return screen.GetComponentInChildren<EventAreaPointUI>()?.GetComponentsInChildren<TextMesh>().Select(t => Plain(t.text)).FirstOrDefault(t => t.Contains("/"));
+	}
+
+	/// The area points an area point dialog shows once it is open.
+	static string DialogPoints(Menu_AreaPointContinueDialog dialog)
+	{
+		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal(EX2D_GUIController.State.Opened, dialog.CurrentState);
+		return Points(dialog);
+	}
+
+	/// A floor's retire: the face's retire button shows the area point retire dialog with the run's
+	/// points; retiring, confirmed, counts them down to none and ends the floor, lost, at Home.
+	static void TowerRetire()
+	{
+		ToTowerFloor();
+		Tap(Field<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(), "retireButton"));
+		var dialog = GUIManager.GetMenu<Menu_AreaPointRetireDialog>(false);
+		Assert.Equal("30/30", DialogPoints(dialog));
+		Tap(Field<EX2D_Button>(dialog, "buttonNo"));
+		var confirm = GUIManager.GetMenu<Menu_ActionDialog>(false);
+		Until(() => confirm.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Tap(Field<EX2D_Button>(confirm, "forwardButton"));
+		Until(() => Points(dialog) == "0/30", 30);
+		Assert.Equal("0/30", Points(dialog));
+		Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.False(SceneManager.I.m_IsCleared);
+		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
+	}
+
+	[Fact]
+	public void ATowerFloorsRetireShowsTheAreaPoints() { Isolated.Run(typeof(SocialTests), nameof(TowerRetire), 300); }
+
+	/// A fallen party on a floor (a slime whose every blow fells a player): the area point continue
+	/// dialog shows the run's points; its Yes pays a gem (/eventtower/continue) and the floor goes on
+	/// with the party revived.
+	static void TowerContinue()
+	{
+		ToTowerFloor(index => { index.MonsterList[0].MaxHP = 100000; index.MonsterList[0].AttackPowers = new[] { 5000, 5000, 5000 }; });
+		BattleTests.Play(() => false);
+		var dialog = GUIManager.GetMenu<Menu_AreaPointContinueDialog>(false);
+		Assert.Equal("30/30", DialogPoints(dialog));
+		Tap(Field<EX2D_Button>(dialog, "buttonYes"));
+		Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 30);
+		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
+		Assert.Equal(49, LocalCacheManager.I.MyExt.GetClone().myExt.gold);
+		Assert.All(BattleManager.I.StageObjectManager.NonReservePlayers, p => Assert.Equal(p.Status.MaxHP, p.Status.HP));
+	}
+
+	[Fact]
+	public void ATowerFloorsFallenPartyContinuesForAGem() { Isolated.Run(typeof(SocialTests), nameof(TowerContinue), 300); }
 }
