@@ -97,10 +97,10 @@ public static class UIPrefabs
 		});
 		// The friend list's item is a character item.
 		Rule("Menu_Friend", c => SceneBuilder.Set(c, "m_ListItemPrefab", Resources.Load("ListItemCharacter", typeof(GameObject))));
-		// A character model part (body "b_0001_m1", head "h_0001_f1") is a skinned mesh, in every
-		// scene; a recipe's piece model ("re_piece00") a mesh for its piece, in every scene.
+		// A character model part (body "b_0001_m1", head "h_0001_f1", the leader making's "h_m1_0000_01_0")
+		// is a skinned mesh, in every scene; a recipe's piece model ("re_piece00") a mesh for its piece, in every scene.
 		Rule("GameObject", c => {
-			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			if (System.Text.RegularExpressions.Regex.IsMatch(c.name, "^[bh]_([mf][0-9]_)?[0-9]+_")) Children(c, "mesh").Companion<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			if (c.name.StartsWith("re_piece")) Children(c, "piece").Companion<MeshRenderer>();
 			// The transformable glove's model plays its transformation (Trans, TransLoop, Untrans) on
 			// an animator of its own child (the weapon's own animator is taken off as it is worn).
@@ -121,9 +121,11 @@ public static class UIPrefabs
 		Placeholder.Carries["ThumbnailCreator"] = new[] { typeof(Camera) };
 		// The quest banner is touched through its collider; the thumbnail creator is its prefab; the
 		// party confirmation has a place for each of three characters, named as the menu's handler
-		// reads them, where a party button (a button) stands; the tower's button is named as the handler reads it.
+		// reads them, where a party button (a button) stands; the tower's button and the map friend's
+		// locator, whose button the menu enables, are named as the handler reads them.
 		Rule("Menu_Quest", c => {
 			SceneBuilder.Get<GameObject>(c, "m_EventTowerButton").Companion<EX2D_Button>().name = "EventTowerStart";
+			SceneBuilder.Get<ListItemCharacterConfirm>(c, "m_FriendLocator").gameObject.Companion<EX2D_Button>().name = "MapFriend";
 			Companion<BoxCollider>(((Menu_Quest)c).BannerLocator);
 			((Menu_Quest)c).ThumbnailCreator = (GameObject)Resources.Load("ThumbnailCreator", typeof(GameObject));
 			SceneBuilder.Set(c, "m_ConfirmPlayers_Locator", new[] { "Player1", "Player2", "Player3" }.Select(n => Children(((Menu_Quest)c).m_Confirm.transform, n).transform).ToArray());
