@@ -39,7 +39,7 @@ namespace GameServer
 		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 		public readonly string Token = Guid.NewGuid().ToString("N");
 
-		readonly JsonObject my, myExt, setting;
+		readonly JsonObject my, myExt, setting, genderTicket; // the gender change item, which the login names
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
 		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>(), evolvable = new List<JsonObject>();
 		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
@@ -127,7 +127,8 @@ namespace GameServer
 				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
 			items.Add(new JsonObject { ["id"] = 3, ["name"] = "Evolve stone", ["count"] = 2, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0003", ["compoFlag"] = false });
 			// The gender change item: one changes a piece's gender.
-			items.Add(new JsonObject { ["id"] = 4, ["name"] = "Gender ticket", ["count"] = 2, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0004", ["compoFlag"] = false, ["egcn"] = 1 });
+			genderTicket = new JsonObject { ["id"] = 4, ["name"] = "Gender ticket", ["count"] = 2, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0004", ["compoFlag"] = false, ["egcn"] = 1 };
+			items.Add(genderTicket);
 			// A spare weapon at its top level, not worn: it evolves into w_0003 with an evolve stone, and gives a magic stone when disintegrated.
 			JsonObject spare = Equipment("w_0002", 1, -1);
 			spare["level"] = 20;
@@ -316,7 +317,7 @@ namespace GameServer
 				return With(("my", My()));
 			case "/user/login":
 				return With(("my", My()), ("myext", MyExt()), ("charas", Charas()), ("equipments", List(equipments)),
-					("items", List(items)), ("consumables", List(consumables)), ("egci", items.First(i => (string)i["name"] == "Gender ticket").DeepClone()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
+					("items", List(items)), ("consumables", List(consumables)), ("egci", genderTicket.DeepClone()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
 					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()));
