@@ -14,10 +14,12 @@ namespace GameServer
 		public const int ERR_CHARA_INVALID_EQUIPMENT_POSITION = 7, ERR_CHARA_NOT_OWN_EQUIPMENT = 9, ERR_GOLD_LACK_GOLD = 12,
 			ERR_EQUIPMENT_NOT_OWN = 22, ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND = 24, ERR_EQUIPMENT_COMPO_LACK_MONEY = 31,
 			ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH = 33, ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT = 34, ERR_EQUIPMENT_REDUCE_NOT_EXIST = 40,
-			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
+			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_ENOUGH = 55, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
 			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_CANNOT_PLAY_QUEST = 77, ERR_QUEST_LACK_ACTION = 80, ERR_QUEST_NOT_EXIST_QUEST_DATA = 82,
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
+			ERR_CONSUMABLE_USE_ALREADY_FULL_ACTION = 1001, ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH = 1002,
+			ERR_ELEMENT_EVOLVE_ELEMENT_NOTHING = 1022, ERR_ELEMENT_EVOLVE_LACK_MONEY = 1023, ERR_ELEMENT_EVOLVE_MATERIAL_NOT_ENOUGH = 1024,
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
@@ -37,9 +39,9 @@ namespace GameServer
 		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 		public readonly string Token = Guid.NewGuid().ToString("N");
 
-		readonly JsonObject my, myExt, setting;
+		readonly JsonObject my, myExt, setting, genderTicket; // the gender change item, which the login names
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
-		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>();
+		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>(), evolvable = new List<JsonObject>();
 		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
@@ -118,10 +120,15 @@ namespace GameServer
 			equipments[9]["skills"] = new JsonArray(new JsonObject { ["id"] = 3, ["name"] = "Strength", ["description"] = "Raises its wearer's attack.",
 				["classname"] = "AttackBuffPassiveSkill", ["skillType"] = 1, ["rate"] = 10 });
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
+			// A stamina item: used, it refills the user's action.
+			consumables.Add(new JsonObject { ["id"] = 1, ["name"] = "Stamina potion", ["desc"] = "Refills stamina.", ["model"] = "c_0001", ["modelVersion"] = 1, ["count"] = 2 });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
 				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
 			items.Add(new JsonObject { ["id"] = 3, ["name"] = "Evolve stone", ["count"] = 2, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0003", ["compoFlag"] = false });
+			// The gender change item: one changes a piece's gender.
+			genderTicket = new JsonObject { ["id"] = 4, ["name"] = "Gender ticket", ["count"] = 2, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0004", ["compoFlag"] = false, ["egcn"] = 1 };
+			items.Add(genderTicket);
 			// A spare weapon at its top level, not worn: it evolves into w_0003 with an evolve stone, and gives a magic stone when disintegrated.
 			JsonObject spare = Equipment("w_0002", 1, -1);
 			spare["level"] = 20;
@@ -131,10 +138,20 @@ namespace GameServer
 			spare["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 1, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
 			spare["items"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 1, ["model"] = "i_0002" });
 			equipments.Add(spare);
+			// A spare female head, not worn.
+			JsonObject head = Equipment("h_0001_%s", 2, -1);
+			head["gender"] = 2;
+			equipments.Add(head);
 			// An element whose one piece fits a slot of that shape (each piece has one).
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
 				["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "piece_01", ["slotShape"] = new JsonObject { ["id"] = 1, ["img"] = "slot_01" } }) });
+			// The third character's head holds a fire element in its slot.
+			equipments[9]["usedList"] = new JsonArray(new JsonObject { ["sIndex"] = 0, ["eId"] = 1, ["eName"] = "Fire element", ["canRmv"] = true, ["pieces"] = elements[0]["pieces"].DeepClone() });
+			// The element the fire element evolves into, for one fire element and 100 coins.
+			evolvable.Add(new JsonObject { ["id"] = 2, ["name"] = "Great fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 20, ["evolvePrice"] = 100,
+				["skills"] = new JsonArray(), ["mdl"] = "el_0002", ["img"] = "el_0002", ["pieces"] = elements[0]["pieces"].DeepClone(),
+				["evolves"] = new JsonArray(new JsonObject { ["id"] = 1, ["count"] = 1, ["evolveCount"] = 1, ["categoryId"] = 1, ["rarity"] = 10, ["img"] = "el_0001", ["skills"] = new JsonArray() }) });
 			// The gachas on offer, one draw and ten draws (their pieces are shown, not owned).
 			foreach (var (gachaId, name, price, count) in new[] { (1, "Basic gacha", 5, 1), (2, "Ten draws", 45, 10) })
 			{
@@ -208,6 +225,13 @@ namespace GameServer
 			var taken = list.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(':'))
 				.Select(p => (item: items.FirstOrDefault(i => (int)i["id"] == int.Parse(p[0])), count: int.Parse(p[1]))).ToList();
 			return taken.Count == 0 || taken.Any(t => t.item == null || t.count < 1 || (int)t.item["count"] < t.count) ? null : taken;
+		}
+
+		/// The user's elements an element evolves from, with the counts it takes, or null when one is short.
+		List<(JsonObject element, int count)> EvolveMaterials(JsonObject evolving)
+		{
+			var taken = ((JsonArray)evolving["evolves"]).Select(m => (element: elements.FirstOrDefault(e => (int)e["id"] == (int)m["id"]), count: (int)m["evolveCount"])).ToList();
+			return taken.Any(t => t.element == null || (int)t.element["count"] < t.count) ? null : taken;
 		}
 
 		void Spend(IEnumerable<(JsonObject item, int count)> taken, int money)
@@ -293,7 +317,7 @@ namespace GameServer
 				return With(("my", My()));
 			case "/user/login":
 				return With(("my", My()), ("myext", MyExt()), ("charas", Charas()), ("equipments", List(equipments)),
-					("items", List(items)), ("consumables", new JsonArray()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
+					("items", List(items)), ("consumables", List(consumables)), ("egci", genderTicket.DeepClone()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
 					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()));
@@ -371,6 +395,15 @@ namespace GameServer
 				foreach (string key in new[] { "nextEquipment", "evolvePrice", "nextEquipmentId" }) equipment.Remove(key);
 				equipment["evolveMaterials"] = new JsonArray();
 				return With(("my", My()), ("evolve", equipment.DeepClone()), ("chara", WornBy(equipment)), ("overFlag", false), ("mannequinModels", new JsonArray()));
+			case "/equipment/gender": // the piece's gender changed, for the gender change item
+				equipment = Owned(Id("id"));
+				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
+				JsonObject ticket = items.FirstOrDefault(i => (int)i["id"] == Id("itemId"));
+				materials = ticket == null ? null : Materials(Id("itemId") + ":" + ((int?)ticket["egcn"] ?? 1));
+				if (materials == null) return Error(ERR_ITEM_NOT_ENOUGH, "Not enough items.");
+				Spend(materials, 0);
+				equipment["gender"] = (int?)equipment["gender"] == 1 ? 2 : 1;
+				return With(("gce", equipment.DeepClone()), ("ui", ticket.DeepClone()), ("uc", Charas()));
 			case "/equipment/reduce": // the pieces are disintegrated into the items they hold
 				var reduced = Field("ids").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => Owned(int.Parse(id))).ToList();
 				if (reduced.Count == 0 || reduced.Contains(null)) return Error(ERR_EQUIPMENT_REDUCE_NOT_EXIST, "No such equipment.");
@@ -383,12 +416,34 @@ namespace GameServer
 					else item["count"] = (int)item["count"] + (int)got["count"];
 				}
 				return With(("result", "ok"), ("my", My()));
+			case "/consumable/use": // one stamina item refills the user's action
+				JsonObject consumable = consumables.FirstOrDefault(c => (int)c["id"] == Id("id"));
+				if (consumable == null || (int)consumable["count"] < 1) return Error(ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH, "No such item.");
+				if ((int)my["action"] >= (int)my["maxAction"]) return Error(ERR_CONSUMABLE_USE_ALREADY_FULL_ACTION, "Stamina is full.");
+				consumable["count"] = (int)consumable["count"] - 1;
+				my["action"] = my["maxAction"].DeepClone();
+				return With(("my", My()), ("myext", MyExt()), ("consumables", List(consumables)));
 			case "/item/list":
 				return With(("items", List(items)));
 			case "/recipe/list": // one recipe being collected: one of its two pieces is held until the recipe quest drops the other
 				return With(("recipes", new JsonArray(Recipe())));
 			case "/element/list": case "/element/categorylist":
-				return With(("recipes", new JsonArray()), ("elements", List(elements)), ("categories", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire", ["img"] = "elc_01" })));
+				return With(("recipes", new JsonArray()), ("elements", List(elements)), ("categorys", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire", ["img"] = "elc_01" })));
+			case "/element/evolvelist": // each element the user's elements evolve into: 1 while its materials and price are held, else 3
+				return With(("elements", new JsonArray(evolvable.Select(e => (JsonNode)new JsonObject { ["element"] = e.DeepClone(),
+					["isOwned"] = elements.Any(o => (int)o["id"] == (int)e["id"] && (int)o["count"] > 0), ["isEvolve"] = EvolveMaterials(e) != null && (int)my["money"] >= (int)e["evolvePrice"] ? 1 : 3 }).ToArray())));
+			case "/element/evolve": // the element is made of its materials, which are spent with its price
+				JsonObject evolving = evolvable.FirstOrDefault(e => (int)e["id"] == Id("id"));
+				if (evolving == null) return Error(ERR_ELEMENT_EVOLVE_ELEMENT_NOTHING, "No such element.");
+				var spent = EvolveMaterials(evolving);
+				if (spent == null) return Error(ERR_ELEMENT_EVOLVE_MATERIAL_NOT_ENOUGH, "Not enough materials.");
+				if ((int)my["money"] < (int)evolving["evolvePrice"]) return Error(ERR_ELEMENT_EVOLVE_LACK_MONEY, "Not enough money.");
+				foreach (var (material, count) in spent) material["count"] = (int)material["count"] - count;
+				my["money"] = (int)my["money"] - (int)evolving["evolvePrice"];
+				JsonObject made = elements.FirstOrDefault(e => (int)e["id"] == Id("id"));
+				if (made == null) { made = (JsonObject)evolving.DeepClone(); made["count"] = 0; elements.Add(made); }
+				made["count"] = (int)made["count"] + 1;
+				return With(("my", My()), ("evolved", made.DeepClone()));
 			case "/element/equip": // the element (or none, -1) into the piece's slot; the element taken out goes back to the user
 				equipment = Owned(Id("id"));
 				JsonObject element = elements.FirstOrDefault(e => (int)e["id"] == Id("elementId"));
