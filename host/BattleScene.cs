@@ -78,6 +78,7 @@ public static class BattleScene
 		SceneBuilder.Add("EffectManager", "EffectManager");
 		SceneBuilder.Add("DropItemManager", "DropItemManager");
 		SceneBuilder.Add("TutorialManager", "TutorialManager");
+		SceneBuilder.Add("ExtraPhaseBossEffect", "ExtraPhaseBossEffect");
 		// The help page that a quest's first battle opens with (found by its class).
 		SceneBuilder.Add("BattleHelpWindow", "BattleHelpWindow");
 		// The co-op manager finds the all-sling skill manager on its own object, and the realtime
@@ -173,6 +174,9 @@ public static class BattleScene
 		// The result's OK and NO buttons, each showing its label.
 		Give("Menu_ResultInGame", "button", typeof(TextMesh), typeof(EX2D_Button)).name = "ButtonOK";
 		Give("Menu_ResultInGame", "buttonNo", typeof(TextMesh), typeof(EX2D_Button)).name = "ButtonNO";
+		// The bonus stage's result: its reward items' list item, and its stamp drawn by a renderer.
+		Give("Menu_ResultBonusStage", "m_rewardPrefab", typeof(ListItemReward));
+		Give("Menu_ResultBonusStage", "m_stamp", typeof(MeshRenderer));
 		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
 		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
 		Give("Menu_TurnList", "itemPrefab", typeof(TurnListItem));
@@ -282,7 +286,7 @@ public static class BattleScene
 		// The human enemies' stats (their looks are the equipment the server names for them).
 		index.HumanList.HumanList = new System.Collections.Generic.List<Human> { new Human { Level = 1, HP = 800, deffence = 50, Atb = 25, attackPower = 30 } };
 		var resources = new System.Collections.Generic.List<CharacterResource>();
-		foreach (BattleDataModel model in battle.battle.battle)
+		foreach (BattleDataModel model in battle.battle.battle.SelectMany(WithExtraPhases))
 		{
 			var kind = (CHARA_TYPE)model.mainEnemy;
 			var phase = ScriptableObject.CreateInstance<PhaseParameter>();
@@ -322,6 +326,12 @@ public static class BattleScene
 				}
 		});
 		return index;
+	}
+
+	/// A phase and the extra phases that follow it (each its phase's `e`).
+	static IEnumerable<BattleDataModel> WithExtraPhases(BattleDataModel phase)
+	{
+		for (; phase != null; phase = phase.e) yield return phase;
 	}
 
 	/// A kind's own attack table where its AI reads more than three attacks: the mole's (attacks, element

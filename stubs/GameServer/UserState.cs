@@ -45,6 +45,10 @@ namespace GameServer
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
 		readonly HashSet<int> pieces = new HashSet<int> { 1 }; // the recipe's pieces held
+		/// The Forest's quests of the game's other battles: the friendly NPC's to protect (quest type 1), the bonus stage
+		/// (type 2, of a turn limit) and the extra phase's, whose phase is followed by one of the extra monster (the bat).
+		const int EscortQuest = 11, BonusQuest = 12, ExtraQuest = 13, ExtraMonster = 9, BonusTurns = 10;
+		static readonly (int id, string name)[] ForestQuests = { (EscortQuest, "Forest escort"), (BonusQuest, "Forest bonus"), (ExtraQuest, "Forest extra") };
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
 		readonly HashSet<string> serialsUsed = new HashSet<string>();
@@ -156,6 +160,15 @@ namespace GameServer
 			return new JsonObject { ["id"] = 1, ["name"] = "Recipe1", ["category"] = 0, ["baseModel"] = "re_base00", ["pieceModel"] = "re_piece00", ["pieceTexture"] = "re_stone00",
 				["isCompleted"] = pieces.Count == 2, ["equipment"] = new JsonObject { ["name"] = "w_0004", ["model"] = "w_0004", ["position"] = 1, ["rarity"] = 20 },
 				["pieces"] = new JsonArray(new[] { 1, 2 }.Select(id => (JsonNode)new JsonObject { ["id"] = id, ["no"] = id, ["isHaving"] = pieces.Contains(id) }).ToArray()) };
+		}
+
+		/// The bonus stage's rewards by the turns left at its win: an item and a rank's stamp for each third of its turn limit.
+		static JsonObject BonusData()
+		{
+			var ranks = new[] { (7, BonusTurns, "bonus_rank_s", 3), (4, 6, "bonus_rank_a", 2), (0, 3, "bonus_rank_b", 1) };
+			return new JsonObject { ["models"] = new JsonArray(), ["modelVersion"] = 1, ["bonusReward"] = new JsonObject { ["money"] = 100, ["turnItems"] = new JsonArray(ranks.Select(r =>
+				(JsonNode)new JsonObject { ["fromTurn"] = r.Item1, ["toTurn"] = r.Item2, ["model"] = r.Item3, ["modelVersion"] = 1, ["isEquipment"] = false, ["equipments"] = new JsonArray(),
+					["items"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Herb", ["model"] = "item_0001", ["modelVersion"] = 1, ["rarity"] = r.Item4, ["desc"] = "" }) }).ToArray()) } };
 		}
 
 		/// A request value encrypted with the protocol's shared key and IV (AES, 256-bit blocks, CBC, base 64).
@@ -397,6 +410,8 @@ namespace GameServer
 				var quests = new JsonArray();
 				foreach (var (kind, name) in MonsterQuests)
 					quests.Insert(0, new JsonObject { ["id"] = 1000 + kind, ["name"] = name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() });
+				foreach (var (id, name) in ForestQuests)
+					quests.Add(new JsonObject { ["id"] = id, ["name"] = name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() });
 				quests.Add(quest);
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["recipe"] = Recipe(), ["balloons"] = new JsonArray(
 					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = quests }) })));
@@ -421,12 +436,20 @@ namespace GameServer
 				// One phase of the quest's main monster (the game's CHARA_TYPE number: a monster's quest's
 				// kind, else the slime), its layout and rewards, on one map; the layouts are in the parameter index asset.
 				var (mainEnemy, questName) = MonsterQuests.FirstOrDefault(q => path == "/quest/battle" && 1000 + q.kind == Id("questId"));
-				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = questName == null ? QuestMonster : mainEnemy, ["layoutNo"] = Id("questId"), ["no"] = 1,
+				// Forest 1 has three phases of it; the extra phase's quest's phase is followed by one of its extra monster.
+				Func<int, int, JsonObject> Phase = (kind, no) => new JsonObject { ["phaseId"] = no, ["mainEnemy"] = kind, ["layoutNo"] = Id("questId"), ["no"] = no,
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
+				bool forest = path == "/quest/battle";
+				var phases = new JsonArray(Enumerable.Range(1, forest && Id("questId") == RecipeQuest ? 3 : 1).Select(no => (JsonNode)Phase(questName == null ? QuestMonster : mainEnemy, no)).ToArray());
+				if (forest && Id("questId") == ExtraQuest) phases[0]["e"] = Phase(ExtraMonster, 1);
+				// The bonus stage's phase is fought within its turn limit; its bonus rewards by the turns left.
+				if (forest && Id("questId") == BonusQuest) phases[0]["turnLimit"] = BonusTurns;
+				questName ??= ForestQuests.FirstOrDefault(q => forest && q.id == Id("questId")).name;
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
 				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : questName ?? "Forest 1",
-					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
+					["dungeonName"] = "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
+					["questType"] = forest && Id("questId") == EscortQuest ? 1 : forest && Id("questId") == BonusQuest ? 2 : 0, ["bonusData"] = forest && Id("questId") == BonusQuest ? BonusData() : null,
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),

@@ -384,8 +384,9 @@ public class BattleTests
 	/// request, and the battle loads with that party and comes to the first player's turn, the
 	/// passive skills its pieces carry applied. The server's flag lacks QUEST and the quest's help
 	/// was seen, so the battle takes the quest lesson: its talk as the phase starts, passed by a tap.
-	/// Won by shots, whose glove hits play their sound (and the slime's hurts its own), it shows its
-	/// result, whose OK leads Home (where the lessons go on).
+	/// Its three phases won by shots (each next one's indicator shown), whose glove hits play their
+	/// sound (and the slime's hurts its own), it shows its result, whose OK leads Home (where the
+	/// lessons go on).
 	static void QuestStart(string leader, string deck)
 	{
 		Menu_Quest quest = ToPartyConfirmation();
@@ -410,8 +411,18 @@ public class BattleTests
 			Assert.Equal(1.2f, players[i].Status.DefenseMultiplier, 3);
 		}
 		var heard = new HashSet<string>();
-		Play(() => { heard.UnionWith(Playing()); return false; });
+		// The quest's three phases: each next one's opening shows its place on the phase dialog's indicator.
+		var dialog = GUIManager.GetMenu<Menu_PhaseDialog>(false);
+		var shown = new List<int>();
+		Play(() =>
+		{
+			heard.UnionWith(Playing());
+			if (dialog.CurrentState == EX2D_GUIController.State.Opened && !shown.Contains(BattleManager.I.CurrentPhaseId)) shown.Add(BattleManager.I.CurrentPhaseId);
+			return false;
+		});
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
+		Assert.Equal(3, BattleManager.I.BattleData.Phases.Count);
+		Assert.Equal(new[] { 1, 2 }, shown);
 		Assert.Contains("Player_AttackNuckle", heard);
 		Assert.Contains("Slime_Damage", heard);
 		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle") && !Playing().Contains("Slime_Damage"), 5);

@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// The Forest's quests of the game's other battles, each picked in the quest menu from Home and
+/// played from its start by shots.
+public class QuestModesTests
+{
+	/// The quest of that name picked in the quest menu and started; its first player's turn, the
+	/// quest lesson's talk passed.
+	static BattleManager Enter(string name)
+	{
+		UiTests.Tap(BattleTests.ToPartyConfirmation(UiTests.AtHome(), name), "ButtonQuestStart");
+		BattleTests.Play(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN);
+		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
+		return BattleManager.I;
+	}
+
+	/// The bonus stage: the turn list shows the turns left of its limit, which each turn counts down;
+	/// its win shows the bonus result, whose stamp and reward are those of the turns left, and its
+	/// OK ends the battle cleared.
+	static void BonusStage()
+	{
+		var battle = Enter("Forest bonus");
+		var turns = GUIManager.GetMenu<Menu_TurnList>(false);
+		var bonus = GUIManager.GetMenu<Menu_ResultBonusStage>(false);
+		var shown = new List<string>();
+		BattleTests.Play(() =>
+		{
+			string left = SceneBuilder.Get<exSpriteFont>(turns, "limitTurnText").text;
+			if (SceneBuilder.Get<Transform>(turns, "limitAnchor").gameObject.activeInHierarchy && shown.LastOrDefault() != left) shown.Add(left);
+			return bonus.CurrentState == EX2D_GUIController.State.Opened;
+		});
+		Console.WriteLine("[test] turns left shown: " + string.Join(" ", shown));
+		Assert.Equal(EX2D_GUIController.State.Opened, bonus.CurrentState);
+		int left = battle.LimitTurn - battle.CurrentTurnNo;
+		Assert.Equal("10", shown[0]);
+		Assert.Equal(Enumerable.Range(0, shown.Count).Select(n => (10 - n).ToString()), shown);
+		Assert.Equal((left + 1).ToString(), shown.Last()); // the winning turn spent one more
+		Assert.Equal(left >= 7 ? "bonus_rank_s" : left >= 4 ? "bonus_rank_a" : "bonus_rank_b", SceneBuilder.Get<string>(bonus, "m_stampName"));
+		Assert.Single(SceneBuilder.Get<Transform>(bonus, "m_itemListAnchor").GetComponentsInChildren<ListItemReward>(true));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(bonus, "m_ButtonOk"));
+		UiTests.Until(() => battle.State.CurrentStateNo == BATTLE_STATE.BATTLE_END, 30);
+		Assert.True(SceneManager.I.m_IsCleared);
+		BattleTests.ResultToHome(BattleTests.Result());
+	}
+
+	[Fact]
+	public void TheBonusStageCountsItsTurnsDownAndItsWinShowsTheBonusResult()
+	{
+		Isolated.Run(typeof(QuestModesTests), nameof(BonusStage), 300);
+	}
+
+	/// The extra phase: once its phase's slime falls, the extra phase's bat comes on the same stage
+	/// and is fought; the battle is won when it falls.
+	static void ExtraPhase()
+	{
+		var battle = Enter("Forest extra");
+		Func<CHARA_TYPE, bool> standing = kind => battle.StageObjectManager.Characters.Any(c => c.PlayerType == PLAYER_TYPE.ENEMY && c.CharacterType == kind && c.Status.HP > 0);
+		Assert.True(standing(CHARA_TYPE.SLIME));
+		BattleTests.Play(() => standing(CHARA_TYPE.BAT));
+		Assert.True(battle.IsExtraPhase);
+		Assert.False(standing(CHARA_TYPE.SLIME));
+		var bat = battle.StageObjectManager.Characters.Single(c => c.PlayerType == PLAYER_TYPE.ENEMY && c.CharacterType == CHARA_TYPE.BAT);
+		BattleTests.Play(() => false);
+		Assert.True(bat.Status.HP <= 0);
+		Assert.True(SceneManager.I.m_IsCleared, "the battle was lost");
+	}
+
+	[Fact]
+	public void TheExtraPhasesMonsterComesOnAfterItsPhaseAndIsFought()
+	{
+		Isolated.Run(typeof(QuestModesTests), nameof(ExtraPhase), 300);
+	}
+}
