@@ -152,13 +152,16 @@ public static class BattleScene
 		SceneBuilder.Set(generator, "m_SkeletonPrefab", Bones(new GameObject("Skeleton"), "Hips_root",
 			"Spine/Spine1/Spine2/RightArm/RightForeArm/RightHand/Wep_null_R", "Spine/Spine1/Spine2/LeftArm/LeftForeArm/LeftHand/Wep_null_L"));
 		Placeholder.Fill(generator);
-		// The human enemy's sling and weapon, and the generator of its looks (its equipment's models).
-		Prefab("Prefabs/Battle/Monster/Human/KingShadow", "Sling", "WeaponControl", "CharacterGenerator");
-		// Its skeleton: its animator (a character's motions), the bones its hits name, and its right hand's weapon null.
-		var skeleton = SceneBuilder.Get<GameObject>(((GameObject)Resources.Load("Prefabs/Battle/Monster/Human/KingShadow")).GetComponent<CharacterGenerator>(), "m_SkeletonPrefab");
-		global::Prefabs.Controller(skeleton.AddComponent<Animator>());
-		Bones(skeleton, "Hips_root/Back_bone", "Hips_root/LeftUpLeg/LeftLeg", "Hips_root/RightUpLeg/RightLeg", "Spine/Spine1/Spine2/Head", "Spine/Spine1/Spine2/LeftArm/LeftForeArm",
-			"Spine/Spine1/Spine2/RightArm/RightForeArm/Wep_null_R");
+		// The human enemy's and the friendly NPC's sling and weapon, and the generator of their looks (their equipment's models).
+		foreach (string human in new[] { "KingShadow", "NPCFriend" })
+		{
+			Prefab("Prefabs/Battle/Monster/Human/" + human, "Sling", "WeaponControl", "CharacterGenerator");
+			// Its skeleton: its animator (a character's motions), the bones its hits name, and its right hand's weapon null.
+			var skeleton = SceneBuilder.Get<GameObject>(((GameObject)Resources.Load("Prefabs/Battle/Monster/Human/" + human)).GetComponent<CharacterGenerator>(), "m_SkeletonPrefab");
+			global::Prefabs.Controller(skeleton.AddComponent<Animator>());
+			Bones(skeleton, "Hips_root/Back_bone", "Hips_root/LeftUpLeg/LeftLeg", "Hips_root/RightUpLeg/RightLeg", "Spine/Spine1/Spine2/Head", "Spine/Spine1/Spine2/LeftArm/LeftForeArm",
+				"Spine/Spine1/Spine2/RightArm/RightForeArm/Wep_null_R");
+		}
 		// The battle's logo animations (an asset map): the victory and clear banners move as one piece,
 		// the clear and defeat logos play as animations.
 		var logos = (AssetMap)Resources.Load("battle/ui/LogoAnimation");
@@ -296,6 +299,8 @@ public static class BattleScene
 			phase.MonsterList = new System.Collections.Generic.List<Character> { new Character { Monster = kind, Position = new Vector3(0, 0, 4), Rotation = 180 } };
 			// A kind that alone is no objective (a phase of it alone ends) has the quest's own monster beside it.
 			if (Companioned.Contains(kind)) phase.MonsterList.Add(new Character { Monster = CHARA_TYPE.SLIME, Position = new Vector3(6, 0, 4), Rotation = 180 });
+			// A quest to protect the friendly NPC (quest type 1) has it on the party's field, of its parameter's own variation.
+			if (battle.battle.questType == (int)QuestType.ProtectNPC) phase.MonsterList.Add(new Character { Monster = CHARA_TYPE.NPC_FRIEND, VariationNo = 1, Position = new Vector3(7, 0, -7) });
 			// The slime reaches the party at the field's near side; another kind's party stands within its reach, 2 before it.
 			phase.PlayerLocation = kind == CHARA_TYPE.SLIME ? new[] { new LocationParameter { Position = new Vector3(-2, 0, -4) }, new LocationParameter { Position = new Vector3(2, 0, -4) } }
 				: new[] { new LocationParameter { Position = new Vector3(-0.5f, 0, 2) }, new LocationParameter { Position = new Vector3(0.5f, 0, 2) } };

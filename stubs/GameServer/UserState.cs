@@ -45,9 +45,9 @@ namespace GameServer
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
 		readonly HashSet<int> pieces = new HashSet<int> { 1 }; // the recipe's pieces held
-		/// The Forest's quests of the game's other battles: the friendly NPC's to protect (quest type 1), the bonus stage
+		/// Forest 1's phases, and the Forest's quests of the game's other battles: the friendly NPC's to protect (quest type 1), the bonus stage
 		/// (type 2, of a turn limit) and the extra phase's, whose phase is followed by one of the extra monster (the bat).
-		const int EscortQuest = 11, BonusQuest = 12, ExtraQuest = 13, ExtraMonster = 9, BonusTurns = 10;
+		const int ForestPhases = 3, EscortQuest = 11, BonusQuest = 12, ExtraQuest = 13, ExtraMonster = 9, BonusTurns = 10;
 		static readonly (int id, string name)[] ForestQuests = { (EscortQuest, "Forest escort"), (BonusQuest, "Forest bonus"), (ExtraQuest, "Forest extra") };
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
@@ -403,7 +403,7 @@ namespace GameServer
 					if (f.ContainsKey(key)) setting[key] = f[key];
 				return With(("setting", setting.DeepClone()), ("result", "ok"));
 			case "/quest/normallist": case "/quest/speciallist":
-				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = 3,
+				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = ForestPhases,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
 				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker): the monsters' from the last, then the Forest's,
 				// as the quest menu shows a balloon's quests from its last; it names the recipe its quest drops a piece of.
@@ -433,14 +433,14 @@ namespace GameServer
 				// flag it starts under; from then the user has taken it (as the game sets it on the answer).
 				int battleFlag = tutorialFlag;
 				if (path == "/quest/battle") tutorialFlag |= QUEST;
-				// One phase of the quest's main monster (the game's CHARA_TYPE number: a monster's quest's
-				// kind, else the slime), its layout and rewards, on one map; the layouts are in the parameter index asset.
+				// The phases of the quest's main monster (the game's CHARA_TYPE number: a monster's quest's
+				// kind, else the slime), their layout and rewards, on one map; the layouts are in the parameter index asset.
 				var (mainEnemy, questName) = MonsterQuests.FirstOrDefault(q => path == "/quest/battle" && 1000 + q.kind == Id("questId"));
-				// Forest 1 has three phases of it; the extra phase's quest's phase is followed by one of its extra monster.
+				// Forest 1 (quest 1) has its phase count of them, another quest one; the extra phase's quest's phase is followed by one of its extra monster.
 				Func<int, int, JsonObject> Phase = (kind, no) => new JsonObject { ["phaseId"] = no, ["mainEnemy"] = kind, ["layoutNo"] = Id("questId"), ["no"] = no,
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
 				bool forest = path == "/quest/battle";
-				var phases = new JsonArray(Enumerable.Range(1, forest && Id("questId") == RecipeQuest ? 3 : 1).Select(no => (JsonNode)Phase(questName == null ? QuestMonster : mainEnemy, no)).ToArray());
+				var phases = new JsonArray(Enumerable.Range(1, forest && Id("questId") == 1 ? ForestPhases : 1).Select(no => (JsonNode)Phase(questName == null ? QuestMonster : mainEnemy, no)).ToArray());
 				if (forest && Id("questId") == ExtraQuest) phases[0]["e"] = Phase(ExtraMonster, 1);
 				// The bonus stage's phase is fought within its turn limit; its bonus rewards by the turns left.
 				if (forest && Id("questId") == BonusQuest) phases[0]["turnLimit"] = BonusTurns;

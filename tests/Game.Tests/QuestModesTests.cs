@@ -18,6 +18,34 @@ public class QuestModesTests
 		return BattleManager.I;
 	}
 
+	/// The NPC to protect: it stands on the party's field and plays its AI on its turns; the battle is
+	/// won when the slime falls with it standing, and lost when it falls (the slime's blow felling it),
+	/// the slime standing.
+	static void ProtectNPC(string falls)
+	{
+		var battle = Enter("Forest escort");
+		var npc = (FriendlyHumanNPC)battle.StageObjectManager.Characters.Single(c => c.CharacterType == CHARA_TYPE.NPC_FRIEND);
+		var slime = battle.StageObjectManager.Characters.Single(c => c.CharacterType == CHARA_TYPE.SLIME);
+		Assert.Equal(PLAYER_TYPE.FRIEND, npc.PlayerType);
+		BattleTests.Play(() => npc.LastTurnAIPlayed > 0 && battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && battle.CurrentPlayer is Player); // a player's turn after the NPC's
+		Assert.True(npc.LastTurnAIPlayed > 0, "its AI never played");
+		if (bool.Parse(falls)) npc.Operator.ExecuteOperations(slime.CreateDamageOperation(npc, new AttackInfo { Attack = 100000, Attributes = AttackAttributes.Blow }));
+		BattleTests.Play(() => false);
+		Console.WriteLine("[test] NPC HP " + npc.Status.HP + ", slime HP " + slime.Status.HP);
+		Assert.Equal(BATTLE_STATE.BATTLE_END, battle.State.CurrentStateNo);
+		Assert.Equal(!bool.Parse(falls), SceneManager.I.m_IsCleared);
+		Assert.Equal(bool.Parse(falls), npc.Status.HP <= 0);
+		Assert.Equal(bool.Parse(falls), slime.Status.HP > 0);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TheNPCToProtectStandsWithThePartyAndItsFallLosesTheBattle(bool falls)
+	{
+		Isolated.Run(typeof(QuestModesTests), nameof(ProtectNPC), 300, null, falls.ToString());
+	}
+
 	/// The bonus stage: the turn list shows the turns left of its limit, which each turn counts down;
 	/// its win shows the bonus result, whose stamp and reward are those of the turns left, and its
 	/// OK ends the battle cleared.
