@@ -55,9 +55,18 @@ namespace GameServer
 		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
+		bool watchGiven; // the gift of a friend met on the quest map, given once
+		JsonObject coopInvite; // a mutual follower's invitation to their lobby, which Home offers
+		/// The leader's looks (its face, whose letter is its gender, and its eyes), which the registration sets.
+		readonly JsonObject leaderAvatar = new JsonObject { ["face"] = "m1", ["eye"] = 1 };
+		/// The weapons a new player picks from at registration (the registration's 1 to 3), as the game's initial weapon select shows them.
+		static readonly string[] InitialWeapons = { "w_b_1001_01", "w_l_1003_01", "w_h_1002_01" };
 		/// The tower's floors (floor n's quest is 100 + n) and the one being climbed: those below it are cleared.
 		const int TowerFloors = 2;
 		int towerFloor = 1;
+		/// A tower run's area points: the turns its floors may take (a run is its event token), and each run's left.
+		const int RunTurns = 30;
+		readonly Dictionary<string, int> runTurns = new Dictionary<string, int>();
 		string mail, password; // the account transfer's, once set
 
 		/// Whether the request's mail and password are the ones this user set for the account transfer.
@@ -193,7 +202,7 @@ namespace GameServer
 		{
 			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == id && (int)e["position"] == p).DeepClone();
 			return new JsonObject { ["id"] = id, ["charaId"] = id, ["leader"] = id == 1, ["name"] = (string)my["name"],
-				["avatar"] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
+				["avatar"] = id == 1 ? leaderAvatar.DeepClone() : new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
 				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4),
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
@@ -270,6 +279,9 @@ namespace GameServer
 			return o;
 		}
 
+		/// A tower run's area points, from those left before a floor to those left now.
+		static JsonObject AreaPoints(int previous, int current) { return new JsonObject { ["previousTurn"] = previous, ["currentTurn"] = current, ["maxTurn"] = RunTurns }; }
+
 		JsonNode My() { return my.DeepClone(); }
 		JsonNode MyExt() { return myExt.DeepClone(); }
 
@@ -282,8 +294,15 @@ namespace GameServer
 			if (questAt > 0) { f["questId"] = path.Substring(questAt + 9); path = path.Substring(0, questAt); }
 			switch (path)
 			{
-			case "/user/create":
+			case "/user/create": // the name, the leader's face and eyes, and the weapon it starts with
 				if (Field("name").Length > 0) my["name"] = Field("name");
+				if (Field("leaderFace").Length > 0) leaderAvatar["face"] = Field("leaderFace");
+				if (Id("leaderEye") > 0) leaderAvatar["eye"] = Id("leaderEye");
+				if (Id("initWeapon") >= 1 && Id("initWeapon") <= InitialWeapons.Length)
+				{
+					equipments[0]["model"] = InitialWeapons[Id("initWeapon") - 1];
+					equipments[0]["name"] = InitialWeapons[Id("initWeapon") - 1];
+				}
 				return With(("my", My()));
 			case "/user/login":
 				return With(("my", My()), ("myext", MyExt()), ("charas", Charas()), ("equipments", List(equipments)),
@@ -305,7 +324,7 @@ namespace GameServer
 				return With(("myExt", MyExt()));
 			case "/user/home":
 				return With(("my", My()), ("myExt", MyExt()), ("charas", Charas()), ("count", presents.Count),
-					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()), ("canMultiPlay", true));
+					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()), ("canMultiPlay", true), ("coopInvite", coopInvite?.DeepClone()));
 			case "/user/updatetutorialflag":
 				tutorialFlag |= Id("flag");
 				return With(("tutorialFlag", tutorialFlag));
@@ -422,13 +441,20 @@ namespace GameServer
 					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
-					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
+					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
+					("reward", following.Count == 0 || watchGiven ? null : new JsonObject { ["rewardItemId"] = 1, ["rewardItemType"] = 1, ["rewardItemCount"] = 1, ["rewardItemAttributes"] = "5", ["rewardItemOrder"] = 1 }));
+			case "/quest/assignuserwatch": // the map friend's gift (5 gems) goes to the present box
+				if (following.Count == 0 || watchGiven || Id("order") != 1) return Error(ERR_PRESENT_NOT_EXIST_PRESENT, "No such gift.");
+				watchGiven = true;
+				presents.Add(new JsonObject { ["id"] = "w1", ["text"] = "Friend's gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
+				return With(("result", "ok"));
 			case "/quest/battle": case "/coop/battle": case "/eventtower/battle": // a tower floor's token is its run's event token, which the next floor and the result send
 				if (path == "/coop/battle" && MyLobby() == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				if (path == "/eventtower/battle" && (Id("questId") <= 100 || Id("questId") > 100 + towerFloor)) return Error(ERR_QUEST_CANNOT_PLAY_QUEST, "This floor is not open.");
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
 				battles[Field("token")] = Id("questId");
+				if (path == "/eventtower/battle") runTurns.TryAdd(Field("token"), RunTurns);
 				// A quest battle takes the quest lesson while QUEST is not held, so it is answered the
 				// flag it starts under; from then the user has taken it (as the game sets it on the answer).
 				int battleFlag = tutorialFlag;
@@ -454,7 +480,11 @@ namespace GameServer
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
 					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),
-					("tutorialFlag", battleFlag), ("tutorials", new JsonArray()), ("eventToken", path == "/eventtower/battle" ? Field("token") : null));
+					("tutorialFlag", battleFlag), ("tutorials", new JsonArray()), ("eventToken", path == "/eventtower/battle" ? Field("token") : null),
+					// A tower floor is fought against its boss (the list names each floor's); the last one ends the run. A new run has all its area points.
+					("isBossStage", path == "/eventtower/battle"), ("maxStage", path == "/eventtower/battle" && Id("questId") - 100 == TowerFloors),
+					("continuousPoint", path == "/eventtower/battle" ? AreaPoints(runTurns[Field("token")], runTurns[Field("token")]) : null),
+					("continuousReward", path == "/eventtower/battle" ? new JsonObject { ["title"] = "Tower run", ["message"] = "Climb the floors within the run's turns.", ["items"] = new JsonArray(), ["equipments"] = new JsonArray(), ["elements"] = new JsonArray() } : null));
 			case "/quest/enemyequipment": // each human enemy variation ("type_variation,variation|..."): the starter weapon, head and body
 				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
 					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
@@ -466,6 +496,10 @@ namespace GameServer
 				int towerStage, nextStage = 0;
 				if (path == "/eventtower/result" && (!battles.TryGetValue(Field("eventToken"), out towerStage) || towerStage != Id("stageId"))) return Error(ERR_QUEST_NOT_EXIST_QUEST_DATA, "No such floor battle.");
 				if (path == "/eventtower/result" && clear && Id("stageId") - 100 < TowerFloors) { nextStage = Id("stageId") + 1; towerFloor = Math.Max(towerFloor, nextStage - 100); }
+				// A cleared floor spends its turns from the run's area points (the result's turn is what its turn limit leaves, which a floor does not set:
+				// minus the turns it took); a floor lost or retired loses them all.
+				int turnsBefore = path == "/eventtower/result" ? runTurns[Field("eventToken")] : 0;
+				if (path == "/eventtower/result") runTurns[Field("eventToken")] = clear ? Math.Max(0, turnsBefore + Id("turn")) : 0;
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
 				// QUEST2 is the user who cleared the quest lesson's quest.
 				if (clear && path == "/quest/result" && (tutorialFlag & QUEST) != 0) tutorialFlag |= QUEST2;
@@ -483,8 +517,9 @@ namespace GameServer
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
 					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null),
 					("clearCache", drop ? new JsonArray("Equipments", "Recipes") : new JsonArray()), // the caches of what the drop changed
-					("nextStageId", nextStage), ("dispPanel", path == "/quest/result" ? 1 : 0)); // a quest's result returns to its town on the quest menu (QUEST_MENU)
-			case "/quest/continue": // a gem revives the party
+					("nextStageId", nextStage), ("dispPanel", path == "/quest/result" ? 1 : 0), // a quest's result returns to its town on the quest menu (QUEST_MENU)
+					("continuousPoint", path == "/eventtower/result" ? AreaPoints(turnsBefore, runTurns[Field("eventToken")]) : null));
+			case "/quest/continue": case "/eventtower/continue": // a gem revives the party
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 1;
 				return With(("result", "SUCCESS"), ("myExt", MyExt()));
@@ -561,16 +596,23 @@ namespace GameServer
 				my["money"] = (int)my["money"] + taken.Where(p => (int)p["type"] == 2).Sum(p => int.Parse((string)p["attributes"]));
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
-				lobbies[(int)my["id"]] = new JsonObject { ["userId"] = my["id"].DeepClone(), ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
+				lobbies[(int)my["id"]] = new JsonObject { ["userId"] = my["id"].DeepClone(), ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"), ["iKey"] = Guid.NewGuid().ToString("N"),
 					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/" + my["id"], ["ownerUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
 				return With(("userLobby", lobbies[(int)my["id"]].DeepClone()));
 			case "/coop/search": case "/coop/searchnear":
 				return With(("lobbies", new JsonArray(lobbies.Values.Where(l => Id("questId") == 0 || (int)l["questId"] == Id("questId")).Select(l => l.DeepClone()).ToArray())));
-			case "/coop/apply":
-				if (!lobbies.ContainsKey(Id("targetUserId"))) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
-				JsonObject lobby = lobbies[Id("targetUserId")];
+			case "/friend/mutualinvite": // to a mutual follower, by the lobby's key
+				UserState invited = users.FirstOrDefault(u => (int)u.my["id"] == Id("toUserId"));
+				if (invited == null || !following.Contains(Id("toUserId")) || !FollowsMe(Id("toUserId"))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not a mutual follower.");
+				if ((string)MyLobby()?["iKey"] != Field("lbt")) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
+				invited.coopInvite = new JsonObject { ["lobbyToken"] = Field("lbt"), ["name"] = (string)my["name"], ["requiredTicket"] = 0, ["ticket"] = 0 };
+				return With(("result", "ok"));
+			case "/coop/apply": case "/coop/find/": // a lobby found by its owner, or by the key of an invitation
+				JsonObject lobby = path == "/coop/find/" ? lobbies.Values.FirstOrDefault(l => (string)l["iKey"] == Field("lobbyToken")) : lobbies.GetValueOrDefault(Id("targetUserId"));
+				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				lobby["guestUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] });
 				lobby["partnerUserId"] = my["id"].DeepClone();
+				if (path == "/coop/find/") coopInvite = null;
 				return With(("userLobby", LobbyView(lobby)));
 			case "/coop/cancelhost": case "/coop/cancelguest":
 				lobbies.Remove((int)my["id"]);
