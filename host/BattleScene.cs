@@ -78,6 +78,7 @@ public static class BattleScene
 		SceneBuilder.Add("EffectManager", "EffectManager");
 		SceneBuilder.Add("DropItemManager", "DropItemManager");
 		SceneBuilder.Add("TutorialManager", "TutorialManager");
+		SceneBuilder.Add("ExtraPhaseBossEffect", "ExtraPhaseBossEffect");
 		// The help page that a quest's first battle opens with (found by its class).
 		SceneBuilder.Add("BattleHelpWindow", "BattleHelpWindow");
 		// The co-op manager finds the all-sling skill manager on its own object, and the realtime
@@ -151,13 +152,16 @@ public static class BattleScene
 		SceneBuilder.Set(generator, "m_SkeletonPrefab", Bones(new GameObject("Skeleton"), "Hips_root",
 			"Spine/Spine1/Spine2/RightArm/RightForeArm/RightHand/Wep_null_R", "Spine/Spine1/Spine2/LeftArm/LeftForeArm/LeftHand/Wep_null_L"));
 		Placeholder.Fill(generator);
-		// The human enemy's sling and weapon, and the generator of its looks (its equipment's models).
-		Prefab("Prefabs/Battle/Monster/Human/KingShadow", "Sling", "WeaponControl", "CharacterGenerator");
-		// Its skeleton: its animator (a character's motions), the bones its hits name, and its right hand's weapon null.
-		var skeleton = SceneBuilder.Get<GameObject>(((GameObject)Resources.Load("Prefabs/Battle/Monster/Human/KingShadow")).GetComponent<CharacterGenerator>(), "m_SkeletonPrefab");
-		global::Prefabs.Controller(skeleton.AddComponent<Animator>());
-		Bones(skeleton, "Hips_root/Back_bone", "Hips_root/LeftUpLeg/LeftLeg", "Hips_root/RightUpLeg/RightLeg", "Spine/Spine1/Spine2/Head", "Spine/Spine1/Spine2/LeftArm/LeftForeArm",
-			"Spine/Spine1/Spine2/RightArm/RightForeArm/Wep_null_R");
+		// The human enemy's and the friendly NPC's sling and weapon, and the generator of their looks (their equipment's models).
+		foreach (string human in new[] { "KingShadow", "NPCFriend" })
+		{
+			Prefab("Prefabs/Battle/Monster/Human/" + human, "Sling", "WeaponControl", "CharacterGenerator");
+			// Its skeleton: its animator (a character's motions), the bones its hits name, and its right hand's weapon null.
+			var skeleton = SceneBuilder.Get<GameObject>(((GameObject)Resources.Load("Prefabs/Battle/Monster/Human/" + human)).GetComponent<CharacterGenerator>(), "m_SkeletonPrefab");
+			global::Prefabs.Controller(skeleton.AddComponent<Animator>());
+			Bones(skeleton, "Hips_root/Back_bone", "Hips_root/LeftUpLeg/LeftLeg", "Hips_root/RightUpLeg/RightLeg", "Spine/Spine1/Spine2/Head", "Spine/Spine1/Spine2/LeftArm/LeftForeArm",
+				"Spine/Spine1/Spine2/RightArm/RightForeArm/Wep_null_R");
+		}
 		// The battle's logo animations (an asset map): the victory and clear banners move as one piece,
 		// the clear and defeat logos play as animations.
 		var logos = (AssetMap)Resources.Load("battle/ui/LogoAnimation");
@@ -173,6 +177,9 @@ public static class BattleScene
 		// The result's OK and NO buttons, each showing its label.
 		Give("Menu_ResultInGame", "button", typeof(TextMesh), typeof(EX2D_Button)).name = "ButtonOK";
 		Give("Menu_ResultInGame", "buttonNo", typeof(TextMesh), typeof(EX2D_Button)).name = "ButtonNO";
+		// The bonus stage's result: its reward items' list item, and its stamp drawn by a renderer.
+		Give("Menu_ResultBonusStage", "m_rewardPrefab", typeof(ListItemReward));
+		Give("Menu_ResultBonusStage", "m_stamp", typeof(MeshRenderer));
 		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
 		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
 		Give("Menu_TurnList", "itemPrefab", typeof(TurnListItem));
@@ -282,7 +289,7 @@ public static class BattleScene
 		// The human enemies' stats (their looks are the equipment the server names for them).
 		index.HumanList.HumanList = new System.Collections.Generic.List<Human> { new Human { Level = 1, HP = 800, deffence = 50, Atb = 25, attackPower = 30 } };
 		var resources = new System.Collections.Generic.List<CharacterResource>();
-		foreach (BattleDataModel model in battle.battle.battle)
+		foreach (BattleDataModel model in battle.battle.battle.SelectMany(WithExtraPhases))
 		{
 			var kind = (CHARA_TYPE)model.mainEnemy;
 			var phase = ScriptableObject.CreateInstance<PhaseParameter>();
@@ -292,6 +299,8 @@ public static class BattleScene
 			phase.MonsterList = new System.Collections.Generic.List<Character> { new Character { Monster = kind, Position = new Vector3(0, 0, 4), Rotation = 180 } };
 			// A kind that alone is no objective (a phase of it alone ends) has the quest's own monster beside it.
 			if (Companioned.Contains(kind)) phase.MonsterList.Add(new Character { Monster = CHARA_TYPE.SLIME, Position = new Vector3(6, 0, 4), Rotation = 180 });
+			// A quest to protect the friendly NPC (quest type 1) has it on the party's field, of its parameter's own variation.
+			if (battle.battle.questType == (int)QuestType.ProtectNPC) phase.MonsterList.Add(new Character { Monster = CHARA_TYPE.NPC_FRIEND, VariationNo = 1, Position = new Vector3(7, 0, -7) });
 			// The slime reaches the party at the field's near side; another kind's party stands within its reach, 2 before it.
 			phase.PlayerLocation = kind == CHARA_TYPE.SLIME ? new[] { new LocationParameter { Position = new Vector3(-2, 0, -4) }, new LocationParameter { Position = new Vector3(2, 0, -4) } }
 				: new[] { new LocationParameter { Position = new Vector3(-0.5f, 0, 2) }, new LocationParameter { Position = new Vector3(0.5f, 0, 2) } };
@@ -322,6 +331,12 @@ public static class BattleScene
 				}
 		});
 		return index;
+	}
+
+	/// A phase and the extra phases that follow it (each its phase's `e`).
+	static IEnumerable<BattleDataModel> WithExtraPhases(BattleDataModel phase)
+	{
+		for (; phase != null; phase = phase.e) yield return phase;
 	}
 
 	/// A kind's own attack table where its AI reads more than three attacks: the mole's (attacks, element
