@@ -115,9 +115,17 @@ namespace UnityEngine
 		public int value;
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-		/// A name the built-in layers lack is one of the project's own layers (8 up), numbered on first use.
-		public static int NameToLayer(string name) { if (!names.Contains(name)) names.Add(name); return names.IndexOf(name); }
+		/// The built-in layers (0-7) and the project's own at the numbers its code fixes (8 up, LayerMaskDef).
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+			"Floor", "GUI", "Wall", "Player", "GUI3D", "GUIBG", "GUIClip", "GUIOverClip", "GUIModel", "GUIRecipe",
+			"DamageCollison", "OtherCollision", "IgnoreAll", "", "SlingSkillCollider", "", "", "", "", "", "", "", "EvolveEventBaseObj", "EvolveEventEvolveObj" };
+		/// A project layer the code names but never numbers (a stage object's, say) takes the first free number on first use.
+		public static int NameToLayer(string name)
+		{
+			int i = Array.IndexOf(names, name);
+			if (i < 0 && name != "" && (i = Array.IndexOf(names, "", 8)) >= 0) names[i] = name;
+			return i;
+		}
 	}
 
 	/// Scene queries against the colliders' boxes; no bodies are moved.

@@ -228,7 +228,7 @@ public class SkillsTests
 	[Fact]
 	public void ATransformableWeaponTransformsAtItsGaugesRequirement()
 	{
-		Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms), 420);
+		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms), 420), line => line.Contains("NullReferenceException"));
 	}
 
 	/// A link skill: the second character's body carries a circle link skill (its parameters in the
