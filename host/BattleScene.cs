@@ -78,6 +78,8 @@ public static class BattleScene
 		SceneBuilder.Add("EffectManager", "EffectManager");
 		SceneBuilder.Add("DropItemManager", "DropItemManager");
 		SceneBuilder.Add("TutorialManager", "TutorialManager");
+		// A long touch on a monster opens its info.
+		SceneBuilder.Add("LibraInputHandler", "LibraInputHandler");
 		// The help page that a quest's first battle opens with (found by its class).
 		SceneBuilder.Add("BattleHelpWindow", "BattleHelpWindow");
 		// The co-op manager finds the all-sling skill manager on its own object, and the realtime

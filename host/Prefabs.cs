@@ -50,6 +50,8 @@ public static class Prefabs
 			foreach (string jump in new[] { "_FirstJumpAttack", "_SecondJumpAttack" }) SceneBuilder.Set(main, jump, Placeholder.Fill(main.gameObject.AddComponent<JumpAttackThrowable>()));
 		Add(main, typeof(Rigidbody));
 		Add(main, typeof(SphereCollider));
+		// A monster holds its sling skill collider, on that layer, which a sling skill's bullets and the long touch meet.
+		if (main is Monster) Child(main.transform, "SlingSkillCollider", typeof(SphereCollider)).gameObject.layer = LayerMask.NameToLayer("SlingSkillCollider");
 		Add(main, typeof(Animator));
 		var motions = Controller(main.GetComponent<Animator>());
 		Add(main, typeof(CollisionDetector));

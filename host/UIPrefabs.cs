@@ -131,6 +131,15 @@ public static class UIPrefabs
 		Placeholder.Carries["QuestPartyConfirmSelectButton"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
 		// A button is touched through its collider.
 		Rule("EX2D_Button", c => Companion<BoxCollider>(c.gameObject));
+		// The monster's info takes touches on the GUI layer and closes by a touch anywhere: its close
+		// button covers the screen.
+		Rule("Menu_Libra", c => {
+			GameObject close = Children(c, "Close_Button");
+			close.layer = LayerMask.NameToLayer("GUI");
+			close.Companion<EX2D_Button>();
+			close.Companion<BoxCollider>().size = new Vector3(10000, 10000, 0);
+			((Menu_Libra)c).GUILayerMask = 1 << close.layer;
+		});
 		// Home's buttons.
 		Rule("Menu_Home", c => {
 			foreach (FieldInfo f in typeof(Menu_Home).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.StartsWith("m_Button") && f.FieldType == typeof(GameObject)))

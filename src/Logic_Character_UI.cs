@@ -31,6 +31,10 @@ public class Logic_Character_UI : Logic_Character_Base
 		// UI
 		m_Circle = Owner.CacheTrans.GetComponentInChildren<Circle>();
 		m_HpRing = HPRing.Create( Owner.CacheTrans, Vector3.zero, 0f, Owner.HPColor );
+		// The arrow the character's info points it out by, over its HP ring, hidden until shown.
+		m_LibraArrow = Instantiate( Resources.Load( "Prefabs/Battle/UI/LibraArrow", typeof( LibraArrow ) ) ) as LibraArrow;
+		m_LibraArrow.Initialize( Owner );
+		m_LibraArrow.Stop();
 
 		BuffUI = Instantiate( Resources.Load( "Prefabs/Battle/UI/BuffUI", typeof( BuffUI ) ) ) as BuffUI;
 		BuffUI.transform.parent = GameObject.Find( "BuffUIRoot" ).transform;

@@ -401,7 +401,10 @@ namespace UnityEngine
 			RunLoads();
 			foreach (MonoBehaviour b in Live())
 				if (!b.started && b.awoken && b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
-			for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime) Each("FixedUpdate");
+			fixedTime += Time.deltaTime;
+			Time.fixedStep = true;
+			for (; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime) Each("FixedUpdate");
+			Time.fixedStep = false;
 			foreach (MonoBehaviour b in Live()) if (b.started && b.isActiveAndEnabled) Send(b, "Update");
 			foreach (Animator a in Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Animator>()).ToArray()) if (a.enabled) a.CallEvents();
 			RunInvokes();

@@ -4,7 +4,10 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static float levelStart;
-		public static float deltaTime { get; private set; }
+		static float frameDeltaTime;
+		/// In a fixed step (FixedUpdate), the fixed step's time, as the engine gives it.
+		public static float deltaTime { get { return fixedStep ? fixedDeltaTime : frameDeltaTime; } private set { frameDeltaTime = value; } }
+		internal static bool fixedStep;
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }

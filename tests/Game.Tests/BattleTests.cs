@@ -453,6 +453,35 @@ public class BattleTests
 		Assert.Equal("UIScene", Application.loadedLevelName);
 	}
 
+	/// The monster's info: in a battle from the quest menu, at the player's turn, a touch held on the
+	/// monster opens its info (its name) after 0.64 s; the touch's end closes it.
+	static void LongTouchShowsInfo()
+	{
+		Menu_Quest quest = ToPartyConfirmation();
+		PlayerPrefs.SetString(TutorialManager.QuestHelpImg_Skill, string.Empty);
+		UiTests.Tap(quest, "ButtonQuestStart");
+		UiTests.Until(() => { PassTalk(); return BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN; }, 60);
+		var monster = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		var libra = GUIManager.GetMenu<Menu_Libra>(false);
+		Vector3 at = BattleManager.I.BattleCamera.camera.WorldToScreenPoint(monster.CacheTrans.position);
+		Input.touches = new[] { new Touch { position = at, phase = TouchPhase.Began } };
+		Engine.Step();
+		Input.touches = new[] { new Touch { position = at, phase = TouchPhase.Stationary } };
+		for (float start = Time.time; Time.time - start < 0.5f; ) Engine.Step();
+		Assert.Equal(EX2D_GUIController.State.Closed, libra.CurrentState);
+		UiTests.Until(() => libra.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.Equal(monster.DisplayName, SceneBuilder.Get<TextMesh>(libra, "nameText").text);
+		Engine.Step(); // the finger still held as the info shows
+		Input.touches = new[] { new Touch { position = at, phase = TouchPhase.Ended } };
+		Engine.Step();
+		Input.touches = new Touch[0];
+		UiTests.Until(() => libra.CurrentState == EX2D_GUIController.State.Closed, 5);
+		Assert.Equal(EX2D_GUIController.State.Closed, libra.CurrentState);
+	}
+
+	[Fact]
+	public void ALongTouchOnAMonsterShowsItsInfo() { Isolated.Run(typeof(BattleTests), nameof(LongTouchShowsInfo), 200); }
+
 	[Fact]
 	public void AQuestStartWithTooFewActionPointsOffersARecovery() { Isolated.Run(typeof(BattleTests), nameof(TooFewActionPoints), 200); }
 }
