@@ -43,8 +43,15 @@ public static class Host
 			Placeholder.NamedClasses[effect.Split(' ')[0]] = effect.Split(' ')[1];
 		Placeholder.Rules["EffectBase"] = c => {
 			if (c.name == "SlingSkill_TrajectoryPoint" || c.name == "SlingSkill_ImpactPoint") Placeholder.Fill(c.gameObject.AddComponent(c.name.EndsWith("ImpactPoint") ? typeof(TrajectoryImpactPoint) : typeof(TrajectoryPoint)));
-			if (c.name.StartsWith("bullet") || c.name.EndsWith("Bullet")) c.gameObject.AddComponent<SlingSkillBullet>();
+			if (!c.name.StartsWith("bullet") && !c.name.EndsWith("Bullet")) return;
+			// A bullet flies as a kinematic body on the sling skill layer, whose colliders alone it meets.
+			c.gameObject.AddComponent<SlingSkillBullet>();
+			c.gameObject.AddComponent<SphereCollider>();
+			c.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+			c.gameObject.layer = LayerMask.NameToLayer("SlingSkillCollider");
 		};
+		// The project's physics: the sling skill layer meets no other layer.
+		for (int layer = 0; layer < 32; layer++) if (layer != LayerMask.NameToLayer("SlingSkillCollider")) Physics.IgnoreLayerCollision(LayerMask.NameToLayer("SlingSkillCollider"), layer);
 		// An effect can follow its owner (a chaser, idle unless given a target).
 		Placeholder.Carries["EffectBase"] = new[] { typeof(Chaser) };
 		// What the prefabs carry beside their class: the battle talk menu's frame turns with the

@@ -393,7 +393,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Live()) if (b.isActiveAndEnabled && !b.destroyed) Send(b, message);
 		}
 
-		/// Runs one frame: time, pending scene loads, Start, FixedUpdate, Update, animation events,
+		/// Runs one frame: time, pending scene loads, Start, FixedUpdate, contacts, Update, animation events,
 		/// delayed calls, coroutines, LateUpdate, OnGUI, end-of-frame coroutines and delayed destroys.
 		public static void Step()
 		{
@@ -405,6 +405,7 @@ namespace UnityEngine
 			Time.fixedStep = true;
 			for (; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime) Each("FixedUpdate");
 			Time.fixedStep = false;
+			Physics.Contacts();
 			foreach (MonoBehaviour b in Live()) if (b.started && b.isActiveAndEnabled) Send(b, "Update");
 			foreach (Animator a in Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Animator>()).ToArray()) if (a.enabled) a.CallEvents();
 			RunInvokes();

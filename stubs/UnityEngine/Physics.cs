@@ -128,11 +128,53 @@ namespace UnityEngine
 		}
 	}
 
-	/// Scene queries against the colliders' boxes; no bodies are moved.
+	/// Scene queries against the colliders' boxes; no bodies are moved. A kinematic body moved by its
+	/// transform is told of the colliders it meets (see Contacts).
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
 		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+
+		static readonly bool[,] ignored = new bool[32, 32];
+		/// The project's layer collision matrix: every layer meets every other unless set apart.
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { ignored[layer1, layer2] = ignored[layer2, layer1] = ignore; }
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
+
+		static readonly Dictionary<Rigidbody, Vector3> placed = new Dictionary<Rigidbody, Vector3>();
+		static readonly Dictionary<Rigidbody, HashSet<Collider>> touching = new Dictionary<Rigidbody, HashSet<Collider>>();
+
+		/// Once a frame: a kinematic body moved since the last frame whose collider's box meets another
+		/// collider's (of a layer its own meets) gets OnTriggerEnter where either is a trigger, else
+		/// OnCollisionEnter where the other belongs to a body the physics moves (a kinematic body meets
+		/// no static collider), once until they part. The bodies the physics would move are moved by the
+		/// game's own logic here, which reports their contacts.
+		internal static void Contacts()
+		{
+			foreach (Rigidbody body in touching.Keys.Where(b => b == null || !b.gameObject.activeInHierarchy).ToArray()) { touching.Remove(body); placed.Remove(body); }
+			Collider[] all = null;
+			foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+			{
+				Vector3 last;
+				bool moved = placed.TryGetValue(body, out last) && last != body.position;
+				placed[body] = body.position;
+				if (!moved || !body.isKinematic || !body.detectCollisions) continue;
+				all = all ?? Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
+				HashSet<Collider> met;
+				if (!touching.TryGetValue(body, out met)) touching[body] = met = new HashSet<Collider>();
+				var now = new HashSet<Collider>();
+				foreach (Collider own in body.GetComponentsInChildren<Collider>().Where(c => c.enabled))
+					foreach (Collider other in all.Where(c => c.GetComponentInParent<Rigidbody>() != body && !ignored[own.gameObject.layer, c.gameObject.layer] && c.bounds.Intersects(own.bounds)))
+					{
+						Rigidbody otherBody = other.GetComponentInParent<Rigidbody>();
+						bool trigger = own.isTrigger || other.isTrigger;
+						if (!trigger && (otherBody == null || otherBody.isKinematic) || !now.Add(other) || met.Contains(other)) continue;
+						if (trigger) body.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+						else body.SendMessage("OnCollisionEnter", new Collision { collider = other, contacts = new[] { new ContactPoint { point = Vector3.Min(Vector3.Max(body.position, other.bounds.min), other.bounds.max),
+							normal = (body.position - other.bounds.center).normalized, thisCollider = own, otherCollider = other } } }, SendMessageOptions.DontRequireReceiver);
+					}
+				touching[body] = now;
+			}
+		}
 
 		static IEnumerable<Collider> Colliders(int layerMask)
 		{

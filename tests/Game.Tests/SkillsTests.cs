@@ -216,10 +216,13 @@ public class SkillsTests
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_SkillSelect>(false), "slingSkillButton"));
 		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, holder.State.Current);
 		Assert.IsType<SlingSkill_Glove>(holder.GetComponent<SlingSkillBase>());
-		BattleTests.Shoot(holder, newest());
+		CharacterBase target = newest();
+		int hp = target.Status.HP;
+		BattleTests.Shoot(holder, target);
 		UiTests.Until(() => holder.State.Current != Logic_Character_State.STATE.SLING_HOLD, 20);
 		Assert.Equal(0, holder.Status.SkillPoint);
 		UiTests.Until(() => !holder.WeaponTrans.IsTransed, 30);
+		Assert.True(target.Status.HP < hp, "the glove's bullets did not hurt the monster they reached");
 		Assert.Same(holder, BattleManager.I.CurrentPlayer);
 		Assert.True(weapon.GetCurrentAnimatorStateInfo(0).IsName("Untrans"));
 		Assert.Same(BattleMasterDataCache.equipTypeParam.comboRates.GetRateData(WeaponParameter.TYPE.GLOVE, RARITY_TYPE.C), holder.Parameter.WeaponComboRate);
