@@ -461,7 +461,7 @@ namespace GameServer
 					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null),
 					("clearCache", drop ? new JsonArray("Equipments", "Recipes") : new JsonArray()), // the caches of what the drop changed
 					("nextStageId", nextStage), ("dispPanel", path == "/quest/result" ? 1 : 0)); // a quest's result returns to its town on the quest menu (QUEST_MENU)
-			case "/quest/continue": // a gem revives the party
+			case "/quest/continue": case "/coop/continue": // a gem revives the party (in co-op, the deciding client's)
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 1;
 				return With(("result", "SUCCESS"), ("myExt", MyExt()));
