@@ -378,7 +378,7 @@ public class State_Battle_TurnSetup : State_Battle_Base
 			// ソートを行い次キャラクターがどの位置にいるのか更新
 			UpdateGroupOrder();
 			// 次のキャラクターへ
-			var next_char = Singleton<BattleManager>.I.Groups.First().Members.First().Owner;
+			var next_char = Lead(Singleton<BattleManager>.I.Groups.First()).Owner;
 			Owner.ActivePlayerId = next_char.Id;
 			Singleton<BattleManager>.I.CurrentCharacter.SpeedCounter.Reset();
 		}
@@ -424,9 +424,9 @@ public class State_Battle_TurnSetup : State_Battle_Base
 
 		//グループ分けしてるからスピードが同じでもグループが違う場合は順番に行動する
 		SpeedCounter.Group[] groups = characters.Select(c => c.SpeedCounter.GetGroup()).Distinct(). // グループ化しておく
-			OrderBy(g => g.Members.First().Owner.Id).// 最後にIdをソート
-			OrderByDescending(g => g.Members.First().CurrentSpeed).// スピードが速い順にソートする。
-			OrderByDescending(g => g.Members.First().Priority).ToArray(); // 優先度が高い順(ソートを保存するために降順に)
+			OrderBy(g => Lead(g).Owner.Id).// 最後にIdをソート
+			OrderByDescending(g => Lead(g).CurrentSpeed).// スピードが速い順にソートする。
+			OrderByDescending(g => Lead(g).Priority).ToArray(); // 優先度が高い順(ソートを保存するために降順に)
 
 		// ソート済みの配列を元の配列にコピーする(拘束しているのでバトル画面のインスタンスを上書きする必要性があるため)
 		Owner.Groups.Clear();
@@ -445,6 +445,12 @@ public class State_Battle_TurnSetup : State_Battle_Base
 		GUIManager.GetMenu<Menu_TurnList>().Refresh();
 		// ターン表情報の開く
 		GUIManager.GetMenu<Menu_TurnList>().Open(true);
+	}
+
+	/// <summary>A group's first living member, which takes the group's turn (a felled summon stays in its group).</summary>
+	private static SpeedCounter Lead(SpeedCounter.Group group)
+	{
+		return group.Members.First(m => !m.Owner.IsDead);
 	}
 
 	private Coop_Model_BattleChange.Status[] UpdateSpeedOfCharacters()

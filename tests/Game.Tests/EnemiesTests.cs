@@ -236,6 +236,45 @@ public class EnemiesTests
 		Isolated.Run(typeof(EnemiesTests), nameof(HandedTurns), 300, null, kind, distances, state, first.ToString(), turns.ToString(), sound);
 	}
 
+	/// A felled summon: the holy dragon's quest picked in the quest menu, the party's shots aimed away
+	/// from the monsters until the dragon has summoned; its mini dragons share one turn group, whose
+	/// first is felled at once. The battle's turns go on: none goes to a fallen monster, and the
+	/// group's goes to a living mini dragon, which plays it.
+	static void FallenSummon()
+	{
+		UiTests.Tap(BattleTests.ToPartyConfirmation(UiTests.AtHome(), "Holy dragon"), "ButtonQuestStart");
+		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		var battle = Singleton<BattleManager>.I;
+		UnityEngine.Random.seed = 1; // the dragon's choices, repeatable
+		var handed = new List<string>();
+		Func<bool> away = () => {
+			CharacterBase current = battle.CurrentCharacter;
+			if (battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && current != null && current.IsDead && !handed.Contains(current.name)) handed.Add(current.name);
+			if (battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && current is Player && current.State.Current == Logic_Character_State.STATE.ATTACK_HOLD)
+				BattleTests.Shoot(current, current.CacheTrans.position + Vector3.back);
+			return false;
+		};
+		Func<MiniDragon[]> summons = () => battle.StageObjectManager.Characters.OfType<MiniDragon>().ToArray();
+		BattleTests.Play(() => summons().Length > 1 || away());
+		var group = summons()[0].SpeedCounter.GetGroup();
+		Assert.True(group.Members.Count() > 1, "no summons in one group");
+		CharacterBase felled = group.Members.First().Owner;
+		var player = battle.StageObjectManager.NonReservePlayers.First();
+		felled.Operator.ExecuteOperations(player.CreateDamageOperation(felled, new AttackInfo { Attack = 1000000 }));
+		UiTests.Until(() => felled.IsDead, 10);
+		int fell = battle.TurnNo;
+		Func<bool> played = () => group.Members.Any(m => m.Owner != felled && m.Owner.LastTurnAIPlayed > fell);
+		BattleTests.Play(() => played() || away(), 6000);
+		Assert.Empty(handed);
+		Assert.True(played(), "no living summon played its turn");
+	}
+
+	[Fact]
+	public void AFallenSummonIsHandedNoTurn()
+	{
+		Isolated.Run(typeof(EnemiesTests), nameof(FallenSummon));
+	}
+
 	/// Enemies: the golem breaks down under hits and sheds its parts, and dies.
 	[Fact]
 	public void GolemBreaksDownUnderHits()
