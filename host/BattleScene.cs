@@ -79,6 +79,8 @@ public static class BattleScene
 		SceneBuilder.Add("DropItemManager", "DropItemManager");
 		SceneBuilder.Add("TutorialManager", "TutorialManager");
 		SceneBuilder.Add("ExtraPhaseBossEffect", "ExtraPhaseBossEffect");
+		// A long touch on a monster opens its info.
+		SceneBuilder.Add("LibraInputHandler", "LibraInputHandler");
 		// The help page that a quest's first battle opens with (found by its class).
 		SceneBuilder.Add("BattleHelpWindow", "BattleHelpWindow");
 		// The co-op manager finds the all-sling skill manager on its own object, and the realtime
