@@ -65,6 +65,19 @@ public static class UIPrefabs
 		});
 		// A scroll view helper sits on its scroll view; its list item creator is optional (none).
 		Rule("EX2D_ScrollView_Helper", c => { Companion<EX2D_ScrollView>(c.gameObject); SceneBuilder.Set(c, "listItemCreator", null); });
+		// A result's sub quest icon appears and moves (the places and colours its class names): its tweeners hold them.
+		Rule("ResultSubQuest", c => {
+			var colors = SceneBuilder.Get<ToggleColorTweener.NamedColors>(SceneBuilder.Get<ToggleColorTweener>(c, "m_IconColorTweener"), "colors");
+			foreach (string name in new[] { "ICON_APPEAR", "ICON_MOVED" }.Select(f => SceneBuilder.Get<string>(c, f)))
+			{
+				Place(SceneBuilder.Get<ToggleTransformTweener>(c, "m_IconTransTweener"), name);
+				SceneBuilder.Set(colors, "list", SceneBuilder.Get<ToggleColorTweener.NamedColor[]>(colors, "list").Concat(new[] { new ToggleColorTweener.NamedColor { name = name, color = Color.white } }).ToArray());
+			}
+		});
+		// A present icon's coin and gem, shown in a battle's result, are sprites.
+		Rule("UIPresentIconUS", c => { foreach (GameObject icon in new[] { ((UIPresentIconUS)c).m_Coin, ((UIPresentIconUS)c).m_Gem }) icon.Companion<exSprite>(); });
+		// A text scroller sits on a text mesh, whose material its shadow takes.
+		Placeholder.Carries["TextMeshScroller"] = new[] { typeof(TextMesh) };
 		// An equipment plate's name scrolls (its scroller sits on the name's text mesh).
 		Rule("EquipmentSelectionPlate", c => SceneBuilder.Set(Companion<TextMeshScroller>(((EquipmentSelectionPlate)c).TextEquipmentName.gameObject), "m_Text", ((EquipmentSelectionPlate)c).TextEquipmentName));
 		// Each setting's switch: the on and off halves, active and not, each a button.
@@ -354,6 +367,7 @@ public static class UIPrefabs
 					{
 						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && UsedAtOnce(il, i + 6)) SelfAsk(type, m, BitConverter.ToInt32(il, i + 2)); // ldarg.0, then call(virt)
 						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && i + 11 <= il.Length && (il[i + 6] == 0x6F || il[i + 6] == 0x28) && UsedAtOnce(il, i + 11)) PropertyAsk(m, BitConverter.ToInt32(il, i + 2), BitConverter.ToInt32(il, i + 7)); // ldarg.0, a getter, then call(virt)
+						if (il[i] == 0x02 && (il[i + 1] == 0x6F || il[i + 1] == 0x28) && i + 16 <= il.Length && il[i + 6] == 0x6F && il[i + 11] == 0x6F && GameObjectOf(m, BitConverter.ToInt32(il, i + 7)) && UsedAtOnce(il, i + 16)) PropertyAsk(m, BitConverter.ToInt32(il, i + 2), BitConverter.ToInt32(il, i + 12)); // ldarg.0, a getter, its gameObject, then callvirt
 						if (il[i] != 0x7B || (il[i + 5] != 0x6F && il[i + 5] != 0x28)) continue; // ldfld, then call(virt)
 						try
 						{
@@ -439,8 +453,10 @@ public static class UIPrefabs
 		selfAsks[type].Add(own);
 	}
 
+	static bool GameObjectOf(MethodBase m, int token) { try { return m.Module.ResolveMethod(token).Name == "get_gameObject"; } catch (Exception) { return false; } }
+
 	/// A component asked of what a property answers (a locator's instance, say) sits on the
-	/// property's class's objects.
+	/// property's class's objects (asked of it or of its game object).
 	static void PropertyAsk(MethodBase m, int getterToken, int callToken)
 	{
 		MethodInfo getter = null, call = null;

@@ -44,6 +44,12 @@ namespace GameServer
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
+		/// The quests whose sub quest is achieved, and the tower floors whose event reward was given.
+		readonly HashSet<int> subAchieved = new HashSet<int>(), floorsRewarded = new HashSet<int>();
+		/// The quest holding a sub quest (the slime's), achieved by its clear; its sub quests all achieved give 5 gems into the present box.
+		const int SubQuest = 1000 + QuestMonster;
+		/// The experience the user reaches level lv + 1 at.
+		static int RequiredExperience(int lv) { return 10 * lv * (lv + 1); }
 		readonly HashSet<int> pieces = new HashSet<int> { 1 }; // the recipe's pieces held
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
@@ -75,7 +81,7 @@ namespace GameServer
 			this.users = users;
 			lobbies = users.Count == 0 ? new Dictionary<int, JsonObject>() : users[0].lobbies;
 			users.Add(this);
-			my = new JsonObject { ["id"] = id, ["name"] = "Player", ["lv"] = 1, ["experience"] = 0, ["requiredExperience"] = 100,
+			my = new JsonObject { ["id"] = id, ["name"] = "Player", ["lv"] = 1, ["experience"] = 0, ["requiredExperience"] = RequiredExperience(1),
 				["action"] = 15, ["maxAction"] = 20, ["refActionAt"] = Now, ["recoveryMin"] = 5, ["ticketNum"] = 3, ["maxTicket"] = 3,
 				["refTicketAt"] = Now, ["boxCount"] = 100, ["money"] = 5000, ["friendPoint"] = 0, ["maxFollowCnt"] = 30,
 				["maxFollowerCnt"] = 30, ["maxCost"] = 60, ["appeal"] = "", ["language"] = "en", ["locale"] = "en",
@@ -257,6 +263,14 @@ namespace GameServer
 			return o;
 		}
 
+		/// The quest's sub quests as the user stands in them (ACHIEVED 1, NOW_ACHIEVED 2 when the result just achieved it), and the reward of them all.
+		JsonArray Sub(int quest, bool now)
+		{
+			return quest != SubQuest ? new JsonArray() : new JsonArray(new JsonObject { ["user"] = now ? 2 : subAchieved.Contains(quest) ? 1 : 0, ["view"] = 0, ["desc"] = "Clear the quest",
+				["rewards"] = new JsonArray() });
+		}
+		JsonArray CompReward(int quest) { return quest != SubQuest ? new JsonArray() : new JsonArray(new JsonObject { ["type"] = 1, ["attributes"] = "5" }); }
+
 		JsonNode My() { return my.DeepClone(); }
 		JsonNode MyExt() { return myExt.DeepClone(); }
 
@@ -396,7 +410,8 @@ namespace GameServer
 				// as the quest menu shows a balloon's quests from its last; it names the recipe its quest drops a piece of.
 				var quests = new JsonArray();
 				foreach (var (kind, name) in MonsterQuests)
-					quests.Insert(0, new JsonObject { ["id"] = 1000 + kind, ["name"] = name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() });
+					quests.Insert(0, new JsonObject { ["id"] = 1000 + kind, ["name"] = name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "",
+						["sub"] = Sub(1000 + kind, false), ["compReward"] = CompReward(1000 + kind) });
 				quests.Add(quest);
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["recipe"] = Recipe(), ["balloons"] = new JsonArray(
 					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = quests }) })));
@@ -444,6 +459,25 @@ namespace GameServer
 				if (path == "/eventtower/result" && (!battles.TryGetValue(Field("eventToken"), out towerStage) || towerStage != Id("stageId"))) return Error(ERR_QUEST_NOT_EXIST_QUEST_DATA, "No such floor battle.");
 				if (path == "/eventtower/result" && clear && Id("stageId") - 100 < TowerFloors) { nextStage = Id("stageId") + 1; towerFloor = Math.Max(towerFloor, nextStage - 100); }
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
+				// Reaching the level's required experience raises the level (its action and cost with it); the result names each requirement passed and the new one.
+				var exps = new JsonArray();
+				while ((int)my["experience"] >= (int)my["requiredExperience"])
+				{
+					if (exps.Count == 0) exps.Add((int)my["requiredExperience"]);
+					my["lv"] = (int)my["lv"] + 1;
+					my["maxAction"] = (int)my["maxAction"] + 1;
+					my["maxCost"] = (int)my["maxCost"] + 2;
+					my["requiredExperience"] = RequiredExperience((int)my["lv"]);
+					exps.Add((int)my["requiredExperience"]);
+				}
+				// The sub quest's quest achieves it at its first clear; the reward of its sub quests goes into the present box.
+				int subQuest;
+				battles.TryGetValue(Field("token"), out subQuest);
+				bool achieved = clear && path == "/quest/result" && subQuest == SubQuest && subAchieved.Add(subQuest);
+				if (achieved) presents.Add(new JsonObject { ["id"] = "q" + subQuest, ["text"] = "Sub quest reward", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
+				// A tower floor's first clear gives the event's reward, 5 gems.
+				bool eventReward = path == "/eventtower/result" && clear && floorsRewarded.Add(Id("stageId"));
+				if (eventReward) myExt["gold"] = (int)myExt["gold"] + 5;
 				// QUEST2 is the user who cleared the quest lesson's quest.
 				if (clear && path == "/quest/result" && (tutorialFlag & QUEST) != 0) tutorialFlag |= QUEST2;
 				// A quest's first clear brings its gift, 10 gems, once, into the present box.
@@ -454,10 +488,11 @@ namespace GameServer
 				int recipeQuest;
 				bool drop = clear && path == "/quest/result" && battles.TryGetValue(Field("token"), out recipeQuest) && recipeQuest == RecipeQuest && pieces.Add(2);
 				if (drop) equipments.Add(Equipment("w_0004", 1, -1));
-				return With(("my", My()), ("getGold", 0), ("exps", new JsonArray()), ("achievements", new JsonArray()),
+				return With(("my", My()), ("getGold", 0), ("exps", exps), ("achievements", new JsonArray()),
 					("reward", drop ? new JsonObject { ["money"] = 100, ["experience"] = 10, ["equipments"] = new JsonArray(), ["items"] = new JsonArray(), ["recipe"] = Recipe(), ["dropPieceNo"] = 1 }
 						: new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
-					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
+					("eventRewards", eventReward ? new JsonArray(new JsonObject { ["title"] = "Tower " + (Id("stageId") - 100) + " cleared", ["message"] = "The tower's reward for its first clear.", ["gem"] = 5 }) : new JsonArray()),
+					("sub", path == "/quest/result" ? Sub(subQuest, achieved) : new JsonArray()), ("compReward", path == "/quest/result" ? CompReward(subQuest) : new JsonArray()), ("tutorialFlag", tutorialFlag),
 					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null),
 					("clearCache", drop ? new JsonArray("Equipments", "Recipes") : new JsonArray()), // the caches of what the drop changed
 					("nextStageId", nextStage), ("dispPanel", path == "/quest/result" ? 1 : 0)); // a quest's result returns to its town on the quest menu (QUEST_MENU)

@@ -453,6 +453,66 @@ public class BattleTests
 		Assert.Equal("UIScene", Application.loadedLevelName);
 	}
 
+	/// The result's sub quest and level up, of quests cleared from the quest menu by a player past the lessons: the slime's quest lists
+	/// its sub quest, not achieved; its first clear's result shows it just achieved (its dialog's OK, once shown, closes it), and the
+	/// first clear's gift leads back to the town, whose quest list shows it achieved. The second clear's result shows it no more;
+	/// its experience reaches the level's requirement: the result's level up and its detail dialog, closed by its button; Home shows
+	/// the new level.
+	static void SubQuestThenLevelUp()
+	{
+		Menu_Home home = UiTests.AtHome();
+		TutorialFlagModel flag = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<TutorialFlagModel>("/user/updatetutorialflag", HTTP.MakePostParams2("flag", ((1 << 12) - 1).ToString()), m => flag = m);
+		UiTests.Until(() => flag != null);
+		Menu_Quest quest = ToPartyConfirmation(home, "Slime");
+		Func<string> subQuest = () =>
+		{
+			var list = SceneBuilder.Get<SubQuestInfoList>(UiTests.Shown<ListItemQuest>(quest).Single(q => UiTests.Plain(q.TextQuestName.text) == "Slime"), "m_SubQuestInfo");
+			var info = SceneBuilder.Get<List<ListItemSubQuestInfo>>(list, "m_ItemList").Single();
+			return UiTests.Plain(SceneBuilder.Get<TextMeshHelper>(info, "m_Description").text) + " " + SceneBuilder.Get<string>(SceneBuilder.Get<ToggleActiveObject>(info, "m_Icon"), "m_prevTarget");
+		};
+		Assert.Equal("Clearthequest Deactive", subQuest());
+		bool subShown = false, levelUpShown = false;
+		for (int clear = 1; clear <= 2; clear++)
+		{
+			UiTests.Tap(quest, "ButtonQuestStart");
+			Play(() => false);
+			var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
+			var subResult = GUIManager.GetMenu<Menu_ResultSubQuest>(false);
+			var levelUp = GUIManager.GetMenu<Menu_LevelUpDetailDialog>(false);
+			UiTests.Until(() =>
+			{
+				var ok = SceneBuilder.Get<EX2D_Button>(subResult, "m_ButtonOk");
+				if (subResult.CurrentState == EX2D_GUIController.State.Opened && ok.gameObject.activeInHierarchy) { subShown = true; UiTests.Tap(ok); }
+				if (levelUp.CurrentState == EX2D_GUIController.State.Opened) { levelUpShown = true; UiTests.Tap(SceneBuilder.Get<EX2D_Button>(levelUp, "forwardButton")); }
+				return SceneBuilder.Get<bool>(result, "isFinishResultAnim");
+			}, 60);
+			Assert.Equal((clear == 1, clear == 2), (subShown, levelUpShown));
+			subShown = levelUpShown = false;
+			// The result's OK returns to the quest menu's town (the first clear's gift before it).
+			UiTests.Tap(SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>());
+			if (clear == 1) UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_GiftItem>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+			if (clear == 1) UiTests.Tap(GUIManager.GetMenu<Menu_GiftItem>(), "ButtonOK");
+			UiTests.Until(() => Application.loadedLevelName == "UIScene" && (quest = GUIManager.GetMenu<Menu_Quest>(false)).CurrentState == EX2D_GUIController.State.Opened
+				&& quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT && quest.ControllerEnabled, 60);
+			if (clear == 2) break;
+			for (int i = 0; i < 10; i++) Engine.Step();
+			UiTests.Tap(UiTests.Shown<ListItemQuestBalloon>(quest).Single().GetComponent<EX2D_Button>());
+			UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.QUESTSELECT, 10);
+			Assert.Equal("Clearthequest Active", subQuest());
+			UiTests.Tap(UiTests.Shown<ListItemQuest>(quest).Single(q => UiTests.Plain(q.TextQuestName.text) == "Slime").GetComponent<EX2D_Button>());
+			UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.CONFIRM, 10);
+			for (int i = 0; i < 10; i++) Engine.Step();
+		}
+		UiTests.Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonHome");
+		UiTests.Until(() => GUIManager.GetMenu<Menu_Home>(false).CurrentState == EX2D_GUIController.State.Opened, 20);
+		FaceStatus status = SceneBuilder.Get<FaceStatus>(GUIManager.GetMenu<Menu_Face>(), "m_Status_Portlait");
+		Assert.Equal("2", SceneBuilder.Get<TextMesh>(SceneBuilder.Get<PrefabLocator>(status, "_levelIconTextLocator").GetInstance<EquipmentStatusIconText>(), "textValue").text);
+	}
+
+	[Fact]
+	public void AQuestsSubQuestShowsOnceAndASecondClearRaisesTheLevel() { Isolated.Run(typeof(BattleTests), nameof(SubQuestThenLevelUp), 400); }
+
 	[Fact]
 	public void AQuestStartWithTooFewActionPointsOffersARecovery() { Isolated.Run(typeof(BattleTests), nameof(TooFewActionPoints), 200); }
 }
