@@ -272,7 +272,7 @@ public class SocialTests
 	/// The event tower: the quest menu shows the tower's button while the event is held; floor 1's
 	/// quest button lists the rescuers, a friend is picked and the party confirmed; the floor's
 	/// battle, its quest (101) in tower mode with the rescuer in the party, is won by shots, its
-	/// tower result offers floor 2, whose battle the result's button starts; the player retires
+	/// first clear's event reward shows and is the user's, its tower result offers floor 2, whose battle the result's button starts; the player retires
 	/// there, its result answered, with no exception.
 	static void Tower()
 	{
@@ -307,8 +307,17 @@ public class SocialTests
 		Until(() => Field<QuestResultModel>(end, "m_QuestResult") != null, 30);
 		Assert.True(SceneManager.I.m_IsCleared);
 		Assert.Equal(102, Field<QuestResultModel>(end, "m_QuestResult").nextStageId);
+		// The floor's first clear shows the event's reward, closed by its button; its 5 gems are the user's.
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
-		Until(() => Field<bool>(result, "isFinishResultAnim"), 60);
+		Menu_EventReward reward = GUIManager.GetMenu<Menu_EventReward>(false);
+		bool rewarded = false;
+		Until(() =>
+		{
+			if (reward.CurrentState == EX2D_GUIController.State.Opened) { rewarded = Plain(Field<TextMesh>(reward, "gemText").text) == "x5"; UiTests.Tap(Field<EX2D_Button>(reward, "closeButton")); }
+			return Field<bool>(result, "isFinishResultAnim");
+		}, 60);
+		Assert.True(rewarded);
+		Assert.Equal(55, Answer<UserMyExtModel>("/user/myext").myExt.gold);
 		Tap(Field<GameObject>(result, "button").GetComponent<EX2D_Button>());
 		Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN && DataTransferManager.I.QuestInfo.QuestId == "102", 60);
 		Assert.Equal(("102", "Tower 2"), (DataTransferManager.I.QuestInfo.QuestId, BattleManager.I.BattleData.QuestName));
