@@ -483,8 +483,8 @@ public class BattleTests
 			UiTests.Until(() =>
 			{
 				var ok = SceneBuilder.Get<EX2D_Button>(subResult, "m_ButtonOk");
-				if (subResult.CurrentState == EX2D_GUIController.State.Opened && ok.gameObject.activeInHierarchy) { subShown = true; UiTests.Tap(ok); }
-				if (levelUp.CurrentState == EX2D_GUIController.State.Opened) { levelUpShown = true; UiTests.Tap(SceneBuilder.Get<EX2D_Button>(levelUp, "forwardButton")); }
+				if (!subShown && subResult.CurrentState == EX2D_GUIController.State.Opened && ok.gameObject.activeInHierarchy) { subShown = true; UiTests.Tap(ok); }
+				if (!levelUpShown && levelUp.CurrentState == EX2D_GUIController.State.Opened) { levelUpShown = true; UiTests.Tap(SceneBuilder.Get<EX2D_Button>(levelUp, "forwardButton")); }
 				return SceneBuilder.Get<bool>(result, "isFinishResultAnim");
 			}, 60);
 			Assert.Equal((clear == 1, clear == 2), (subShown, levelUpShown));

@@ -307,14 +307,17 @@ public class SocialTests
 		Assert.True(SceneManager.I.m_IsCleared);
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 		// The area points move from those the run had before the floor down to those it has left; the floor's first clear
-		// shows the event's reward (5 gems), closed by its button.
+		// shows the event's reward (5 gems), closed by its button, as is a level up's detail dialog.
 		var seen = new System.Collections.Generic.List<string>();
 		Menu_EventReward reward = GUIManager.GetMenu<Menu_EventReward>(false);
+		Menu_LevelUpDetailDialog levelUp = GUIManager.GetMenu<Menu_LevelUpDetailDialog>(false);
 		string rewarded = null;
+		bool leveled = false;
 		Until(() =>
 		{
 			seen.Add(Points(result));
-			if (reward.CurrentState == EX2D_GUIController.State.Opened) { rewarded = Plain(Field<TextMesh>(reward, "gemText").text); UiTests.Tap(Field<EX2D_Button>(reward, "closeButton")); }
+			if (!leveled && levelUp.CurrentState == EX2D_GUIController.State.Opened) { leveled = true; UiTests.Tap(Field<EX2D_Button>(levelUp, "forwardButton")); }
+			if (rewarded == null && reward.CurrentState == EX2D_GUIController.State.Opened) { rewarded = Plain(Field<TextMesh>(reward, "gemText").text); UiTests.Tap(Field<EX2D_Button>(reward, "closeButton")); }
 			return Field<bool>(result, "isFinishResultAnim") && Points(result) == TowerResult().continuousPoint.currentTurn + "/30";
 		}, 60);
 		Assert.Equal("x5", rewarded);
