@@ -1,7 +1,8 @@
 /// <summary>
 /// Exchanges a player on the field for a reserve one: the reserve takes the other's place, facing
-/// and turn, and the other leaves the field (its object is hidden, which makes it a reserve). In
-/// co-op each user's main and sub player pair up, and the exchange is sent to the other side.
+/// and turn, and the other leaves the field (its object is hidden, which makes it a reserve; a fallen
+/// one no longer waits for its exchange). In co-op each user's main and sub player pair up, and the
+/// exchange is sent to the other side.
 /// </summary>
 public class ChangeCharacterUtility
 {
@@ -28,7 +29,7 @@ public class ChangeCharacterUtility
 
 	public Coop_Model_ChangePlayer CreatePacket(int fromId, int toId)
 	{
-		return new Coop_Model_ChangePlayer { fromPlayerId = fromId, toPlayerId = toId };
+		return new Coop_Model_ChangePlayer { packet_type = PACKET_TYPE.PLAYER_CHANGE, dest_object_id = (int)Coop_Model_Base.DEST_OBJECT_ID.COOP_MANAGER_ID, turn_no = _battle.TurnNo, fromPlayerId = fromId, toPlayerId = toId };
 	}
 
 	public void Change(int fromId, int toId, bool sendPacket = true)
@@ -40,6 +41,7 @@ public class ChangeCharacterUtility
 		to.CacheTrans.rotation = from.CacheTrans.rotation;
 		from.gameObject.SetActive(false);
 		to.gameObject.SetActive(true);
+		_battle.CurrentDiePlayerList.Remove(from);
 
 		if (_battle.ActivePlayerId == fromId)
 		{

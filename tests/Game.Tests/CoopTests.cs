@@ -132,7 +132,8 @@ public class CoopTwoClientTests
 			GUIManager.GetMenu<Menu_Face>().OpenPanel("None", true);
 		}, null, "bg_02", false, true);
 		StepUntil(() => home.CurrentState == EX2D_GUIController.State.Opened, "Home");
-		if (role == "invited") InvitedJoins(home); else ToLobby(home, role);
+		if (role == "invited") InvitedJoins(home); else ToLobby(home, role.Replace("fallen ", ""));
+		if (role.StartsWith("fallen")) { Fall(role == "fallen owner"); return; }
 		ReadyInLobby();
 		if (role == "invited" || role == "inviter")
 		{
@@ -201,8 +202,8 @@ public class CoopTwoClientTests
 	}
 
 	/// In Battle's lobby menu each picks its first two characters (MAIN and SUB) once the partner
-	/// is there and is ready; the battle comes to its first turn.
-	static void ReadyInLobby()
+	/// is there and is ready; the battle comes to its first turn, its parameters, once loaded, set up.
+	static void ReadyInLobby(Action<ParameterIndex> setUp = null)
 	{
 		StepUntil(() => Application.loadedLevelName == "Battle" && GUIManager.GetMenu<Menu_Lobby>() != null && GUIManager.GetMenu<Menu_Lobby>().CurrentState == EX2D_GUIController.State.Opened, "the lobby menu");
 		// Each picks its first two characters (MAIN and SUB) once the partner is there, and is ready.
@@ -217,7 +218,7 @@ public class CoopTwoClientTests
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(confirm, "forwardButton"));
 		StepUntil(() => CoopManager.I.MySelected, "the ready pick");
 		Assert.Equal(new List<int> { 0, 1 }, CoopManager.I.MySelectedIndexes);
-		StepUntil(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, "the battle's first turn", 60);
+		StepUntil(() => { if (setUp != null && DataTransferManager.I.ParameterIndex != null) { setUp(DataTransferManager.I.ParameterIndex); setUp = null; } return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; }, "the battle's first turn", 60);
 	}
 
 	/// The battle played to its end on both clients, the server gone, the result leading Home.
@@ -272,6 +273,37 @@ public class CoopTwoClientTests
 		StepUntil(() => SceneBuilder.Get<bool>(result, "isFinishResultAnim"), "the result", 60);
 		UiTests.Tap(SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>());
 		StepUntil(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, "Home", 60);
+	}
+
+	/// A slime whose every blow fells a player (its parameters as the battle reads them) fells the
+	/// party; the owner's continue's Yes pays a gem and the party comes back on both clients, the
+	/// guest having waited in its dialog.
+	static void Fall(bool owner)
+	{
+		ReadyInLobby(index => { index.MonsterList[0].MaxHP = 100000; index.MonsterList[0].AttackPowers = new[] { 5000, 5000, 5000 }; });
+		CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		StepUntil(() => {
+			var player = BattleManager.I.CurrentPlayer;
+			if (BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && player != null && CoopManager.I.IsControllablePlayer(player.Id) && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD)
+				BattleTests.Shoot(player, slime.CacheTrans.position);
+			return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.BATTLE_END;
+		}, "the party's fall", 240);
+		if (owner)
+		{
+			var dialog = GUIManager.GetMenu<Menu_ContinueDialog>(false);
+			StepUntil(() => dialog.CurrentState == EX2D_GUIController.State.Opened, "the continue dialog");
+			UiTests.Tap(SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes"));
+		}
+		else
+		{
+			var waiting = GUIManager.GetMenu<Menu_MultiContinueDialog>(false);
+			StepUntil(() => waiting.CurrentState == EX2D_GUIController.State.Opened, "the waiting dialog");
+		}
+		StepUntil(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, "the battle again", 60);
+		Assert.True(CoopManager.I.IsCoop);
+		Assert.All(BattleManager.I.StageObjectManager.NonReservePlayers, p => Assert.Equal(p.Status.MaxHP, p.Status.HP));
+		if (owner) Assert.Equal(49, LocalCacheManager.I.MyExt.GetClone().myExt.gold);
+		else Assert.NotEqual(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_MultiContinueDialog>(false).CurrentState);
 	}
 
 	/// The game closes the socket itself at the battle's end and on leaving the lobby: that is no
@@ -363,6 +395,37 @@ public class CoopTwoClientTests
 						if (System.IO.Directory.Exists(p.StartInfo.Environment["GAME_DATA_DIR"])) System.IO.Directory.Delete(p.StartInfo.Environment["GAME_DATA_DIR"], true);
 					}
 					Assert.True(inviter.ExitCode == 0 && invited.ExitCode == 0, Tail("inviter", inviterOutput) + "\n" + Tail("invited", invitedOutput));
+				}
+			}
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_COOP_HOST", coopBefore);
+		}
+	}
+
+	/// A fallen party: the owner's continue revives it on both clients, the guest waiting in its dialog.
+	[Fact]
+	public void AFallenPartysContinueOnOneClientRevivesItOnBoth()
+	{
+		string apiBefore = Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting);
+		string coopBefore = Environment.GetEnvironmentVariable("GAME_COOP_HOST");
+		StringBuilder ownerOutput = new StringBuilder(), guestOutput = new StringBuilder();
+		try
+		{
+			using (var relay = new CoopServer.CoopRealtimeServer())
+			{
+				Environment.SetEnvironmentVariable("GAME_COOP_HOST", relay.Url);
+				using (var api = GameServer.ApiServer.Start())
+				{
+					Environment.SetEnvironmentVariable(GameServer.ApiServer.HostSetting, apiBefore);
+					Process owner = Start("fallen owner", api.Host, ownerOutput, new CountdownEvent(1)), guest = Start("fallen guest", api.Host, guestOutput, new CountdownEvent(1));
+					foreach (Process p in new[] { owner, guest })
+					{
+						if (!p.WaitForExit(400000)) { p.Kill(true); p.WaitForExit(); }
+						if (System.IO.Directory.Exists(p.StartInfo.Environment["GAME_DATA_DIR"])) System.IO.Directory.Delete(p.StartInfo.Environment["GAME_DATA_DIR"], true);
+					}
+					Assert.True(owner.ExitCode == 0 && guest.ExitCode == 0, Tail("owner", ownerOutput) + "\n" + Tail("guest", guestOutput));
 				}
 			}
 		}
