@@ -377,6 +377,7 @@ public static class BattleScene
 	static readonly Dictionary<string, string[][]> Models = new Dictionary<string, string[][]>
 	{
 		{ "Bat", new[] { new[] { "Root/Waist/Hip" }, new[] { "MainBodyCollider" } } },
+		{ "Mushroom", new[] { new[] { "spine/spine2/spine3/spine4" }, new[] { "MushroomBodyCollider", "MushroomCoreCollider", "MushroomCapCollider" } } },
 		{ "Dryard", new[] { new[] { "A", "B", "C" }.SelectMany(f => new[] { "Left", "Right" }.Select(side => "root/Waist/Hip/" + side + f + "Stalk01/" + side + f + "Stalk02/" + side + f
 			+ "Stalk03/" + side + "Flower" + f + "/" + side + "Flower" + f + "A01/" + side + "Flower" + f + "A02/" + side + "Flower" + f + "A_end")).ToArray(),
 			new[] { "DryardMainBodyCollider", "BodyCollider", "SlingSkillCollider", "Tentacle" } } },
@@ -438,19 +439,23 @@ public static class BattleScene
 		{ "Minotaur", new[] { "- Guard_Damage GUARD_DAMAGE_WAIT Guard_Idle" } },
 		{ "Mole", new[] { "- DiveDamage DIVE_DAMAGE_WAIT" } },
 		{ "Mimic", new[] { "- CloseDamage CLOSE_DAMAGE_WAIT" } },
+		{ "UndeadKnight", new[] { "- DeadReversed IDLE" } },
 		{ "DarkLightDemon", new[] { "NormalDamage Damage", "DownDamage DOWN_DAMAGE DOWN_DAMAGE_WAIT", "LightningWaitDamage LIGHTNING_WAIT_DAMAGE LIGHTNING_IDLE_DAMAGE_WAIT" } },
 	};
 
 	/// The shots of each monster class whose code loads them as sub models: each rides a bone by its
 	/// chaser until shot (a slash names a child its code finds); the events of its model's clips
-	/// (state, time in seconds, function), which loose them or sound its attacks; and the logic parts
-	/// its model carries whose functions they call.
+	/// (state, time in seconds, function), which loose them, sound its attacks or play its effects (a bat's, a
+	/// minotaur's charge, a bull's idle, a dryard's guard); and the logic parts its model carries whose functions they call.
 	static readonly Dictionary<string, string[][]> Shots = new Dictionary<string, string[][]>
 	{
 		{ "Ballista", new[] { new[] { "SubAssets_Ballista_BarrelProjectile/Trail", "SubAssets_Ballista_Grenade" }, new[] { "STRONG_SHOT 0.5 OnTakeStrongShot",
 			"MACHINE_GUN 0.1 OnReloadMachineGunShot", "MACHINE_GUN 0.3 OnTakeMachineGunShot", "MACHINE_GUN 0.5 OnReloadMachineGunShot",
 			"MACHINE_GUN 0.7 OnTakeMachineGunShot", "MACHINE_GUN 0.9 OnEndMachineGunShot" } } },
-		{ "Bat", new[] { new string[0], new[] { "SP_ATTACK 0.3 SpAttackSE", "SONIC_ATTACK 0.6 SonicAttackSE" }, new[] { "Logic_Bat_Sound" } } },
+		{ "Bat", new[] { new string[0], new[] { "SP_ATTACK 0.3 SpAttackSE", "SP_ATTACK 0.3 SpAttackEffect", "SONIC_ATTACK 0.6 SonicAttackSE" }, new[] { "Logic_Bat_Sound", "Logic_Bat_Effect" } } },
+		{ "Minotaur", new[] { new string[0], new[] { "Charge_Attack 0.1 ChargeSE" }, new[] { "Logic_Minotaur_Sound" } } },
+		{ "Bull", new[] { new string[0], new[] { "IDLE 0.1 BeginIdleEffect" }, new[] { "Logic_Bull_Effect" } } },
+		{ "Dryard", new[] { new string[0], new[] { "WIND_GUARD 0.8 StopWindGuard" }, new[] { "Logic_Dryard_Effect" } } },
 	};
 
 	/// The characters each monster class brings along (its resource's dependent characters, as its
@@ -522,6 +527,8 @@ public static class BattleScene
 			map.Keys = effects;
 			map.Assets = effects.Select(key => Resources.Load("Effects/" + kind + "_" + key)).ToArray();
 		});
+		// Every monster downloads its model; Models names the bones and sub models of those whose code reads them.
+		if (model == null && resource.characterType == CharacterType.Monster) model = new[] { new string[0], new string[0] };
 		if (model == null) return resource;
 		SceneBuilder.Set(resource, "modelResource", new AssetBundleResource(folder + "model", 0));
 		SceneBuilder.Set(resource, "subModelNames", model[1]);

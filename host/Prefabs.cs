@@ -2,7 +2,7 @@
 // Placeholder.Complete). A character carries a body, collider and animator, its collision
 // detector, and for each logic role the class's own Logic_<Class>_<Role> part, else the nearest
 // base class's (Logic_Monster_*, Logic_Character_*; a human enemy's Logic_Human_*), its
-// <Class>EffectPlayer, <Class>SoundPlayer, <Class>Operator and <Class>_<Part> parts (a jumper's jump attacks on
+// <Class>EffectPlayer, <Class>SoundPlayer, <Class>Operator, <Class>_<Part> and <Class>...EffectController parts (a jumper's jump attacks on
 // itself); a monster holds its <Class>SEParameter.
 // The HP ring's ring object is drawn by a renderer; the in-game face holds a status ring for each
 // of the four players under each of its two ring roots (solo and co-op).
@@ -51,20 +51,21 @@ public static class Prefabs
 		Add(main, typeof(Rigidbody));
 		Add(main, typeof(SphereCollider));
 		Add(main, typeof(Animator));
-		var motions = Controller(main.GetComponent<Animator>());
+		Controller(main.GetComponent<Animator>());
 		Add(main, typeof(CollisionDetector));
 		// A ballista's hit sphere reaches past the unit from its target within which its bump stops;
 		// it finds its barrel bone, where its shots start; ridden by a slime, it carries the slime's effect logic.
 		if (main is Ballista) { main.GetComponent<SphereCollider>().radius = 2; Add(main, typeof(BallistaBones)); Add(main, typeof(Logic_Slime_Effect)); }
 		// A golem breaks down under hits.
 		if (main is Golem) Add(main, typeof(GolemDestructor));
-		// An undead knight's controller: its death played backwards ends in its idle state.
-		if (main is UndeadKnight) motions.Next["DeadReversed"] = "IDLE";
 		// A cockatrice, a dragon and a mini dragon watch their tails.
 		if (main is Cockatrice || main is Dragon || main is MiniDragon) Add(main, typeof(TailAttackTrigger));
+		// A kind's variant prefab (the fire wolf's "WolfFire") carries its own logic parts where the game has them
+		// (Logic_FireWolf_Effect: its name's words, its class's last), else its class's.
+		string variant = main.name == main.GetType().Name ? null : main.name.Replace(main.GetType().Name, "") + main.GetType().Name;
 		foreach (string role in Roles)
 		{
-			Type part = null;
+			Type part = variant == null ? null : Placeholder.GameType("Logic_" + variant + "_" + role);
 			for (Type t = main.GetType(); part == null && typeof(CharacterBase).IsAssignableFrom(t); t = t.BaseType)
 				part = Placeholder.GameType("Logic_" + (t == typeof(CharacterBase) ? "Character" : t == typeof(HumanEnemy) ? "Human" : t.Name) + "_" + role);
 			Add(main, part ?? (role == "Animation" ? typeof(CharacterAnimation) : null));
@@ -76,8 +77,10 @@ public static class Prefabs
 			if (main.GetComponent<Operator>() == null) Add(main, Placeholder.GameType(t.Name + "Operator"));
 			// Its resistance changer (a dryard's guard and bloom raise its resistances through it).
 			Add(main, Placeholder.GameType(t.Name + "ResistChanger"));
-			// Its own parts named <Class>_<Part> (a scatter of small mushrooms, say).
-			foreach (Type part in t.Assembly.GetTypes().Where(p => p.Name.StartsWith(t.Name + "_") && typeof(MonoBehaviour).IsAssignableFrom(p) && !p.IsAbstract)) Add(main, part);
+			// Its own parts named <Class>_<Part> (a scatter of small mushrooms, say) and its effect controllers
+			// named <Class>...EffectController (the dragon's roar's).
+			foreach (Type part in t.Assembly.GetTypes().Where(p => (p.Name.StartsWith(t.Name + "_") || p.Name.StartsWith(t.Name) && p.Name.EndsWith("EffectController"))
+				&& typeof(MonoBehaviour).IsAssignableFrom(p) && !p.IsAbstract)) Add(main, part);
 		}
 		// In co-op it sends the operations of its operator and follows its partner's by its co-op
 		// helper and network AI.

@@ -360,6 +360,8 @@ public static class UIPrefabs
 							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
 							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
 							if (call == null || (call.Name != "get_camera" && (call.Name != "get_collider" || !UsedAtOnce(il, i + 10)) && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !(UsedAtOnce(il, i + 10) || KeptForALambda(m, il, i + 10))))))) continue;
+							// An answer tested at once (the engine object's bool conversion: whether a wolf's soul's model is still tweening) is optional.
+							if (i + 15 <= il.Length && il[i + 10] == 0x28 && m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 11)).Name == "op_Implicit") continue;
 							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : call.Name == "get_collider" ? typeof(BoxCollider) : typeof(Camera));
 							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
 							asks.Add(ask);

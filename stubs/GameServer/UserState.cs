@@ -32,7 +32,7 @@ namespace GameServer
 			(202, "Slime"), (31, "Cockatrice"), (232, "Undead knight"), (40, "Dark light demon"), (159, "Minotaur"), (45, "Drain bat"), (52, "Dryard"),
 			(83, "Golem"), (56, "Frog"), (72, "Giant bit"), (85, "Holy dragon"), (88, "Iron giant"), (123, "Mimic"), (142, "Mini dragon"), (114, "King shadow"),
 			(151, "Mini dryard"), (168, "Mole"), (176, "Mushroom"), (198, "Queen"), (214, "Slime flower"), (228, "Sticky frog"), (238, "Wolf blue"),
-			(24, "Bull fire"), (41, "Dark minotaur"), (144, "Mini dragon dark") };
+			(24, "Bull fire"), (41, "Dark minotaur"), (144, "Mini dragon dark"), (240, "Wolf fire") };
 
 		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 		public readonly string Token = Guid.NewGuid().ToString("N");

@@ -208,20 +208,31 @@ namespace UnityEngine
 				enteredBy = held;
 			}
 		}
-		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) ? (T)v : default(T); }
+		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
+		/// A parameter keeps the type it was first set with; the engine warns of a set of another type and leaves it.
+		bool Typed<T>(int id)
+		{
+			object v;
+			if (!parameters.TryGetValue(id, out v) || v is T) return true;
+			string name;
+			lock (names) names.TryGetValue(id, out name);
+			Debug.LogWarning("Parameter '" + name + "' is not of type " + typeof(T).Name + ".");
+			return false;
+		}
 		public void SetBool(string name, bool v) { SetBool(StringToHash(name), v); }
 		public void SetBool(int id, bool v)
 		{
+			if (!Typed<bool>(id)) return;
 			if (Get<bool>(id) != v) Switch(id, v);
 			parameters[id] = v;
 		}
 		public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
 		public bool GetBool(int id) { return Get<bool>(id); }
-		public void SetFloat(string name, float v) { parameters[StringToHash(name)] = v; }
-		public void SetFloat(int id, float v) { parameters[id] = v; }
+		public void SetFloat(string name, float v) { SetFloat(StringToHash(name), v); }
+		public void SetFloat(int id, float v) { if (Typed<float>(id)) parameters[id] = v; }
 		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
-		public void SetInteger(string name, int v) { parameters[StringToHash(name)] = v; }
-		public void SetInteger(int id, int v) { parameters[id] = v; }
+		public void SetInteger(string name, int v) { SetInteger(StringToHash(name), v); }
+		public void SetInteger(int id, int v) { if (Typed<int>(id)) parameters[id] = v; }
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void SetTrigger(int id) { Switch(id, true); }
 		public void ResetTrigger(string name) { }

@@ -27,7 +27,7 @@ public class EnemiesTests
 	}
 
 	/// Kinds of a monster class with actions or sounds of their own beside the class's kind's.
-	static readonly string[] Variants = { "BULL_FIRE", "DARK_MINOTAUR", "MINI_DRAGON_DARK" };
+	static readonly string[] Variants = { "BULL_FIRE", "DARK_MINOTAUR", "MINI_DRAGON_DARK", "WOLF_FIRE" };
 
 	static Type MonsterClass(CHARA_TYPE kind)
 	{
@@ -72,6 +72,49 @@ public class EnemiesTests
 		{ "QUEEN", new object[] { new[] { Logic_Character_State.STATE.QUEEN_SPREAD_POISON, Logic_Character_State.STATE.DIE }, "Queen_SpreadPoison" } },
 	};
 
+	/// What a kind's own parts show in its battle beside its states' own (a sound, or an effect by its
+	/// prefab's name): its effect controller's (the dragon's roar as it first lands), a function its
+	/// model's clip events call (the minotaur's charge sound, the bull's idle effect), its variant's own
+	/// effect logic's (the fire wolf's bite).
+	static readonly Dictionary<string, string> Plays = new Dictionary<string, string>
+	{
+		{ "DRAGON", "Dragon_idle_Breath" }, { "MINOTAUR", "Minotaur_Attack" }, { "BULL", "Bull_Idle1" }, { "WOLF_FIRE", "WOLF_FIRE_BITE" },
+	};
+
+	/// The effects shown while it watches, by their prefabs' names.
+	internal class EffectWatch : MonoBehaviour
+	{
+		public readonly HashSet<string> Shown = new HashSet<string>();
+
+		// A one-shot effect of no duration goes in the frame's coroutines: this looks before them (its own
+		// started first) and after.
+		void Start() { StartCoroutine(Watch()); }
+
+		System.Collections.IEnumerator Watch()
+		{
+			for (;;)
+			{
+				Look();
+				yield return null;
+			}
+		}
+
+		void LateUpdate() { Look(); }
+
+		void Look()
+		{
+			foreach (EffectBase effect in FindObjectsOfType<EffectBase>()) Shown.Add(effect.Path.Substring(effect.Path.LastIndexOf('/') + 1));
+		}
+	}
+
+	/// Takes the clip events that reach a model, as the parts it carries do: the dryard's guard clip's.
+	internal class ClipEventWatch : MonoBehaviour
+	{
+		public int WindGuardsStopped;
+
+		void StopWindGuard() { WindGuardsStopped++; }
+	}
+
 	/// Kinds beside those Shows names whose hurts pass into their damage waits: a closed mimic's, a downed or
 	/// lightning-struck dark light demon's, a human's.
 	static readonly string[] DamageWaits = { "MIMIC", "DARK_LIGHT_DEMON", "KING_SHADOW" };
@@ -97,6 +140,7 @@ public class EnemiesTests
 		var kind = enemy.CharacterType;
 		var battle = Singleton<BattleManager>.I;
 		var sounds = new GameObject("sounds").AddComponent<BattleTests.SoundWatch>();
+		var effects = new GameObject("effects").AddComponent<EffectWatch>();
 		var states = new List<Logic_Character_State.STATE> { enemy.State.Current };
 		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
 		UnityEngine.Random.seed = 1; // the AI's choices, repeatable
@@ -111,10 +155,12 @@ public class EnemiesTests
 		});
 		Console.WriteLine("[test] " + kind + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
 		foreach (string sound in sounds.Ended.Distinct()) Console.WriteLine("[test] sound ended: " + sound);
+		Console.WriteLine("[test] effects shown: " + string.Join(" ", effects.Shown));
 		Assert.True(enemy.LastTurnAIPlayed > 0, "its AI never played");
 		Assert.Contains(states, s => !Passive.Contains(s));
 		Assert.Equal(BATTLE_STATE.BATTLE_END, battle.State.CurrentStateNo);
 		Assert.True(Singleton<SceneManager>.I.m_IsCleared, "the battle was lost");
+		if (Plays.ContainsKey(name)) Assert.Contains(Plays[name], sounds.Ended.Concat(effects.Shown));
 		if (show.Length == 0) return;
 		var order = (Logic_Character_State.STATE[])show[0];
 		int at = 0;
@@ -140,10 +186,10 @@ public class EnemiesTests
 
 	/// A kind's quest entered from the quest menu; once the first player's turn has opened, the
 	/// party stood at the distances before the monster, and the monster's turns handed to it: each
-	/// ends, and it enters the state (the first it enters, if so named), its sound, unless "-", played.
+	/// ends, and it enters the state (the first it enters, if so named), its sound and effect, unless "-", played.
 	/// The ballista's strong shot hurts one player, a farthest one; its volley leaves a barrel standing
-	/// or hurts players.
-	static void HandedTurns(string name, string distances, string state, string first, string turns, string sound)
+	/// or hurts players. The dryard's guard clip stops its wind guard.
+	static void HandedTurns(string name, string distances, string state, string first, string turns, string sound, string effect)
 	{
 		var enemy = EnterBattle(name);
 		var battle = Singleton<BattleManager>.I;
@@ -157,6 +203,8 @@ public class EnemiesTests
 		var states = new List<Logic_Character_State.STATE>();
 		enemy.State.StateChanged += (sender, e) => states.Add(enemy.State.Current);
 		var sounds = new GameObject("sounds").AddComponent<BattleTests.SoundWatch>();
+		var effects = new GameObject("effects").AddComponent<EffectWatch>();
+		var clipEvents = enemy.Model.gameObject.AddComponent<ClipEventWatch>();
 		UnityEngine.Random.seed = 2; // the AI's choices, repeatable
 		for (int turn = 0; turn < int.Parse(turns); turn++)
 		{
@@ -169,12 +217,14 @@ public class EnemiesTests
 		if (bool.Parse(first)) Assert.Equal(expected, states.First());
 		Assert.Contains(expected, states);
 		if (sound != "-") Assert.Contains(sound, sounds.Ended);
+		if (effect != "-") Assert.Contains(effect, effects.Shown);
 		var hurt = players.Where((p, i) => p.Status.HP < before[i]).ToArray();
 		if (name == "BALLISTA" && expected == Logic_Character_State.STATE.ATTACK)
 		{
 			Assert.Single(hurt);
 			Assert.Equal(players.Max(distance), distance(hurt[0]), 3);
 		}
+		if (name == "DRYARD") Assert.True(clipEvents.WindGuardsStopped > 0, "its guard clip never stopped its wind guard");
 		if (name == "BALLISTA" && expected == Logic_Character_State.STATE.SKILL_ATTACK) Assert.True(battle.StageObjectManager.StageGimmicks.Count() > gimmicks || hurt.Any(), "its volley left no barrel and hurt no one");
 	}
 
@@ -208,7 +258,8 @@ public class EnemiesTests
 	/// charge stops at the wall, and every sound asked for is named and found (the bull's and the
 	/// minotaur's charges ask their own bundles first for the battle's collide sound, which the bull
 	/// then plays from the battle's); each hurt of a kind Shows or DamageWaits names passes from its
-	/// damage motion into its damage wait, and no model lacks its sling skill collider (the queen's).
+	/// damage motion into its damage wait, and no model lacks its sling skill collider (the queen's); each
+	/// plays with its model's animator and logs no exception (a plant's death sets its "Dead" of another type).
 	[Theory]
 	[MemberData(nameof(Kinds))]
 	public void EachMonsterKindsQuestIsWonByShots(string kind)
@@ -217,23 +268,29 @@ public class EnemiesTests
 		Assert.DoesNotContain(log, line => line.Contains("wallHit not found"));
 		if (Shows.ContainsKey(kind) || DamageWaits.Contains(kind)) Assert.DoesNotContain(log, line => line.Contains("Waiting for DAMAGE_WAIT is timeout"));
 		Assert.DoesNotContain(log, line => line.Contains("Not Found SlingSkill Collider"));
+		Assert.DoesNotContain(log, line => line.Contains("Invalid animator") || line.StartsWith("[Exception]"));
 		Assert.DoesNotContain(log, line => line.Contains("AudioClip path is null") || line.Contains("not contain") && !line.EndsWith(": Common_Collide"));
 	}
 
 	/// Enemies: a monster's action, its turns handed to it, the party at its distances: the ballista
 	/// beyond its strong shot's reach shoots its strong shot, between its bump's and its strong shot's
 	/// its volley; the bomb counts down to its explosion, the frog jumps, the queen summons, the bat's
-	/// special attack sounds; each turn ends.
+	/// special attack sounds and shows, the blue wolf far from the party howls, scattering souls, the dryard
+	/// guards, its guard clip stopping its wind guard; each turn ends
+	/// and logs no exception.
 	[Theory]
 	[InlineData("BALLISTA", "14", "ATTACK", true, 1)]
 	[InlineData("BALLISTA", "8", "SKILL_ATTACK", true, 1)]
 	[InlineData("BOMB", "2", "DIE", false, 3)]
 	[InlineData("FROG", "2", "FROG_JUMP_ATTACK", false, 2)]
 	[InlineData("QUEEN", "7,9", "QUEEN_SUMMON", false, 1)]
-	[InlineData("BAT", "2", "BAT_SP_ATTACK", false, 2, "Bat_Sp_Attack")]
-	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances, string state, bool first, int turns, string sound = "-")
+	[InlineData("BAT", "2", "BAT_SP_ATTACK", false, 2, "Bat_Sp_Attack", "Bat_Sp_Attack")]
+	[InlineData("WOLF_BLUE", "14", "WOLF_HOWL", true, 1)]
+	[InlineData("DRYARD", "2", "DRYARD_GUARD", false, 6)]
+	public void EachMonsterKindsActionEndsItsTurn(string kind, string distances, string state, bool first, int turns, string sound = "-", string effect = "-")
 	{
-		Isolated.Run(typeof(EnemiesTests), nameof(HandedTurns), 300, null, kind, distances, state, first.ToString(), turns.ToString(), sound);
+		string[] log = Isolated.Run(typeof(EnemiesTests), nameof(HandedTurns), 300, null, kind, distances, state, first.ToString(), turns.ToString(), sound, effect);
+		Assert.DoesNotContain(log, line => line.StartsWith("[Exception]"));
 	}
 
 	/// Enemies: the golem breaks down under hits and sheds its parts, and dies.
