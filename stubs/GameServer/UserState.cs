@@ -14,10 +14,12 @@ namespace GameServer
 		public const int ERR_CHARA_INVALID_EQUIPMENT_POSITION = 7, ERR_CHARA_NOT_OWN_EQUIPMENT = 9, ERR_GOLD_LACK_GOLD = 12,
 			ERR_EQUIPMENT_NOT_OWN = 22, ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND = 24, ERR_EQUIPMENT_COMPO_LACK_MONEY = 31,
 			ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH = 33, ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT = 34, ERR_EQUIPMENT_REDUCE_NOT_EXIST = 40,
-			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
+			ERR_EQUIPMENT_REDUCE_CHARA_ATTACHED = 42, ERR_GACHA_DRAW_LACK_GOLD = 52, ERR_ITEM_NOT_ENOUGH = 55, ERR_ITEM_NOT_EXIST = 56, ERR_FRIEND_NOT_EXIST_USER = 44,
 			ERR_FRIEND_NOT_FOLLOW = 47, ERR_FRIEND_NOT_EXIST_INVITE_CODE = 50, ERR_QUEST_CANNOT_PLAY_QUEST = 77, ERR_QUEST_LACK_ACTION = 80, ERR_QUEST_NOT_EXIST_QUEST_DATA = 82,
 			ERR_QUEST_NOT_EXIST = 89, SERIAL_CODE_IS_INVALID = 109, SERIAL_CODE_IS_ALREADY_USED = 110, ERR_COOP_SEARCH_NOT_FOUND_LOBBY = 151,
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
+			ERR_CONSUMABLE_USE_ALREADY_FULL_ACTION = 1001, ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH = 1002,
+			ERR_ELEMENT_EVOLVE_ELEMENT_NOTHING = 1022, ERR_ELEMENT_EVOLVE_LACK_MONEY = 1023, ERR_ELEMENT_EVOLVE_MATERIAL_NOT_ENOUGH = 1024,
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
@@ -37,23 +39,36 @@ namespace GameServer
 		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 		public readonly string Token = Guid.NewGuid().ToString("N");
 
-		readonly JsonObject my, myExt, setting;
+		readonly JsonObject my, myExt, setting, genderTicket; // the gender change item, which the login names
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
-		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>();
+		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>(), evolvable = new List<JsonObject>();
 		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
 		readonly HashSet<int> pieces = new HashSet<int> { 1 }; // the recipe's pieces held
+		/// Forest 1's phases, and the Forest's quests of the game's other battles: the friendly NPC's to protect (quest type 1), the bonus stage
+		/// (type 2, of a turn limit) and the extra phase's, whose phase is followed by one of the extra monster (the bat).
+		const int ForestPhases = 3, EscortQuest = 11, BonusQuest = 12, ExtraQuest = 13, ExtraMonster = 9, BonusTurns = 10;
+		static readonly (int id, string name)[] ForestQuests = { (EscortQuest, "Forest escort"), (BonusQuest, "Forest bonus"), (ExtraQuest, "Forest extra") };
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
 		readonly HashSet<string> serialsUsed = new HashSet<string>();
 		readonly Dictionary<string, int> battles = new Dictionary<string, int>();
 		readonly Dictionary<int, JsonObject> lobbies;
 		int tutorialFlag, nextId = 100;
+		bool watchGiven; // the gift of a friend met on the quest map, given once
+		JsonObject coopInvite; // a mutual follower's invitation to their lobby, which Home offers
+		/// The leader's looks (its face, whose letter is its gender, and its eyes), which the registration sets.
+		readonly JsonObject leaderAvatar = new JsonObject { ["face"] = "m1", ["eye"] = 1 };
+		/// The weapons a new player picks from at registration (the registration's 1 to 3), as the game's initial weapon select shows them.
+		static readonly string[] InitialWeapons = { "w_b_1001_01", "w_l_1003_01", "w_h_1002_01" };
 		/// The tower's floors (floor n's quest is 100 + n) and the one being climbed: those below it are cleared.
 		const int TowerFloors = 2;
 		int towerFloor = 1;
+		/// A tower run's area points: the turns its floors may take (a run is its event token), and each run's left.
+		const int RunTurns = 30;
+		readonly Dictionary<string, int> runTurns = new Dictionary<string, int>();
 		string mail, password; // the account transfer's, once set
 
 		/// Whether the request's mail and password are the ones this user set for the account transfer.
@@ -109,10 +124,15 @@ namespace GameServer
 			equipments[9]["skills"] = new JsonArray(new JsonObject { ["id"] = 3, ["name"] = "Strength", ["description"] = "Raises its wearer's attack.",
 				["classname"] = "AttackBuffPassiveSkill", ["skillType"] = 1, ["rate"] = 10 });
 			items.Add(new JsonObject { ["id"] = 1, ["name"] = "Potion", ["count"] = 3, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0001", ["compoFlag"] = false });
+			// A stamina item: used, it refills the user's action.
+			consumables.Add(new JsonObject { ["id"] = 1, ["name"] = "Stamina potion", ["desc"] = "Refills stamina.", ["model"] = "c_0001", ["modelVersion"] = 1, ["count"] = 2 });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
 				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
 			items.Add(new JsonObject { ["id"] = 3, ["name"] = "Evolve stone", ["count"] = 2, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0003", ["compoFlag"] = false });
+			// The gender change item: one changes a piece's gender.
+			genderTicket = new JsonObject { ["id"] = 4, ["name"] = "Gender ticket", ["count"] = 2, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0004", ["compoFlag"] = false, ["egcn"] = 1 };
+			items.Add(genderTicket);
 			// A spare weapon at its top level, not worn: it evolves into w_0003 with an evolve stone, and gives a magic stone when disintegrated.
 			JsonObject spare = Equipment("w_0002", 1, -1);
 			spare["level"] = 20;
@@ -122,10 +142,20 @@ namespace GameServer
 			spare["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 1, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
 			spare["items"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 1, ["model"] = "i_0002" });
 			equipments.Add(spare);
+			// A spare female head, not worn.
+			JsonObject head = Equipment("h_0001_%s", 2, -1);
+			head["gender"] = 2;
+			equipments.Add(head);
 			// An element whose one piece fits a slot of that shape (each piece has one).
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
 				["pieces"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "piece_01", ["slotShape"] = new JsonObject { ["id"] = 1, ["img"] = "slot_01" } }) });
+			// The third character's head holds a fire element in its slot.
+			equipments[9]["usedList"] = new JsonArray(new JsonObject { ["sIndex"] = 0, ["eId"] = 1, ["eName"] = "Fire element", ["canRmv"] = true, ["pieces"] = elements[0]["pieces"].DeepClone() });
+			// The element the fire element evolves into, for one fire element and 100 coins.
+			evolvable.Add(new JsonObject { ["id"] = 2, ["name"] = "Great fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 20, ["evolvePrice"] = 100,
+				["skills"] = new JsonArray(), ["mdl"] = "el_0002", ["img"] = "el_0002", ["pieces"] = elements[0]["pieces"].DeepClone(),
+				["evolves"] = new JsonArray(new JsonObject { ["id"] = 1, ["count"] = 1, ["evolveCount"] = 1, ["categoryId"] = 1, ["rarity"] = 10, ["img"] = "el_0001", ["skills"] = new JsonArray() }) });
 			// The gachas on offer, one draw and ten draws (their pieces are shown, not owned).
 			foreach (var (gachaId, name, price, count) in new[] { (1, "Basic gacha", 5, 1), (2, "Ten draws", 45, 10) })
 			{
@@ -158,6 +188,15 @@ namespace GameServer
 				["pieces"] = new JsonArray(new[] { 1, 2 }.Select(id => (JsonNode)new JsonObject { ["id"] = id, ["no"] = id, ["isHaving"] = pieces.Contains(id) }).ToArray()) };
 		}
 
+		/// The bonus stage's rewards by the turns left at its win: an item and a rank's stamp for each third of its turn limit.
+		static JsonObject BonusData()
+		{
+			var ranks = new[] { (7, BonusTurns, "bonus_rank_s", 3), (4, 6, "bonus_rank_a", 2), (0, 3, "bonus_rank_b", 1) };
+			return new JsonObject { ["models"] = new JsonArray(), ["modelVersion"] = 1, ["bonusReward"] = new JsonObject { ["money"] = 100, ["turnItems"] = new JsonArray(ranks.Select(r =>
+				(JsonNode)new JsonObject { ["fromTurn"] = r.Item1, ["toTurn"] = r.Item2, ["model"] = r.Item3, ["modelVersion"] = 1, ["isEquipment"] = false, ["equipments"] = new JsonArray(),
+					["items"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Herb", ["model"] = "item_0001", ["modelVersion"] = 1, ["rarity"] = r.Item4, ["desc"] = "" }) }).ToArray()) } };
+		}
+
 		/// A request value encrypted with the protocol's shared key and IV (AES, 256-bit blocks, CBC, base 64).
 		static string Decrypt(string value)
 		{
@@ -180,7 +219,7 @@ namespace GameServer
 		{
 			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == id && (int)e["position"] == p).DeepClone();
 			return new JsonObject { ["id"] = id, ["charaId"] = id, ["leader"] = id == 1, ["name"] = (string)my["name"],
-				["avatar"] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
+				["avatar"] = id == 1 ? leaderAvatar.DeepClone() : new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
 				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4),
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
@@ -199,6 +238,13 @@ namespace GameServer
 			var taken = list.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(':'))
 				.Select(p => (item: items.FirstOrDefault(i => (int)i["id"] == int.Parse(p[0])), count: int.Parse(p[1]))).ToList();
 			return taken.Count == 0 || taken.Any(t => t.item == null || t.count < 1 || (int)t.item["count"] < t.count) ? null : taken;
+		}
+
+		/// The user's elements an element evolves from, with the counts it takes, or null when one is short.
+		List<(JsonObject element, int count)> EvolveMaterials(JsonObject evolving)
+		{
+			var taken = ((JsonArray)evolving["evolves"]).Select(m => (element: elements.FirstOrDefault(e => (int)e["id"] == (int)m["id"]), count: (int)m["evolveCount"])).ToList();
+			return taken.Any(t => t.element == null || (int)t.element["count"] < t.count) ? null : taken;
 		}
 
 		void Spend(IEnumerable<(JsonObject item, int count)> taken, int money)
@@ -257,6 +303,9 @@ namespace GameServer
 			return o;
 		}
 
+		/// A tower run's area points, from those left before a floor to those left now.
+		static JsonObject AreaPoints(int previous, int current) { return new JsonObject { ["previousTurn"] = previous, ["currentTurn"] = current, ["maxTurn"] = RunTurns }; }
+
 		JsonNode My() { return my.DeepClone(); }
 		JsonNode MyExt() { return myExt.DeepClone(); }
 
@@ -269,12 +318,19 @@ namespace GameServer
 			if (questAt > 0) { f["questId"] = path.Substring(questAt + 9); path = path.Substring(0, questAt); }
 			switch (path)
 			{
-			case "/user/create":
+			case "/user/create": // the name, the leader's face and eyes, and the weapon it starts with
 				if (Field("name").Length > 0) my["name"] = Field("name");
+				if (Field("leaderFace").Length > 0) leaderAvatar["face"] = Field("leaderFace");
+				if (Id("leaderEye") > 0) leaderAvatar["eye"] = Id("leaderEye");
+				if (Id("initWeapon") >= 1 && Id("initWeapon") <= InitialWeapons.Length)
+				{
+					equipments[0]["model"] = InitialWeapons[Id("initWeapon") - 1];
+					equipments[0]["name"] = InitialWeapons[Id("initWeapon") - 1];
+				}
 				return With(("my", My()));
 			case "/user/login":
 				return With(("my", My()), ("myext", MyExt()), ("charas", Charas()), ("equipments", List(equipments)),
-					("items", List(items)), ("consumables", new JsonArray()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
+					("items", List(items)), ("consumables", List(consumables)), ("egci", genderTicket.DeepClone()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
 					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()));
@@ -292,7 +348,7 @@ namespace GameServer
 				return With(("myExt", MyExt()));
 			case "/user/home":
 				return With(("my", My()), ("myExt", MyExt()), ("charas", Charas()), ("count", presents.Count),
-					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()), ("canMultiPlay", true));
+					("tutorialFlag", tutorialFlag), ("btnBnrs", new JsonArray()), ("canMultiPlay", true), ("coopInvite", coopInvite?.DeepClone()));
 			case "/user/updatetutorialflag":
 				tutorialFlag |= Id("flag");
 				return With(("tutorialFlag", tutorialFlag));
@@ -352,6 +408,15 @@ namespace GameServer
 				foreach (string key in new[] { "nextEquipment", "evolvePrice", "nextEquipmentId" }) equipment.Remove(key);
 				equipment["evolveMaterials"] = new JsonArray();
 				return With(("my", My()), ("evolve", equipment.DeepClone()), ("chara", WornBy(equipment)), ("overFlag", false), ("mannequinModels", new JsonArray()));
+			case "/equipment/gender": // the piece's gender changed, for the gender change item
+				equipment = Owned(Id("id"));
+				if (equipment == null) return Error(ERR_EQUIPMENT_NOT_OWN, "No such equipment.");
+				JsonObject ticket = items.FirstOrDefault(i => (int)i["id"] == Id("itemId"));
+				materials = ticket == null ? null : Materials(Id("itemId") + ":" + ((int?)ticket["egcn"] ?? 1));
+				if (materials == null) return Error(ERR_ITEM_NOT_ENOUGH, "Not enough items.");
+				Spend(materials, 0);
+				equipment["gender"] = (int?)equipment["gender"] == 1 ? 2 : 1;
+				return With(("gce", equipment.DeepClone()), ("ui", ticket.DeepClone()), ("uc", Charas()));
 			case "/equipment/reduce": // the pieces are disintegrated into the items they hold
 				var reduced = Field("ids").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => Owned(int.Parse(id))).ToList();
 				if (reduced.Count == 0 || reduced.Contains(null)) return Error(ERR_EQUIPMENT_REDUCE_NOT_EXIST, "No such equipment.");
@@ -364,12 +429,34 @@ namespace GameServer
 					else item["count"] = (int)item["count"] + (int)got["count"];
 				}
 				return With(("result", "ok"), ("my", My()));
+			case "/consumable/use": // one stamina item refills the user's action
+				JsonObject consumable = consumables.FirstOrDefault(c => (int)c["id"] == Id("id"));
+				if (consumable == null || (int)consumable["count"] < 1) return Error(ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH, "No such item.");
+				if ((int)my["action"] >= (int)my["maxAction"]) return Error(ERR_CONSUMABLE_USE_ALREADY_FULL_ACTION, "Stamina is full.");
+				consumable["count"] = (int)consumable["count"] - 1;
+				my["action"] = my["maxAction"].DeepClone();
+				return With(("my", My()), ("myext", MyExt()), ("consumables", List(consumables)));
 			case "/item/list":
 				return With(("items", List(items)));
 			case "/recipe/list": // one recipe being collected: one of its two pieces is held until the recipe quest drops the other
 				return With(("recipes", new JsonArray(Recipe())));
 			case "/element/list": case "/element/categorylist":
-				return With(("recipes", new JsonArray()), ("elements", List(elements)), ("categories", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire", ["img"] = "elc_01" })));
+				return With(("recipes", new JsonArray()), ("elements", List(elements)), ("categorys", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire", ["img"] = "elc_01" })));
+			case "/element/evolvelist": // each element the user's elements evolve into: 1 while its materials and price are held, else 3
+				return With(("elements", new JsonArray(evolvable.Select(e => (JsonNode)new JsonObject { ["element"] = e.DeepClone(),
+					["isOwned"] = elements.Any(o => (int)o["id"] == (int)e["id"] && (int)o["count"] > 0), ["isEvolve"] = EvolveMaterials(e) != null && (int)my["money"] >= (int)e["evolvePrice"] ? 1 : 3 }).ToArray())));
+			case "/element/evolve": // the element is made of its materials, which are spent with its price
+				JsonObject evolving = evolvable.FirstOrDefault(e => (int)e["id"] == Id("id"));
+				if (evolving == null) return Error(ERR_ELEMENT_EVOLVE_ELEMENT_NOTHING, "No such element.");
+				var spent = EvolveMaterials(evolving);
+				if (spent == null) return Error(ERR_ELEMENT_EVOLVE_MATERIAL_NOT_ENOUGH, "Not enough materials.");
+				if ((int)my["money"] < (int)evolving["evolvePrice"]) return Error(ERR_ELEMENT_EVOLVE_LACK_MONEY, "Not enough money.");
+				foreach (var (material, count) in spent) material["count"] = (int)material["count"] - count;
+				my["money"] = (int)my["money"] - (int)evolving["evolvePrice"];
+				JsonObject made = elements.FirstOrDefault(e => (int)e["id"] == Id("id"));
+				if (made == null) { made = (JsonObject)evolving.DeepClone(); made["count"] = 0; elements.Add(made); }
+				made["count"] = (int)made["count"] + 1;
+				return With(("my", My()), ("evolved", made.DeepClone()));
 			case "/element/equip": // the element (or none, -1) into the piece's slot; the element taken out goes back to the user
 				equipment = Owned(Id("id"));
 				JsonObject element = elements.FirstOrDefault(e => (int)e["id"] == Id("elementId"));
@@ -390,13 +477,15 @@ namespace GameServer
 					if (f.ContainsKey(key)) setting[key] = f[key];
 				return With(("setting", setting.DeepClone()), ("result", "ok"));
 			case "/quest/normallist": case "/quest/speciallist":
-				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = 3,
+				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = ForestPhases,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
 				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker): the monsters' from the last, then the Forest's,
 				// as the quest menu shows a balloon's quests from its last; it names the recipe its quest drops a piece of.
 				var quests = new JsonArray();
 				foreach (var (kind, name) in MonsterQuests)
 					quests.Insert(0, new JsonObject { ["id"] = 1000 + kind, ["name"] = name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() });
+				foreach (var (id, name) in ForestQuests)
+					quests.Add(new JsonObject { ["id"] = id, ["name"] = name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() });
 				quests.Add(quest);
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["recipe"] = Recipe(), ["balloons"] = new JsonArray(
 					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = quests }) })));
@@ -407,31 +496,50 @@ namespace GameServer
 					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
-					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())));
+					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
+					("reward", following.Count == 0 || watchGiven ? null : new JsonObject { ["rewardItemId"] = 1, ["rewardItemType"] = 1, ["rewardItemCount"] = 1, ["rewardItemAttributes"] = "5", ["rewardItemOrder"] = 1 }));
+			case "/quest/assignuserwatch": // the map friend's gift (5 gems) goes to the present box
+				if (following.Count == 0 || watchGiven || Id("order") != 1) return Error(ERR_PRESENT_NOT_EXIST_PRESENT, "No such gift.");
+				watchGiven = true;
+				presents.Add(new JsonObject { ["id"] = "w1", ["text"] = "Friend's gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
+				return With(("result", "ok"));
 			case "/quest/battle": case "/coop/battle": case "/eventtower/battle": // a tower floor's token is its run's event token, which the next floor and the result send
 				if (path == "/coop/battle" && MyLobby() == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				if (path == "/eventtower/battle" && (Id("questId") <= 100 || Id("questId") > 100 + towerFloor)) return Error(ERR_QUEST_CANNOT_PLAY_QUEST, "This floor is not open.");
 				if ((int)my["action"] < 5) return Error(ERR_QUEST_LACK_ACTION, "Not enough action points.");
 				my["action"] = (int)my["action"] - 5;
 				battles[Field("token")] = Id("questId");
+				if (path == "/eventtower/battle") runTurns.TryAdd(Field("token"), RunTurns);
 				// A quest battle takes the quest lesson while QUEST is not held, so it is answered the
 				// flag it starts under; from then the user has taken it (as the game sets it on the answer).
 				int battleFlag = tutorialFlag;
 				if (path == "/quest/battle") tutorialFlag |= QUEST;
-				// One phase of the quest's main monster (the game's CHARA_TYPE number: a monster's quest's
-				// kind, else the slime), its layout and rewards, on one map; the layouts are in the parameter index asset.
+				// The phases of the quest's main monster (the game's CHARA_TYPE number: a monster's quest's
+				// kind, else the slime), their layout and rewards, on one map; the layouts are in the parameter index asset.
 				var (mainEnemy, questName) = MonsterQuests.FirstOrDefault(q => path == "/quest/battle" && 1000 + q.kind == Id("questId"));
-				var phase = new JsonObject { ["phaseId"] = 1, ["mainEnemy"] = questName == null ? QuestMonster : mainEnemy, ["layoutNo"] = Id("questId"), ["no"] = 1,
+				// Forest 1 (quest 1) has its phase count of them, another quest one; the extra phase's quest's phase is followed by one of its extra monster.
+				Func<int, int, JsonObject> Phase = (kind, no) => new JsonObject { ["phaseId"] = no, ["mainEnemy"] = kind, ["layoutNo"] = Id("questId"), ["no"] = no,
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
+				bool forest = path == "/quest/battle";
+				var phases = new JsonArray(Enumerable.Range(1, forest && Id("questId") == 1 ? ForestPhases : 1).Select(no => (JsonNode)Phase(questName == null ? QuestMonster : mainEnemy, no)).ToArray());
+				if (forest && Id("questId") == ExtraQuest) phases[0]["e"] = Phase(ExtraMonster, 1);
+				// The bonus stage's phase is fought within its turn limit; its bonus rewards by the turns left.
+				if (forest && Id("questId") == BonusQuest) phases[0]["turnLimit"] = BonusTurns;
+				questName ??= ForestQuests.FirstOrDefault(q => forest && q.id == Id("questId")).name;
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
 				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : questName ?? "Forest 1",
-					["dungeonName"] = "Forest", ["battle"] = new JsonArray(phase), ["enemyModels"] = new JsonArray(),
+					["dungeonName"] = "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
+					["questType"] = forest && Id("questId") == EscortQuest ? 1 : forest && Id("questId") == BonusQuest ? 2 : 0, ["bonusData"] = forest && Id("questId") == BonusQuest ? BonusData() : null,
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
 					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),
-					("tutorialFlag", battleFlag), ("tutorials", new JsonArray()), ("eventToken", path == "/eventtower/battle" ? Field("token") : null));
+					("tutorialFlag", battleFlag), ("tutorials", new JsonArray()), ("eventToken", path == "/eventtower/battle" ? Field("token") : null),
+					// A tower floor is fought against its boss (the list names each floor's); the last one ends the run. A new run has all its area points.
+					("isBossStage", path == "/eventtower/battle"), ("maxStage", path == "/eventtower/battle" && Id("questId") - 100 == TowerFloors),
+					("continuousPoint", path == "/eventtower/battle" ? AreaPoints(runTurns[Field("token")], runTurns[Field("token")]) : null),
+					("continuousReward", path == "/eventtower/battle" ? new JsonObject { ["title"] = "Tower run", ["message"] = "Climb the floors within the run's turns.", ["items"] = new JsonArray(), ["equipments"] = new JsonArray(), ["elements"] = new JsonArray() } : null));
 			case "/quest/enemyequipment": // each human enemy variation ("type_variation,variation|..."): the starter weapon, head and body
 				return With(("enemyEquipmentList", new JsonArray(Field("enemies").Split('|').SelectMany(t => t.Split('_')[1].Split(',').Select(v => (JsonNode)new JsonObject { ["vn"] = int.Parse(v),
 					["et"] = int.Parse(t.Split('_')[0]), ["w"] = "w_0001", ["wv"] = 1, ["h"] = "h_0001_m1", ["hv"] = 1, ["b"] = "b_0001_m1", ["bv"] = 1 })).ToArray())));
@@ -443,6 +551,10 @@ namespace GameServer
 				int towerStage, nextStage = 0;
 				if (path == "/eventtower/result" && (!battles.TryGetValue(Field("eventToken"), out towerStage) || towerStage != Id("stageId"))) return Error(ERR_QUEST_NOT_EXIST_QUEST_DATA, "No such floor battle.");
 				if (path == "/eventtower/result" && clear && Id("stageId") - 100 < TowerFloors) { nextStage = Id("stageId") + 1; towerFloor = Math.Max(towerFloor, nextStage - 100); }
+				// A cleared floor spends its turns from the run's area points (the result's turn is what its turn limit leaves, which a floor does not set:
+				// minus the turns it took); a floor lost or retired loses them all.
+				int turnsBefore = path == "/eventtower/result" ? runTurns[Field("eventToken")] : 0;
+				if (path == "/eventtower/result") runTurns[Field("eventToken")] = clear ? Math.Max(0, turnsBefore + Id("turn")) : 0;
 				if (clear) { my["money"] = (int)my["money"] + 100; my["experience"] = (int)my["experience"] + 10; }
 				// QUEST2 is the user who cleared the quest lesson's quest.
 				if (clear && path == "/quest/result" && (tutorialFlag & QUEST) != 0) tutorialFlag |= QUEST2;
@@ -460,8 +572,9 @@ namespace GameServer
 					("eventRewards", new JsonArray()), ("tutorialFlag", tutorialFlag),
 					("rewardItemType", gift ? 1 : 0), ("rewardItemAttributes", gift ? "10" : null),
 					("clearCache", drop ? new JsonArray("Equipments", "Recipes") : new JsonArray()), // the caches of what the drop changed
-					("nextStageId", nextStage), ("dispPanel", path == "/quest/result" ? 1 : 0)); // a quest's result returns to its town on the quest menu (QUEST_MENU)
-			case "/quest/continue": // a gem revives the party
+					("nextStageId", nextStage), ("dispPanel", path == "/quest/result" ? 1 : 0), // a quest's result returns to its town on the quest menu (QUEST_MENU)
+					("continuousPoint", path == "/eventtower/result" ? AreaPoints(turnsBefore, runTurns[Field("eventToken")]) : null));
+			case "/quest/continue": case "/eventtower/continue": // a gem revives the party
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
 				myExt["gold"] = (int)myExt["gold"] - 1;
 				return With(("result", "SUCCESS"), ("myExt", MyExt()));
@@ -538,16 +651,23 @@ namespace GameServer
 				my["money"] = (int)my["money"] + taken.Where(p => (int)p["type"] == 2).Sum(p => int.Parse((string)p["attributes"]));
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
-				lobbies[(int)my["id"]] = new JsonObject { ["userId"] = my["id"].DeepClone(), ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"),
+				lobbies[(int)my["id"]] = new JsonObject { ["userId"] = my["id"].DeepClone(), ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"), ["iKey"] = Guid.NewGuid().ToString("N"),
 					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/" + my["id"], ["ownerUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
 				return With(("userLobby", lobbies[(int)my["id"]].DeepClone()));
 			case "/coop/search": case "/coop/searchnear":
 				return With(("lobbies", new JsonArray(lobbies.Values.Where(l => Id("questId") == 0 || (int)l["questId"] == Id("questId")).Select(l => l.DeepClone()).ToArray())));
-			case "/coop/apply":
-				if (!lobbies.ContainsKey(Id("targetUserId"))) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
-				JsonObject lobby = lobbies[Id("targetUserId")];
+			case "/friend/mutualinvite": // to a mutual follower, by the lobby's key
+				UserState invited = users.FirstOrDefault(u => (int)u.my["id"] == Id("toUserId"));
+				if (invited == null || !following.Contains(Id("toUserId")) || !FollowsMe(Id("toUserId"))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not a mutual follower.");
+				if ((string)MyLobby()?["iKey"] != Field("lbt")) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
+				invited.coopInvite = new JsonObject { ["lobbyToken"] = Field("lbt"), ["name"] = (string)my["name"], ["requiredTicket"] = 0, ["ticket"] = 0 };
+				return With(("result", "ok"));
+			case "/coop/apply": case "/coop/find/": // a lobby found by its owner, or by the key of an invitation
+				JsonObject lobby = path == "/coop/find/" ? lobbies.Values.FirstOrDefault(l => (string)l["iKey"] == Field("lobbyToken")) : lobbies.GetValueOrDefault(Id("targetUserId"));
+				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
 				lobby["guestUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] });
 				lobby["partnerUserId"] = my["id"].DeepClone();
+				if (path == "/coop/find/") coopInvite = null;
 				return With(("userLobby", LobbyView(lobby)));
 			case "/coop/cancelhost": case "/coop/cancelguest":
 				lobbies.Remove((int)my["id"]);

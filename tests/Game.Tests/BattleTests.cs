@@ -384,8 +384,9 @@ public class BattleTests
 	/// request, and the battle loads with that party and comes to the first player's turn, the
 	/// passive skills its pieces carry applied. The server's flag lacks QUEST and the quest's help
 	/// was seen, so the battle takes the quest lesson: its talk as the phase starts, passed by a tap.
-	/// Won by shots, whose glove hits play their sound (and the slime's hurts its own), it shows its
-	/// result, whose OK leads Home (where the lessons go on).
+	/// Its three phases won by shots (each next one's indicator shown), whose glove hits play their
+	/// sound (and the slime's hurts its own), it shows its result, whose OK leads Home (where the
+	/// lessons go on).
 	static void QuestStart(string leader, string deck)
 	{
 		Menu_Quest quest = ToPartyConfirmation();
@@ -410,8 +411,18 @@ public class BattleTests
 			Assert.Equal(1.2f, players[i].Status.DefenseMultiplier, 3);
 		}
 		var heard = new HashSet<string>();
-		Play(() => { heard.UnionWith(Playing()); return false; });
+		// The quest's three phases: each next one's opening shows its place on the phase dialog's indicator.
+		var dialog = GUIManager.GetMenu<Menu_PhaseDialog>(false);
+		var shown = new List<int>();
+		Play(() =>
+		{
+			heard.UnionWith(Playing());
+			if (dialog.CurrentState == EX2D_GUIController.State.Opened && !shown.Contains(BattleManager.I.CurrentPhaseId)) shown.Add(BattleManager.I.CurrentPhaseId);
+			return false;
+		});
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
+		Assert.Equal(3, BattleManager.I.BattleData.Phases.Count);
+		Assert.Equal(new[] { 1, 2 }, shown);
 		Assert.Contains("Player_AttackNuckle", heard);
 		Assert.Contains("Slime_Damage", heard);
 		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle") && !Playing().Contains("Slime_Damage"), 5);
@@ -432,7 +443,8 @@ public class BattleTests
 	}
 
 	/// With fewer action points than the quest takes (three battles spent them on the server), the
-	/// start sends no battle request: the stamina dialog offers a recovery instead.
+	/// start sends no battle request: the lack of stamina dialog offers the user's stamina item, whose
+	/// use (confirmed) refills the action and spends one; the refill's OK then starts the battle.
 	static void TooFewActionPoints()
 	{
 		Menu_Quest quest = ToPartyConfirmation();
@@ -445,16 +457,24 @@ public class BattleTests
 		var requests = new List<string>();
 		Application.RegisterLogCallback((text, stack, type) => { if (text.Contains("[HTTPRequest2] RequestAPI")) requests.Add(text); });
 		UiTests.Tap(quest, "ButtonQuestStart");
-		Menu_FacebookStaminaDialog stamina = GUIManager.GetMenu<Menu_FacebookStaminaDialog>();
-		UiTests.Until(() => stamina.CurrentState == EX2D_GUIController.State.Opened, 10);
-		Assert.Equal(EX2D_GUIController.State.Opened, stamina.CurrentState);
+		Menu_LackStaminaDialog lack = GUIManager.GetMenu<Menu_LackStaminaDialog>();
+		UiTests.Until(() => lack.CurrentState == EX2D_GUIController.State.Opened, 10);
 		Assert.Contains(requests, r => r.Contains("api : /user/my"));
 		Assert.DoesNotContain(requests, r => r.Contains("api : /quest/battle"));
-		Assert.Equal("UIScene", Application.loadedLevelName);
+		ListItemLackStamina potion = UiTests.Shown<ListItemLackStamina>(lack).Single(i => UiTests.Field<TextMesh>(i, "name").text == "Stamina potion x2");
+		UiTests.Tap(UiTests.Field<EX2D_Button>(potion, "button"));
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		UiTests.Tap(dialog.ButtonYes);
+		UiTests.Until(() => Singleton<LocalCacheManager>.I.Consumables.GetClone().consumables.Single().count == 1, 10);
+		Assert.Equal(1, Singleton<LocalCacheManager>.I.Consumables.GetClone().consumables.Single().count);
+		Assert.Equal(20, UiTests.OnServer<UserMyModel>("/user/my").my.action);
+		UiTests.Tap(dialog.ButtonOK);
+		UiTests.Until(() => requests.Any(r => r.Contains("api : /quest/battle")), 10);
+		Assert.Contains(requests, r => r.Contains("api : /quest/battle"));
 	}
 
 	[Fact]
-	public void AQuestStartWithTooFewActionPointsOffersARecovery() { Isolated.Run(typeof(BattleTests), nameof(TooFewActionPoints), 200); }
+	public void AQuestStartWithTooFewActionPointsOffersTheStaminaItem() { Isolated.Run(typeof(BattleTests), nameof(TooFewActionPoints), 200); }
 }
 
 /// The defeat's ways on, each a battle of its own (run beside the other battle tests).

@@ -129,6 +129,136 @@ public class UiEquipmentTests
 		Tap(Field<EX2D_Button>(Opened<Menu_Equipment>(), button));
 	}
 
+	/// The item list, from the equipment screen: it lists the material items the user holds (the
+	/// potion is none).
+	static void Items()
+	{
+		FromEquipment("buttonItemList");
+		Menu_ItemList list = Opened<Menu_ItemList>();
+		Until(() => Shown<ListItemItem>(list).Length == 2, 5);
+		Assert.Equal(new[] { "Evolve stone", "Magic stone" }, Shown<ListItemItem>(list).Select(i => i.GetItemInfo().name).OrderBy(n => n));
+	}
+
+	[Fact]
+	public void TheItemListListsTheUsersItems() { Isolated.Run(typeof(UiEquipmentTests), nameof(Items)); }
+
+	/// Opens the equipment screen's element menu from Home and taps its button of that field.
+	static void FromElementMenu(string button)
+	{
+		FromEquipment("buttonRecipe");
+		Tap(Field<EX2D_Button>(Field<PrefabLocator>(GUIManager.GetMenu<Menu_Equipment>(), "m_ElementSelectLocator").GetInstance<ElementMenuSelectDialog>(), button));
+	}
+
+	/// The element list, from the equipment screen's element menu: it lists the user's element,
+	/// whose tap shows it in the element's dialog.
+	static void Elements()
+	{
+		FromElementMenu("m_ButtonList");
+		Menu_ElementList list = Opened<Menu_ElementList>();
+		ListItemEquipment fire = Assert.Single(Shown<ListItemEquipment>(list).Where(i => i.element != null));
+		Assert.Equal("Fire element", fire.element.name);
+		Tap(fire.GetComponent<EX2D_Button>());
+		ElementDataDialog dialog = Field<PrefabLocator>(list, "_elementDataDialogLocator").GetInstance<ElementDataDialog>();
+		Assert.True(dialog.gameObject.activeInHierarchy);
+		Assert.Equal("Fire element", Field<PrefabLocator>(dialog, "m_ListItemLocator").GetInstance<ListItemEquipment>().element.name);
+	}
+
+	[Fact]
+	public void TheElementListShowsTheUsersElement() { Isolated.Run(typeof(UiEquipmentTests), nameof(Elements)); }
+
+	/// Element evolution, from the element menu: the element picked in its category evolves for the
+	/// fire element and its price into the great fire element; picked again, its material short,
+	/// the start takes no touch.
+	static void ElementEvolve()
+	{
+		FromElementMenu("m_ButtonEvolve");
+		Menu_ElementKyoka kyoka = Opened<Menu_ElementKyoka>();
+		Tap(Assert.Single(Shown<ListItemElementCategory>(kyoka)).GetComponent<EX2D_Button>());
+		Func<ListItemShinkaElement> great = () => Shown<ListItemShinkaElement>(kyoka).SingleOrDefault(e => e.GetElementInfo().name == "Great fire element");
+		Until(() => great() != null, 5);
+		Tap(great().GetComponent<EX2D_Button>());
+		Tap(kyoka, "ButtonStartShinka");
+		Until(() => OnServer<ElementModels>("/element/list").elements.Any(e => e.name == "Great fire element"), 10);
+		ElementModels held = OnServer<ElementModels>("/element/list");
+		Assert.Equal(1, held.elements.Single(e => e.name == "Great fire element").count);
+		Assert.Equal(0, held.elements.Single(e => e.name == "Fire element").count);
+		Assert.Equal(4900, OnServer<UserMyModel>("/user/my").my.money);
+
+		// Its result dialog closed, the element picked again lacks its material: the start takes no touch.
+		Tap(Field<EX2D_Button>(Field<PrefabLocator>(kyoka, "_elementDataDialogLocator").GetInstance<ElementDataDialog>(), "m_ButtonClose"));
+		Collider start = Field<EX2D_Button>(kyoka, "buttonStartShinka").collider;
+		Until(() => !start.enabled, 5);
+		Assert.False(start.enabled);
+	}
+
+	[Fact]
+	public void AnElementEvolvesForItsMaterialsAndNotWithoutThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(ElementEvolve)); }
+
+	/// The element info, from a piece's detail (its list's tap) whose slot holds an element: its slot
+	/// shows the element's piece.
+	static void ElementInfo()
+	{
+		FromEquipment("buttonEquipmentList");
+		Menu_EquipmentList list = Opened<Menu_EquipmentList>();
+		Func<ListItemEquipment> piece = () => Shown<ListItemEquipment>(list).FirstOrDefault(i => i.equipment != null && i.equipment.usedList.Count > 0);
+		Until(() => piece() != null, 5);
+		Tap(piece().GetComponent<EX2D_Button>());
+		Tap(Field<EX2D_Button>(Opened<Menu_EquipmentDetail>(), "buttonElementInfo"));
+		Menu_ElementInfo info = Opened<Menu_ElementInfo>();
+		GameObject element = Field<exSprite>(Assert.Single(Shown<EquipmentSlotIcon>(Field<PrefabLocator>(info, "elementSlotViewLocator").GetInstance<ElementSlotView>())), "m_ElementIconSprite").gameObject;
+		Until(() => element.activeSelf, 5);
+		Assert.True(element.activeSelf);
+	}
+
+	[Fact]
+	public void TheElementInfoShowsAPiecesElement() { Isolated.Run(typeof(UiEquipmentTests), nameof(ElementInfo)); }
+
+	/// The character list, from the shop's character change: its arrow shows the second character,
+	/// whose pick opens that character's equipment change; the change's back (the footer's) returns to the list.
+	static void Characters()
+	{
+		Tap(AtHome(), "ShopButton");
+		Tap(Field<EX2D_Button>(Opened<Menu_ShopCategory>(), "buttonCharacterChange"));
+		Menu_SelectCharacterList list = Opened<Menu_SelectCharacterList>();
+		Assert.Equal("Player", Field<TextMesh>(list, "textCharacterName").text);
+		Tap(Field<EX2D_Button>(list, "buttonRightArrow"));
+		Until(() => Field<int>(list, "_currentCharaIndex") == 1, 5);
+		Tap(Field<EX2D_Button>(list, "buttonOk"));
+		Menu_EquipmentChange change = Opened<Menu_EquipmentChange>();
+		Assert.Equal(Singleton<LocalCacheManager>.I.UserChara.GetClone().charas[1].charaId, change.SelectedCharacterID);
+		Assert.Equal("Player", Text(change, "TextCharaName"));
+		Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack");
+		Opened<Menu_SelectCharacterList>();
+	}
+
+	[Fact]
+	public void TheCharacterListsPickOpensItsEquipmentChange() { Isolated.Run(typeof(UiEquipmentTests), nameof(Characters)); }
+
+	/// The gender change, from the spare head's detail (its list's tap): the dialog's change spends
+	/// a gender change item and the server makes the female piece male, which the detail then shows.
+	static void Gender()
+	{
+		FromEquipment("buttonEquipmentList");
+		Menu_EquipmentList list = Opened<Menu_EquipmentList>();
+		Func<ListItemEquipment> head = () => Shown<ListItemEquipment>(list).FirstOrDefault(i => i.equipment != null && i.equipment.gender == (int)GENDER.FEMALE);
+		Until(() => head() != null, 5);
+		int id = head().equipment.id;
+		Tap(head().GetComponent<EX2D_Button>());
+		Menu_EquipmentDetail detail = Opened<Menu_EquipmentDetail>();
+		Tap(Field<EX2D_Button>(detail, "buttonGenderChange_F"));
+		Tap(Field<EX2D_Button>(Opened<Menu_GenderChangeDialog>(), "buttonChange"));
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == Plain(GameString.GetString(Message.Common_msg.CHANGE_GENDER_COMPLETE)), 10);
+		Tap(dialog.ButtonOK);
+		Until(() => Field<EX2D_Button>(detail, "buttonGenderChange_M").gameObject.activeSelf, 10);
+		Assert.True(Field<EX2D_Button>(detail, "buttonGenderChange_M").gameObject.activeSelf);
+		Assert.Equal((int)GENDER.MALE, OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.id == id).gender);
+		Assert.Equal(1, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "Gender ticket").count);
+	}
+
+	[Fact]
+	public void AGenderChangeSpendsAnItemAndChangesThePiecesGender() { Isolated.Run(typeof(UiEquipmentTests), nameof(Gender)); }
+
 	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
 	/// disintegrated is gone on the server, which gives the user its magic stone.
 	static void Disintegrate()
