@@ -181,6 +181,17 @@ public static class BattleScene
 		Give("Menu_ResultBonusStage", "m_rewardPrefab", typeof(ListItemReward));
 		Give("Menu_ResultBonusStage", "m_stamp", typeof(MeshRenderer));
 		Give("Menu_PhaseDialog", "questTitle", typeof(TextWordWrapper)).GetComponent<TextMesh>().font = new Font();
+		// The phase dialog's indicator: its line of four phase icons, each icon's animation on its sprite, a frame for each phase type.
+		var phaseDialog = ((GameObject)Resources.Load("Prefabs/UI/Menu/Menu_PhaseDialog")).GetComponent<Menu_PhaseDialog>();
+		var phaseIcons = SceneBuilder.Get<List<PhaseIconController>>(phaseDialog, "phaseIcons");
+		for (int i = phaseIcons.Count; i < 4; i++)
+		{
+			var icon = (PhaseIconController)Placeholder.Fill(Child(SceneBuilder.Get<GameObject>(phaseDialog, "phaeIconLine").transform, "PhaseIcon" + i).AddComponent<PhaseIconController>());
+			var animation = SceneBuilder.Get<exSpriteAnimation>(icon, "phaseIcon");
+			animation.gameObject.AddComponent<exSprite>();
+			foreach (int type in Enum.GetValues(typeof(PhaseIconController.PHASE_TYPE))) animation.defaultAnimation.frameInfos.Add(new exSpriteAnimClip.FrameInfo { index = type });
+			phaseIcons.Add(icon);
+		}
 		Give("Menu_MonsterList", "listItemPrefab", typeof(MonsterListItem));
 		Give("Menu_TurnList", "itemPrefab", typeof(TurnListItem));
 		// The effect parameter assets: each entry names a blank effect prefab after its field.

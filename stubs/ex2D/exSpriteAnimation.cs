@@ -17,10 +17,10 @@ public class exSpriteAnimation : MonoBehaviour
     public void Play(string name)
     {
         SetFrame(name, 0);
-        Resume();
+        playing = current != null;
     }
 
-    // Shows one frame of the named clip and holds it there until Resume.
+    // Shows one frame of the named clip and holds it there (a pick from the clip's frames, as a digit's).
     public void SetFrame(string name, int index)
     {
         current = defaultAnimation != null && defaultAnimation.name == name ? defaultAnimation : animations.Find(c => c != null && c.name == name);
@@ -30,7 +30,8 @@ public class exSpriteAnimation : MonoBehaviour
         Show();
     }
 
-    public void Resume() { playing = current != null; }
+    // Lifts a pause, which the stand-in never makes: a frame set stays.
+    public void Resume() { }
 
     void Update()
     {

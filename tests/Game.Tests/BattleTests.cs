@@ -384,7 +384,7 @@ public class BattleTests
 	/// request, and the battle loads with that party and comes to the first player's turn, the
 	/// passive skills its pieces carry applied. The server's flag lacks QUEST and the quest's help
 	/// was seen, so the battle takes the quest lesson: its talk as the phase starts, passed by a tap.
-	/// Its three phases won by shots (each next one's indicator shown), whose glove hits play their
+	/// Its three phases won by shots (each next one's indicator shown, at the third 3/3), whose glove hits play their
 	/// sound (and the slime's hurts its own), it shows its result, whose OK leads Home (where the
 	/// lessons go on).
 	static void QuestStart(string leader, string deck)
@@ -411,18 +411,25 @@ public class BattleTests
 			Assert.Equal(1.2f, players[i].Status.DefenseMultiplier, 3);
 		}
 		var heard = new HashSet<string>();
-		// The quest's three phases: each next one's opening shows its place on the phase dialog's indicator.
+		// The quest's three phases: each next one's opening shows its place on the phase dialog's indicator,
+		// each icon its phase's frame (the current one under its blade) or hidden.
 		var dialog = GUIManager.GetMenu<Menu_PhaseDialog>(false);
 		var shown = new List<int>();
+		string[] third = null;
+		Func<PhaseIconController, string> icon = i => !i.gameObject.activeSelf ? "hidden" : (PhaseIconController.PHASE_TYPE)SceneBuilder.Get<exSpriteAnimation>(i, "phaseIcon").GetComponent<exSprite>().index
+			+ (SceneBuilder.Get<exSprite>(i, "clearBlade").renderer.enabled ? " current" : "");
 		Play(() =>
 		{
 			heard.UnionWith(Playing());
 			if (dialog.CurrentState == EX2D_GUIController.State.Opened && !shown.Contains(BattleManager.I.CurrentPhaseId)) shown.Add(BattleManager.I.CurrentPhaseId);
+			if (dialog.CurrentState == EX2D_GUIController.State.Opened && BattleManager.I.CurrentPhaseId == 2) third = SceneBuilder.Get<List<PhaseIconController>>(dialog, "phaseIcons").Select(icon).ToArray();
 			return false;
 		});
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
 		Assert.Equal(3, BattleManager.I.BattleData.Phases.Count);
 		Assert.Equal(new[] { 1, 2 }, shown);
+		// 3/3: the first two phases cleared, the third the current one, the fourth icon hidden.
+		Assert.Equal(new[] { "CLEAR", "CLEAR", "NOTCLEAR current", "hidden" }, third);
 		Assert.Contains("Player_AttackNuckle", heard);
 		Assert.Contains("Slime_Damage", heard);
 		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle") && !Playing().Contains("Slime_Damage"), 5);
