@@ -384,7 +384,7 @@ public class BattleTests
 	/// request, and the battle loads with that party and comes to the first player's turn, the
 	/// passive skills its pieces carry applied. The server's flag lacks QUEST and the quest's help
 	/// was seen, so the battle takes the quest lesson: its talk as the phase starts, passed by a tap.
-	/// Its three phases won by shots (each next one's indicator shown), whose glove hits play their
+	/// Its three phases won by shots (each next one's indicator shown, at the third 3/3), whose glove hits play their
 	/// sound (and the slime's hurts its own), it shows its result, whose OK leads Home (where the
 	/// lessons go on).
 	static void QuestStart(string leader, string deck)
@@ -411,18 +411,25 @@ public class BattleTests
 			Assert.Equal(1.2f, players[i].Status.DefenseMultiplier, 3);
 		}
 		var heard = new HashSet<string>();
-		// The quest's three phases: each next one's opening shows its place on the phase dialog's indicator.
+		// The quest's three phases: each next one's opening shows its place on the phase dialog's indicator,
+		// each icon its phase's frame (the current one under its blade) or hidden.
 		var dialog = GUIManager.GetMenu<Menu_PhaseDialog>(false);
 		var shown = new List<int>();
+		string[] third = null;
+		Func<PhaseIconController, string> icon = i => !i.gameObject.activeSelf ? "hidden" : (PhaseIconController.PHASE_TYPE)SceneBuilder.Get<exSpriteAnimation>(i, "phaseIcon").GetComponent<exSprite>().index
+			+ (SceneBuilder.Get<exSprite>(i, "clearBlade").renderer.enabled ? " current" : "");
 		Play(() =>
 		{
 			heard.UnionWith(Playing());
 			if (dialog.CurrentState == EX2D_GUIController.State.Opened && !shown.Contains(BattleManager.I.CurrentPhaseId)) shown.Add(BattleManager.I.CurrentPhaseId);
+			if (dialog.CurrentState == EX2D_GUIController.State.Opened && BattleManager.I.CurrentPhaseId == 2) third = SceneBuilder.Get<List<PhaseIconController>>(dialog, "phaseIcons").Select(icon).ToArray();
 			return false;
 		});
 		Assert.Equal(BATTLE_STATE.BATTLE_END, BattleManager.I.State.CurrentStateNo);
 		Assert.Equal(3, BattleManager.I.BattleData.Phases.Count);
 		Assert.Equal(new[] { 1, 2 }, shown);
+		// 3/3: the first two phases cleared, the third the current one, the fourth icon hidden.
+		Assert.Equal(new[] { "CLEAR", "CLEAR", "NOTCLEAR current", "hidden" }, third);
 		Assert.Contains("Player_AttackNuckle", heard);
 		Assert.Contains("Slime_Damage", heard);
 		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle") && !Playing().Contains("Slime_Damage"), 5);
@@ -472,6 +479,95 @@ public class BattleTests
 		UiTests.Until(() => requests.Any(r => r.Contains("api : /quest/battle")), 10);
 		Assert.Contains(requests, r => r.Contains("api : /quest/battle"));
 	}
+
+	/// The monster's info: in a battle from the quest menu, at the player's turn, a touch held on the
+	/// monster opens its info (its name) after 0.64 s; the touch's end closes it.
+	static void LongTouchShowsInfo()
+	{
+		Menu_Quest quest = ToPartyConfirmation();
+		PlayerPrefs.SetString(TutorialManager.QuestHelpImg_Skill, string.Empty);
+		UiTests.Tap(quest, "ButtonQuestStart");
+		UiTests.Until(() => { PassTalk(); return BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN; }, 60);
+		var monster = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		var libra = GUIManager.GetMenu<Menu_Libra>(false);
+		Vector3 at = BattleManager.I.BattleCamera.camera.WorldToScreenPoint(monster.CacheTrans.position);
+		Input.touches = new[] { new Touch { position = at, phase = TouchPhase.Began } };
+		Engine.Step();
+		Input.touches = new[] { new Touch { position = at, phase = TouchPhase.Stationary } };
+		for (float start = Time.time; Time.time - start < 0.5f; ) Engine.Step();
+		Assert.Equal(EX2D_GUIController.State.Closed, libra.CurrentState);
+		UiTests.Until(() => libra.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.Equal(monster.DisplayName, SceneBuilder.Get<TextMesh>(libra, "nameText").text);
+		Engine.Step(); // the finger still held as the info shows
+		Input.touches = new[] { new Touch { position = at, phase = TouchPhase.Ended } };
+		Engine.Step();
+		Input.touches = new Touch[0];
+		UiTests.Until(() => libra.CurrentState == EX2D_GUIController.State.Closed, 5);
+		Assert.Equal(EX2D_GUIController.State.Closed, libra.CurrentState);
+	}
+
+	[Fact]
+	public void ALongTouchOnAMonsterShowsItsInfo() { Isolated.Run(typeof(BattleTests), nameof(LongTouchShowsInfo), 200); }
+
+	/// The result's sub quest and level up, of quests cleared from the quest menu by a player past the lessons: the slime's quest lists
+	/// its sub quest, not achieved; its first clear's result shows it just achieved (its dialog's OK, once shown, closes it), and the
+	/// first clear's gift leads back to the town, whose quest list shows it achieved. The second clear's result shows it no more;
+	/// its experience reaches the level's requirement: the result's level up and its detail dialog, closed by its button; Home shows
+	/// the new level.
+	static void SubQuestThenLevelUp()
+	{
+		Menu_Home home = UiTests.AtHome();
+		TutorialFlagModel flag = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<TutorialFlagModel>("/user/updatetutorialflag", HTTP.MakePostParams2("flag", ((1 << 12) - 1).ToString()), m => flag = m);
+		UiTests.Until(() => flag != null);
+		Menu_Quest quest = ToPartyConfirmation(home, "Slime");
+		Func<string> subQuest = () =>
+		{
+			var list = SceneBuilder.Get<SubQuestInfoList>(UiTests.Shown<ListItemQuest>(quest).Single(q => UiTests.Plain(q.TextQuestName.text) == "Slime"), "m_SubQuestInfo");
+			var info = SceneBuilder.Get<List<ListItemSubQuestInfo>>(list, "m_ItemList").Single();
+			return UiTests.Plain(SceneBuilder.Get<TextMeshHelper>(info, "m_Description").text) + " " + SceneBuilder.Get<string>(SceneBuilder.Get<ToggleActiveObject>(info, "m_Icon"), "m_prevTarget");
+		};
+		Assert.Equal("Clearthequest Deactive", subQuest());
+		bool subShown = false, levelUpShown = false;
+		for (int clear = 1; clear <= 2; clear++)
+		{
+			UiTests.Tap(quest, "ButtonQuestStart");
+			Play(() => false);
+			var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
+			var subResult = GUIManager.GetMenu<Menu_ResultSubQuest>(false);
+			var levelUp = GUIManager.GetMenu<Menu_LevelUpDetailDialog>(false);
+			UiTests.Until(() =>
+			{
+				var ok = SceneBuilder.Get<EX2D_Button>(subResult, "m_ButtonOk");
+				if (!subShown && subResult.CurrentState == EX2D_GUIController.State.Opened && ok.gameObject.activeInHierarchy) { subShown = true; UiTests.Tap(ok); }
+				if (!levelUpShown && levelUp.CurrentState == EX2D_GUIController.State.Opened) { levelUpShown = true; UiTests.Tap(SceneBuilder.Get<EX2D_Button>(levelUp, "forwardButton")); }
+				return SceneBuilder.Get<bool>(result, "isFinishResultAnim");
+			}, 60);
+			Assert.Equal((clear == 1, clear == 2), (subShown, levelUpShown));
+			subShown = levelUpShown = false;
+			// The result's OK returns to the quest menu's town (the first clear's gift before it).
+			UiTests.Tap(SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>());
+			if (clear == 1) UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_GiftItem>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+			if (clear == 1) UiTests.Tap(GUIManager.GetMenu<Menu_GiftItem>(), "ButtonOK");
+			UiTests.Until(() => Application.loadedLevelName == "UIScene" && (quest = GUIManager.GetMenu<Menu_Quest>(false)).CurrentState == EX2D_GUIController.State.Opened
+				&& quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT && quest.ControllerEnabled, 60);
+			if (clear == 2) break;
+			for (int i = 0; i < 10; i++) Engine.Step();
+			UiTests.Tap(UiTests.Shown<ListItemQuestBalloon>(quest).Single().GetComponent<EX2D_Button>());
+			UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.QUESTSELECT, 10);
+			Assert.Equal("Clearthequest Active", subQuest());
+			UiTests.Tap(UiTests.Shown<ListItemQuest>(quest).Single(q => UiTests.Plain(q.TextQuestName.text) == "Slime").GetComponent<EX2D_Button>());
+			UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.CONFIRM, 10);
+			for (int i = 0; i < 10; i++) Engine.Step();
+		}
+		UiTests.Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonHome");
+		UiTests.Until(() => GUIManager.GetMenu<Menu_Home>(false).CurrentState == EX2D_GUIController.State.Opened, 20);
+		FaceStatus status = SceneBuilder.Get<FaceStatus>(GUIManager.GetMenu<Menu_Face>(), "m_Status_Portlait");
+		Assert.Equal("2", SceneBuilder.Get<TextMesh>(SceneBuilder.Get<PrefabLocator>(status, "_levelIconTextLocator").GetInstance<EquipmentStatusIconText>(), "textValue").text);
+	}
+
+	[Fact]
+	public void AQuestsSubQuestShowsOnceAndASecondClearRaisesTheLevel() { Isolated.Run(typeof(BattleTests), nameof(SubQuestThenLevelUp), 400); }
 
 	[Fact]
 	public void AQuestStartWithTooFewActionPointsOffersTheStaminaItem() { Isolated.Run(typeof(BattleTests), nameof(TooFewActionPoints), 200); }

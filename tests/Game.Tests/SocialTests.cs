@@ -386,9 +386,21 @@ public class SocialTests
 		Until(() => TowerResult() != null, 30);
 		Assert.True(SceneManager.I.m_IsCleared);
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
-		// The area points move from those the run had before the floor down to those it has left.
+		// The area points move from those the run had before the floor down to those it has left; the floor's first clear
+		// shows the event's reward (5 gems), closed by its button, as is a level up's detail dialog.
 		var seen = new System.Collections.Generic.List<string>();
-		Until(() => { seen.Add(Points(result)); return Field<bool>(result, "isFinishResultAnim") && Points(result) == TowerResult().continuousPoint.currentTurn + "/30"; }, 60);
+		Menu_EventReward reward = GUIManager.GetMenu<Menu_EventReward>(false);
+		Menu_LevelUpDetailDialog levelUp = GUIManager.GetMenu<Menu_LevelUpDetailDialog>(false);
+		string rewarded = null;
+		bool leveled = false;
+		Until(() =>
+		{
+			seen.Add(Points(result));
+			if (!leveled && levelUp.CurrentState == EX2D_GUIController.State.Opened) { leveled = true; UiTests.Tap(Field<EX2D_Button>(levelUp, "forwardButton")); }
+			if (rewarded == null && reward.CurrentState == EX2D_GUIController.State.Opened) { rewarded = Plain(Field<TextMesh>(reward, "gemText").text); UiTests.Tap(Field<EX2D_Button>(reward, "closeButton")); }
+			return Field<bool>(result, "isFinishResultAnim") && Points(result) == TowerResult().continuousPoint.currentTurn + "/30";
+		}, 60);
+		Assert.Equal("x5", rewarded);
 		Assert.Equal(TowerResult().continuousPoint.previousTurn + "/30", seen.First(t => t != null));
 		Assert.Equal(TowerResult().continuousPoint.currentTurn + "/30", Points(result));
 		Assert.True(TowerResult().continuousPoint.currentTurn < TowerResult().continuousPoint.previousTurn);
@@ -406,7 +418,8 @@ public class SocialTests
 	/// The event tower: floor 1's battle, its quest (101) in tower mode with the rescuer in the party,
 	/// is won by shots; its result shows the run's area points counting down and, floor 1 being a
 	/// boss floor, offers floor 2 and a break; floor 2's battle, which the result's button starts,
-	/// won, its result shows the points counting down again and ends the run: its OK leads Home.
+	/// won, its result shows the points counting down again and ends the run: its OK leads Home. Each
+	/// floor's first clear gave the event's reward, which is the user's.
 	static void Tower()
 	{
 		var faults = ToTowerFloor();
@@ -433,6 +446,8 @@ public class SocialTests
 		Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Home>(false).CurrentState);
 		Assert.Null(SerializeHelper.Deserialize<CheckBattleExistSaveModel>(SerializeHelper.CHECK_BATTLE_EXIST_SAVE_DATA));
+		// Each floor's event reward is the user's.
+		Assert.Equal(60, Answer<UserMyExtModel>("/user/myext").myExt.gold);
 		Assert.Empty(faults);
 	}
 
