@@ -600,7 +600,10 @@ namespace GameServer
 				int recipeQuest;
 				bool drop = clear && path == "/quest/result" && battles.TryGetValue(Field("token"), out recipeQuest) && recipeQuest == RecipeQuest && pieces.Add(2);
 				if (drop) equipments.Add(Equipment("w_0004", 1, -1));
-				return With(("my", My()), ("getGold", 0), ("exps", exps), ("achievements", new JsonArray()),
+				// A co-op result offers to follow the lobby's other player, whom the user does not follow yet.
+				JsonObject coopLobby = path == "/coop/result" ? MyLobby() : null;
+				other = coopLobby == null ? null : others.FirstOrDefault(o => (int)o["id"] == (int)coopLobby[(int)coopLobby["userId"] == (int)my["id"] ? "partnerUserId" : "userId"] && !following.Contains((int)o["id"]));
+				return With(("my", My()), ("getGold", 0), ("exps", exps), ("achievements", new JsonArray()), ("partner", other), ("canFollow", other != null),
 					("reward", drop ? new JsonObject { ["money"] = 100, ["experience"] = 10, ["equipments"] = new JsonArray(), ["items"] = new JsonArray(), ["recipe"] = Recipe(), ["dropPieceNo"] = 1 }
 						: new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
 					("eventRewards", eventReward ? new JsonArray(new JsonObject { ["title"] = "Tower " + (Id("stageId") - 100) + " cleared", ["message"] = "The tower's reward for its first clear.", ["gem"] = 5 }) : new JsonArray()),

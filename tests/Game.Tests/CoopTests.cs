@@ -100,7 +100,8 @@ public class CoopTwoClientTests
 
 	/// One client, by the menus' taps: from Home's Coop button to the multi quest; the owner
 	/// creates a lobby, the guest finds it and applies; each loads Battle, where the lobby menu
-	/// opens; the battle runs to its end, both see the server go, and the result leads Home.
+	/// opens; the battle runs to its end, both see the server go, and the result leads Home (the
+	/// owner following the guest, as it offers).
 	/// Or an invitation: the inviter and the invited user (who registers on its device) follow each
 	/// other; the inviter's lobby with friends invites the invited user from its mutual followers and
 	/// its battle starts; the invited user, whose Home shows the invitation, joins it from there;
@@ -220,7 +221,8 @@ public class CoopTwoClientTests
 		StepUntil(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, "the battle's first turn", 60);
 	}
 
-	/// The battle played to its end on both clients, the server gone, the result leading Home.
+	/// The battle played to its end on both clients, the server gone, the result leading Home, where
+	/// the owner follows the guest as the result offered and the guest does not follow the owner.
 	static void Play()
 	{
 		// Each shoots the slime on its own players' turns and sees the partner's shots hit it, until
@@ -267,11 +269,19 @@ public class CoopTwoClientTests
 		// Then both see the server go away.
 		StepUntil(() => faulted, "the fault", 120);
 		Assert.NotEqual(System.Net.WebSockets.WebSocketState.Open, ValnetixWebSocket.I.CurrentConnectionStatus);
-		// The result's OK button leaves for Home.
+		// The result's OK button offers to follow the partner: the owner's yes follows it (and says so),
+		// the guest's no does not; both leave for Home.
 		var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 		StepUntil(() => SceneBuilder.Get<bool>(result, "isFinishResultAnim"), "the result", 60);
 		UiTests.Tap(SceneBuilder.Get<GameObject>(result, "button").GetComponent<EX2D_Button>());
+		bool follows = Environment.GetEnvironmentVariable(RoleSetting) == "owner";
+		var offer = GUIManager.GetMenu<Menu_ActionDialog>(false);
+		StepUntil(() => offer.CurrentState == EX2D_GUIController.State.Opened, "the offer to follow");
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(offer, follows ? "forwardButton" : "backButton"));
+		StepUntil(() => !follows || offer.CurrentState == EX2D_GUIController.State.Opened && !SceneBuilder.Get<EX2D_Button>(offer, "backButton").gameObject.activeSelf, "the follow's word");
+		if (follows) UiTests.Tap(SceneBuilder.Get<EX2D_Button>(offer, "forwardButton"));
 		StepUntil(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Home>(false)?.CurrentState == EX2D_GUIController.State.Opened, "Home", 60);
+		Assert.Equal(follows ? 1 : 0, Answer<FriendsModel>("/friend/list").friends.Count);
 	}
 
 	/// The game closes the socket itself at the battle's end and on leaving the lobby: that is no
