@@ -34,7 +34,7 @@ namespace GameServer
 			(202, "Slime"), (31, "Cockatrice"), (232, "Undead knight"), (40, "Dark light demon"), (159, "Minotaur"), (45, "Drain bat"), (52, "Dryard"),
 			(83, "Golem"), (56, "Frog"), (72, "Giant bit"), (85, "Holy dragon"), (88, "Iron giant"), (123, "Mimic"), (142, "Mini dragon"), (114, "King shadow"),
 			(151, "Mini dryard"), (168, "Mole"), (176, "Mushroom"), (198, "Queen"), (214, "Slime flower"), (228, "Sticky frog"), (238, "Wolf blue"),
-			(24, "Bull fire"), (41, "Dark minotaur"), (144, "Mini dragon dark") };
+			(24, "Bull fire"), (41, "Dark minotaur"), (144, "Mini dragon dark"), (240, "Wolf fire") };
 
 		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 		public readonly string Token = Guid.NewGuid().ToString("N");
@@ -600,7 +600,10 @@ namespace GameServer
 				int recipeQuest;
 				bool drop = clear && path == "/quest/result" && battles.TryGetValue(Field("token"), out recipeQuest) && recipeQuest == RecipeQuest && pieces.Add(2);
 				if (drop) equipments.Add(Equipment("w_0004", 1, -1));
-				return With(("my", My()), ("getGold", 0), ("exps", exps), ("achievements", new JsonArray()),
+				// A co-op result offers to follow the lobby's other player, whom the user does not follow yet.
+				JsonObject coopLobby = path == "/coop/result" ? MyLobby() : null;
+				other = coopLobby == null ? null : others.FirstOrDefault(o => (int)o["id"] == (int)coopLobby[(int)coopLobby["userId"] == (int)my["id"] ? "partnerUserId" : "userId"] && !following.Contains((int)o["id"]));
+				return With(("my", My()), ("getGold", 0), ("exps", exps), ("achievements", new JsonArray()), ("partner", other), ("canFollow", other != null),
 					("reward", drop ? new JsonObject { ["money"] = 100, ["experience"] = 10, ["equipments"] = new JsonArray(), ["items"] = new JsonArray(), ["recipe"] = Recipe(), ["dropPieceNo"] = 1 }
 						: new JsonObject { ["money"] = clear ? 100 : 0, ["experience"] = clear ? 10 : 0, ["equipments"] = new JsonArray(), ["items"] = new JsonArray() }),
 					("eventRewards", eventReward ? new JsonArray(new JsonObject { ["title"] = "Tower " + (Id("stageId") - 100) + " cleared", ["message"] = "The tower's reward for its first clear.", ["gem"] = 5 }) : new JsonArray()),
