@@ -379,14 +379,13 @@ public class CoopTwoClientTests
 		return role + ":\n" + string.Join("\n", lines.Skip(Math.Max(0, lines.Length - 25)));
 	}
 
-	/// The invitation, between two clients of one server, the invited one started once the inviter
-	/// has registered: the invited user joins the inviter's lobby and both come to its battle.
-	[Fact]
-	public void AnInvitedMutualFollowerJoinsTheLobbysBattleFromHome()
+	/// Two clients of one server, the second started once the first says it is ready where asked;
+	/// each must end well.
+	static void Clients(string first, string second, bool secondOnReady)
 	{
 		string apiBefore = Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting);
 		string coopBefore = Environment.GetEnvironmentVariable("GAME_COOP_HOST");
-		StringBuilder inviterOutput = new StringBuilder(), invitedOutput = new StringBuilder();
+		StringBuilder firstOutput = new StringBuilder(), secondOutput = new StringBuilder();
 		try
 		{
 			using (var relay = new CoopServer.CoopRealtimeServer())
@@ -396,15 +395,15 @@ public class CoopTwoClientTests
 				using (var ready = new CountdownEvent(1))
 				{
 					Environment.SetEnvironmentVariable(GameServer.ApiServer.HostSetting, apiBefore);
-					Process inviter = Start("inviter", api.Host, inviterOutput, ready);
-					ready.Wait(TimeSpan.FromSeconds(120));
-					Process invited = Start("invited", api.Host, invitedOutput, new CountdownEvent(1));
-					foreach (Process p in new[] { inviter, invited })
+					Process one = Start(first, api.Host, firstOutput, ready);
+					if (secondOnReady) ready.Wait(TimeSpan.FromSeconds(120));
+					Process two = Start(second, api.Host, secondOutput, new CountdownEvent(1));
+					foreach (Process p in new[] { one, two })
 					{
 						if (!p.WaitForExit(300000)) { p.Kill(true); p.WaitForExit(); }
 						if (System.IO.Directory.Exists(p.StartInfo.Environment["GAME_DATA_DIR"])) System.IO.Directory.Delete(p.StartInfo.Environment["GAME_DATA_DIR"], true);
 					}
-					Assert.True(inviter.ExitCode == 0 && invited.ExitCode == 0, Tail("inviter", inviterOutput) + "\n" + Tail("invited", invitedOutput));
+					Assert.True(one.ExitCode == 0 && two.ExitCode == 0, Tail(first, firstOutput) + "\n" + Tail(second, secondOutput));
 				}
 			}
 		}
@@ -414,36 +413,14 @@ public class CoopTwoClientTests
 		}
 	}
 
+	/// The invitation, between two clients of one server, the invited one started once the inviter
+	/// has registered: the invited user joins the inviter's lobby and both come to its battle.
+	[Fact]
+	public void AnInvitedMutualFollowerJoinsTheLobbysBattleFromHome() { Clients("inviter", "invited", true); }
+
 	/// A fallen party: the owner's continue revives it on both clients, the guest waiting in its dialog.
 	[Fact]
-	public void AFallenPartysContinueOnOneClientRevivesItOnBoth()
-	{
-		string apiBefore = Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting);
-		string coopBefore = Environment.GetEnvironmentVariable("GAME_COOP_HOST");
-		StringBuilder ownerOutput = new StringBuilder(), guestOutput = new StringBuilder();
-		try
-		{
-			using (var relay = new CoopServer.CoopRealtimeServer())
-			{
-				Environment.SetEnvironmentVariable("GAME_COOP_HOST", relay.Url);
-				using (var api = GameServer.ApiServer.Start())
-				{
-					Environment.SetEnvironmentVariable(GameServer.ApiServer.HostSetting, apiBefore);
-					Process owner = Start("fallen owner", api.Host, ownerOutput, new CountdownEvent(1)), guest = Start("fallen guest", api.Host, guestOutput, new CountdownEvent(1));
-					foreach (Process p in new[] { owner, guest })
-					{
-						if (!p.WaitForExit(400000)) { p.Kill(true); p.WaitForExit(); }
-						if (System.IO.Directory.Exists(p.StartInfo.Environment["GAME_DATA_DIR"])) System.IO.Directory.Delete(p.StartInfo.Environment["GAME_DATA_DIR"], true);
-					}
-					Assert.True(owner.ExitCode == 0 && guest.ExitCode == 0, Tail("owner", ownerOutput) + "\n" + Tail("guest", guestOutput));
-				}
-			}
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("GAME_COOP_HOST", coopBefore);
-		}
-	}
+	public void AFallenPartysContinueOnOneClientRevivesItOnBoth() { Clients("fallen owner", "fallen guest", false); }
 
 	/// The stand-ins run here; the settings that point at them are handed to the two clients and
 	/// taken back from this process (other tests start games of their own meanwhile), save the
