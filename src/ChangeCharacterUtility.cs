@@ -43,7 +43,9 @@ public class ChangeCharacterUtility
 		to.gameObject.SetActive(true);
 		_battle.CurrentDiePlayerList.Remove(from);
 
-		if (_battle.ActivePlayerId == fromId)
+		// A fallen player's replacement takes its active place too until the turn order is set again (a rescuer's
+		// appearance shows and follows the active player); the partner's echo of an exchange (no packet sent) leaves it.
+		if (_battle.ActivePlayerId == fromId || (sendPacket && from.IsDead))
 		{
 			_battle.ActivePlayerId = toId;
 		}
