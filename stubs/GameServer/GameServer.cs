@@ -47,6 +47,9 @@ namespace GameServer
 			{
 				HttpListenerContext context;
 				try { context = listener.GetContext(); } catch (Exception) { return; }
+				// Each answer closes its connection: the listener drops a kept-alive one after 15 s idle,
+				// and a request sent on it just then failed ("Broken pipe").
+				context.Response.KeepAlive = false;
 				try { Answer(context); } catch (Exception e) { Log("[GameServer] " + e.Message); context.Response.StatusCode = 500; context.Response.Close(); }
 			}
 		}
