@@ -329,7 +329,7 @@ public class EnemiesTests
 	[Fact]
 	public void AFallenSummonIsHandedNoTurn()
 	{
-		Isolated.Run(typeof(EnemiesTests), nameof(FallenSummon));
+		Isolated.Run(typeof(EnemiesTests), nameof(FallenSummon), 300);
 	}
 
 	/// Enemies: the golem breaks down under hits and sheds its parts, and dies.

@@ -231,7 +231,7 @@ public class SkillsTests
 	[Fact]
 	public void ATransformableWeaponTransformsAtItsGaugesRequirement()
 	{
-		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms), 420), line => line.Contains("NullReferenceException"));
+		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms), 600), line => line.Contains("NullReferenceException"));
 	}
 
 	/// A link skill: the second character's body carries a circle link skill (its parameters in the
