@@ -136,22 +136,11 @@ public static class BattleScene
 		// A player makes its own resistances (its prefab names none, so passive skills stay its own).
 		SceneBuilder.Set(player.GetComponent("Player"), "attack_resist_param", null);
 		var model = Child(player.transform, "Model");
-		// The player's motions: waiting with the sling skill and pulling it hold the sling.
-		var motions = new RuntimeAnimatorController();
-		motions.States["SlingWait"] = motions.States["SlingPull"] = "Base Layer.SlingHold";
-		// A blade's attacks, by their attack type (the combo's upper passing into the combo).
-		motions.States["Attack"] = "Attack{AttackType}";
-		string[] blade = { "GREATUPPER", "FIRSTATTACK", "SLASH", "HAMMER", "GREATSLASH", "UPPERANDSMASH", "GROUNDSMASH" };
-		for (int i = 0; i < blade.Length; i++) motions.Tags["Attack" + i] = blade[i];
-		motions.Tags[motions.Next["Attack0"] = "Combo"] = "COMBO";
-		// Its damage motion passes into its damage wait, then into its idle (as a monster's).
-		motions.Next["Damage"] = "DAMAGE_WAIT";
-		motions.Next["DAMAGE_WAIT"] = "IDLE";
-		model.AddComponent<Animator>().runtimeAnimatorController = motions;
 		// Its skeleton prefab, which the generator clones under the model as "Skeleton(Clone)": the
-		// bones the player and its attack effects follow, and the weapon nulls in its hands.
+		// bones the player and its attack effects follow, the weapon nulls in its hands, and the
+		// animator its weapon type's motions play on (PlayerMotions, which the generator sets).
 		var generator = model.AddComponent<CharacterGenerator>();
-		SceneBuilder.Set(generator, "m_SkeletonPrefab", Bones(new GameObject("Skeleton"), "Hips_root",
+		SceneBuilder.Set(generator, "m_SkeletonPrefab", Bones(new GameObject("Skeleton", typeof(Animator)), "Hips_root",
 			"Spine/Spine1/Spine2/RightArm/RightForeArm/RightHand/Wep_null_R", "Spine/Spine1/Spine2/LeftArm/LeftForeArm/LeftHand/Wep_null_L"));
 		Placeholder.Fill(generator);
 		// The human enemy's and the friendly NPC's sling and weapon, and the generator of their looks (their equipment's models).
@@ -240,6 +229,28 @@ public static class BattleScene
 	{
 		var prefab = (GameObject)Resources.Load(path);
 		foreach (string name in classes) Placeholder.Fill(prefab.GetComponent(Placeholder.GameType(name)) ?? prefab.AddComponent(Placeholder.GameType(name)));
+	}
+
+	/// A player's motions with a weapon of that type (the character manager's controller for it):
+	/// waiting with the sling skill and pulling it hold the sling; its damage motion passes into its
+	/// damage wait, then into its idle (as a monster's); the states its weapon's attack waits on.
+	public static RuntimeAnimatorController PlayerMotions(WeaponParameter.TYPE type)
+	{
+		var motions = new RuntimeAnimatorController();
+		motions.States["SlingWait"] = motions.States["SlingPull"] = "Base Layer.SlingHold";
+		motions.Next["Damage"] = "DAMAGE_WAIT";
+		motions.Next["DAMAGE_WAIT"] = "IDLE";
+		if (type == WeaponParameter.TYPE.BLADE)
+		{
+			// A blade's attacks, by their attack type (the combo's upper passing into the combo).
+			motions.States["Attack"] = "Attack{AttackType}";
+			string[] blade = { "GREATUPPER", "FIRSTATTACK", "SLASH", "HAMMER", "GREATSLASH", "UPPERANDSMASH", "GROUNDSMASH" };
+			for (int i = 0; i < blade.Length; i++) motions.Tags["Attack" + i] = blade[i];
+			motions.Tags[motions.Next["Attack0"] = "Combo"] = "COMBO";
+		}
+		// A hammer's swing is its attack (tagged ATTACK, its name); a combo link's second swing its ATTACK2.
+		if (type == WeaponParameter.TYPE.HAMMER) motions.States["secondAttack"] = "ATTACK2";
+		return motions;
 	}
 
 	static GameObject Child(Transform parent, string name)

@@ -185,9 +185,9 @@ public static class UIPrefabs
 		// A notification badge's tween plays its "Scale" event; the login bonus's images are quads.
 		Rule("NotificationBadge", c => SceneBuilder.Get<ToggleTransformTweener>(c, "tween").gameObject.Companion<iTweenEvent>().tweenName = "Scale");
 		Rule("Menu_LoginBonus", c => { foreach (string image in new[] { "m_EventCharacterPrefabs", "m_BackgroundImgPrefab" }) SceneBuilder.Get<GameObject>(c, image).Companion<MeshRenderer>(); });
-		// One animator controller for each weapon type.
+		// One animator controller for each weapon type: a player's motions with it.
 		Rule("CharacterManager", c => SceneBuilder.Set(c, "m_WeaponAnimatorController",
-			Enumerable.Range(0, (int)WeaponParameter.TYPE.MAX_NUM).Select(i => new RuntimeAnimatorController()).ToArray()));
+			Enumerable.Range(0, (int)WeaponParameter.TYPE.MAX_NUM).Select(i => BattleScene.PlayerMotions((WeaponParameter.TYPE)i)).ToArray()));
 		// A gacha showcase's parts, found by name below its display objects' root.
 		Rule("GachaShowCase", c => {
 			Transform root = SceneBuilder.Get<GameObject>(c, "displayObjectsRoot").transform;

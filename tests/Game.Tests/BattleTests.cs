@@ -386,10 +386,11 @@ public class BattleTests
 	/// was seen, so the battle takes the quest lesson: its talk as the phase starts, passed by a tap.
 	/// Its three phases won by shots (each next one's indicator shown, at the third 3/3), whose glove hits play their
 	/// sound (and the slime's hurts its own), it shows its result, whose OK leads Home (where the
-	/// lessons go on).
-	static void QuestStart(string leader, string deck)
+	/// lessons go on). A new player's leader wears the weapon it picked in the weapon select (after that
+	/// many of its Next; "-": the returning player's own), whose every swing ends its turn.
+	static void QuestStart(string leader, string deck, string next)
 	{
-		Menu_Quest quest = ToPartyConfirmation();
+		Menu_Quest quest = next == "-" ? ToPartyConfirmation() : ToPartyConfirmation(UiTests.NewPlayer(int.Parse(next)));
 		PlayerPrefs.SetString(TutorialManager.QuestHelpImg_Skill, string.Empty);
 		UiTests.Tap(UiTests.Shown<QuestPartyConfirmSelectButton>(quest).Single(b => b.name == leader).GetComponent<EX2D_Button>());
 		Assert.Contains("Click", Playing());
@@ -416,11 +417,13 @@ public class BattleTests
 		var dialog = GUIManager.GetMenu<Menu_PhaseDialog>(false);
 		var shown = new List<int>();
 		string[] third = null;
+		bool second = false;
 		Func<PhaseIconController, string> icon = i => !i.gameObject.activeSelf ? "hidden" : (PhaseIconController.PHASE_TYPE)SceneBuilder.Get<exSpriteAnimation>(i, "phaseIcon").GetComponent<exSprite>().index
 			+ (SceneBuilder.Get<exSprite>(i, "clearBlade").renderer.enabled ? " current" : "");
 		Play(() =>
 		{
 			heard.UnionWith(Playing());
+			second |= BattleManager.I.CurrentPlayer?.CacheAnimator.GetBool("secondAttack") == true; // a hammer's second swing
 			if (dialog.CurrentState == EX2D_GUIController.State.Opened && !shown.Contains(BattleManager.I.CurrentPhaseId)) shown.Add(BattleManager.I.CurrentPhaseId);
 			if (dialog.CurrentState == EX2D_GUIController.State.Opened && BattleManager.I.CurrentPhaseId == 2) third = SceneBuilder.Get<List<PhaseIconController>>(dialog, "phaseIcons").Select(icon).ToArray();
 			return false;
@@ -432,6 +435,8 @@ public class BattleTests
 		Assert.Equal(new[] { "CLEAR", "CLEAR", "NOTCLEAR current", "hidden" }, third);
 		Assert.Contains("Player_AttackNuckle", heard);
 		Assert.Contains("Slime_Damage", heard);
+		// The hammer's swings hit, a combo link's second swing among them, each ending its turn.
+		Assert.Equal(next == "2", heard.Contains("Player_AttackHummer") && second);
 		UiTests.Until(() => !Playing().Contains("Player_AttackNuckle") && !Playing().Contains("Slime_Damage"), 5);
 		Assert.DoesNotContain("Player_AttackNuckle", Playing());
 		Assert.DoesNotContain("Slime_Damage", Playing());
@@ -441,12 +446,13 @@ public class BattleTests
 	}
 
 	[Theory]
-	[InlineData("Player1", "1,2,3")]
-	[InlineData("Player2", "2,1,3")]
-	[InlineData("Player3", "3,1,2")]
-	public void AQuestPickedInTheQuestMenuIsWonByTheLeader(string leader, string deck)
+	[InlineData("Player1", "1,2,3", "-")]
+	[InlineData("Player2", "2,1,3", "-")]
+	[InlineData("Player3", "3,1,2", "-")]
+	[InlineData("Player1", "1,2,3", "2")] // the hammer
+	public void AQuestPickedInTheQuestMenuIsWonByTheLeader(string leader, string deck, string next)
 	{
-		Assert.DoesNotContain(Isolated.Run(typeof(BattleTests), nameof(QuestStart), 300, null, leader, deck), line => line.Contains("AudioClip path is null"));
+		Assert.DoesNotContain(Isolated.Run(typeof(BattleTests), nameof(QuestStart), 300, null, leader, deck, next), line => line.Contains("AudioClip path is null"));
 	}
 
 	/// With fewer action points than the quest takes (three battles spent them on the server), the

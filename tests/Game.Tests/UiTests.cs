@@ -189,7 +189,10 @@ public class UiTests
 	/// empty name and takes a name; Google's dialog closes, the talk logs in and Home opens on the quest
 	/// lesson, its leader as made and armed, whose talk a tap closes, and the news below it its Close
 	/// button. No screen's close pops another.
-	static void NewDevice()
+	static void NewDevice() { NewPlayer(1); }
+
+	/// A new device's player, as above, whose leader wears the weapon the select shows after that many of its Next; returns Home.
+	internal static Menu_Home NewPlayer(int next)
 	{
 		Press(NewDeviceTitle(), "ButtonStart");
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_FirstEvent>(false).CurrentState);
@@ -208,7 +211,7 @@ public class UiTests
 		Tap(Dialog.sInstance.ButtonYes);
 		Menu_InitialWeaponSelect weapon = GUIManager.GetMenu<Menu_InitialWeaponSelect>(false);
 		Until(() => weapon.CurrentState == EX2D_GUIController.State.Opened, 30);
-		Press(weapon, "ButtonNext");
+		for (int i = 0; i < next; i++) Press(weapon, "ButtonNext");
 		Press(weapon, "ButtonOK");
 		Tap(Dialog.sInstance.ButtonYes);
 		Menu_Registration registration = GUIManager.GetMenu<Menu_Registration>(false);
@@ -230,7 +233,7 @@ public class UiTests
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("Hero", LocalCacheManager.I.My.GetClone().my.name);
 		CharaModel shown = Field<List<UIPlayer>>(home, "m_UICharacters")[0].CharaModel; // the leader Home shows
-		Assert.Equal(("f2", 2, "w_l_1003_01"), (shown.avatar.face, shown.avatar.eye, shown.weapon.model));
+		Assert.Equal(("f2", 2, Menu_InitialWeaponSelect.weaponInfoDefinitions[next].model_name), (shown.avatar.face, shown.avatar.eye, shown.weapon.model));
 		Assert.Equal("QuestButton", Singleton<UITutorialManager>.I.Current.targetButtonName);
 		Menu_TalkOutGame talk = Singleton<UITutorialManager>.I.CacheTalk;
 		Until(() => talk.CurrentState == EX2D_GUIController.State.Opened && !talk.IsTalking, 10);
@@ -240,6 +243,7 @@ public class UiTests
 		Until(() => talk.CurrentState == EX2D_GUIController.State.Closed, 5);
 		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close"); // the news Home opens on entering, below the talk
 		Assert.Empty(faults);
+		return home;
 	}
 
 	[Fact]
