@@ -405,12 +405,13 @@ public static class UIPrefabs
 		return asks.Where(a => a.Key.DeclaringType.IsAssignableFrom(owner));
 	}
 
-	/// An answer that is not kept to be checked for null first (stloc, ldloc, then ldnull, a branch
-	/// or an operator call) or further on (its local loaded, then ldnull or a branch) nor kept in a
-	/// field: what is asked so is not optional.
+	/// An answer that is not compared with null at once (ldnull: whether a dialog's tween still runs),
+	/// nor kept to be checked for null first (stloc, ldloc, then ldnull, a branch or an operator call)
+	/// or further on (its local loaded, then ldnull or a branch) nor kept in a field: what is asked so
+	/// is not optional.
 	static bool UsedAtOnce(byte[] il, int next)
 	{
-		if (next >= il.Length || il[next] == 0x7D) return false;
+		if (next >= il.Length || il[next] == 0x7D || il[next] == 0x14) return false;
 		int load = il[next] >= 0x0A && il[next] <= 0x0D ? next + 1 : il[next] == 0x13 ? next + 2 : -1;
 		if (load < 0) return true;
 		int test = load < il.Length && il[load] >= 0x06 && il[load] <= 0x09 ? load + 1 : load < il.Length && il[load] == 0x11 ? load + 2 : -1;
@@ -536,23 +537,25 @@ public static class UIPrefabs
 	/// Each button that a handler (a class's OnButtonPressed) tells apart by its name stands under
 	/// that name, in every scene: where the prefab (or one its locators place) holds no button of
 	/// that name, the handler's own object field of that name (its "m_", underscores and case
-	/// aside), else its children of that name, else, where the handler reads the button's parent's
-	/// list item, that item's button whose name the name ends with ("BuyButton": the shop item's
-	/// button); a name the game's code gives an object itself (with a number after it too: a status
-	/// ring's "SkillButton" and its player's), or a class's (a list item's), stands
-	/// where the game puts it, and any other name at the handler's own object.
+	/// aside), else a button field of that name of a part of the prefab or of one its locators place
+	/// (the element dialog's close button), else its children of that name, else, where the handler
+	/// reads the button's parent's list item, that item's button whose name the name ends with
+	/// ("BuyButton": the shop item's button); a name the game's code gives an object itself (with a
+	/// number after it too: a status ring's "SkillButton" and its player's), or a class's (a list
+	/// item's), stands where the game puts it, and any other name at the handler's own object.
 	public static void Buttons(Component main)
 	{
 		if (handlers == null) Handlers();
-		// The buttons the prefab holds, those of the prefabs its locators place included.
-		var held = new HashSet<string>(main.GetComponentsInChildren<PrefabLocator>(true).Select(l => SceneBuilder.Get<GameObject>(l, "prefab")).Where(p => p != null)
-			.Concat(new[] { main.gameObject }).SelectMany(p => p.GetComponentsInChildren<EX2D_Button>(true)).Select(b => b.name));
+		// The prefab and those its locators place; the buttons they hold.
+		GameObject[] parts = main.GetComponentsInChildren<PrefabLocator>(true).Select(l => SceneBuilder.Get<GameObject>(l, "prefab")).Where(p => p != null).Concat(new[] { main.gameObject }).ToArray();
+		var held = new HashSet<string>(parts.SelectMany(p => p.GetComponentsInChildren<EX2D_Button>(true)).Select(b => b.name));
 		foreach (KeyValuePair<Type, List<string>> handler in handlers.Where(h => h.Key.IsInstanceOfType(main)))
 			foreach (string name in handler.Value.Where(n => !held.Contains(n)))
 			{
-				object value = NamedField(main.GetType(), name)?.GetValue(main);
+				object value = NamedField(main.GetType(), name)?.GetValue(main)
+					?? parts.SelectMany(p => p.GetComponentsInChildren<MonoBehaviour>(true)).Select(part => NamedField(part.GetType(), name)?.GetValue(part)).OfType<EX2D_Button>().FirstOrDefault();
 				GameObject field = value is Component ? ((Component)value).gameObject : value as GameObject;
-				GameObject[] named = field != null && field.transform.IsChildOf(main.transform) ? new[] { field }
+				GameObject[] named = field != null && parts.Any(p => field.transform.IsChildOf(p.transform)) ? new[] { field }
 					: main.GetComponentsInChildren<Transform>(true).Where(t => t != main.transform && t.name == name).Select(t => t.gameObject).ToArray();
 				if (named.Length == 0 && (given.Contains(name) || given.Contains(name.TrimEnd("0123456789".ToCharArray())) || Placeholder.GameType(name) != null || ItemButtons(handler.Key, name).Any())) continue;
 				foreach (GameObject button in named.Length > 0 ? named : new[] { Children(main, name) })

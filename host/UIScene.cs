@@ -63,15 +63,19 @@ public static class UIScene
 		SceneBuilder.AddEngine<Animation>("GachaRoot/CameraController");
 	}
 
-	/// The GUI manager with every menu of the game, its common dialog drawn by the dialog camera.
+	/// The GUI manager with every menu of the game, its common dialog drawn by the dialog camera, and
+	/// the men's and women's UI motions, one animator controller for each UI motion type.
 	internal static void AddGUIManager(string defaultPanel)
 	{
+		Func<RuntimeAnimatorController[]> motions = () => Enum.GetValues(typeof(UI_MOTION_TYPE)).Cast<UI_MOTION_TYPE>().Select(m => new RuntimeAnimatorController()).ToArray();
 		SceneBuilder.Add("GUI", "GUIManager",
 			"m_MenuPrefabs", MenuGroups("Menu"),
 			"m_URLSetList", new List<URLSet>(),
 			"m_DefaultPanelName", defaultPanel,
 			"m_CommonDialogPrefab", Resources.Load("Prefabs/UI/Dialog/Dialog", typeof(GameObject)),
-			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera);
+			"m_CommonDialogCamera", GameObject.Find("GUI/DialogCamera").camera,
+			"m_MenAnimatorContrioller", motions(),
+			"m_WomenAnimatorContrioller", motions());
 	}
 
 	/// One group holding the name of every menu class of the game.

@@ -31,7 +31,7 @@ public class Menu_ItemList : EX2D_GUIController
 		base.OnOpened();
 		m_ItemsScrollView.Init();
 		m_ItemsScrollView.SetParentController(this);
-		m_ItemsScrollView.SetItems(m_ItemModels.items, this, null);
+		m_ItemsScrollView.SetItems(m_ItemModels.items, this, item => { });
 	}
 
 	public override void OnEscape()

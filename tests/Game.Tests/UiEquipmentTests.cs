@@ -125,32 +125,38 @@ public class UiEquipmentTests
 	/// Opens the equipment screen from Home and taps its button of that field.
 	static void FromEquipment(string button)
 	{
-		Tap(AtHome(), "SoubiButton");
+		Menu_Home home = AtHome();
+		faults.Clear(); // Home reached without the title's screens
+		Tap(home, "SoubiButton");
 		Tap(Field<EX2D_Button>(Opened<Menu_Equipment>(), button));
 	}
 
 	/// The item list, from the equipment screen: it lists the material items the user holds (the
-	/// potion is none).
+	/// potion is none), whose row takes a tap.
 	static void Items()
 	{
 		FromEquipment("buttonItemList");
 		Menu_ItemList list = Opened<Menu_ItemList>();
 		Until(() => Shown<ListItemItem>(list).Length == 2, 5);
 		Assert.Equal(new[] { "Evolve stone", "Magic stone" }, Shown<ListItemItem>(list).Select(i => i.GetItemInfo().name).OrderBy(n => n));
+		Tap(Field<EX2D_Button>(Shown<ListItemItem>(list)[0], "button"));
+		Assert.Empty(faults);
 	}
 
 	[Fact]
 	public void TheItemListListsTheUsersItems() { Isolated.Run(typeof(UiEquipmentTests), nameof(Items)); }
 
-	/// Opens the equipment screen's element menu from Home and taps its button of that field.
+	/// Opens the equipment screen's element menu from Home (reached from the title, so the back key
+	/// goes to the screen shown) and taps its button of that field.
 	static void FromElementMenu(string button)
 	{
-		FromEquipment("buttonRecipe");
+		Tap(FromTheTitle(), "SoubiButton");
+		Tap(Field<EX2D_Button>(Opened<Menu_Equipment>(), "buttonRecipe"));
 		Tap(Field<EX2D_Button>(Field<PrefabLocator>(GUIManager.GetMenu<Menu_Equipment>(), "m_ElementSelectLocator").GetInstance<ElementMenuSelectDialog>(), button));
 	}
 
 	/// The element list, from the equipment screen's element menu: it lists the user's element,
-	/// whose tap shows it in the element's dialog.
+	/// whose tap shows it in the element's dialog, which its close button closes, and the back key.
 	static void Elements()
 	{
 		FromElementMenu("m_ButtonList");
@@ -161,14 +167,24 @@ public class UiEquipmentTests
 		ElementDataDialog dialog = Field<PrefabLocator>(list, "_elementDataDialogLocator").GetInstance<ElementDataDialog>();
 		Assert.True(dialog.gameObject.activeInHierarchy);
 		Assert.Equal("Fire element", Field<PrefabLocator>(dialog, "m_ListItemLocator").GetInstance<ListItemEquipment>().element.name);
+		Tap(Button(dialog, "ButtonClose"));
+		Until(() => !dialog.gameObject.activeSelf, 5);
+		Assert.False(dialog.gameObject.activeSelf);
+		Tap(fire.GetComponent<EX2D_Button>());
+		Until(() => dialog.transform.localScale == Vector3.one, 5);
+		Back();
+		Until(() => !dialog.gameObject.activeSelf, 5);
+		Assert.False(dialog.gameObject.activeSelf);
+		Assert.Empty(faults);
 	}
 
 	[Fact]
 	public void TheElementListShowsTheUsersElement() { Isolated.Run(typeof(UiEquipmentTests), nameof(Elements)); }
 
 	/// Element evolution, from the element menu: the element picked in its category evolves for the
-	/// fire element and its price into the great fire element; picked again, its material short,
-	/// the start takes no touch.
+	/// fire element and its price into the great fire element, whose dialog the back key closes;
+	/// the back key shows the list again, and the element picked again, its material short, the
+	/// start takes no touch.
 	static void ElementEvolve()
 	{
 		FromElementMenu("m_ButtonEvolve");
@@ -184,18 +200,25 @@ public class UiEquipmentTests
 		Assert.Equal(0, held.elements.Single(e => e.name == "Fire element").count);
 		Assert.Equal(4900, OnServer<UserMyModel>("/user/my").my.money);
 
-		// Its result dialog closed, the element picked again lacks its material: the start takes no touch.
-		Tap(Field<EX2D_Button>(Field<PrefabLocator>(kyoka, "_elementDataDialogLocator").GetInstance<ElementDataDialog>(), "m_ButtonClose"));
+		ElementDataDialog dialog = Field<PrefabLocator>(kyoka, "_elementDataDialogLocator").GetInstance<ElementDataDialog>();
+		Until(() => dialog.transform.localScale == Vector3.one, 5);
+		Back();
+		Until(() => !dialog.gameObject.activeSelf, 5);
+		Assert.False(dialog.gameObject.activeSelf);
+		Back();
+		Until(() => great() != null, 5);
+		Tap(great().GetComponent<EX2D_Button>());
 		Collider start = Field<EX2D_Button>(kyoka, "buttonStartShinka").collider;
 		Until(() => !start.enabled, 5);
 		Assert.False(start.enabled);
+		Assert.Empty(faults);
 	}
 
 	[Fact]
 	public void AnElementEvolvesForItsMaterialsAndNotWithoutThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(ElementEvolve)); }
 
 	/// The element info, from a piece's detail (its list's tap) whose slot holds an element: its slot
-	/// shows the element's piece.
+	/// shows the element's piece; the head's detail, which builds its character model, logs no fault.
 	static void ElementInfo()
 	{
 		FromEquipment("buttonEquipmentList");
@@ -208,6 +231,7 @@ public class UiEquipmentTests
 		GameObject element = Field<exSprite>(Assert.Single(Shown<EquipmentSlotIcon>(Field<PrefabLocator>(info, "elementSlotViewLocator").GetInstance<ElementSlotView>())), "m_ElementIconSprite").gameObject;
 		Until(() => element.activeSelf, 5);
 		Assert.True(element.activeSelf);
+		Assert.Empty(faults); // the head's model built
 	}
 
 	[Fact]

@@ -10,7 +10,7 @@ using Xunit;
 /// login against the API server stand-in.
 public class UiTests
 {
-	static readonly List<string> faults = new List<string>();
+	internal static readonly List<string> faults = new List<string>();
 
 	/// The UI scene as the host builds it, logged in through the game's login call.
 	internal static void LogIn()
