@@ -46,6 +46,22 @@ public static class UIPrefabs
 			EX2D_ScrollView view = held.OfType<EX2D_ScrollView>().FirstOrDefault();
 			foreach (Component creator in held.OfType<Component>().Where(h => view != null && Creates(h.GetType())))
 				SceneBuilder.Set(creator, "m_Helper", view.Helper);
+			// A toggle with no targets holds a target for each name the game's code sets on it, a
+			// child of that name (a sub quest icon's "Active" and "Deactive").
+			foreach (KeyValuePair<FieldInfo, List<string>> toggled in Toggled().Where(t => t.Key.DeclaringType.IsInstanceOfType(c)))
+			{
+				var toggle = (ToggleActiveObject)toggled.Key.GetValue(c);
+				object targets = toggle == null ? null : SceneBuilder.Get<object>(toggle, "targets");
+				var list = targets == null ? null : SceneBuilder.Get<System.Collections.IList>(targets, "list");
+				if (list == null || list.Count > 0) continue;
+				foreach (string name in toggled.Value.Distinct())
+				{
+					object target = Activator.CreateInstance(list.GetType().GetGenericArguments()[0], true);
+					SceneBuilder.Set(target, "name", name);
+					SceneBuilder.Set(target, "obj", Children(toggle, name));
+					list.Add(target);
+				}
+			}
 		});
 		// A screen whose class handles the device's back key (overrides OnEscape) takes it.
 		// A screen the game shows apart from the GUI stack, which passes the touches from screen to
@@ -639,6 +655,37 @@ public static class UIPrefabs
 		if (!itemsRead.ContainsKey(handler) || NamedField(handler, name) != null) return new FieldInfo[0];
 		return itemsRead[handler].SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
 			.Where(f => f.FieldType == typeof(EX2D_Button) && Plain(name).EndsWith(Plain(f.Name)));
+	}
+
+	static Dictionary<FieldInfo, List<string>> toggled;
+
+	/// The names the game's code sets on each toggle field (m_Icon.Set(done ? "Active" : "Deactive")):
+	/// the texts loaded since the call before a toggle's Set, on the toggle field loaded last before
+	/// it, found once in the game's code.
+	static Dictionary<FieldInfo, List<string>> Toggled()
+	{
+		if (toggled != null) return toggled;
+		toggled = new Dictionary<FieldInfo, List<string>>();
+		foreach (Type type in typeof(PrefabLocator).Assembly.GetTypes())
+			foreach (MethodBase m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				byte[] il = null;
+				try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
+				FieldInfo toggle = null;
+				var texts = new List<string>();
+				for (int i = 0; il != null && i < il.Length; i += Size(il, i))
+					try
+					{
+						if (il[i] == 0x7B && m.Module.ResolveField(BitConverter.ToInt32(il, i + 1)).FieldType == typeof(ToggleActiveObject)) toggle = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
+						if (il[i] == 0x72) texts.Add(m.Module.ResolveString(BitConverter.ToInt32(il, i + 1)));
+						if (il[i] != 0x28 && il[i] != 0x6F) continue;
+						MethodBase call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1));
+						if (toggle != null && call.DeclaringType == typeof(ToggleActiveObject) && call.Name == "Set") (toggled.ContainsKey(toggle) ? toggled[toggle] : toggled[toggle] = new List<string>()).AddRange(texts);
+						texts.Clear();
+					}
+					catch (Exception) { texts.Clear(); }
+			}
+		return toggled;
 	}
 
 	static Dictionary<Type, HashSet<string>> shows;

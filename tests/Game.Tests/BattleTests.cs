@@ -510,8 +510,9 @@ public class BattleTests
 	public void ALongTouchOnAMonsterShowsItsInfo() { Isolated.Run(typeof(BattleTests), nameof(LongTouchShowsInfo), 200); }
 
 	/// The result's sub quest and level up, of quests cleared from the quest menu by a player past the lessons: the slime's quest lists
-	/// its sub quest, not achieved; its first clear's result shows it just achieved (its dialog's OK, once shown, closes it), and the
-	/// first clear's gift leads back to the town, whose quest list shows it achieved. The second clear's result shows it no more;
+	/// its sub quest, not achieved (its icon shows its Deactive object); its first clear's result shows it just achieved (its dialog's
+	/// OK, once shown, closes it), and the first clear's gift leads back to the town, whose quest list shows it achieved (its icon its
+	/// Active object). The second clear's result shows it no more;
 	/// its experience reaches the level's requirement: the result's level up and its detail dialog, closed by its button; Home shows
 	/// the new level.
 	static void SubQuestThenLevelUp()
@@ -525,7 +526,8 @@ public class BattleTests
 		{
 			var list = SceneBuilder.Get<SubQuestInfoList>(UiTests.Shown<ListItemQuest>(quest).Single(q => UiTests.Plain(q.TextQuestName.text) == "Slime"), "m_SubQuestInfo");
 			var info = SceneBuilder.Get<List<ListItemSubQuestInfo>>(list, "m_ItemList").Single();
-			return UiTests.Plain(SceneBuilder.Get<TextMeshHelper>(info, "m_Description").text) + " " + SceneBuilder.Get<string>(SceneBuilder.Get<ToggleActiveObject>(info, "m_Icon"), "m_prevTarget");
+			Transform icon = SceneBuilder.Get<ToggleActiveObject>(info, "m_Icon").transform;
+			return UiTests.Plain(SceneBuilder.Get<TextMeshHelper>(info, "m_Description").text) + " " + string.Join(",", icon.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
 		};
 		Assert.Equal("Clearthequest Deactive", subQuest());
 		bool subShown = false, levelUpShown = false;

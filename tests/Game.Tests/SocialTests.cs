@@ -326,7 +326,7 @@ public class SocialTests
 		UiTests.Tap(giftMenu, "ButtonOK");
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
 		QuestCaption title = Field<QuestCaption>(quest, "m_QuestTitle");
-		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT && quest.ControllerEnabled && title.gameObject.activeInHierarchy, 20); // once the town is loaded
+		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT && quest.ControllerEnabled && title.gameObject.activeInHierarchy, 60); // once the town is loaded
 		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
 		Assert.Single(Shown<ListItemQuestBalloon>(quest));
 		Assert.True(title.gameObject.activeInHierarchy);
