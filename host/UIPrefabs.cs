@@ -46,6 +46,22 @@ public static class UIPrefabs
 			EX2D_ScrollView view = held.OfType<EX2D_ScrollView>().FirstOrDefault();
 			foreach (Component creator in held.OfType<Component>().Where(h => view != null && Creates(h.GetType())))
 				SceneBuilder.Set(creator, "m_Helper", view.Helper);
+			// A toggle with no targets holds a target for each name the game's code sets on it, a
+			// child of that name (a sub quest icon's "Active" and "Deactive").
+			foreach (KeyValuePair<FieldInfo, List<string>> toggled in Toggled().Where(t => t.Key.DeclaringType.IsInstanceOfType(c)))
+			{
+				var toggle = (ToggleActiveObject)toggled.Key.GetValue(c);
+				object targets = toggle == null ? null : SceneBuilder.Get<object>(toggle, "targets");
+				var list = targets == null ? null : SceneBuilder.Get<System.Collections.IList>(targets, "list");
+				if (list == null || list.Count > 0) continue;
+				foreach (string name in toggled.Value.Distinct())
+				{
+					object target = Activator.CreateInstance(list.GetType().GetGenericArguments()[0], true);
+					SceneBuilder.Set(target, "name", name);
+					SceneBuilder.Set(target, "obj", Children(toggle, name));
+					list.Add(target);
+				}
+			}
 		});
 		// A screen whose class handles the device's back key (overrides OnEscape) takes it.
 		// A screen the game shows apart from the GUI stack, which passes the touches from screen to
@@ -405,12 +421,13 @@ public static class UIPrefabs
 		return asks.Where(a => a.Key.DeclaringType.IsAssignableFrom(owner));
 	}
 
-	/// An answer that is not kept to be checked for null first (stloc, ldloc, then ldnull, a branch
-	/// or an operator call) or further on (its local loaded, then ldnull or a branch) nor kept in a
-	/// field: what is asked so is not optional.
+	/// An answer that is not compared with null at once (ldnull: whether a dialog's tween still runs),
+	/// nor kept to be checked for null first (stloc, ldloc, then ldnull, a branch or an operator call)
+	/// or further on (its local loaded, then ldnull or a branch) nor kept in a field: what is asked so
+	/// is not optional.
 	static bool UsedAtOnce(byte[] il, int next)
 	{
-		if (next >= il.Length || il[next] == 0x7D) return false;
+		if (next >= il.Length || il[next] == 0x7D || il[next] == 0x14) return false;
 		int load = il[next] >= 0x0A && il[next] <= 0x0D ? next + 1 : il[next] == 0x13 ? next + 2 : -1;
 		if (load < 0) return true;
 		int test = load < il.Length && il[load] >= 0x06 && il[load] <= 0x09 ? load + 1 : load < il.Length && il[load] == 0x11 ? load + 2 : -1;
@@ -536,23 +553,25 @@ public static class UIPrefabs
 	/// Each button that a handler (a class's OnButtonPressed) tells apart by its name stands under
 	/// that name, in every scene: where the prefab (or one its locators place) holds no button of
 	/// that name, the handler's own object field of that name (its "m_", underscores and case
-	/// aside), else its children of that name, else, where the handler reads the button's parent's
-	/// list item, that item's button whose name the name ends with ("BuyButton": the shop item's
-	/// button); a name the game's code gives an object itself (with a number after it too: a status
-	/// ring's "SkillButton" and its player's), or a class's (a list item's), stands
-	/// where the game puts it, and any other name at the handler's own object.
+	/// aside), else a button field of that name of a part of the prefab or of one its locators place
+	/// (the element dialog's close button), else its children of that name, else, where the handler
+	/// reads the button's parent's list item, that item's button whose name the name ends with
+	/// ("BuyButton": the shop item's button); a name the game's code gives an object itself (with a
+	/// number after it too: a status ring's "SkillButton" and its player's), or a class's (a list
+	/// item's), stands where the game puts it, and any other name at the handler's own object.
 	public static void Buttons(Component main)
 	{
 		if (handlers == null) Handlers();
-		// The buttons the prefab holds, those of the prefabs its locators place included.
-		var held = new HashSet<string>(main.GetComponentsInChildren<PrefabLocator>(true).Select(l => SceneBuilder.Get<GameObject>(l, "prefab")).Where(p => p != null)
-			.Concat(new[] { main.gameObject }).SelectMany(p => p.GetComponentsInChildren<EX2D_Button>(true)).Select(b => b.name));
+		// The prefab and those its locators place; the buttons they hold.
+		GameObject[] parts = main.GetComponentsInChildren<PrefabLocator>(true).Select(l => SceneBuilder.Get<GameObject>(l, "prefab")).Where(p => p != null).Concat(new[] { main.gameObject }).ToArray();
+		var held = new HashSet<string>(parts.SelectMany(p => p.GetComponentsInChildren<EX2D_Button>(true)).Select(b => b.name));
 		foreach (KeyValuePair<Type, List<string>> handler in handlers.Where(h => h.Key.IsInstanceOfType(main)))
 			foreach (string name in handler.Value.Where(n => !held.Contains(n)))
 			{
-				object value = NamedField(main.GetType(), name)?.GetValue(main);
+				object value = NamedField(main.GetType(), name)?.GetValue(main)
+					?? parts.SelectMany(p => p.GetComponentsInChildren<MonoBehaviour>(true)).Select(part => NamedField(part.GetType(), name)?.GetValue(part)).OfType<EX2D_Button>().FirstOrDefault();
 				GameObject field = value is Component ? ((Component)value).gameObject : value as GameObject;
-				GameObject[] named = field != null && field.transform.IsChildOf(main.transform) ? new[] { field }
+				GameObject[] named = field != null && parts.Any(p => field.transform.IsChildOf(p.transform)) ? new[] { field }
 					: main.GetComponentsInChildren<Transform>(true).Where(t => t != main.transform && t.name == name).Select(t => t.gameObject).ToArray();
 				if (named.Length == 0 && (given.Contains(name) || given.Contains(name.TrimEnd("0123456789".ToCharArray())) || Placeholder.GameType(name) != null || ItemButtons(handler.Key, name).Any())) continue;
 				foreach (GameObject button in named.Length > 0 ? named : new[] { Children(main, name) })
@@ -639,6 +658,37 @@ public static class UIPrefabs
 		if (!itemsRead.ContainsKey(handler) || NamedField(handler, name) != null) return new FieldInfo[0];
 		return itemsRead[handler].SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
 			.Where(f => f.FieldType == typeof(EX2D_Button) && Plain(name).EndsWith(Plain(f.Name)));
+	}
+
+	static Dictionary<FieldInfo, List<string>> toggled;
+
+	/// The names the game's code sets on each toggle field (m_Icon.Set(done ? "Active" : "Deactive")):
+	/// the texts loaded since the call before a toggle's Set, on the toggle field loaded last before
+	/// it, found once in the game's code.
+	static Dictionary<FieldInfo, List<string>> Toggled()
+	{
+		if (toggled != null) return toggled;
+		toggled = new Dictionary<FieldInfo, List<string>>();
+		foreach (Type type in typeof(PrefabLocator).Assembly.GetTypes())
+			foreach (MethodBase m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				byte[] il = null;
+				try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { }
+				FieldInfo toggle = null;
+				var texts = new List<string>();
+				for (int i = 0; il != null && i < il.Length; i += Size(il, i))
+					try
+					{
+						if (il[i] == 0x7B && m.Module.ResolveField(BitConverter.ToInt32(il, i + 1)).FieldType == typeof(ToggleActiveObject)) toggle = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
+						if (il[i] == 0x72) texts.Add(m.Module.ResolveString(BitConverter.ToInt32(il, i + 1)));
+						if (il[i] != 0x28 && il[i] != 0x6F) continue;
+						MethodBase call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1));
+						if (toggle != null && call.DeclaringType == typeof(ToggleActiveObject) && call.Name == "Set") (toggled.ContainsKey(toggle) ? toggled[toggle] : toggled[toggle] = new List<string>()).AddRange(texts);
+						texts.Clear();
+					}
+					catch (Exception) { texts.Clear(); }
+			}
+		return toggled;
 	}
 
 	static Dictionary<Type, HashSet<string>> shows;
