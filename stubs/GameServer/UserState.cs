@@ -389,12 +389,12 @@ namespace GameServer
 				worn["equipCharaId"] = -1;
 				equipment["equipCharaId"] = Id("charaId");
 				return With(("charas", Charas()));
-			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100
+			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100, for the base's cost / 10 x each one's price
 				equipment = Owned(Id("baseId"));
 				if (equipment == null) return Error(ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND, "No such equipment.");
 				var materials = Materials(Field("items"));
 				if (materials == null) return Error(ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH, "Not enough materials.");
-				int price = materials.Sum(m => (int?)m.item["compoPrice"] * m.count ?? 0), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
+				int price = materials.Sum(m => (int)Math.Round((int)equipment["cost"] / 10f * ((int?)m.item["compoPrice"] ?? 0) * m.count)), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
 				if ((int)my["money"] < price) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
 				Spend(materials, price);
 				int from = (int)equipment["level"];

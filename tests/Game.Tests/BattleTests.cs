@@ -540,6 +540,7 @@ public class BattleTests
 		for (int clear = 1; clear <= 2; clear++)
 		{
 			UiTests.Tap(quest, "ButtonQuestStart");
+			if (clear == 1) InfoShowsSubQuest();
 			Play(() => false);
 			var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 			var subResult = GUIManager.GetMenu<Menu_ResultSubQuest>(false);
@@ -572,6 +573,21 @@ public class BattleTests
 		UiTests.Until(() => GUIManager.GetMenu<Menu_Home>(false).CurrentState == EX2D_GUIController.State.Opened, 20);
 		FaceStatus status = SceneBuilder.Get<FaceStatus>(GUIManager.GetMenu<Menu_Face>(), "m_Status_Portlait");
 		Assert.Equal("2", SceneBuilder.Get<TextMesh>(SceneBuilder.Get<PrefabLocator>(status, "_levelIconTextLocator").GetInstance<EquipmentStatusIconText>(), "textValue").text);
+	}
+
+	/// In the quest's battle the face's info button opens the info dialog in its sub quest layout, listing the sub quest; its close resumes the battle.
+	static void InfoShowsSubQuest()
+	{
+		UiTests.Until(() => Application.loadedLevelName == "Battle" && BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(false), "retireButton"));
+		var info = GUIManager.GetMenu<Menu_InfoDialog>(false);
+		UiTests.Until(() => info.CurrentState == EX2D_GUIController.State.Opened, 10);
+		Assert.Equal(new[] { "SubQuest" }, SceneBuilder.Get<ToggleActiveObject>(info, "m_ToggleBg").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+		Assert.True(SceneBuilder.Get<ToggleTransformTweener>(info, "m_TweenerSubquest").gameObject.activeSelf);
+		var rows = SceneBuilder.Get<List<ResultSubQuest>>(SceneBuilder.Get<SubQuestInfoListResult>(info, "m_SubInfo"), "m_ItemList");
+		Assert.Equal("Clearthequest", UiTests.Plain(SceneBuilder.Get<TextMesh>(rows.Single(), "m_Description").text));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(info, "m_ButtonClose"));
+		UiTests.Until(() => info.CurrentState == EX2D_GUIController.State.Closed, 10);
 	}
 
 	[Fact]
