@@ -383,7 +383,7 @@ public static class UIPrefabs
 	static Dictionary<Type, HashSet<Type>> selfAsks;
 
 	/// The components the game's code asks of the type's object fields (field.GetComponent<T>(),
-	/// locator.GetInstance<T>(), field.camera, field.collider), found once in the game's code.
+	/// locator.GetInstance<T>(), field.camera, field.collider, field.renderer: a mesh renderer), found once in the game's code.
 	static IEnumerable<KeyValuePair<FieldInfo, Type>> Asked(Type owner)
 	{
 		if (asks == null)
@@ -406,10 +406,10 @@ public static class UIPrefabs
 						{
 							FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
 							var call = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)) as MethodInfo;
-							if (call == null || (call.Name != "get_camera" && (call.Name != "get_collider" || !UsedAtOnce(il, i + 10)) && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !(UsedAtOnce(il, i + 10) || KeptForALambda(m, il, i + 10))))))) continue;
+							if (call == null || (call.Name != "get_camera" && ((call.Name != "get_collider" && call.Name != "get_renderer") || !UsedAtOnce(il, i + 10)) && (!call.IsGenericMethod || (call.Name != "GetInstance" && (call.Name != "GetComponent" || !(UsedAtOnce(il, i + 10) || KeptForALambda(m, il, i + 10))))))) continue;
 							// An answer tested at once (the engine object's bool conversion: whether a wolf's soul's model is still tweening) is optional.
 							if (i + 15 <= il.Length && il[i + 10] == 0x28 && m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 11)).Name == "op_Implicit") continue;
-							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : call.Name == "get_collider" ? typeof(BoxCollider) : typeof(Camera));
+							var ask = new KeyValuePair<FieldInfo, Type>(field, call.IsGenericMethod ? call.GetGenericArguments()[0] : call.Name == "get_collider" ? typeof(BoxCollider) : call.Name == "get_renderer" ? typeof(MeshRenderer) : typeof(Camera));
 							if (!typeof(Component).IsAssignableFrom(ask.Value) || asks.Contains(ask)) continue;
 							asks.Add(ask);
 							if (call.Name == "GetInstance") instanceAsks.Add(ask);

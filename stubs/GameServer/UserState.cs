@@ -347,7 +347,9 @@ namespace GameServer
 					("items", List(items)), ("consumables", List(consumables)), ("egci", genderTicket.DeepClone()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
-					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()));
+					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()),
+					("campaignInfo", new JsonObject { ["tipsURL"] = "/news/show/id/8", ["tipsTitle"] = "Welcome campaign", // a campaign running a day from the login, which Home's timer counts down
+						["bannerImageInfo"] = new JsonObject { ["imagePath"] = "campaign_banner", ["imageVersion"] = 1 }, ["campaignEndAt"] = Now + 86400 }));
 			case "/user/my": case "/user/updatecomment": case "/ticket/recover":
 				if (path == "/user/updatecomment") my["appeal"] = Field("comment");
 				return With(("my", My()), ("success", true));

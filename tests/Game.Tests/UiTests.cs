@@ -144,6 +144,37 @@ public class UiTests
 	[Fact]
 	public void LoginEndsAtHomeShowingTheUsersStatus() { Isolated.Run(typeof(UiTests), nameof(Home)); }
 
+	/// Home's campaign timer: the login's running campaign shows on Home's face, its timer counting down; its open button opens it,
+	/// its campaign button the campaign's tips in the web view (whose Close closes them), and its close button closes it.
+	static void CampaignTimer()
+	{
+		AtHome();
+		CampaignTimer timer = Field<CampaignTimer>(GUIManager.GetMenu<Menu_Face>(), "m_CampainTimer");
+		TextMesh text = Field<TextMesh>(timer, "m_TextTimer");
+		Renderer arrow = Field<GameObject>(timer, "m_Arrow").renderer;
+		Until(() => text.text.Length > 0, 5);
+		Assert.True(timer.gameObject.activeInHierarchy);
+		Func<string, int> seconds = t => t.Split(':').Aggregate(0, (s, part) => s * 60 + int.Parse(part));
+		string first = text.text;
+		Assert.InRange(seconds(first), 86000, 86400);
+		Until(() => text.text != first, 5);
+		Assert.True(seconds(text.text) < seconds(first), first + " then " + text.text);
+		Tap(Field<EX2D_Button>(timer, "m_ButtonOpen"));
+		Assert.False(arrow.enabled);
+		Tap(Field<EX2D_Button>(timer, "m_ButtonCampaign"));
+		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>();
+		Until(() => web.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.Equal("/news/show/id/8", Field<string>(web, "m_Url"));
+		Tap(web, "Close");
+		Until(() => web.CurrentState == EX2D_GUIController.State.Closed, 5);
+		Tap(Field<EX2D_Button>(timer, "m_ButtonClose"));
+		Until(() => arrow.enabled, 5);
+		Assert.True(arrow.enabled);
+	}
+
+	[Fact]
+	public void HomeShowsTheRunningCampaignsTimer() { Isolated.Run(typeof(UiTests), nameof(CampaignTimer)); }
+
 	/// Home's quest lesson: a player with no lesson done opens Home on the quest lesson, its talk
 	/// and the arrow at the quest button; the quest button ends it and opens quest select.
 	static void HomeLesson()
