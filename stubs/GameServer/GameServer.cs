@@ -22,6 +22,8 @@ namespace GameServer
 
 		readonly HttpListener listener = new HttpListener();
 		readonly List<UserState> users = new List<UserState>();
+		/// The registered users, the first user first (a test sets what one holds).
+		public IReadOnlyList<UserState> Users { get { return users; } }
 		public int Port { get; private set; }
 		public string Host { get { return "127.0.0.1:" + Port; } }
 		public Action<string> Log = Console.WriteLine;

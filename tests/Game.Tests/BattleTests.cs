@@ -486,6 +486,50 @@ public class BattleTests
 		Assert.Contains(requests, r => r.Contains("api : /quest/battle"));
 	}
 
+	/// With the box full (the server's box no larger than the pieces held) the quest's start opens the box full dialog and sends no
+	/// battle request: its cancel closes it, starting nothing; its extend (confirmed) spends a gem and the server raises the box by 5;
+	/// its disintegration leads to the disintegration screen.
+	static void BoxFull()
+	{
+		Menu_Quest quest = ToPartyConfirmation();
+		UiTests.Server.Users[0].BoxCount = 1;
+		var requests = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.Contains("[HTTPRequest2] RequestAPI")) requests.Add(text); });
+		var box = GUIManager.GetMenu<Menu_BoxFullDialog>();
+		Action start = () =>
+		{
+			UiTests.Tap(quest, "ButtonQuestStart");
+			UiTests.Until(() => box.CurrentState == EX2D_GUIController.State.Opened, 10);
+			Assert.Equal(EX2D_GUIController.State.Opened, box.CurrentState);
+		};
+		start();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(box, "buttonCancel"));
+		UiTests.Until(() => box.CurrentState == EX2D_GUIController.State.Closed, 10);
+		Assert.Equal(Menu_Quest.Page.CONFIRM, quest.CurrentPage);
+
+		start();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(SceneBuilder.Get<EX2D_Button>(box, "buttonBoxExtend").GetComponent<BoxExtend>(), "extendButton"));
+		UiTests.Until(() => SceneBuilder.Get<GameObject>(dialog, "BoxExtendBlock").activeInHierarchy, 5);
+		UiTests.Tap(dialog.ButtonYes);
+		UiTests.Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold == 49, 5);
+		Assert.Equal(49, Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold);
+		Assert.Equal(6, UiTests.OnServer<UserMyModel>("/user/my").my.boxCount);
+		UiTests.Tap(dialog.ButtonOK);
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(box, "buttonCancel"));
+		UiTests.Until(() => box.CurrentState == EX2D_GUIController.State.Closed, 10);
+
+		start();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(box, "buttonDisintegration"));
+		var disintegration = GUIManager.GetMenu<Menu_DisintMulti>(false);
+		UiTests.Until(() => disintegration.CurrentState == EX2D_GUIController.State.Opened, 20);
+		Assert.Equal(EX2D_GUIController.State.Opened, disintegration.CurrentState);
+		Assert.DoesNotContain(requests, r => r.Contains("api : /quest/battle"));
+	}
+
+	[Fact]
+	public void AQuestStartWithTheBoxFullOpensTheBoxFullDialog() { Isolated.Run(typeof(BattleTests), nameof(BoxFull), 200); }
+
 	/// The monster's info: in a battle from the quest menu, at the player's turn, a touch held on the
 	/// monster opens its info (its name) after 0.64 s; the touch's end closes it.
 	static void LongTouchShowsInfo()

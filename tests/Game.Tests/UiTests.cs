@@ -12,10 +12,13 @@ public class UiTests
 {
 	internal static readonly List<string> faults = new List<string>();
 
+	/// The API server stand-in the login started.
+	internal static GameServer.ApiServer Server;
+
 	/// The UI scene as the host builds it, logged in through the game's login call.
 	internal static void LogIn()
 	{
-		GameServer.ApiServer.Start();
+		Server = GameServer.ApiServer.Start();
 		Host.Register();
 		Engine.LoadScene("UIScene");
 		Engine.Step();
