@@ -150,10 +150,11 @@ public static class UIPrefabs
 		Placeholder.Carries["ThumbnailCreator"] = new[] { typeof(Camera) };
 		// The quest banner is touched through its collider; the thumbnail creator is its prefab; the
 		// party confirmation has a place for each of three characters, named as the menu's handler
-		// reads them, where a party button (a button) stands; the tower's button and the map friend's
+		// reads them, where a party button (a button) stands; the tower's and special quests' buttons and the map friend's
 		// locator, whose button the menu enables, are named as the handler reads them.
 		Rule("Menu_Quest", c => {
 			SceneBuilder.Get<GameObject>(c, "m_EventTowerButton").Companion<EX2D_Button>().name = "EventTowerStart";
+			SceneBuilder.Get<GameObject>(c, "m_SpecialButton").Companion<EX2D_Button>().name = "SpecialQuestStart";
 			SceneBuilder.Get<ListItemCharacterConfirm>(c, "m_FriendLocator").gameObject.Companion<EX2D_Button>().name = "MapFriend";
 			Companion<BoxCollider>(((Menu_Quest)c).BannerLocator);
 			((Menu_Quest)c).ThumbnailCreator = (GameObject)Resources.Load("ThumbnailCreator", typeof(GameObject));

@@ -59,6 +59,8 @@ namespace GameServer
 		/// (type 2, of a turn limit) and the extra phase's, whose phase is followed by one of the extra monster (the bat).
 		const int ForestPhases = 3, EscortQuest = 11, BonusQuest = 12, ExtraQuest = 13, ExtraMonster = 9, BonusTurns = 10;
 		static readonly (int id, string name)[] ForestQuests = { (EscortQuest, "Forest escort"), (BonusQuest, "Forest bonus"), (ExtraQuest, "Forest extra") };
+		/// The special dungeon's quest, which the quest map's special button lists.
+		static readonly (int id, string name) SpecialQuest = (21, "Cave 1");
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
 		readonly HashSet<string> serialsUsed = new HashSet<string>();
@@ -494,7 +496,11 @@ namespace GameServer
 				foreach (string key in new[] { "bgm", "sound", "stopper", "safety", "autorotation", "highquality" })
 					if (f.ContainsKey(key)) setting[key] = f[key];
 				return With(("setting", setting.DeepClone()), ("result", "ok"));
-			case "/quest/normallist": case "/quest/speciallist":
+			case "/quest/speciallist": // one special dungeon, whose quest is the slime's, with its speech and the list's
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Cave", ["difficulty"] = 1, ["x"] = 0, ["y"] = 0, ["msg"] = "A cave opened for a while.",
+					["quests"] = new JsonArray(new JsonObject { ["id"] = SpecialQuest.id, ["name"] = SpecialQuest.name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "",
+						["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })), ("msg", "Special quests are open."));
+			case "/quest/normallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = ForestPhases,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
 				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker): the monsters' from the last, then the Forest's,
@@ -509,7 +515,7 @@ namespace GameServer
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["recipe"] = Recipe(), ["balloons"] = new JsonArray(
 					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = quests }) })));
 			case "/quest/dungeonlist":
-				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
+				return With(("dungeonids", new JsonArray(1)), ("specialFlag", true), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
 					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
@@ -544,7 +550,7 @@ namespace GameServer
 				if (forest && Id("questId") == ExtraQuest) phases[0]["e"] = Phase(ExtraMonster, 1);
 				// The bonus stage's phase is fought within its turn limit; its bonus rewards by the turns left.
 				if (forest && Id("questId") == BonusQuest) phases[0]["turnLimit"] = BonusTurns;
-				questName ??= ForestQuests.FirstOrDefault(q => forest && q.id == Id("questId")).name;
+				questName ??= ForestQuests.Append(SpecialQuest).FirstOrDefault(q => forest && q.id == Id("questId")).name;
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
 				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : questName ?? "Forest 1",

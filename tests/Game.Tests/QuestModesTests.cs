@@ -18,6 +18,63 @@ public class QuestModesTests
 		return BattleManager.I;
 	}
 
+	/// The special quests, from Home's quest button (Home reached from the title): the quest map shows its special button (the server has a special dungeon),
+	/// whose tap lists the special dungeon with the list's speech; the dungeon's tap lists its quest with the dungeon's; the back
+	/// key returns to the dungeons, then to the map. The quest started is retired (back to the map), then, started again, won: its result.
+	static void Special()
+	{
+		Menu_Quest quest = null;
+		Func<string> speech = () => SceneBuilder.Get<SpeechText>(SceneBuilder.Get<QuestListDialog>(quest, "m_QuestListDialog"), "m_SpeechDescription").GetComponent<TextMesh>().text;
+		Action<Menu_Home, bool> toQuest = (home, backs) =>
+		{
+			if (home != null) UiTests.Tap(UiTests.Field<GameObject>(home, "m_ButtonQuest").GetComponent<EX2D_Button>());
+			quest = GUIManager.GetMenu<Menu_Quest>();
+			UiTests.Until(() => quest.CurrentState == EX2D_GUIController.State.Opened && quest.CurrentPage == Menu_Quest.Page.DUNGEONSELECTMAP, 30);
+			UiTests.Tap(SceneBuilder.Get<GameObject>(quest, "m_SpecialButton").GetComponent<EX2D_Button>());
+			UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.SPECIAL_DUNGEONS && UiTests.Plain(speech()) == "Specialquestsareopen.", 10);
+			Assert.Equal("Specialquestsareopen.", UiTests.Plain(speech()));
+			UiTests.Tap(UiTests.Button(UiTests.Shown<ListItemDungeon>(quest).Single(), "ButtonSpecialDungeon"));
+			UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.QUESTSELECT && UiTests.Plain(speech()) == "Acaveopenedforawhile.", 10);
+			Assert.Equal("Acaveopenedforawhile.", UiTests.Plain(speech()));
+			ListItemQuest picked = UiTests.Shown<ListItemQuest>(quest).Single();
+			Assert.Equal("Cave1", UiTests.Plain(picked.TextQuestName.text));
+			if (backs)
+			{
+				Action back = () => { UiTests.Until(() => quest.ControllerEnabled && !quest.IsMoving() && !quest.IsButtonLocked, 10); UiTests.Back(); };
+				back();
+				Assert.Equal(Menu_Quest.Page.SPECIAL_DUNGEONS, quest.CurrentPage);
+				back();
+				Assert.Equal(Menu_Quest.Page.DUNGEONSELECTMAP, quest.CurrentPage);
+				UiTests.Tap(SceneBuilder.Get<GameObject>(quest, "m_SpecialButton").GetComponent<EX2D_Button>());
+				UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.SPECIAL_DUNGEONS, 10);
+				UiTests.Tap(UiTests.Button(UiTests.Shown<ListItemDungeon>(quest).Single(), "ButtonSpecialDungeon"));
+				UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.QUESTSELECT, 10);
+				picked = UiTests.Shown<ListItemQuest>(quest).Single();
+			}
+			UiTests.Tap(picked.GetComponent<EX2D_Button>());
+			UiTests.Until(() => quest.CurrentPage == Menu_Quest.Page.CONFIRM, 10);
+			for (int i = 0; i < 10; i++) Engine.Step();
+			UiTests.Tap(quest, "ButtonQuestStart");
+			BattleTests.Play(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN);
+			Assert.Equal(("21", "Cave 1"), (DataTransferManager.I.QuestInfo.QuestId, BattleManager.I.BattleData.QuestName));
+		};
+		toQuest(UiTests.FromTheTitle(), true); // the title's question declined by the back key
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(false), "retireButton"));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_InfoDialog>(false), "m_ButtonRetire"));
+		UiTests.Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 5);
+		UiTests.Tap(Dialog.sInstance.ButtonYes);
+		UiTests.Until(() => Application.loadedLevelName == "UIScene" && GUIManager.GetMenu<Menu_Quest>(false)?.CurrentState == EX2D_GUIController.State.Opened, 60);
+		Assert.False(SceneManager.I.m_IsCleared);
+		toQuest(null, false); // the retire returned to the quest map
+		BattleTests.Play(() => false);
+		Assert.True(SceneManager.I.m_IsCleared);
+		var result = BattleTests.Result();
+		Assert.Equal("100", SceneBuilder.Get<TextMesh>(result, "moneyNumText").text);
+	}
+
+	[Fact]
+	public void ASpecialQuestIsListedFromTheMapsSpecialButtonRetiredAndWon() { Isolated.Run(typeof(QuestModesTests), nameof(Special), 300); }
+
 	/// The NPC to protect: it stands on the party's field and plays its AI on its turns; the battle is
 	/// won when the slime falls with it standing, and lost when it falls (the slime's blow felling it),
 	/// the slime standing.
