@@ -720,6 +720,10 @@ namespace GameServer
 			case "/coop/cancelhost": case "/coop/cancelguest":
 				lobbies.Remove((int)my["id"]);
 				return With(("result", "ok"), ("charas", Charas()));
+			case "/coop/update": // this user's view of its lobby, which a waiting lobby asks for each minute
+				lobby = MyLobby();
+				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
+				return With(("userLobby", LobbyView(lobby)));
 			case "/coop/charas": // the two users' characters (each picks a MAIN and a SUB) and this user's view of its lobby
 				lobby = MyLobby();
 				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");

@@ -133,7 +133,8 @@ public class CoopTwoClientTests
 			GUIManager.GetMenu<Menu_Face>().OpenPanel("None", true);
 		}, null, "bg_02", false, true);
 		StepUntil(() => home.CurrentState == EX2D_GUIController.State.Opened, "Home");
-		if (role == "invited") InvitedJoins(home); else ToLobby(home, role.Replace("fallen ", ""));
+		if (role == "invited") InvitedJoins(home); else ToLobby(home, role.Replace("fallen ", "").Replace("waiting ", ""));
+		if (role == "waiting owner") WaitAlone();
 		if (role.StartsWith("fallen")) { Fall(role == "fallen owner"); return; }
 		ReadyInLobby();
 		if (role == "invited" || role == "inviter")
@@ -142,6 +143,20 @@ public class CoopTwoClientTests
 			return;
 		}
 		Play();
+	}
+
+	/// The owner alone in its lobby past a minute of the game's time: the lobby asks the server for itself (/coop/update) and keeps it;
+	/// then the guest may come.
+	static void WaitAlone()
+	{
+		StepUntil(() => Application.loadedLevelName == "Battle" && GUIManager.GetMenu<Menu_Lobby>()?.CurrentState == EX2D_GUIController.State.Opened, "the lobby menu");
+		var lobbyMenu = GUIManager.GetMenu<Menu_Lobby>();
+		bool asked = false;
+		Application.RegisterLogCallback((text, stack, type) => asked |= text.Contains("api : /coop/update"));
+		float opened = Time.time;
+		StepUntil(() => asked && Time.time > opened + 62f, "the lobby's update", 120);
+		Assert.NotNull(SceneBuilder.Get<UserLobby>(lobbyMenu, "m_UserLobby"));
+		Console.WriteLine("[coop] waited");
 	}
 
 	/// Home's invitation: asked and confirmed, the lobby found by its key, its owner named.
@@ -426,7 +441,15 @@ public class CoopTwoClientTests
 	/// taken back from this process (other tests start games of their own meanwhile), save the
 	/// relay's, which the API stand-in reads when it makes a lobby.
 	[Fact]
-	public void TheGuestJoinsTheOwnersRoomFollowsItsOperationsAndSeesTheServerGo()
+	public void TheGuestJoinsTheOwnersRoomFollowsItsOperationsAndSeesTheServerGo() { OwnerAndGuest("owner"); }
+
+	/// A lobby whose owner waited alone past a minute, the guest started then: both pick and its battle is won to its result.
+	[Fact]
+	public void ALobbyWaitedOnPastAMinuteStillStartsItsBattle() { OwnerAndGuest("waiting owner"); }
+
+	static bool Waited(StringBuilder output) { lock (output) return output.ToString().Contains("[coop] waited"); }
+
+	static void OwnerAndGuest(string ownerRole)
 	{
 		string apiBefore = Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting);
 		string coopBefore = Environment.GetEnvironmentVariable("GAME_COOP_HOST");
@@ -439,8 +462,10 @@ public class CoopTwoClientTests
 			using (var ready = new CountdownEvent(2))
 			{
 				Environment.SetEnvironmentVariable(GameServer.ApiServer.HostSetting, apiBefore);
-				Process owner = Start("owner", api.Host, ownerOutput, ready), guest = Start("guest", api.Host, guestOutput, ready);
+				Process owner = Start(ownerRole, api.Host, ownerOutput, ready);
 				var clock = Stopwatch.StartNew();
+				while (ownerRole == "waiting owner" && !owner.HasExited && clock.Elapsed < TimeSpan.FromSeconds(180) && !Waited(ownerOutput)) Thread.Sleep(100);
+				Process guest = Start("guest", api.Host, guestOutput, ready);
 				while (!ready.Wait(100) && !owner.HasExited && !guest.HasExited && clock.Elapsed < TimeSpan.FromSeconds(300)) { }
 				relay.Dispose();
 				foreach (Process p in new[] { owner, guest })
