@@ -322,6 +322,9 @@ public static class UIPrefabs
 			Rule(window, c => {
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("ItemEquipmentLocator") || f.Name == "textSelectBaseMessage"))
 					((Component)f.GetValue(c)).gameObject.Companion<iTweenEvent>().tweenName = "Attraction";
+				// Enhance's base plate goes by the name its lesson presses (BaseListItemEquipment).
+				if (c is EquipPowerupWindow) foreach (string locator in new[] { "listItemEquipmentLocator", "firstItemEquipmentLocator" })
+					SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, locator), "m_AssignNameHeader", "Base");
 			});
 		// A quest list item is a button; its material icon sits in a group of its own, shown or hidden.
 		Placeholder.Carries["ListItemQuest"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };

@@ -57,6 +57,15 @@ public class Menu_EquipmentChangeList : EX2D_GUIController
 		GUIManager.OpenFooter(this, CloseEquipmentChangeList);
 	}
 
+	public override void OnOpened()
+	{
+		base.OnOpened();
+		if (UITutorialManager.I.Current == null) {
+			UITutorialManager.I.CheckUserState(this);
+		}
+		UITutorialManager.I.OpenTutObjects(this);
+	}
+
 	private void OnEquipmentSelected(EX2D_Button button)
 	{
 		EquipmentModel equipment = button.GetComponent<ListItemEquipment>().equipment;

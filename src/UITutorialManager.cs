@@ -775,6 +775,11 @@ public class UITutorialManager : Singleton<UITutorialManager>
                             }
 
                             m_CacheTalk.Close("None");
+                            // The menu gets back its own back key, as Next gives it.
+                            if (m_CurrentController != null)
+                            {
+                                m_CurrentController.BackKeyEnabled = m_CacheBackKeyEnabled;
+                            }
                             // Clearing Current ends the tutorial here until CheckUserState picks a
                             // step again.
                             Current = null;

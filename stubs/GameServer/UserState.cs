@@ -23,7 +23,7 @@ namespace GameServer
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
-		const int QUEST = 1 << 1, QUEST2 = 1 << 3, GACHA = 1 << 5;
+		const int QUEST = 1 << 1, EQUIP = 1 << 2, QUEST2 = 1 << 3, COMPO = 1 << 4, GACHA = 1 << 5, MULTI = 1 << 6, EQUIP2 = 1 << 7;
 
 		/// The main monster of the Forest's, co-op and tower quests, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
@@ -111,6 +111,7 @@ namespace GameServer
 			for (int chara = 1; chara <= 3; chara++)
 				foreach (string[] s in starters) equipments.Add(Equipment(chara > 1 && s[1] == "1" ? "w_g_000" + (chara + 2) : s[0], int.Parse(s[1]), chara));
 			// The leader's weapon carries a sling skill; the second character's body a link skill (its asset the battle loads).
+			equipments[2]["equipmentId"] = 20002; // the leader's initial body, whose change the equip lesson teaches
 			equipments[0]["haveSling"] = true;
 			equipments[0]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire blast", ["description"] = "A blast of fire where the shot lands.",
 				["classname"] = "SlingSkill_FireBlast", ["skillType"] = 0, ["rate"] = 10 });
@@ -388,6 +389,7 @@ namespace GameServer
 				if (worn == null || (int)equipment["position"] != Id("position")) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "Not for this place.");
 				worn["equipCharaId"] = -1;
 				equipment["equipCharaId"] = Id("charaId");
+				tutorialFlag |= (tutorialFlag & QUEST2) != 0 ? EQUIP | EQUIP2 : EQUIP; // the equip lessons, the second once past the quest's
 				return With(("charas", Charas()));
 			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100
 				equipment = Owned(Id("baseId"));
@@ -397,6 +399,7 @@ namespace GameServer
 				int price = materials.Sum(m => (int?)m.item["compoPrice"] * m.count ?? 0), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
 				if ((int)my["money"] < price) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
 				Spend(materials, price);
+				tutorialFlag |= COMPO;
 				int from = (int)equipment["level"];
 				equipment["currentExperience"] = ((int?)equipment["currentExperience"] ?? 0) + experience;
 				equipment["level"] = Math.Min((int)equipment["maxLevel"], 1 + (int)equipment["currentExperience"] / 100);
@@ -507,6 +510,7 @@ namespace GameServer
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
+				if ((tutorialFlag & GACHA) != 0) tutorialFlag |= MULTI; // the co-op lesson, which follows the gacha's, leads here
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
 					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":

@@ -235,12 +235,7 @@ public class UiTests
 		CharaModel shown = Field<List<UIPlayer>>(home, "m_UICharacters")[0].CharaModel; // the leader Home shows
 		Assert.Equal(("f2", 2, Menu_InitialWeaponSelect.weaponInfoDefinitions[next].model_name), (shown.avatar.face, shown.avatar.eye, shown.weapon.model));
 		Assert.Equal("QuestButton", Singleton<UITutorialManager>.I.Current.targetButtonName);
-		Menu_TalkOutGame talk = Singleton<UITutorialManager>.I.CacheTalk;
-		Until(() => talk.CurrentState == EX2D_GUIController.State.Opened && !talk.IsTalking, 10);
-		Input.ButtonsHeld.Add(0); // the player's tap, which closes the lesson's talk once it has spoken
-		Engine.Step();
-		Input.ButtonsHeld.Clear();
-		Until(() => talk.CurrentState == EX2D_GUIController.State.Closed, 5);
+		TapTalk();
 		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close"); // the news Home opens on entering, below the talk
 		Assert.Empty(faults);
 		return home;
@@ -254,9 +249,15 @@ public class UiTests
 
 	/// A new player's lessons follow by play: Home's quest lesson leads into the first quest battle,
 	/// whose help window opens (its picture the server's blank image) and holds the battle until the
-	/// player's tap closes it; the quest's lesson runs and the battle is won by shots; back at Home
-	/// the gacha lesson shows, leads to the gacha's draw, which the server gives free and counts as
-	/// the lesson, and Home then shows the co-op lesson.
+	/// player's tap closes it; the quest's lesson runs and the battle is won by shots. Then each menu's
+	/// lesson shows once and ends by its step: Home's equip lesson (another button refused meanwhile)
+	/// by the equipment button, the change list's by the piece it points at, whose change the server
+	/// keeps as both equip lessons; Home's gacha lesson leads to the gacha's draw, which the server
+	/// gives free and counts as the lesson; Home's co-op lesson by the co-op button, its lobby select
+	/// kept by the server as the lesson; the element list's and element equip's by a tap on their talk,
+	/// element evolution's by its category, the back key leaving each; enhance's by its base plate
+	/// (another button refused meanwhile), its enhance kept by the server as the lesson. Home shows no
+	/// lesson again, and the server keeps every lesson's flag.
 	static void NewPlayersLessons()
 	{
 		NewDevice();
@@ -280,6 +281,22 @@ public class UiTests
 		Assert.True(SceneManager.I.m_IsCleared);
 		Menu_Home home = BattleTests.ResultToHome(BattleTests.Result());
 		UITutorialManager tutorial = Singleton<UITutorialManager>.I;
+		Func<int> kept = () => OnServer<UserHomeModel>("/user/home").tutorialFlag;
+		Assert.Equal("SoubiButton", tutorial.Current.targetButtonName);
+		Refused(home, "GachaButton");
+		Press(home, "SoubiButton");
+		Menu_Equipment equipment = GUIManager.GetMenu<Menu_Equipment>();
+		Until(() => equipment.CurrentState == EX2D_GUIController.State.Opened && !equipment.IsMoving(), 30);
+		Assert.Null(tutorial.Current);
+		Tap(Field<PrefabLocator>(Field<PrefabLocator>(equipment, "_headSelectionPlateLocator").GetInstance<EquipmentSelectionPlate>(), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
+		Until(() => tutorial.Current != null, 10);
+		Assert.Equal("ListItemEquipment", tutorial.Current.targetButtonName);
+		Tap(Field<GameObject>(tutorial, "m_Arrow").transform.parent.GetComponent<EX2D_Button>());
+		Until(() => tutorial.Current == null && equipment.ControllerEnabled, 10);
+		Assert.Null(tutorial.Current);
+		Assert.Equal((int)(TUTORIAL_FLAG.EQUIP | TUTORIAL_FLAG.EQUIP2), kept() & (int)(TUTORIAL_FLAG.EQUIP | TUTORIAL_FLAG.EQUIP2));
+		Back(); // the equipment screen's back key leads Home
+		Until(() => equipment.CurrentState == EX2D_GUIController.State.Closed && home.CurrentState == EX2D_GUIController.State.Opened && tutorial.Current != null, 30);
 		Assert.Equal("GachaButton", tutorial.Current.targetButtonName);
 		Press(home, "GachaButton");
 		Menu_Gacha gacha = GUIManager.GetMenu<Menu_Gacha>();
@@ -295,7 +312,91 @@ public class UiTests
 		Back();
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("CoopButton", tutorial.Current.targetButtonName);
+		Press(home, "CoopButton");
+		Menu_LobbySelect lobbies = GUIManager.GetMenu<Menu_LobbySelect>();
+		Until(() => lobbies.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Null(tutorial.Current);
+		Assert.Equal((int)TUTORIAL_FLAG.MULTI, kept() & (int)TUTORIAL_FLAG.MULTI);
+		Back();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Null(tutorial.Current);
+
+		// The element lessons, from the equipment screen's element menu; each screen's back key leads back to it.
+		Press(home, "SoubiButton");
+		Until(() => equipment.CurrentState == EX2D_GUIController.State.Opened && !equipment.IsMoving(), 30);
+		ElementMenuSelectDialog elements = Field<PrefabLocator>(equipment, "m_ElementSelectLocator").GetInstance<ElementMenuSelectDialog>();
+		Func<string, Type, EX2D_GUIController> lesson = (button, screen) => {
+			Tap(Field<EX2D_Button>(equipment, "buttonRecipe"));
+			Tap(Field<EX2D_Button>(elements, button));
+			EX2D_GUIController shown = GUIManager.GetMenu(screen.Name);
+			Until(() => shown.CurrentState == EX2D_GUIController.State.Opened && tutorial.IsMatchMenu(screen), 30);
+			Assert.True(tutorial.IsMatchMenu(screen), screen.Name + " shows no lesson");
+			return shown;
+		};
+		Action backToEquipment = () => {
+			Assert.Null(tutorial.Current);
+			Back();
+			Until(() => equipment.CurrentState == EX2D_GUIController.State.Opened && !equipment.IsMoving() && equipment.ControllerEnabled, 30);
+			Assert.Equal(EX2D_GUIController.State.Opened, equipment.CurrentState);
+		};
+		lesson("m_ButtonList", typeof(Menu_ElementList));
+		TapTalk();
+		backToEquipment();
+		Menu_ElementKyoka evolve = (Menu_ElementKyoka)lesson("m_ButtonEvolve", typeof(Menu_ElementKyoka));
+		Tap(Assert.Single(Shown<ListItemElementCategory>(evolve)).GetComponent<EX2D_Button>());
+		Back(); // from the category's elements to the categories
+		backToEquipment();
+		lesson("m_ButtonEquip", typeof(Menu_ElementEquip));
+		TapTalk();
+		backToEquipment();
+		Back(); // the element menu closes, and the equipment screen's back key leads Home
+		Assert.False(elements.IsActive);
+		Back();
+		Until(() => equipment.CurrentState == EX2D_GUIController.State.Closed && home.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal(EX2D_GUIController.State.Opened, home.CurrentState);
+		Assert.Null(tutorial.Current); // the co-op lesson kept by the server, which the element lessons' flags come from
+
+		// Enhance's lesson, from the equipment screen: its base plate, then an enhance of the leader's weapon.
+		Press(home, "SoubiButton");
+		Until(() => equipment.CurrentState == EX2D_GUIController.State.Opened && !equipment.IsMoving(), 30);
+		Tap(Field<EX2D_Button>(equipment, "buttonKyoka"));
+		Menu_Kyoka kyoka = GUIManager.GetMenu<Menu_Kyoka>();
+		Until(() => kyoka.CurrentState == EX2D_GUIController.State.Opened && tutorial.Current != null, 30);
+		Assert.Equal("BaseListItemEquipment", tutorial.Current.targetButtonName);
+		Tap(Field<PrefabLocator>(Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>(), "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
+		Assert.Null(tutorial.Current);
+		Equip_ScrollView list = Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>();
+		Tap(list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.equipCharaId == 1 && i.equipment.position == 1).GetComponent<EX2D_Button>());
+		ItemsScrollView items = Field<PrefabLocator>(kyoka, "itemsScrollViewLocator").GetInstance<ItemsScrollView>();
+		Until(() => items.GetComponentsInChildren<ListItemItem>(true).Length > 0, 5);
+		Tap(Field<EX2D_Button>(items.GetComponentsInChildren<ListItemItem>(true).Single(), "button"));
+		Tap(kyoka, "ButtonStartKyoka");
+		Until(() => (kept() & (int)TUTORIAL_FLAG.COMPO) != 0, 30);
+		const TUTORIAL_FLAG lessons = TUTORIAL_FLAG.QUEST | TUTORIAL_FLAG.EQUIP | TUTORIAL_FLAG.COMPO | TUTORIAL_FLAG.GACHA | TUTORIAL_FLAG.MULTI | TUTORIAL_FLAG.EQUIP2
+			| TUTORIAL_FLAG.ELEMENT_LIST | TUTORIAL_FLAG.ELEMENT_EVOLVE | TUTORIAL_FLAG.ELEMENT_EQUIP;
+		Assert.Equal((int)lessons, kept() & (int)lessons);
 		Assert.Empty(faults);
+	}
+
+	/// The player's tap, which closes the lesson's talk once it has spoken.
+	static void TapTalk()
+	{
+		Menu_TalkOutGame talk = Singleton<UITutorialManager>.I.CacheTalk;
+		Until(() => talk.CurrentState == EX2D_GUIController.State.Opened && !talk.IsTalking, 10);
+		Input.ButtonsHeld.Add(0);
+		Engine.Step();
+		Input.ButtonsHeld.Clear();
+		Until(() => talk.CurrentState == EX2D_GUIController.State.Closed, 5);
+	}
+
+	/// Presses the screen's button of that name, which the lesson on it refuses: the lesson holds and the screen stays.
+	static void Refused(EX2D_GUIController menu, string name)
+	{
+		UITutorialParam step = Singleton<UITutorialManager>.I.Current;
+		Button(menu, name).OnButtonPressedCallBack();
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.Same(step, Singleton<UITutorialManager>.I.Current);
+		Assert.Equal(EX2D_GUIController.State.Opened, menu.CurrentState);
 	}
 
 	[Fact]
