@@ -379,7 +379,7 @@ public class UiEquipmentTests
 		Tap(piece("b_0001_%s"));
 		Tap(choice(e => e.name == "Fire element"));
 		Until(() => element.SelectedEquipmentModel.usedList.Count > 0, 5);
-		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.First(e => e.name == "b_0001_%s").usedList).eName);
+		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.id == element.SelectedEquipmentModel.id && e.name == "b_0001_%s").usedList).eName);
 	}
 
 	[Fact]
