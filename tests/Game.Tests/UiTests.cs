@@ -290,7 +290,7 @@ public class UiTests
 		Assert.Null(tutorial.Current);
 		Tap(Field<PrefabLocator>(Field<PrefabLocator>(equipment, "_headSelectionPlateLocator").GetInstance<EquipmentSelectionPlate>(), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
 		Until(() => tutorial.Current != null, 10);
-		Assert.Equal("ListItemEquipment", tutorial.Current.targetButtonName);
+		Assert.Equal("ListItemEquipment", tutorial.Current?.targetButtonName);
 		Tap(Field<GameObject>(tutorial, "m_Arrow").transform.parent.GetComponent<EX2D_Button>());
 		Until(() => tutorial.Current == null && equipment.ControllerEnabled, 10);
 		Assert.Null(tutorial.Current);
