@@ -254,10 +254,13 @@ public static class UIPrefabs
 			UnityEngine.Object.DestroyImmediate(SceneBuilder.Get<EX2D_Button>(c, "m_Button").gameObject);
 			SceneBuilder.Set(c, "m_Button", c.GetComponent<EX2D_Button>());
 		});
-		// The enhance materials' list shows a row of items the size its items take (85 by 135).
+		// The enhance materials' list shows a row of items the size its items take (85 by 135), its
+		// size (480 by 135) set by its size handler, which its copies keep.
 		Rule("ItemsScrollView", c => {
 			var view = SceneBuilder.Get<EX2D_ScrollView>(c, "scrollView");
-			SceneBuilder.Set(view, "_scrollViewSize", new Vector2(480, 135));
+			var size = Companion<ScrollViewSizeOrientationHandler>(view.gameObject);
+			SceneBuilder.Set(size, "scrollView", view);
+			size.landscapeSize = size.portraitSize = new Vector2(480, 135);
 			SceneBuilder.Set(view.Helper, "m_ItemWidth", 85);
 			SceneBuilder.Set(view.Helper, "m_ItemHeight", 135);
 		});

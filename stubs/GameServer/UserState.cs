@@ -52,6 +52,8 @@ namespace GameServer
 		const int SubQuest = 1000 + QuestMonster;
 		/// The experience the user reaches level lv + 1 at.
 		static int RequiredExperience(int lv) { return 10 * lv * (lv + 1); }
+		/// The skill experience a piece reaches skill level lv at, by the game's curve (each level 500 x floor(75 (lv - 1)^1.1) more).
+		static int SkillExperience(int lv) { return Enumerable.Range(2, Math.Max(0, lv - 1)).Sum(l => (int)Math.Floor(75 * Math.Pow(l - 1, 1.1)) * 500); }
 		readonly HashSet<int> pieces = new HashSet<int> { 1 }; // the recipe's pieces held
 		/// Forest 1's phases, and the Forest's quests of the game's other battles: the friendly NPC's to protect (quest type 1), the bonus stage
 		/// (type 2, of a turn limit) and the extra phase's, whose phase is followed by one of the extra monster (the bat).
@@ -134,7 +136,7 @@ namespace GameServer
 			consumables.Add(new JsonObject { ["id"] = 1, ["name"] = "Stamina potion", ["desc"] = "Refills stamina.", ["model"] = "c_0001", ["modelVersion"] = 1, ["count"] = 2 });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
-				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
+				["compoFlag"] = true, ["experience"] = 100, ["skillExperience"] = 40000, ["compoPrice"] = 50 });
 			items.Add(new JsonObject { ["id"] = 3, ["name"] = "Evolve stone", ["count"] = 2, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0003", ["compoFlag"] = false });
 			// The gender change item: one changes a piece's gender.
 			genderTicket = new JsonObject { ["id"] = 4, ["name"] = "Gender ticket", ["count"] = 2, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0004", ["compoFlag"] = false, ["egcn"] = 1 };
@@ -152,6 +154,16 @@ namespace GameServer
 			JsonObject head = Equipment("h_0001_%s", 2, -1);
 			head["gender"] = 2;
 			equipments.Add(head);
+			// A spare SS body, not worn, with a link skill: its skill levels by the materials' skill experience (the magic stone's),
+			// it awakens once with an SS awakening item (each adding a tenth of its top defence), and an upper item breaks its limit by one more.
+			JsonObject ss = Equipment("b_0002_%s", 3, -1);
+			foreach (var (key, value) in new (string, JsonNode)[] { ("rarity", 50), ("gender", 1), ("skillLevel", 1), ("maxSkillLevel", 5), ("nextSkillLevelExperience", SkillExperience(2)),
+				("maxAwakeNum", 1), ("upperAwakeNum", 1), ("awakeRate", 0.1), ("minValue", 50), ("maxValue", 100), ("growth", 1), ("addedParamByAwake", 0) }) ss[key] = value;
+			ss["skills"] = new JsonArray(new JsonObject { ["id"] = 5, ["name"] = "Fire ring", ["description"] = "A ring of fire around its wearer.",
+				["classname"] = "CircleLinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/CircleLinkSkill", ["version"] = 1 });
+			equipments.Add(ss);
+			items.Add(new JsonObject { ["id"] = 402, ["name"] = "SS awakening orb", ["count"] = 2, ["rarity"] = 50, ["material"] = 99, ["price"] = 10, ["model"] = "i_0402", ["compoFlag"] = false });
+			items.Add(new JsonObject { ["id"] = 405, ["name"] = "Limit breaker", ["count"] = 1, ["rarity"] = 50, ["material"] = 99, ["price"] = 10, ["model"] = "i_0405", ["compoFlag"] = false, ["upc"] = 1 });
 			// An element whose one piece fits a slot of that shape (each piece has one).
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
@@ -403,6 +415,28 @@ namespace GameServer
 				equipment["levelExperience"] = 100 * ((int)equipment["level"] - 1);
 				equipment["nextLevelExperience"] = 100 * (int)equipment["level"];
 				equipment["atk"] = 100 + 10 * ((int)equipment["level"] - 1);
+				// The skill experience raises the skill level by the game's curve; an awakening item of the piece's rarity awakens it once each up to
+				// its maximum, and an upper item raises that maximum by its upc, as far as the piece's limit goes.
+				int skillExperience = materials.Sum(m => (int?)m.item["skillExperience"] * m.count ?? 0), maxSkill = (int?)equipment["maxSkillLevel"] ?? 0;
+				int rarity = (int)equipment["rarity"], awakening = materials.Where(m => (int)m.item["id"] == (rarity == 50 ? 402 : rarity == 35 || rarity == 40 ? 401 : 0)).Sum(m => m.count);
+				int upper = Math.Min((int?)equipment["upperAwakeNum"] ?? 0, materials.Where(m => (int)m.item["id"] >= 405 && (int)m.item["id"] <= 409 && rarity >= 50).Sum(m => ((int?)m.item["upc"] ?? 0) * m.count));
+				if (maxSkill > 0)
+				{
+					equipment["currentSkillExperience"] = ((int?)equipment["currentSkillExperience"] ?? 0) + skillExperience;
+					equipment["skillLevel"] = Enumerable.Range(1, maxSkill).Last(l => SkillExperience(l) <= (int)equipment["currentSkillExperience"]);
+					equipment["skillLevelExperience"] = SkillExperience((int)equipment["skillLevel"]);
+					equipment["nextSkillLevelExperience"] = SkillExperience(Math.Min(maxSkill, (int)equipment["skillLevel"] + 1));
+				}
+				if (awakening > 0)
+				{
+					equipment["awake"] = Math.Min((int)equipment["maxAwakeNum"], ((int?)equipment["awake"] ?? 0) + awakening);
+					equipment["addedParamByAwake"] = (int)Math.Round((double)equipment["awakeRate"] * (int)equipment["awake"] * (int)equipment["maxValue"]);
+				}
+				if (upper > 0)
+				{
+					equipment["maxAwakeNum"] = (int)equipment["maxAwakeNum"] + upper;
+					equipment["upperAwakeNum"] = (int)equipment["upperAwakeNum"] - upper;
+				}
 				// The levels passed, from the one it had to the one it reached, with each one's experience band and attack.
 				var levels = Enumerable.Range(from, (int)equipment["level"] - from + 1).ToArray();
 				Func<Func<int, int>, JsonArray> each = f => new JsonArray(levels.Select(l => (JsonNode)f(l)).ToArray());

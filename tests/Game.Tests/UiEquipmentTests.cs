@@ -137,8 +137,8 @@ public class UiEquipmentTests
 	{
 		FromEquipment("buttonItemList");
 		Menu_ItemList list = Opened<Menu_ItemList>();
-		Until(() => Shown<ListItemItem>(list).Length == 2, 5);
-		Assert.Equal(new[] { "Evolve stone", "Magic stone" }, Shown<ListItemItem>(list).Select(i => i.GetItemInfo().name).OrderBy(n => n));
+		Until(() => Shown<ListItemItem>(list).Length == 4, 5);
+		Assert.Equal(new[] { "Evolve stone", "Limit breaker", "Magic stone", "SS awakening orb" }, Shown<ListItemItem>(list).Select(i => i.GetItemInfo().name).OrderBy(n => n));
 		Tap(Field<EX2D_Button>(Shown<ListItemItem>(list)[0], "button"));
 		Assert.Empty(faults);
 	}
@@ -390,14 +390,8 @@ public class UiEquipmentTests
 	/// touch; with the stone tapped onto the scale it enhances the piece.
 	static void Enhance()
 	{
-		FromEquipment("buttonKyoka");
-		Menu_Kyoka kyoka = Opened<Menu_Kyoka>();
-		EquipPowerupWindow window = Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>();
-		Tap(Field<PrefabLocator>(window, "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
-		Equip_ScrollView list = Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>();
-		Tap(list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.name == "w_0001").GetComponent<EX2D_Button>());
+		Menu_Kyoka kyoka = EnhanceBase("w_0001");
 		ItemsScrollView items = Field<PrefabLocator>(kyoka, "itemsScrollViewLocator").GetInstance<ItemsScrollView>();
-		Until(() => items.GetComponentsInChildren<ListItemItem>(true).Length > 0, 5);
 		ListItemItem stone = Assert.Single(items.GetComponentsInChildren<ListItemItem>(true));
 		Assert.Equal("Magic stone", stone.GetItemInfo().name);
 
@@ -407,9 +401,7 @@ public class UiEquipmentTests
 		Assert.Equal(1, scale.Single(p => p.Key.name == "Magic stone").Value);
 
 		// Started, the shaker shakes the bottle until the server enhances the piece, whose raised level the result shows.
-		Tap(kyoka, "ButtonStartKyoka");
-		Opened<Menu_GouseiShaker>();
-		Menu_GouseiMain result = GUIManager.GetMenu<Menu_GouseiMain>();
+		Menu_GouseiMain result = StartEnhance(kyoka);
 		Func<string> level = () => result.GoseiResult_Level.transform.Find("LevelNum")?.GetComponent<exSpriteFont>()?.text;
 		Until(() => level() == "2", 30);
 		Assert.Equal("2", level());
@@ -422,6 +414,106 @@ public class UiEquipmentTests
 	{
 		Assert.DoesNotContain(Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)), line => line.Contains("Audioclip is not found"));
 	}
+
+	/// Enhance from the equipment screen, the piece of that name picked as its base, each of the
+	/// user's materials named tapped onto the scale once.
+	static Menu_Kyoka EnhanceBase(string piece, params string[] materials)
+	{
+		FromEquipment("buttonKyoka");
+		return PickBase(piece, materials);
+	}
+
+	/// Enhance opened: the piece of that name picked as its base, each of the user's materials named tapped onto the scale once.
+	static Menu_Kyoka PickBase(string piece, params string[] materials)
+	{
+		Menu_Kyoka kyoka = Opened<Menu_Kyoka>();
+		EquipPowerupWindow window = Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>();
+		Tap(Field<PrefabLocator>(window, "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
+		Equip_ScrollView list = Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>();
+		Tap(list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.name == piece).GetComponent<EX2D_Button>());
+		ItemsScrollView items = Field<PrefabLocator>(kyoka, "itemsScrollViewLocator").GetInstance<ItemsScrollView>();
+		Button(kyoka, "ButtonStartKyoka"); // shown with the list of materials
+		foreach (string name in materials)
+		{
+			ListItemItem item = items.GetComponentsInChildren<ListItemItem>(true).First(i => i.GetItemInfo().name == name);
+			Until(() => items.IsDisplayed(item.GetItemInfo()), 5); // once the list has come in
+			Tap(Field<EX2D_Button>(item, "button"));
+		}
+		return kyoka;
+	}
+
+	/// The enhance started: the shaker shakes the bottle until the server enhances the piece, then the result shows.
+	static Menu_GouseiMain StartEnhance(Menu_Kyoka kyoka)
+	{
+		Tap(kyoka, "ButtonStartKyoka");
+		Opened<Menu_GouseiShaker>();
+		return GUIManager.GetMenu<Menu_GouseiMain>();
+	}
+
+	/// What the enhance's base window shows at that status (its "now/max").
+	static string Status(Menu_Kyoka kyoka, string locator)
+	{
+		var icon = Field<PrefabLocator>(Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>(), locator).GetInstance<EquipmentStatusIconText>();
+		return Field<TextMesh>(icon, "textValueMin").text + "/" + Field<TextMesh>(icon, "textValueMax").text;
+	}
+
+	/// The spare SS body's skill levels by the magic stone's skill experience, as the screen
+	/// predicts; the result's skill level counts up to it, which the server keeps.
+	static void SkillLevel()
+	{
+		Menu_Kyoka kyoka = EnhanceBase("b_0002_%s", "Magic stone");
+		Assert.Equal("2/5", Status(kyoka, "nextSkillLevelIconTextLocator"));
+		Menu_GouseiMain result = StartEnhance(kyoka);
+		Func<string> level = () => result.GoseiResult_SkillLevel.transform.Find("LevelNum")?.GetComponent<exSpriteFont>()?.text;
+		Until(() => level() == "2", 30);
+		Assert.Equal("2", level());
+		Assert.Equal(2, OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "b_0002_%s").skillLevel);
+	}
+
+	[Fact]
+	public void EnhanceRaisesABodysSkillLevelByTheMaterialsSkillExperience() { Isolated.Run(typeof(UiEquipmentTests), nameof(SkillLevel)); }
+
+	/// The SS awakening item awakens the SS body once to its maximum: the second tapped is refused
+	/// by the scale's count; the screen predicts the awakening, the result tells of it, the
+	/// server keeps it and the second item.
+	static void Awakening()
+	{
+		Menu_Kyoka kyoka = EnhanceBase("b_0002_%s", "SS awakening orb", "SS awakening orb");
+		Assert.Equal(1, Field<PrefabLocator>(kyoka, "itemsSelectionScaleLocator").GetInstance<GouseiItemSelectionScale>().GetSelectedItems().Single().Value);
+		Assert.Equal("1/1", Status(kyoka, "nextAwakeIconTextLocator"));
+		StartEnhance(kyoka);
+		string told = Plain(string.Format(GameString.GetString(Message.Common_msg.AWAKE_POWERUP), 10));
+		Until(() => Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text) == told, 30);
+		Assert.Equal(told, Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text));
+		EquipmentModel body = OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "b_0002_%s");
+		Assert.Equal(new[] { 1, 10 }, new[] { body.awake, body.addedParamByAwake });
+		Assert.Equal(1, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "SS awakening orb").count);
+	}
+
+	[Fact]
+	public void AnAwakeningItemAwakensAPieceOfItsRarityUpToItsMaximum() { Isolated.Run(typeof(UiEquipmentTests), nameof(Awakening)); }
+
+	/// The upper item breaks the SS body's limit: the screen predicts one more awakening, which the
+	/// server keeps and the enhance shows of the piece when the result is left (the back key; Home
+	/// reached from the title).
+	static void LimitBreak()
+	{
+		Tap(FromTheTitle(), "SoubiButton");
+		Tap(Field<EX2D_Button>(Opened<Menu_Equipment>(), "buttonKyoka"));
+		Menu_Kyoka kyoka = PickBase("b_0002_%s", "Limit breaker");
+		Assert.Equal("0/2", Status(kyoka, "nextAwakeIconTextLocator"));
+		Menu_GouseiMain result = StartEnhance(kyoka);
+		Until(() => result.GoseiResult.activeInHierarchy, 30);
+		Back();
+		Opened<Menu_Kyoka>();
+		Until(() => Status(kyoka, "currentAwakeIconTextLocator") == "0/2", 10);
+		Assert.Equal("0/2", Status(kyoka, "currentAwakeIconTextLocator"));
+		EquipmentModel body = OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "b_0002_%s");
+		Assert.Equal(new[] { 2, 0 }, new[] { body.maxAwakeNum, body.upperAwakeNum });
+	}
+
+	[Fact]
+	public void AnUpperItemBreaksAnSSPiecesLimit() { Isolated.Run(typeof(UiEquipmentTests), nameof(LimitBreak)); }
 
 	/// Synthesis from a recipe: the quest picked from Home, its battle won by the player's shots,
 	/// drops the recipe's missing piece; its result shows the recipe completed with its weapon,
