@@ -91,6 +91,8 @@ public static class BattleScene
 		foreach (GameObject part in new[] { lower.HandGem1, lower.HandGem2, lower.Frame, lower.StartButton.gameObject, allSling.UpperUI.HandshakeGem })
 			part.AddComponent<GUIAnchor>();
 		allSling.UpperUI.TimeBar.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+		// Its upper UI, the skill's timer, is off until the skill begins (which turns it on).
+		allSling.UpperUI.gameObject.SetActive(false);
 		// Its title fades in by its emission and out by its colour.
 		allSling.Logo.gameObject.AddComponent<GUIEmissionFader>();
 		allSling.Logo.gameObject.AddComponent<GUIColorFader>();

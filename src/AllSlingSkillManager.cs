@@ -208,6 +208,32 @@ public class AllSlingSkillManager : MonoBehaviour
         this.RefreshCoopPointBars();
     }
 
+    /// <summary> Points of one defeat: half the bar, so one defeat by each player fills it. </summary>
+    public const float DefeatCoopPoints = 50f;
+
+    /// <summary>
+    /// player defeated a character: the client that controls the player adds its points and tells
+    /// the other client by PLAYER_ADD_COOP_POINTS, which adds them alike (OnPlayerAddCoopPoints).
+    /// </summary>
+    public void OnDefeat(Player player)
+    {
+        if (!CoopManager.I.IsControllablePlayer(player.Id)) return;
+        AddCoopPoints(player, DefeatCoopPoints);
+        var p = PacketUtils.CreatePacketAddressedToCoopManager<Coop_Model_PlayerAddCoopPoints>(PACKET_TYPE.PLAYER_ADD_COOP_POINTS);
+        p.PlayerId = player.Id;
+        p.Points = DefeatCoopPoints;
+        p.rpc = "OnPlayerAddCoopPoints";
+        ValnetixWebSocket.I.Send(p);
+    }
+
+    /// <summary> A PLAYER_ADD_COOP_POINTS packet received (CoopManager calls its rpc once it is in). </summary>
+    void OnPlayerAddCoopPoints()
+    {
+        var packet = (Coop_Model_PlayerAddCoopPoints)CoopManager.I.PacketReceiver.packets.Last(p => p.packet_type == PACKET_TYPE.PLAYER_ADD_COOP_POINTS);
+        CoopManager.I.PacketReceiver.AddDeleteQueue(packet);
+        AddCoopPoints((Player)StageObjectManager.I.GetCharacter(packet.PlayerId), packet.Points);
+    }
+
     public float MainCoopPoints
     {
         get

@@ -1,5 +1,6 @@
 /// <summary>
-/// Packet kind PLAYER_ADD_COOP_POINTS; it carries only the shared header.
+/// Packet kind PLAYER_ADD_COOP_POINTS: the co-op points a player's defeat of a character adds, told
+/// to the other client by the client that controls the player.
 /// </summary>
 public class Coop_Model_PlayerAddCoopPoints : Coop_Model_Base
 {
@@ -7,4 +8,7 @@ public class Coop_Model_PlayerAddCoopPoints : Coop_Model_Base
     {
         packet_type = PACKET_TYPE.PLAYER_ADD_COOP_POINTS;
     }
+
+    public int PlayerId = -1;
+    public float Points;
 }

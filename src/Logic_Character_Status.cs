@@ -232,6 +232,8 @@ public class Logic_Character_Status : Logic_Character_Base, ILived, IRestorable,
         if (HP <= 0)
         {
             Die();
+            // A co-op player's defeat of a character adds its co-op points.
+            if (attacker is Player && Singleton<DataTransferManager>.I.CoopMode && Singleton<CoopManager>.I.IsCoop) AllSlingSkillManager.I.OnDefeat((Player)attacker);
         }
 
         if ((flags & DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE) != 0)

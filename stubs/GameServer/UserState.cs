@@ -56,6 +56,8 @@ namespace GameServer
 		/// Forest 1's phases, and the Forest's quests of the game's other battles: the friendly NPC's to protect (quest type 1), the bonus stage
 		/// (type 2, of a turn limit) and the extra phase's, whose phase is followed by one of the extra monster (the bat).
 		const int ForestPhases = 3, EscortQuest = 11, BonusQuest = 12, ExtraQuest = 13, ExtraMonster = 9, BonusTurns = 10;
+		/// The multi quest's phases: the first two's defeats fill the co-op players' All Sling bar, which the last's battle can use.
+		const int CoopPhases = 3;
 		static readonly (int id, string name)[] ForestQuests = { (EscortQuest, "Forest escort"), (BonusQuest, "Forest bonus"), (ExtraQuest, "Forest extra") };
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
@@ -508,7 +510,7 @@ namespace GameServer
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
-					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
+					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = CoopPhases, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
 					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
@@ -536,7 +538,7 @@ namespace GameServer
 				Func<int, int, JsonObject> Phase = (kind, no) => new JsonObject { ["phaseId"] = no, ["mainEnemy"] = kind, ["layoutNo"] = Id("questId"), ["no"] = no,
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
 				bool forest = path == "/quest/battle";
-				var phases = new JsonArray(Enumerable.Range(1, forest && Id("questId") == 1 ? ForestPhases : 1).Select(no => (JsonNode)Phase(questName == null ? QuestMonster : mainEnemy, no)).ToArray());
+				var phases = new JsonArray(Enumerable.Range(1, forest && Id("questId") == 1 ? ForestPhases : path == "/coop/battle" ? CoopPhases : 1).Select(no => (JsonNode)Phase(questName == null ? QuestMonster : mainEnemy, no)).ToArray());
 				if (forest && Id("questId") == ExtraQuest) phases[0]["e"] = Phase(ExtraMonster, 1);
 				// The bonus stage's phase is fought within its turn limit; its bonus rewards by the turns left.
 				if (forest && Id("questId") == BonusQuest) phases[0]["turnLimit"] = BonusTurns;

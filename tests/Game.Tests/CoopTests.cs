@@ -224,12 +224,20 @@ public class CoopTwoClientTests
 
 	/// The battle played to its end on both clients, the server gone, the result leading Home, where
 	/// the owner follows the guest as the result offered and the guest does not follow the owner.
+	/// The first two phases' defeats fill the co-op points; the All Sling's start button then shows on
+	/// the turn's client, whose press (its message, as a touch) begins it on both; each drags its
+	/// players' sling skills at the slime, which they hurt, and it ends for both as turns go on.
 	static void Play()
 	{
-		// Each shoots the slime on its own players' turns and sees the partner's shots hit it, until
-		// the slime falls; it banks its shots off a wall until one rebounds into the slime, and at each
-		// players' turn's end prints the slime's HP and where the player stands with its combo.
+		// Each shoots each phase's slime on its own players' turns and sees the partner's shots hit it,
+		// until the last slime falls; it banks its shots off a wall until one rebounds into the slime, and
+		// at each players' turn's end prints the slime's HP, where the player stands with its combo and
+		// the co-op points.
 		CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		AllSlingSkillManager allSling = AllSlingSkillManager.I;
+		Assert.False(AllSlingUI.I.UpperUI.gameObject.activeInHierarchy, "the All Sling's timer shows before it begins");
+		int allSlingHp = 0;
+		bool begun = false, hurt = false, ended = false;
 		// The party is the four picks, in the players' ids; the slime's turn is no client's own.
 		Assert.Equal(4, StageObjectManager.I.Players.Count());
 		Assert.False(CoopManager.I.IsControllablePlayer(slime.Id));
@@ -246,14 +254,30 @@ public class CoopTwoClientTests
 		StepUntil(() => {
 			var player = BattleManager.I.CurrentPlayer;
 			bool turnMain = BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN;
+			if (slime.IsDead && BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).Any())
+				hp = (slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First()).Status.HP;
 			partnerHit |= turnMain && !CoopManager.I.IsMyTurn() && slime.Status.HP < hp;
 			hp = slime.Status.HP;
 			if (BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_END && turnEnded != BattleManager.I.TurnNo && BattleManager.I.CurrentCharacter is Player)
 			{
 				turnEnded = BattleManager.I.TurnNo;
-				Console.WriteLine("[coop] turn " + turnEnded + " ends: slime " + hp + ", " + player.Id + " at " + player.CacheTrans.position.ToString("F2") + " combo " + player.ComboCounter.ComboCount);
+				Console.WriteLine("[coop] turn " + turnEnded + " ends: slime " + hp + ", " + player.Id + " at " + player.CacheTrans.position.ToString("F2") + " combo " + player.ComboCounter.ComboCount
+					+ " points " + allSling.HostCoopPoints + "/" + allSling.GuestCoopPoints);
 			}
-			if (turnMain && player != null && hp > 0 && CoopManager.I.IsControllablePlayer(player.Id) && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD)
+			// The All Sling: begun on either client, each drags its own players' sling skills at the slime until it ends.
+			if (!begun && allSling.IsUsing) { begun = true; allSlingHp = hp; Assert.True(AllSlingUI.I.UpperUI.gameObject.activeInHierarchy); }
+			hurt |= begun && hp < allSlingHp;
+			ended |= begun && AllSlingUI.I.LowerUI.gameObject.activeSelf;
+			if (begun && !ended && hp > 0)
+				foreach (Player mine in StageObjectManager.I.NonReservePlayers.Where(p => CoopManager.I.IsControllablePlayer(p.Id) && p.State.Current == Logic_Character_State.STATE.ALL_SLING_SKILL))
+					BattleTests.Shoot(mine, slime);
+			// With the bar full the turn's client waits for the start button, shown, and presses it.
+			AllSlingStartButton start = AllSlingUI.I.LowerUI.StartButton;
+			if (!begun && allSling.CoopPoints >= 100 && turnMain && player != null && CoopManager.I.IsControllablePlayer(player.Id))
+			{
+				if (start.gameObject.activeInHierarchy && start.collider.enabled) start.SendMessage("OnGUIClick");
+			}
+			else if (turnMain && player != null && hp > 0 && CoopManager.I.IsControllablePlayer(player.Id) && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD)
 			{
 				rebounded = false;
 				BattleTests.Shoot(player, bankHit ? slime.CacheTrans.position : Banked(player, slime));
@@ -264,6 +288,9 @@ public class CoopTwoClientTests
 		Assert.True(myTurn, "no turn of its own was taken");
 		Assert.True(bankHit, "no shot rebounded into the slime");
 		Assert.True(partnerHit, "the partner's shot was not seen");
+		Assert.True(begun, "the All Sling did not begin");
+		Assert.True(hurt, "the All Sling did not hurt the slime");
+		Assert.True(ended, "the All Sling did not end");
 		bool faulted = false;
 		ValnetixWebSocket.I.FaultDetected += (sender, e) => faulted = true;
 		Console.WriteLine("[coop] ready");
