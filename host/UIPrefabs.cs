@@ -255,10 +255,13 @@ public static class UIPrefabs
 			UnityEngine.Object.DestroyImmediate(SceneBuilder.Get<EX2D_Button>(c, "m_Button").gameObject);
 			SceneBuilder.Set(c, "m_Button", c.GetComponent<EX2D_Button>());
 		});
-		// The enhance materials' list shows a row of items the size its items take (85 by 135).
+		// The enhance materials' list shows a row of items the size its items take (85 by 135), its
+		// size (480 by 135) set by its size handler, which its copies keep.
 		Rule("ItemsScrollView", c => {
 			var view = SceneBuilder.Get<EX2D_ScrollView>(c, "scrollView");
-			SceneBuilder.Set(view, "_scrollViewSize", new Vector2(480, 135));
+			var size = Companion<ScrollViewSizeOrientationHandler>(view.gameObject);
+			SceneBuilder.Set(size, "scrollView", view);
+			size.landscapeSize = size.portraitSize = new Vector2(480, 135);
 			SceneBuilder.Set(view.Helper, "m_ItemWidth", 85);
 			SceneBuilder.Set(view.Helper, "m_ItemHeight", 135);
 		});
@@ -323,6 +326,9 @@ public static class UIPrefabs
 			Rule(window, c => {
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("ItemEquipmentLocator") || f.Name == "textSelectBaseMessage"))
 					((Component)f.GetValue(c)).gameObject.Companion<iTweenEvent>().tweenName = "Attraction";
+				// Enhance's base plate goes by the name its lesson presses (BaseListItemEquipment).
+				if (c is EquipPowerupWindow) foreach (string locator in new[] { "listItemEquipmentLocator", "firstItemEquipmentLocator" })
+					SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, locator), "m_AssignNameHeader", "Base");
 			});
 		// A quest list item is a button; its material icon sits in a group of its own, shown or hidden.
 		Placeholder.Carries["ListItemQuest"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
