@@ -546,7 +546,8 @@ namespace GameServer
 				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : questName ?? "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
 					["questType"] = forest && Id("questId") == EscortQuest ? 1 : forest && Id("questId") == BonusQuest ? 2 : 0, ["bonusData"] = forest && Id("questId") == BonusQuest ? BonusData() : null,
-					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
+					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray(),
+					["sub"] = forest ? Sub(Id("questId"), false) : new JsonArray(), ["compReward"] = forest ? CompReward(Id("questId")) : new JsonArray() }), // the quest's sub quests, which the battle's info dialog shows
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
 					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),

@@ -387,7 +387,7 @@ public class UiEquipmentTests
 
 	/// Enhance, from the equipment screen: the weapon picked as the base is offered the user's
 	/// materials (the magic stone, not the potion); with none on the scale the start takes no
-	/// touch; with the stone tapped onto the scale it enhances the piece.
+	/// touch; with the stone tapped onto the scale it enhances the piece for the coins it shows.
 	static void Enhance()
 	{
 		FromEquipment("buttonKyoka");
@@ -405,6 +405,8 @@ public class UiEquipmentTests
 		Tap(Field<EX2D_Button>(stone, "button"));
 		var scale = Field<PrefabLocator>(kyoka, "itemsSelectionScaleLocator").GetInstance<GouseiItemSelectionScale>().GetSelectedItems();
 		Assert.Equal(1, scale.Single(p => p.Key.name == "Magic stone").Value);
+		TextMesh cost = Field<TextMesh>(Field<PrefabLocator>(kyoka, "expCoinWindowLocator").GetInstance<GouseiExpCoinWindow>(), "textCostCoin");
+		Assert.Equal("25", cost.text); // the base's cost 5 / 10 x the stone's price 50
 
 		// Started, the shaker shakes the bottle until the server enhances the piece, whose raised level the result shows.
 		Tap(kyoka, "ButtonStartKyoka");
@@ -415,6 +417,7 @@ public class UiEquipmentTests
 		Assert.Equal("2", level());
 		Assert.Equal(2, OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0001" && e.equipCharaId == 1).level);
 		Assert.Equal(4, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "Magic stone").count);
+		Assert.Equal(5000 - 25, OnServer<UserMyModel>("/user/my").my.money); // the coins the screen showed
 	}
 
 	[Fact]
