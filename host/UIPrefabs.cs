@@ -96,11 +96,13 @@ public static class UIPrefabs
 		Placeholder.Carries["TextMeshScroller"] = new[] { typeof(TextMesh) };
 		// An equipment plate's name scrolls (its scroller sits on the name's text mesh).
 		Rule("EquipmentSelectionPlate", c => SceneBuilder.Set(Companion<TextMeshScroller>(((EquipmentSelectionPlate)c).TextEquipmentName.gameObject), "m_Text", ((EquipmentSelectionPlate)c).TextEquipmentName));
-		// Each setting's switch: the on and off halves, active and not, each a button.
+		// Each setting's switch: the on and off halves, active and not, each a button; and the cache's.
 		Rule("Menu_Config", c => {
 			foreach (string name in new[] { "ButtonBgm", "ButtonSound", "ButtonStopper", "ButtonSafety", "ButtonRotation", "ButtonQuality" })
 				foreach (string half in new[] { "ActiveOn", "DeactiveOn", "ActiveOff", "DeactiveOff" })
 					Children(c, "ConfigSwitchesParent/ConfigSwitches/" + name + "/" + half).Companion<EX2D_Button>();
+			// The cache's button, which the handler knows by its parent's name.
+			Children(c, "ConfigSwitchesParent/ButtonCache/Button").Companion<EX2D_Button>();
 		});
 		// The login bonus's day items are buttons.
 		Rule("ListItemDailyBonus", c => { Companion<BoxCollider>(c.gameObject); Companion<EX2D_Button>(c.gameObject); });

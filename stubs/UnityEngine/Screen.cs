@@ -1,4 +1,5 @@
-// Part of the engine stand-in: the screen (a fixed size unless a caller sets it) and the input
+// Part of the engine stand-in: the screen (a fixed size unless a caller sets it; under auto-rotation
+// it answers the orientation its size stands in) and the input
 // devices (no touches or keys unless a caller sets them).
 using System.Collections.Generic;
 
@@ -12,7 +13,13 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1136;
 		public static int height { get; set; } = 640;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+		static ScreenOrientation orientationSet = ScreenOrientation.LandscapeLeft;
+		/// The orientation set; under auto-rotation the one the screen stands in (as a device does).
+		public static ScreenOrientation orientation
+		{
+			get { return orientationSet != ScreenOrientation.AutoRotation ? orientationSet : width >= height ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait; }
+			set { orientationSet = value; }
+		}
 		public static int sleepTimeout { get; set; }
 		public static bool autorotateToPortrait { get; set; }
 		public static bool autorotateToPortraitUpsideDown { get; set; }

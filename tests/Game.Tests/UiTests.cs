@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -755,6 +756,43 @@ public class UiTests
 
 	[Fact]
 	public void ConfigShowsTheUsersSettings() { Isolated.Run(typeof(UiTests), nameof(Config)); }
+
+	/// Config, from Home's header: the cache's button asks, clears the downloaded images and says
+	/// so; rotation on unlocks the screen, off locks it to the orientation it stands in and stores it.
+	static void ConfigCacheAndRotation()
+	{
+		Menu_Home home = AtHome();
+		Menu_Header header = GUIManager.GetMenu<Menu_Header>();
+		Tap(header, "MenuOpenButton");
+		Tap(header, "OtherButton");
+		Menu_Config config = GUIManager.GetMenu<Menu_Config>();
+		Until(() => config.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.NotEmpty(Directory.GetFiles(ImageCache.CACHE_PATH)); // Home's images
+		Tap(config, "Button");
+		Assert.Equal(GameString.GetString(Message.Common_msg.CONFIG_CACHE_YN), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonYes);
+		string done = Plain(GameString.GetString(Message.Common_msg.CONFIG_CACHE_COMPLETE));
+		Until(() => Plain(Field<TextMesh>(Dialog.sInstance, "Description").text) == done, 5);
+		Assert.Equal(done, Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Assert.False(Directory.Exists(ImageCache.CACHE_PATH));
+		Tap(Dialog.sInstance.ButtonOK);
+
+		// Rotation on (the user's is off): the screen turns with the device; off then locks it where it stands.
+		Func<string, EX2D_Button> half = path => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonRotation/" + path).GetComponent<EX2D_Button>();
+		Func<string> stored = () => OnServer<UserSettingModel>("/usersetting/my").setting.autorotation;
+		Tap(half("DeactiveOn"));
+		Until(() => stored() == "on", 5);
+		(Screen.width, Screen.height) = (Screen.height, Screen.width); // the device turned
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+		Tap(half("DeactiveOff"));
+		Until(() => stored() != "on", 5);
+		Assert.Equal("Portrait", stored());
+		(Screen.width, Screen.height) = (Screen.height, Screen.width); // turned back
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation); // locked
+	}
+
+	[Fact]
+	public void ConfigsCacheButtonClearsTheCacheAndRotationOffLocksTheScreen() { Isolated.Run(typeof(UiTests), nameof(ConfigCacheAndRotation)); }
 
 	/// Registration refuses an empty name with its own dialog and stays on the name entry.
 	static void EmptyName()
