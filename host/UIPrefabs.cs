@@ -111,16 +111,18 @@ public static class UIPrefabs
 			foreach (exSpriteAnimClip clip in new[] { ((ListItemEquipment)c).BorderPattern, ((ListItemEquipment)c).BackgroundPattern })
 				while (clip != null && clip.frameInfos.Count < 10) clip.frameInfos.Add(new exSpriteAnimClip.FrameInfo { index = clip.frameInfos.Count });
 		});
-		// The shop's item places, each a locator of a shop item.
-		Rule("Menu_Shop", c => {
-			for (int i = ((Menu_Shop)c).ListItemShopList.Count; i < 3; i++)
-			{
-				var locator = Children(c, "ListItemShop" + i).Companion<PrefabLocator>();
-				SceneBuilder.Set(locator, "prefab", Resources.Load("ListItemShop", typeof(GameObject)));
-				((Menu_Shop)c).ListItemShopList.Add(locator);
-				locator.gameObject.SetActive(false);
-			}
-		});
+		// The shop's item places (the menus' and the battle's), each a locator of a shop item.
+		foreach (string shop in new[] { "Menu_Shop", "Menu_ShopInGame" })
+			Rule(shop, c => {
+				var places = SceneBuilder.Get<List<PrefabLocator>>(c, "ListItemShopList");
+				for (int i = places.Count; i < 3; i++)
+				{
+					var locator = Children(c, "ListItemShop" + i).Companion<PrefabLocator>();
+					SceneBuilder.Set(locator, "prefab", Resources.Load("ListItemShop", typeof(GameObject)));
+					places.Add(locator);
+					locator.gameObject.SetActive(false);
+				}
+			});
 		// Disintegration's places of the pieces picked, one for each piece it takes.
 		Rule("Menu_DisintMulti", c => {
 			var places = SceneBuilder.Get<List<Transform>>(c, "m_BaseItemLocatorList");

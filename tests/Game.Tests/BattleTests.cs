@@ -314,7 +314,7 @@ public class BattleTests
 
 	/// Continuing when the gems were spent meanwhile (the server holds none, the game's cache still
 	/// some): the server refuses and the game shows its refusal; the battle stays lost, and the
-	/// refusal's OK offers the continue again.
+	/// refusal's OK offers the continue again, which then offers the battle's shop.
 	internal static void DefeatThenContinueRefused()
 	{
 		var dialog = Defeat();
@@ -333,6 +333,15 @@ public class BattleTests
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(refusal, "forwardButton"));
 		UiTests.Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal(EX2D_GUIController.State.Opened, dialog.CurrentState);
+
+		// Continued again with the gems the refusal told (none), the game offers its shop, which
+		// lists the server's gem pack; bought, the store is asked once the age is told.
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(dialog, "m_ButtonYes"));
+		UiTests.Until(() => refusal.CurrentState == EX2D_GUIController.State.Opened, 30);
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(refusal, "forwardButton"));
+		var shop = GUIManager.GetMenu<Menu_ShopInGame>(false);
+		UiTests.Until(() => UiTests.Shown<ListItemShop>(shop).Length > 0, 30);
+		Assert.Equal("[Native] purchase of gem10 not paid", UiTests.BuyTellingTheAge(UiTests.Button(UiTests.Shown<ListItemShop>(shop).Single(), "BuyButton")));
 	}
 
 	/// Giving up (confirmed) ends the battle, and the player is back at Home.

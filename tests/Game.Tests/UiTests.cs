@@ -561,12 +561,19 @@ public class UiTests
 		Tap(AtHome(), "ShopButton");
 		Menu_ShopCategory category = GUIManager.GetMenu<Menu_ShopCategory>();
 		Until(() => category.CurrentState == EX2D_GUIController.State.Opened);
-		var store = new List<string>();
-		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
 		Tap(Field<EX2D_Button>(category, "buttonBuyGem"));
 		Menu_Shop shop = GUIManager.GetMenu<Menu_Shop>();
 		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened && Shown<ListItemShop>(shop).Length > 0);
-		EX2D_Button buy = Button(Shown<ListItemShop>(shop).Single(), "BuyButton");
+		Assert.Equal("[Native] purchase of gem10 not paid", BuyTellingTheAge(Button(Shown<ListItemShop>(shop).Single(), "BuyButton")));
+		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+	}
+
+	/// Taps a gem pack's buy button, tells the player's age (the server keeps it) and taps it again;
+	/// returns what the store was asked.
+	internal static string BuyTellingTheAge(EX2D_Button buy)
+	{
+		var store = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		Tap(buy);
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.REG_AGE_TITLE), 5);
@@ -579,8 +586,7 @@ public class UiTests
 		for (int i = 0; i < 30; i++) Engine.Step();
 		Tap(buy);
 		Until(() => store.Count > 0, 5);
-		Assert.Equal("[Native] purchase of gem10 not paid", Assert.Single(store));
-		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+		return Assert.Single(store);
 	}
 
 	[Fact]
