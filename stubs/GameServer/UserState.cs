@@ -43,6 +43,7 @@ namespace GameServer
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
 		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>(), evolvable = new List<JsonObject>();
 		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
+		string retryToken; List<JsonObject> retryDrawn; // the retry the last draw granted, and the pieces it redoes
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
@@ -169,6 +170,7 @@ namespace GameServer
 				gachas.Add(new JsonObject { ["id"] = gachaId, ["nm"] = name, ["pr"] = price, ["sAt"] = Now, ["eAt"] = Now + 86400,
 					["eqs"] = new JsonArray(Equipment("w_0002", 1, -1)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, -1)), ["ifa"] = new JsonArray(),
 					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 });
+				if (count == 10) { gachas.Last()["retryMessage"] = "Not happy? The slime redoes your draw!"; gachas.Last()["canRetry"] = true; } // the ten draws offer a retry
 			}
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
 			presents.Add(new JsonObject { ["id"] = "p2", ["text"] = "Starter coins", ["createdAt"] = Now, ["type"] = 2, ["attributes"] = "100" });
@@ -637,11 +639,17 @@ namespace GameServer
 				if (gacha == null) return Error(ERR_ITEM_NOT_EXIST, "No such gacha.");
 				// The gacha lesson's draw (QUEST2 held, GACHA not) is free, and ends the lesson.
 				bool lesson = (tutorialFlag & (QUEST2 | GACHA)) == QUEST2;
-				if (!lesson && (int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
-				if (lesson) tutorialFlag |= GACHA; else myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
+				// A retry (the token the last draw granted) redoes that draw for free: its pieces are taken back.
+				bool retry = retryToken != null && Field("rt") == retryToken;
+				if (!lesson && !retry && (int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
+				if (lesson) tutorialFlag |= GACHA; else if (!retry) myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
+				if (retry) equipments.RemoveAll(retryDrawn.Contains);
 				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, -1)).ToList();
 				equipments.AddRange(drawn);
-				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));
+				// A paid draw of a gacha offering a retry (its message) is granted one.
+				retryToken = !lesson && !retry && gacha["retryMessage"] != null ? Guid.NewGuid().ToString("N") : null;
+				retryDrawn = drawn;
+				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)), ("retryToken", retryToken));
 			case "/gold/purchaseitemlist":
 				return With(("goldItems", new JsonArray(new JsonObject { ["productId"] = "gem10", ["goldCount"] = 10, ["price"] = 0.99 })), ("myExt", MyExt()));
 			case "/gold/canpurchase":

@@ -461,7 +461,7 @@ public class UiTests
 	public void GachaShowsTheGachasOnOffer() { Isolated.Run(typeof(UiTests), nameof(Gacha)); }
 
 	/// Gacha draws, from Home: the ten draws take 45 of the user's 50 gems, as the gem dialog
-	/// shows; from its result the player goes back to the gachas and draws once (5 more); a second
+	/// shows, and are granted a retry, which redraws them; from its result the player goes back to the gachas and draws once (5 more); a second
 	/// draw, asked from that result, is refused for too few gems (the dialog offers the shop). The
 	/// server keeps the eleven pieces drawn.
 	static void Draw()
@@ -489,12 +489,27 @@ public class UiTests
 		draw(50, "5");
 		Assert.Equal(held + 10, Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count);
 
+		// The ten draws were granted a retry: its part shows the gacha's message in the again button's
+		// place; the retry redraws with the draw's token (free, the redone pieces taken back) and is granted none.
+		GachaRetryUIPart retry = Field<GachaRetryUIPart>(gacha, "m_RetryUIPart");
+		Assert.True(retry.gameObject.activeInHierarchy);
+		Assert.False(gacha.againButton.gameObject.activeInHierarchy);
+		Assert.Equal("Not happy? The slime redoes your draw!", Field<TextMeshHelper>(retry, "textMessage").text);
+		Tap(gacha, "ButtonRetry");
+		Until(() => state() != "GachaResult", 10);
+		Until(() => state() == "GachaResult", 30);
+		Assert.Equal("GachaResult", state());
+		Assert.False(retry.gameObject.activeInHierarchy);
+		Assert.Equal(5, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+		Assert.Equal(held + 10, OnServer<EquipmentsModel>("/equipment/list").equipments.Count);
+
 		Tap(gacha, "ButtonNoThanks"); // back to the gachas, which the menu opens again
 		Until(() => gacha.CurrentState != EX2D_GUIController.State.Opened, 10);
 		Until(() => state() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
 		groups = Shown<ListItemGachaGroup>(gacha);
 		Tap(drawButton(1));
 		draw(5, "0");
+		Assert.DoesNotContain(Shown<EX2D_Button>(gacha), b => b.name == "ButtonRetry"); // no retry granted, none shown
 
 		Tap(gacha, "ButtonAgain");
 		Until(() => dialog.gameObject.activeSelf && Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.QUEST_RECOVER_ACTION), 5);
