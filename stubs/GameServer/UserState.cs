@@ -391,12 +391,12 @@ namespace GameServer
 				worn["equipCharaId"] = -1;
 				equipment["equipCharaId"] = Id("charaId");
 				return With(("charas", Charas()));
-			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100
+			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100, for the base's cost / 10 x each one's price
 				equipment = Owned(Id("baseId"));
 				if (equipment == null) return Error(ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND, "No such equipment.");
 				var materials = Materials(Field("items"));
 				if (materials == null) return Error(ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH, "Not enough materials.");
-				int price = materials.Sum(m => (int?)m.item["compoPrice"] * m.count ?? 0), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
+				int price = materials.Sum(m => (int)Math.Round((int)equipment["cost"] / 10f * ((int?)m.item["compoPrice"] ?? 0) * m.count)), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
 				if ((int)my["money"] < price) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
 				Spend(materials, price);
 				int from = (int)equipment["level"];
@@ -548,8 +548,7 @@ namespace GameServer
 				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : questName ?? "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
 					["questType"] = forest && Id("questId") == EscortQuest ? 1 : forest && Id("questId") == BonusQuest ? 2 : 0, ["bonusData"] = forest && Id("questId") == BonusQuest ? BonusData() : null,
-					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray(),
-					["sub"] = forest ? Sub(Id("questId"), false) : new JsonArray(), ["compReward"] = forest ? CompReward(Id("questId")) : new JsonArray() }), // the quest's sub quests, which the battle's info dialog shows
+					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
 					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),
