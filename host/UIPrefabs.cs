@@ -320,6 +320,14 @@ public static class UIPrefabs
 		}));
 		// Enhance's plus sign plays its "Appear" tween.
 		Rule("Menu_Kyoka", c => Companion<iTweenEvent>(SceneBuilder.Get<exSprite>(c, "plusSprite").gameObject).tweenName = "Appear");
+		// The evolutions' material places (the equipment's and the element's), each a locator of a
+		// material item, which shows its material as an equipment item.
+		foreach (string evolution in new[] { "Menu_Shinka", "Menu_ElementKyoka" })
+			Rule(evolution, c => {
+				if (SceneBuilder.Get<PrefabLocator[]>(c, "_listItemShinkaItemLocators").Length == 0)
+					SceneBuilder.Set(c, "_listItemShinkaItemLocators", Enumerable.Range(0, 3).Select(i => Locator(c, "ListItemShinkaItem" + i, "ListItemShinkaItem")).ToArray());
+			});
+		Rule("ListItemShinkaItem", c => SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, "_listItemEquipmentLocator"), "prefab", Resources.Load("ListItemEquipment", typeof(GameObject))));
 		Rule("ListItemShinkaEquipment", c => {
 			foreach (string locator in new[] { "baseListItemEquipmentLocator", "targetListItemEquipmentLocator" })
 				SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, locator), "prefab", Resources.Load("ListItemEquipment", typeof(GameObject)));

@@ -293,6 +293,9 @@ public class Menu_ElementKyoka : EX2D_GUIController
                 if (_elementScrollViewLocator.gameObject.activeSelf) return;
                 OnButtonStartShinkaPressed();
                 break;
+            case "ButtonTouchToAdvice":
+                OnButtonTouchToAdvicePressed();
+                break;
             case "ButtonClose":
                 TweenElementDialog(false, () => elementDataDialog.gameObject.SetActive(false));
                 break;

@@ -10,6 +10,14 @@ public class UiEquipmentTests
 {
 	static string Text(Component menu, string name) { return Shown<TextMesh>(menu).First(t => t.name == name).text; }
 
+	/// An evolution's first material: its owned and needed counts, and whether the owned one is shown short.
+	static string Material(Component menu)
+	{
+		ListItemShinkaItem item = Shown<ListItemShinkaItem>(menu)[0];
+		bool shortShown = Field<TextMeshColorTween>(item, "textCountOwnColorTween").toColor == Field<Color>(item, "colorCountShort");
+		return Field<TextMesh>(item, "textCountOwn").text + "/" + Field<TextMesh>(item, "textCountNecessary").text + (shortShown ? " short" : "");
+	}
+
 	/// Detail, change and element equip: the detail shows the equipment picked in the list (as its
 	/// item's tap hands it on), the change the character picked, element equip one item for each
 	/// piece the user holds.
@@ -184,7 +192,7 @@ public class UiEquipmentTests
 	/// Element evolution, from the element menu: the element picked in its category evolves for the
 	/// fire element and its price into the great fire element, whose dialog the back key closes;
 	/// the back key shows the list again, and the element picked again, its material short, the
-	/// start takes no touch.
+	/// start takes no touch, the advice button tells of the material and the material's tap shows it.
 	static void ElementEvolve()
 	{
 		FromElementMenu("m_ButtonEvolve");
@@ -193,6 +201,7 @@ public class UiEquipmentTests
 		Func<ListItemShinkaElement> great = () => Shown<ListItemShinkaElement>(kyoka).SingleOrDefault(e => e.GetElementInfo().name == "Great fire element");
 		Until(() => great() != null, 5);
 		Tap(great().GetComponent<EX2D_Button>());
+		Assert.Equal("1/1", Material(kyoka));
 		Tap(kyoka, "ButtonStartShinka");
 		Until(() => OnServer<ElementModels>("/element/list").elements.Any(e => e.name == "Great fire element"), 10);
 		ElementModels held = OnServer<ElementModels>("/element/list");
@@ -211,6 +220,15 @@ public class UiEquipmentTests
 		Collider start = Field<EX2D_Button>(kyoka, "buttonStartShinka").collider;
 		Until(() => !start.enabled, 5);
 		Assert.False(start.enabled);
+		// The material is shown short; the advice button tells so, and the material's tap opens its data dialog.
+		Assert.Equal("0/1 short", Material(kyoka));
+		Tap(kyoka, "ButtonTouchToAdvice");
+		UIAdviceCharacterWindow advice = Field<PrefabLocator>(kyoka, "_uIAdviceCharacterWindowLocator").GetInstance<UIAdviceCharacterWindow>();
+		Assert.True(advice.IsShow);
+		Assert.StartsWith(GameString.GetString(Message.Common_msg.MSG_COMPO_NOT_ENOUGH_EVOLVE_ITEM), Field<TextMesh>(advice, "m_Text").text);
+		Tap(Shown<ListItemShinkaItem>(kyoka)[0].listItemEquipment.GetComponent<EX2D_Button>());
+		Until(() => dialog.transform.localScale == Vector3.one, 5);
+		Assert.Equal(1, Field<PrefabLocator>(dialog, "m_ListItemLocator").GetInstance<ListItemEquipment>().element.id); // the fire element
 		Assert.Empty(faults);
 	}
 
@@ -315,6 +333,7 @@ public class UiEquipmentTests
 		Menu_Shinka shinka = Opened<Menu_Shinka>();
 		ListItemShinkaEquipment spare = Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "w_0002");
 		Tap(spare.GetComponent<EX2D_Button>());
+		Assert.Equal("2/1", Material(shinka)); // the evolve stones held and needed
 		Assert.True(Field<EX2D_Button>(shinka, "buttonStartShinka").ButtonEnable);
 		Tap(shinka, "ButtonStartShinka");
 		// The result shows the evolved piece on the gacha's stand.
