@@ -96,11 +96,13 @@ public static class UIPrefabs
 		Placeholder.Carries["TextMeshScroller"] = new[] { typeof(TextMesh) };
 		// An equipment plate's name scrolls (its scroller sits on the name's text mesh).
 		Rule("EquipmentSelectionPlate", c => SceneBuilder.Set(Companion<TextMeshScroller>(((EquipmentSelectionPlate)c).TextEquipmentName.gameObject), "m_Text", ((EquipmentSelectionPlate)c).TextEquipmentName));
-		// Each setting's switch: the on and off halves, active and not, each a button.
+		// Each setting's switch: the on and off halves, active and not, each a button; and the cache's.
 		Rule("Menu_Config", c => {
 			foreach (string name in new[] { "ButtonBgm", "ButtonSound", "ButtonStopper", "ButtonSafety", "ButtonRotation", "ButtonQuality" })
 				foreach (string half in new[] { "ActiveOn", "DeactiveOn", "ActiveOff", "DeactiveOff" })
 					Children(c, "ConfigSwitchesParent/ConfigSwitches/" + name + "/" + half).Companion<EX2D_Button>();
+			// The cache's button, which the handler knows by its parent's name.
+			Children(c, "ConfigSwitchesParent/ButtonCache/Button").Companion<EX2D_Button>();
 		});
 		// The login bonus's day items are buttons.
 		Rule("ListItemDailyBonus", c => { Companion<BoxCollider>(c.gameObject); Companion<EX2D_Button>(c.gameObject); });
@@ -109,16 +111,18 @@ public static class UIPrefabs
 			foreach (exSpriteAnimClip clip in new[] { ((ListItemEquipment)c).BorderPattern, ((ListItemEquipment)c).BackgroundPattern })
 				while (clip != null && clip.frameInfos.Count < 10) clip.frameInfos.Add(new exSpriteAnimClip.FrameInfo { index = clip.frameInfos.Count });
 		});
-		// The shop's item places, each a locator of a shop item.
-		Rule("Menu_Shop", c => {
-			for (int i = ((Menu_Shop)c).ListItemShopList.Count; i < 3; i++)
-			{
-				var locator = Children(c, "ListItemShop" + i).Companion<PrefabLocator>();
-				SceneBuilder.Set(locator, "prefab", Resources.Load("ListItemShop", typeof(GameObject)));
-				((Menu_Shop)c).ListItemShopList.Add(locator);
-				locator.gameObject.SetActive(false);
-			}
-		});
+		// The shop's item places (the menus' and the battle's), each a locator of a shop item.
+		foreach (string shop in new[] { "Menu_Shop", "Menu_ShopInGame" })
+			Rule(shop, c => {
+				var places = SceneBuilder.Get<List<PrefabLocator>>(c, "ListItemShopList");
+				for (int i = places.Count; i < 3; i++)
+				{
+					var locator = Children(c, "ListItemShop" + i).Companion<PrefabLocator>();
+					SceneBuilder.Set(locator, "prefab", Resources.Load("ListItemShop", typeof(GameObject)));
+					places.Add(locator);
+					locator.gameObject.SetActive(false);
+				}
+			});
 		// Disintegration's places of the pieces picked, one for each piece it takes.
 		Rule("Menu_DisintMulti", c => {
 			var places = SceneBuilder.Get<List<Transform>>(c, "m_BaseItemLocatorList");
@@ -214,6 +218,8 @@ public static class UIPrefabs
 			foreach (string name in new[] { "ButtonNextEqiupment", "ButtonCosmoGacha", "ButtonViewAll" }) Children(root, name).Companion<EX2D_Button>();
 		});
 		// The gacha's car shows its car and its camera, each a clone of its prefab with its motions.
+		// The gacha's retry button stands on its retry part, shown only with a retry.
+		Rule("Menu_Gacha", c => Children(SceneBuilder.Get<GachaRetryUIPart>(c, "m_RetryUIPart"), "ButtonRetry").Companion<EX2D_Button>());
 		Rule("GachaDisplayCar", c => { foreach (string name in new[] { "gacha_car00(Clone)", "UI_car_camera(Clone)" }) Children(c, name).Companion<Animation>(); });
 		// A rarity icon changes its shader.
 		Placeholder.Carries["UIRarityIcon"] = new[] { typeof(MeshRenderer), typeof(ShaderChanger) };
@@ -317,6 +323,14 @@ public static class UIPrefabs
 		}));
 		// Enhance's plus sign plays its "Appear" tween.
 		Rule("Menu_Kyoka", c => Companion<iTweenEvent>(SceneBuilder.Get<exSprite>(c, "plusSprite").gameObject).tweenName = "Appear");
+		// The evolutions' material places (the equipment's and the element's), each a locator of a
+		// material item, which shows its material as an equipment item.
+		foreach (string evolution in new[] { "Menu_Shinka", "Menu_ElementKyoka" })
+			Rule(evolution, c => {
+				if (SceneBuilder.Get<PrefabLocator[]>(c, "_listItemShinkaItemLocators").Length == 0)
+					SceneBuilder.Set(c, "_listItemShinkaItemLocators", Enumerable.Range(0, 3).Select(i => Locator(c, "ListItemShinkaItem" + i, "ListItemShinkaItem")).ToArray());
+			});
+		Rule("ListItemShinkaItem", c => SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, "_listItemEquipmentLocator"), "prefab", Resources.Load("ListItemEquipment", typeof(GameObject))));
 		Rule("ListItemShinkaEquipment", c => {
 			foreach (string locator in new[] { "baseListItemEquipmentLocator", "targetListItemEquipmentLocator" })
 				SceneBuilder.Set(SceneBuilder.Get<PrefabLocator>(c, locator), "prefab", Resources.Load("ListItemEquipment", typeof(GameObject)));
