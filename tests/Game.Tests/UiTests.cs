@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -595,7 +596,7 @@ public class UiTests
 	public void GachaShowsTheGachasOnOffer() { Isolated.Run(typeof(UiTests), nameof(Gacha)); }
 
 	/// Gacha draws, from Home: the ten draws take 45 of the user's 50 gems, as the gem dialog
-	/// shows; from its result the player goes back to the gachas and draws once (5 more); a second
+	/// shows, and are granted a retry, which redraws them; from its result the player goes back to the gachas and draws once (5 more); a second
 	/// draw, asked from that result, is refused for too few gems (the dialog offers the shop). The
 	/// server keeps the eleven pieces drawn.
 	static void Draw()
@@ -623,12 +624,27 @@ public class UiTests
 		draw(50, "5");
 		Assert.Equal(held + 10, Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count);
 
+		// The ten draws were granted a retry: its part shows the gacha's message in the again button's
+		// place; the retry redraws with the draw's token (free, the redone pieces taken back) and is granted none.
+		GachaRetryUIPart retry = Field<GachaRetryUIPart>(gacha, "m_RetryUIPart");
+		Assert.True(retry.gameObject.activeInHierarchy);
+		Assert.False(gacha.againButton.gameObject.activeInHierarchy);
+		Assert.Equal("Not happy? The slime redoes your draw!", Field<TextMeshHelper>(retry, "textMessage").text);
+		Tap(gacha, "ButtonRetry");
+		Until(() => state() != "GachaResult", 10);
+		Until(() => state() == "GachaResult", 30);
+		Assert.Equal("GachaResult", state());
+		Assert.False(retry.gameObject.activeInHierarchy);
+		Assert.Equal(5, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+		Assert.Equal(held + 10, OnServer<EquipmentsModel>("/equipment/list").equipments.Count);
+
 		Tap(gacha, "ButtonNoThanks"); // back to the gachas, which the menu opens again
 		Until(() => gacha.CurrentState != EX2D_GUIController.State.Opened, 10);
 		Until(() => state() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
 		groups = Shown<ListItemGachaGroup>(gacha);
 		Tap(drawButton(1));
 		draw(5, "0");
+		Assert.DoesNotContain(Shown<EX2D_Button>(gacha), b => b.name == "ButtonRetry"); // no retry granted, none shown
 
 		Tap(gacha, "ButtonAgain");
 		Until(() => dialog.gameObject.activeSelf && Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.QUEST_RECOVER_ACTION), 5);
@@ -695,12 +711,19 @@ public class UiTests
 		Tap(AtHome(), "ShopButton");
 		Menu_ShopCategory category = GUIManager.GetMenu<Menu_ShopCategory>();
 		Until(() => category.CurrentState == EX2D_GUIController.State.Opened);
-		var store = new List<string>();
-		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
 		Tap(Field<EX2D_Button>(category, "buttonBuyGem"));
 		Menu_Shop shop = GUIManager.GetMenu<Menu_Shop>();
 		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened && Shown<ListItemShop>(shop).Length > 0);
-		EX2D_Button buy = Button(Shown<ListItemShop>(shop).Single(), "BuyButton");
+		Assert.Equal("[Native] purchase of gem10 not paid", BuyTellingTheAge(Button(Shown<ListItemShop>(shop).Single(), "BuyButton")));
+		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+	}
+
+	/// Taps a gem pack's buy button, tells the player's age (the server keeps it) and taps it again;
+	/// returns what the store was asked.
+	internal static string BuyTellingTheAge(EX2D_Button buy)
+	{
+		var store = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		Tap(buy);
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.REG_AGE_TITLE), 5);
@@ -713,8 +736,7 @@ public class UiTests
 		for (int i = 0; i < 30; i++) Engine.Step();
 		Tap(buy);
 		Until(() => store.Count > 0, 5);
-		Assert.Equal("[Native] purchase of gem10 not paid", Assert.Single(store));
-		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+		return Assert.Single(store);
 	}
 
 	[Fact]
@@ -890,6 +912,43 @@ public class UiTests
 
 	[Fact]
 	public void ConfigShowsTheUsersSettings() { Isolated.Run(typeof(UiTests), nameof(Config)); }
+
+	/// Config, from Home's header: the cache's button asks, clears the downloaded images and says
+	/// so; rotation on unlocks the screen, off locks it to the orientation it stands in and stores it.
+	static void ConfigCacheAndRotation()
+	{
+		Menu_Home home = AtHome();
+		Menu_Header header = GUIManager.GetMenu<Menu_Header>();
+		Tap(header, "MenuOpenButton");
+		Tap(header, "OtherButton");
+		Menu_Config config = GUIManager.GetMenu<Menu_Config>();
+		Until(() => config.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.NotEmpty(Directory.GetFiles(ImageCache.CACHE_PATH)); // Home's images
+		Tap(config, "Button");
+		Assert.Equal(GameString.GetString(Message.Common_msg.CONFIG_CACHE_YN), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonYes);
+		string done = Plain(GameString.GetString(Message.Common_msg.CONFIG_CACHE_COMPLETE));
+		Until(() => Plain(Field<TextMesh>(Dialog.sInstance, "Description").text) == done, 5);
+		Assert.Equal(done, Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Assert.False(Directory.Exists(ImageCache.CACHE_PATH));
+		Tap(Dialog.sInstance.ButtonOK);
+
+		// Rotation on (the user's is off): the screen turns with the device; off then locks it where it stands.
+		Func<string, EX2D_Button> half = path => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonRotation/" + path).GetComponent<EX2D_Button>();
+		Func<string> stored = () => OnServer<UserSettingModel>("/usersetting/my").setting.autorotation;
+		Tap(half("DeactiveOn"));
+		Until(() => stored() == "on", 5);
+		(Screen.width, Screen.height) = (Screen.height, Screen.width); // the device turned
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+		Tap(half("DeactiveOff"));
+		Until(() => stored() != "on", 5);
+		Assert.Equal("Portrait", stored());
+		(Screen.width, Screen.height) = (Screen.height, Screen.width); // turned back
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation); // locked
+	}
+
+	[Fact]
+	public void ConfigsCacheButtonClearsTheCacheAndRotationOffLocksTheScreen() { Isolated.Run(typeof(UiTests), nameof(ConfigCacheAndRotation)); }
 
 	/// Registration refuses an empty name with its own dialog and stays on the name entry.
 	static void EmptyName()
