@@ -20,7 +20,8 @@ namespace GameServer
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
 			ERR_CONSUMABLE_USE_ALREADY_FULL_ACTION = 1001, ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH = 1002,
 			ERR_ELEMENT_EVOLVE_ELEMENT_NOTHING = 1022, ERR_ELEMENT_EVOLVE_LACK_MONEY = 1023, ERR_ELEMENT_EVOLVE_MATERIAL_NOT_ENOUGH = 1024,
-			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
+			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128,
+			ERR_GOLD_SAFETY_LOCK_PASSWORD_IS_NOT_VALID = 17, ERR_USERSETTING_EMPTY_PASSWORD = 99, ERR_USERSETTING_NOT_SAME_PASSWORD = 101, ERR_USERSETTING_NOT_SAME_CURRENT_PASSWORD = 103;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
 		const int QUEST = 1 << 1, QUEST2 = 1 << 3, GACHA = 1 << 5;
@@ -76,6 +77,7 @@ namespace GameServer
 		const int RunTurns = 30;
 		readonly Dictionary<string, int> runTurns = new Dictionary<string, int>();
 		string mail, password; // the account transfer's, once set
+		string safetyPassword; // the safety lock's, once set (kept when the lock is turned off)
 
 		/// Whether the request's mail and password are the ones this user set for the account transfer.
 		public bool Transfers(Dictionary<string, string> f)
@@ -489,7 +491,14 @@ namespace GameServer
 			case "/usersetting/my": case "/usersetting/replace":
 				foreach (string key in new[] { "bgm", "sound", "stopper", "safety", "autorotation", "highquality" })
 					if (f.ContainsKey(key)) setting[key] = f[key];
-				return With(("setting", setting.DeepClone()), ("result", "ok"));
+				return With(("setting", setting.DeepClone()), ("password", safetyPassword != null), ("result", "ok"));
+			case "/usersetting/replacepassword": // the safety lock on (a new password, twice) or off, each by the current password once one is set
+				if (safetyPassword != null && Field("nowpassword") != safetyPassword) return Error(ERR_USERSETTING_NOT_SAME_CURRENT_PASSWORD, "The current password is wrong.");
+				if (Field("status") == "on" && Field("newpassword").Length == 0) return Error(ERR_USERSETTING_EMPTY_PASSWORD, "No password.");
+				if (Field("status") == "on" && Field("newpassword") != Field("confirmpassword")) return Error(ERR_USERSETTING_NOT_SAME_PASSWORD, "The passwords differ.");
+				if (Field("status") == "on") safetyPassword = Field("newpassword");
+				setting["safety"] = Field("status") == "on" ? "on" : "off";
+				return With(("setting", setting.DeepClone()), ("password", safetyPassword != null), ("result", "ok"));
 			case "/quest/normallist": case "/quest/speciallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = ForestPhases,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
@@ -643,7 +652,8 @@ namespace GameServer
 				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));
 			case "/gold/purchaseitemlist":
 				return With(("goldItems", new JsonArray(new JsonObject { ["productId"] = "gem10", ["goldCount"] = 10, ["price"] = 0.99 })), ("myExt", MyExt()));
-			case "/gold/canpurchase":
+			case "/gold/canpurchase": // with the safety lock on, by its password
+				if ((string)setting["safety"] == "on" && Field("safetyLockPassword") != safetyPassword) return Error(ERR_GOLD_SAFETY_LOCK_PASSWORD_IS_NOT_VALID, "The safety password is wrong.");
 				return With(("result", "ok"));
 			case "/gold/use": case "/gold/useaction": case "/gold/useextendbox":
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");

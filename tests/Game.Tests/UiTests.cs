@@ -585,6 +585,92 @@ public class UiTests
 	[Fact]
 	public void ShopGemPurchaseIsLeftUnpaid() { Isolated.Run(typeof(UiTests), nameof(Purchase)); }
 
+	/// The safety lock, from Home's settings: turned on with a new password (a mismatched confirmation
+	/// refused by the game), which Config then shows; a gem pack bought asks for it (a wrong one
+	/// refused by the server, the right one goes on to the store); turned off by the current password
+	/// (a wrong one refused).
+	static void Safety()
+	{
+		Menu_Home home = AtHome();
+		faults.Clear();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Func<string> said = () => Plain(Field<TextMesh>(dialog, "Description").text);
+		Action<string> answered = text => { Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened && said() == text); Assert.Equal(text, said()); Tap(dialog.ButtonOK); };
+		Menu_ConfigPasswordDialog password = GUIManager.GetMenu<Menu_ConfigPasswordDialog>();
+		Func<Menu_Config> config = () => { Tap(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton"); Tap(GUIManager.GetMenu<Menu_Header>(), "OtherButton");
+			Until(() => GUIManager.GetMenu<Menu_Config>().CurrentState == EX2D_GUIController.State.Opened); return GUIManager.GetMenu<Menu_Config>(); };
+		Func<Menu_Config, string, Transform> safety = (c, half) => c.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonSafety/" + half);
+		Menu_Config settings = config();
+		Tap(safety(settings, "DeactiveOn").GetComponent<EX2D_Button>());
+		Until(() => password.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Press(password, "KeyboardNewPassword", "Kite");
+		Press(password, "KeyboardNewConfirmPassword", "Kate");
+		Press(password, "ButtonSend");
+		answered(GameString.GetString(Message.Common_msg.SAFETY_ERROR_PASSWORD_COMPARE));
+		Press(password, "KeyboardNewConfirmPassword", "Kite");
+		Press(password, "ButtonSend");
+		answered(GameString.GetString(Message.Common_msg.SAFETY_ON));
+		Until(() => safety(settings, "ActiveOn").gameObject.activeSelf, 5);
+		Assert.True(safety(settings, "ActiveOn").gameObject.activeSelf);
+		Back();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && home.ControllerEnabled);
+
+		Tap(home, "ShopButton");
+		Menu_ShopCategory category = GUIManager.GetMenu<Menu_ShopCategory>();
+		Until(() => category.CurrentState == EX2D_GUIController.State.Opened);
+		var store = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
+		Tap(Field<EX2D_Button>(category, "buttonBuyGem"));
+		Menu_Shop shop = GUIManager.GetMenu<Menu_Shop>();
+		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened && Shown<ListItemShop>(shop).Length > 0);
+		EX2D_Button buy = Button(Shown<ListItemShop>(shop).Single(), "BuyButton");
+		Tap(buy);
+		Until(() => said() == GameString.GetString(Message.Common_msg.REG_AGE_TITLE), 5);
+		dialog.InputY = "1990";
+		dialog.InputM = "4";
+		Tap(dialog.ButtonYes);
+		Until(() => said().StartsWith("REG_AGE_CONFIRM"), 5);
+		Tap(dialog.ButtonYes);
+		foreach (string typed in new[] { "Kate", "Kite" })
+		{
+			Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone()?.myExt.isAgeAuthenticated == true && dialog.CurrentState == EX2D_GUIController.State.Closed);
+			Tap(buy);
+			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened && said() == GameString.GetString(Message.Common_msg.SAFETY_TITLE));
+			iPhoneKeyboard.NextText = typed;
+			Tap(dialog.KeyboardInput);
+			Tap(dialog.ButtonYesEx);
+			if (typed == "Kite") break;
+			answered("Thesafetypasswordiswrong."); // the server's refusal
+			Assert.Empty(store);
+		}
+		Until(() => store.Count > 0, 5);
+		Assert.Equal("[Native] purchase of gem10 not paid", Assert.Single(store));
+
+		Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack");
+		Until(() => category.CurrentState == EX2D_GUIController.State.Opened && category.ControllerEnabled);
+		Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack");
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && home.ControllerEnabled);
+		settings = config();
+		foreach (string typed in new[] { "Kate", "Kite" })
+		{
+			Tap(safety(settings, "DeactiveOff").GetComponent<EX2D_Button>());
+			Until(() => password.CurrentState == EX2D_GUIController.State.Opened, 5);
+			Press(password, "KeyboardCurrentPassword", typed);
+			Press(password, "ButtonSend");
+			if (typed == "Kite") break;
+			answered("Thecurrentpasswordiswrong.");
+			Press(password, "ButtonCancel");
+			Until(() => password.CurrentState == EX2D_GUIController.State.Closed, 5);
+		}
+		answered(GameString.GetString(Message.Common_msg.SAFETY_OFF));
+		Until(() => safety(settings, "ActiveOff").gameObject.activeSelf, 5);
+		Assert.True(safety(settings, "ActiveOff").gameObject.activeSelf);
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void TheSafetyLockIsTurnedOnAskedAtAGemPurchaseAndTurnedOffByItsPassword() { Isolated.Run(typeof(UiTests), nameof(Safety)); }
+
 	/// Friends: after following a user through the game's request, the friend list shows them.
 	static void Friends()
 	{
