@@ -21,7 +21,9 @@ namespace GameServer
 			ERR_CONSUMABLE_USE_ALREADY_FULL_ACTION = 1001, ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH = 1002,
 			ERR_ELEMENT_EVOLVE_ELEMENT_NOTHING = 1022, ERR_ELEMENT_EVOLVE_LACK_MONEY = 1023, ERR_ELEMENT_EVOLVE_MATERIAL_NOT_ENOUGH = 1024,
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128,
-			ERR_GOLD_SAFETY_LOCK_PASSWORD_IS_NOT_VALID = 17, ERR_USERSETTING_EMPTY_PASSWORD = 99, ERR_USERSETTING_NOT_SAME_PASSWORD = 101, ERR_USERSETTING_NOT_SAME_CURRENT_PASSWORD = 103;
+			ERR_GOLD_SAFETY_LOCK_PASSWORD_IS_NOT_VALID = 17, ERR_USERSETTING_EMPTY_PASSWORD = 99, ERR_USERSETTING_NOT_SAME_PASSWORD = 101, ERR_USERSETTING_NOT_SAME_CURRENT_PASSWORD = 103,
+			ERR_ADVANCED_CHANGE_PASSWORD_TOO_SHORT = 134, ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_NEW_PASSWORD_CONFIRM = 136, ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_INPUTED_SECRET_ANSWER = 143,
+			ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_SELECTED = 144, ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD = 150;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
 		const int QUEST = 1 << 1, QUEST2 = 1 << 3, GACHA = 1 << 5;
@@ -76,7 +78,7 @@ namespace GameServer
 		/// A tower run's area points: the turns its floors may take (a run is its event token), and each run's left.
 		const int RunTurns = 30;
 		readonly Dictionary<string, int> runTurns = new Dictionary<string, int>();
-		string mail, password; // the account transfer's, once set
+		string mail, password, secretQuestion, secretAnswer; // the account transfer's, once set
 		string safetyPassword; // the safety lock's, once set (kept when the lock is turned off)
 
 		/// Whether the request's mail and password are the ones this user set for the account transfer.
@@ -727,8 +729,22 @@ namespace GameServer
 			case "/register/createslingshotaccount": // the account transfer's mail and password, which log the user in on another device
 				mail = Field("email");
 				password = Field("password");
+				secretQuestion = Field("secretQuestionType");
+				secretAnswer = Field("secretQuestionAnswer");
 				myExt["isAdvancedUser"] = true;
 				myExt["advancedUserMail"] = mail;
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/advanced/changepassword": // the mail account's password, by the current one
+				if (Field("currentPassword") != password) return Error(ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD, "The current password is wrong.");
+				if (Field("newPassword").Length < 6) return Error(ERR_ADVANCED_CHANGE_PASSWORD_TOO_SHORT, "The password is too short.");
+				if (Field("newPassword") != Field("newPasswordConfirm")) return Error(ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_NEW_PASSWORD_CONFIRM, "The passwords differ.");
+				password = Field("newPassword");
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/advanced/changesecretquestion": // the mail account's secret question (1 to 4) and its answer
+				if (Id("secretQuestionType") < 1 || Id("secretQuestionType") > 4) return Error(ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_SELECTED, "No question.");
+				if (Field("secretQuestionAnswer").Length == 0) return Error(ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_INPUTED_SECRET_ANSWER, "No answer.");
+				secretQuestion = Field("secretQuestionType");
+				secretAnswer = Field("secretQuestionAnswer");
 				return With(("result", "ok"), ("myExt", MyExt()));
 			case "/register/authslingshot": // reached by the user whose mail and password they are (Transfers)
 				return With(("result", "ok"));

@@ -303,7 +303,7 @@ public class UiTests
 
 	/// A returning device answers yes to the title's question about the account transfer; the
 	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
-	/// and its answer) sets the mail and password.
+	/// and its answer) sets the mail and password; then the password and the secret question are changed.
 	static void TransferSetsAMailAndPassword()
 	{
 		Host.Register();
@@ -326,11 +326,38 @@ public class UiTests
 		Press(transfer, "ButtonOK");
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_OK), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonOK);
+		// The registered account's password change (a wrong current password refused by the server)
+		// and secret question change (an empty answer refused by the game).
+		Action<string, string> answered = (code, text) => {
+			Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+			Assert.Equal(code, code == null ? null : Field<TextMesh>(Dialog.sInstance, "m_ErrorCode").text);
+			if (text != null) Assert.Equal(Plain(text), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+			Tap(Dialog.sInstance.ButtonOK);
+			Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Closed);
+		};
+		Press(transfer, "ChangePasswordButton");
+		foreach (string current in new[] { "wrong123", "secret123" })
+		{
+			Press(transfer, "InputCurrentPassword", current);
+			Press(transfer, "InputPassword", "newpass456");
+			Press(transfer, "InputPassword2", "newpass456");
+			Press(transfer, "MailChangePasswordButton");
+			answered(current == "wrong123" ? ((int)ErrorCode.ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD).ToString() : null, current == "wrong123" ? null : GameString.GetString(Message.Common_msg.SAFETY_SUB));
+		}
+		Press(transfer, "ChangeSecretButton");
+		Press(transfer, "InputQuestion");
+		Press(transfer, "ButtonQuestion2");
+		Press(transfer, "InputQuestionAnswer", "");
+		answered(null, GameString.GetString(Message.error_msg.ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_INPUTED_SECRET_ANSWER)[0]);
+		Press(transfer, "InputQuestionAnswer", "Dragon");
+		Press(transfer, "MailChangeSecretButton");
+		answered(null, GameString.GetString(Message.Common_msg.SAFETY_SUB));
 		Assert.Empty(faults);
 	}
 
-	/// Another device logs in from the title's transfer button with that mail and password, and
-	/// takes the user's session.
+	/// Another device logs in from the title's transfer button with that mail and the changed
+	/// password (a wrong one and the old one refused), and takes the user's session.
 	static void TransferLogsInAnotherDevice()
 	{
 		Menu_Opening title = NewDeviceTitle();
@@ -344,7 +371,12 @@ public class UiTests
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Assert.False(CookieManager.HasCookie());
 		Tap(Dialog.sInstance.ButtonOK);
-		Press(login, "InputPassword", "secret123");
+		Press(login, "InputPassword", "secret123"); // the password before its change
+		Press(login, "ButtonOK");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.False(CookieManager.HasCookie());
+		Tap(Dialog.sInstance.ButtonOK);
+		Press(login, "InputPassword", "newpass456");
 		Press(login, "ButtonOK");
 		Until(() => CookieManager.HasCookie() && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Tap(Dialog.sInstance.ButtonOK);
