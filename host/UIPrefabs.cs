@@ -119,6 +119,16 @@ public static class UIPrefabs
 				locator.gameObject.SetActive(false);
 			}
 		});
+		// The character change's looks: a Next and Prev pair for each of eye, gender and face (the button's
+		// alias), and the name plate, a keyboard showing the name.
+		Rule("Menu_EquipmentChange", c => {
+			foreach (string look in new[] { "eye", "gender", "face" })
+				foreach (string arrow in new[] { "Next", "Prev" }) Children(c, look + "/" + arrow).Companion<EX2D_Button>().AliasName = look;
+			GameObject plate = Children(c, "NamePlate");
+			SceneBuilder.Get<TextMesh>(c, "TextCharaName").transform.SetParent(plate.transform, false);
+			plate.Companion<EX2D_Button>();
+			plate.Companion<Keyboard>();
+		});
 		// Disintegration's places of the pieces picked, one for each piece it takes.
 		Rule("Menu_DisintMulti", c => {
 			var places = SceneBuilder.Get<List<Transform>>(c, "m_BaseItemLocatorList");

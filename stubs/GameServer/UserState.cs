@@ -23,7 +23,8 @@ namespace GameServer
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128,
 			ERR_GOLD_SAFETY_LOCK_PASSWORD_IS_NOT_VALID = 17, ERR_USERSETTING_EMPTY_PASSWORD = 99, ERR_USERSETTING_NOT_SAME_PASSWORD = 101, ERR_USERSETTING_NOT_SAME_CURRENT_PASSWORD = 103,
 			ERR_ADVANCED_CHANGE_PASSWORD_TOO_SHORT = 134, ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_NEW_PASSWORD_CONFIRM = 136, ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_INPUTED_SECRET_ANSWER = 143,
-			ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_SELECTED = 144, ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD = 150;
+			ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_SELECTED = 144, ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD = 150,
+			ERR_CHARA_NAME_TOO_LONG = 4, ERR_CHARA_INVALID_FACE_VALUE = 5, ERR_CHARA_NOT_OWN_CHARA = 6;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
 		const int QUEST = 1 << 1, QUEST2 = 1 << 3, GACHA = 1 << 5;
@@ -70,6 +71,10 @@ namespace GameServer
 		JsonObject coopInvite; // a mutual follower's invitation to their lobby, which Home offers
 		/// The leader's looks (its face, whose letter is its gender, and its eyes), which the registration sets.
 		readonly JsonObject leaderAvatar = new JsonObject { ["face"] = "m1", ["eye"] = 1 };
+		/// The other characters' looks, each character's name once changed, and the characters whose one free change of looks is spent.
+		readonly Dictionary<int, JsonObject> avatars = new Dictionary<int, JsonObject> { [2] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, [3] = new JsonObject { ["face"] = "m1", ["eye"] = 1 } };
+		readonly Dictionary<int, string> charaNames = new Dictionary<int, string>();
+		readonly HashSet<int> freeChangeSpent = new HashSet<int>();
 		/// The weapons a new player picks from at registration (the registration's 1 to 3), as the game's initial weapon select shows them.
 		static readonly string[] InitialWeapons = { "w_b_1001_01", "w_l_1003_01", "w_h_1002_01" };
 		/// The tower's floors (floor n's quest is 100 + n) and the one being climbed: those below it are cleared.
@@ -228,8 +233,8 @@ namespace GameServer
 		JsonObject Chara(int id = 1)
 		{
 			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == id && (int)e["position"] == p).DeepClone();
-			return new JsonObject { ["id"] = id, ["charaId"] = id, ["leader"] = id == 1, ["name"] = (string)my["name"],
-				["avatar"] = id == 1 ? leaderAvatar.DeepClone() : new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
+			return new JsonObject { ["id"] = id, ["charaId"] = id, ["leader"] = id == 1, ["name"] = charaNames.GetValueOrDefault(id, (string)my["name"]),
+				["avatar"] = id == 1 ? leaderAvatar.DeepClone() : avatars[id].DeepClone(), ["freeCount"] = freeChangeSpent.Contains(id) ? 0 : 1, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
 				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4),
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
@@ -377,6 +382,19 @@ namespace GameServer
 				return other == null ? Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.") : With(("status", Friend(other)));
 			case "/chara/list":
 				return With(("charas", Charas()));
+			case "/chara/changeavatar": // a character's name, face (its letter the gender, m or f, then 1 to 3) and eyes (1 to 3): its first change free, then 5 gems
+				if (Id("charaId") < 1 || Id("charaId") > 3) return Error(ERR_CHARA_NOT_OWN_CHARA, "No such character.");
+				if (Field("name").Length < 1 || Field("name").Length > 8) return Error(ERR_CHARA_NAME_TOO_LONG, "The name is too long.");
+				if (!System.Text.RegularExpressions.Regex.IsMatch(Field("face"), "^[mf][1-3]$") || Id("eye") < 1 || Id("eye") > 3) return Error(ERR_CHARA_INVALID_FACE_VALUE, "No such face.");
+				int changeCost = freeChangeSpent.Contains(Id("charaId")) ? 5 : 0; // the game's COST_TO_CHANGEC_CHARACTER
+				if ((int)myExt["gold"] < changeCost) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
+				myExt["gold"] = (int)myExt["gold"] - changeCost;
+				freeChangeSpent.Add(Id("charaId"));
+				JsonObject looks = Id("charaId") == 1 ? leaderAvatar : avatars[Id("charaId")];
+				looks["face"] = Field("face");
+				looks["eye"] = Id("eye");
+				charaNames[Id("charaId")] = Field("name");
+				return With(("chara", Chara(Id("charaId"))), ("myExt", MyExt()));
 			case "/equipment/list":
 				return With(("equipments", List(equipments)), ("synergyRate", new JsonArray()), ("compoRates", new JsonArray()),
 					("synergyCombinations", new JsonArray()));

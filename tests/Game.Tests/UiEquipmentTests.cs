@@ -258,6 +258,73 @@ public class UiEquipmentTests
 	[Fact]
 	public void TheCharacterListsPickOpensItsEquipmentChange() { Isolated.Run(typeof(UiEquipmentTests), nameof(Characters)); }
 
+	/// A character's new look, from the shop's character change: the leader's eyes, face, gender and
+	/// name changed (its free change: no gem spent; ten draws left 5 gems), which Home and the server's
+	/// list show; a second change spends the 5 gems, and with too few gems left the change offers the shop.
+	static void NewLook()
+	{
+		Menu_Home home = AtHome();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Func<Menu_EquipmentChange> change = () => {
+			Tap(Field<EX2D_Button>(Opened<Menu_ShopCategory>(), "buttonCharacterChange"));
+			Tap(Field<EX2D_Button>(Opened<Menu_SelectCharacterList>(), "buttonOk"));
+			return Opened<Menu_EquipmentChange>();
+		};
+		Action<Menu_EquipmentChange, string> next = (screen, look) => Tap(screen.transform.Find(look + "/Next").GetComponent<EX2D_Button>());
+		Action<int> spends = gems => {
+			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened && Field<GameObject>(dialog, "CrystalBlock").activeInHierarchy);
+			Assert.Equal((5 - gems).ToString(), Field<GameObject>(dialog, "CrystalBlock").transform.Find("TextNext").GetComponent<TextMesh>().text);
+			Tap(dialog.ButtonYes);
+			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened && dialog.ButtonOK.gameObject.activeInHierarchy);
+			Tap(dialog.ButtonOK); // the change told; back to the shop
+		};
+		// Ten draws first leave 5 gems.
+		Tap(home, "GachaButton");
+		Menu_Gacha gacha = GUIManager.GetMenu<Menu_Gacha>();
+		Func<string> state = () => Field<object>(gacha, "_state").ToString();
+		Until(() => gacha.CurrentState == EX2D_GUIController.State.Opened && state() == "Menu", 30);
+		Tap(Shown<ListItemGachaGroup>(gacha).Single(g => g.ShopItems.id == 2).GetComponentsInChildren<EX2D_Button>(true).Single(b => b.name == "ButtonCosmoGacha"));
+		Until(() => Field<GameObject>(dialog, "CrystalBlock").activeInHierarchy);
+		Tap(dialog.ButtonYes);
+		Until(() => state() == "GachaResult", 30);
+		Back();
+		Until(() => state() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened && gacha.ControllerEnabled, 10);
+		Back();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && home.ControllerEnabled, 30);
+		Tap(home, "ShopButton");
+		Menu_EquipmentChange screen = change();
+		foreach (string look in new[] { "eye", "face", "gender" }) next(screen, look);
+		iPhoneKeyboard.NextText = "Hero";
+		Tap(screen, "NamePlate");
+		Tap(screen, "ButtonCharaOK");
+		spends(0);
+		CharaModel leader = OnServer<CharaModels>("/chara/list").charas[0];
+		Assert.Equal(("f2", 2, "Hero"), (leader.avatar.face, leader.avatar.eye, leader.name));
+		Assert.Equal(5, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+		Opened<Menu_ShopCategory>();
+		Back();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && home.ControllerEnabled);
+		var shownCharas = Field<System.Collections.Generic.List<UIPlayer>>(home, "m_UICharacters");
+		Until(() => shownCharas.Count > 0);
+		CharaModel shown = shownCharas[0].CharaModel;
+		Assert.Equal(("f2", 2, "Hero"), (shown.avatar.face, shown.avatar.eye, shown.name));
+
+		Tap(home, "ShopButton");
+		next(screen = change(), "eye");
+		Tap(screen, "ButtonCharaOK");
+		spends(5);
+		Assert.Equal(0, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+		next(screen = change(), "eye");
+		Tap(screen, "ButtonCharaOK");
+		Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened && dialog.ButtonYes.gameObject.activeInHierarchy);
+		Tap(dialog.ButtonYes);
+		Opened<Menu_Shop>();
+		Assert.Equal(3, OnServer<CharaModels>("/chara/list").charas[0].avatar.eye);
+	}
+
+	[Fact]
+	public void ACharactersNewLookIsKeptAndItsGemsSpent() { Isolated.Run(typeof(UiEquipmentTests), nameof(NewLook)); }
+
 	/// The gender change, from the spare head's detail (its list's tap): the dialog's change spends
 	/// a gender change item and the server makes the female piece male, which the detail then shows.
 	static void Gender()
