@@ -199,8 +199,10 @@ public static class UIPrefabs
 			((Keyboard)c).info.text_length_max = Menu_Advanced.MAILADDRESS_MAX_LEN;
 			if (c.GetComponentsInChildren<TextMesh>(true).Length == 0) Children(c, "Text").Companion<TextMesh>();
 		});
-		// A select is a button on its frame, whose list's item is a button: a sprite with its text.
+		// A select is a button on its frame, whose list's item is a button: a sprite with its text; its
+		// items stand under it (a handler tells a select's items apart by their parent's name).
 		Rule("EX2D_Select", c => {
+			SceneBuilder.Set(c, "ListGroup", c.gameObject);
 			Companion<EX2D_Button>(c.gameObject);
 			Companion<exSpriteBorder>(c.gameObject);
 			GameObject item = SceneBuilder.Get<GameObject>(c, "ListItem");

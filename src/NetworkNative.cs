@@ -30,9 +30,16 @@ public static class NetworkNative
 		return "Mozilla/5.0 (Linux; Android)";
 	}
 
+	/// <summary>
+	/// The device's Google accounts: the one account it holds (the setting GAME_GOOGLE_ACCOUNT, else
+	/// the player's), keyed by its name, so another device holding it gives the same account.
+	/// </summary>
 	public static GoogleAccountsModel getGoogleAccounts()
 	{
-		return null;
+		string name = System.Environment.GetEnvironmentVariable("GAME_GOOGLE_ACCOUNT");
+		if (string.IsNullOrEmpty(name)) name = "player@gmail.com";
+		string key = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(name));
+		return new GoogleAccountsModel { googleAccounts = new List<GoogleAccountModel> { new GoogleAccountModel { name = name, key = key } }, deviceId = getUniqueDeviceId() };
 	}
 
 	public static void setHost()

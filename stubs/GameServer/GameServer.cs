@@ -86,20 +86,22 @@ namespace GameServer
 				// A login with a cookie of no user (a session of an earlier run) is the first user's.
 				if (user == null && path == "/user/login") user = users.FirstOrDefault() ?? new UserState(users);
 				// A device logs in by the mail and password a user set for the account transfer (whatever its cookie).
-				if (path == "/register/authslingshot") user = users.FirstOrDefault(u => u.Transfers(fields));
+				if (path == "/register/authslingshot" || path == "/register/authgoogle") user = users.FirstOrDefault(u => u.Transfers(fields));
 				if (user != null)
 					answer = user.Handle(path, fields);
 				else if (path == "/user/assetlist") // asked before the device registers
 					answer = new JsonObject { ["downloadAssetList"] = new JsonArray() };
 				else if (path == "/register/authslingshot")
 					answer = UserState.Error(UserState.REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG, "The mail or password is wrong.");
+				else if (path == "/register/authgoogle")
+					answer = UserState.Error(UserState.REGISTER_GOOGLE_ACCOUNT_LOGIN_NOT_REGISTERED_GOOGLE_ACCOUNT_MSG, "The Google account is not registered.");
 				else
 					answer = UserState.Error(UserState.ERR_FRIEND_NOT_EXIST_USER, "Not registered.");
 				answer["serverTime"] = UserState.Now;
 			}
 			Log("[GameServer] " + path + (answer.ContainsKey("error") ? " -> error " + answer["error"].ToJsonString() : " -> ok"));
 			context.Response.ContentType = "application/json";
-			if (path == "/user/create" || path == "/user/login" || (path == "/register/authslingshot" && user != null)) context.Response.AddHeader("Set-Cookie", Cookie + "=" + user.Token + "; path=/");
+			if (path == "/user/create" || path == "/user/login" || ((path == "/register/authslingshot" || path == "/register/authgoogle") && user != null)) context.Response.AddHeader("Set-Cookie", Cookie + "=" + user.Token + "; path=/");
 			byte[] body = Encoding.UTF8.GetBytes(answer.ToJsonString());
 			context.Response.OutputStream.Write(body, 0, body.Length);
 			context.Response.Close();

@@ -24,7 +24,8 @@ namespace GameServer
 			ERR_GOLD_SAFETY_LOCK_PASSWORD_IS_NOT_VALID = 17, ERR_USERSETTING_EMPTY_PASSWORD = 99, ERR_USERSETTING_NOT_SAME_PASSWORD = 101, ERR_USERSETTING_NOT_SAME_CURRENT_PASSWORD = 103,
 			ERR_ADVANCED_CHANGE_PASSWORD_TOO_SHORT = 134, ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_NEW_PASSWORD_CONFIRM = 136, ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_INPUTED_SECRET_ANSWER = 143,
 			ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_SELECTED = 144, ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD = 150,
-			ERR_CHARA_NAME_TOO_LONG = 4, ERR_CHARA_INVALID_FACE_VALUE = 5, ERR_CHARA_NOT_OWN_CHARA = 6;
+			ERR_CHARA_NAME_TOO_LONG = 4, ERR_CHARA_INVALID_FACE_VALUE = 5, ERR_CHARA_NOT_OWN_CHARA = 6, REGISTER_GOOGLE_ACCOUNT_CREATING_ALREADY_REGISTERED_MSG = 129,
+			REGISTER_GOOGLE_ACCOUNT_LOGIN_NOT_REGISTERED_GOOGLE_ACCOUNT_MSG = 125, ERR_ADVANCED_GOOGLE_ACCOUNT_CHANGE_PASSWORD_TOO_SHORT = 146, ERR_ADVANCED_GOOGLE_ACCOUNT_PASSWORD_CONFIRM_DIFFERENT = 149;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
 		const int QUEST = 1 << 1, QUEST2 = 1 << 3, GACHA = 1 << 5;
@@ -85,11 +86,13 @@ namespace GameServer
 		readonly Dictionary<string, int> runTurns = new Dictionary<string, int>();
 		string mail, password, secretQuestion, secretAnswer; // the account transfer's, once set
 		string safetyPassword; // the safety lock's, once set (kept when the lock is turned off)
+		string googleAccount, googleKey, googlePassword; // the Google account registered for the transfer, and its password once set
 
-		/// Whether the request's mail and password are the ones this user set for the account transfer.
+		/// Whether the request's mail and password (or Google account and its key) are the ones this user set for the account transfer.
 		public bool Transfers(Dictionary<string, string> f)
 		{
 			string m, p;
+			if (googleAccount != null && f.TryGetValue("account", out m) && f.TryGetValue("accountKey", out p)) return m == googleAccount && p == googleKey;
 			return mail != null && f.TryGetValue("email", out m) && f.TryGetValue("password", out p) && m == mail && p == password;
 		}
 
@@ -764,6 +767,21 @@ namespace GameServer
 				secretQuestion = Field("secretQuestionType");
 				secretAnswer = Field("secretQuestionAnswer");
 				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/register/creategoogleaccount": // the device's Google account, which logs the user in on another device holding it
+				if (users.Any(u => u != this && u.googleAccount == Field("account"))) return Error(REGISTER_GOOGLE_ACCOUNT_CREATING_ALREADY_REGISTERED_MSG, "The account is registered.");
+				googleAccount = Field("account");
+				googleKey = Field("accountKey");
+				myExt["isAdvancedUserGoogle"] = true;
+				myExt["advancedUserMail"] = googleAccount;
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/advanced/setgooglepassword": // the Google account's password: first set, or changed by the current one
+				if (googlePassword != null && Field("currentPassword") != googlePassword) return Error(ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD, "The current password is wrong.");
+				if (Field("newPassword").Length < 6) return Error(ERR_ADVANCED_GOOGLE_ACCOUNT_CHANGE_PASSWORD_TOO_SHORT, "The password is too short.");
+				if (Field("newPassword") != Field("newPasswordConfirm")) return Error(ERR_ADVANCED_GOOGLE_ACCOUNT_PASSWORD_CONFIRM_DIFFERENT, "The passwords differ.");
+				googlePassword = Field("newPassword");
+				myExt["isSetGooglePassword"] = true;
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/register/authgoogle":
 			case "/register/authslingshot": // reached by the user whose mail and password they are (Transfers)
 				return With(("result", "ok"));
 			case "/serial/list": case "/serial/input": // one campaign (picked by its id) whose code gives a present of 10 gems, once

@@ -395,6 +395,62 @@ public class UiTests
 		}
 	}
 
+	/// A returning device answers yes to the title's question about the account transfer; the
+	/// account screen registers the device's Google account (picked from its list) and sets its password.
+	static void GoogleAccountRegisters()
+	{
+		Host.Register();
+		Engine.LoadScene("UIScene");
+		Application.RegisterLogCallback(Record);
+		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
+		Tap(Dialog.sInstance.ButtonYes);
+		Menu_Advanced account = GUIManager.GetMenu<Menu_Advanced>(false);
+		Until(() => account.CurrentState == EX2D_GUIController.State.Opened && account.ControllerEnabled, 30);
+		Press(account, "ButtonOK"); // the notice read
+		Press(account, "ButtonGoogleAccount");
+		Press(account, "ButtonSelectGoogleAccount");
+		Press(account, "SelectItem_1");
+		Press(account, "ButtonOK");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_OK), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonOK);
+		Press(account, "GoogleChangePasswordButton");
+		Press(account, "InputPassword", "google123");
+		Press(account, "InputPassword2", "google123");
+		Press(account, "GoogleChangePasswordExecButton");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(GameString.GetString(Message.Common_msg.SAFETY_SUB), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Assert.True(OnServer<UserMyExtModel>("/user/myext").myExt.isSetGooglePassword);
+	}
+
+	/// A new device holding the same Google account takes over the user from the title's transfer.
+	static void GoogleAccountTransfers()
+	{
+		Menu_Opening title = NewDeviceTitle();
+		Press(title, "ButtonAdvancedLogin");
+		Menu_AdvancedLogin login = GUIManager.GetMenu<Menu_AdvancedLogin>(false);
+		Until(() => login.CurrentState == EX2D_GUIController.State.Opened);
+		Press(login, "ButtonGoogleAccount");
+		Press(login, "ButtonSelectGoogleAccount");
+		Press(login, "SelectItem_1");
+		Press(login, "ButtonOK");
+		Until(() => CookieManager.HasCookie() && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Tap(Dialog.sInstance.ButtonOK);
+		Until(() => LocalCacheManager.I.My.GetClone() != null);
+		Assert.Equal(1, LocalCacheManager.I.My.GetClone().my.id); // the first device's user
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void TheDevicesGoogleAccountRegisteredTransfersTheUserToANewDevice()
+	{
+		using (GameServer.ApiServer api = GameServer.ApiServer.Start())
+		{
+			Isolated.Run(typeof(UiTests), nameof(GoogleAccountRegisters), apiHost: api.Host);
+			Isolated.Run(typeof(UiTests), nameof(GoogleAccountTransfers), apiHost: api.Host);
+		}
+	}
+
 	[Fact]
 	public void HomeShowsTheQuestLessonUntilTheQuestButton() { Isolated.Run(typeof(UiTests), nameof(HomeLesson)); }
 
