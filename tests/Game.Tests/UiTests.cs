@@ -441,6 +441,40 @@ public class UiTests
 		Assert.Empty(faults);
 	}
 
+	/// The title transfer's forgotten-account form: kind, name, level, mail and question picked or
+	/// typed, its send refused while the answer is empty; filled, it opens a mail holding them.
+	static void ForgottenAccount()
+	{
+		var opened = new List<string>();
+		Menu_Opening title = NewDeviceTitle();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("OpenURL mailto:")) opened.Add(text); });
+		Press(title, "ButtonAdvancedLogin");
+		Menu_AdvancedLogin login = GUIManager.GetMenu<Menu_AdvancedLogin>(false);
+		Until(() => login.CurrentState == EX2D_GUIController.State.Opened);
+		Press(login, "ButtonForget");
+		Press(login, "ButtonSelectAccount_F");
+		Press(login, "SelectItem_1");
+		Press(login, "InputName_F", "Player");
+		Press(login, "InputLevel_F", "7");
+		Press(login, "InputMail_F", "hero@example.com");
+		Press(login, "ButtonSelectQ_F");
+		Press(login, "SelectItem_2");
+		Press(login, "ButtonOK");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(GameString.GetString(Message.Common_msg.FORGET_NOTICE_MSG), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonOK);
+		Press(login, "InputA_F", "Slime");
+		Press(login, "ButtonOK");
+		Until(() => opened.Count > 0);
+		string mail = Assert.Single(opened);
+		Assert.StartsWith("OpenURL mailto:inquiry@support.example?", mail);
+		foreach (string value in new[] { GameString.GetString(Message.Common_msg.SELECT_SLING_ACCOUNT), "Player", "7", "hero@example.com", GameString.GetString(Message.Common_msg.ADVANCED_SECRET_Q2), "Slime" })
+			Assert.Contains("\n" + value + "\n", mail);
+	}
+
+	[Fact]
+	public void TheForgottenAccountFormOpensAMailWithItsValues() { Isolated.Run(typeof(UiTests), nameof(ForgottenAccount)); }
+
 	[Fact]
 	public void TheDevicesGoogleAccountRegisteredTransfersTheUserToANewDevice()
 	{
