@@ -10,6 +10,14 @@ public class UiEquipmentTests
 {
 	static string Text(Component menu, string name) { return Shown<TextMesh>(menu).First(t => t.name == name).text; }
 
+	/// An evolution's first material: its owned and needed counts, and whether the owned one is shown short.
+	static string Material(Component menu)
+	{
+		ListItemShinkaItem item = Shown<ListItemShinkaItem>(menu)[0];
+		bool shortShown = Field<TextMeshColorTween>(item, "textCountOwnColorTween").toColor == Field<Color>(item, "colorCountShort");
+		return Field<TextMesh>(item, "textCountOwn").text + "/" + Field<TextMesh>(item, "textCountNecessary").text + (shortShown ? " short" : "");
+	}
+
 	/// Detail, change and element equip: the detail shows the equipment picked in the list (as its
 	/// item's tap hands it on), the change the character picked, element equip one item for each
 	/// piece the user holds.
@@ -137,8 +145,8 @@ public class UiEquipmentTests
 	{
 		FromEquipment("buttonItemList");
 		Menu_ItemList list = Opened<Menu_ItemList>();
-		Until(() => Shown<ListItemItem>(list).Length == 2, 5);
-		Assert.Equal(new[] { "Evolve stone", "Magic stone" }, Shown<ListItemItem>(list).Select(i => i.GetItemInfo().name).OrderBy(n => n));
+		Until(() => Shown<ListItemItem>(list).Length == 4, 5);
+		Assert.Equal(new[] { "Evolve stone", "Limit breaker", "Magic stone", "SS awakening orb" }, Shown<ListItemItem>(list).Select(i => i.GetItemInfo().name).OrderBy(n => n));
 		Tap(Field<EX2D_Button>(Shown<ListItemItem>(list)[0], "button"));
 		Assert.Empty(faults);
 	}
@@ -184,7 +192,7 @@ public class UiEquipmentTests
 	/// Element evolution, from the element menu: the element picked in its category evolves for the
 	/// fire element and its price into the great fire element, whose dialog the back key closes;
 	/// the back key shows the list again, and the element picked again, its material short, the
-	/// start takes no touch.
+	/// start takes no touch, the advice button tells of the material and the material's tap shows it.
 	static void ElementEvolve()
 	{
 		FromElementMenu("m_ButtonEvolve");
@@ -193,6 +201,7 @@ public class UiEquipmentTests
 		Func<ListItemShinkaElement> great = () => Shown<ListItemShinkaElement>(kyoka).SingleOrDefault(e => e.GetElementInfo().name == "Great fire element");
 		Until(() => great() != null, 5);
 		Tap(great().GetComponent<EX2D_Button>());
+		Assert.Equal("1/1", Material(kyoka));
 		Tap(kyoka, "ButtonStartShinka");
 		Until(() => OnServer<ElementModels>("/element/list").elements.Any(e => e.name == "Great fire element"), 10);
 		ElementModels held = OnServer<ElementModels>("/element/list");
@@ -211,6 +220,15 @@ public class UiEquipmentTests
 		Collider start = Field<EX2D_Button>(kyoka, "buttonStartShinka").collider;
 		Until(() => !start.enabled, 5);
 		Assert.False(start.enabled);
+		// The material is shown short; the advice button tells so, and the material's tap opens its data dialog.
+		Assert.Equal("0/1 short", Material(kyoka));
+		Tap(kyoka, "ButtonTouchToAdvice");
+		UIAdviceCharacterWindow advice = Field<PrefabLocator>(kyoka, "_uIAdviceCharacterWindowLocator").GetInstance<UIAdviceCharacterWindow>();
+		Assert.True(advice.IsShow);
+		Assert.StartsWith(GameString.GetString(Message.Common_msg.MSG_COMPO_NOT_ENOUGH_EVOLVE_ITEM), Field<TextMesh>(advice, "m_Text").text);
+		Tap(Shown<ListItemShinkaItem>(kyoka)[0].listItemEquipment.GetComponent<EX2D_Button>());
+		Until(() => dialog.transform.localScale == Vector3.one, 5);
+		Assert.Equal(1, Field<PrefabLocator>(dialog, "m_ListItemLocator").GetInstance<ListItemEquipment>().element.id); // the fire element
 		Assert.Empty(faults);
 	}
 
@@ -382,6 +400,7 @@ public class UiEquipmentTests
 		Menu_Shinka shinka = Opened<Menu_Shinka>();
 		ListItemShinkaEquipment spare = Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "w_0002");
 		Tap(spare.GetComponent<EX2D_Button>());
+		Assert.Equal("2/1", Material(shinka)); // the evolve stones held and needed
 		Assert.True(Field<EX2D_Button>(shinka, "buttonStartShinka").ButtonEnable);
 		Tap(shinka, "ButtonStartShinka");
 		// The result shows the evolved piece on the gacha's stand.
@@ -446,7 +465,7 @@ public class UiEquipmentTests
 		Tap(piece("b_0001_%s"));
 		Tap(choice(e => e.name == "Fire element"));
 		Until(() => element.SelectedEquipmentModel.usedList.Count > 0, 5);
-		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.First(e => e.name == "b_0001_%s").usedList).eName);
+		Assert.Equal("Fire element", Assert.Single(OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.id == element.SelectedEquipmentModel.id && e.name == "b_0001_%s").usedList).eName);
 	}
 
 	[Fact]
@@ -454,17 +473,11 @@ public class UiEquipmentTests
 
 	/// Enhance, from the equipment screen: the weapon picked as the base is offered the user's
 	/// materials (the magic stone, not the potion); with none on the scale the start takes no
-	/// touch; with the stone tapped onto the scale it enhances the piece.
+	/// touch; with the stone tapped onto the scale it enhances the piece for the coins it shows.
 	static void Enhance()
 	{
-		FromEquipment("buttonKyoka");
-		Menu_Kyoka kyoka = Opened<Menu_Kyoka>();
-		EquipPowerupWindow window = Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>();
-		Tap(Field<PrefabLocator>(window, "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
-		Equip_ScrollView list = Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>();
-		Tap(list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.name == "w_0001").GetComponent<EX2D_Button>());
+		Menu_Kyoka kyoka = EnhanceBase("w_0001");
 		ItemsScrollView items = Field<PrefabLocator>(kyoka, "itemsScrollViewLocator").GetInstance<ItemsScrollView>();
-		Until(() => items.GetComponentsInChildren<ListItemItem>(true).Length > 0, 5);
 		ListItemItem stone = Assert.Single(items.GetComponentsInChildren<ListItemItem>(true));
 		Assert.Equal("Magic stone", stone.GetItemInfo().name);
 
@@ -472,16 +485,17 @@ public class UiEquipmentTests
 		Tap(Field<EX2D_Button>(stone, "button"));
 		var scale = Field<PrefabLocator>(kyoka, "itemsSelectionScaleLocator").GetInstance<GouseiItemSelectionScale>().GetSelectedItems();
 		Assert.Equal(1, scale.Single(p => p.Key.name == "Magic stone").Value);
+		TextMesh cost = Field<TextMesh>(Field<PrefabLocator>(kyoka, "expCoinWindowLocator").GetInstance<GouseiExpCoinWindow>(), "textCostCoin");
+		Assert.Equal("25", cost.text); // the base's cost 5 / 10 x the stone's price 50
 
 		// Started, the shaker shakes the bottle until the server enhances the piece, whose raised level the result shows.
-		Tap(kyoka, "ButtonStartKyoka");
-		Opened<Menu_GouseiShaker>();
-		Menu_GouseiMain result = GUIManager.GetMenu<Menu_GouseiMain>();
+		Menu_GouseiMain result = StartEnhance(kyoka);
 		Func<string> level = () => result.GoseiResult_Level.transform.Find("LevelNum")?.GetComponent<exSpriteFont>()?.text;
 		Until(() => level() == "2", 30);
 		Assert.Equal("2", level());
 		Assert.Equal(2, OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "w_0001" && e.equipCharaId == 1).level);
 		Assert.Equal(4, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "Magic stone").count);
+		Assert.Equal(5000 - 25, OnServer<UserMyModel>("/user/my").my.money); // the coins the screen showed
 	}
 
 	[Fact]
@@ -489,6 +503,106 @@ public class UiEquipmentTests
 	{
 		Assert.DoesNotContain(Isolated.Run(typeof(UiEquipmentTests), nameof(Enhance)), line => line.Contains("Audioclip is not found"));
 	}
+
+	/// Enhance from the equipment screen, the piece of that name picked as its base, each of the
+	/// user's materials named tapped onto the scale once.
+	static Menu_Kyoka EnhanceBase(string piece, params string[] materials)
+	{
+		FromEquipment("buttonKyoka");
+		return PickBase(piece, materials);
+	}
+
+	/// Enhance opened: the piece of that name picked as its base, each of the user's materials named tapped onto the scale once.
+	static Menu_Kyoka PickBase(string piece, params string[] materials)
+	{
+		Menu_Kyoka kyoka = Opened<Menu_Kyoka>();
+		EquipPowerupWindow window = Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>();
+		Tap(Field<PrefabLocator>(window, "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
+		Equip_ScrollView list = Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>();
+		Tap(list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.name == piece).GetComponent<EX2D_Button>());
+		ItemsScrollView items = Field<PrefabLocator>(kyoka, "itemsScrollViewLocator").GetInstance<ItemsScrollView>();
+		Button(kyoka, "ButtonStartKyoka"); // shown with the list of materials
+		foreach (string name in materials)
+		{
+			ListItemItem item = items.GetComponentsInChildren<ListItemItem>(true).First(i => i.GetItemInfo().name == name);
+			Until(() => items.IsDisplayed(item.GetItemInfo()), 5); // once the list has come in
+			Tap(Field<EX2D_Button>(item, "button"));
+		}
+		return kyoka;
+	}
+
+	/// The enhance started: the shaker shakes the bottle until the server enhances the piece, then the result shows.
+	static Menu_GouseiMain StartEnhance(Menu_Kyoka kyoka)
+	{
+		Tap(kyoka, "ButtonStartKyoka");
+		Opened<Menu_GouseiShaker>();
+		return GUIManager.GetMenu<Menu_GouseiMain>();
+	}
+
+	/// What the enhance's base window shows at that status (its "now/max").
+	static string Status(Menu_Kyoka kyoka, string locator)
+	{
+		var icon = Field<PrefabLocator>(Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>(), locator).GetInstance<EquipmentStatusIconText>();
+		return Field<TextMesh>(icon, "textValueMin").text + "/" + Field<TextMesh>(icon, "textValueMax").text;
+	}
+
+	/// The spare SS body's skill levels by the magic stone's skill experience, as the screen
+	/// predicts; the result's skill level counts up to it, which the server keeps.
+	static void SkillLevel()
+	{
+		Menu_Kyoka kyoka = EnhanceBase("b_0002_%s", "Magic stone");
+		Assert.Equal("2/5", Status(kyoka, "nextSkillLevelIconTextLocator"));
+		Menu_GouseiMain result = StartEnhance(kyoka);
+		Func<string> level = () => result.GoseiResult_SkillLevel.transform.Find("LevelNum")?.GetComponent<exSpriteFont>()?.text;
+		Until(() => level() == "2", 30);
+		Assert.Equal("2", level());
+		Assert.Equal(2, OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "b_0002_%s").skillLevel);
+	}
+
+	[Fact]
+	public void EnhanceRaisesABodysSkillLevelByTheMaterialsSkillExperience() { Isolated.Run(typeof(UiEquipmentTests), nameof(SkillLevel)); }
+
+	/// The SS awakening item awakens the SS body once to its maximum: the second tapped is refused
+	/// by the scale's count; the screen predicts the awakening, the result tells of it, the
+	/// server keeps it and the second item.
+	static void Awakening()
+	{
+		Menu_Kyoka kyoka = EnhanceBase("b_0002_%s", "SS awakening orb", "SS awakening orb");
+		Assert.Equal(1, Field<PrefabLocator>(kyoka, "itemsSelectionScaleLocator").GetInstance<GouseiItemSelectionScale>().GetSelectedItems().Single().Value);
+		Assert.Equal("1/1", Status(kyoka, "nextAwakeIconTextLocator"));
+		StartEnhance(kyoka);
+		string told = Plain(string.Format(GameString.GetString(Message.Common_msg.AWAKE_POWERUP), 10));
+		Until(() => Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text) == told, 30);
+		Assert.Equal(told, Plain(Field<TextMesh>(GUIManager.GetMenu<Dialog>(), "Description").text));
+		EquipmentModel body = OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "b_0002_%s");
+		Assert.Equal(new[] { 1, 10 }, new[] { body.awake, body.addedParamByAwake });
+		Assert.Equal(1, OnServer<ItemModels>("/item/list").items.Single(i => i.name == "SS awakening orb").count);
+	}
+
+	[Fact]
+	public void AnAwakeningItemAwakensAPieceOfItsRarityUpToItsMaximum() { Isolated.Run(typeof(UiEquipmentTests), nameof(Awakening)); }
+
+	/// The upper item breaks the SS body's limit: the screen predicts one more awakening, which the
+	/// server keeps and the enhance shows of the piece when the result is left (the back key; Home
+	/// reached from the title).
+	static void LimitBreak()
+	{
+		Tap(FromTheTitle(), "SoubiButton");
+		Tap(Field<EX2D_Button>(Opened<Menu_Equipment>(), "buttonKyoka"));
+		Menu_Kyoka kyoka = PickBase("b_0002_%s", "Limit breaker");
+		Assert.Equal("0/2", Status(kyoka, "nextAwakeIconTextLocator"));
+		Menu_GouseiMain result = StartEnhance(kyoka);
+		Until(() => result.GoseiResult.activeInHierarchy, 30);
+		Back();
+		Opened<Menu_Kyoka>();
+		Until(() => Status(kyoka, "currentAwakeIconTextLocator") == "0/2", 10);
+		Assert.Equal("0/2", Status(kyoka, "currentAwakeIconTextLocator"));
+		EquipmentModel body = OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.name == "b_0002_%s");
+		Assert.Equal(new[] { 2, 0 }, new[] { body.maxAwakeNum, body.upperAwakeNum });
+	}
+
+	[Fact]
+	public void AnUpperItemBreaksAnSSPiecesLimit() { Isolated.Run(typeof(UiEquipmentTests), nameof(LimitBreak)); }
 
 	/// Synthesis from a recipe: the quest picked from Home, its battle won by the player's shots,
 	/// drops the recipe's missing piece; its result shows the recipe completed with its weapon,

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -235,12 +236,7 @@ public class UiTests
 		CharaModel shown = Field<List<UIPlayer>>(home, "m_UICharacters")[0].CharaModel; // the leader Home shows
 		Assert.Equal(("f2", 2, Menu_InitialWeaponSelect.weaponInfoDefinitions[next].model_name), (shown.avatar.face, shown.avatar.eye, shown.weapon.model));
 		Assert.Equal("QuestButton", Singleton<UITutorialManager>.I.Current.targetButtonName);
-		Menu_TalkOutGame talk = Singleton<UITutorialManager>.I.CacheTalk;
-		Until(() => talk.CurrentState == EX2D_GUIController.State.Opened && !talk.IsTalking, 10);
-		Input.ButtonsHeld.Add(0); // the player's tap, which closes the lesson's talk once it has spoken
-		Engine.Step();
-		Input.ButtonsHeld.Clear();
-		Until(() => talk.CurrentState == EX2D_GUIController.State.Closed, 5);
+		TapTalk();
 		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close"); // the news Home opens on entering, below the talk
 		Assert.Empty(faults);
 		return home;
@@ -254,9 +250,15 @@ public class UiTests
 
 	/// A new player's lessons follow by play: Home's quest lesson leads into the first quest battle,
 	/// whose help window opens (its picture the server's blank image) and holds the battle until the
-	/// player's tap closes it; the quest's lesson runs and the battle is won by shots; back at Home
-	/// the gacha lesson shows, leads to the gacha's draw, which the server gives free and counts as
-	/// the lesson, and Home then shows the co-op lesson.
+	/// player's tap closes it; the quest's lesson runs and the battle is won by shots. Then each menu's
+	/// lesson shows once and ends by its step: Home's equip lesson (another button refused meanwhile)
+	/// by the equipment button, the change list's by the piece it points at, whose change the server
+	/// keeps as both equip lessons; Home's gacha lesson leads to the gacha's draw, which the server
+	/// gives free and counts as the lesson; Home's co-op lesson by the co-op button, its lobby select
+	/// kept by the server as the lesson; the element list's and element equip's by a tap on their talk,
+	/// element evolution's by its category, the back key leaving each; enhance's by its base plate
+	/// (another button refused meanwhile), its enhance kept by the server as the lesson. Home shows no
+	/// lesson again, and the server keeps every lesson's flag.
 	static void NewPlayersLessons()
 	{
 		NewDevice();
@@ -280,6 +282,22 @@ public class UiTests
 		Assert.True(SceneManager.I.m_IsCleared);
 		Menu_Home home = BattleTests.ResultToHome(BattleTests.Result());
 		UITutorialManager tutorial = Singleton<UITutorialManager>.I;
+		Func<int> kept = () => OnServer<UserHomeModel>("/user/home").tutorialFlag;
+		Assert.Equal("SoubiButton", tutorial.Current.targetButtonName);
+		Refused(home, "GachaButton");
+		Press(home, "SoubiButton");
+		Menu_Equipment equipment = GUIManager.GetMenu<Menu_Equipment>();
+		Until(() => equipment.CurrentState == EX2D_GUIController.State.Opened && !equipment.IsMoving(), 30);
+		Assert.Null(tutorial.Current);
+		Tap(Field<PrefabLocator>(Field<PrefabLocator>(equipment, "_headSelectionPlateLocator").GetInstance<EquipmentSelectionPlate>(), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
+		Until(() => tutorial.Current != null, 10);
+		Assert.Equal("ListItemEquipment", tutorial.Current?.targetButtonName);
+		Tap(Field<GameObject>(tutorial, "m_Arrow").transform.parent.GetComponent<EX2D_Button>());
+		Until(() => tutorial.Current == null && equipment.ControllerEnabled, 10);
+		Assert.Null(tutorial.Current);
+		Assert.Equal((int)(TUTORIAL_FLAG.EQUIP | TUTORIAL_FLAG.EQUIP2), kept() & (int)(TUTORIAL_FLAG.EQUIP | TUTORIAL_FLAG.EQUIP2));
+		Back(); // the equipment screen's back key leads Home
+		Until(() => equipment.CurrentState == EX2D_GUIController.State.Closed && home.CurrentState == EX2D_GUIController.State.Opened && tutorial.Current != null, 30);
 		Assert.Equal("GachaButton", tutorial.Current.targetButtonName);
 		Press(home, "GachaButton");
 		Menu_Gacha gacha = GUIManager.GetMenu<Menu_Gacha>();
@@ -295,7 +313,91 @@ public class UiTests
 		Back();
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Equal("CoopButton", tutorial.Current.targetButtonName);
+		Press(home, "CoopButton");
+		Menu_LobbySelect lobbies = GUIManager.GetMenu<Menu_LobbySelect>();
+		Until(() => lobbies.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Null(tutorial.Current);
+		Assert.Equal((int)TUTORIAL_FLAG.MULTI, kept() & (int)TUTORIAL_FLAG.MULTI);
+		Back();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Null(tutorial.Current);
+
+		// The element lessons, from the equipment screen's element menu; each screen's back key leads back to it.
+		Press(home, "SoubiButton");
+		Until(() => equipment.CurrentState == EX2D_GUIController.State.Opened && !equipment.IsMoving(), 30);
+		ElementMenuSelectDialog elements = Field<PrefabLocator>(equipment, "m_ElementSelectLocator").GetInstance<ElementMenuSelectDialog>();
+		Func<string, Type, EX2D_GUIController> lesson = (button, screen) => {
+			Tap(Field<EX2D_Button>(equipment, "buttonRecipe"));
+			Tap(Field<EX2D_Button>(elements, button));
+			EX2D_GUIController shown = GUIManager.GetMenu(screen.Name);
+			Until(() => shown.CurrentState == EX2D_GUIController.State.Opened && tutorial.IsMatchMenu(screen), 30);
+			Assert.True(tutorial.IsMatchMenu(screen), screen.Name + " shows no lesson");
+			return shown;
+		};
+		Action backToEquipment = () => {
+			Assert.Null(tutorial.Current);
+			Back();
+			Until(() => equipment.CurrentState == EX2D_GUIController.State.Opened && !equipment.IsMoving() && equipment.ControllerEnabled, 30);
+			Assert.Equal(EX2D_GUIController.State.Opened, equipment.CurrentState);
+		};
+		lesson("m_ButtonList", typeof(Menu_ElementList));
+		TapTalk();
+		backToEquipment();
+		Menu_ElementKyoka evolve = (Menu_ElementKyoka)lesson("m_ButtonEvolve", typeof(Menu_ElementKyoka));
+		Tap(Assert.Single(Shown<ListItemElementCategory>(evolve)).GetComponent<EX2D_Button>());
+		Back(); // from the category's elements to the categories
+		backToEquipment();
+		lesson("m_ButtonEquip", typeof(Menu_ElementEquip));
+		TapTalk();
+		backToEquipment();
+		Back(); // the element menu closes, and the equipment screen's back key leads Home
+		Assert.False(elements.IsActive);
+		Back();
+		Until(() => equipment.CurrentState == EX2D_GUIController.State.Closed && home.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Assert.Equal(EX2D_GUIController.State.Opened, home.CurrentState);
+		Assert.Null(tutorial.Current); // the co-op lesson kept by the server, which the element lessons' flags come from
+
+		// Enhance's lesson, from the equipment screen: its base plate, then an enhance of the leader's weapon.
+		Press(home, "SoubiButton");
+		Until(() => equipment.CurrentState == EX2D_GUIController.State.Opened && !equipment.IsMoving(), 30);
+		Tap(Field<EX2D_Button>(equipment, "buttonKyoka"));
+		Menu_Kyoka kyoka = GUIManager.GetMenu<Menu_Kyoka>();
+		Until(() => kyoka.CurrentState == EX2D_GUIController.State.Opened && tutorial.Current != null, 30);
+		Assert.Equal("BaseListItemEquipment", tutorial.Current.targetButtonName);
+		Tap(Field<PrefabLocator>(Field<PrefabLocator>(kyoka, "baseEquipmentSelectionWindowLocator").GetInstance<EquipPowerupWindow>(), "listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
+		Assert.Null(tutorial.Current);
+		Equip_ScrollView list = Field<PrefabLocator>(kyoka, "_equipmentScrollViewLocator").GetInstance<Equip_ScrollView>();
+		Tap(list.GetComponentsInChildren<ListItemEquipment>(true).First(i => i.equipment?.equipCharaId == 1 && i.equipment.position == 1).GetComponent<EX2D_Button>());
+		ItemsScrollView items = Field<PrefabLocator>(kyoka, "itemsScrollViewLocator").GetInstance<ItemsScrollView>();
+		Until(() => items.GetComponentsInChildren<ListItemItem>(true).Length > 0, 5);
+		Tap(Field<EX2D_Button>(items.GetComponentsInChildren<ListItemItem>(true).Single(), "button"));
+		Tap(kyoka, "ButtonStartKyoka");
+		Until(() => (kept() & (int)TUTORIAL_FLAG.COMPO) != 0, 30);
+		const TUTORIAL_FLAG lessons = TUTORIAL_FLAG.QUEST | TUTORIAL_FLAG.EQUIP | TUTORIAL_FLAG.COMPO | TUTORIAL_FLAG.GACHA | TUTORIAL_FLAG.MULTI | TUTORIAL_FLAG.EQUIP2
+			| TUTORIAL_FLAG.ELEMENT_LIST | TUTORIAL_FLAG.ELEMENT_EVOLVE | TUTORIAL_FLAG.ELEMENT_EQUIP;
+		Assert.Equal((int)lessons, kept() & (int)lessons);
 		Assert.Empty(faults);
+	}
+
+	/// The player's tap, which closes the lesson's talk once it has spoken.
+	static void TapTalk()
+	{
+		Menu_TalkOutGame talk = Singleton<UITutorialManager>.I.CacheTalk;
+		Until(() => talk.CurrentState == EX2D_GUIController.State.Opened && !talk.IsTalking, 10);
+		Input.ButtonsHeld.Add(0);
+		Engine.Step();
+		Input.ButtonsHeld.Clear();
+		Until(() => talk.CurrentState == EX2D_GUIController.State.Closed, 5);
+	}
+
+	/// Presses the screen's button of that name, which the lesson on it refuses: the lesson holds and the screen stays.
+	static void Refused(EX2D_GUIController menu, string name)
+	{
+		UITutorialParam step = Singleton<UITutorialManager>.I.Current;
+		Button(menu, name).OnButtonPressedCallBack();
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.Same(step, Singleton<UITutorialManager>.I.Current);
+		Assert.Equal(EX2D_GUIController.State.Opened, menu.CurrentState);
 	}
 
 	[Fact]
@@ -582,7 +684,7 @@ public class UiTests
 	public void GachaShowsTheGachasOnOffer() { Isolated.Run(typeof(UiTests), nameof(Gacha)); }
 
 	/// Gacha draws, from Home: the ten draws take 45 of the user's 50 gems, as the gem dialog
-	/// shows; from its result the player goes back to the gachas and draws once (5 more); a second
+	/// shows, and are granted a retry, which redraws them; from its result the player goes back to the gachas and draws once (5 more); a second
 	/// draw, asked from that result, is refused for too few gems (the dialog offers the shop). The
 	/// server keeps the eleven pieces drawn.
 	static void Draw()
@@ -610,12 +712,27 @@ public class UiTests
 		draw(50, "5");
 		Assert.Equal(held + 10, Singleton<LocalCacheManager>.I.Equipments.GetClone().equipments.Count);
 
+		// The ten draws were granted a retry: its part shows the gacha's message in the again button's
+		// place; the retry redraws with the draw's token (free, the redone pieces taken back) and is granted none.
+		GachaRetryUIPart retry = Field<GachaRetryUIPart>(gacha, "m_RetryUIPart");
+		Assert.True(retry.gameObject.activeInHierarchy);
+		Assert.False(gacha.againButton.gameObject.activeInHierarchy);
+		Assert.Equal("Not happy? The slime redoes your draw!", Field<TextMeshHelper>(retry, "textMessage").text);
+		Tap(gacha, "ButtonRetry");
+		Until(() => state() != "GachaResult", 10);
+		Until(() => state() == "GachaResult", 30);
+		Assert.Equal("GachaResult", state());
+		Assert.False(retry.gameObject.activeInHierarchy);
+		Assert.Equal(5, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+		Assert.Equal(held + 10, OnServer<EquipmentsModel>("/equipment/list").equipments.Count);
+
 		Tap(gacha, "ButtonNoThanks"); // back to the gachas, which the menu opens again
 		Until(() => gacha.CurrentState != EX2D_GUIController.State.Opened, 10);
 		Until(() => state() == "Menu" && gacha.CurrentState == EX2D_GUIController.State.Opened, 10);
 		groups = Shown<ListItemGachaGroup>(gacha);
 		Tap(drawButton(1));
 		draw(5, "0");
+		Assert.DoesNotContain(Shown<EX2D_Button>(gacha), b => b.name == "ButtonRetry"); // no retry granted, none shown
 
 		Tap(gacha, "ButtonAgain");
 		Until(() => dialog.gameObject.activeSelf && Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.QUEST_RECOVER_ACTION), 5);
@@ -682,12 +799,19 @@ public class UiTests
 		Tap(AtHome(), "ShopButton");
 		Menu_ShopCategory category = GUIManager.GetMenu<Menu_ShopCategory>();
 		Until(() => category.CurrentState == EX2D_GUIController.State.Opened);
-		var store = new List<string>();
-		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
 		Tap(Field<EX2D_Button>(category, "buttonBuyGem"));
 		Menu_Shop shop = GUIManager.GetMenu<Menu_Shop>();
 		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened && Shown<ListItemShop>(shop).Length > 0);
-		EX2D_Button buy = Button(Shown<ListItemShop>(shop).Single(), "BuyButton");
+		Assert.Equal("[Native] purchase of gem10 not paid", BuyTellingTheAge(Button(Shown<ListItemShop>(shop).Single(), "BuyButton")));
+		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+	}
+
+	/// Taps a gem pack's buy button, tells the player's age (the server keeps it) and taps it again;
+	/// returns what the store was asked.
+	internal static string BuyTellingTheAge(EX2D_Button buy)
+	{
+		var store = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
 		Dialog dialog = GUIManager.GetMenu<Dialog>();
 		Tap(buy);
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == GameString.GetString(Message.Common_msg.REG_AGE_TITLE), 5);
@@ -700,8 +824,7 @@ public class UiTests
 		for (int i = 0; i < 30; i++) Engine.Step();
 		Tap(buy);
 		Until(() => store.Count > 0, 5);
-		Assert.Equal("[Native] purchase of gem10 not paid", Assert.Single(store));
-		Assert.Equal(50, OnServer<UserMyExtModel>("/user/myext").myExt.gold);
+		return Assert.Single(store);
 	}
 
 	[Fact]
@@ -963,6 +1086,43 @@ public class UiTests
 
 	[Fact]
 	public void ConfigShowsTheUsersSettings() { Isolated.Run(typeof(UiTests), nameof(Config)); }
+
+	/// Config, from Home's header: the cache's button asks, clears the downloaded images and says
+	/// so; rotation on unlocks the screen, off locks it to the orientation it stands in and stores it.
+	static void ConfigCacheAndRotation()
+	{
+		Menu_Home home = AtHome();
+		Menu_Header header = GUIManager.GetMenu<Menu_Header>();
+		Tap(header, "MenuOpenButton");
+		Tap(header, "OtherButton");
+		Menu_Config config = GUIManager.GetMenu<Menu_Config>();
+		Until(() => config.CurrentState == EX2D_GUIController.State.Opened);
+		Assert.NotEmpty(Directory.GetFiles(ImageCache.CACHE_PATH)); // Home's images
+		Tap(config, "Button");
+		Assert.Equal(GameString.GetString(Message.Common_msg.CONFIG_CACHE_YN), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonYes);
+		string done = Plain(GameString.GetString(Message.Common_msg.CONFIG_CACHE_COMPLETE));
+		Until(() => Plain(Field<TextMesh>(Dialog.sInstance, "Description").text) == done, 5);
+		Assert.Equal(done, Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Assert.False(Directory.Exists(ImageCache.CACHE_PATH));
+		Tap(Dialog.sInstance.ButtonOK);
+
+		// Rotation on (the user's is off): the screen turns with the device; off then locks it where it stands.
+		Func<string, EX2D_Button> half = path => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonRotation/" + path).GetComponent<EX2D_Button>();
+		Func<string> stored = () => OnServer<UserSettingModel>("/usersetting/my").setting.autorotation;
+		Tap(half("DeactiveOn"));
+		Until(() => stored() == "on", 5);
+		(Screen.width, Screen.height) = (Screen.height, Screen.width); // the device turned
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+		Tap(half("DeactiveOff"));
+		Until(() => stored() != "on", 5);
+		Assert.Equal("Portrait", stored());
+		(Screen.width, Screen.height) = (Screen.height, Screen.width); // turned back
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation); // locked
+	}
+
+	[Fact]
+	public void ConfigsCacheButtonClearsTheCacheAndRotationOffLocksTheScreen() { Isolated.Run(typeof(UiTests), nameof(ConfigCacheAndRotation)); }
 
 	/// Registration refuses an empty name with its own dialog and stays on the name entry.
 	static void EmptyName()
