@@ -403,10 +403,8 @@ public class UiTests
 	[Fact]
 	public void ANewPlayersLessonsFollowByPlay() { Isolated.Run(typeof(UiTests), nameof(NewPlayersLessons), 300); }
 
-	/// A returning device answers yes to the title's question about the account transfer; the
-	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
-	/// and its answer) sets the mail and password; then the password and the secret question are changed.
-	static void TransferSetsAMailAndPassword()
+	/// A returning device's account transfer: the title's question about it answered yes.
+	static Menu_Advanced TitleTransfer()
 	{
 		Host.Register();
 		Engine.LoadScene("UIScene");
@@ -416,6 +414,24 @@ public class UiTests
 		Tap(Dialog.sInstance.ButtonYes);
 		Menu_Advanced transfer = GUIManager.GetMenu<Menu_Advanced>(false);
 		Until(() => transfer.CurrentState == EX2D_GUIController.State.Opened && transfer.ControllerEnabled, 30);
+		return transfer;
+	}
+
+	/// A new device's transfer login, from the title's transfer button.
+	static Menu_AdvancedLogin TransferLogin()
+	{
+		Press(NewDeviceTitle(), "ButtonAdvancedLogin");
+		Menu_AdvancedLogin login = GUIManager.GetMenu<Menu_AdvancedLogin>(false);
+		Until(() => login.CurrentState == EX2D_GUIController.State.Opened);
+		return login;
+	}
+
+	/// A returning device answers yes to the title's question about the account transfer; the
+	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
+	/// and its answer) sets the mail and password; then the password and the secret question are changed.
+	static void TransferSetsAMailAndPassword()
+	{
+		Menu_Advanced transfer = TitleTransfer();
 		Assert.True(transfer.transform.Find("GroupNotice").gameObject.activeSelf);
 		Press(transfer, "ButtonOK");
 		Press(transfer, "ButtonMailAccount");
@@ -462,10 +478,7 @@ public class UiTests
 	/// password (a wrong one and the old one refused), and takes the user's session.
 	static void TransferLogsInAnotherDevice()
 	{
-		Menu_Opening title = NewDeviceTitle();
-		Press(title, "ButtonAdvancedLogin");
-		Menu_AdvancedLogin login = GUIManager.GetMenu<Menu_AdvancedLogin>(false);
-		Until(() => login.CurrentState == EX2D_GUIController.State.Opened);
+		Menu_AdvancedLogin login = TransferLogin();
 		Press(login, "ButtonMailAccount");
 		Press(login, "InputMail", "hero@example.com");
 		Press(login, "InputPassword", "wrong");
@@ -501,13 +514,7 @@ public class UiTests
 	/// account screen registers the device's Google account (picked from its list) and sets its password.
 	static void GoogleAccountRegisters()
 	{
-		Host.Register();
-		Engine.LoadScene("UIScene");
-		Application.RegisterLogCallback(Record);
-		Until(() => Dialog.sInstance != null && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 30);
-		Tap(Dialog.sInstance.ButtonYes);
-		Menu_Advanced account = GUIManager.GetMenu<Menu_Advanced>(false);
-		Until(() => account.CurrentState == EX2D_GUIController.State.Opened && account.ControllerEnabled, 30);
+		Menu_Advanced account = TitleTransfer();
 		Press(account, "ButtonOK"); // the notice read
 		Press(account, "ButtonGoogleAccount");
 		Press(account, "ButtonSelectGoogleAccount");
@@ -528,10 +535,7 @@ public class UiTests
 	/// A new device holding the same Google account takes over the user from the title's transfer.
 	static void GoogleAccountTransfers()
 	{
-		Menu_Opening title = NewDeviceTitle();
-		Press(title, "ButtonAdvancedLogin");
-		Menu_AdvancedLogin login = GUIManager.GetMenu<Menu_AdvancedLogin>(false);
-		Until(() => login.CurrentState == EX2D_GUIController.State.Opened);
+		Menu_AdvancedLogin login = TransferLogin();
 		Press(login, "ButtonGoogleAccount");
 		Press(login, "ButtonSelectGoogleAccount");
 		Press(login, "SelectItem_1");
@@ -548,20 +552,12 @@ public class UiTests
 	static void ForgottenAccount()
 	{
 		var opened = new List<string>();
-		Menu_Opening title = NewDeviceTitle();
+		Menu_AdvancedLogin login = TransferLogin();
 		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("OpenURL mailto:")) opened.Add(text); });
-		Press(title, "ButtonAdvancedLogin");
-		Menu_AdvancedLogin login = GUIManager.GetMenu<Menu_AdvancedLogin>(false);
-		Until(() => login.CurrentState == EX2D_GUIController.State.Opened);
-		Press(login, "ButtonForget");
-		Press(login, "ButtonSelectAccount_F");
-		Press(login, "SelectItem_1");
-		Press(login, "InputName_F", "Player");
-		Press(login, "InputLevel_F", "7");
-		Press(login, "InputMail_F", "hero@example.com");
-		Press(login, "ButtonSelectQ_F");
-		Press(login, "SelectItem_2");
-		Press(login, "ButtonOK");
+		// The form: its kind (the first), name, level, mail and question (the second) picked or typed, its answer left empty.
+		foreach (var (button, typed) in new[] { ("ButtonForget", null), ("ButtonSelectAccount_F", null), ("SelectItem_1", null), ("InputName_F", "Player"),
+			("InputLevel_F", "7"), ("InputMail_F", "hero@example.com"), ("ButtonSelectQ_F", null), ("SelectItem_2", null), ("ButtonOK", null) })
+			Press(login, button, typed);
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Assert.Equal(GameString.GetString(Message.Common_msg.FORGET_NOTICE_MSG), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
 		Tap(Dialog.sInstance.ButtonOK);
