@@ -81,6 +81,8 @@ public static class BattleScene
 		SceneBuilder.Add("ExtraPhaseBossEffect", "ExtraPhaseBossEffect");
 		// A long touch on a monster opens its info.
 		SceneBuilder.Add("LibraInputHandler", "LibraInputHandler");
+		// The players' emotes: the emote panel's picks shown and sent, the partner's shown.
+		SceneBuilder.Add("PlayerEmoteHandler", "PlayerEmoteHandler");
 		// The help page that a quest's first battle opens with (found by its class).
 		SceneBuilder.Add("BattleHelpWindow", "BattleHelpWindow");
 		// The co-op manager finds the all-sling skill manager on its own object, and the realtime

@@ -162,6 +162,13 @@ public static class UIPrefabs
 		Placeholder.Carries["QuestPartyConfirmSelectButton"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
 		// A button is touched through its collider.
 		Rule("EX2D_Button", c => Companion<BoxCollider>(c.gameObject));
+		// The emote panel's buttons, one for each message the emote handler has a text for (12 to 23),
+		// each with its text, wrapped to its width.
+		Rule("Menu_EmoteSelect", c => {
+			EX2D_Button[] emotes = Enumerable.Range(0, 12).Select(i => Children(c, "EmoteButton" + i).Companion<EX2D_Button>()).ToArray();
+			SceneBuilder.Set(c, "emoteButtons", emotes);
+			SceneBuilder.Set(c, "emoteTexts", emotes.Select(b => { Children(b, "Text").Companion<TextWordWrapper>(); return Children(b, "Text").Companion<TextMesh>(); }).ToArray());
+		});
 		// The monster's info takes touches on the GUI layer and closes by a touch anywhere: its close
 		// button covers the screen.
 		Rule("Menu_Libra", c => {

@@ -24,6 +24,8 @@ public class Coop_Model_PlayerEmote : Coop_Model_OperationPacket
 	public Coop_Model_PlayerEmote(int messageNo)
 	{
 		c = (int)PACKET_TYPE.EMOTION;
+		id = (int)Coop_Model_Base.DEST_OBJECT_ID.COOP_MANAGER_ID;
+		turn_no = BattleManager.I.TurnNo;
 		this.messageNo = messageNo;
 
 		// Frame number at send time lets the receiver order emotes.

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Battle-phase co-op state: a socket fault or a partner retire packet both drop the game back to
-/// single play.
+/// single play; a partner's emote shows in the partner's balloon.
 /// </summary>
 public class State_Coop_Battle : State_Coop_Base {
 
@@ -38,6 +38,11 @@ public class State_Coop_Battle : State_Coop_Base {
                 // collection is being enumerated.
                 Singleton<CoopManager>.I.PacketReceiver.AddDeleteQueue(packet);
                 this.OnPartnerRetired(r);
+            }
+            else if (packet.packet_type == PACKET_TYPE.EMOTION)
+            {
+                Singleton<CoopManager>.I.PacketReceiver.AddDeleteQueue(packet);
+                Singleton<PlayerEmoteHandler>.I.RecieveEmote(packet as Coop_Model_PlayerEmote);
             }
         }
     }

@@ -222,10 +222,51 @@ public class CoopTwoClientTests
 		StepUntil(() => { if (setUp != null && DataTransferManager.I.ParameterIndex != null) { setUp(DataTransferManager.I.ParameterIndex); setUp = null; } return BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN; }, "the battle's first turn", 60);
 	}
 
+	/// The emote balloons, watched at each frame's end (and by a test at once after a tap): the text
+	/// of each one that comes to show over the player's own place or the partner's, and whether its
+	/// sound plays on a sound channel.
+	class BalloonWatch : MonoBehaviour
+	{
+		public readonly List<string> Own = new List<string>(), Partner = new List<string>();
+		EmotionBalloon[] showing = new EmotionBalloon[0];
+
+		public void LateUpdate()
+		{
+			EmotionBalloon[] now = FindObjectsOfType<EmotionBalloon>().Where(b => b.IsShowing).ToArray();
+			bool sounds = SceneBuilder.Get<List<AudioSource>>(Sounds.I, "m_SEPlayerList").Any(s => s.isPlaying && s.clip.name == Sounds.I.BattleSE.Emote);
+			foreach (EmotionBalloon balloon in now.Except(showing))
+				(SceneBuilder.Get<EmotionBalloonPositionHelper>(balloon, "helper") == GUIManager.GetMenu<Menu_FaceInGame>().partnerBalloonHelper ? Partner : Own)
+					.Add(SceneBuilder.Get<TextMesh>(balloon, "text").text.Trim() + (sounds ? "" : " (silent)"));
+			showing = now;
+		}
+	}
+
+	/// On the partner's first turn, where the emote panel shows itself, the player picks two emotes
+	/// (the owner the panel's first two, the guest the next two), opening the panel again by its
+	/// toggle between them, and at once sends the second again.
+	static void Emote(Menu_EmoteSelect panel, int first, BalloonWatch balloons)
+	{
+		Tap(panel, "EmoteButton" + first);
+		balloons.LateUpdate();
+		Assert.False(panel.IsShowing);
+		for (int i = 0; i < 30; i++) Engine.Step();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(panel, "openCloseButton"));
+		Assert.True(panel.IsShowing);
+		Tap(panel, "EmoteButton" + (first + 1));
+		balloons.LateUpdate();
+		Engine.Step();
+		Tap(panel, "EmoteButton" + (first + 1));
+		balloons.LateUpdate();
+	}
+
 	/// The battle played to its end on both clients, the server gone, the result leading Home, where
 	/// the owner follows the guest as the result offered and the guest does not follow the owner.
+	/// On the partner's first turn each sends emotes, shown with their sound on both screens.
 	static void Play()
 	{
+		int first = Environment.GetEnvironmentVariable(RoleSetting) == "owner" ? 0 : 2;
+		var panel = GUIManager.GetMenu<Menu_EmoteSelect>();
+		var balloons = new GameObject("balloons").AddComponent<BalloonWatch>();
 		// Each shoots the slime on its own players' turns and sees the partner's shots hit it, until
 		// the slime falls; it banks its shots off a wall until one rebounds into the slime, and at each
 		// players' turn's end prints the slime's HP and where the player stands with its combo.
@@ -253,6 +294,7 @@ public class CoopTwoClientTests
 				turnEnded = BattleManager.I.TurnNo;
 				Console.WriteLine("[coop] turn " + turnEnded + " ends: slime " + hp + ", " + player.Id + " at " + player.CacheTrans.position.ToString("F2") + " combo " + player.ComboCounter.ComboCount);
 			}
+			if (panel.IsShowing && balloons.Own.Count == 0) Emote(panel, first, balloons);
 			if (turnMain && player != null && hp > 0 && CoopManager.I.IsControllablePlayer(player.Id) && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD)
 			{
 				rebounded = false;
@@ -264,6 +306,12 @@ public class CoopTwoClientTests
 		Assert.True(myTurn, "no turn of its own was taken");
 		Assert.True(bankHit, "no shot rebounded into the slime");
 		Assert.True(partnerHit, "the partner's shot was not seen");
+		// Each emote shows in the player's own balloon, the one sent again too; the partner's two (its
+		// second sent once) in the partner's balloon; each balloon with its sound.
+		Func<int, string> text = n => Singleton<PlayerEmoteHandler>.I.GetEmoteMessage(n + 12);
+		StepUntil(() => balloons.Partner.Count >= 2, "the partner's emotes", 10);
+		Assert.Equal(new[] { text(first), text(first + 1), text(first + 1) }, balloons.Own);
+		Assert.Equal(new[] { text(2 - first), text(3 - first) }, balloons.Partner);
 		bool faulted = false;
 		ValnetixWebSocket.I.FaultDetected += (sender, e) => faulted = true;
 		Console.WriteLine("[coop] ready");
