@@ -207,6 +207,8 @@ public class CoopTwoClientTests
 	static void ReadyInLobby(Action<ParameterIndex> setUp = null)
 	{
 		StepUntil(() => Application.loadedLevelName == "Battle" && GUIManager.GetMenu<Menu_Lobby>() != null && GUIManager.GetMenu<Menu_Lobby>().CurrentState == EX2D_GUIController.State.Opened, "the lobby menu");
+		// The emote balloons are watched from here on (the partner's may come on the battle's first turn).
+		new GameObject("balloons").AddComponent<BalloonWatch>();
 		// Each picks its first two characters (MAIN and SUB) once the partner is there, and is ready.
 		var lobbyMenu = GUIManager.GetMenu<Menu_Lobby>();
 		StepUntil(() => !string.IsNullOrEmpty(ValnetixWebSocket.I.toId) && SceneBuilder.Get<List<CharaModel>>(lobbyMenu, "m_GuestCharaModels")?.Count > 0, "the partner");
@@ -269,7 +271,7 @@ public class CoopTwoClientTests
 	{
 		int first = Environment.GetEnvironmentVariable(RoleSetting) == "owner" ? 0 : 2;
 		var panel = GUIManager.GetMenu<Menu_EmoteSelect>();
-		var balloons = new GameObject("balloons").AddComponent<BalloonWatch>();
+		var balloons = UnityEngine.Object.FindObjectOfType<BalloonWatch>();
 		// Each shoots each phase's slime on its own players' turns and sees the partner's shots hit it,
 		// until the last slime falls; it banks its shots off a wall until one rebounds into the slime, and
 		// at each players' turn's end prints the slime's HP, where the player stands with its combo and
