@@ -23,7 +23,7 @@ namespace GameServer
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
-		const int QUEST = 1 << 1, QUEST2 = 1 << 3, GACHA = 1 << 5;
+		const int QUEST = 1 << 1, EQUIP = 1 << 2, QUEST2 = 1 << 3, COMPO = 1 << 4, GACHA = 1 << 5, MULTI = 1 << 6, EQUIP2 = 1 << 7;
 
 		/// The main monster of the Forest's, co-op and tower quests, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
@@ -43,6 +43,7 @@ namespace GameServer
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
 		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>(), evolvable = new List<JsonObject>();
 		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
+		string retryToken; List<JsonObject> retryDrawn; // the retry the last draw granted, and the pieces it redoes
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
@@ -115,6 +116,7 @@ namespace GameServer
 			for (int chara = 1; chara <= 3; chara++)
 				foreach (string[] s in starters) equipments.Add(Equipment(chara > 1 && s[1] == "1" ? "w_g_000" + (chara + 2) : s[0], int.Parse(s[1]), chara));
 			// The leader's weapon carries a sling skill; the second character's body a link skill (its asset the battle loads).
+			equipments[2]["equipmentId"] = 20002; // the leader's initial body, whose change the equip lesson teaches
 			equipments[0]["haveSling"] = true;
 			equipments[0]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire blast", ["description"] = "A blast of fire where the shot lands.",
 				["classname"] = "SlingSkill_FireBlast", ["skillType"] = 0, ["rate"] = 10 });
@@ -183,6 +185,7 @@ namespace GameServer
 				gachas.Add(new JsonObject { ["id"] = gachaId, ["nm"] = name, ["pr"] = price, ["sAt"] = Now, ["eAt"] = Now + 86400,
 					["eqs"] = new JsonArray(Equipment("w_0002", 1, -1)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, -1)), ["ifa"] = new JsonArray(),
 					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 });
+				if (count == 10) { gachas.Last()["retryMessage"] = "Not happy? The slime redoes your draw!"; gachas.Last()["canRetry"] = true; } // the ten draws offer a retry
 			}
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
 			presents.Add(new JsonObject { ["id"] = "p2", ["text"] = "Starter coins", ["createdAt"] = Now, ["type"] = 2, ["attributes"] = "100" });
@@ -402,15 +405,17 @@ namespace GameServer
 				if (worn == null || (int)equipment["position"] != Id("position")) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "Not for this place.");
 				worn["equipCharaId"] = -1;
 				equipment["equipCharaId"] = Id("charaId");
+				tutorialFlag |= (tutorialFlag & QUEST2) != 0 ? EQUIP | EQUIP2 : EQUIP; // the equip lessons, the second once past the quest's
 				return With(("charas", Charas()));
-			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100
+			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100, for the base's cost / 10 x each one's price
 				equipment = Owned(Id("baseId"));
 				if (equipment == null) return Error(ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND, "No such equipment.");
 				var materials = Materials(Field("items"));
 				if (materials == null) return Error(ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH, "Not enough materials.");
-				int price = materials.Sum(m => (int?)m.item["compoPrice"] * m.count ?? 0), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
+				int price = materials.Sum(m => (int)Math.Round((int)equipment["cost"] / 10f * ((int?)m.item["compoPrice"] ?? 0) * m.count)), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
 				if ((int)my["money"] < price) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
 				Spend(materials, price);
+				tutorialFlag |= COMPO;
 				int from = (int)equipment["level"];
 				equipment["currentExperience"] = ((int?)equipment["currentExperience"] ?? 0) + experience;
 				equipment["level"] = Math.Min((int)equipment["maxLevel"], 1 + (int)equipment["currentExperience"] / 100);
@@ -543,6 +548,7 @@ namespace GameServer
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
+				if ((tutorialFlag & GACHA) != 0) tutorialFlag |= MULTI; // the co-op lesson, which follows the gacha's, leads here
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
 					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = CoopPhases, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
@@ -672,11 +678,17 @@ namespace GameServer
 				if (gacha == null) return Error(ERR_ITEM_NOT_EXIST, "No such gacha.");
 				// The gacha lesson's draw (QUEST2 held, GACHA not) is free, and ends the lesson.
 				bool lesson = (tutorialFlag & (QUEST2 | GACHA)) == QUEST2;
-				if (!lesson && (int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
-				if (lesson) tutorialFlag |= GACHA; else myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
+				// A retry (the token the last draw granted) redoes that draw for free: its pieces are taken back.
+				bool retry = retryToken != null && Field("rt") == retryToken;
+				if (!lesson && !retry && (int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
+				if (lesson) tutorialFlag |= GACHA; else if (!retry) myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
+				if (retry) equipments.RemoveAll(retryDrawn.Contains);
 				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, -1)).ToList();
 				equipments.AddRange(drawn);
-				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));
+				// A paid draw of a gacha offering a retry (its message) is granted one.
+				retryToken = !lesson && !retry && gacha["retryMessage"] != null ? Guid.NewGuid().ToString("N") : null;
+				retryDrawn = drawn;
+				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)), ("retryToken", retryToken));
 			case "/gold/purchaseitemlist":
 				return With(("goldItems", new JsonArray(new JsonObject { ["productId"] = "gem10", ["goldCount"] = 10, ["price"] = 0.99 })), ("myExt", MyExt()));
 			case "/gold/canpurchase":
