@@ -20,7 +20,12 @@ namespace GameServer
 			ERR_PRESENT_NOT_EXIST_PRESENT = 169, ERR_USER_AGE_INVALID_PARAMETER = 1033,
 			ERR_CONSUMABLE_USE_ALREADY_FULL_ACTION = 1001, ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH = 1002,
 			ERR_ELEMENT_EVOLVE_ELEMENT_NOTHING = 1022, ERR_ELEMENT_EVOLVE_LACK_MONEY = 1023, ERR_ELEMENT_EVOLVE_MATERIAL_NOT_ENOUGH = 1024,
-			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
+			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128,
+			ERR_GOLD_SAFETY_LOCK_PASSWORD_IS_NOT_VALID = 17, ERR_USERSETTING_EMPTY_PASSWORD = 99, ERR_USERSETTING_NOT_SAME_PASSWORD = 101, ERR_USERSETTING_NOT_SAME_CURRENT_PASSWORD = 103,
+			ERR_ADVANCED_CHANGE_PASSWORD_TOO_SHORT = 134, ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_NEW_PASSWORD_CONFIRM = 136, ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_INPUTED_SECRET_ANSWER = 143,
+			ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_SELECTED = 144, ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD = 150,
+			ERR_CHARA_NAME_TOO_LONG = 4, ERR_CHARA_INVALID_FACE_VALUE = 5, ERR_CHARA_NOT_OWN_CHARA = 6, REGISTER_GOOGLE_ACCOUNT_CREATING_ALREADY_REGISTERED_MSG = 129,
+			REGISTER_GOOGLE_ACCOUNT_LOGIN_NOT_REGISTERED_GOOGLE_ACCOUNT_MSG = 125, ERR_ADVANCED_GOOGLE_ACCOUNT_CHANGE_PASSWORD_TOO_SHORT = 146, ERR_ADVANCED_GOOGLE_ACCOUNT_PASSWORD_CONFIRM_DIFFERENT = 149;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
 		const int QUEST = 1 << 1, EQUIP = 1 << 2, QUEST2 = 1 << 3, COMPO = 1 << 4, GACHA = 1 << 5, MULTI = 1 << 6, EQUIP2 = 1 << 7;
@@ -72,6 +77,10 @@ namespace GameServer
 		JsonObject coopInvite; // a mutual follower's invitation to their lobby, which Home offers
 		/// The leader's looks (its face, whose letter is its gender, and its eyes), which the registration sets.
 		readonly JsonObject leaderAvatar = new JsonObject { ["face"] = "m1", ["eye"] = 1 };
+		/// The other characters' looks, each character's name once changed, and the characters whose one free change of looks is spent.
+		readonly Dictionary<int, JsonObject> avatars = new Dictionary<int, JsonObject> { [2] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, [3] = new JsonObject { ["face"] = "m1", ["eye"] = 1 } };
+		readonly Dictionary<int, string> charaNames = new Dictionary<int, string>();
+		readonly HashSet<int> freeChangeSpent = new HashSet<int>();
 		/// The weapons a new player picks from at registration (the registration's 1 to 3), as the game's initial weapon select shows them.
 		static readonly string[] InitialWeapons = { "w_b_1001_01", "w_l_1003_01", "w_h_1002_01" };
 		/// The tower's floors (floor n's quest is 100 + n) and the one being climbed: those below it are cleared.
@@ -80,12 +89,15 @@ namespace GameServer
 		/// A tower run's area points: the turns its floors may take (a run is its event token), and each run's left.
 		const int RunTurns = 30;
 		readonly Dictionary<string, int> runTurns = new Dictionary<string, int>();
-		string mail, password; // the account transfer's, once set
+		string mail, password, secretQuestion, secretAnswer; // the account transfer's, once set
+		string safetyPassword; // the safety lock's, once set (kept when the lock is turned off)
+		string googleAccount, googleKey, googlePassword; // the Google account registered for the transfer, and its password once set
 
-		/// Whether the request's mail and password are the ones this user set for the account transfer.
+		/// Whether the request's mail and password (or Google account and its key) are the ones this user set for the account transfer.
 		public bool Transfers(Dictionary<string, string> f)
 		{
 			string m, p;
+			if (googleAccount != null && f.TryGetValue("account", out m) && f.TryGetValue("accountKey", out p)) return m == googleAccount && p == googleKey;
 			return mail != null && f.TryGetValue("email", out m) && f.TryGetValue("password", out p) && m == mail && p == password;
 		}
 
@@ -241,8 +253,8 @@ namespace GameServer
 		JsonObject Chara(int id = 1)
 		{
 			Func<int, JsonNode> part = p => equipments.First(e => (int)e["equipCharaId"] == id && (int)e["position"] == p).DeepClone();
-			return new JsonObject { ["id"] = id, ["charaId"] = id, ["leader"] = id == 1, ["name"] = (string)my["name"],
-				["avatar"] = id == 1 ? leaderAvatar.DeepClone() : new JsonObject { ["face"] = "m1", ["eye"] = 1 }, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
+			return new JsonObject { ["id"] = id, ["charaId"] = id, ["leader"] = id == 1, ["name"] = charaNames.GetValueOrDefault(id, (string)my["name"]),
+				["avatar"] = id == 1 ? leaderAvatar.DeepClone() : avatars[id].DeepClone(), ["freeCount"] = freeChangeSpent.Contains(id) ? 0 : 1, ["synergy"] = new JsonObject { ["material"] = 1, ["count"] = 0 },
 				["weapon"] = part(1), ["head"] = part(2), ["body"] = part(3), ["accessory"] = part(4),
 				["cost"] = Enumerable.Range(1, 3).Sum(p => (int)part(p)["cost"]), ["maxCost"] = my["maxCost"].DeepClone(), ["skills"] = new JsonArray() };
 		}
@@ -390,6 +402,19 @@ namespace GameServer
 				return other == null ? Error(ERR_FRIEND_NOT_EXIST_USER, "No such user.") : With(("status", Friend(other)));
 			case "/chara/list":
 				return With(("charas", Charas()));
+			case "/chara/changeavatar": // a character's name, face (its letter the gender, m or f, then 1 to 3) and eyes (1 to 3): its first change free, then 5 gems
+				if (Id("charaId") < 1 || Id("charaId") > 3) return Error(ERR_CHARA_NOT_OWN_CHARA, "No such character.");
+				if (Field("name").Length < 1 || Field("name").Length > 8) return Error(ERR_CHARA_NAME_TOO_LONG, "The name is too long.");
+				if (!System.Text.RegularExpressions.Regex.IsMatch(Field("face"), "^[mf][1-3]$") || Id("eye") < 1 || Id("eye") > 3) return Error(ERR_CHARA_INVALID_FACE_VALUE, "No such face.");
+				int changeCost = freeChangeSpent.Contains(Id("charaId")) ? 5 : 0; // the game's COST_TO_CHANGEC_CHARACTER
+				if ((int)myExt["gold"] < changeCost) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
+				myExt["gold"] = (int)myExt["gold"] - changeCost;
+				freeChangeSpent.Add(Id("charaId"));
+				JsonObject looks = Id("charaId") == 1 ? leaderAvatar : avatars[Id("charaId")];
+				looks["face"] = Field("face");
+				looks["eye"] = Id("eye");
+				charaNames[Id("charaId")] = Field("name");
+				return With(("chara", Chara(Id("charaId"))), ("myExt", MyExt()));
 			case "/equipment/list":
 				return With(("equipments", List(equipments)), ("synergyRate", new JsonArray()), ("compoRates", new JsonArray()),
 					("synergyCombinations", new JsonArray()));
@@ -530,7 +555,14 @@ namespace GameServer
 			case "/usersetting/my": case "/usersetting/replace":
 				foreach (string key in new[] { "bgm", "sound", "stopper", "safety", "autorotation", "highquality" })
 					if (f.ContainsKey(key)) setting[key] = f[key];
-				return With(("setting", setting.DeepClone()), ("result", "ok"));
+				return With(("setting", setting.DeepClone()), ("password", safetyPassword != null), ("result", "ok"));
+			case "/usersetting/replacepassword": // the safety lock on (a new password, twice) or off, each by the current password once one is set
+				if (safetyPassword != null && Field("nowpassword") != safetyPassword) return Error(ERR_USERSETTING_NOT_SAME_CURRENT_PASSWORD, "The current password is wrong.");
+				if (Field("status") == "on" && Field("newpassword").Length == 0) return Error(ERR_USERSETTING_EMPTY_PASSWORD, "No password.");
+				if (Field("status") == "on" && Field("newpassword") != Field("confirmpassword")) return Error(ERR_USERSETTING_NOT_SAME_PASSWORD, "The passwords differ.");
+				if (Field("status") == "on") safetyPassword = Field("newpassword");
+				setting["safety"] = Field("status") == "on" ? "on" : "off";
+				return With(("setting", setting.DeepClone()), ("password", safetyPassword != null), ("result", "ok"));
 			case "/quest/normallist": case "/quest/speciallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = ForestPhases,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
@@ -691,7 +723,8 @@ namespace GameServer
 				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)), ("retryToken", retryToken));
 			case "/gold/purchaseitemlist":
 				return With(("goldItems", new JsonArray(new JsonObject { ["productId"] = "gem10", ["goldCount"] = 10, ["price"] = 0.99 })), ("myExt", MyExt()));
-			case "/gold/canpurchase":
+			case "/gold/canpurchase": // with the safety lock on, by its password
+				if ((string)setting["safety"] == "on" && Field("safetyLockPassword") != safetyPassword) return Error(ERR_GOLD_SAFETY_LOCK_PASSWORD_IS_NOT_VALID, "The safety password is wrong.");
 				return With(("result", "ok"));
 			case "/gold/use": case "/gold/useaction": case "/gold/useextendbox":
 				if ((int)myExt["gold"] < 1) return Error(ERR_GOLD_LACK_GOLD, "Not enough gems.");
@@ -765,9 +798,38 @@ namespace GameServer
 			case "/register/createslingshotaccount": // the account transfer's mail and password, which log the user in on another device
 				mail = Field("email");
 				password = Field("password");
+				secretQuestion = Field("secretQuestionType");
+				secretAnswer = Field("secretQuestionAnswer");
 				myExt["isAdvancedUser"] = true;
 				myExt["advancedUserMail"] = mail;
 				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/advanced/changepassword": // the mail account's password, by the current one
+				if (Field("currentPassword") != password) return Error(ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD, "The current password is wrong.");
+				if (Field("newPassword").Length < 6) return Error(ERR_ADVANCED_CHANGE_PASSWORD_TOO_SHORT, "The password is too short.");
+				if (Field("newPassword") != Field("newPasswordConfirm")) return Error(ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_NEW_PASSWORD_CONFIRM, "The passwords differ.");
+				password = Field("newPassword");
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/advanced/changesecretquestion": // the mail account's secret question (1 to 4) and its answer
+				if (Id("secretQuestionType") < 1 || Id("secretQuestionType") > 4) return Error(ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_SELECTED, "No question.");
+				if (Field("secretQuestionAnswer").Length == 0) return Error(ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_INPUTED_SECRET_ANSWER, "No answer.");
+				secretQuestion = Field("secretQuestionType");
+				secretAnswer = Field("secretQuestionAnswer");
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/register/creategoogleaccount": // the device's Google account, which logs the user in on another device holding it
+				if (users.Any(u => u != this && u.googleAccount == Field("account"))) return Error(REGISTER_GOOGLE_ACCOUNT_CREATING_ALREADY_REGISTERED_MSG, "The account is registered.");
+				googleAccount = Field("account");
+				googleKey = Field("accountKey");
+				myExt["isAdvancedUserGoogle"] = true;
+				myExt["advancedUserMail"] = googleAccount;
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/advanced/setgooglepassword": // the Google account's password: first set, or changed by the current one
+				if (googlePassword != null && Field("currentPassword") != googlePassword) return Error(ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD, "The current password is wrong.");
+				if (Field("newPassword").Length < 6) return Error(ERR_ADVANCED_GOOGLE_ACCOUNT_CHANGE_PASSWORD_TOO_SHORT, "The password is too short.");
+				if (Field("newPassword") != Field("newPasswordConfirm")) return Error(ERR_ADVANCED_GOOGLE_ACCOUNT_PASSWORD_CONFIRM_DIFFERENT, "The passwords differ.");
+				googlePassword = Field("newPassword");
+				myExt["isSetGooglePassword"] = true;
+				return With(("result", "ok"), ("myExt", MyExt()));
+			case "/register/authgoogle":
 			case "/register/authslingshot": // reached by the user whose mail and password they are (Transfers)
 				return With(("result", "ok"));
 			case "/serial/list": case "/serial/input": // one campaign (picked by its id) whose code gives a present of 10 gems, once
