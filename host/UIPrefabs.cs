@@ -123,6 +123,16 @@ public static class UIPrefabs
 					locator.gameObject.SetActive(false);
 				}
 			});
+		// The character change's looks: a Next and Prev pair for each of eye, gender and face (the button's
+		// alias), and the name plate, a keyboard showing the name.
+		Rule("Menu_EquipmentChange", c => {
+			foreach (string look in new[] { "eye", "gender", "face" })
+				foreach (string arrow in new[] { "Next", "Prev" }) Children(c, look + "/" + arrow).Companion<EX2D_Button>().AliasName = look;
+			GameObject plate = Children(c, "NamePlate");
+			SceneBuilder.Get<TextMesh>(c, "TextCharaName").transform.SetParent(plate.transform, false);
+			plate.Companion<EX2D_Button>();
+			plate.Companion<Keyboard>();
+		});
 		// Disintegration's places of the pieces picked, one for each piece it takes.
 		Rule("Menu_DisintMulti", c => {
 			var places = SceneBuilder.Get<List<Transform>>(c, "m_BaseItemLocatorList");
@@ -167,6 +177,13 @@ public static class UIPrefabs
 		Placeholder.Carries["QuestPartyConfirmSelectButton"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
 		// A button is touched through its collider.
 		Rule("EX2D_Button", c => Companion<BoxCollider>(c.gameObject));
+		// The emote panel's buttons, one for each message the emote handler has a text for (12 to 23),
+		// each with its text, wrapped to its width.
+		Rule("Menu_EmoteSelect", c => {
+			EX2D_Button[] emotes = Enumerable.Range(0, 12).Select(i => Children(c, "EmoteButton" + i).Companion<EX2D_Button>()).ToArray();
+			SceneBuilder.Set(c, "emoteButtons", emotes);
+			SceneBuilder.Set(c, "emoteTexts", emotes.Select(b => { Children(b, "Text").Companion<TextWordWrapper>(); return Children(b, "Text").Companion<TextMesh>(); }).ToArray());
+		});
 		// The monster's info takes touches on the GUI layer and closes by a touch anywhere: its close
 		// button covers the screen.
 		Rule("Menu_Libra", c => {
@@ -194,8 +211,10 @@ public static class UIPrefabs
 			((Keyboard)c).info.text_length_max = Menu_Advanced.MAILADDRESS_MAX_LEN;
 			if (c.GetComponentsInChildren<TextMesh>(true).Length == 0) Children(c, "Text").Companion<TextMesh>();
 		});
-		// A select is a button on its frame, whose list's item is a button: a sprite with its text.
+		// A select is a button on its frame, whose list's item is a button: a sprite with its text; its
+		// items stand under it (a handler tells a select's items apart by their parent's name).
 		Rule("EX2D_Select", c => {
+			SceneBuilder.Set(c, "ListGroup", c.gameObject);
 			Companion<EX2D_Button>(c.gameObject);
 			Companion<exSpriteBorder>(c.gameObject);
 			GameObject item = SceneBuilder.Get<GameObject>(c, "ListItem");

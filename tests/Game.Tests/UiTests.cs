@@ -437,10 +437,8 @@ public class UiTests
 	[Fact]
 	public void ANewPlayersLessonsFollowByPlay() { Isolated.Run(typeof(UiTests), nameof(NewPlayersLessons), 300); }
 
-	/// A returning device answers yes to the title's question about the account transfer; the
-	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
-	/// and its answer) sets the mail and password.
-	static void TransferSetsAMailAndPassword()
+	/// A returning device's account transfer: the title's question about it answered yes.
+	static Menu_Advanced TitleTransfer()
 	{
 		Host.Register();
 		Engine.LoadScene("UIScene");
@@ -450,6 +448,24 @@ public class UiTests
 		Tap(Dialog.sInstance.ButtonYes);
 		Menu_Advanced transfer = GUIManager.GetMenu<Menu_Advanced>(false);
 		Until(() => transfer.CurrentState == EX2D_GUIController.State.Opened && transfer.ControllerEnabled, 30);
+		return transfer;
+	}
+
+	/// A new device's transfer login, from the title's transfer button.
+	static Menu_AdvancedLogin TransferLogin()
+	{
+		Press(NewDeviceTitle(), "ButtonAdvancedLogin");
+		Menu_AdvancedLogin login = GUIManager.GetMenu<Menu_AdvancedLogin>(false);
+		Until(() => login.CurrentState == EX2D_GUIController.State.Opened);
+		return login;
+	}
+
+	/// A returning device answers yes to the title's question about the account transfer; the
+	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
+	/// and its answer) sets the mail and password; then the password and the secret question are changed.
+	static void TransferSetsAMailAndPassword()
+	{
+		Menu_Advanced transfer = TitleTransfer();
 		Assert.True(transfer.transform.Find("GroupNotice").gameObject.activeSelf);
 		Press(transfer, "ButtonOK");
 		Press(transfer, "ButtonMailAccount");
@@ -462,17 +478,41 @@ public class UiTests
 		Press(transfer, "ButtonOK");
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_OK), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonOK);
+		// The registered account's password change (a wrong current password refused by the server)
+		// and secret question change (an empty answer refused by the game).
+		Action<string, string> answered = (code, text) => {
+			Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+			Assert.Equal(code, code == null ? null : Field<TextMesh>(Dialog.sInstance, "m_ErrorCode").text);
+			if (text != null) Assert.Equal(Plain(text), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+			Tap(Dialog.sInstance.ButtonOK);
+			Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Closed);
+		};
+		Press(transfer, "ChangePasswordButton");
+		foreach (string current in new[] { "wrong123", "secret123" })
+		{
+			Press(transfer, "InputCurrentPassword", current);
+			Press(transfer, "InputPassword", "newpass456");
+			Press(transfer, "InputPassword2", "newpass456");
+			Press(transfer, "MailChangePasswordButton");
+			answered(current == "wrong123" ? ((int)ErrorCode.ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD).ToString() : null, current == "wrong123" ? null : GameString.GetString(Message.Common_msg.SAFETY_SUB));
+		}
+		Press(transfer, "ChangeSecretButton");
+		Press(transfer, "InputQuestion");
+		Press(transfer, "ButtonQuestion2");
+		Press(transfer, "InputQuestionAnswer", "");
+		answered(null, GameString.GetString(Message.error_msg.ERR_ADVANCED_CHANGE_SECRET_QUESTION_NOT_INPUTED_SECRET_ANSWER)[0]);
+		Press(transfer, "InputQuestionAnswer", "Dragon");
+		Press(transfer, "MailChangeSecretButton");
+		answered(null, GameString.GetString(Message.Common_msg.SAFETY_SUB));
 		Assert.Empty(faults);
 	}
 
-	/// Another device logs in from the title's transfer button with that mail and password, and
-	/// takes the user's session.
+	/// Another device logs in from the title's transfer button with that mail and the changed
+	/// password (a wrong one and the old one refused), and takes the user's session.
 	static void TransferLogsInAnotherDevice()
 	{
-		Menu_Opening title = NewDeviceTitle();
-		Press(title, "ButtonAdvancedLogin");
-		Menu_AdvancedLogin login = GUIManager.GetMenu<Menu_AdvancedLogin>(false);
-		Until(() => login.CurrentState == EX2D_GUIController.State.Opened);
+		Menu_AdvancedLogin login = TransferLogin();
 		Press(login, "ButtonMailAccount");
 		Press(login, "InputMail", "hero@example.com");
 		Press(login, "InputPassword", "wrong");
@@ -480,7 +520,12 @@ public class UiTests
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Assert.False(CookieManager.HasCookie());
 		Tap(Dialog.sInstance.ButtonOK);
-		Press(login, "InputPassword", "secret123");
+		Press(login, "InputPassword", "secret123"); // the password before its change
+		Press(login, "ButtonOK");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.False(CookieManager.HasCookie());
+		Tap(Dialog.sInstance.ButtonOK);
+		Press(login, "InputPassword", "newpass456");
 		Press(login, "ButtonOK");
 		Until(() => CookieManager.HasCookie() && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Tap(Dialog.sInstance.ButtonOK);
@@ -496,6 +541,79 @@ public class UiTests
 		{
 			Isolated.Run(typeof(UiTests), nameof(TransferSetsAMailAndPassword), apiHost: api.Host);
 			Isolated.Run(typeof(UiTests), nameof(TransferLogsInAnotherDevice), apiHost: api.Host);
+		}
+	}
+
+	/// A returning device answers yes to the title's question about the account transfer; the
+	/// account screen registers the device's Google account (picked from its list) and sets its password.
+	static void GoogleAccountRegisters()
+	{
+		Menu_Advanced account = TitleTransfer();
+		Press(account, "ButtonOK"); // the notice read
+		Press(account, "ButtonGoogleAccount");
+		Press(account, "ButtonSelectGoogleAccount");
+		Press(account, "SelectItem_1");
+		Press(account, "ButtonOK");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_OK), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonOK);
+		Press(account, "GoogleChangePasswordButton");
+		Press(account, "InputPassword", "google123");
+		Press(account, "InputPassword2", "google123");
+		Press(account, "GoogleChangePasswordExecButton");
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(GameString.GetString(Message.Common_msg.SAFETY_SUB), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Assert.True(OnServer<UserMyExtModel>("/user/myext").myExt.isSetGooglePassword);
+	}
+
+	/// A new device holding the same Google account takes over the user from the title's transfer.
+	static void GoogleAccountTransfers()
+	{
+		Menu_AdvancedLogin login = TransferLogin();
+		Press(login, "ButtonGoogleAccount");
+		Press(login, "ButtonSelectGoogleAccount");
+		Press(login, "SelectItem_1");
+		Press(login, "ButtonOK");
+		Until(() => CookieManager.HasCookie() && Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Tap(Dialog.sInstance.ButtonOK);
+		Until(() => LocalCacheManager.I.My.GetClone() != null);
+		Assert.Equal(1, LocalCacheManager.I.My.GetClone().my.id); // the first device's user
+		Assert.Empty(faults);
+	}
+
+	/// The title transfer's forgotten-account form: kind, name, level, mail and question picked or
+	/// typed, its send refused while the answer is empty; filled, it opens a mail holding them.
+	static void ForgottenAccount()
+	{
+		var opened = new List<string>();
+		Menu_AdvancedLogin login = TransferLogin();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("OpenURL mailto:")) opened.Add(text); });
+		// The form: its kind (the first), name, level, mail and question (the second) picked or typed, its answer left empty.
+		foreach (var (button, typed) in new[] { ("ButtonForget", null), ("ButtonSelectAccount_F", null), ("SelectItem_1", null), ("InputName_F", "Player"),
+			("InputLevel_F", "7"), ("InputMail_F", "hero@example.com"), ("ButtonSelectQ_F", null), ("SelectItem_2", null), ("ButtonOK", null) })
+			Press(login, button, typed);
+		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(GameString.GetString(Message.Common_msg.FORGET_NOTICE_MSG), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonOK);
+		Press(login, "InputA_F", "Slime");
+		Press(login, "ButtonOK");
+		Until(() => opened.Count > 0);
+		string mail = Assert.Single(opened);
+		Assert.StartsWith("OpenURL mailto:inquiry@support.example?", mail);
+		foreach (string value in new[] { GameString.GetString(Message.Common_msg.SELECT_SLING_ACCOUNT), "Player", "7", "hero@example.com", GameString.GetString(Message.Common_msg.ADVANCED_SECRET_Q2), "Slime" })
+			Assert.Contains("\n" + value + "\n", mail);
+	}
+
+	[Fact]
+	public void TheForgottenAccountFormOpensAMailWithItsValues() { Isolated.Run(typeof(UiTests), nameof(ForgottenAccount)); }
+
+	[Fact]
+	public void TheDevicesGoogleAccountRegisteredTransfersTheUserToANewDevice()
+	{
+		using (GameServer.ApiServer api = GameServer.ApiServer.Start())
+		{
+			Isolated.Run(typeof(UiTests), nameof(GoogleAccountRegisters), apiHost: api.Host);
+			Isolated.Run(typeof(UiTests), nameof(GoogleAccountTransfers), apiHost: api.Host);
 		}
 	}
 
@@ -741,6 +859,92 @@ public class UiTests
 
 	[Fact]
 	public void ShopGemPurchaseIsLeftUnpaid() { Isolated.Run(typeof(UiTests), nameof(Purchase)); }
+
+	/// The safety lock, from Home's settings: turned on with a new password (a mismatched confirmation
+	/// refused by the game), which Config then shows; a gem pack bought asks for it (a wrong one
+	/// refused by the server, the right one goes on to the store); turned off by the current password
+	/// (a wrong one refused).
+	static void Safety()
+	{
+		Menu_Home home = AtHome();
+		faults.Clear();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		Func<string> said = () => Plain(Field<TextMesh>(dialog, "Description").text);
+		Action<string> answered = text => { Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened && said() == text); Assert.Equal(text, said()); Tap(dialog.ButtonOK); };
+		Menu_ConfigPasswordDialog password = GUIManager.GetMenu<Menu_ConfigPasswordDialog>();
+		Func<Menu_Config> config = () => { Tap(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton"); Tap(GUIManager.GetMenu<Menu_Header>(), "OtherButton");
+			Until(() => GUIManager.GetMenu<Menu_Config>().CurrentState == EX2D_GUIController.State.Opened); return GUIManager.GetMenu<Menu_Config>(); };
+		Func<Menu_Config, string, Transform> safety = (c, half) => c.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonSafety/" + half);
+		Menu_Config settings = config();
+		Tap(safety(settings, "DeactiveOn").GetComponent<EX2D_Button>());
+		Until(() => password.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Press(password, "KeyboardNewPassword", "Kite");
+		Press(password, "KeyboardNewConfirmPassword", "Kate");
+		Press(password, "ButtonSend");
+		answered(GameString.GetString(Message.Common_msg.SAFETY_ERROR_PASSWORD_COMPARE));
+		Press(password, "KeyboardNewConfirmPassword", "Kite");
+		Press(password, "ButtonSend");
+		answered(GameString.GetString(Message.Common_msg.SAFETY_ON));
+		Until(() => safety(settings, "ActiveOn").gameObject.activeSelf, 5);
+		Assert.True(safety(settings, "ActiveOn").gameObject.activeSelf);
+		Back();
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && home.ControllerEnabled);
+
+		Tap(home, "ShopButton");
+		Menu_ShopCategory category = GUIManager.GetMenu<Menu_ShopCategory>();
+		Until(() => category.CurrentState == EX2D_GUIController.State.Opened);
+		var store = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("[Native]")) store.Add(text); });
+		Tap(Field<EX2D_Button>(category, "buttonBuyGem"));
+		Menu_Shop shop = GUIManager.GetMenu<Menu_Shop>();
+		Until(() => shop.CurrentState == EX2D_GUIController.State.Opened && Shown<ListItemShop>(shop).Length > 0);
+		EX2D_Button buy = Button(Shown<ListItemShop>(shop).Single(), "BuyButton");
+		Tap(buy);
+		Until(() => said() == GameString.GetString(Message.Common_msg.REG_AGE_TITLE), 5);
+		dialog.InputY = "1990";
+		dialog.InputM = "4";
+		Tap(dialog.ButtonYes);
+		Until(() => said().StartsWith("REG_AGE_CONFIRM"), 5);
+		Tap(dialog.ButtonYes);
+		foreach (string typed in new[] { "Kate", "Kite" })
+		{
+			Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone()?.myExt.isAgeAuthenticated == true && dialog.CurrentState == EX2D_GUIController.State.Closed);
+			Tap(buy);
+			Until(() => dialog.CurrentState == EX2D_GUIController.State.Opened && said() == GameString.GetString(Message.Common_msg.SAFETY_TITLE));
+			iPhoneKeyboard.NextText = typed;
+			Tap(dialog.KeyboardInput);
+			Tap(dialog.ButtonYesEx);
+			if (typed == "Kite") break;
+			answered("Thesafetypasswordiswrong."); // the server's refusal
+			Assert.Empty(store);
+		}
+		Until(() => store.Count > 0, 5);
+		Assert.Equal("[Native] purchase of gem10 not paid", Assert.Single(store));
+
+		Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack");
+		Until(() => category.CurrentState == EX2D_GUIController.State.Opened && category.ControllerEnabled);
+		Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack");
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && home.ControllerEnabled);
+		settings = config();
+		foreach (string typed in new[] { "Kate", "Kite" })
+		{
+			Tap(safety(settings, "DeactiveOff").GetComponent<EX2D_Button>());
+			Until(() => password.CurrentState == EX2D_GUIController.State.Opened, 5);
+			Press(password, "KeyboardCurrentPassword", typed);
+			Press(password, "ButtonSend");
+			if (typed == "Kite") break;
+			answered("Thecurrentpasswordiswrong.");
+			Press(password, "ButtonCancel");
+			Until(() => password.CurrentState == EX2D_GUIController.State.Closed, 5);
+		}
+		answered(GameString.GetString(Message.Common_msg.SAFETY_OFF));
+		Until(() => safety(settings, "ActiveOff").gameObject.activeSelf, 5);
+		Assert.True(safety(settings, "ActiveOff").gameObject.activeSelf);
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void TheSafetyLockIsTurnedOnAskedAtAGemPurchaseAndTurnedOffByItsPassword() { Isolated.Run(typeof(UiTests), nameof(Safety)); }
 
 	/// Friends: after following a user through the game's request, the friend list shows them.
 	static void Friends()
