@@ -284,7 +284,7 @@ public class CoopTwoClientTests
 	/// On the partner's first turn each sends emotes, shown with their sound on both screens.
 	static void Play()
 	{
-		int first = Environment.GetEnvironmentVariable(RoleSetting) == "owner" ? 0 : 2;
+		int first = Environment.GetEnvironmentVariable(RoleSetting).EndsWith("owner") ? 0 : 2;
 		var panel = GUIManager.GetMenu<Menu_EmoteSelect>();
 		var balloons = UnityEngine.Object.FindObjectOfType<BalloonWatch>();
 		// Each shoots each phase's slime on its own players' turns and sees the partner's shots hit it,
@@ -554,7 +554,7 @@ public class CoopTwoClientTests
 				// Each players' turn ends the same on both screens, and each operation a shot runs goes as a packet.
 				Func<StringBuilder, string> turns = output => string.Join("\n", output.ToString().Split('\n').Where(l => l.StartsWith("[coop] turn")));
 				Assert.Contains("ends:", turns(ownerOutput));
-				if (ownerRole == "owner") Assert.Equal(turns(ownerOutput), turns(guestOutput)); // (the waiting owner, shooting its All Sling within its frames, steps past that turn's end unprinted)
+				Assert.Equal(turns(ownerOutput), turns(guestOutput));
 				Assert.DoesNotContain("NOT defined", ownerOutput.ToString() + guestOutput);
 				// The ready confirmation's close pops no other screen.
 				Assert.DoesNotContain("Pop controller is not equal!!! Menu_ActionDialog", ownerOutput.ToString() + guestOutput);
