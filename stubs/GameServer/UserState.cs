@@ -43,6 +43,8 @@ namespace GameServer
 
 		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 		public readonly string Token = Guid.NewGuid().ToString("N");
+		/// The room of the user's equipment box, as a test sets it (a box no larger than the pieces held is full).
+		public int BoxCount { set { my["boxCount"] = value; } }
 
 		readonly JsonObject my, myExt, setting, genderTicket; // the gender change item, which the login names
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
@@ -67,6 +69,8 @@ namespace GameServer
 		/// The multi quest's phases: the first two's defeats fill the co-op players' All Sling bar, which the last's battle can use.
 		const int CoopPhases = 3;
 		static readonly (int id, string name)[] ForestQuests = { (EscortQuest, "Forest escort"), (BonusQuest, "Forest bonus"), (ExtraQuest, "Forest extra") };
+		/// The special dungeon's quest, which the quest map's special button lists.
+		static readonly (int id, string name) SpecialQuest = (21, "Cave 1");
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
 		readonly HashSet<string> serialsUsed = new HashSet<string>();
@@ -376,7 +380,9 @@ namespace GameServer
 					("items", List(items)), ("consumables", List(consumables)), ("egci", genderTicket.DeepClone()), ("tips", new JsonArray()), ("setting", setting.DeepClone()),
 					("tutorialFlag", tutorialFlag), ("downloadAssetList", new JsonArray()), ("synergyRate", new JsonArray()),
 					("compoRates", new JsonArray()), ("synergyCombinations", new JsonArray()), ("achievements", new JsonArray()),
-					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()));
+					("loadTips", new JsonArray()), ("faceId", 1), ("bladeAttackRate", new JsonObject()),
+					("campaignInfo", new JsonObject { ["tipsURL"] = "/news/show/id/8", ["tipsTitle"] = "Welcome campaign", // a campaign running a day from the login, which Home's timer counts down
+						["bannerImageInfo"] = new JsonObject { ["imagePath"] = "campaign_banner", ["imageVersion"] = 1 }, ["campaignEndAt"] = Now + 86400 }));
 			case "/user/my": case "/user/updatecomment": case "/ticket/recover":
 				if (path == "/user/updatecomment") my["appeal"] = Field("comment");
 				return With(("my", My()), ("success", true));
@@ -563,7 +569,11 @@ namespace GameServer
 				if (Field("status") == "on") safetyPassword = Field("newpassword");
 				setting["safety"] = Field("status") == "on" ? "on" : "off";
 				return With(("setting", setting.DeepClone()), ("password", safetyPassword != null), ("result", "ok"));
-			case "/quest/normallist": case "/quest/speciallist":
+			case "/quest/speciallist": // one special dungeon, whose quest is the slime's, with its speech and the list's
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Cave", ["difficulty"] = 1, ["x"] = 0, ["y"] = 0, ["msg"] = "A cave opened for a while.",
+					["quests"] = new JsonArray(new JsonObject { ["id"] = SpecialQuest.id, ["name"] = SpecialQuest.name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "",
+						["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })), ("msg", "Special quests are open."));
+			case "/quest/normallist":
 				var quest = new JsonObject { ["id"] = 1, ["name"] = "Forest 1", ["requiredAction"] = 5, ["phaseCount"] = ForestPhases,
 					["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() };
 				// The dungeon's quests stand in its balloons (one balloon by the town's first place, with no speaker): the monsters' from the last, then the Forest's,
@@ -578,7 +588,7 @@ namespace GameServer
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Forest", ["recipe"] = Recipe(), ["balloons"] = new JsonArray(
 					new JsonObject { ["id"] = 1, ["name"] = "Forest gate", ["x"] = 0, ["y"] = 0, ["charaId"] = -1, ["msg"] = "", ["quests"] = quests }) })));
 			case "/quest/dungeonlist":
-				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
+				return With(("dungeonids", new JsonArray(1)), ("specialFlag", true), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
 				if ((tutorialFlag & GACHA) != 0) tutorialFlag |= MULTI; // the co-op lesson, which follows the gacha's, leads here
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
@@ -614,13 +624,14 @@ namespace GameServer
 				if (forest && Id("questId") == ExtraQuest) phases[0]["e"] = Phase(ExtraMonster, 1);
 				// The bonus stage's phase is fought within its turn limit; its bonus rewards by the turns left.
 				if (forest && Id("questId") == BonusQuest) phases[0]["turnLimit"] = BonusTurns;
-				questName ??= ForestQuests.FirstOrDefault(q => forest && q.id == Id("questId")).name;
+				questName ??= ForestQuests.Append(SpecialQuest).FirstOrDefault(q => forest && q.id == Id("questId")).name;
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
 				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : questName ?? "Forest 1",
 					["dungeonName"] = "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
 					["questType"] = forest && Id("questId") == EscortQuest ? 1 : forest && Id("questId") == BonusQuest ? 2 : 0, ["bonusData"] = forest && Id("questId") == BonusQuest ? BonusData() : null,
-					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray() }),
+					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray(),
+					["sub"] = forest ? Sub(Id("questId"), false) : new JsonArray(), ["compReward"] = forest ? CompReward(Id("questId")) : new JsonArray() }), // the quest's sub quests, which the battle's info dialog shows
 					("environment", new JsonObject { ["map"] = 1, ["modelName"] = "map_0001", ["version"] = 1,
 						["mapSphere"] = new JsonObject { ["r"] = 20 } }),
 					("parameterIndexPath", "param/ParameterIndex"), ("parameterIndexVersion", 1),
@@ -791,6 +802,10 @@ namespace GameServer
 			case "/coop/cancelhost": case "/coop/cancelguest":
 				lobbies.Remove((int)my["id"]);
 				return With(("result", "ok"), ("charas", Charas()));
+			case "/coop/update": // this user's view of its lobby, which a waiting lobby asks for each minute
+				lobby = MyLobby();
+				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");
+				return With(("userLobby", LobbyView(lobby)));
 			case "/coop/charas": // the two users' characters (each picks a MAIN and a SUB) and this user's view of its lobby
 				lobby = MyLobby();
 				if (lobby == null) return Error(ERR_COOP_SEARCH_NOT_FOUND_LOBBY, "The lobby is gone.");

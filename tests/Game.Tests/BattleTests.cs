@@ -495,6 +495,50 @@ public class BattleTests
 		Assert.Contains(requests, r => r.Contains("api : /quest/battle"));
 	}
 
+	/// With the box full (the server's box no larger than the pieces held) the quest's start opens the box full dialog and sends no
+	/// battle request: its cancel closes it, starting nothing; its extend (confirmed) spends a gem and the server raises the box by 5;
+	/// its disintegration leads to the disintegration screen.
+	static void BoxFull()
+	{
+		Menu_Quest quest = ToPartyConfirmation();
+		UiTests.Server.Users[0].BoxCount = 1;
+		var requests = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (text.Contains("[HTTPRequest2] RequestAPI")) requests.Add(text); });
+		var box = GUIManager.GetMenu<Menu_BoxFullDialog>();
+		Action start = () =>
+		{
+			UiTests.Tap(quest, "ButtonQuestStart");
+			UiTests.Until(() => box.CurrentState == EX2D_GUIController.State.Opened, 10);
+			Assert.Equal(EX2D_GUIController.State.Opened, box.CurrentState);
+		};
+		start();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(box, "buttonCancel"));
+		UiTests.Until(() => box.CurrentState == EX2D_GUIController.State.Closed, 10);
+		Assert.Equal(Menu_Quest.Page.CONFIRM, quest.CurrentPage);
+
+		start();
+		Dialog dialog = GUIManager.GetMenu<Dialog>();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(SceneBuilder.Get<EX2D_Button>(box, "buttonBoxExtend").GetComponent<BoxExtend>(), "extendButton"));
+		UiTests.Until(() => SceneBuilder.Get<GameObject>(dialog, "BoxExtendBlock").activeInHierarchy, 5);
+		UiTests.Tap(dialog.ButtonYes);
+		UiTests.Until(() => Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold == 49, 5);
+		Assert.Equal(49, Singleton<LocalCacheManager>.I.MyExt.GetClone().myExt.gold);
+		Assert.Equal(6, UiTests.OnServer<UserMyModel>("/user/my").my.boxCount);
+		UiTests.Tap(dialog.ButtonOK);
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(box, "buttonCancel"));
+		UiTests.Until(() => box.CurrentState == EX2D_GUIController.State.Closed, 10);
+
+		start();
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(box, "buttonDisintegration"));
+		var disintegration = GUIManager.GetMenu<Menu_DisintMulti>(false);
+		UiTests.Until(() => disintegration.CurrentState == EX2D_GUIController.State.Opened, 20);
+		Assert.Equal(EX2D_GUIController.State.Opened, disintegration.CurrentState);
+		Assert.DoesNotContain(requests, r => r.Contains("api : /quest/battle"));
+	}
+
+	[Fact]
+	public void AQuestStartWithTheBoxFullOpensTheBoxFullDialog() { Isolated.Run(typeof(BattleTests), nameof(BoxFull), 200); }
+
 	/// The monster's info: in a battle from the quest menu, at the player's turn, a touch held on the
 	/// monster opens its info (its name) after 0.64 s; the touch's end closes it.
 	static void LongTouchShowsInfo()
@@ -549,6 +593,7 @@ public class BattleTests
 		for (int clear = 1; clear <= 2; clear++)
 		{
 			UiTests.Tap(quest, "ButtonQuestStart");
+			if (clear == 1) InfoShowsSubQuest();
 			Play(() => false);
 			var result = GUIManager.GetMenu<Menu_ResultInGame>(false);
 			var subResult = GUIManager.GetMenu<Menu_ResultSubQuest>(false);
@@ -581,6 +626,21 @@ public class BattleTests
 		UiTests.Until(() => GUIManager.GetMenu<Menu_Home>(false).CurrentState == EX2D_GUIController.State.Opened, 20);
 		FaceStatus status = SceneBuilder.Get<FaceStatus>(GUIManager.GetMenu<Menu_Face>(), "m_Status_Portlait");
 		Assert.Equal("2", SceneBuilder.Get<TextMesh>(SceneBuilder.Get<PrefabLocator>(status, "_levelIconTextLocator").GetInstance<EquipmentStatusIconText>(), "textValue").text);
+	}
+
+	/// In the quest's battle the face's info button opens the info dialog in its sub quest layout, listing the sub quest; its close resumes the battle.
+	static void InfoShowsSubQuest()
+	{
+		UiTests.Until(() => Application.loadedLevelName == "Battle" && BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(false), "retireButton"));
+		var info = GUIManager.GetMenu<Menu_InfoDialog>(false);
+		UiTests.Until(() => info.CurrentState == EX2D_GUIController.State.Opened, 10);
+		Assert.Equal(new[] { "SubQuest" }, SceneBuilder.Get<ToggleActiveObject>(info, "m_ToggleBg").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+		Assert.True(SceneBuilder.Get<ToggleTransformTweener>(info, "m_TweenerSubquest").gameObject.activeSelf);
+		var rows = SceneBuilder.Get<List<ResultSubQuest>>(SceneBuilder.Get<SubQuestInfoListResult>(info, "m_SubInfo"), "m_ItemList");
+		Assert.Equal("Clearthequest", UiTests.Plain(SceneBuilder.Get<TextMesh>(rows.Single(), "m_Description").text));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(info, "m_ButtonClose"));
+		UiTests.Until(() => info.CurrentState == EX2D_GUIController.State.Closed, 10);
 	}
 
 	[Fact]
