@@ -258,6 +258,13 @@ public class CoopTwoClientTests
 		}
 	}
 
+	/// Runs its action at each frame's end.
+	class FrameEnd : MonoBehaviour
+	{
+		public Action Each;
+		void LateUpdate() { Each(); }
+	}
+
 	/// On the partner's first turn, where the emote panel shows itself, the player picks two emotes
 	/// (the owner the panel's first two, the guest the next two), opening the panel again by its
 	/// toggle between them, and at once sends the second again.
@@ -309,6 +316,14 @@ public class CoopTwoClientTests
 					bankHit |= rebounded && (operation as PlayerStartAttackOperation)?.MainTarget == slime;
 				}
 			};
+		// The turn's end is seen at its frame's end (a shot steps frames within the test's own check).
+		new GameObject("turns").AddComponent<FrameEnd>().Each = () => {
+			if (BattleManager.I.State.CurrentStateNo != BATTLE_STATE.TURN_END || turnEnded == BattleManager.I.TurnNo || !(BattleManager.I.CurrentCharacter is Player)) return;
+			var player = BattleManager.I.CurrentPlayer;
+			turnEnded = BattleManager.I.TurnNo;
+			Console.WriteLine("[coop] turn " + turnEnded + " ends: slime " + BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).Sum(c => c.Status.HP)
+				+ ", " + player.Id + " at " + player.CacheTrans.position.ToString("F2") + " combo " + player.ComboCounter.ComboCount + " points " + allSling.HostCoopPoints + "/" + allSling.GuestCoopPoints);
+		};
 		StepUntil(() => {
 			var player = BattleManager.I.CurrentPlayer;
 			bool turnMain = BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN;
@@ -316,12 +331,6 @@ public class CoopTwoClientTests
 				hp = (slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First()).Status.HP;
 			partnerHit |= turnMain && !CoopManager.I.IsMyTurn() && slime.Status.HP < hp;
 			hp = slime.Status.HP;
-			if (BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_END && turnEnded != BattleManager.I.TurnNo && BattleManager.I.CurrentCharacter is Player)
-			{
-				turnEnded = BattleManager.I.TurnNo;
-				Console.WriteLine("[coop] turn " + turnEnded + " ends: slime " + hp + ", " + player.Id + " at " + player.CacheTrans.position.ToString("F2") + " combo " + player.ComboCounter.ComboCount
-					+ " points " + allSling.HostCoopPoints + "/" + allSling.GuestCoopPoints);
-			}
 			if (panel.IsShowing && balloons.Own.Count == 0) Emote(panel, first, balloons);
 			// The All Sling: begun on either client, each drags its own players' sling skills at the slime until it ends.
 			if (!begun && allSling.IsUsing) { begun = true; allSlingHp = hp; Assert.True(AllSlingUI.I.UpperUI.gameObject.activeInHierarchy); }
