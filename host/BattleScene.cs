@@ -13,11 +13,12 @@ public static class BattleScene
 	{
 		Placeholder.Assets(Prefabs);
 		// The parameter index the battle's answer names holds that battle's assets (the lobby loads it);
-		// a circle link skill's bundle its parameters and effect.
+		// a circle link skill's bundle its parameters and effect; a sling skill's what its class reads.
 		Placeholder.CompleteAsset = asset => {
 			Host.NameSounds(asset);
 			if (asset is ParameterIndex && DataTransferManager.I != null && DataTransferManager.I.BattleData != null) QuestAssets(DataTransferManager.I.BattleData, (ParameterIndex)asset);
 			if (asset is AssetMap && asset.name == "CircleLinkSkill") CircleLinkSkill((AssetMap)asset);
+			if (asset is AssetMap) SkillBundles.Fill((AssetMap)asset);
 		};
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
 		// BattleManager's cameras under the camera root, each with its camera; the black one shows

@@ -37,18 +37,24 @@ public static class Host
 		// Every effect prefab carries an effect, which the effect manager pools and plays.
 		Placeholder.FolderClasses["Effects"] = "EffectBase";
 		// An effect whose code asks for its own class carries it (the combo and damage numbers, the
-		// labels, the coin and treasure drops); a sling skill's trajectory and impact points carry their point, its bullets (an effect parameter's glove, blade or rod bullet too) a bullet.
+		// labels, the coin and treasure drops); a sling skill's trajectory and impact points carry their point.
 		foreach (string effect in new[] { "Common_ComboLinkLabel ComboLinkLabelEffect", "Common_ComboNumbers ComboNumbers", "Common_DamageNumbers DamageNumbers",
 			"Common_Weakness WeaknessEffect", "EmotionBalloon EmotionBalloon", "Coin_Drop DropItemEffect", "TreasureBoxGimmick DropItemEffect" })
 			Placeholder.NamedClasses[effect.Split(' ')[0]] = effect.Split(' ')[1];
 		Placeholder.Rules["EffectBase"] = c => {
 			if (c.name == "SlingSkill_TrajectoryPoint" || c.name == "SlingSkill_ImpactPoint") Placeholder.Fill(c.gameObject.AddComponent(c.name.EndsWith("ImpactPoint") ? typeof(TrajectoryImpactPoint) : typeof(TrajectoryPoint)));
-			if (!c.name.StartsWith("bullet") && !c.name.EndsWith("Bullet")) return;
-			// A bullet flies as a kinematic body on the sling skill layer, whose colliders alone it meets.
-			c.gameObject.AddComponent<SlingSkillBullet>();
-			c.gameObject.AddComponent<SphereCollider>();
-			c.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-			c.gameObject.layer = LayerMask.NameToLayer("SlingSkillCollider");
+		};
+		// An effect the code asks for a game behaviour (its bullet, its beam's or sword's controller) carries it; a bullet flies as
+		// a kinematic body on the sling skill layer, whose colliders alone it meets.
+		Placeholder.Asked = (go, type) => {
+			if (type.Assembly != typeof(EffectBase).Assembly || !typeof(MonoBehaviour).IsAssignableFrom(type) || typeof(EffectBase).IsAssignableFrom(type)
+				|| type.IsAbstract || go.GetComponent<EffectBase>() == null) return null;
+			Component bullet = Placeholder.Fill(go.AddComponent(type));
+			if (!(bullet is SlingSkillBullet)) return bullet;
+			go.AddComponent<SphereCollider>();
+			go.AddComponent<Rigidbody>().isKinematic = true;
+			go.layer = LayerMask.NameToLayer("SlingSkillCollider");
+			return bullet;
 		};
 		// The project's physics: the sling skill layer meets no other layer.
 		for (int layer = 0; layer < 32; layer++) if (layer != LayerMask.NameToLayer("SlingSkillCollider")) Physics.IgnoreLayerCollision(LayerMask.NameToLayer("SlingSkillCollider"), layer);

@@ -43,6 +43,22 @@ namespace GameServer
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
 		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>(), evolvable = new List<JsonObject>();
 		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
+		/// The sling skills the gacha's weapons carry in turn, by the weapon each fights with (the glove's, blade's, lance's, hammer's, rod's).
+		static readonly string[] SlingSkills = { "w_0001 FireWave Fireroad FireBeam ArrowUp ArrowUpDark ArrowUpFire ArrowUpHoly ArrowUpIce ArrowUpThunder AttackDestruction BigCyclone "
+			+ "Boomerang BoomerangStar CosmicBurst Cure CureBeam CureRange DarkGaugeWave DarkPoursSword DarkSorcer DarkWave Darkroad DarkroadHeight DefenseDestruction DoubleWave "
+			+ "Dragon DrainBall DrainBall_Five DrainBall_Three EightSpreadBoomerang FireAndThunder FireAndThunderV1 FireBlast FireGaugeWave FirePoursSword FireSorcer Firebird "
+			+ "Firebird2 FireroadHeight FiveSpreadBoomerang FourSpreadBoomerang FreyjaDivineWind_US Glove GravityBlast HolyBlast HolyGaugeWave HolyPoursSword HolySorcer HolyWave "
+			+ "Holyroad HolyroadHeight IceBlast IceGaugeWave IcePoursSword IceSorcer IceWave Iceroad IceroadHeight LightningBeam LightningBlast LightningBolt LightningGaugeWave "
+			+ "LightningPoursSword LightningSorcer LightningWave Lightningroad LightningroadHeight Meteor MjolnirRage_US MjolnirRage_US_Dark MjolnirRage_US_Fire MjolnirRage_US_Holy "
+			+ "MjolnirRage_US_Ice MjolnirRage_US_Thunder MjolnirRage_US_Wind MoveDestruction MultiplePoursSword MultiplePoursSword2 MussiveSword QuickDestruction Reflectbeam "
+			+ "RevivePhoenix Shuriken SixSpreadBoomerang SpiralAir SpreadBoomerang SpreadShield StatusDestruction SummonBull SummonSlime SuperCure SuperCureRange "
+			+ "ThreeSpreadBoomerang Waterroad Wind WindBlast WindGaugeWave WindPoursSword WindSorcer WindWave Windroad WindroadHeight",
+			"w_b_1001_01 Blade BladeFireArrow DarkPierceBeam Fencegate FirePierceBeam Hand HolyPierceBeam IcePierceBeam LightningBigBang LightningPierceBeam MeteorStorm "
+			+ "MeteorStormHeal ShiningArrow ThrowObject WindPierceBeam",
+			"w_l_1003_01 DarkDagger FireDagger GateOfBabylonDark GateOfBabylonFire GateOfBabylonHoly GateOfBabylonIce GateOfBabylonThunder GateOfBabylonWind HolyDagger "
+			+ "HomingLance IceDagger IceShot Lance Lancebirst Lancegate LightningDagger LightningShot RaisingsunDagger WindDagger",
+			"w_h_1002_01 Hammer", "w_r_1004_01 Rod" };
+		int slingDrawn; // the draws' sling skills so far
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
@@ -184,6 +200,18 @@ namespace GameServer
 				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
 				["evolveMaterials"] = new JsonArray(), ["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" }), ["usedList"] = new JsonArray() };
+		}
+
+		/// A drawn weapon: the next sling skill in turn, on the weapon it fights with, its bundle named by its path and version.
+		JsonObject SlingWeapon()
+		{
+			var turn = SlingSkills.SelectMany(k => k.Split(' ').Skip(1).Select(c => (model: k.Split(' ')[0], skill: "SlingSkill_" + c))).ToArray();
+			var (model, skill) = turn[slingDrawn++ % turn.Length];
+			JsonObject weapon = Equipment(model, 1, -1);
+			weapon["haveSling"] = true;
+			weapon["skills"] = new JsonArray(new JsonObject { ["id"] = 10 + slingDrawn, ["name"] = skill, ["description"] = "The sling skill " + skill + ".", ["classname"] = skill,
+				["skillType"] = 0, ["rate"] = 10, ["path"] = "battle/skill/" + skill, ["version"] = 1 });
+			return weapon;
 		}
 
 		/// The one recipe, of two pieces; complete, it gives its piece, a weapon.
@@ -638,7 +666,7 @@ namespace GameServer
 				bool lesson = (tutorialFlag & (QUEST2 | GACHA)) == QUEST2;
 				if (!lesson && (int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
 				if (lesson) tutorialFlag |= GACHA; else myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
-				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, -1)).ToList();
+				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => SlingWeapon()).ToList();
 				equipments.AddRange(drawn);
 				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));
 			case "/gold/purchaseitemlist":

@@ -81,6 +81,10 @@ namespace UnityEngine
 		/// holds beside it, as the host describes the prefabs (nothing unless it does).
 		public static Action<Component> Complete = main => { };
 
+		/// A component an object lacks when the game's code asks it for one, which the project's prefab
+		/// holds as the code uses it (an effect flown as a bullet), as the host describes it; else null.
+		public static Func<GameObject, Type, Component> Asked = (go, type) => null;
+
 		/// Fills a data asset (given blank) as the project's asset holds it, as the host describes it.
 		public static Action<Object> CompleteAsset = asset => { };
 

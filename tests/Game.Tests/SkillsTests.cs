@@ -234,6 +234,49 @@ public class SkillsTests
 		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms), 600), line => line.Contains("NullReferenceException"));
 	}
 
+	/// The gacha's weapons carry the sling skills in turn: the ten draws' first (a wave, whose bundle holds the effects and
+	/// parameter its class reads) worn by the leader, the second (a road, whose effect its code flies as a bullet) by the
+	/// second character, as the equipment menu puts them on; in the quest picked in the quest menu, each at its turn, its
+	/// gauge full, enters its sling skill through the face's and the skill select's buttons, hits the slime and ends its turn.
+	static void DrawnSlingSkillsHit()
+	{
+		Menu_Home home = UiTests.AtHome();
+		GachaGetModel drawn = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<GachaGetModel>("/gacha/get", HTTP.MakePostParams2("sId", "2"), m => drawn = m);
+		UiTests.Until(() => drawn != null);
+		for (int chara = 1; chara <= 2; chara++)
+		{
+			CharaModels worn = null;
+			Singleton<HTTPRequest2>.I.RequestAPI<CharaModels>("/chara/changeequipment", HTTP.MakePostParams2("charaId", chara.ToString(), "equipmentId", drawn.equipments[chara - 1].id.ToString(), "position", "1"), m => worn = m);
+			UiTests.Until(() => worn != null);
+		}
+		UiTests.Tap(BattleTests.ToPartyConfirmation(home), "ButtonQuestStart");
+		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		foreach (string name in new[] { "Player0", "Player1" })
+		{
+			var player = (Player)BattleManager.I.StageObjectManager.Players.Single(p => p.name == name);
+			BattleTests.Play(() => BattleManager.I.CurrentPlayer == player && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD);
+			CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+			int hp = slime.Status.HP;
+			player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
+			var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
+			UiTests.Tap(UiTests.Button(face, "SkillButton" + System.Array.FindIndex(face.StatusRings, r => r.Player == player)));
+			UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_SkillSelect>(false), "slingSkillButton"));
+			Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
+			Assert.Equal(drawn.equipments[name == "Player0" ? 0 : 1].skills[0].classname, player.GetComponent<SlingSkillBase>().GetType().Name);
+			BattleTests.Shoot(player, slime);
+			UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.SLING_HOLD, 20);
+			Assert.NotEqual(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
+			Assert.True(slime.Status.HP < hp, name + "'s sling skill did not hit the slime");
+		}
+	}
+
+	[Fact]
+	public void SlingSkillsOfDrawnWeaponsHitAndEndTheirTurns()
+	{
+		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(DrawnSlingSkillsHit), 300), line => line.Contains("Exception"));
+	}
+
 	/// A link skill: the second character's body carries a circle link skill (its parameters in the
 	/// skill's bundle); when the leader's shot runs into it, the circle goes off around it and
 	/// reaches the slime.

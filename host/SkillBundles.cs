@@ -1,0 +1,79 @@
+// The start: what a sling skill's bundle holds (the project holds none of them), by one rule from the
+// skill's class: each name its code reads the bundle by, a parameter (its numbers the names the code
+// reads) for a name of a parameter, else a blank effect of that name.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class SkillBundles
+{
+	/// Fills the bundle named after a sling skill class (battle/skill/<class>); others are left.
+	public static void Fill(AssetMap bundle)
+	{
+		Type skill = Placeholder.GameType(bundle.name);
+		if (skill == null || !typeof(SlingSkillBase).IsAssignableFrom(skill)) return;
+		var chain = new List<Type>();
+		for (Type t = skill; t != typeof(SlingSkillBase); t = t.BaseType) chain.Add(t);
+		const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		// The names the bundle is read by: the strings of its PrepareAssets and of its string properties (the keys).
+		string[] keys = chain.SelectMany(t => t.GetMethods(all).Where(m => m.Name == "PrepareAssets" || m.IsSpecialName && m.Name.StartsWith("get_") && m.ReturnType == typeof(string)))
+			.SelectMany(Strings).Where(s => !s.Contains("/")).Distinct().ToArray();
+		// The parameters the class holds (its sling skill parameter, a sound parameter), by their fields and properties.
+		var parameters = chain.SelectMany(t => t.GetFields(all).Select(f => (f.Name, f.FieldType)).Concat(t.GetProperties(all).Select(p => (p.Name, p.PropertyType))))
+			.Where(p => typeof(ScriptableObject).IsAssignableFrom(p.Item2)).ToArray();
+		string[] numbers = chain.SelectMany(t => t.GetMethods(all)).SelectMany(Strings).Where(s => s.Length > 1 && s.All(c => char.IsLetterOrDigit(c) || c == '_')).Distinct().ToArray();
+		bundle.Keys = keys;
+		bundle.Assets = keys.Select(key => {
+			Type type = parameters.Where(p => Stem(p.Item1) == key.ToLowerInvariant() || key.ToLowerInvariant().Contains("param") && typeof(SlingSkillParameter).IsAssignableFrom(p.Item2))
+				.Select(p => p.Item2).OrderByDescending(Depth).FirstOrDefault() ?? (key.ToLowerInvariant().Contains("param") ? typeof(SlingSkillParameter) : null);
+			if (type == null) return Resources.Load("Effects/" + skill.Name + "/" + key);
+			var parameter = ScriptableObject.CreateInstance(type);
+			Host.NameSounds(parameter);
+			if (parameter is SlingSkillParameter) Numbers((SlingSkillParameter)parameter, numbers);
+			return (UnityEngine.Object)parameter;
+		}).ToArray();
+	}
+
+	static int Depth(Type type) { return type.BaseType == null ? 0 : 1 + Depth(type.BaseType); }
+
+	/// A parameter field's name as the bundle's key ("m_separameter": "se").
+	static string Stem(string field)
+	{
+		return field.ToLowerInvariant().Replace("m_", "").Replace("parameter", "");
+	}
+
+	/// The parameter's numbers, each 1 (a length, which reaches across the field, 10; a vector list one vector up), sorted by name as its searches need.
+	static void Numbers(SlingSkillParameter parameter, string[] names)
+	{
+		foreach (FieldInfo list in parameter.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Concat(typeof(SlingSkillParameter).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)).Where(f => f.FieldType.IsArray).Distinct())
+		{
+			Type entry = list.FieldType.GetElementType();
+			Array values = Array.CreateInstance(entry, names.Length);
+			for (int i = 0; i < names.Length; i++)
+			{
+				object value = Activator.CreateInstance(entry, names[i]);
+				FieldInfo number = entry.GetField("value");
+				int one = names[i].EndsWith("DISTANCE") || names[i].EndsWith("RANGE") || names[i].EndsWith("RADIUS") ? 10 : 1;
+				number.SetValue(value, number.FieldType == typeof(int) ? one : number.FieldType == typeof(float) ? (float)one : (object)new[] { Vector3.up });
+				values.SetValue(value, i);
+			}
+			Array.Sort((string[])names.Clone(), values);
+			list.SetValue(parameter, values);
+		}
+	}
+
+	/// The strings a method's code loads (its ldstr instructions).
+	static IEnumerable<string> Strings(MethodBase method)
+	{
+		byte[] code = method.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+		for (int i = 0; i + 4 < code.Length; i++)
+		{
+			if (code[i] != 0x72 || code[i + 4] != 0x70) continue;
+			string s = null;
+			try { s = method.Module.ResolveString(BitConverter.ToInt32(code, i + 1)); } catch (ArgumentException) { }
+			if (s != null) yield return s;
+		}
+	}
+}
