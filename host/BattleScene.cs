@@ -13,11 +13,10 @@ public static class BattleScene
 	{
 		Placeholder.Assets(Prefabs);
 		// The parameter index the battle's answer names holds that battle's assets (the lobby loads it);
-		// a circle link skill's bundle its parameters and effect; a sling skill's what its class reads.
+		// a sling or link skill's bundle what its class reads.
 		Placeholder.CompleteAsset = asset => {
 			Host.NameSounds(asset);
 			if (asset is ParameterIndex && DataTransferManager.I != null && DataTransferManager.I.BattleData != null) QuestAssets(DataTransferManager.I.BattleData, (ParameterIndex)asset);
-			if (asset is AssetMap && asset.name == "CircleLinkSkill") CircleLinkSkill((AssetMap)asset);
 			if (asset is AssetMap) SkillBundles.Fill((AssetMap)asset);
 		};
 		SceneBuilder.AddEngine<Camera>("Camera").tag = "MainCamera";
@@ -290,16 +289,6 @@ public static class BattleScene
 		DataTransferManager.I.QuestInfo = new QuestInfo { PartnerId = string.Empty, QuestId = questId.ToString() };
 		DataTransferManager.I.ParameterIndex = QuestAssets(DataTransferManager.I.BattleData);
 		SceneManager.I.Load(SceneManager.Scene.Battle);
-	}
-
-	/// A circle link skill's bundle: its parameters (the skill of id 1, whose circle reaches across the field) and its effect.
-	static void CircleLinkSkill(AssetMap bundle)
-	{
-		var circles = ScriptableObject.CreateInstance<CircleLinkSkillListParameter>();
-		circles.LinkSkillList = new List<CircleLinkSkillParameter> { new CircleLinkSkillParameter { Id = 1, Power = 300, Radius = 10, StopTime = 0.5f, EffectSize = 1,
-			EffectNameKey = "effect", Attribute = new List<AttackAttributes>(), Status = new List<StatusAttributes>() } };
-		bundle.Keys = new[] { "parameter", "effect" };
-		bundle.Assets = new UnityEngine.Object[] { circles, Resources.Load("Effects/LinkSkill_Circle") };
 	}
 
 	/// The quest's data assets, which the project does not hold: the parameter index (each phase's

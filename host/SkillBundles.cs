@@ -9,10 +9,11 @@ using UnityEngine;
 
 public static class SkillBundles
 {
-	/// Fills the bundle named after a sling skill class (battle/skill/<class>); others are left.
+	/// Fills the bundle named after a sling or link skill class (battle/skill/<class>); others are left.
 	public static void Fill(AssetMap bundle)
 	{
 		Type skill = Placeholder.GameType(bundle.name);
+		if (skill != null && typeof(LinkSkillBase).IsAssignableFrom(skill)) { Link(bundle, skill); return; }
 		if (skill == null || !typeof(SlingSkillBase).IsAssignableFrom(skill)) return;
 		var chain = new List<Type>();
 		for (Type t = skill; t != typeof(SlingSkillBase); t = t.BaseType) chain.Add(t);
@@ -34,6 +35,31 @@ public static class SkillBundles
 			if (parameter is SlingSkillParameter) Numbers((SlingSkillParameter)parameter, numbers);
 			return (UnityEngine.Object)parameter;
 		}).ToArray();
+	}
+
+	/// A link skill's bundle: its parameter list (named "parameter"), whose entry of the skill's id 1 names its effects by its
+	/// fields (EffectNameKey: "effect"), a power 300, a length 10, a time half a second, every other number 1 and switch on,
+	/// a list of directions straight ahead and no attributes; and the effects it names.
+	static void Link(AssetMap bundle, Type skill)
+	{
+		var list = ScriptableObject.CreateInstance(skill.Assembly.GetType(skill.Name + "ListParameter"));
+		FieldInfo entries = list.GetType().GetField("LinkSkillList");
+		object entry = Activator.CreateInstance(entries.FieldType.GetGenericArguments()[0]);
+		var keys = new List<string> { "parameter" };
+		foreach (FieldInfo f in entry.GetType().GetFields())
+		{
+			string name = f.Name;
+			if (f.FieldType == typeof(string)) keys.Add(name = char.ToLowerInvariant(name[0]) + name.Substring(1).Replace("NameKey", ""));
+			object value = f.FieldType == typeof(string) ? name : f.FieldType == typeof(bool) ? true : f.FieldType == typeof(List<float>) ? new List<float> { 0f }
+				: f.Name == "Id" ? 1 : f.FieldType == typeof(float) ? (name.Contains("Power") ? 300f : name.Contains("Radius") || name.Contains("Range") || name.Contains("EndPoint") ? 10f : name.Contains("Time") ? 0.5f : 1f)
+				: f.FieldType == typeof(int) ? (object)1 : f.FieldType.IsGenericType ? Activator.CreateInstance(f.FieldType) : f.GetValue(entry);
+			f.SetValue(entry, value);
+		}
+		var one = (System.Collections.IList)Activator.CreateInstance(entries.FieldType);
+		one.Add(entry);
+		entries.SetValue(list, one);
+		bundle.Keys = keys.ToArray();
+		bundle.Assets = keys.Select(key => key == "parameter" ? list : Resources.Load("Effects/" + skill.Name + "/" + key)).ToArray();
 	}
 
 	static int Depth(Type type) { return type.BaseType == null ? 0 : 1 + Depth(type.BaseType); }

@@ -168,6 +168,14 @@ namespace GameServer
 			JsonObject head = Equipment("h_0001_%s", 2, -1);
 			head["gender"] = 2;
 			equipments.Add(head);
+			// Spare bodies, not worn, each carrying a link skill of another kind (its bundle the battle loads once it is worn).
+			foreach (string link in new[] { "Discrete", "Linear", "Spread", "Status" })
+			{
+				JsonObject body = Equipment("b_0002_%s", 3, -1);
+				body["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = link + " link", ["description"] = "A " + link.ToLowerInvariant() + " link skill.",
+					["classname"] = link + "LinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/" + link + "LinkSkill", ["version"] = 1 });
+				equipments.Add(body);
+			}
 			// An element whose one piece fits a slot of that shape (each piece has one).
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",

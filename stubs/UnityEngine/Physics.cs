@@ -143,7 +143,7 @@ namespace UnityEngine
 		static readonly Dictionary<Rigidbody, Vector3> placed = new Dictionary<Rigidbody, Vector3>();
 		static readonly Dictionary<Rigidbody, HashSet<Collider>> touching = new Dictionary<Rigidbody, HashSet<Collider>>();
 
-		/// Once a frame: a kinematic body moved since the last frame whose collider's box meets another
+		/// Once a frame: a kinematic body (or a trigger of a body the physics moves) moved since the last frame whose collider's box meets another
 		/// collider's (of a layer its own meets) gets OnTriggerEnter where either is a trigger, else
 		/// OnCollisionEnter where the other belongs to a body the physics moves (a kinematic body meets
 		/// no static collider), once until they part. The bodies the physics would move are moved by the
@@ -157,12 +157,12 @@ namespace UnityEngine
 				Vector3 last;
 				bool moved = placed.TryGetValue(body, out last) && last != body.position;
 				placed[body] = body.position;
-				if (!moved || !body.isKinematic || !body.detectCollisions) continue;
+				if (!moved || !body.detectCollisions) continue;
 				all = all ?? Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
 				HashSet<Collider> met;
 				if (!touching.TryGetValue(body, out met)) touching[body] = met = new HashSet<Collider>();
 				var now = new HashSet<Collider>();
-				foreach (Collider own in body.GetComponentsInChildren<Collider>().Where(c => c.enabled))
+				foreach (Collider own in body.GetComponentsInChildren<Collider>().Where(c => c.enabled && (body.isKinematic || c.isTrigger)))
 					foreach (Collider other in all.Where(c => c.GetComponentInParent<Rigidbody>() != body && !ignored[own.gameObject.layer, c.gameObject.layer] && c.bounds.Intersects(own.bounds)))
 					{
 						Rigidbody otherBody = other.GetComponentInParent<Rigidbody>();

@@ -295,6 +295,35 @@ public class SkillsTests
 		Assert.Equal(800 - 600, slime.Status.HP);
 	}
 
+	/// A link skill of another kind: the second character wears the user's spare body of the spread link skill (its
+	/// parameters in its bundle), as the equipment menu puts it on; in the quest picked in the quest menu, the leader's
+	/// shot runs into it, and its bullets fly out and reach the slime.
+	static void SpreadLinkSkillTriggers()
+	{
+		Menu_Home home = UiTests.AtHome();
+		EquipmentModel body = UiTests.OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.skills.Any(k => k.classname == "SpreadLinkSkill"));
+		CharaModels worn = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<CharaModels>("/chara/changeequipment", HTTP.MakePostParams2("charaId", "2", "equipmentId", body.id.ToString(), "position", "3"), m => worn = m);
+		UiTests.Until(() => worn != null);
+		UiTests.Tap(BattleTests.ToPartyConfirmation(home), "ButtonQuestStart");
+		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		var leader = (Player)BattleManager.I.StageObjectManager.Players.Single(p => p.name == "Player0");
+		var ally = BattleManager.I.StageObjectManager.Players.Single(p => p.name == "Player1");
+		BattleTests.Play(() => BattleManager.I.CurrentPlayer == leader && leader.State.Current == Logic_Character_State.STATE.ATTACK_HOLD);
+		Assert.IsType<SpreadLinkSkill>(ally.GetComponent<LinkSkillBase>());
+		CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		int hp = slime.Status.HP;
+		BattleTests.Shoot(leader, ally);
+		UiTests.Until(() => slime.Status.HP < hp, 20);
+		Assert.True(slime.Status.HP < hp, "the spread link skill's bullets did not reach the slime");
+	}
+
+	[Fact]
+	public void ASpreadLinkSkillOfASpareBodyFiresWhenItsWearerIsRunInto()
+	{
+		Isolated.Run(typeof(SkillsTests), nameof(SpreadLinkSkillTriggers), 300);
+	}
+
 	[Fact]
 	public void LinkSkillOfAnAllyIsTriggeredByRunningIntoIt()
 	{
