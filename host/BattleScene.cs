@@ -81,6 +81,8 @@ public static class BattleScene
 		SceneBuilder.Add("ExtraPhaseBossEffect", "ExtraPhaseBossEffect");
 		// A long touch on a monster opens its info.
 		SceneBuilder.Add("LibraInputHandler", "LibraInputHandler");
+		// The players' emotes: the emote panel's picks shown and sent, the partner's shown.
+		SceneBuilder.Add("PlayerEmoteHandler", "PlayerEmoteHandler");
 		// The help page that a quest's first battle opens with (found by its class).
 		SceneBuilder.Add("BattleHelpWindow", "BattleHelpWindow");
 		// The co-op manager finds the all-sling skill manager on its own object, and the realtime
@@ -91,6 +93,8 @@ public static class BattleScene
 		foreach (GameObject part in new[] { lower.HandGem1, lower.HandGem2, lower.Frame, lower.StartButton.gameObject, allSling.UpperUI.HandshakeGem })
 			part.AddComponent<GUIAnchor>();
 		allSling.UpperUI.TimeBar.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+		// Its upper UI, the skill's timer, is off until the skill begins (which turns it on).
+		allSling.UpperUI.gameObject.SetActive(false);
 		// Its title fades in by its emission and out by its colour.
 		allSling.Logo.gameObject.AddComponent<GUIEmissionFader>();
 		allSling.Logo.gameObject.AddComponent<GUIColorFader>();

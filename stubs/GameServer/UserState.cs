@@ -23,7 +23,7 @@ namespace GameServer
 			REGISTER_SLINGSHOT_ACCOUNT_LOGIN_DIFFERENT_EMAIL_OR_PASSWORD_MSG = 128;
 
 		/// The tutorial flag's lessons, as the game's TUTORIAL_FLAG bits number them.
-		const int QUEST = 1 << 1, QUEST2 = 1 << 3, GACHA = 1 << 5;
+		const int QUEST = 1 << 1, EQUIP = 1 << 2, QUEST2 = 1 << 3, COMPO = 1 << 4, GACHA = 1 << 5, MULTI = 1 << 6, EQUIP2 = 1 << 7;
 
 		/// The main monster of the Forest's, co-op and tower quests, as the game numbers its kinds (the slime).
 		public const int QuestMonster = 202;
@@ -59,6 +59,7 @@ namespace GameServer
 			+ "HomingLance IceDagger IceShot Lance Lancebirst Lancegate LightningDagger LightningShot RaisingsunDagger WindDagger",
 			"w_h_1002_01 Hammer", "w_r_1004_01 Rod" };
 		int slingDrawn; // the draws' sling skills so far
+		string retryToken; List<JsonObject> retryDrawn; // the retry the last draw granted, and the pieces it redoes
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
 		readonly HashSet<int> following = new HashSet<int>(), cleared = new HashSet<int>();
@@ -68,10 +69,14 @@ namespace GameServer
 		const int SubQuest = 1000 + QuestMonster;
 		/// The experience the user reaches level lv + 1 at.
 		static int RequiredExperience(int lv) { return 10 * lv * (lv + 1); }
+		/// The skill experience a piece reaches skill level lv at, by the game's curve (each level 500 x floor(75 (lv - 1)^1.1) more).
+		static int SkillExperience(int lv) { return Enumerable.Range(2, Math.Max(0, lv - 1)).Sum(l => (int)Math.Floor(75 * Math.Pow(l - 1, 1.1)) * 500); }
 		readonly HashSet<int> pieces = new HashSet<int> { 1 }; // the recipe's pieces held
 		/// Forest 1's phases, and the Forest's quests of the game's other battles: the friendly NPC's to protect (quest type 1), the bonus stage
 		/// (type 2, of a turn limit) and the extra phase's, whose phase is followed by one of the extra monster (the bat).
 		const int ForestPhases = 3, EscortQuest = 11, BonusQuest = 12, ExtraQuest = 13, ExtraMonster = 9, BonusTurns = 10;
+		/// The multi quest's phases: the first two's defeats fill the co-op players' All Sling bar, which the last's battle can use.
+		const int CoopPhases = 3;
 		static readonly (int id, string name)[] ForestQuests = { (EscortQuest, "Forest escort"), (BonusQuest, "Forest bonus"), (ExtraQuest, "Forest extra") };
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
@@ -127,6 +132,7 @@ namespace GameServer
 			for (int chara = 1; chara <= 3; chara++)
 				foreach (string[] s in starters) equipments.Add(Equipment(chara > 1 && s[1] == "1" ? "w_g_000" + (chara + 2) : s[0], int.Parse(s[1]), chara));
 			// The leader's weapon carries a sling skill; the second character's body a link skill (its asset the battle loads).
+			equipments[2]["equipmentId"] = 20002; // the leader's initial body, whose change the equip lesson teaches
 			equipments[0]["haveSling"] = true;
 			equipments[0]["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Fire blast", ["description"] = "A blast of fire where the shot lands.",
 				["classname"] = "SlingSkill_FireBlast", ["skillType"] = 0, ["rate"] = 10 });
@@ -150,7 +156,7 @@ namespace GameServer
 			consumables.Add(new JsonObject { ["id"] = 1, ["name"] = "Stamina potion", ["desc"] = "Refills stamina.", ["model"] = "c_0001", ["modelVersion"] = 1, ["count"] = 2 });
 			// Materials: an enhance material (its experience raises a piece's level) and an evolve material.
 			items.Add(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 5, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0002",
-				["compoFlag"] = true, ["experience"] = 100, ["compoPrice"] = 50 });
+				["compoFlag"] = true, ["experience"] = 100, ["skillExperience"] = 40000, ["compoPrice"] = 50 });
 			items.Add(new JsonObject { ["id"] = 3, ["name"] = "Evolve stone", ["count"] = 2, ["rarity"] = 10, ["material"] = 1, ["price"] = 10, ["model"] = "i_0003", ["compoFlag"] = false });
 			// The gender change item: one changes a piece's gender.
 			genderTicket = new JsonObject { ["id"] = 4, ["name"] = "Gender ticket", ["count"] = 2, ["rarity"] = 10, ["material"] = 0, ["price"] = 10, ["model"] = "i_0004", ["compoFlag"] = false, ["egcn"] = 1 };
@@ -168,10 +174,20 @@ namespace GameServer
 			JsonObject head = Equipment("h_0001_%s", 2, -1);
 			head["gender"] = 2;
 			equipments.Add(head);
+			// A spare SS body, not worn, with a link skill: its skill levels by the materials' skill experience (the magic stone's),
+			// it awakens once with an SS awakening item (each adding a tenth of its top defence), and an upper item breaks its limit by one more.
+			JsonObject ss = Equipment("b_0002_%s", 3, -1);
+			foreach (var (key, value) in new (string, JsonNode)[] { ("rarity", 50), ("gender", 1), ("skillLevel", 1), ("maxSkillLevel", 5), ("nextSkillLevelExperience", SkillExperience(2)),
+				("maxAwakeNum", 1), ("upperAwakeNum", 1), ("awakeRate", 0.1), ("minValue", 50), ("maxValue", 100), ("growth", 1), ("addedParamByAwake", 0) }) ss[key] = value;
+			ss["skills"] = new JsonArray(new JsonObject { ["id"] = 5, ["name"] = "Fire ring", ["description"] = "A ring of fire around its wearer.",
+				["classname"] = "CircleLinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/CircleLinkSkill", ["version"] = 1 });
+			equipments.Add(ss);
+			items.Add(new JsonObject { ["id"] = 402, ["name"] = "SS awakening orb", ["count"] = 2, ["rarity"] = 50, ["material"] = 99, ["price"] = 10, ["model"] = "i_0402", ["compoFlag"] = false });
+			items.Add(new JsonObject { ["id"] = 405, ["name"] = "Limit breaker", ["count"] = 1, ["rarity"] = 50, ["material"] = 99, ["price"] = 10, ["model"] = "i_0405", ["compoFlag"] = false, ["upc"] = 1 });
 			// Spare bodies, not worn, each carrying a link skill of another kind (its bundle the battle loads once it is worn).
 			foreach (string link in new[] { "Discrete", "Linear", "Spread", "Status" })
 			{
-				JsonObject body = Equipment("b_0002_%s", 3, -1);
+				JsonObject body = Equipment("b_0003_%s", 3, -1);
 				body["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = link + " link", ["description"] = "A " + link.ToLowerInvariant() + " link skill.",
 					["classname"] = link + "LinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/" + link + "LinkSkill", ["version"] = 1 });
 				equipments.Add(body);
@@ -193,6 +209,7 @@ namespace GameServer
 				gachas.Add(new JsonObject { ["id"] = gachaId, ["nm"] = name, ["pr"] = price, ["sAt"] = Now, ["eAt"] = Now + 86400,
 					["eqs"] = new JsonArray(Equipment("w_0002", 1, -1)), ["reqs"] = new JsonArray(Equipment("w_0002", 1, -1)), ["ifa"] = new JsonArray(),
 					["ap"] = "GachaShowCase", ["av"] = 1, ["sap"] = "GachaSlimeHige", ["sav"] = 1, ["cap"] = "GachaDisplayCar", ["cav"] = 1 });
+				if (count == 10) { gachas.Last()["retryMessage"] = "Not happy? The slime redoes your draw!"; gachas.Last()["canRetry"] = true; } // the ten draws offer a retry
 			}
 			presents.Add(new JsonObject { ["id"] = "p1", ["text"] = "Welcome gift", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "5" });
 			presents.Add(new JsonObject { ["id"] = "p2", ["text"] = "Starter coins", ["createdAt"] = Now, ["type"] = 2, ["attributes"] = "100" });
@@ -424,21 +441,45 @@ namespace GameServer
 				if (worn == null || (int)equipment["position"] != Id("position")) return Error(ERR_CHARA_INVALID_EQUIPMENT_POSITION, "Not for this place.");
 				worn["equipCharaId"] = -1;
 				equipment["equipCharaId"] = Id("charaId");
+				tutorialFlag |= (tutorialFlag & QUEST2) != 0 ? EQUIP | EQUIP2 : EQUIP; // the equip lessons, the second once past the quest's
 				return With(("charas", Charas()));
-			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100
+			case "/equipment/compo": // the materials' experience raises the piece's level, a level each 100, for the base's cost / 10 x each one's price
 				equipment = Owned(Id("baseId"));
 				if (equipment == null) return Error(ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND, "No such equipment.");
 				var materials = Materials(Field("items"));
 				if (materials == null) return Error(ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH, "Not enough materials.");
-				int price = materials.Sum(m => (int?)m.item["compoPrice"] * m.count ?? 0), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
+				int price = materials.Sum(m => (int)Math.Round((int)equipment["cost"] / 10f * ((int?)m.item["compoPrice"] ?? 0) * m.count)), experience = materials.Sum(m => (int?)m.item["experience"] * m.count ?? 0);
 				if ((int)my["money"] < price) return Error(ERR_EQUIPMENT_COMPO_LACK_MONEY, "Not enough money.");
 				Spend(materials, price);
+				tutorialFlag |= COMPO;
 				int from = (int)equipment["level"];
 				equipment["currentExperience"] = ((int?)equipment["currentExperience"] ?? 0) + experience;
 				equipment["level"] = Math.Min((int)equipment["maxLevel"], 1 + (int)equipment["currentExperience"] / 100);
 				equipment["levelExperience"] = 100 * ((int)equipment["level"] - 1);
 				equipment["nextLevelExperience"] = 100 * (int)equipment["level"];
 				equipment["atk"] = 100 + 10 * ((int)equipment["level"] - 1);
+				// The skill experience raises the skill level by the game's curve; an awakening item of the piece's rarity awakens it once each up to
+				// its maximum, and an upper item raises that maximum by its upc, as far as the piece's limit goes.
+				int skillExperience = materials.Sum(m => (int?)m.item["skillExperience"] * m.count ?? 0), maxSkill = (int?)equipment["maxSkillLevel"] ?? 0;
+				int rarity = (int)equipment["rarity"], awakening = materials.Where(m => (int)m.item["id"] == (rarity == 50 ? 402 : rarity == 35 || rarity == 40 ? 401 : 0)).Sum(m => m.count);
+				int upper = Math.Min((int?)equipment["upperAwakeNum"] ?? 0, materials.Where(m => (int)m.item["id"] >= 405 && (int)m.item["id"] <= 409 && rarity >= 50).Sum(m => ((int?)m.item["upc"] ?? 0) * m.count));
+				if (maxSkill > 0)
+				{
+					equipment["currentSkillExperience"] = ((int?)equipment["currentSkillExperience"] ?? 0) + skillExperience;
+					equipment["skillLevel"] = Enumerable.Range(1, maxSkill).Last(l => SkillExperience(l) <= (int)equipment["currentSkillExperience"]);
+					equipment["skillLevelExperience"] = SkillExperience((int)equipment["skillLevel"]);
+					equipment["nextSkillLevelExperience"] = SkillExperience(Math.Min(maxSkill, (int)equipment["skillLevel"] + 1));
+				}
+				if (awakening > 0)
+				{
+					equipment["awake"] = Math.Min((int)equipment["maxAwakeNum"], ((int?)equipment["awake"] ?? 0) + awakening);
+					equipment["addedParamByAwake"] = (int)Math.Round((double)equipment["awakeRate"] * (int)equipment["awake"] * (int)equipment["maxValue"]);
+				}
+				if (upper > 0)
+				{
+					equipment["maxAwakeNum"] = (int)equipment["maxAwakeNum"] + upper;
+					equipment["upperAwakeNum"] = (int)equipment["upperAwakeNum"] - upper;
+				}
 				// The levels passed, from the one it had to the one it reached, with each one's experience band and attack.
 				var levels = Enumerable.Range(from, (int)equipment["level"] - from + 1).ToArray();
 				Func<Func<int, int>, JsonArray> each = f => new JsonArray(levels.Select(l => (JsonNode)f(l)).ToArray());
@@ -543,8 +584,9 @@ namespace GameServer
 			case "/quest/dungeonlist":
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", false), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
+				if ((tutorialFlag & GACHA) != 0) tutorialFlag |= MULTI; // the co-op lesson, which follows the gacha's, leads here
 				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
-					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
+					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = CoopPhases, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
 					("strangers", new JsonArray(others.Where(o => !following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
@@ -572,7 +614,7 @@ namespace GameServer
 				Func<int, int, JsonObject> Phase = (kind, no) => new JsonObject { ["phaseId"] = no, ["mainEnemy"] = kind, ["layoutNo"] = Id("questId"), ["no"] = no,
 					["level"] = 1, ["reward"] = new JsonObject { ["money"] = 100, ["experience"] = 10, ["items"] = new JsonArray(), ["equipment"] = new JsonObject { ["model"] = "" } } };
 				bool forest = path == "/quest/battle";
-				var phases = new JsonArray(Enumerable.Range(1, forest && Id("questId") == 1 ? ForestPhases : 1).Select(no => (JsonNode)Phase(questName == null ? QuestMonster : mainEnemy, no)).ToArray());
+				var phases = new JsonArray(Enumerable.Range(1, forest && Id("questId") == 1 ? ForestPhases : path == "/coop/battle" ? CoopPhases : 1).Select(no => (JsonNode)Phase(questName == null ? QuestMonster : mainEnemy, no)).ToArray());
 				if (forest && Id("questId") == ExtraQuest) phases[0]["e"] = Phase(ExtraMonster, 1);
 				// The bonus stage's phase is fought within its turn limit; its bonus rewards by the turns left.
 				if (forest && Id("questId") == BonusQuest) phases[0]["turnLimit"] = BonusTurns;
@@ -672,11 +714,17 @@ namespace GameServer
 				if (gacha == null) return Error(ERR_ITEM_NOT_EXIST, "No such gacha.");
 				// The gacha lesson's draw (QUEST2 held, GACHA not) is free, and ends the lesson.
 				bool lesson = (tutorialFlag & (QUEST2 | GACHA)) == QUEST2;
-				if (!lesson && (int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
-				if (lesson) tutorialFlag |= GACHA; else myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
+				// A retry (the token the last draw granted) redoes that draw for free: its pieces are taken back.
+				bool retry = retryToken != null && Field("rt") == retryToken;
+				if (!lesson && !retry && (int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
+				if (lesson) tutorialFlag |= GACHA; else if (!retry) myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
+				if (retry) equipments.RemoveAll(retryDrawn.Contains);
 				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => SlingWeapon()).ToList();
 				equipments.AddRange(drawn);
-				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)));
+				// A paid draw of a gacha offering a retry (its message) is granted one.
+				retryToken = !lesson && !retry && gacha["retryMessage"] != null ? Guid.NewGuid().ToString("N") : null;
+				retryDrawn = drawn;
+				return With(("myExt", new JsonObject { ["myExt"] = MyExt() }), ("isPresent", false), ("equipments", List(drawn)), ("retryToken", retryToken));
 			case "/gold/purchaseitemlist":
 				return With(("goldItems", new JsonArray(new JsonObject { ["productId"] = "gem10", ["goldCount"] = 10, ["price"] = 0.99 })), ("myExt", MyExt()));
 			case "/gold/canpurchase":
