@@ -50,6 +50,22 @@ namespace GameServer
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();
 		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>(), evolvable = new List<JsonObject>();
 		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
+		/// The sling skills the gacha's weapons carry in turn, by the weapon each fights with (the glove's, blade's, lance's, hammer's, rod's).
+		static readonly string[] SlingSkills = { "w_0001 FireWave Fireroad FireBeam ArrowUp ArrowUpDark ArrowUpFire ArrowUpHoly ArrowUpIce ArrowUpThunder AttackDestruction BigCyclone "
+			+ "Boomerang BoomerangStar CosmicBurst Cure CureBeam CureRange DarkGaugeWave DarkPoursSword DarkSorcer DarkWave Darkroad DarkroadHeight DefenseDestruction DoubleWave "
+			+ "Dragon DrainBall DrainBall_Five DrainBall_Three EightSpreadBoomerang FireAndThunder FireAndThunderV1 FireBlast FireGaugeWave FirePoursSword FireSorcer Firebird "
+			+ "Firebird2 FireroadHeight FiveSpreadBoomerang FourSpreadBoomerang FreyjaDivineWind_US Glove GravityBlast HolyBlast HolyGaugeWave HolyPoursSword HolySorcer HolyWave "
+			+ "Holyroad HolyroadHeight IceBlast IceGaugeWave IcePoursSword IceSorcer IceWave Iceroad IceroadHeight LightningBeam LightningBlast LightningBolt LightningGaugeWave "
+			+ "LightningPoursSword LightningSorcer LightningWave Lightningroad LightningroadHeight Meteor MjolnirRage_US MjolnirRage_US_Dark MjolnirRage_US_Fire MjolnirRage_US_Holy "
+			+ "MjolnirRage_US_Ice MjolnirRage_US_Thunder MjolnirRage_US_Wind MoveDestruction MultiplePoursSword MultiplePoursSword2 MussiveSword QuickDestruction Reflectbeam "
+			+ "RevivePhoenix Shuriken SixSpreadBoomerang SpiralAir SpreadBoomerang SpreadShield StatusDestruction SummonBull SummonSlime SuperCure SuperCureRange "
+			+ "ThreeSpreadBoomerang Waterroad Wind WindBlast WindGaugeWave WindPoursSword WindSorcer WindWave Windroad WindroadHeight",
+			"w_b_1001_01 Blade BladeFireArrow DarkPierceBeam Fencegate FirePierceBeam Hand HolyPierceBeam IcePierceBeam LightningBigBang LightningPierceBeam MeteorStorm "
+			+ "MeteorStormHeal ShiningArrow ThrowObject WindPierceBeam",
+			"w_l_1003_01 DarkDagger FireDagger GateOfBabylonDark GateOfBabylonFire GateOfBabylonHoly GateOfBabylonIce GateOfBabylonThunder GateOfBabylonWind HolyDagger "
+			+ "HomingLance IceDagger IceShot Lance Lancebirst Lancegate LightningDagger LightningShot RaisingsunDagger WindDagger",
+			"w_h_1002_01 Hammer", "w_r_1004_01 Rod" };
+		int slingDrawn; // the draws' sling skills so far
 		string retryToken; List<JsonObject> retryDrawn; // the retry the last draw granted, and the pieces it redoes
 		readonly List<JsonObject> friends = new List<JsonObject>();
 		readonly List<UserState> users;
@@ -184,6 +200,14 @@ namespace GameServer
 			equipments.Add(ss);
 			items.Add(new JsonObject { ["id"] = 402, ["name"] = "SS awakening orb", ["count"] = 2, ["rarity"] = 50, ["material"] = 99, ["price"] = 10, ["model"] = "i_0402", ["compoFlag"] = false });
 			items.Add(new JsonObject { ["id"] = 405, ["name"] = "Limit breaker", ["count"] = 1, ["rarity"] = 50, ["material"] = 99, ["price"] = 10, ["model"] = "i_0405", ["compoFlag"] = false, ["upc"] = 1 });
+			// Spare bodies, not worn, each carrying a link skill of another kind (its bundle the battle loads once it is worn).
+			foreach (string link in new[] { "Discrete", "Linear", "Spread", "Status" })
+			{
+				JsonObject body = Equipment("b_0003_%s", 3, -1);
+				body["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = link + " link", ["description"] = "A " + link.ToLowerInvariant() + " link skill.",
+					["classname"] = link + "LinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/" + link + "LinkSkill", ["version"] = 1 });
+				equipments.Add(body);
+			}
 			// An element whose one piece fits a slot of that shape (each piece has one).
 			elements.Add(new JsonObject { ["id"] = 1, ["name"] = "Fire element", ["desc"] = "", ["categoryId"] = 1, ["rarity"] = 10, ["count"] = 1,
 				["skills"] = new JsonArray(), ["evolves"] = new JsonArray(), ["mdl"] = "el_0001", ["img"] = "el_0001",
@@ -217,6 +241,18 @@ namespace GameServer
 				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
 				["evolveMaterials"] = new JsonArray(), ["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" }), ["usedList"] = new JsonArray() };
+		}
+
+		/// A drawn weapon: the next sling skill in turn, on the weapon it fights with, its bundle named by its path and version.
+		JsonObject SlingWeapon()
+		{
+			var turn = SlingSkills.SelectMany(k => k.Split(' ').Skip(1).Select(c => (model: k.Split(' ')[0], skill: "SlingSkill_" + c))).ToArray();
+			var (model, skill) = turn[slingDrawn++ % turn.Length];
+			JsonObject weapon = Equipment(model, 1, -1);
+			weapon["haveSling"] = true;
+			weapon["skills"] = new JsonArray(new JsonObject { ["id"] = 10 + slingDrawn, ["name"] = skill, ["description"] = "The sling skill " + skill + ".", ["classname"] = skill,
+				["skillType"] = 0, ["rate"] = 10, ["path"] = "battle/skill/" + skill, ["version"] = 1 });
+			return weapon;
 		}
 
 		/// The one recipe, of two pieces; complete, it gives its piece, a weapon.
@@ -726,7 +762,7 @@ namespace GameServer
 				if (!lesson && !retry && (int)myExt["gold"] < (int)gacha["pr"]) return Error(ERR_GACHA_DRAW_LACK_GOLD, "Not enough gems.");
 				if (lesson) tutorialFlag |= GACHA; else if (!retry) myExt["gold"] = (int)myExt["gold"] - (int)gacha["pr"];
 				if (retry) equipments.RemoveAll(retryDrawn.Contains);
-				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => Equipment("w_0002", 1, -1)).ToList();
+				var drawn = Enumerable.Range(0, draws[Id("sId")]).Select(n => SlingWeapon()).ToList();
 				equipments.AddRange(drawn);
 				// A paid draw of a gacha offering a retry (its message) is granted one.
 				retryToken = !lesson && !retry && gacha["retryMessage"] != null ? Guid.NewGuid().ToString("N") : null;
