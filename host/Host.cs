@@ -43,18 +43,34 @@ public static class Host
 			Placeholder.NamedClasses[effect.Split(' ')[0]] = effect.Split(' ')[1];
 		Placeholder.Rules["EffectBase"] = c => {
 			if (c.name == "SlingSkill_TrajectoryPoint" || c.name == "SlingSkill_ImpactPoint") Placeholder.Fill(c.gameObject.AddComponent(c.name.EndsWith("ImpactPoint") ? typeof(TrajectoryImpactPoint) : typeof(TrajectoryPoint)));
+			// A beam effect holds its beams, children named "Beam", each a capsule: a piercing beam one ahead, a lightning cross four.
+			for (int i = 0; i < (c.name.EndsWith("beam_effect") ? 1 : c.name.EndsWith("_cross") ? 4 : 0); i++)
+			{
+				var beam = new GameObject("Beam");
+				beam.transform.SetParent(c.transform, false);
+				beam.transform.localRotation = Quaternion.Euler(0, 90 * i, 0);
+				beam.AddComponent<CapsuleCollider>();
+			}
 		};
 		// An effect the code asks for a game behaviour (its bullet, its beam's or sword's controller) carries it; a bullet flies as
 		// a kinematic body on the sling skill layer, whose colliders alone it meets.
 		Placeholder.Asked = (go, type) => {
+			// An effect's model (its hand, its summoned monster) is drawn by a renderer and played by an animator.
+			if ((typeof(Renderer).IsAssignableFrom(type) || type == typeof(Animator)) && !type.IsAbstract && go.GetComponent<EffectBase>() != null) return go.AddComponent(type);
 			if (type.Assembly != typeof(EffectBase).Assembly || !typeof(MonoBehaviour).IsAssignableFrom(type) || typeof(EffectBase).IsAssignableFrom(type)
-				|| type.IsAbstract || go.GetComponent<EffectBase>() == null) return null;
+				|| type.IsAbstract || go.GetComponentInParent<EffectBase>() == null) return null;
 			Component bullet = Placeholder.Fill(go.AddComponent(type));
 			if (!(bullet is SlingSkillBullet)) return bullet;
 			go.AddComponent<SphereCollider>();
 			go.AddComponent<Rigidbody>().isKinematic = true;
 			go.layer = LayerMask.NameToLayer("SlingSkillCollider");
 			return bullet;
+		};
+		// An effect holds the parts its code reads by index (a sorcerer's bullet holder), each a blank object.
+		Placeholder.AskedChild = (parent, i) => {
+			if (parent.GetComponent<EffectBase>() == null) return null;
+			while (parent.childCount <= i) new GameObject(parent.name + "_" + parent.childCount).transform.SetParent(parent, false);
+			return parent.GetChild(i);
 		};
 		// The project's physics: the sling skill layer meets no other layer.
 		for (int layer = 0; layer < 32; layer++) if (layer != LayerMask.NameToLayer("SlingSkillCollider")) Physics.IgnoreLayerCollision(LayerMask.NameToLayer("SlingSkillCollider"), layer);

@@ -70,7 +70,7 @@ public static class SkillBundles
 		return field.ToLowerInvariant().Replace("m_", "").Replace("parameter", "");
 	}
 
-	/// The parameter's numbers, each 1 (a length, which reaches across the field, 10; a vector list one vector up), sorted by name as its searches need.
+	/// The parameter's numbers, each 1 (a length, which reaches across the field, and a speed ahead, not a sideways one (_X), 10; a vector list one vector up), sorted by name as its searches need.
 	static void Numbers(SlingSkillParameter parameter, string[] names)
 	{
 		foreach (FieldInfo list in parameter.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Concat(typeof(SlingSkillParameter).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)).Where(f => f.FieldType.IsArray).Distinct())
@@ -81,7 +81,7 @@ public static class SkillBundles
 			{
 				object value = Activator.CreateInstance(entry, names[i]);
 				FieldInfo number = entry.GetField("value");
-				int one = names[i].EndsWith("DISTANCE") || names[i].EndsWith("RANGE") || names[i].EndsWith("RADIUS") ? 10 : 1;
+				int one = names[i].EndsWith("DISTANCE") || names[i].EndsWith("RANGE") || names[i].EndsWith("RADIUS") || names[i].Contains("SPEED") && !names[i].EndsWith("_X") ? 10 : 1;
 				number.SetValue(value, number.FieldType == typeof(int) ? one : number.FieldType == typeof(float) ? (float)one : (object)new[] { Vector3.up });
 				values.SetValue(value, i);
 			}

@@ -117,7 +117,8 @@ namespace UnityEngine
 	}
 	public class LineRenderer : Renderer
 	{
-		public readonly List<Vector3> points = new List<Vector3>();
+		// A line starts with two points, as the engine's does.
+		public readonly List<Vector3> points = new List<Vector3> { Vector3.zero, Vector3.zero };
 		public void SetVertexCount(int count)
 		{
 			while (points.Count < count) points.Add(Vector3.zero);

@@ -38,7 +38,7 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
 		public int childCount { get { return children.Count; } }
 		public int GetChildCount() { return children.Count; }
-		public Transform GetChild(int i) { return children[i]; }
+		public Transform GetChild(int i) { return i >= children.Count ? Placeholder.AskedChild(this, i) ?? children[i] : children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 		/// This transform and all below it, depth first.
