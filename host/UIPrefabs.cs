@@ -237,9 +237,9 @@ public static class UIPrefabs
 			foreach (string name in new[] { "EquipmentListPart", "ButtonViewAll_bg", "ButtonViewAll_close" }) Children(root, name).Companion<ToggleColorTweener>();
 			foreach (string name in new[] { "ButtonNextEqiupment", "ButtonCosmoGacha", "ButtonViewAll" }) Children(root, name).Companion<EX2D_Button>();
 		});
-		// The gacha's car shows its car and its camera, each a clone of its prefab with its motions.
 		// The gacha's retry button stands on its retry part, shown only with a retry.
 		Rule("Menu_Gacha", c => Children(SceneBuilder.Get<GachaRetryUIPart>(c, "m_RetryUIPart"), "ButtonRetry").Companion<EX2D_Button>());
+		// The gacha's car shows its car and its camera, each a clone of its prefab with its motions.
 		Rule("GachaDisplayCar", c => { foreach (string name in new[] { "gacha_car00(Clone)", "UI_car_camera(Clone)" }) Children(c, name).Companion<Animation>(); });
 		// A rarity icon changes its shader.
 		Placeholder.Carries["UIRarityIcon"] = new[] { typeof(MeshRenderer), typeof(ShaderChanger) };
