@@ -66,6 +66,8 @@ public static class Host
 			go.layer = LayerMask.NameToLayer("SlingSkillCollider");
 			return bullet;
 		};
+		// A sticky bomb flies as a kinematic body whose collider is a trigger (its failure sets the body loose and the collider solid).
+		Placeholder.Rules["StickyBomb"] = c => { c.gameObject.AddComponent<SphereCollider>().isTrigger = true; c.gameObject.AddComponent<Rigidbody>().isKinematic = true; };
 		// An effect holds the parts its code reads by index (a sorcerer's bullet holder), each a blank object.
 		Placeholder.AskedChild = (parent, i) => {
 			if (parent.GetComponent<EffectBase>() == null) return null;

@@ -252,6 +252,9 @@ namespace GameServer
 			weapon["haveSling"] = true;
 			weapon["skills"] = new JsonArray(new JsonObject { ["id"] = 10 + slingDrawn, ["name"] = skill, ["description"] = "The sling skill " + skill + ".", ["classname"] = skill,
 				["skillType"] = 0, ["rate"] = 10, ["path"] = "battle/skill/" + skill, ["version"] = 1 });
+			// A skill of two attributes (its name joins them by "And") carries both, each at the skill's rate, as "Name:rate,...".
+			string[] attributes = skill.Substring("SlingSkill_".Length).Replace("V1", "").Split("And");
+			if (attributes.Length > 1) weapon["skills"][0]["attr_array"] = string.Join(",", attributes.Select(a => a + ":10"));
 			return weapon;
 		}
 

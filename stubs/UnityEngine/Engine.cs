@@ -162,7 +162,7 @@ namespace UnityEngine
 			object w = c.wait;
 			if (w is WaitForEndOfFrame) return endOfFrame;
 			if (endOfFrame) return false;
-			if (w is WaitForSeconds) return Time.time >= c.resumeAt;
+			if (w is WaitForSeconds) return Time.time >= c.resumeAt && Time.frameCount > c.waitFrame; // no earlier than the next frame
 			if (w is Coroutine) return ((Coroutine)w).done;
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
 			if (w is WWW) return ((WWW)w).isDone;

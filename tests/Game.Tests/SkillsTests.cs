@@ -277,6 +277,56 @@ public class SkillsTests
 		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(DrawnSlingSkillsHit), 300), line => line.Contains("Exception"));
 	}
 
+	/// The fire and thunder skills, of two attributes, which the gacha's weapons carry after thirty others: the gacha
+	/// lesson's free ten draws, the gifts' gems paying ten draws and their retry and two single draws, the 31st worn by
+	/// the leader, the 32nd (V1) by the second character. In the quest picked in the quest menu, each at its turn, its
+	/// gauge full, enters its sling skill through the face's and the skill select's buttons and hits the slime: the
+	/// leader's shot held past the sword's time, the second's let go at once (its bullet reaches the slime as its
+	/// flight ends), then held at its next turn (a charged shot strikes with both of the skill's attributes).
+	static void FireAndThunderHit()
+	{
+		Menu_Home home = UiTests.AtHome();
+		System.Func<string, string[], string> ask = (route, fields) => { string answer = null; Singleton<HTTPRequest2>.I.RequestAPI<GachaGetModel>(route, HTTP.MakePostParams2(fields),
+			m => answer = route != "/gacha/get" ? "" : m.retryToken ?? string.Join(",", m.equipments.Select(e => e.id))); UiTests.Until(() => answer != null); return answer; };
+		ask("/user/updatetutorialflag", new[] { "flag", "8" }); // at the gacha lesson
+		ask("/gacha/get", new[] { "sId", "2" });
+		ask("/present/accept", new[] { "ids", "p1,p3" });
+		ask("/gacha/get", new[] { "sId", "2", "rt", ask("/gacha/get", new[] { "sId", "2" }) });
+		for (int chara = 1; chara <= 2; chara++)
+			ask("/chara/changeequipment", new[] { "charaId", chara.ToString(), "equipmentId", ask("/gacha/get", new[] { "sId", "1" }), "position", "1" });
+		UiTests.Tap(BattleTests.ToPartyConfirmation(home), "ButtonQuestStart");
+		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		foreach (var (name, held) in new[] { ("Player0", 40), ("Player1", 3), ("Player1", 40) })
+		{
+			var player = (Player)BattleManager.I.StageObjectManager.Players.Single(p => p.name == name);
+			BattleTests.Play(() => BattleManager.I.CurrentPlayer == player && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD);
+			CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+			int hp = slime.Status.HP;
+			player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
+			var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
+			UiTests.Tap(UiTests.Button(face, "SkillButton" + System.Array.FindIndex(face.StatusRings, r => r.Player == player)));
+			UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_SkillSelect>(false), "slingSkillButton"));
+			Assert.Equal(name == "Player0" ? "SlingSkill_FireAndThunder" : "SlingSkill_FireAndThunderV1", player.GetComponent<SlingSkillBase>().GetType().Name);
+			Camera camera = BattleManager.I.BattleCamera.camera;
+			Vector3 from = player.CacheTrans.position, back = from + (from - slime.CacheTrans.position).normalized * 2f;
+			for (int frame = 0; frame <= held; frame++)
+			{
+				Input.touches = new[] { new Touch { position = camera.WorldToScreenPoint(frame == 0 ? from : back) } };
+				Engine.Step();
+			}
+			Input.touches = new Touch[0];
+			UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.SLING_HOLD && slime.Status.HP < hp, 20);
+			Assert.NotEqual(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
+			Assert.True(slime.Status.HP < hp, name + "'s sling skill held " + held + " frames did not hit the slime");
+		}
+	}
+
+	[Fact]
+	public void FireAndThunderSkillsHitQuickAndCharged()
+	{
+		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(FireAndThunderHit), 300), line => line.Contains("Exception"));
+	}
+
 	/// A link skill: the second character's body carries a circle link skill (its parameters in the
 	/// skill's bundle); when the leader's shot runs into it, the circle goes off around it and
 	/// reaches the slime.
