@@ -68,10 +68,12 @@ public static class UIPrefabs
 		// screen, stands off it (its close would pop another): one shown by Open (the footer, Google's
 		// dialog, the lesson's talk) and the first panel (the movie); so do the parts a screen shows
 		// beside itself (its header, title, face and model): the game opens them with their screen
-		// and closes them apart from it, and the header takes touches while its owner does.
+		// and closes them apart from it, and the header takes touches while its owner does. A screen
+		// on the stack takes the touches from below it, in a battle the field's too (its input block).
 		Rule("EX2D_GUIController", c => {
 			if (c.GetType().GetMethod("OnEscape", Type.EmptyTypes).DeclaringType != typeof(EX2D_GUIController)) ((EX2D_GUIController)c).BackKeyEnabled = true;
 			if (new[] { "Menu_Header", "Menu_Title", "Menu_Face", "Menu_Model" }.Contains(c.GetType().Name) || OffStack(c.GetType())) SceneBuilder.Set(c, "m_UsingGUIStack", false);
+			else ((EX2D_GUIController)c).needInputBlockInGame = true;
 		});
 		// The header's menu turns with the screen and holds a button for each the header's handler tells apart.
 		Rule("HeaderMenu", c => {
@@ -239,6 +241,8 @@ public static class UIPrefabs
 		});
 		// The gacha's retry button stands on its retry part, shown only with a retry.
 		Rule("Menu_Gacha", c => Children(SceneBuilder.Get<GachaRetryUIPart>(c, "m_RetryUIPart"), "ButtonRetry").Companion<EX2D_Button>());
+		// The co-op select's create button stands on its lobby page (a quest picked), shown only with it.
+		Rule("Menu_LobbySelect", c => Children(((Menu_LobbySelect)c).m_LobbySelect.transform, "ButtonCreateLobby").Companion<EX2D_Button>());
 		// The gacha's car shows its car and its camera, each a clone of its prefab with its motions.
 		Rule("GachaDisplayCar", c => { foreach (string name in new[] { "gacha_car00(Clone)", "UI_car_camera(Clone)" }) Children(c, name).Companion<Animation>(); });
 		// A rarity icon changes its shader.

@@ -628,10 +628,13 @@ public class BattleTests
 		Assert.Equal("2", SceneBuilder.Get<TextMesh>(SceneBuilder.Get<PrefabLocator>(status, "_levelIconTextLocator").GetInstance<EquipmentStatusIconText>(), "textValue").text);
 	}
 
-	/// In the quest's battle the face's info button opens the info dialog in its sub quest layout, listing the sub quest; its close resumes the battle.
+	/// In the quest's battle the face's info button opens the info dialog in its sub quest layout, listing the sub quest; a drag on the
+	/// field under it fires nothing; its close resumes the battle, whose next drag fires.
 	static void InfoShowsSubQuest()
 	{
 		UiTests.Until(() => Application.loadedLevelName == "Battle" && BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		CharacterBase player = BattleManager.I.CurrentPlayer, slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		UiTests.Until(() => player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD, 10);
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(false), "retireButton"));
 		var info = GUIManager.GetMenu<Menu_InfoDialog>(false);
 		UiTests.Until(() => info.CurrentState == EX2D_GUIController.State.Opened, 10);
@@ -639,8 +642,14 @@ public class BattleTests
 		Assert.True(SceneBuilder.Get<ToggleTransformTweener>(info, "m_TweenerSubquest").gameObject.activeSelf);
 		var rows = SceneBuilder.Get<List<ResultSubQuest>>(SceneBuilder.Get<SubQuestInfoListResult>(info, "m_SubInfo"), "m_ItemList");
 		Assert.Equal("Clearthequest", UiTests.Plain(SceneBuilder.Get<TextMesh>(rows.Single(), "m_Description").text));
+		Shoot(player, slime);
+		for (int i = 0; i < 30; i++) Engine.Step();
+		Assert.Equal(Logic_Character_State.STATE.ATTACK_HOLD, player.State.Current);
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(info, "m_ButtonClose"));
 		UiTests.Until(() => info.CurrentState == EX2D_GUIController.State.Closed, 10);
+		Shoot(player, slime);
+		UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.ATTACK_HOLD, 5);
+		Assert.NotEqual(Logic_Character_State.STATE.ATTACK_HOLD, player.State.Current);
 	}
 
 	[Fact]

@@ -175,6 +175,7 @@ public class CoopTwoClientTests
 		UiTests.Tap(SceneBuilder.Get<GameObject>(home, "m_ButtonCoop").GetComponent<EX2D_Button>());
 		var select = GUIManager.GetMenu<Menu_LobbySelect>();
 		StepUntil(() => Shown(select, "ButtonMultiDungeon") != null, "the multi dungeons");
+		Assert.Null(Shown(select, "ButtonCreateLobby")); // shown only on a quest's lobbies
 		Tap(select, "ButtonMultiDungeon");
 		for (int i = 0; i < 50; i++) Engine.Step();
 		StepUntil(() => Shown(select, "ButtonQuest") != null, "the multi quests");

@@ -581,15 +581,18 @@ public class UiTests
 		Assert.Empty(faults);
 	}
 
-	/// The title transfer's forgotten-account form: kind, name, level, mail and question picked or
-	/// typed, its send refused while the answer is empty; filled, it opens a mail holding them.
+	/// The title transfer's forgotten-account form: the Google kind picked hides the question and the answer, the
+	/// mail kind shows them again; kind, name, level, mail and question picked or typed, its send refused while the
+	/// answer is empty; filled, it opens a mail holding them.
 	static void ForgottenAccount()
 	{
 		var opened = new List<string>();
 		Menu_AdvancedLogin login = TransferLogin();
 		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("OpenURL mailto:")) opened.Add(text); });
+		foreach (string button in new[] { "ButtonForget", "ButtonSelectAccount_F", "SelectItem_2" }) Press(login, button);
+		Assert.DoesNotContain(Shown<EX2D_Button>(login), b => b.name == "ButtonSelectQ_F" || b.name == "InputA_F");
 		// The form: its kind (the first), name, level, mail and question (the second) picked or typed, its answer left empty.
-		foreach (var (button, typed) in new[] { ("ButtonForget", null), ("ButtonSelectAccount_F", null), ("SelectItem_1", null), ("InputName_F", "Player"),
+		foreach (var (button, typed) in new[] { ("ButtonSelectAccount_F", null), ("SelectItem_1", null), ("InputName_F", "Player"),
 			("InputLevel_F", "7"), ("InputMail_F", "hero@example.com"), ("ButtonSelectQ_F", null), ("SelectItem_2", null), ("ButtonOK", null) })
 			Press(login, button, typed);
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
