@@ -422,6 +422,7 @@ public class Menu_Equipment : EX2D_GUIController
 		// shared change-list menu is opened again each time.
 		menu.EquipmentChanged -= OnEquipmentChanged;
 		menu.EquipmentChanged += OnEquipmentChanged;
+		menu.OnCloseCallback = () => GUIManager.OpenFooter(this, OnEscape, GoHome);
 		menu.OpenPanel();
 	}
 

@@ -481,6 +481,7 @@ public partial class Menu_GouseiMain : EX2D_GUIController
         Singleton<GUIBgManager>.I.GetGachaController().DispResult(chara_model, m_EvolveModel.evolve, () => {
             Singleton<Sounds>.I.PlayUISE(Singleton<Sounds>.I.UISE.Gacha02, 1.0f, 1.0f);
             ControllerEnabled = true;
+            onEscape = OnEscapeEvolve;
             shown = true;
         }, () => { isPlayingCameraAnimation = false; }, false);
         while (!shown)

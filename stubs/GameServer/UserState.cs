@@ -186,6 +186,12 @@ namespace GameServer
 			spare["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 1, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
 			spare["items"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 1, ["model"] = "i_0002" });
 			equipments.Add(spare);
+			// A second spare weapon at its top level: it evolves into w_0006 with the other evolve stone.
+			JsonObject second = Equipment("w_0005", 1, -1);
+			foreach (string key in new[] { "level", "evolvePrice", "nextEquipmentId", "nextEquipment", "evolveMaterials" }) second[key] = spare[key].DeepClone();
+			second["nextEquipment"]["name"] = "w_0006";
+			second["nextEquipment"]["model"] = "w_0006";
+			equipments.Add(second);
 			// A spare female head, not worn.
 			JsonObject head = Equipment("h_0001_%s", 2, -1);
 			head["gender"] = 2;

@@ -91,6 +91,7 @@ public class UiEquipmentTests
 	/// Equipment change: from Home the equipment screen shows the character's weapon; its plate
 	/// lists the weapons held, and the one picked is put on by the server, which the plate then
 	/// shows; its arrows switch the character whose pieces the plates show. A piece the server doesn't know (a list gone stale) is refused with its own dialog.
+	/// After the list closed, the footer's back and home are the equipment screen's.
 	static void Change()
 	{
 		Tap(AtHome(), "SoubiButton");
@@ -125,6 +126,22 @@ public class UiEquipmentTests
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == "Nosuchequipment.", 5);
 		Assert.Equal("Nosuchequipment.", Plain(Field<TextMesh>(dialog, "Description").text)); // the server's refusal
 		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
+
+		// Closed by its own back, then by a pick, the list gives the footer back to the equipment
+		// screen, whose back and home lead Home.
+		Menu_Footer footer = GUIManager.GetMenu<Menu_Footer>();
+		Tap(dialog.ButtonOK);
+		Until(() => list.ControllerEnabled, 5);
+		Tap(footer, "ButtonBack");
+		Until(() => list.CurrentState == EX2D_GUIController.State.Closed && equipment.ControllerEnabled, 5);
+		Tap(footer, "ButtonBack");
+		Tap(Opened<Menu_Home>(), "SoubiButton");
+		Opened<Menu_Equipment>();
+		pickWeapon();
+		Tap(Shown<ListItemEquipment>(Opened<Menu_EquipmentChangeList>()).Single(i => i.equipment.name == "w_0001").GetComponent<EX2D_Button>());
+		Until(() => weapon.TextEquipmentName.text == "w_0001");
+		Tap(footer, "ButtonHome");
+		Opened<Menu_Home>();
 	}
 
 	[Fact]
@@ -392,11 +409,14 @@ public class UiEquipmentTests
 	[Fact]
 	public void DisintegrationTurnsAPieceIntoItsMaterials() { Isolated.Run(typeof(UiEquipmentTests), nameof(Disintegrate)); }
 
-	/// Evolve, from the equipment screen: the spare weapon at its top level, picked from the list,
-	/// evolves for its evolve stone and price into its next form, which the result shows.
+	/// Evolve, from the equipment screen (Home reached from the title): the spare weapon at its top level, picked from the list,
+	/// evolves for its evolve stone and price into its next form, which the result shows; the back
+	/// key leaves the result for the evolution screen, where the second spare evolves, and a touch
+	/// leaves that result for it too.
 	static void Evolve()
 	{
-		FromEquipment("buttonShinka");
+		Tap(FromTheTitle(), "SoubiButton");
+		Tap(Field<EX2D_Button>(Opened<Menu_Equipment>(), "buttonShinka"));
 		Menu_Shinka shinka = Opened<Menu_Shinka>();
 		ListItemShinkaEquipment spare = Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "w_0002");
 		Tap(spare.GetComponent<EX2D_Button>());
@@ -404,13 +424,23 @@ public class UiEquipmentTests
 		Assert.True(Field<EX2D_Button>(shinka, "buttonStartShinka").ButtonEnable);
 		Tap(shinka, "ButtonStartShinka");
 		// The result shows the evolved piece on the gacha's stand.
-		Func<Transform> shown = () => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "w_0003(Clone)" && t.parent.name.EndsWith("weapon_anim"));
-		Until(() => shown() != null, 30);
-		Assert.NotNull(shown());
+		Func<string, Transform> shown = name => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)" && t.parent.name.EndsWith("weapon_anim"));
+		Until(() => shown("w_0003") != null, 30);
+		Assert.NotNull(shown("w_0003"));
 		string[] held = OnServer<EquipmentsModel>("/equipment/list").equipments.Select(e => e.name).ToArray();
 		Assert.Contains("w_0003", held);
 		Assert.DoesNotContain("w_0002", held);
 		Assert.Equal(4900, OnServer<UserMyModel>("/user/my").my.money);
+
+		Back();
+		Opened<Menu_Shinka>();
+		Tap(Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "w_0005").GetComponent<EX2D_Button>());
+		Assert.Equal("1/1", Material(shinka));
+		Tap(shinka, "ButtonStartShinka");
+		Until(() => shown("w_0006") != null, 30);
+		Assert.Contains("w_0006", OnServer<EquipmentsModel>("/equipment/list").equipments.Select(e => e.name));
+		Touch(GUIManager.GetMenu<Menu_GouseiMain>().transform);
+		Opened<Menu_Shinka>();
 	}
 
 	[Fact]

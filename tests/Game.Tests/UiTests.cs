@@ -684,7 +684,7 @@ public class UiTests
 	}
 
 	/// Touches the screen where the GUI camera shows the object (a point on the screen) and lets go.
-	static void Touch(Transform shown)
+	internal static void Touch(Transform shown)
 	{
 		Vector3 at = GameObject.Find("GUI").camera.WorldToScreenPoint(shown.position);
 		Assert.True(new Rect(0, 0, Screen.width, Screen.height).Contains(at), shown.name + " is shown off the screen, at " + at);
