@@ -98,7 +98,7 @@ namespace GameServer
 		/// The leader's looks (its face, whose letter is its gender, and its eyes), which the registration sets.
 		readonly JsonObject leaderAvatar = new JsonObject { ["face"] = "m1", ["eye"] = 1 };
 		/// The other characters' looks, each character's name once changed, and the characters whose one free change of looks is spent.
-		readonly Dictionary<int, JsonObject> avatars = new Dictionary<int, JsonObject> { [2] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, [3] = new JsonObject { ["face"] = "m1", ["eye"] = 1 } };
+		readonly Dictionary<int, JsonObject> avatars = new Dictionary<int, JsonObject> { [2] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, [3] = new JsonObject { ["face"] = "f1", ["eye"] = 1 } };
 		readonly Dictionary<int, string> charaNames = new Dictionary<int, string>();
 		readonly HashSet<int> freeChangeSpent = new HashSet<int>();
 		/// The weapons a new player picks from at registration (the registration's 1 to 3), as the game's initial weapon select shows them.
@@ -144,9 +144,10 @@ namespace GameServer
 				["autorotation"] = "off", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
 			// Three characters (two stand on a battle's field, the third in reserve), each wearing its
-			// own starter equipment (the others a glove of their own).
+			// own starter equipment (the others a glove of their own), its armour of its gender (the third is a woman).
 			for (int chara = 1; chara <= 3; chara++)
 				foreach (string[] s in starters) equipments.Add(Equipment(chara > 1 && s[1] == "1" ? "w_g_000" + (chara + 2) : s[0], int.Parse(s[1]), chara));
+			for (int chara = 1; chara <= 3; chara++) Dress(chara);
 			// The leader's weapon carries a sling skill; the second character's body a link skill (its asset the battle loads).
 			equipments[2]["equipmentId"] = 20002; // the leader's initial body, whose change the equip lesson teaches
 			equipments[0]["haveSling"] = true;
@@ -190,6 +191,15 @@ namespace GameServer
 			JsonObject head = Equipment("h_0001_%s", 2, -1);
 			head["gender"] = 2;
 			equipments.Add(head);
+			// A spare male head, not worn, at its top level: its next form takes three evolve stones, more than the user holds.
+			head = Equipment("h_0002_%s", 2, -1);
+			head["gender"] = 1;
+			head["level"] = 20;
+			head["evolvePrice"] = 100;
+			head["nextEquipmentId"] = 6;
+			head["nextEquipment"] = new JsonObject { ["name"] = "h_0003_%s", ["model"] = "h_0003_%s", ["rarity"] = 20, ["material"] = 1, ["cost"] = 6, ["gender"] = 1 };
+			head["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 3, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
+			equipments.Add(head);
 			// A spare SS body, not worn, with a link skill: its skill levels by the materials' skill experience (the magic stone's),
 			// it awakens once with an SS awakening item (each adding a tenth of its top defence), and an upper item breaks its limit by one more.
 			JsonObject ss = Equipment("b_0002_%s", 3, -1);
@@ -200,10 +210,11 @@ namespace GameServer
 			equipments.Add(ss);
 			items.Add(new JsonObject { ["id"] = 402, ["name"] = "SS awakening orb", ["count"] = 2, ["rarity"] = 50, ["material"] = 99, ["price"] = 10, ["model"] = "i_0402", ["compoFlag"] = false });
 			items.Add(new JsonObject { ["id"] = 405, ["name"] = "Limit breaker", ["count"] = 1, ["rarity"] = 50, ["material"] = 99, ["price"] = 10, ["model"] = "i_0405", ["compoFlag"] = false, ["upc"] = 1 });
-			// Spare bodies, not worn, each carrying a link skill of another kind (its bundle the battle loads once it is worn).
+			// Spare bodies, not worn, each carrying a link skill of another kind (its bundle the battle loads once it is worn), male and female in turn.
 			foreach (string link in new[] { "Discrete", "Linear", "Spread", "Status" })
 			{
 				JsonObject body = Equipment("b_0003_%s", 3, -1);
+				body["gender"] = link == "Discrete" || link == "Spread" ? 1 : 2;
 				body["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = link + " link", ["description"] = "A " + link.ToLowerInvariant() + " link skill.",
 					["classname"] = link + "LinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/" + link + "LinkSkill", ["version"] = 1 });
 				equipments.Add(body);
@@ -241,6 +252,14 @@ namespace GameServer
 				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
 				["evolveMaterials"] = new JsonArray(), ["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" }), ["usedList"] = new JsonArray() };
+		}
+
+		/// The character's worn armour takes its gender, as the game numbers it (1 male, 2 female), from the letter of its face.
+		void Dress(int chara)
+		{
+			JsonObject looks = chara == 1 ? leaderAvatar : avatars[chara];
+			foreach (JsonObject worn in equipments.Where(e => (int)e["equipCharaId"] == chara && ((int)e["position"] == 2 || (int)e["position"] == 3)))
+				worn["gender"] = ((string)looks["face"]).StartsWith("m") ? 1 : 2;
 		}
 
 		/// A drawn weapon: the next sling skill in turn, on the weapon it fights with, its bundle named by its path and version.
@@ -405,6 +424,7 @@ namespace GameServer
 				if (Field("name").Length > 0) my["name"] = Field("name");
 				if (Field("leaderFace").Length > 0) leaderAvatar["face"] = Field("leaderFace");
 				if (Id("leaderEye") > 0) leaderAvatar["eye"] = Id("leaderEye");
+				Dress(1);
 				if (Id("initWeapon") >= 1 && Id("initWeapon") <= InitialWeapons.Length)
 				{
 					equipments[0]["model"] = InitialWeapons[Id("initWeapon") - 1];
@@ -455,6 +475,7 @@ namespace GameServer
 				JsonObject looks = Id("charaId") == 1 ? leaderAvatar : avatars[Id("charaId")];
 				looks["face"] = Field("face");
 				looks["eye"] = Id("eye");
+				Dress(Id("charaId"));
 				charaNames[Id("charaId")] = Field("name");
 				return With(("chara", Chara(Id("charaId"))), ("myExt", MyExt()));
 			case "/equipment/list":

@@ -80,7 +80,7 @@ public class ModelsTests
 		Assert.Equal("Player", cache.My.GetClone().my.name);
 		Assert.Equal("PLAYER1", cache.MyExt.GetClone().myExt.inviteCode);
 		Assert.Equal("Player", cache.UserChara.GetClone().charas[0].name);
-		Assert.Equal(19, cache.Equipments.GetClone().equipments.Count);
+		Assert.Equal(20, cache.Equipments.GetClone().equipments.Count);
 		Assert.Equal("Potion", cache.Items.GetClone().items[0].name);
 	}
 

@@ -235,6 +235,25 @@ public class UiEquipmentTests
 	[Fact]
 	public void AnElementEvolvesForItsMaterialsAndNotWithoutThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(ElementEvolve)); }
 
+	/// Evolve, from the equipment screen: the spare male head at its top level, picked from the
+	/// list, its evolve stones short, takes no start, and the advice button tells of the material.
+	static void EvolveShort()
+	{
+		FromEquipment("buttonShinka");
+		Menu_Shinka shinka = Opened<Menu_Shinka>();
+		Tap(Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "h_0002_%s").GetComponent<EX2D_Button>());
+		Assert.Equal("2/3 short", Material(shinka));
+		Assert.False(Field<EX2D_Button>(shinka, "buttonStartShinka").collider.enabled);
+		Tap(shinka, "ButtonTouchToAdvice");
+		UIAdviceCharacterWindow advice = Field<PrefabLocator>(shinka, "_uIAdviceCharacterWindowLocator").GetInstance<UIAdviceCharacterWindow>();
+		Assert.True(advice.IsShow);
+		Assert.StartsWith(GameString.GetString(Message.Common_msg.MSG_COMPO_NOT_ENOUGH_EVOLVE_ITEM), Field<TextMesh>(advice, "m_Text").text);
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void APieceWhoseMaterialsFallShortIsRefusedItsEvolutionWithAdvice() { Isolated.Run(typeof(UiEquipmentTests), nameof(EvolveShort)); }
+
 	/// The element info, from a piece's detail (its list's tap) whose slot holds an element: its slot
 	/// shows the element's piece; the head's detail, which builds its character model, logs no fault.
 	static void ElementInfo()
@@ -367,6 +386,57 @@ public class UiEquipmentTests
 
 	[Fact]
 	public void AGenderChangeSpendsAnItemAndChangesThePiecesGender() { Isolated.Run(typeof(UiEquipmentTests), nameof(Gender)); }
+
+	/// Armour of a gender, from the equipment screen (Home reached from the title), by a player past
+	/// every lesson but the second equip lesson: the leader's (a man's) head list, or the third
+	/// character's (a woman's) body list, the first list opened, offers spare pieces of the
+	/// character's gender and shows the lesson, which points at a spare piece, whose change ends it;
+	/// then the other list (the back key closes it) offers spare pieces too, each body list a link-skill body.
+	static void Genders(string gender)
+	{
+		Tap(FromTheTitle(), "SoubiButton");
+		Menu_Equipment equipment = Opened<Menu_Equipment>();
+		UITutorialManager tutorial = Singleton<UITutorialManager>.I;
+		Singleton<LoginManager>.I.SetTutorialOff(TUTORIAL_FLAG.EQUIP2);
+		Func<string, EquipmentSelectionPlate> plate = name => Field<PrefabLocator>(equipment, name).GetInstance<EquipmentSelectionPlate>();
+		if (gender == "f")
+		{
+			Tap(Field<EX2D_Button>(equipment, "buttonLeftArrow")); // the third character
+			Until(() => !equipment.IsMoving() && Field<PrefabLocator>(plate("_bodySelectionPlateLocator"), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().equipment.equipCharaId == 3, 10);
+		}
+		string[] lists = gender == "m" ? new[] { "_headSelectionPlateLocator", "_bodySelectionPlateLocator" } : new[] { "_bodySelectionPlateLocator", "_headSelectionPlateLocator" };
+		foreach (string picked in lists)
+		{
+			Tap(Field<PrefabLocator>(plate(picked), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
+			Menu_EquipmentChangeList list = Opened<Menu_EquipmentChangeList>();
+			EquipmentModel[] spares = Shown<ListItemEquipment>(list).Select(i => i.equipment).Where(e => e.equipCharaId == -1).ToArray();
+			Assert.NotEmpty(spares);
+			Assert.All(spares, e => Assert.Equal(gender == "m" ? (int)GENDER.MALE : (int)GENDER.FEMALE, e.gender));
+			if (picked == "_bodySelectionPlateLocator") Assert.Contains(spares, e => e.skills.Any(k => k.skillType == (int)SkillType.Link));
+			if (picked != lists[0])
+			{
+				Assert.Null(tutorial.Current);
+				Back();
+				Until(() => list.CurrentState == EX2D_GUIController.State.Closed, 10);
+				continue;
+			}
+			Func<ListItemEquipment> pointed = () => Field<GameObject>(tutorial, "m_Arrow")?.transform.parent?.GetComponent<ListItemEquipment>();
+			Until(() => tutorial.Current != null && pointed() != null, 5);
+			Assert.Equal("ListItemEquipment", tutorial.Current?.targetButtonName);
+			Assert.Contains(pointed()?.equipment.id, spares.Select(e => (int?)e.id));
+			Tap(pointed().GetComponent<EX2D_Button>());
+			Until(() => tutorial.Current == null && list.CurrentState == EX2D_GUIController.State.Closed && equipment.ControllerEnabled, 10);
+			Assert.Null(tutorial.Current);
+		}
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void EachGendersArmourListsOfferSparePiecesAndEndTheirLesson()
+	{
+		Isolated.Run(typeof(UiEquipmentTests), nameof(Genders), 180, null, "m");
+		Isolated.Run(typeof(UiEquipmentTests), nameof(Genders), 180, null, "f");
+	}
 
 	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
 	/// disintegrated is gone on the server, which gives the user its magic stone.
