@@ -85,8 +85,9 @@ namespace GameServer
 		/// The multi quest's phases: the first two's defeats fill the co-op players' All Sling bar, which the last's battle can use.
 		const int CoopPhases = 3;
 		static readonly (int id, string name)[] ForestQuests = { (EscortQuest, "Forest escort"), (BonusQuest, "Forest bonus"), (ExtraQuest, "Forest extra") };
-		/// The special dungeon's quest, which the quest map's special button lists.
+		/// The special dungeon's quest, which the quest map's special button lists, and the dungeon's and the multi dungeon's names.
 		static readonly (int id, string name) SpecialQuest = (21, "Cave 1");
+		const string SpecialDungeon = "Cave", MultiDungeon = "Colosseum";
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
 		readonly HashSet<string> serialsUsed = new HashSet<string>();
@@ -606,7 +607,7 @@ namespace GameServer
 				setting["safety"] = Field("status") == "on" ? "on" : "off";
 				return With(("setting", setting.DeepClone()), ("password", safetyPassword != null), ("result", "ok"));
 			case "/quest/speciallist": // one special dungeon, whose quest is the slime's, with its speech and the list's
-				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Cave", ["difficulty"] = 1, ["x"] = 0, ["y"] = 0, ["msg"] = "A cave opened for a while.",
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 2, ["name"] = SpecialDungeon, ["difficulty"] = 1, ["x"] = 0, ["y"] = 0, ["msg"] = "A cave opened for a while.",
 					["quests"] = new JsonArray(new JsonObject { ["id"] = SpecialQuest.id, ["name"] = SpecialQuest.name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "",
 						["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })), ("msg", "Special quests are open."));
 			case "/quest/normallist":
@@ -627,7 +628,7 @@ namespace GameServer
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", true), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
 				if ((tutorialFlag & GACHA) != 0) tutorialFlag |= MULTI; // the co-op lesson, which follows the gacha's, leads here
-				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = MultiDungeon, ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
 					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = CoopPhases, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
@@ -664,7 +665,7 @@ namespace GameServer
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
 				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : questName ?? "Forest 1",
-					["dungeonName"] = "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
+					["dungeonName"] = path == "/coop/battle" ? MultiDungeon : forest && Id("questId") == SpecialQuest.id ? SpecialDungeon : "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
 					["questType"] = forest && Id("questId") == EscortQuest ? 1 : forest && Id("questId") == BonusQuest ? 2 : 0, ["bonusData"] = forest && Id("questId") == BonusQuest ? BonusData() : null,
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray(),
 					["sub"] = forest ? Sub(Id("questId"), false) : new JsonArray(), ["compReward"] = forest ? CompReward(Id("questId")) : new JsonArray() }), // the quest's sub quests, which the battle's info dialog shows

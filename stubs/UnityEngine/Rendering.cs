@@ -9,13 +9,16 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth, aspect = (float)16 / 9;
+		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
 		public bool orthographic;
 		public int cullingMask = -1;
 		public Color backgroundColor = Color.black;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public RenderTexture targetTexture;
+		float? aspectSet;
+		/// The aspect set, else its screen's (its viewport's share of it).
+		public float aspect { get { Rect r = pixelRect; return aspectSet ?? r.width / r.height; } set { aspectSet = value; } }
 
 		/// The enabled camera tagged MainCamera.
 		public static Camera main
@@ -87,13 +90,13 @@ namespace UnityEngine
 		public void CopyFrom(Camera other)
 		{
 			orthographicSize = other.orthographicSize; fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane;
-			farClipPlane = other.farClipPlane; depth = other.depth; aspect = other.aspect; orthographic = other.orthographic;
+			farClipPlane = other.farClipPlane; depth = other.depth; aspectSet = other.aspectSet; orthographic = other.orthographic;
 			cullingMask = other.cullingMask; backgroundColor = other.backgroundColor; clearFlags = other.clearFlags; rect = other.rect;
 			projection = other.projection;
 			transform.position = other.transform.position; transform.rotation = other.transform.rotation;
 		}
 		public void Render() { }
-		public void ResetAspect() { }
+		public void ResetAspect() { aspectSet = null; }
 	}
 
 	public class Renderer : Component

@@ -60,6 +60,7 @@ public class QuestModesTests
 		};
 		toQuest(UiTests.FromTheTitle(), true); // the title's question declined by the back key
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(false), "retireButton"));
+		Assert.Equal("Cave", SceneBuilder.Get<TextMesh>(GUIManager.GetMenu<Menu_InfoDialog>(false), "m_DungeonNameLabel").text); // the quest's own dungeon
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_InfoDialog>(false), "m_ButtonRetire"));
 		UiTests.Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened, 5);
 		UiTests.Tap(Dialog.sInstance.ButtonYes);
@@ -70,6 +71,7 @@ public class QuestModesTests
 		Assert.True(SceneManager.I.m_IsCleared);
 		var result = BattleTests.Result();
 		Assert.Equal("100", SceneBuilder.Get<TextMesh>(result, "moneyNumText").text);
+		Assert.Equal("Cave", SceneBuilder.Get<TextMesh>(result, "dungeonNameText").text);
 	}
 
 	[Fact]

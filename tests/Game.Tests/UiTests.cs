@@ -1140,15 +1140,29 @@ public class UiTests
 		// Rotation on (the user's is off): the screen turns with the device; off then locks it where it stands.
 		Func<string, EX2D_Button> half = path => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonRotation/" + path).GetComponent<EX2D_Button>();
 		Func<string> stored = () => OnServer<UserSettingModel>("/usersetting/my").setting.autorotation;
+		// The menus stand as the screen does: the GUI camera sized to their portrait or landscape layout.
+		OrientationManager turns = Singleton<OrientationManager>.I;
+		Action<OrientationManager.Orientation> menus = o =>
+		{
+			for (int i = 0; i < 5; i++) Engine.Step();
+			Assert.Equal((o, o == OrientationManager.Orientation.PORTRAIT ? OrientationManager.PORTRAITCAMERASIZE : OrientationManager.LANDSCAPECAMERASIZE), (turns.CurrentMode, turns.m_GUICamera.orthographicSize));
+		};
+		faults.Clear();
 		Tap(half("DeactiveOn"));
 		Until(() => stored() == "on", 5);
 		(Screen.width, Screen.height) = (Screen.height, Screen.width); // the device turned
 		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+		menus(OrientationManager.Orientation.PORTRAIT);
 		Tap(half("DeactiveOff"));
 		Until(() => stored() != "on", 5);
 		Assert.Equal("Portrait", stored());
 		(Screen.width, Screen.height) = (Screen.height, Screen.width); // turned back
 		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation); // locked
+		menus(OrientationManager.Orientation.PORTRAIT);
+		Tap(half("DeactiveOn")); // on again: the screen stands as the device does
+		Until(() => stored() == "on", 5);
+		menus(OrientationManager.Orientation.LANDSCAPE);
+		Assert.Empty(faults);
 	}
 
 	[Fact]
