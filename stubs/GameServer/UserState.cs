@@ -85,8 +85,9 @@ namespace GameServer
 		/// The multi quest's phases: the first two's defeats fill the co-op players' All Sling bar, which the last's battle can use.
 		const int CoopPhases = 3;
 		static readonly (int id, string name)[] ForestQuests = { (EscortQuest, "Forest escort"), (BonusQuest, "Forest bonus"), (ExtraQuest, "Forest extra") };
-		/// The special dungeon's quest, which the quest map's special button lists.
+		/// The special dungeon's quest, which the quest map's special button lists, and the dungeon's and the multi dungeon's names.
 		static readonly (int id, string name) SpecialQuest = (21, "Cave 1");
+		const string SpecialDungeon = "Cave", MultiDungeon = "Colosseum";
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
 		readonly HashSet<string> serialsUsed = new HashSet<string>();
@@ -98,7 +99,7 @@ namespace GameServer
 		/// The leader's looks (its face, whose letter is its gender, and its eyes), which the registration sets.
 		readonly JsonObject leaderAvatar = new JsonObject { ["face"] = "m1", ["eye"] = 1 };
 		/// The other characters' looks, each character's name once changed, and the characters whose one free change of looks is spent.
-		readonly Dictionary<int, JsonObject> avatars = new Dictionary<int, JsonObject> { [2] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, [3] = new JsonObject { ["face"] = "m1", ["eye"] = 1 } };
+		readonly Dictionary<int, JsonObject> avatars = new Dictionary<int, JsonObject> { [2] = new JsonObject { ["face"] = "m1", ["eye"] = 1 }, [3] = new JsonObject { ["face"] = "f1", ["eye"] = 1 } };
 		readonly Dictionary<int, string> charaNames = new Dictionary<int, string>();
 		readonly HashSet<int> freeChangeSpent = new HashSet<int>();
 		/// The weapons a new player picks from at registration (the registration's 1 to 3), as the game's initial weapon select shows them.
@@ -144,9 +145,10 @@ namespace GameServer
 				["autorotation"] = "off", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
 			// Three characters (two stand on a battle's field, the third in reserve), each wearing its
-			// own starter equipment (the others a glove of their own).
+			// own starter equipment (the others a glove of their own), its armour of its gender (the third is a woman).
 			for (int chara = 1; chara <= 3; chara++)
 				foreach (string[] s in starters) equipments.Add(Equipment(chara > 1 && s[1] == "1" ? "w_g_000" + (chara + 2) : s[0], int.Parse(s[1]), chara));
+			for (int chara = 1; chara <= 3; chara++) Dress(chara);
 			// The leader's weapon carries a sling skill; the second character's body a link skill (its asset the battle loads).
 			equipments[2]["equipmentId"] = 20002; // the leader's initial body, whose change the equip lesson teaches
 			equipments[0]["haveSling"] = true;
@@ -186,9 +188,24 @@ namespace GameServer
 			spare["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 1, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
 			spare["items"] = new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Magic stone", ["count"] = 1, ["model"] = "i_0002" });
 			equipments.Add(spare);
+			// A second spare weapon at its top level: it evolves into w_0006 with the other evolve stone.
+			JsonObject second = Equipment("w_0005", 1, -1);
+			foreach (string key in new[] { "level", "evolvePrice", "nextEquipmentId", "nextEquipment", "evolveMaterials" }) second[key] = spare[key].DeepClone();
+			second["nextEquipment"]["name"] = "w_0006";
+			second["nextEquipment"]["model"] = "w_0006";
+			equipments.Add(second);
 			// A spare female head, not worn.
 			JsonObject head = Equipment("h_0001_%s", 2, -1);
 			head["gender"] = 2;
+			equipments.Add(head);
+			// A spare male head, not worn, at its top level: its next form takes three evolve stones, more than the user holds.
+			head = Equipment("h_0002_%s", 2, -1);
+			head["gender"] = 1;
+			head["level"] = 20;
+			head["evolvePrice"] = 100;
+			head["nextEquipmentId"] = 6;
+			head["nextEquipment"] = new JsonObject { ["name"] = "h_0003_%s", ["model"] = "h_0003_%s", ["rarity"] = 20, ["material"] = 1, ["cost"] = 6, ["gender"] = 1 };
+			head["evolveMaterials"] = new JsonArray(new JsonObject { ["id"] = 3, ["count"] = 3, ["material"] = 1, ["rarity"] = 10, ["model"] = "i_0003" });
 			equipments.Add(head);
 			// A spare SS body, not worn, with a link skill: its skill levels by the materials' skill experience (the magic stone's),
 			// it awakens once with an SS awakening item (each adding a tenth of its top defence), and an upper item breaks its limit by one more.
@@ -200,10 +217,11 @@ namespace GameServer
 			equipments.Add(ss);
 			items.Add(new JsonObject { ["id"] = 402, ["name"] = "SS awakening orb", ["count"] = 2, ["rarity"] = 50, ["material"] = 99, ["price"] = 10, ["model"] = "i_0402", ["compoFlag"] = false });
 			items.Add(new JsonObject { ["id"] = 405, ["name"] = "Limit breaker", ["count"] = 1, ["rarity"] = 50, ["material"] = 99, ["price"] = 10, ["model"] = "i_0405", ["compoFlag"] = false, ["upc"] = 1 });
-			// Spare bodies, not worn, each carrying a link skill of another kind (its bundle the battle loads once it is worn).
+			// Spare bodies, not worn, each carrying a link skill of another kind (its bundle the battle loads once it is worn), male and female in turn.
 			foreach (string link in new[] { "Discrete", "Linear", "Spread", "Status" })
 			{
 				JsonObject body = Equipment("b_0003_%s", 3, -1);
+				body["gender"] = link == "Discrete" || link == "Spread" ? 1 : 2;
 				body["skills"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = link + " link", ["description"] = "A " + link.ToLowerInvariant() + " link skill.",
 					["classname"] = link + "LinkSkill", ["skillType"] = 2, ["path"] = "battle/skill/" + link + "LinkSkill", ["version"] = 1 });
 				equipments.Add(body);
@@ -241,6 +259,14 @@ namespace GameServer
 				["type"] = position, ["level"] = 1, ["maxLevel"] = 20, ["atk"] = 100, ["def"] = 50, ["hp"] = 300, ["rarity"] = 10, ["material"] = 1,
 				["cost"] = 5, ["desc"] = "A " + model + ".", ["equipCharaId"] = chara, ["skills"] = new JsonArray(), ["items"] = new JsonArray(),
 				["evolveMaterials"] = new JsonArray(), ["slotList"] = new JsonArray(new JsonObject { ["id"] = 1, ["img"] = "slot_01" }), ["usedList"] = new JsonArray() };
+		}
+
+		/// The character's worn armour takes its gender, as the game numbers it (1 male, 2 female), from the letter of its face.
+		void Dress(int chara)
+		{
+			JsonObject looks = chara == 1 ? leaderAvatar : avatars[chara];
+			foreach (JsonObject worn in equipments.Where(e => (int)e["equipCharaId"] == chara && ((int)e["position"] == 2 || (int)e["position"] == 3)))
+				worn["gender"] = ((string)looks["face"]).StartsWith("m") ? 1 : 2;
 		}
 
 		/// A drawn weapon: the next sling skill in turn, on the weapon it fights with, its bundle named by its path and version.
@@ -408,6 +434,7 @@ namespace GameServer
 				if (Field("name").Length > 0) my["name"] = Field("name");
 				if (Field("leaderFace").Length > 0) leaderAvatar["face"] = Field("leaderFace");
 				if (Id("leaderEye") > 0) leaderAvatar["eye"] = Id("leaderEye");
+				Dress(1);
 				if (Id("initWeapon") >= 1 && Id("initWeapon") <= InitialWeapons.Length)
 				{
 					equipments[0]["model"] = InitialWeapons[Id("initWeapon") - 1];
@@ -458,6 +485,7 @@ namespace GameServer
 				JsonObject looks = Id("charaId") == 1 ? leaderAvatar : avatars[Id("charaId")];
 				looks["face"] = Field("face");
 				looks["eye"] = Id("eye");
+				Dress(Id("charaId"));
 				charaNames[Id("charaId")] = Field("name");
 				return With(("chara", Chara(Id("charaId"))), ("myExt", MyExt()));
 			case "/equipment/list":
@@ -609,7 +637,7 @@ namespace GameServer
 				setting["safety"] = Field("status") == "on" ? "on" : "off";
 				return With(("setting", setting.DeepClone()), ("password", safetyPassword != null), ("result", "ok"));
 			case "/quest/speciallist": // one special dungeon, whose quest is the slime's, with its speech and the list's
-				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 2, ["name"] = "Cave", ["difficulty"] = 1, ["x"] = 0, ["y"] = 0, ["msg"] = "A cave opened for a while.",
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 2, ["name"] = SpecialDungeon, ["difficulty"] = 1, ["x"] = 0, ["y"] = 0, ["msg"] = "A cave opened for a while.",
 					["quests"] = new JsonArray(new JsonObject { ["id"] = SpecialQuest.id, ["name"] = SpecialQuest.name, ["requiredAction"] = 5, ["phaseCount"] = 1, ["enableFlag"] = true, ["desc"] = "",
 						["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })), ("msg", "Special quests are open."));
 			case "/quest/normallist":
@@ -630,7 +658,7 @@ namespace GameServer
 				return With(("dungeonids", new JsonArray(1)), ("specialFlag", true), ("questName", "Forest"));
 			case "/quest/multilist": // one multi dungeon with one quest, played in a lobby
 				if ((tutorialFlag & GACHA) != 0) tutorialFlag |= MULTI; // the co-op lesson, which follows the gacha's, leads here
-				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "Colosseum", ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
+				return With(("dungeons", new JsonArray(new JsonObject { ["id"] = 1, ["name"] = MultiDungeon, ["quests"] = new JsonArray(new JsonObject { ["id"] = 1,
 					["name"] = "Colosseum 1", ["requiredAction"] = 5, ["phaseCount"] = CoopPhases, ["enableFlag"] = true, ["desc"] = "", ["sub"] = new JsonArray(), ["compReward"] = new JsonArray() }) })));
 			case "/quest/friendlist":
 				return With(("friends", new JsonArray(others.Where(o => following.Contains((int)o["id"])).Select(o => (JsonNode)Friend(o)).ToArray())),
@@ -667,7 +695,7 @@ namespace GameServer
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
 				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : questName ?? "Forest 1",
-					["dungeonName"] = "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
+					["dungeonName"] = path == "/coop/battle" ? MultiDungeon : forest && Id("questId") == SpecialQuest.id ? SpecialDungeon : "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
 					["questType"] = forest && Id("questId") == EscortQuest ? 1 : forest && Id("questId") == BonusQuest ? 2 : 0, ["bonusData"] = forest && Id("questId") == BonusQuest ? BonusData() : null,
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray(),
 					["sub"] = forest ? Sub(Id("questId"), false) : new JsonArray(), ["compReward"] = forest ? CompReward(Id("questId")) : new JsonArray() }), // the quest's sub quests, which the battle's info dialog shows

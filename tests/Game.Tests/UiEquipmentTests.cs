@@ -91,6 +91,7 @@ public class UiEquipmentTests
 	/// Equipment change: from Home the equipment screen shows the character's weapon; its plate
 	/// lists the weapons held, and the one picked is put on by the server, which the plate then
 	/// shows; its arrows switch the character whose pieces the plates show. A piece the server doesn't know (a list gone stale) is refused with its own dialog.
+	/// After the list closed, the footer's back and home are the equipment screen's.
 	static void Change()
 	{
 		Tap(AtHome(), "SoubiButton");
@@ -125,6 +126,22 @@ public class UiEquipmentTests
 		Until(() => Plain(Field<TextMesh>(dialog, "Description").text) == "Nosuchequipment.", 5);
 		Assert.Equal("Nosuchequipment.", Plain(Field<TextMesh>(dialog, "Description").text)); // the server's refusal
 		Assert.Equal("w_0002", weapon.TextEquipmentName.text);
+
+		// Closed by its own back, then by a pick, the list gives the footer back to the equipment
+		// screen, whose back and home lead Home.
+		Menu_Footer footer = GUIManager.GetMenu<Menu_Footer>();
+		Tap(dialog.ButtonOK);
+		Until(() => list.ControllerEnabled, 5);
+		Tap(footer, "ButtonBack");
+		Until(() => list.CurrentState == EX2D_GUIController.State.Closed && equipment.ControllerEnabled, 5);
+		Tap(footer, "ButtonBack");
+		Tap(Opened<Menu_Home>(), "SoubiButton");
+		Opened<Menu_Equipment>();
+		pickWeapon();
+		Tap(Shown<ListItemEquipment>(Opened<Menu_EquipmentChangeList>()).Single(i => i.equipment.name == "w_0001").GetComponent<EX2D_Button>());
+		Until(() => weapon.TextEquipmentName.text == "w_0001");
+		Tap(footer, "ButtonHome");
+		Opened<Menu_Home>();
 	}
 
 	[Fact]
@@ -234,6 +251,25 @@ public class UiEquipmentTests
 
 	[Fact]
 	public void AnElementEvolvesForItsMaterialsAndNotWithoutThem() { Isolated.Run(typeof(UiEquipmentTests), nameof(ElementEvolve)); }
+
+	/// Evolve, from the equipment screen: the spare male head at its top level, picked from the
+	/// list, its evolve stones short, takes no start, and the advice button tells of the material.
+	static void EvolveShort()
+	{
+		FromEquipment("buttonShinka");
+		Menu_Shinka shinka = Opened<Menu_Shinka>();
+		Tap(Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "h_0002_%s").GetComponent<EX2D_Button>());
+		Assert.Equal("2/3 short", Material(shinka));
+		Assert.False(Field<EX2D_Button>(shinka, "buttonStartShinka").collider.enabled);
+		Tap(shinka, "ButtonTouchToAdvice");
+		UIAdviceCharacterWindow advice = Field<PrefabLocator>(shinka, "_uIAdviceCharacterWindowLocator").GetInstance<UIAdviceCharacterWindow>();
+		Assert.True(advice.IsShow);
+		Assert.StartsWith(GameString.GetString(Message.Common_msg.MSG_COMPO_NOT_ENOUGH_EVOLVE_ITEM), Field<TextMesh>(advice, "m_Text").text);
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void APieceWhoseMaterialsFallShortIsRefusedItsEvolutionWithAdvice() { Isolated.Run(typeof(UiEquipmentTests), nameof(EvolveShort)); }
 
 	/// The element info, from a piece's detail (its list's tap) whose slot holds an element: its slot
 	/// shows the element's piece; the head's detail, which builds its character model, logs no fault.
@@ -368,6 +404,57 @@ public class UiEquipmentTests
 	[Fact]
 	public void AGenderChangeSpendsAnItemAndChangesThePiecesGender() { Isolated.Run(typeof(UiEquipmentTests), nameof(Gender)); }
 
+	/// Armour of a gender, from the equipment screen (Home reached from the title), by a player past
+	/// every lesson but the second equip lesson: the leader's (a man's) head list, or the third
+	/// character's (a woman's) body list, the first list opened, offers spare pieces of the
+	/// character's gender and shows the lesson, which points at a spare piece, whose change ends it;
+	/// then the other list (the back key closes it) offers spare pieces too, each body list a link-skill body.
+	static void Genders(string gender)
+	{
+		Tap(FromTheTitle(), "SoubiButton");
+		Menu_Equipment equipment = Opened<Menu_Equipment>();
+		UITutorialManager tutorial = Singleton<UITutorialManager>.I;
+		Singleton<LoginManager>.I.SetTutorialOff(TUTORIAL_FLAG.EQUIP2);
+		Func<string, EquipmentSelectionPlate> plate = name => Field<PrefabLocator>(equipment, name).GetInstance<EquipmentSelectionPlate>();
+		if (gender == "f")
+		{
+			Tap(Field<EX2D_Button>(equipment, "buttonLeftArrow")); // the third character
+			Until(() => !equipment.IsMoving() && Field<PrefabLocator>(plate("_bodySelectionPlateLocator"), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().equipment.equipCharaId == 3, 10);
+		}
+		string[] lists = gender == "m" ? new[] { "_headSelectionPlateLocator", "_bodySelectionPlateLocator" } : new[] { "_bodySelectionPlateLocator", "_headSelectionPlateLocator" };
+		foreach (string picked in lists)
+		{
+			Tap(Field<PrefabLocator>(plate(picked), "_listItemEquipmentLocator").GetInstance<ListItemEquipment>().GetComponent<EX2D_Button>());
+			Menu_EquipmentChangeList list = Opened<Menu_EquipmentChangeList>();
+			EquipmentModel[] spares = Shown<ListItemEquipment>(list).Select(i => i.equipment).Where(e => e.equipCharaId == -1).ToArray();
+			Assert.NotEmpty(spares);
+			Assert.All(spares, e => Assert.Equal(gender == "m" ? (int)GENDER.MALE : (int)GENDER.FEMALE, e.gender));
+			if (picked == "_bodySelectionPlateLocator") Assert.Contains(spares, e => e.skills.Any(k => k.skillType == (int)SkillType.Link));
+			if (picked != lists[0])
+			{
+				Assert.Null(tutorial.Current);
+				Back();
+				Until(() => list.CurrentState == EX2D_GUIController.State.Closed, 10);
+				continue;
+			}
+			Func<ListItemEquipment> pointed = () => Field<GameObject>(tutorial, "m_Arrow")?.transform.parent?.GetComponent<ListItemEquipment>();
+			Until(() => tutorial.Current != null && pointed() != null, 5);
+			Assert.Equal("ListItemEquipment", tutorial.Current?.targetButtonName);
+			Assert.Contains(pointed()?.equipment.id, spares.Select(e => (int?)e.id));
+			Tap(pointed().GetComponent<EX2D_Button>());
+			Until(() => tutorial.Current == null && list.CurrentState == EX2D_GUIController.State.Closed && equipment.ControllerEnabled, 10);
+			Assert.Null(tutorial.Current);
+		}
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void EachGendersArmourListsOfferSparePiecesAndEndTheirLesson()
+	{
+		Isolated.Run(typeof(UiEquipmentTests), nameof(Genders), 180, null, "m");
+		Isolated.Run(typeof(UiEquipmentTests), nameof(Genders), 180, null, "f");
+	}
+
 	/// Disintegration, from the equipment screen: the spare weapon picked from the list and
 	/// disintegrated is gone on the server, which gives the user its magic stone.
 	static void Disintegrate()
@@ -392,11 +479,14 @@ public class UiEquipmentTests
 	[Fact]
 	public void DisintegrationTurnsAPieceIntoItsMaterials() { Isolated.Run(typeof(UiEquipmentTests), nameof(Disintegrate)); }
 
-	/// Evolve, from the equipment screen: the spare weapon at its top level, picked from the list,
-	/// evolves for its evolve stone and price into its next form, which the result shows.
+	/// Evolve, from the equipment screen (Home reached from the title): the spare weapon at its top level, picked from the list,
+	/// evolves for its evolve stone and price into its next form, which the result shows; the back
+	/// key leaves the result for the evolution screen, where the second spare evolves, and a touch
+	/// leaves that result for it too.
 	static void Evolve()
 	{
-		FromEquipment("buttonShinka");
+		Tap(FromTheTitle(), "SoubiButton");
+		Tap(Field<EX2D_Button>(Opened<Menu_Equipment>(), "buttonShinka"));
 		Menu_Shinka shinka = Opened<Menu_Shinka>();
 		ListItemShinkaEquipment spare = Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "w_0002");
 		Tap(spare.GetComponent<EX2D_Button>());
@@ -404,13 +494,23 @@ public class UiEquipmentTests
 		Assert.True(Field<EX2D_Button>(shinka, "buttonStartShinka").ButtonEnable);
 		Tap(shinka, "ButtonStartShinka");
 		// The result shows the evolved piece on the gacha's stand.
-		Func<Transform> shown = () => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "w_0003(Clone)" && t.parent.name.EndsWith("weapon_anim"));
-		Until(() => shown() != null, 30);
-		Assert.NotNull(shown());
+		Func<string, Transform> shown = name => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)" && t.parent.name.EndsWith("weapon_anim"));
+		Until(() => shown("w_0003") != null, 30);
+		Assert.NotNull(shown("w_0003"));
 		string[] held = OnServer<EquipmentsModel>("/equipment/list").equipments.Select(e => e.name).ToArray();
 		Assert.Contains("w_0003", held);
 		Assert.DoesNotContain("w_0002", held);
 		Assert.Equal(4900, OnServer<UserMyModel>("/user/my").my.money);
+
+		Back();
+		Opened<Menu_Shinka>();
+		Tap(Shown<ListItemShinkaEquipment>(shinka).Single(i => i.GetBaseEquipmentInfo().name == "w_0005").GetComponent<EX2D_Button>());
+		Assert.Equal("1/1", Material(shinka));
+		Tap(shinka, "ButtonStartShinka");
+		Until(() => shown("w_0006") != null, 30);
+		Assert.Contains("w_0006", OnServer<EquipmentsModel>("/equipment/list").equipments.Select(e => e.name));
+		Touch(GUIManager.GetMenu<Menu_GouseiMain>().transform);
+		Opened<Menu_Shinka>();
 	}
 
 	[Fact]

@@ -581,15 +581,18 @@ public class UiTests
 		Assert.Empty(faults);
 	}
 
-	/// The title transfer's forgotten-account form: kind, name, level, mail and question picked or
-	/// typed, its send refused while the answer is empty; filled, it opens a mail holding them.
+	/// The title transfer's forgotten-account form: the Google kind picked hides the question and the answer, the
+	/// mail kind shows them again; kind, name, level, mail and question picked or typed, its send refused while the
+	/// answer is empty; filled, it opens a mail holding them.
 	static void ForgottenAccount()
 	{
 		var opened = new List<string>();
 		Menu_AdvancedLogin login = TransferLogin();
 		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("OpenURL mailto:")) opened.Add(text); });
+		foreach (string button in new[] { "ButtonForget", "ButtonSelectAccount_F", "SelectItem_2" }) Press(login, button);
+		Assert.DoesNotContain(Shown<EX2D_Button>(login), b => b.name == "ButtonSelectQ_F" || b.name == "InputA_F");
 		// The form: its kind (the first), name, level, mail and question (the second) picked or typed, its answer left empty.
-		foreach (var (button, typed) in new[] { ("ButtonForget", null), ("ButtonSelectAccount_F", null), ("SelectItem_1", null), ("InputName_F", "Player"),
+		foreach (var (button, typed) in new[] { ("ButtonSelectAccount_F", null), ("SelectItem_1", null), ("InputName_F", "Player"),
 			("InputLevel_F", "7"), ("InputMail_F", "hero@example.com"), ("ButtonSelectQ_F", null), ("SelectItem_2", null), ("ButtonOK", null) })
 			Press(login, button, typed);
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
@@ -684,7 +687,7 @@ public class UiTests
 	}
 
 	/// Touches the screen where the GUI camera shows the object (a point on the screen) and lets go.
-	static void Touch(Transform shown)
+	internal static void Touch(Transform shown)
 	{
 		Vector3 at = GameObject.Find("GUI").camera.WorldToScreenPoint(shown.position);
 		Assert.True(new Rect(0, 0, Screen.width, Screen.height).Contains(at), shown.name + " is shown off the screen, at " + at);
@@ -1140,15 +1143,29 @@ public class UiTests
 		// Rotation on (the user's is off): the screen turns with the device; off then locks it where it stands.
 		Func<string, EX2D_Button> half = path => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonRotation/" + path).GetComponent<EX2D_Button>();
 		Func<string> stored = () => OnServer<UserSettingModel>("/usersetting/my").setting.autorotation;
+		// The menus stand as the screen does: the GUI camera sized to their portrait or landscape layout.
+		OrientationManager turns = Singleton<OrientationManager>.I;
+		Action<OrientationManager.Orientation> menus = o =>
+		{
+			for (int i = 0; i < 5; i++) Engine.Step();
+			Assert.Equal((o, o == OrientationManager.Orientation.PORTRAIT ? OrientationManager.PORTRAITCAMERASIZE : OrientationManager.LANDSCAPECAMERASIZE), (turns.CurrentMode, turns.m_GUICamera.orthographicSize));
+		};
+		faults.Clear();
 		Tap(half("DeactiveOn"));
 		Until(() => stored() == "on", 5);
 		(Screen.width, Screen.height) = (Screen.height, Screen.width); // the device turned
 		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+		menus(OrientationManager.Orientation.PORTRAIT);
 		Tap(half("DeactiveOff"));
 		Until(() => stored() != "on", 5);
 		Assert.Equal("Portrait", stored());
 		(Screen.width, Screen.height) = (Screen.height, Screen.width); // turned back
 		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation); // locked
+		menus(OrientationManager.Orientation.PORTRAIT);
+		Tap(half("DeactiveOn")); // on again: the screen stands as the device does
+		Until(() => stored() == "on", 5);
+		menus(OrientationManager.Orientation.LANDSCAPE);
+		Assert.Empty(faults);
 	}
 
 	[Fact]
