@@ -234,6 +234,22 @@ public class SkillsTests
 		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(WeaponTransforms), 600), line => line.Contains("NullReferenceException"));
 	}
 
+	/// In the quest's battle, the named player at its turn, its gauge full, enters its sling skill through the face's and the
+	/// skill select's buttons; returns it, the slime it aims at and the slime's HP.
+	static (Player, CharacterBase, int) SlingSkillTurn(string name)
+	{
+		var player = (Player)BattleManager.I.StageObjectManager.Players.Single(p => p.name == name);
+		BattleTests.Play(() => BattleManager.I.CurrentPlayer == player && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD);
+		CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		int hp = slime.Status.HP;
+		player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
+		var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
+		UiTests.Tap(UiTests.Button(face, "SkillButton" + System.Array.FindIndex(face.StatusRings, r => r.Player == player)));
+		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_SkillSelect>(false), "slingSkillButton"));
+		Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
+		return (player, slime, hp);
+	}
+
 	/// The gacha's weapons carry the sling skills in turn: the ten draws' first (a wave, whose bundle holds the effects and
 	/// parameter its class reads) worn by the leader, the second (a road, whose effect its code flies as a bullet) by the
 	/// second character, as the equipment menu puts them on; in the quest picked in the quest menu, each at its turn, its
@@ -254,15 +270,7 @@ public class SkillsTests
 		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
 		foreach (string name in new[] { "Player0", "Player1" })
 		{
-			var player = (Player)BattleManager.I.StageObjectManager.Players.Single(p => p.name == name);
-			BattleTests.Play(() => BattleManager.I.CurrentPlayer == player && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD);
-			CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
-			int hp = slime.Status.HP;
-			player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
-			var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
-			UiTests.Tap(UiTests.Button(face, "SkillButton" + System.Array.FindIndex(face.StatusRings, r => r.Player == player)));
-			UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_SkillSelect>(false), "slingSkillButton"));
-			Assert.Equal(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
+			var (player, slime, hp) = SlingSkillTurn(name);
 			Assert.Equal(drawn.equipments[name == "Player0" ? 0 : 1].skills[0].classname, player.GetComponent<SlingSkillBase>().GetType().Name);
 			BattleTests.Shoot(player, slime);
 			UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.SLING_HOLD, 20);
@@ -298,14 +306,7 @@ public class SkillsTests
 		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
 		foreach (var (name, held) in new[] { ("Player0", 40), ("Player1", 3), ("Player1", 40) })
 		{
-			var player = (Player)BattleManager.I.StageObjectManager.Players.Single(p => p.name == name);
-			BattleTests.Play(() => BattleManager.I.CurrentPlayer == player && player.State.Current == Logic_Character_State.STATE.ATTACK_HOLD);
-			CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
-			int hp = slime.Status.HP;
-			player.Operator.ExecuteOperations(new PlayerAddSkillPointsOperation { SkillPoints = Logic_Player_Status.MAX_SKILL_POINT });
-			var face = GUIManager.GetMenu<Menu_FaceInGame>(false);
-			UiTests.Tap(UiTests.Button(face, "SkillButton" + System.Array.FindIndex(face.StatusRings, r => r.Player == player)));
-			UiTests.Tap(SceneBuilder.Get<EX2D_Button>(GUIManager.GetMenu<Menu_SkillSelect>(false), "slingSkillButton"));
+			var (player, slime, hp) = SlingSkillTurn(name);
 			Assert.Equal(name == "Player0" ? "SlingSkill_FireAndThunder" : "SlingSkill_FireAndThunderV1", player.GetComponent<SlingSkillBase>().GetType().Name);
 			Camera camera = BattleManager.I.BattleCamera.camera;
 			Vector3 from = player.CacheTrans.position, back = from + (from - slime.CacheTrans.position).normalized * 2f;
