@@ -44,7 +44,7 @@ public static class Host
 		Placeholder.Rules["EffectBase"] = c => {
 			if (c.name == "SlingSkill_TrajectoryPoint" || c.name == "SlingSkill_ImpactPoint") Placeholder.Fill(c.gameObject.AddComponent(c.name.EndsWith("ImpactPoint") ? typeof(TrajectoryImpactPoint) : typeof(TrajectoryPoint)));
 			// A beam effect holds its beams, children named "Beam", each a capsule: a piercing beam one ahead, a lightning cross four.
-			for (int i = 0; i < (c.name.EndsWith("beam_effect") ? 1 : c.name.EndsWith("_cross") ? 4 : 0); i++)
+			for (int i = 0; i < (c.name.EndsWith("beam_effect") || c.name == "beam" ? 1 : c.name.EndsWith("_cross") ? 4 : 0); i++)
 			{
 				var beam = new GameObject("Beam");
 				beam.transform.SetParent(c.transform, false);
@@ -68,10 +68,16 @@ public static class Host
 		};
 		// A sticky bomb flies as a kinematic body whose collider is a trigger (its failure sets the body loose and the collider solid).
 		Placeholder.Rules["StickyBomb"] = c => { c.gameObject.AddComponent<SphereCollider>().isTrigger = true; c.gameObject.AddComponent<Rigidbody>().isKinematic = true; };
-		// An effect holds the parts its code reads by index (a sorcerer's bullet holder), each a blank object.
+		// An effect holds the parts its code reads by index (a sorcerer's bullet holder) or counts (one: a sword of a ring), each a blank
+		// object a unit ahead of its centre.
 		Placeholder.AskedChild = (parent, i) => {
 			if (parent.GetComponent<EffectBase>() == null) return null;
-			while (parent.childCount <= i) new GameObject(parent.name + "_" + parent.childCount).transform.SetParent(parent, false);
+			while (parent.GetChildCount() <= i)
+			{
+				var part = new GameObject(parent.name + "_" + parent.GetChildCount());
+				part.transform.SetParent(parent, false);
+				part.transform.localPosition = Vector3.forward;
+			}
 			return parent.GetChild(i);
 		};
 		// The project's physics: the sling skill layer meets no other layer.

@@ -51,13 +51,13 @@ namespace GameServer
 		readonly List<JsonObject> gachas = new List<JsonObject>(), elements = new List<JsonObject>(), consumables = new List<JsonObject>(), evolvable = new List<JsonObject>();
 		readonly Dictionary<int, int> draws = new Dictionary<int, int>(); // each gacha's pieces a draw
 		/// The sling skills the gacha's weapons carry in turn, by the weapon each fights with (the glove's, blade's, lance's, hammer's, rod's).
-		static readonly string[] SlingSkills = { "w_0001 FireWave Fireroad FireBeam ArrowUp ArrowUpDark ArrowUpFire ArrowUpHoly ArrowUpIce ArrowUpThunder AttackDestruction BigCyclone "
+		static readonly string[] SlingSkills = { "w_0001 MjolnirRage_US MultiplePoursSword2 FireBeam ArrowUp ArrowUpDark ArrowUpFire ArrowUpHoly ArrowUpIce ArrowUpThunder AttackDestruction BigCyclone "
 			+ "Boomerang BoomerangStar CosmicBurst Cure CureBeam CureRange DarkGaugeWave DarkPoursSword DarkSorcer DarkWave Darkroad DarkroadHeight DefenseDestruction DoubleWave "
-			+ "Dragon DrainBall DrainBall_Five DrainBall_Three EightSpreadBoomerang FireAndThunder FireAndThunderV1 FireBlast FireGaugeWave FirePoursSword FireSorcer Firebird "
-			+ "Firebird2 FireroadHeight FiveSpreadBoomerang FourSpreadBoomerang FreyjaDivineWind_US Glove GravityBlast HolyBlast HolyGaugeWave HolyPoursSword HolySorcer HolyWave "
+			+ "Dragon DrainBall DrainBall_Five DrainBall_Three EightSpreadBoomerang FireAndThunder FireAndThunderV1 FireBlast FireGaugeWave FirePoursSword FireSorcer FireWave Firebird "
+			+ "Firebird2 Fireroad FireroadHeight FiveSpreadBoomerang FourSpreadBoomerang FreyjaDivineWind_US Glove GravityBlast HolyBlast HolyGaugeWave HolyPoursSword HolySorcer HolyWave "
 			+ "Holyroad HolyroadHeight IceBlast IceGaugeWave IcePoursSword IceSorcer IceWave Iceroad IceroadHeight LightningBeam LightningBlast LightningBolt LightningGaugeWave "
-			+ "LightningPoursSword LightningSorcer LightningWave Lightningroad LightningroadHeight Meteor MjolnirRage_US MjolnirRage_US_Dark MjolnirRage_US_Fire MjolnirRage_US_Holy "
-			+ "MjolnirRage_US_Ice MjolnirRage_US_Thunder MjolnirRage_US_Wind MoveDestruction MultiplePoursSword MultiplePoursSword2 MussiveSword QuickDestruction Reflectbeam "
+			+ "LightningPoursSword LightningSorcer LightningWave Lightningroad LightningroadHeight Meteor MjolnirRage_US_Dark MjolnirRage_US_Fire MjolnirRage_US_Holy "
+			+ "MjolnirRage_US_Ice MjolnirRage_US_Thunder MjolnirRage_US_Wind MoveDestruction MultiplePoursSword MussiveSword QuickDestruction Reflectbeam "
 			+ "RevivePhoenix Shuriken SixSpreadBoomerang SpiralAir SpreadBoomerang SpreadShield StatusDestruction SummonBull SummonSlime SuperCure SuperCureRange "
 			+ "ThreeSpreadBoomerang Waterroad Wind WindBlast WindGaugeWave WindPoursSword WindSorcer WindWave Windroad WindroadHeight",
 			"w_b_1001_01 Blade BladeFireArrow DarkPierceBeam Fencegate FirePierceBeam Hand HolyPierceBeam IcePierceBeam LightningBigBang LightningPierceBeam MeteorStorm "

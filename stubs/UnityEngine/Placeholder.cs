@@ -85,8 +85,8 @@ namespace UnityEngine
 		/// holds as the code uses it (an effect flown as a bullet), as the host describes it; else null.
 		public static Func<GameObject, Type, Component> Asked = (go, type) => null;
 
-		/// A child (by its index) an object lacks when the game's code asks for it, which the project's prefab holds (an
-		/// effect's parts), as the host describes it; else null.
+		/// A child (by its index; the first when the code counts an object's children and it has none) an object lacks when the
+		/// game's code asks for it, which the project's prefab holds (an effect's parts), as the host describes it; else null.
 		public static Func<Transform, int, Transform> AskedChild = (parent, i) => null;
 
 		/// Fills a data asset (given blank) as the project's asset holds it, as the host describes it.

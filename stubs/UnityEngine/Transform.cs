@@ -36,7 +36,7 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
 		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
-		public int childCount { get { return children.Count; } }
+		public int childCount { get { if (children.Count == 0) Placeholder.AskedChild(this, 0); return children.Count; } }
 		public int GetChildCount() { return children.Count; }
 		public Transform GetChild(int i) { return i >= children.Count ? Placeholder.AskedChild(this, i) ?? children[i] : children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }

@@ -250,8 +250,9 @@ public class SkillsTests
 		return (player, slime, hp);
 	}
 
-	/// The gacha's weapons carry the sling skills in turn: the ten draws' first (a wave, whose bundle holds the effects and
-	/// parameter its class reads) worn by the leader, the second (a road, whose effect its code flies as a bullet) by the
+	/// The gacha's weapons carry the sling skills in turn: the ten draws' first (a hammer's rage, whose bundle holds the
+	/// effects and parameter its class reads, the parameter's numbers those its fields start with: its five bullets' last ends
+	/// its turn) worn by the leader, the second (swords its effect counts as its children, each flown as a bullet) by the
 	/// second character, as the equipment menu puts them on; in the quest picked in the quest menu, each at its turn, its
 	/// gauge full, enters its sling skill through the face's and the skill select's buttons, hits the slime and ends its turn.
 	static void DrawnSlingSkillsHit()
@@ -348,14 +349,18 @@ public class SkillsTests
 
 	/// A link skill of another kind: the second character wears the user's spare body of the spread link skill (its
 	/// parameters in its bundle), as the equipment menu puts it on; in the quest picked in the quest menu, the leader's
-	/// shot runs into it, and its bullets fly out and reach the slime.
+	/// shot runs into it, and its bullets fly out and reach the slime. The leader wears the spare SS body, whose circle link
+	/// skill (of its own id, its parameters in the circle's bundle) goes off when the second character's shot runs into it.
 	static void SpreadLinkSkillTriggers()
 	{
 		Menu_Home home = UiTests.AtHome();
-		EquipmentModel body = UiTests.OnServer<EquipmentsModel>("/equipment/list").equipments.Single(e => e.skills.Any(k => k.classname == "SpreadLinkSkill"));
-		CharaModels worn = null;
-		Singleton<HTTPRequest2>.I.RequestAPI<CharaModels>("/chara/changeequipment", HTTP.MakePostParams2("charaId", "2", "equipmentId", body.id.ToString(), "position", "3"), m => worn = m);
-		UiTests.Until(() => worn != null);
+		EquipmentModel[] bodies = UiTests.OnServer<EquipmentsModel>("/equipment/list").equipments.Where(e => e.skills.Any(k => k.classname == "SpreadLinkSkill") || e.rarity == 50).ToArray();
+		foreach (EquipmentModel body in bodies)
+		{
+			CharaModels worn = null;
+			Singleton<HTTPRequest2>.I.RequestAPI<CharaModels>("/chara/changeequipment", HTTP.MakePostParams2("charaId", body.rarity == 50 ? "1" : "2", "equipmentId", body.id.ToString(), "position", "3"), m => worn = m);
+			UiTests.Until(() => worn != null);
+		}
 		UiTests.Tap(BattleTests.ToPartyConfirmation(home), "ButtonQuestStart");
 		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
 		var leader = (Player)BattleManager.I.StageObjectManager.Players.Single(p => p.name == "Player0");
@@ -367,6 +372,14 @@ public class SkillsTests
 		BattleTests.Shoot(leader, ally);
 		UiTests.Until(() => slime.Status.HP < hp, 20);
 		Assert.True(slime.Status.HP < hp, "the spread link skill's bullets did not reach the slime");
+
+		BattleTests.Play(() => BattleManager.I.CurrentPlayer == ally && ally.State.Current == Logic_Character_State.STATE.ATTACK_HOLD);
+		Assert.IsType<CircleLinkSkill>(leader.GetComponent<LinkSkillBase>());
+		slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		hp = slime.Status.HP;
+		BattleTests.Shoot(ally, leader);
+		UiTests.Until(() => slime.Status.HP < hp, 20);
+		Assert.True(slime.Status.HP < hp, "the SS body's circle link skill did not reach the slime");
 	}
 
 	[Fact]
