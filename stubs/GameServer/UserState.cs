@@ -45,6 +45,8 @@ namespace GameServer
 		public readonly string Token = Guid.NewGuid().ToString("N");
 		/// The room of the user's equipment box, as a test sets it (a box no larger than the pieces held is full).
 		public int BoxCount { set { my["boxCount"] = value; } }
+		/// The draws' sling skills so far, as a test sets it (the next draw carries the sling skill after them).
+		public int SlingDrawn { set { slingDrawn = value; } }
 
 		readonly JsonObject my, myExt, setting, genderTicket; // the gender change item, which the login names
 		readonly List<JsonObject> equipments = new List<JsonObject>(), items = new List<JsonObject>(), presents = new List<JsonObject>(), messages = new List<JsonObject>();

@@ -380,4 +380,34 @@ public class SkillsTests
 	{
 		Isolated.Run(typeof(SkillsTests), nameof(LinkSkillTriggers));
 	}
+
+	/// The hammer's skill, which the gacha's weapons carry next to last: the user's draws so far set to the ones before it,
+	/// a single draw worn by the leader, as the equipment menu puts it on. In the quest picked in the quest menu, at its turn,
+	/// its gauge full, it enters its sling skill through the face's and the skill select's buttons; its sticky bomb sticks to
+	/// the slime and goes off, hitting it, and the turn ends.
+	static void HammerHit()
+	{
+		Menu_Home home = UiTests.AtHome();
+		UiTests.Server.Users[0].SlingDrawn = 136;
+		GachaGetModel drawn = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<GachaGetModel>("/gacha/get", HTTP.MakePostParams2("sId", "1"), m => drawn = m);
+		UiTests.Until(() => drawn != null);
+		CharaModels worn = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<CharaModels>("/chara/changeequipment", HTTP.MakePostParams2("charaId", "1", "equipmentId", drawn.equipments[0].id.ToString(), "position", "1"), m => worn = m);
+		UiTests.Until(() => worn != null);
+		UiTests.Tap(BattleTests.ToPartyConfirmation(home), "ButtonQuestStart");
+		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
+		var (player, slime, hp) = SlingSkillTurn("Player0");
+		Assert.IsType<SlingSkill_Hammer>(player.GetComponent<SlingSkillBase>());
+		BattleTests.Shoot(player, slime);
+		UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.SLING_HOLD && slime.Status.HP < hp, 20);
+		Assert.NotEqual(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
+		Assert.True(slime.Status.HP < hp, "the hammer's sticky bomb did not hit the slime");
+	}
+
+	[Fact]
+	public void TheHammersStickyBombHitsAndEndsItsTurn()
+	{
+		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(HammerHit), 300), line => line.Contains("Exception"));
+	}
 }
