@@ -394,33 +394,48 @@ public class SkillsTests
 		Isolated.Run(typeof(SkillsTests), nameof(LinkSkillTriggers));
 	}
 
-	/// The hammer's skill, which the gacha's weapons carry next to last: the user's draws so far set to the ones before it,
-	/// a single draw worn by the leader, as the equipment menu puts it on. In the quest picked in the quest menu, at its turn,
-	/// its gauge full, it enters its sling skill through the face's and the skill select's buttons; its sticky bomb sticks to
-	/// the slime and goes off, hitting it, and the turn ends.
-	static void HammerHit()
+	/// Sling skills the gacha's weapons carry in turn (their classes joined by ","), each drawn singly (the user's draws so far
+	/// set to the ones before it, their counts joined by ",") and worn by the next character, as the equipment menu puts them
+	/// on. In the quest picked in the quest menu, each at its turn, its gauge full, enters its sling skill through the face's
+	/// and the skill select's buttons, hits the slime (the hammer's sticky bomb sticks to it and goes off; the piercing beam
+	/// reaches it within its own distance; the gate's daggers fly at their own speed, one for each of its numbers) and ends
+	/// its turn.
+	static void SingleDrawnSlingSkillsHit(string drawnBefore, string classes)
 	{
 		Menu_Home home = UiTests.AtHome();
-		UiTests.Server.Users[0].SlingDrawn = 136;
-		GachaGetModel drawn = null;
-		Singleton<HTTPRequest2>.I.RequestAPI<GachaGetModel>("/gacha/get", HTTP.MakePostParams2("sId", "1"), m => drawn = m);
-		UiTests.Until(() => drawn != null);
-		CharaModels worn = null;
-		Singleton<HTTPRequest2>.I.RequestAPI<CharaModels>("/chara/changeequipment", HTTP.MakePostParams2("charaId", "1", "equipmentId", drawn.equipments[0].id.ToString(), "position", "1"), m => worn = m);
-		UiTests.Until(() => worn != null);
+		string[] names = classes.Split(',');
+		for (int chara = 0; chara < names.Length; chara++)
+		{
+			UiTests.Server.Users[0].SlingDrawn = int.Parse(drawnBefore.Split(',')[chara]);
+			GachaGetModel drawn = null;
+			Singleton<HTTPRequest2>.I.RequestAPI<GachaGetModel>("/gacha/get", HTTP.MakePostParams2("sId", "1"), m => drawn = m);
+			UiTests.Until(() => drawn != null);
+			CharaModels worn = null;
+			Singleton<HTTPRequest2>.I.RequestAPI<CharaModels>("/chara/changeequipment", HTTP.MakePostParams2("charaId", (chara + 1).ToString(), "equipmentId", drawn.equipments[0].id.ToString(), "position", "1"), m => worn = m);
+			UiTests.Until(() => worn != null);
+		}
 		UiTests.Tap(BattleTests.ToPartyConfirmation(home), "ButtonQuestStart");
 		UiTests.Until(() => BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60);
-		var (player, slime, hp) = SlingSkillTurn("Player0");
-		Assert.IsType<SlingSkill_Hammer>(player.GetComponent<SlingSkillBase>());
-		BattleTests.Shoot(player, slime);
-		UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.SLING_HOLD && slime.Status.HP < hp, 20);
-		Assert.NotEqual(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
-		Assert.True(slime.Status.HP < hp, "the hammer's sticky bomb did not hit the slime");
+		for (int chara = 0; chara < names.Length; chara++)
+		{
+			var (player, slime, hp) = SlingSkillTurn("Player" + chara);
+			Assert.Equal("SlingSkill_" + names[chara], player.GetComponent<SlingSkillBase>().GetType().Name);
+			BattleTests.Shoot(player, slime);
+			UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.SLING_HOLD && slime.Status.HP < hp, 20);
+			Assert.NotEqual(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
+			Assert.True(slime.Status.HP < hp, names[chara] + " did not hit the slime");
+		}
 	}
 
 	[Fact]
 	public void TheHammersStickyBombHitsAndEndsItsTurn()
 	{
-		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(HammerHit), 300), line => line.Contains("Exception"));
+		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(SingleDrawnSlingSkillsHit), 300, null, "136", "Hammer"), line => line.Contains("Exception"));
+	}
+
+	[Fact]
+	public void PiercingBeamAndGateOfBabylonHitAndEndTheirTurns()
+	{
+		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(SingleDrawnSlingSkillsHit), 300, null, "104,119", "DarkPierceBeam,GateOfBabylonDark"), line => line.Contains("Exception"));
 	}
 }
