@@ -371,6 +371,8 @@ public static class UIPrefabs
 		Placeholder.Carries["ListItemQuest"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
 		// So is a lobby list item (its button is touched through its collider).
 		Placeholder.Carries["ListItemLobby"] = new[] { typeof(BoxCollider), typeof(EX2D_Button) };
+		// Its near icon, hidden, shows on a lobby by location.
+		Rule("ListItemLobby", c => Children(c, "IconNear").SetActive(false));
 		Rule("ListItemQuest", c => SceneBuilder.Get<Component>(c, "m_IconMaterial").transform.SetParent(Children(c, "MaterialGroup").transform, false));
 		// The lobby's background is drawn; a character select window has a slot for each of a
 		// side's three characters and a count icon for each pick (MAIN and SUB).

@@ -37,6 +37,14 @@ public static class UIScene
 		AndroidJavaObject.Classes[Property.BundleIdentifier + ".FacebookHelper"] = (method, args) => {
 			if (method == "login") GameObject.Find("FacebookReceiver").SendMessage("OnLoginCompleted", "{\"error\":\"not signed in\"}");
 		};
+		// The location manager, which the app's Java helper answers with the device's place (the setting
+		// GAME_LOCATION, "latitude,longitude"; the engine's location is off without it).
+		SceneBuilder.Add("LocationManager", "LocationManager");
+		AndroidJavaObject.Classes[Property.BundleIdentifier + ".AppHelper"] = (method, args) => {
+			string[] place = (Environment.GetEnvironmentVariable("GAME_LOCATION") ?? "").Split(',');
+			if (method == "startLocationUpdate" && place.Length == 2)
+				GameObject.Find("LocationManager").SendMessage("LocationChanged", "{\"lat\":\"" + place[0].Trim() + "\",\"lon\":\"" + place[1].Trim() + "\"}");
+		};
 		SceneBuilder.Add("CharacterManager", "CharacterManager");
 		SceneBuilder.Add("OrientationManager", "OrientationManager", "m_GUICamera", GameObject.Find("GUI").camera); // it sizes the GUI camera to the screen's orientation
 		UITutorial.Build();

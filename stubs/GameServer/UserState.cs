@@ -381,6 +381,13 @@ namespace GameServer
 			return new JsonArray(Enumerable.Range(0, 4).Select(i => charas[i % 2][picks[i % 2][i / 2]].DeepClone()).ToArray());
 		}
 
+		/// The distance in kilometres between two places (latitudes and longitudes in degrees) over the earth's surface.
+		static double Kilometres(double lat1, double lon1, double lat2, double lon2)
+		{
+			double rad = Math.PI / 180, a = Math.Pow(Math.Sin((lat2 - lat1) * rad / 2), 2) + Math.Cos(lat1 * rad) * Math.Cos(lat2 * rad) * Math.Pow(Math.Sin((lon2 - lon1) * rad / 2), 2);
+			return 2 * 6371 * Math.Asin(Math.Sqrt(a));
+		}
+
 		/// A lobby as this user sees it: the guest's view has the guest as its user, and not as the owner.
 		JsonObject LobbyView(JsonObject lobby)
 		{
@@ -427,6 +434,7 @@ namespace GameServer
 		{
 			string Field(string key) { string v; return f.TryGetValue(key, out v) ? v : ""; }
 			int Id(string key) { int v; return int.TryParse(Field(key), out v) ? v : 0; }
+			double Degrees(string key) { double v; return double.TryParse(Field(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : 0; }
 			JsonObject other;
 			int questAt = path.IndexOf("/questId/");
 			if (questAt > 0) { f["questId"] = path.Substring(questAt + 9); path = path.Substring(0, questAt); }
@@ -851,10 +859,15 @@ namespace GameServer
 				return With(("total", taken.Count), ("items", new JsonArray(taken.Select(p => (JsonNode)new JsonObject { ["id"] = (string)p["id"], ["status"] = 1, ["type"] = (int)p["type"] }).ToArray())));
 			case "/coop/create":
 				lobbies[(int)my["id"]] = new JsonObject { ["userId"] = my["id"].DeepClone(), ["isOwner"] = true, ["status"] = 0, ["questId"] = Id("questId"), ["iKey"] = Guid.NewGuid().ToString("N"),
-					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/" + my["id"], ["ownerUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }) };
+					["expiredAt"] = Now + 600, ["wsHost"] = Environment.GetEnvironmentVariable("GAME_COOP_HOST") + "lobby/" + my["id"], ["ownerUser"] = Friend(new JsonObject { ["id"] = my["id"].DeepClone(), ["name"] = (string)my["name"], ["lv"] = (int)my["lv"] }),
+					// A lobby by location keeps its owner's place and its reach, the request's near (in kilometres).
+					["isNear"] = Id("near") > 0, ["near"] = Id("near"), ["lat"] = Degrees("lat"), ["lon"] = Degrees("lon") };
 				return With(("userLobby", lobbies[(int)my["id"]].DeepClone()));
-			case "/coop/search": case "/coop/searchnear":
+			case "/coop/search":
 				return With(("lobbies", new JsonArray(lobbies.Values.Where(l => Id("questId") == 0 || (int)l["questId"] == Id("questId")).Select(l => l.DeepClone()).ToArray())));
+			case "/coop/searchnear": // the quest's lobbies by location whose reach holds the searcher's place
+				return With(("lobbies", new JsonArray(lobbies.Values.Where(l => (int)l["questId"] == Id("questId") && (bool)l["isNear"]
+					&& Kilometres((double)l["lat"], (double)l["lon"], Degrees("lat"), Degrees("lon")) <= (int)l["near"]).Select(l => l.DeepClone()).ToArray())));
 			case "/friend/mutualinvite": // to a mutual follower, by the lobby's key
 				UserState invited = users.FirstOrDefault(u => (int)u.my["id"] == Id("toUserId"));
 				if (invited == null || !following.Contains(Id("toUserId")) || !FollowsMe(Id("toUserId"))) return Error(ERR_FRIEND_NOT_FOLLOW, "Not a mutual follower.");

@@ -1,6 +1,6 @@
 // Part of the engine stand-in: the screen (a fixed size unless a caller turns it, which a locked screen
 // does not follow; under auto-rotation it answers the orientation its size stands in) and the input
-// devices (no touches or keys unless a caller sets them).
+// devices (no touches or keys unless a caller sets them; the location on only where a setting gives its place).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -71,7 +71,8 @@ namespace UnityEngine
 	public class LocationService
 	{
 		public LocationServiceStatus status { get { return LocationServiceStatus.Stopped; } }
-		public bool isEnabledByUser { get { return false; } }
+		/// The device's location is on where the setting GAME_LOCATION gives its place ("latitude,longitude").
+		public bool isEnabledByUser { get { return !string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("GAME_LOCATION")); } }
 		public void Start() { }
 		public void Stop() { }
 	}

@@ -91,6 +91,13 @@ public class CoopTwoClientTests
 		UiTests.Tap(SceneBuilder.Get<EX2D_Button>(Dialog.sInstance, "ButtonYes"));
 	}
 
+	/// Waits for the dialog to ask the message (the title's question may stand open behind Home).
+	static void Asks(Message.Common_msg message)
+	{
+		StepUntil(() => Dialog.sInstance.CurrentState == EX2D_GUIController.State.Opened
+			&& UiTests.Plain(SceneBuilder.Get<TextMesh>(Dialog.sInstance, "Description").text) == UiTests.Plain(GameString.GetString(message)), "the dialog's " + message);
+	}
+
 	/// Answers the OK dialog shown.
 	static void OK()
 	{
@@ -137,7 +144,7 @@ public class CoopTwoClientTests
 		if (role == "waiting owner") WaitAlone();
 		if (role.StartsWith("fallen")) { Fall(role == "fallen owner"); return; }
 		ReadyInLobby();
-		if (role == "invited" || role == "inviter")
+		if (role == "invited" || role == "inviter" || role.StartsWith("near"))
 		{
 			Assert.Equal(4, StageObjectManager.I.Players.Count());
 			return;
@@ -169,6 +176,10 @@ public class CoopTwoClientTests
 
 	/// From Home's Coop button to the multi quest's lobbies: the owner creates a lobby, the guest
 	/// finds it and applies, the inviter creates one with friends and invites its mutual follower.
+	/// The near owner creates a lobby by location (the permission asked, yes), the near guest finds it
+	/// alone by the nearby search (the world's lists the other players' lobbies too) and applies.
+	/// With the device's location off (unlocated) the nearby search and a lobby by location end in the
+	/// game's refusal, and no lobby is made.
 	static void ToLobby(Menu_Home home, string role)
 	{
 		bool owner = role == "owner";
@@ -209,6 +220,43 @@ public class CoopTwoClientTests
 		{
 			Tap(select, "ButtonCreateLobby");
 			Tap(select, "ButtonCreateLobbyNonLocation");
+		}
+		else if (role == "near owner")
+		{
+			Tap(select, "ButtonCreateLobby");
+			Tap(select, "ButtonCreateLobbyLocation");
+			Asks(Message.Common_msg.LOBBY_LOCATION_PERMISSION);
+			Yes();
+			StepUntil(() => Application.loadedLevelName == "Battle", "the lobby by location");
+			Assert.True(DataTransferManager.I.LobbyModel.isNear);
+			Console.WriteLine("[coop] ready");
+		}
+		else if (role == "near guest")
+		{
+			Func<EX2D_Button[]> lobbies = () => UiTests.Shown<EX2D_Button>(select).Where(b => b.name == "ButtonLobby").ToArray();
+			Assert.Equal(3, lobbies().Length);
+			var world = SceneBuilder.Get<UserLobbyListModel>(select, "m_UserLobbyList");
+			Tap(select, "ButtonLobbySearchingNearing");
+			Asks(Message.Common_msg.LOBBY_LOCATION_PERMISSION);
+			Yes();
+			StepUntil(() => SceneBuilder.Get<UserLobbyListModel>(select, "m_UserLobbyList") != world, "the nearby search");
+			Assert.True(Assert.Single(lobbies()).transform.Find("IconNear").gameObject.activeSelf);
+			Tap(select, "ButtonLobby");
+			Yes();
+		}
+		else if (role == "unlocated")
+		{
+			foreach (string[] taps in new[] { new[] { "ButtonLobbySearchingNearing" }, new[] { "ButtonCreateLobby", "ButtonCreateLobbyLocation" } })
+			{
+				foreach (string tap in taps) Tap(select, tap);
+				Asks(Message.Common_msg.LOBBY_LOCATION_PERMISSION);
+				Yes();
+				Asks(Message.Common_msg.GET_LOCATION_DATA_FAILED);
+				UiTests.Tap(Dialog.sInstance.ButtonNo);
+			}
+			for (int i = 0; i < 30; i++) Engine.Step();
+			Assert.Null(SceneBuilder.Get<UserLobby>(select, "m_UserLobby"));
+			Assert.Empty(UiTests.faults);
 		}
 		else
 		{
@@ -441,6 +489,12 @@ public class CoopTwoClientTests
 		}
 	}
 
+	/// A player whose device's location is off, at the multi quest's lobbies.
+	static void Unlocated() { ToLobby(UiTests.FromTheTitle(), "unlocated"); }
+
+	[Fact]
+	public void WithTheLocationOffALobbyByLocationAndTheNearbySearchAreRefused() { Isolated.Run(typeof(CoopTwoClientTests), nameof(Unlocated)); }
+
 	[Fact]
 	public void ClosingTheSocketOnPurposeRaisesNoFault()
 	{
@@ -456,6 +510,8 @@ public class CoopTwoClientTests
 			UseShellExecute = false,
 		};
 		start.Environment[RoleSetting] = role;
+		// The near owner's device and the near guest's stand about half a kilometre apart.
+		if (role.StartsWith("near")) start.Environment["GAME_LOCATION"] = role == "near owner" ? "35.6812,139.7671" : "35.6850,139.7700";
 		start.Environment[GameServer.ApiServer.HostSetting] = apiHost;
 		// Each client is a device of its own, with saves of its own.
 		start.Environment["GAME_DATA_DIR"] = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + role + "-" + Guid.NewGuid().ToString("N"));
@@ -483,7 +539,7 @@ public class CoopTwoClientTests
 
 	/// Two clients of one server, the second started once the first says it is ready where asked;
 	/// each must end well.
-	static void Clients(string first, string second, bool secondOnReady)
+	static void Clients(string first, string second, bool secondOnReady, Action<string> setUp = null)
 	{
 		string apiBefore = Environment.GetEnvironmentVariable(GameServer.ApiServer.HostSetting);
 		string coopBefore = Environment.GetEnvironmentVariable("GAME_COOP_HOST");
@@ -497,6 +553,7 @@ public class CoopTwoClientTests
 				using (var ready = new CountdownEvent(1))
 				{
 					Environment.SetEnvironmentVariable(GameServer.ApiServer.HostSetting, apiBefore);
+					setUp?.Invoke(api.Host);
 					Process one = Start(first, api.Host, firstOutput, ready);
 					if (secondOnReady) ready.Wait(TimeSpan.FromSeconds(120));
 					Process two = Start(second, api.Host, secondOutput, new CountdownEvent(1));
@@ -519,6 +576,23 @@ public class CoopTwoClientTests
 	/// has registered: the invited user joins the inviter's lobby and both come to its battle.
 	[Fact]
 	public void AnInvitedMutualFollowerJoinsTheLobbysBattleFromHome() { Clients("inviter", "invited", true); }
+
+	/// A lobby by location, the near guest started once it is made: the nearby search finds it alone,
+	/// leaving out two other players' lobbies of the quest (one without a place, one by location far
+	/// away), and both come to its battle's first turn.
+	[Fact]
+	public void ALobbyByLocationIsFoundByANearbySearchAndPlayed() { Clients("near owner", "near guest", true, OtherLobbies); }
+
+	/// Two other players' lobbies of the multi quest, each made on a device of its own.
+	static void OtherLobbies(string apiHost)
+	{
+		foreach (string place in new[] { "", "&lat=34.7025&lon=135.4959&near=1" })
+			using (var device = new System.Net.Http.HttpClient())
+			{
+				device.PostAsync("http://" + apiHost + "/ajax/user/create", null).Result.EnsureSuccessStatusCode();
+				device.PostAsync("http://" + apiHost + "/ajax/coop/create", new System.Net.Http.StringContent("questId=1" + place, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.EnsureSuccessStatusCode();
+			}
+	}
 
 	/// A fallen party: the owner's continue revives it on both clients, the guest waiting in its dialog.
 	[Fact]
