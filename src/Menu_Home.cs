@@ -641,9 +641,10 @@ public class Menu_Home : EX2D_GUIController
 				StartCoroutine(BannerFadeOut());
 			}
 		}
-        // The jump waits until ControllerEnabled is true, so it does not interrupt the news view
-        // or an open header panel.
-        if (getDailyRewardFlag == 1 && ControllerEnabled)
+        // The jump waits until ControllerEnabled is true and the news opened on entering is closed
+        // (Home's input, given back on its opening, does not show it), so it does not interrupt the
+        // news view or an open header panel.
+        if (getDailyRewardFlag == 1 && ControllerEnabled && m_HomeNewsFlag)
         {
             getDailyRewardFlag = 0;
             TransionLoginBonus();

@@ -753,6 +753,7 @@ public class LBState_Move : State<Menu_LoginBonus>
     public override void OnEnter()
     {
         Owner.ButtonClose.gameObject.SetActive(true);
+        Owner.ButtonClose.RemovelAllDelegate();
         Owner.ButtonClose.SetOnPressedDelegate(
             btn =>
             {

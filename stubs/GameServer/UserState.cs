@@ -41,7 +41,9 @@ namespace GameServer
 			(151, "Mini dryard"), (168, "Mole"), (176, "Mushroom"), (198, "Queen"), (214, "Slime flower"), (228, "Sticky frog"), (238, "Wolf blue"),
 			(24, "Bull fire"), (41, "Dark minotaur"), (144, "Mini dragon dark"), (240, "Wolf fire") };
 
-		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Later; } }
+		/// The seconds the server's clock runs ahead of the machine's, as a test moves it on.
+		public static int Later;
 		public readonly string Token = Guid.NewGuid().ToString("N");
 		/// The room of the user's equipment box, as a test sets it (a box no larger than the pieces held is full).
 		public int BoxCount { set { my["boxCount"] = value; } }
@@ -87,9 +89,9 @@ namespace GameServer
 		/// The multi quest's phases: the first two's defeats fill the co-op players' All Sling bar, which the last's battle can use.
 		const int CoopPhases = 3;
 		static readonly (int id, string name)[] ForestQuests = { (EscortQuest, "Forest escort"), (BonusQuest, "Forest bonus"), (ExtraQuest, "Forest extra") };
-		/// The special dungeon's quest, which the quest map's special button lists, and the dungeon's and the multi dungeon's names.
+		/// The special dungeon's quest, which the quest map's special button lists, and the dungeon's, the multi dungeon's and the tower's names.
 		static readonly (int id, string name) SpecialQuest = (21, "Cave 1");
-		const string SpecialDungeon = "Cave", MultiDungeon = "Colosseum";
+		const string SpecialDungeon = "Cave", MultiDungeon = "Colosseum", TowerDungeon = "Tower";
 		/// The quest whose clear drops the recipe's missing piece (the Forest's, which the quest menu offers).
 		const int RecipeQuest = 1;
 		readonly HashSet<string> serialsUsed = new HashSet<string>();
@@ -106,6 +108,9 @@ namespace GameServer
 		readonly HashSet<int> freeChangeSpent = new HashSet<int>();
 		/// The weapons a new player picks from at registration (the registration's 1 to 3), as the game's initial weapon select shows them.
 		static readonly string[] InitialWeapons = { "w_b_1001_01", "w_l_1003_01", "w_h_1002_01" };
+		/// The login bonus's days in turn (its reward's type and attributes as a present's), the days given so far and the day (of the clock) the last was.
+		static readonly (int type, string attributes, string text)[] LoginBonuses = { (1, "5", "Day 1: 5 gems"), (2, "1000", "Day 2: 1000 coins"), (1, "10", "Day 3: 10 gems") };
+		int bonusDays, bonusDay = -1;
 		/// The tower's floors (floor n's quest is 100 + n) and the one being climbed: those below it are cleared.
 		const int TowerFloors = 2;
 		int towerFloor = 1;
@@ -696,8 +701,8 @@ namespace GameServer
 				questName ??= ForestQuests.Append(SpecialQuest).FirstOrDefault(q => forest && q.id == Id("questId")).name;
 				// A tower floor's rescuer (partnerId) joins the party after the user's characters.
 				other = others.FirstOrDefault(o => (int)o["id"] == Id("partnerId"));
-				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? "Tower " + (Id("questId") - 100) : questName ?? "Forest 1",
-					["dungeonName"] = path == "/coop/battle" ? MultiDungeon : forest && Id("questId") == SpecialQuest.id ? SpecialDungeon : "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
+				return With(("deck", path == "/coop/battle" ? CoopDeck(Field("myIndexes"), Field("partnerIndexes")) : other == null ? Charas() : new JsonArray(Chara(1), Chara(2), Chara(3), Friend(other)["chara"].DeepClone())), ("battle", new JsonObject { ["questId"] = Id("questId"), ["questName"] = path == "/eventtower/battle" ? TowerDungeon + " " + (Id("questId") - 100) : questName ?? "Forest 1",
+					["dungeonName"] = path == "/coop/battle" ? MultiDungeon : path == "/eventtower/battle" ? TowerDungeon : forest && Id("questId") == SpecialQuest.id ? SpecialDungeon : "Forest", ["battle"] = phases, ["enemyModels"] = new JsonArray(),
 					["questType"] = forest && Id("questId") == EscortQuest ? 1 : forest && Id("questId") == BonusQuest ? 2 : 0, ["bonusData"] = forest && Id("questId") == BonusQuest ? BonusData() : null,
 					["playerOffsetResist"] = new JsonArray(), ["enemyOffsetResist"] = new JsonArray(),
 					["sub"] = forest ? Sub(Id("questId"), false) : new JsonArray(), ["compReward"] = forest ? CompReward(Id("questId")) : new JsonArray() }), // the quest's sub quests, which the battle's info dialog shows
@@ -777,12 +782,17 @@ namespace GameServer
 			case "/eventtower/list":
 				var floors = Enumerable.Range(1, TowerFloors).Select(n => (JsonNode)new JsonObject { ["bid"] = n, ["ssid"] = 100 + n, ["ss"] = n, ["isloc"] = n > towerFloor, ["iscur"] = n == towerFloor,
 					["isclr"] = n < towerFloor, ["bi"] = "boss_" + n, ["biv"] = 1, ["rwd"] = new JsonArray(),
-					["qst"] = new JsonObject { ["id"] = 100 + n, ["name"] = "Tower " + n, ["requiredAction"] = 5 } });
+					["qst"] = new JsonObject { ["id"] = 100 + n, ["name"] = TowerDungeon + " " + n, ["requiredAction"] = 5 } });
 				return With(("lst", new JsonArray(floors.ToArray())), ("bi", "tower_title"), ("biv", 1), ("ba", "tower_bg"), ("bav", 1), ("ca", "tower_clear"),
 					("cav", 1), ("liab", "ListItemEventTowerStage"), ("liabv", 1), ("hnbp", "tower_help"), ("rnbp", "tower_ranking"), ("unit", "F"), ("maxStage", false), ("hid", 6), ("rid", 7));
-			case "/user/loginbonus":
-				return With(("day", 1), ("asset", new JsonArray("bg_loginbonus", "chara_loginbonus")), ("distributed", new JsonArray()), ("nextReward", 0),
-					("loginBonusList", new JsonArray(new JsonObject { ["id"] = "lb1", ["text"] = "Day 1: 5 gems", ["createdAt"] = Now, ["type"] = 1, ["attributes"] = "{}" })));
+			case "/user/loginbonus": // a day's first gives its bonus into the present box; the list runs from the day reached, the next due the next day
+				Func<int, JsonObject> Bonus = n => new JsonObject { ["id"] = "lb" + (n + 1), ["text"] = LoginBonuses[n % LoginBonuses.Length].text, ["createdAt"] = Now,
+					["type"] = LoginBonuses[n % LoginBonuses.Length].type, ["attributes"] = LoginBonuses[n % LoginBonuses.Length].attributes };
+				JsonObject given = bonusDay == Now / 86400 ? null : Bonus(bonusDays++);
+				bonusDay = Now / 86400;
+				if (given != null) presents.Add(given);
+				return With(("day", bonusDays), ("asset", new JsonArray("bg_loginbonus", "chara_loginbonus")), ("distributed", given == null ? new JsonArray() : new JsonArray(given.DeepClone())),
+					("nextReward", (bonusDay + 1) * 86400), ("sd", Now), ("loginBonusList", new JsonArray(Enumerable.Range(bonusDays - 1, LoginBonuses.Length).Select(n => (JsonNode)Bonus(n)).ToArray())));
 			case "/gacha/watch":
 				return With(("success", true));
 			case "/gacha/get":

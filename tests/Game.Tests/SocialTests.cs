@@ -416,7 +416,7 @@ public class SocialTests
 	}
 
 	/// The event tower: floor 1's battle, its quest (101) in tower mode with the rescuer in the party,
-	/// is won by shots; its result shows the run's area points counting down and, floor 1 being a
+	/// is won by shots; its result names the tower and shows the run's area points counting down and, floor 1 being a
 	/// boss floor, offers floor 2 and a break; floor 2's battle, which the result's button starts,
 	/// won, its result shows the points counting down again and ends the run: its OK leads Home. Each
 	/// floor's first clear gave the event's reward, which is the user's.
@@ -431,7 +431,7 @@ public class SocialTests
 		Assert.Equal(new[] { false, false, false, true }, BattleManager.I.PlayerParamList.Select(p => p.IsRescuer));
 		// Won by shots: the boss floor's result offers the next floor and a break; its button starts the next floor.
 		var result = WinTowerFloor();
-		Assert.Equal(102, TowerResult().nextStageId);
+		Assert.Equal(("Tower", 102), (Field<TextMesh>(result, "dungeonNameText").text, TowerResult().nextStageId));
 		Assert.Equal(("Proceed", "Takeabreak"), (Label(result, "button"), Label(result, "buttonNo")));
 		int left = TowerResult().continuousPoint.currentTurn;
 		Tap(Field<GameObject>(result, "button").GetComponent<EX2D_Button>());
@@ -486,13 +486,14 @@ public class SocialTests
 	}
 
 	/// A floor's retire: the face's retire button shows the area point retire dialog with the run's
-	/// points; retiring, confirmed, counts them down to none and ends the floor, lost, at Home.
+	/// points and the tower's name; retiring, confirmed, counts them down to none and ends the floor, lost, at Home.
 	static void TowerRetire()
 	{
 		ToTowerFloor();
 		Tap(Field<EX2D_Button>(GUIManager.GetMenu<Menu_FaceInGame>(), "retireButton"));
 		var dialog = GUIManager.GetMenu<Menu_AreaPointRetireDialog>(false);
 		Assert.Equal("30/30", DialogPoints(dialog));
+		Assert.Equal("Tower", Field<TextMesh>(dialog.GetComponentInChildren<EventAreaPointUI>(), "m_TextDungeonName").text); // the tower's own dungeon
 		Tap(Field<EX2D_Button>(dialog, "buttonNo"));
 		var confirm = GUIManager.GetMenu<Menu_ActionDialog>(false);
 		Until(() => confirm.CurrentState == EX2D_GUIController.State.Opened, 5);

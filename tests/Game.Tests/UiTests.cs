@@ -77,7 +77,7 @@ public class UiTests
 	}
 
 	/// A player past every lesson at Home, logged in through the game's login call, the news Home
-	/// opens on entering closed.
+	/// opens on entering closed and the day's login bonus passed.
 	internal static Menu_Home AtHome()
 	{
 		LogIn();
@@ -85,7 +85,23 @@ public class UiTests
 		Singleton<UITutorialManager>.I.CheckUserState(GUIManager.GetMenu<Menu_Home>()); // no lesson left
 		Menu_Home home = ToHome();
 		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close");
+		DaysBonus(home);
 		return home;
+	}
+
+	/// A day's first Home, once it takes touches, moves to the login bonus by itself, whose dialog
+	/// tells of the bonus given; its OK and the screen's close button return Home. Returns the day the
+	/// screen shows.
+	internal static string DaysBonus(Menu_Home home)
+	{
+		Menu_LoginBonus bonus = GUIManager.GetMenu<Menu_LoginBonus>(false);
+		Until(() => bonus.CurrectState == Menu_LoginBonus.LB_STATE.DIALOG && Dialog.sInstance?.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(Plain(GameString.GetString(Message.Common_msg.LOGINBONUS_TITLE) + GameString.GetString(Message.Common_msg.LOGINBONUS_BODY)), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonOK);
+		Tap(bonus, "m_ButtonClose");
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && home.ControllerEnabled && bonus.CurrentState == EX2D_GUIController.State.Closed);
+		Assert.True(home.ControllerEnabled);
+		return bonus.TextRoundNum.text;
 	}
 
 	/// What the server answers to the route now.
@@ -355,6 +371,7 @@ public class UiTests
 		Back();
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Null(tutorial.Current);
+		DaysBonus(home); // the first Home past the lessons
 
 		// The element lessons, from the equipment screen's element menu; each screen's back key leads back to it.
 		Press(home, "SoubiButton");
@@ -1019,7 +1036,8 @@ public class UiTests
 	}
 
 	/// Home reached from the title, whose question the player declines with the back key, by a
-	/// player past every lesson; the news Home opens on entering closed by its Close button.
+	/// player past every lesson; the news Home opens on entering closed by its Close button, and the
+	/// day's login bonus passed.
 	internal static Menu_Home FromTheTitle()
 	{
 		GameServer.ApiServer.Start();
@@ -1035,6 +1053,7 @@ public class UiTests
 		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>(false);
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && web.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Tap(web, "Close");
+		DaysBonus(home);
 		return home;
 	}
 
@@ -1094,6 +1113,44 @@ public class UiTests
 
 	[Fact]
 	public void HomesReturnsLoginBonusAndPagesAreLeftByTheirButtonsAndTheBackKey() { Isolated.Run(typeof(UiTests), nameof(LoginBonus)); }
+
+	/// The daily login bonus: a day's first Home (from the title) is given day 1's bonus and moves to the
+	/// bonus screen, which tells of it, and counts down to the next day's; a second Home that day is
+	/// given nothing and stays; the next day's first Home (the server's clock a day on) is given day
+	/// 2's. Each lies in the present box, its reward as its day says.
+	static void DailyLoginBonus()
+	{
+		Menu_Home home = FromTheTitle();
+		Menu_LoginBonus bonus = GUIManager.GetMenu<Menu_LoginBonus>(false);
+		Assert.Equal("1", bonus.TextRoundNum.text);
+		Func<string, int> seconds = t => t.Split(':').Aggregate(0, (s, part) => s * 60 + int.Parse(part));
+		int left = 86400 - GameServer.UserState.Now % 86400;
+		Assert.InRange(seconds(home.m_TextLoginBonusTime.text), left - 5, left + 2);
+		Action homeAgain = () => {
+			Tap(home, "CoopButton");
+			Until(() => GUIManager.GetMenu<Menu_LobbySelect>().CurrentState == EX2D_GUIController.State.Opened);
+			Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack");
+		};
+		ENLoginBonusModel asked = Field<ENLoginBonusModel>(bonus, "m_DataCache");
+		homeAgain();
+		Until(() => Field<ENLoginBonusModel>(bonus, "m_DataCache") != asked && home.CurrentState == EX2D_GUIController.State.Opened && home.ControllerEnabled);
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.Empty(Field<ENLoginBonusModel>(bonus, "m_DataCache").distributed);
+		Assert.Equal((EX2D_GUIController.State.Opened, EX2D_GUIController.State.Closed), (home.CurrentState, bonus.CurrentState));
+		GameServer.UserState.Later = 86400;
+		homeAgain();
+		Assert.Equal("2", DaysBonus(home));
+		Tap(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
+		Tap(GUIManager.GetMenu<Menu_Header>(), "MailButton");
+		Menu_Present box = GUIManager.GetMenu<Menu_Present>();
+		Until(() => Shown<ListItemPresent>(box).Length == 5, 5);
+		Func<string, string> reward = text => Plain(Field<TextMesh>(Shown<ListItemPresent>(box).Single(p => Plain(Field<TextMesh>(p, "textMessage").text) == text), "textPresentDescription").text);
+		Assert.Equal((Plain(GameString.GetString(Message.Common_msg.SYS_CRYSTAL) + " x5"), Plain(GameString.GetString(Message.Common_msg.SYS_MONEY) + " x1000")), (reward("Day1:5gems"), reward("Day2:1000coins")));
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void ADaysFirstHomeIsGivenItsLoginBonus() { Isolated.Run(typeof(UiTests), nameof(DailyLoginBonus)); }
 
 	/// Config and help: each switch shows the user's setting from the server (sound on, stopper
 	/// off); help opens the server's help list in the web view, and its own pages.
