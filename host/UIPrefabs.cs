@@ -241,8 +241,13 @@ public static class UIPrefabs
 		});
 		// The gacha's retry button stands on its retry part, shown only with a retry.
 		Rule("Menu_Gacha", c => Children(SceneBuilder.Get<GachaRetryUIPart>(c, "m_RetryUIPart"), "ButtonRetry").Companion<EX2D_Button>());
-		// The co-op select's create button stands on its lobby page (a quest picked), shown only with it.
-		Rule("Menu_LobbySelect", c => Children(((Menu_LobbySelect)c).m_LobbySelect.transform, "ButtonCreateLobby").Companion<EX2D_Button>());
+		// The co-op select's create button stands on its lobby page (a quest picked), and the creating
+		// dialog's buttons on the dialog, each shown only with its page or dialog.
+		Rule("Menu_LobbySelect", c => {
+			Children(((Menu_LobbySelect)c).m_LobbySelect.transform, "ButtonCreateLobby").Companion<EX2D_Button>();
+			foreach (string name in new[] { "ButtonCreateLobbyFriend", "ButtonCreateLobbyLocation", "ButtonCreateLobbyNonLocation", "LobbyCreateDialogButtonClose" })
+				Children(SceneBuilder.Get<GameObject>(c, "m_LobbyCreatingDialog").transform, name).Companion<EX2D_Button>();
+		});
 		// The gacha's car shows its car and its camera, each a clone of its prefab with its motions.
 		Rule("GachaDisplayCar", c => { foreach (string name in new[] { "gacha_car00(Clone)", "UI_car_camera(Clone)" }) Children(c, name).Companion<Animation>(); });
 		// A rarity icon changes its shader.

@@ -174,11 +174,16 @@ public class CoopTwoClientTests
 		bool owner = role == "owner";
 		UiTests.Tap(SceneBuilder.Get<GameObject>(home, "m_ButtonCoop").GetComponent<EX2D_Button>());
 		var select = GUIManager.GetMenu<Menu_LobbySelect>();
+		// The creating dialog's buttons show only with the dialog, on no page without it.
+		string[] creating = { "ButtonCreateLobbyFriend", "ButtonCreateLobbyLocation", "ButtonCreateLobbyNonLocation", "LobbyCreateDialogButtonClose" };
+		Func<string[]> creatingShown = () => creating.Where(n => Shown(select, n) != null).ToArray();
 		StepUntil(() => Shown(select, "ButtonMultiDungeon") != null, "the multi dungeons");
 		Assert.Null(Shown(select, "ButtonCreateLobby")); // shown only on a quest's lobbies
+		Assert.Empty(creatingShown());
 		Tap(select, "ButtonMultiDungeon");
 		for (int i = 0; i < 50; i++) Engine.Step();
 		StepUntil(() => Shown(select, "ButtonQuest") != null, "the multi quests");
+		Assert.Empty(creatingShown());
 		Tap(select, "ButtonQuest");
 		StepUntil(() => SceneBuilder.Get<object>(select, "m_CurrentSelectedQuest") != null && !SceneBuilder.Get<HashSet<string>>(select, "pressedButtonSet").Contains("ButtonQuest"), "the quest's lobbies");
 		// A search's answer; one that finds no lobby says so in an OK dialog, which the player answers (the
@@ -191,6 +196,7 @@ public class CoopTwoClientTests
 			StepUntil(() => select.ControllerEnabled, "the lobbies again");
 		};
 		answered();
+		Assert.Empty(creatingShown());
 		if (role == "inviter")
 		{
 			Tap(select, "ButtonCreateLobby");
@@ -207,6 +213,10 @@ public class CoopTwoClientTests
 		}
 		else if (owner)
 		{
+			Tap(select, "ButtonCreateLobby");
+			Assert.Equal(creating, creatingShown());
+			Tap(select, "LobbyCreateDialogButtonClose");
+			StepUntil(() => creatingShown().Length == 0, "the creating dialog's close");
 			Tap(select, "ButtonCreateLobby");
 			Tap(select, "ButtonCreateLobbyNonLocation");
 		}
