@@ -451,6 +451,16 @@ public class UiTests
 		return transfer;
 	}
 
+	/// The account screen's group and form buttons it shows are these and no other.
+	static void Offers(Menu_Advanced account, params string[] buttons)
+	{
+		string[] forms = { "ButtonMailAccount", "ButtonGoogleAccount", "ButtonQuestion1", "ButtonQuestion2", "ButtonQuestion3", "ButtonQuestion4", "ChangePasswordButton",
+			"ChangeSecretButton", "MailChangePasswordButton", "MailChangeSecretButton", "GoogleChangePasswordButton", "GoogleChangePasswordExecButton" };
+		Func<string[]> shown = () => Shown<EX2D_Button>(account).Select(b => b.name).Where(forms.Contains).OrderBy(n => n).ToArray();
+		Until(() => shown().SequenceEqual(buttons.OrderBy(n => n)), 5);
+		Assert.Equal(buttons.OrderBy(n => n), shown());
+	}
+
 	/// A new device's transfer login, from the title's transfer button.
 	static Menu_AdvancedLogin TransferLogin()
 	{
@@ -463,6 +473,7 @@ public class UiTests
 	/// A returning device answers yes to the title's question about the account transfer; the
 	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
 	/// and its answer) sets the mail and password; then the password and the secret question are changed.
+	/// Each state offers its own group's or form's buttons and no other.
 	static void TransferSetsAMailAndPassword()
 	{
 		Menu_Advanced transfer = TitleTransfer();
@@ -473,6 +484,7 @@ public class UiTests
 		Press(transfer, "InputPassword", "secret123");
 		Press(transfer, "InputPassword2", "secret123");
 		Press(transfer, "InputQuestion");
+		Offers(transfer, "ButtonQuestion1", "ButtonQuestion2", "ButtonQuestion3", "ButtonQuestion4");
 		Press(transfer, "ButtonQuestion1");
 		Press(transfer, "InputQuestionAnswer", "Slime");
 		Press(transfer, "ButtonOK");
@@ -488,7 +500,9 @@ public class UiTests
 			Tap(Dialog.sInstance.ButtonOK);
 			Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Closed);
 		};
+		Offers(transfer, "ChangePasswordButton", "ChangeSecretButton");
 		Press(transfer, "ChangePasswordButton");
+		Offers(transfer, "MailChangePasswordButton");
 		foreach (string current in new[] { "wrong123", "secret123" })
 		{
 			Press(transfer, "InputCurrentPassword", current);
@@ -498,6 +512,7 @@ public class UiTests
 			answered(current == "wrong123" ? ((int)ErrorCode.ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD).ToString() : null, current == "wrong123" ? null : GameString.GetString(Message.Common_msg.SAFETY_SUB));
 		}
 		Press(transfer, "ChangeSecretButton");
+		Offers(transfer, "MailChangeSecretButton");
 		Press(transfer, "InputQuestion");
 		Press(transfer, "ButtonQuestion2");
 		Press(transfer, "InputQuestionAnswer", "");
@@ -546,18 +561,24 @@ public class UiTests
 
 	/// A returning device answers yes to the title's question about the account transfer; the
 	/// account screen registers the device's Google account (picked from its list) and sets its password.
+	/// Each state offers its own group's or form's buttons and no other: the Google account's, none of the mail form's.
 	static void GoogleAccountRegisters()
 	{
 		Menu_Advanced account = TitleTransfer();
+		Offers(account);
 		Press(account, "ButtonOK"); // the notice read
+		Offers(account, "ButtonMailAccount", "ButtonGoogleAccount");
 		Press(account, "ButtonGoogleAccount");
+		Offers(account);
 		Press(account, "ButtonSelectGoogleAccount");
 		Press(account, "SelectItem_1");
 		Press(account, "ButtonOK");
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_OK), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
 		Tap(Dialog.sInstance.ButtonOK);
+		Offers(account, "GoogleChangePasswordButton");
 		Press(account, "GoogleChangePasswordButton");
+		Offers(account, "GoogleChangePasswordExecButton");
 		Press(account, "InputPassword", "google123");
 		Press(account, "InputPassword2", "google123");
 		Press(account, "GoogleChangePasswordExecButton");
