@@ -30,6 +30,7 @@ public static class UIScene
 		// from its prefab in Initialize and drawn by its own camera. The first panel is the movie,
 		// which hands on to the title (Menu_Opening).
 		AddGUIManager("Menu_Movie");
+		SceneBuilder.Add("LayerActivator", "LayerActivator"); // the stack of layers the menus push and pop (a layer's back key pops)
 		SceneBuilder.Add("ShopReceiver", "ShopReceiver");
 		// The receiver the app's Java Facebook helper answers; that helper's stand-in: no one signs in
 		// here, so a login answers an error.

@@ -1044,7 +1044,8 @@ public class UiTests
 	/// bonus button opens the login bonus on the day the server counts, whose close button returns
 	/// Home, and so does the back key; the header's help and news open the web view, which its Close
 	/// button and the back key close, and Home takes touches again; the header's settings, their
-	/// music and sound switched off, are left by the back key, and Home takes touches. Nothing throws
+	/// music and sound switched off, their safety's password dialog left open by the back key and
+	/// closed by its cancel, are left by the back key, and Home takes touches. Nothing throws
 	/// and no screen's close pops another off the GUI stack.
 	static void LoginBonus()
 	{
@@ -1085,6 +1086,13 @@ public class UiTests
 			Tap(config.transform.Find("ConfigSwitchesParent/ConfigSwitches/" + setting + "/DeactiveOff").GetComponent<EX2D_Button>());
 			Until(() => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/" + setting + "/ActiveOff").gameObject.activeSelf && config.ControllerEnabled, 5);
 		}
+		Tap(config.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonSafety/DeactiveOn").GetComponent<EX2D_Button>());
+		Menu_ConfigPasswordDialog password = GUIManager.GetMenu<Menu_ConfigPasswordDialog>();
+		Until(() => password.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Back(); // a layer pushed by no other: the back key pops none
+		Assert.Equal(EX2D_GUIController.State.Opened, password.CurrentState);
+		Tap(password, "ButtonCancel");
+		Until(() => password.CurrentState == EX2D_GUIController.State.Closed && config.ControllerEnabled, 5);
 		Back();
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && config.CurrentState == EX2D_GUIController.State.Closed && home.ControllerEnabled);
 		Assert.Equal(EX2D_GUIController.State.Closed, config.CurrentState);
