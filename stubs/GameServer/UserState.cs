@@ -144,7 +144,7 @@ namespace GameServer
 			myExt = new JsonObject { ["gold"] = 50, ["friCnt"] = 0, ["inviteCode"] = "PLAYER" + id, ["customInviteCode"] = "",
 				["isAgeAuthenticated"] = false, ["is13thOver"] = false };
 			setting = new JsonObject { ["bgm"] = "on", ["sound"] = "on", ["stopper"] = "off", ["safety"] = "off",
-				["autorotation"] = "off", ["highquality"] = "on" };
+				["autorotation"] = "on", ["highquality"] = "on" };
 			string[][] starters = { new[] { "w_0001", "1" }, new[] { "h_0001_%s", "2" }, new[] { "b_0001_%s", "3" }, new[] { "ac_0001", "4" } };
 			// Three characters (two stand on a battle's field, the third in reserve), each wearing its
 			// own starter equipment (the others a glove of their own), its armour of its gender (the third is a woman).

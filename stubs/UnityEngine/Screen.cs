@@ -1,5 +1,5 @@
-// Part of the engine stand-in: the screen (a fixed size unless a caller turns it, which a locked screen
-// does not follow; under auto-rotation it answers the orientation its size stands in) and the input
+// Part of the engine stand-in: the screen (a fixed size unless a caller turns it; a locked screen stands
+// in its orientation's; under auto-rotation it answers the orientation its size stands in) and the input
 // devices (no touches or keys unless a caller sets them).
 using System.Collections.Generic;
 
@@ -11,16 +11,18 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		static int deviceWidth = 1136, deviceHeight = 640, lockedWidth = 1136, lockedHeight = 640;
-		/// The screen's size: the device's as a caller turns it (its width and height swapped); a locked screen keeps the size it was locked at.
-		public static int width { get { return orientationSet == ScreenOrientation.AutoRotation ? deviceWidth : lockedWidth; } set { deviceWidth = value; } }
-		public static int height { get { return orientationSet == ScreenOrientation.AutoRotation ? deviceHeight : lockedHeight; } set { deviceHeight = value; } }
+		static int deviceWidth = 1136, deviceHeight = 640;
+		/// The screen's size: the device's as a caller turns it (its width and height swapped); a screen locked to an orientation
+		/// stands in it whichever way the device is held (the engine turns it there).
+		public static int width { get { return orientationSet == ScreenOrientation.AutoRotation ? deviceWidth : Upright ? Mathf.Min(deviceWidth, deviceHeight) : Mathf.Max(deviceWidth, deviceHeight); } set { deviceWidth = value; } }
+		public static int height { get { return orientationSet == ScreenOrientation.AutoRotation ? deviceHeight : Upright ? Mathf.Max(deviceWidth, deviceHeight) : Mathf.Min(deviceWidth, deviceHeight); } set { deviceHeight = value; } }
+		static bool Upright { get { return orientationSet == ScreenOrientation.Portrait || orientationSet == ScreenOrientation.PortraitUpsideDown; } }
 		static ScreenOrientation orientationSet = ScreenOrientation.LandscapeLeft;
 		/// The orientation set; under auto-rotation the one the screen stands in (as a device does).
 		public static ScreenOrientation orientation
 		{
 			get { return orientationSet != ScreenOrientation.AutoRotation ? orientationSet : width >= height ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait; }
-			set { if (orientationSet == ScreenOrientation.AutoRotation) (lockedWidth, lockedHeight) = (deviceWidth, deviceHeight); orientationSet = value; }
+			set { orientationSet = value; }
 		}
 		public static int sleepTimeout { get; set; }
 		public static bool autorotateToPortrait { get; set; }

@@ -1023,6 +1023,17 @@ public class UiTests
 	internal static Menu_Home FromTheTitle()
 	{
 		GameServer.ApiServer.Start();
+		Menu_Home home = Started();
+		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>(false);
+		Until(() => web.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Tap(web, "Close");
+		return home;
+	}
+
+	/// The game started on the device, by a player past every lesson: the title's question declined
+	/// with the back key, the title logs in and opens Home.
+	internal static Menu_Home Started()
+	{
 		Host.Register();
 		Engine.LoadScene("UIScene");
 		Application.RegisterLogCallback(Record);
@@ -1032,9 +1043,7 @@ public class UiTests
 		Until(() => past != null);
 		Back();
 		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
-		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>(false);
-		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && web.CurrentState == EX2D_GUIController.State.Opened, 30);
-		Tap(web, "Close");
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		return home;
 	}
 
@@ -1129,7 +1138,8 @@ public class UiTests
 	public void ConfigShowsTheUsersSettings() { Isolated.Run(typeof(UiTests), nameof(Config)); }
 
 	/// Config, from Home's header: the cache's button asks, clears the downloaded images and says
-	/// so; rotation on unlocks the screen, off locks it to the orientation it stands in and stores it.
+	/// so; rotation on (a new user's) unlocks the screen, off locks it to the orientation it stands in and
+	/// stores it, which the login of the game's next start gives whichever way the device is held.
 	static void ConfigCacheAndRotation()
 	{
 		Menu_Home home = AtHome();
@@ -1148,31 +1158,41 @@ public class UiTests
 		Assert.False(Directory.Exists(ImageCache.CACHE_PATH));
 		Tap(Dialog.sInstance.ButtonOK);
 
-		// Rotation on (the user's is off): the screen turns with the device; off then locks it where it stands.
+		// Rotation on (a new user's): the screen turns with the device; off then locks it where it stands and stores that,
+		// which the login of the game's next start on the device follows however it is held; on again follows the device.
 		Func<string, EX2D_Button> half = path => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonRotation/" + path).GetComponent<EX2D_Button>();
 		Func<string> stored = () => OnServer<UserSettingModel>("/usersetting/my").setting.autorotation;
+		Action<string, string> save = (path, value) => { Tap(half(path)); Until(() => stored() == value, 5); Assert.Equal(value, stored()); };
 		// The menus stand as the screen does: the GUI camera sized to their portrait or landscape layout.
-		OrientationManager turns = Singleton<OrientationManager>.I;
+		const OrientationManager.Orientation portrait = OrientationManager.Orientation.PORTRAIT, landscape = OrientationManager.Orientation.LANDSCAPE;
 		Action<OrientationManager.Orientation> menus = o =>
 		{
 			for (int i = 0; i < 5; i++) Engine.Step();
-			Assert.Equal((o, o == OrientationManager.Orientation.PORTRAIT ? OrientationManager.PORTRAITCAMERASIZE : OrientationManager.LANDSCAPECAMERASIZE), (turns.CurrentMode, turns.m_GUICamera.orthographicSize));
+			OrientationManager turns = Singleton<OrientationManager>.I;
+			Assert.Equal((o, o == portrait ? OrientationManager.PORTRAITCAMERASIZE : OrientationManager.LANDSCAPECAMERASIZE), (turns.CurrentMode, turns.m_GUICamera.orthographicSize));
 		};
+		Action<OrientationManager.Orientation> held = o => (Screen.width, Screen.height) = o == portrait ? (640, 1136) : (1136, 640); // the device turned
 		faults.Clear();
-		Tap(half("DeactiveOn"));
-		Until(() => stored() == "on", 5);
-		(Screen.width, Screen.height) = (Screen.height, Screen.width); // the device turned
+		menus(landscape); // the login followed the device, held landscape
+		Assert.Equal("on", stored());
+		held(portrait);
 		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
-		menus(OrientationManager.Orientation.PORTRAIT);
-		Tap(half("DeactiveOff"));
-		Until(() => stored() != "on", 5);
-		Assert.Equal("Portrait", stored());
-		(Screen.width, Screen.height) = (Screen.height, Screen.width); // turned back
-		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation); // locked
-		menus(OrientationManager.Orientation.PORTRAIT);
-		Tap(half("DeactiveOn")); // on again: the screen stands as the device does
-		Until(() => stored() == "on", 5);
-		menus(OrientationManager.Orientation.LANDSCAPE);
+		menus(portrait);
+		foreach (var (locked, layout, other) in new[] { ("Portrait", portrait, landscape), ("LandscapeLeft", landscape, portrait) })
+		{
+			save("DeactiveOff", locked);
+			held(other);
+			menus(layout);
+			Engine.Reset(); // the game started again (its news read) on the device held the other way
+			Started();
+			Tap(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
+			Tap(GUIManager.GetMenu<Menu_Header>(), "OtherButton");
+			config = GUIManager.GetMenu<Menu_Config>();
+			Until(() => config.CurrentState == EX2D_GUIController.State.Opened);
+			menus(layout);
+			save("DeactiveOn", "on");
+			menus(other);
+		}
 		Assert.Empty(faults);
 	}
 
