@@ -77,7 +77,7 @@ public class UiTests
 	}
 
 	/// A player past every lesson at Home, logged in through the game's login call, the news Home
-	/// opens on entering closed.
+	/// opens on entering closed and the day's login bonus passed.
 	internal static Menu_Home AtHome()
 	{
 		LogIn();
@@ -85,7 +85,23 @@ public class UiTests
 		Singleton<UITutorialManager>.I.CheckUserState(GUIManager.GetMenu<Menu_Home>()); // no lesson left
 		Menu_Home home = ToHome();
 		Tap(GUIManager.GetMenu<Menu_WebView>(), "Close");
+		DaysBonus(home);
 		return home;
+	}
+
+	/// A day's first Home, once it takes touches, moves to the login bonus by itself, whose dialog
+	/// tells of the bonus given; its OK and the screen's close button return Home. Returns the day the
+	/// screen shows.
+	internal static string DaysBonus(Menu_Home home)
+	{
+		Menu_LoginBonus bonus = GUIManager.GetMenu<Menu_LoginBonus>(false);
+		Until(() => bonus.CurrectState == Menu_LoginBonus.LB_STATE.DIALOG && Dialog.sInstance?.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(Plain(GameString.GetString(Message.Common_msg.LOGINBONUS_TITLE) + GameString.GetString(Message.Common_msg.LOGINBONUS_BODY)), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
+		Tap(Dialog.sInstance.ButtonOK);
+		Tap(bonus, "m_ButtonClose");
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && home.ControllerEnabled && bonus.CurrentState == EX2D_GUIController.State.Closed);
+		Assert.True(home.ControllerEnabled);
+		return bonus.TextRoundNum.text;
 	}
 
 	/// What the server answers to the route now.
@@ -355,6 +371,7 @@ public class UiTests
 		Back();
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		Assert.Null(tutorial.Current);
+		DaysBonus(home); // the first Home past the lessons
 
 		// The element lessons, from the equipment screen's element menu; each screen's back key leads back to it.
 		Press(home, "SoubiButton");
@@ -451,6 +468,16 @@ public class UiTests
 		return transfer;
 	}
 
+	/// The account screen's group and form buttons it shows are these and no other.
+	static void Offers(Menu_Advanced account, params string[] buttons)
+	{
+		string[] forms = { "ButtonMailAccount", "ButtonGoogleAccount", "ButtonQuestion1", "ButtonQuestion2", "ButtonQuestion3", "ButtonQuestion4", "ChangePasswordButton",
+			"ChangeSecretButton", "MailChangePasswordButton", "MailChangeSecretButton", "GoogleChangePasswordButton", "GoogleChangePasswordExecButton" };
+		Func<string[]> shown = () => Shown<EX2D_Button>(account).Select(b => b.name).Where(forms.Contains).OrderBy(n => n).ToArray();
+		Until(() => shown().SequenceEqual(buttons.OrderBy(n => n)), 5);
+		Assert.Equal(buttons.OrderBy(n => n), shown());
+	}
+
 	/// A new device's transfer login, from the title's transfer button.
 	static Menu_AdvancedLogin TransferLogin()
 	{
@@ -463,6 +490,7 @@ public class UiTests
 	/// A returning device answers yes to the title's question about the account transfer; the
 	/// transfer opens on its notice, and the mail account's form (mail, password twice, a question
 	/// and its answer) sets the mail and password; then the password and the secret question are changed.
+	/// Each state offers its own group's or form's buttons and no other.
 	static void TransferSetsAMailAndPassword()
 	{
 		Menu_Advanced transfer = TitleTransfer();
@@ -473,6 +501,7 @@ public class UiTests
 		Press(transfer, "InputPassword", "secret123");
 		Press(transfer, "InputPassword2", "secret123");
 		Press(transfer, "InputQuestion");
+		Offers(transfer, "ButtonQuestion1", "ButtonQuestion2", "ButtonQuestion3", "ButtonQuestion4");
 		Press(transfer, "ButtonQuestion1");
 		Press(transfer, "InputQuestionAnswer", "Slime");
 		Press(transfer, "ButtonOK");
@@ -488,7 +517,9 @@ public class UiTests
 			Tap(Dialog.sInstance.ButtonOK);
 			Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Closed);
 		};
+		Offers(transfer, "ChangePasswordButton", "ChangeSecretButton");
 		Press(transfer, "ChangePasswordButton");
+		Offers(transfer, "MailChangePasswordButton");
 		foreach (string current in new[] { "wrong123", "secret123" })
 		{
 			Press(transfer, "InputCurrentPassword", current);
@@ -498,6 +529,7 @@ public class UiTests
 			answered(current == "wrong123" ? ((int)ErrorCode.ERR_ADVANCED_CHANGE_PASSWORD_DIFFERENT_PASSWORD).ToString() : null, current == "wrong123" ? null : GameString.GetString(Message.Common_msg.SAFETY_SUB));
 		}
 		Press(transfer, "ChangeSecretButton");
+		Offers(transfer, "MailChangeSecretButton");
 		Press(transfer, "InputQuestion");
 		Press(transfer, "ButtonQuestion2");
 		Press(transfer, "InputQuestionAnswer", "");
@@ -546,18 +578,24 @@ public class UiTests
 
 	/// A returning device answers yes to the title's question about the account transfer; the
 	/// account screen registers the device's Google account (picked from its list) and sets its password.
+	/// Each state offers its own group's or form's buttons and no other: the Google account's, none of the mail form's.
 	static void GoogleAccountRegisters()
 	{
 		Menu_Advanced account = TitleTransfer();
+		Offers(account);
 		Press(account, "ButtonOK"); // the notice read
+		Offers(account, "ButtonMailAccount", "ButtonGoogleAccount");
 		Press(account, "ButtonGoogleAccount");
+		Offers(account);
 		Press(account, "ButtonSelectGoogleAccount");
 		Press(account, "SelectItem_1");
 		Press(account, "ButtonOK");
 		Until(() => Dialog.sInstance.GetState() == EX2D_GUIController.State.Opened);
 		Assert.Equal(GameString.GetString(Message.Common_msg.ADVANCED_OK), Plain(Field<TextMesh>(Dialog.sInstance, "Description").text));
 		Tap(Dialog.sInstance.ButtonOK);
+		Offers(account, "GoogleChangePasswordButton");
 		Press(account, "GoogleChangePasswordButton");
+		Offers(account, "GoogleChangePasswordExecButton");
 		Press(account, "InputPassword", "google123");
 		Press(account, "InputPassword2", "google123");
 		Press(account, "GoogleChangePasswordExecButton");
@@ -1019,10 +1057,23 @@ public class UiTests
 	}
 
 	/// Home reached from the title, whose question the player declines with the back key, by a
-	/// player past every lesson; the news Home opens on entering closed by its Close button.
+	/// player past every lesson; the news Home opens on entering closed by its Close button, and the
+	/// day's login bonus passed.
 	internal static Menu_Home FromTheTitle()
 	{
 		GameServer.ApiServer.Start();
+		Menu_Home home = Started();
+		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>(false);
+		Until(() => web.CurrentState == EX2D_GUIController.State.Opened, 30);
+		Tap(web, "Close");
+		DaysBonus(home);
+		return home;
+	}
+
+	/// The game started on the device, by a player past every lesson: the title's question declined
+	/// with the back key, the title logs in and opens Home.
+	internal static Menu_Home Started()
+	{
 		Host.Register();
 		Engine.LoadScene("UIScene");
 		Application.RegisterLogCallback(Record);
@@ -1032,9 +1083,7 @@ public class UiTests
 		Until(() => past != null);
 		Back();
 		Menu_Home home = GUIManager.GetMenu<Menu_Home>(false);
-		Menu_WebView web = GUIManager.GetMenu<Menu_WebView>(false);
-		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && web.CurrentState == EX2D_GUIController.State.Opened, 30);
-		Tap(web, "Close");
+		Until(() => home.CurrentState == EX2D_GUIController.State.Opened, 30);
 		return home;
 	}
 
@@ -1044,7 +1093,8 @@ public class UiTests
 	/// bonus button opens the login bonus on the day the server counts, whose close button returns
 	/// Home, and so does the back key; the header's help and news open the web view, which its Close
 	/// button and the back key close, and Home takes touches again; the header's settings, their
-	/// music and sound switched off, are left by the back key, and Home takes touches. Nothing throws
+	/// music and sound switched off, their safety's password dialog left open by the back key and
+	/// closed by its cancel, are left by the back key, and Home takes touches. Nothing throws
 	/// and no screen's close pops another off the GUI stack.
 	static void LoginBonus()
 	{
@@ -1085,6 +1135,13 @@ public class UiTests
 			Tap(config.transform.Find("ConfigSwitchesParent/ConfigSwitches/" + setting + "/DeactiveOff").GetComponent<EX2D_Button>());
 			Until(() => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/" + setting + "/ActiveOff").gameObject.activeSelf && config.ControllerEnabled, 5);
 		}
+		Tap(config.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonSafety/DeactiveOn").GetComponent<EX2D_Button>());
+		Menu_ConfigPasswordDialog password = GUIManager.GetMenu<Menu_ConfigPasswordDialog>();
+		Until(() => password.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Back(); // a layer pushed by no other: the back key pops none
+		Assert.Equal(EX2D_GUIController.State.Opened, password.CurrentState);
+		Tap(password, "ButtonCancel");
+		Until(() => password.CurrentState == EX2D_GUIController.State.Closed && config.ControllerEnabled, 5);
 		Back();
 		Until(() => home.CurrentState == EX2D_GUIController.State.Opened && config.CurrentState == EX2D_GUIController.State.Closed && home.ControllerEnabled);
 		Assert.Equal(EX2D_GUIController.State.Closed, config.CurrentState);
@@ -1094,6 +1151,44 @@ public class UiTests
 
 	[Fact]
 	public void HomesReturnsLoginBonusAndPagesAreLeftByTheirButtonsAndTheBackKey() { Isolated.Run(typeof(UiTests), nameof(LoginBonus)); }
+
+	/// The daily login bonus: a day's first Home (from the title) is given day 1's bonus and moves to the
+	/// bonus screen, which tells of it, and counts down to the next day's; a second Home that day is
+	/// given nothing and stays; the next day's first Home (the server's clock a day on) is given day
+	/// 2's. Each lies in the present box, its reward as its day says.
+	static void DailyLoginBonus()
+	{
+		Menu_Home home = FromTheTitle();
+		Menu_LoginBonus bonus = GUIManager.GetMenu<Menu_LoginBonus>(false);
+		Assert.Equal("1", bonus.TextRoundNum.text);
+		Func<string, int> seconds = t => t.Split(':').Aggregate(0, (s, part) => s * 60 + int.Parse(part));
+		int left = 86400 - GameServer.UserState.Now % 86400;
+		Assert.InRange(seconds(home.m_TextLoginBonusTime.text), left - 5, left + 2);
+		Action homeAgain = () => {
+			Tap(home, "CoopButton");
+			Until(() => GUIManager.GetMenu<Menu_LobbySelect>().CurrentState == EX2D_GUIController.State.Opened);
+			Tap(GUIManager.GetMenu<Menu_Footer>(), "ButtonBack");
+		};
+		ENLoginBonusModel asked = Field<ENLoginBonusModel>(bonus, "m_DataCache");
+		homeAgain();
+		Until(() => Field<ENLoginBonusModel>(bonus, "m_DataCache") != asked && home.CurrentState == EX2D_GUIController.State.Opened && home.ControllerEnabled);
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.Empty(Field<ENLoginBonusModel>(bonus, "m_DataCache").distributed);
+		Assert.Equal((EX2D_GUIController.State.Opened, EX2D_GUIController.State.Closed), (home.CurrentState, bonus.CurrentState));
+		GameServer.UserState.Later = 86400;
+		homeAgain();
+		Assert.Equal("2", DaysBonus(home));
+		Tap(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
+		Tap(GUIManager.GetMenu<Menu_Header>(), "MailButton");
+		Menu_Present box = GUIManager.GetMenu<Menu_Present>();
+		Until(() => Shown<ListItemPresent>(box).Length == 5, 5);
+		Func<string, string> reward = text => Plain(Field<TextMesh>(Shown<ListItemPresent>(box).Single(p => Plain(Field<TextMesh>(p, "textMessage").text) == text), "textPresentDescription").text);
+		Assert.Equal((Plain(GameString.GetString(Message.Common_msg.SYS_CRYSTAL) + " x5"), Plain(GameString.GetString(Message.Common_msg.SYS_MONEY) + " x1000")), (reward("Day1:5gems"), reward("Day2:1000coins")));
+		Assert.Empty(faults);
+	}
+
+	[Fact]
+	public void ADaysFirstHomeIsGivenItsLoginBonus() { Isolated.Run(typeof(UiTests), nameof(DailyLoginBonus)); }
 
 	/// Config and help: each switch shows the user's setting from the server (sound on, stopper
 	/// off); help opens the server's help list in the web view, and its own pages.
@@ -1121,7 +1216,8 @@ public class UiTests
 	public void ConfigShowsTheUsersSettings() { Isolated.Run(typeof(UiTests), nameof(Config)); }
 
 	/// Config, from Home's header: the cache's button asks, clears the downloaded images and says
-	/// so; rotation on unlocks the screen, off locks it to the orientation it stands in and stores it.
+	/// so; rotation on (a new user's) unlocks the screen, off locks it to the orientation it stands in and
+	/// stores it, which the login of the game's next start gives whichever way the device is held.
 	static void ConfigCacheAndRotation()
 	{
 		Menu_Home home = AtHome();
@@ -1140,31 +1236,41 @@ public class UiTests
 		Assert.False(Directory.Exists(ImageCache.CACHE_PATH));
 		Tap(Dialog.sInstance.ButtonOK);
 
-		// Rotation on (the user's is off): the screen turns with the device; off then locks it where it stands.
+		// Rotation on (a new user's): the screen turns with the device; off then locks it where it stands and stores that,
+		// which the login of the game's next start on the device follows however it is held; on again follows the device.
 		Func<string, EX2D_Button> half = path => config.transform.Find("ConfigSwitchesParent/ConfigSwitches/ButtonRotation/" + path).GetComponent<EX2D_Button>();
 		Func<string> stored = () => OnServer<UserSettingModel>("/usersetting/my").setting.autorotation;
+		Action<string, string> save = (path, value) => { Tap(half(path)); Until(() => stored() == value, 5); Assert.Equal(value, stored()); };
 		// The menus stand as the screen does: the GUI camera sized to their portrait or landscape layout.
-		OrientationManager turns = Singleton<OrientationManager>.I;
+		const OrientationManager.Orientation portrait = OrientationManager.Orientation.PORTRAIT, landscape = OrientationManager.Orientation.LANDSCAPE;
 		Action<OrientationManager.Orientation> menus = o =>
 		{
 			for (int i = 0; i < 5; i++) Engine.Step();
-			Assert.Equal((o, o == OrientationManager.Orientation.PORTRAIT ? OrientationManager.PORTRAITCAMERASIZE : OrientationManager.LANDSCAPECAMERASIZE), (turns.CurrentMode, turns.m_GUICamera.orthographicSize));
+			OrientationManager turns = Singleton<OrientationManager>.I;
+			Assert.Equal((o, o == portrait ? OrientationManager.PORTRAITCAMERASIZE : OrientationManager.LANDSCAPECAMERASIZE), (turns.CurrentMode, turns.m_GUICamera.orthographicSize));
 		};
+		Action<OrientationManager.Orientation> held = o => (Screen.width, Screen.height) = o == portrait ? (640, 1136) : (1136, 640); // the device turned
 		faults.Clear();
-		Tap(half("DeactiveOn"));
-		Until(() => stored() == "on", 5);
-		(Screen.width, Screen.height) = (Screen.height, Screen.width); // the device turned
+		menus(landscape); // the login followed the device, held landscape
+		Assert.Equal("on", stored());
+		held(portrait);
 		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
-		menus(OrientationManager.Orientation.PORTRAIT);
-		Tap(half("DeactiveOff"));
-		Until(() => stored() != "on", 5);
-		Assert.Equal("Portrait", stored());
-		(Screen.width, Screen.height) = (Screen.height, Screen.width); // turned back
-		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation); // locked
-		menus(OrientationManager.Orientation.PORTRAIT);
-		Tap(half("DeactiveOn")); // on again: the screen stands as the device does
-		Until(() => stored() == "on", 5);
-		menus(OrientationManager.Orientation.LANDSCAPE);
+		menus(portrait);
+		foreach (var (locked, layout, other) in new[] { ("Portrait", portrait, landscape), ("LandscapeLeft", landscape, portrait) })
+		{
+			save("DeactiveOff", locked);
+			held(other);
+			menus(layout);
+			Engine.Reset(); // the game started again (its news read) on the device held the other way
+			Started();
+			Tap(GUIManager.GetMenu<Menu_Header>(), "MenuOpenButton");
+			Tap(GUIManager.GetMenu<Menu_Header>(), "OtherButton");
+			config = GUIManager.GetMenu<Menu_Config>();
+			Until(() => config.CurrentState == EX2D_GUIController.State.Opened);
+			menus(layout);
+			save("DeactiveOn", "on");
+			menus(other);
+		}
 		Assert.Empty(faults);
 	}
 
