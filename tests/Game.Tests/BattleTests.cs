@@ -201,11 +201,12 @@ public class BattleTests
 	/// A touch on the player, dragged 2 units away from the target, held, and let go.
 	internal static void Shoot(CharacterBase player, CharacterBase target) { Shoot(player, target.CacheTrans.position); }
 
-	internal static void Shoot(CharacterBase player, Vector3 target)
+	/// Drags back from the player, away from the target, and holds the pull for the frames given before the release.
+	internal static void Shoot(CharacterBase player, Vector3 target, int held = 4)
 	{
 		Camera camera = BattleManager.I.BattleCamera.camera;
 		Vector3 from = player.CacheTrans.position, back = from + (from - target).normalized * 2f;
-		foreach (Vector3 at in new[] { from, back, back, back, back })
+		foreach (Vector3 at in new[] { from }.Concat(Enumerable.Repeat(back, held)))
 		{
 			Input.touches = new[] { new Touch { position = camera.WorldToScreenPoint(at) } };
 			Engine.Step();

@@ -420,7 +420,7 @@ public class SkillsTests
 		{
 			var (player, slime, hp) = SlingSkillTurn("Player" + chara);
 			Assert.Equal("SlingSkill_" + names[chara], player.GetComponent<SlingSkillBase>().GetType().Name);
-			BattleTests.Shoot(player, slime);
+			BattleTests.Shoot(player, slime.CacheTrans.position, 10); // held a third of a second: a beam hurts only while pulled, from a tenth on
 			UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.SLING_HOLD && slime.Status.HP < hp, 20);
 			Assert.NotEqual(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
 			Assert.True(slime.Status.HP < hp, names[chara] + " did not hit the slime");
