@@ -794,8 +794,8 @@ namespace GameServer
 				return With(("lst", new JsonArray(floors.ToArray())), ("bi", "tower_title"), ("biv", 1), ("ba", "tower_bg"), ("bav", 1), ("ca", "tower_clear"),
 					("cav", 1), ("liab", "ListItemEventTowerStage"), ("liabv", 1), ("hnbp", "tower_help"), ("rnbp", "tower_ranking"), ("unit", "F"), ("maxStage", false), ("hid", 6), ("rid", 7));
 			case "/user/loginbonus": // a day's first gives its bonus into the present box; the list runs from the day reached, the next due the next day
-				Func<int, JsonObject> Bonus = n => new JsonObject { ["id"] = "lb" + (n + 1), ["text"] = LoginBonuses[n % LoginBonuses.Length].text, ["createdAt"] = Now,
-					["type"] = LoginBonuses[n % LoginBonuses.Length].type, ["attributes"] = LoginBonuses[n % LoginBonuses.Length].attributes };
+				Func<int, JsonObject> Bonus = n => { var (type, attributes, text) = LoginBonuses[n % LoginBonuses.Length];
+					return new JsonObject { ["id"] = "lb" + (n + 1), ["text"] = text, ["createdAt"] = Now, ["type"] = type, ["attributes"] = attributes }; };
 				JsonObject given = bonusDay == Now / 86400 ? null : Bonus(bonusDays++);
 				bonusDay = Now / 86400;
 				if (given != null) presents.Add(given);
