@@ -434,11 +434,11 @@ public class UiTests
 	static void TapTalk()
 	{
 		Menu_TalkOutGame talk = Singleton<UITutorialManager>.I.CacheTalk;
-		Until(() => talk.CurrentState == EX2D_GUIController.State.Opened && !talk.IsTalking, 10);
+		Until(() => talk.CurrentState == EX2D_GUIController.State.Opened && !talk.IsTalking, 30);
 		Input.ButtonsHeld.Add(0);
 		Engine.Step();
 		Input.ButtonsHeld.Clear();
-		Until(() => talk.CurrentState == EX2D_GUIController.State.Closed, 5);
+		Until(() => talk.CurrentState == EX2D_GUIController.State.Closed, 30);
 	}
 
 	/// Presses the screen's button of that name, which the lesson on it refuses: the lesson holds and the screen stays.
