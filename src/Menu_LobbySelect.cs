@@ -67,6 +67,7 @@ public class Menu_LobbySelect : EX2D_GUIController
 	QuestCaption m_MultiQuestTitle;
 	[SerializeField]
 	GameObject m_LobbyCreatingDialog;
+	Vector3 m_LobbyCreatingDialogScale;
 	bool m_IsOpenedLobbyCreatingDialog = false;
 
 	public TextMesh m_QuestTitleText;
@@ -151,6 +152,7 @@ public class Menu_LobbySelect : EX2D_GUIController
 
 	void Awake()
 	{
+		m_LobbyCreatingDialogScale = m_LobbyCreatingDialog.transform.localScale;
 		/// SNS招待ボタンとコールバックを紐づけ
 		buttonInvitationLine.SetOnPressedDelegate((btn) => { OnButtonInvitePressed<Line>(); });
 		buttonInvitationFacebook.SetOnPressedDelegate((btn) => { OnButtonInvitePressed<Facebook>(); });
@@ -1785,13 +1787,10 @@ public class Menu_LobbySelect : EX2D_GUIController
 	{
 		m_LobbyCreatingDialog.SetActive(true);
 		m_IsOpenedLobbyCreatingDialog = true;
-		// The scale from before this call is the tween target. If this runs while a hide tween is
-		// still shrinking the dialog, the smaller in-between scale becomes the new target.
-		var original_scale = m_LobbyCreatingDialog.transform.localScale;
 		m_LobbyCreatingDialog.transform.localScale = Vector3.zero;
 		iTween.ScaleTo(m_LobbyCreatingDialog,
 			iTween.Hash(
-				"scale", original_scale,
+				"scale", m_LobbyCreatingDialogScale,
 				"islocal", true,
 				"easetype", iTween.EaseType.easeInOutQuart,
 				"time", 0.3f

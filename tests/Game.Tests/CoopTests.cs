@@ -224,11 +224,17 @@ public class CoopTwoClientTests
 		}
 		else if (owner)
 		{
+			// Opened again after its close, the dialog grows to the full scale it first opened at.
+			var dialog = SceneBuilder.Get<GameObject>(select, "m_LobbyCreatingDialog");
+			Vector3 full = dialog.transform.localScale;
 			Tap(select, "ButtonCreateLobby");
 			Assert.Equal(creating, creatingShown());
 			Tap(select, "LobbyCreateDialogButtonClose");
 			StepUntil(() => creatingShown().Length == 0, "the creating dialog's close");
 			Tap(select, "ButtonCreateLobby");
+			StepUntil(() => dialog.GetComponent<iTween>() == null, "the creating dialog's opening");
+			Assert.NotEqual(Vector3.zero, full);
+			Assert.Equal(full, dialog.transform.localScale);
 			Tap(select, "ButtonCreateLobbyNonLocation");
 		}
 		else if (role == "near owner")
