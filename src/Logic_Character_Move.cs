@@ -56,28 +56,31 @@ public class Logic_Character_Move : Logic_Character_Base
     /// <summary>A body slower than this sleeps, as the engine's sleep threshold (0.005 of kinetic energy per mass) puts it.</summary>
     private const float SleepSpeed = 0.1f;
 
-    /// <summary>One step of the run; false once the distance is covered, the speed is spent (a slowed run sleeps) or nothing runs.</summary>
+    /// <summary>
+    /// One step of the run; false once the distance is covered, the speed is spent (a slowed run sleeps) or nothing runs.
+    /// A run whose speed and distance are raised after it ended (a charge carried out of another body) goes on.
+    /// </summary>
     public bool UpdateMove()
     {
-        if (!_moving || CurrentSpeed < SleepSpeed)
+        if (!_moving || CurrentSpeed < SleepSpeed || _movedDistance >= TargetDistance)
         {
-            _moving = false;
             return false;
         }
         Vector3 position = Owner.CacheTrans.position;
         _previousPosition = position;
         float step = CurrentSpeed * Time.fixedDeltaTime;
+        bool going = true;
         if (_movedDistance + step >= TargetDistance)
         {
             step = TargetDistance - _movedDistance;
-            _moving = false;
+            going = false;
         }
         _movedDistance += step;
         Vector3 dir = MoveDir;
         dir.y = 0f;
         Owner.CacheTrans.position = position + dir.normalized * step;
         ReportContacts();
-        return _moving;
+        return going;
     }
 
     /// <summary>Sends OnCollisionEnter for each new contact, OnCollisionStay for each going on and OnCollisionExit for each ended one.</summary>

@@ -201,11 +201,11 @@ public class BattleTests
 	/// A touch on the player, dragged 2 units away from the target, held, and let go.
 	internal static void Shoot(CharacterBase player, CharacterBase target) { Shoot(player, target.CacheTrans.position); }
 
-	/// Drags back from the player, away from the target, and holds the pull for the frames given before the release.
-	internal static void Shoot(CharacterBase player, Vector3 target, int held = 4)
+	/// Drags back from the player, away from the target (2 units unless given), and holds the pull for the frames given before the release.
+	internal static void Shoot(CharacterBase player, Vector3 target, int held = 4, float pull = 2f)
 	{
 		Camera camera = BattleManager.I.BattleCamera.camera;
-		Vector3 from = player.CacheTrans.position, back = from + (from - target).normalized * 2f;
+		Vector3 from = player.CacheTrans.position, back = from + (from - target).normalized * pull;
 		foreach (Vector3 at in new[] { from }.Concat(Enumerable.Repeat(back, held)))
 		{
 			Input.touches = new[] { new Touch { position = camera.WorldToScreenPoint(at) } };
@@ -655,6 +655,38 @@ public class BattleTests
 
 	[Fact]
 	public void AQuestsSubQuestShowsOnceAndASecondClearRaisesTheLevel() { Isolated.Run(typeof(BattleTests), nameof(SubQuestThenLevelUp), 400); }
+
+	/// A lance's run ending inside another body is carried out of it and ends its turn. The leader wears the lance the gacha gives
+	/// next (the draws so far set to the ones before it), as the equipment menu puts it on; in the quest picked in the quest menu, at
+	/// its first turn, it is set 11 before the slime and shot at it at a pull of 0.8 (a run of 11.1, a low lance's 34.8 at 0.32 of the
+	/// full pull): its run ends inside the slime and is carried on out of it. The run's turn ends and the battle comes to its next turn.
+	static void LanceRunEndsItsTurn()
+	{
+		Menu_Home home = UiTests.AtHome();
+		UiTests.Server.Users[0].SlingDrawn = 119;
+		GachaGetModel drawn = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<GachaGetModel>("/gacha/get", HTTP.MakePostParams2("sId", "1"), m => drawn = m);
+		UiTests.Until(() => drawn != null);
+		CharaModels worn = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<CharaModels>("/chara/changeequipment", HTTP.MakePostParams2("charaId", "1", "equipmentId", drawn.equipments[0].id.ToString(), "position", "1"), m => worn = m);
+		UiTests.Until(() => worn != null);
+		UiTests.Tap(ToPartyConfirmation(home), "ButtonQuestStart");
+		UiTests.Until(() => { PassTalk(); return BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN && BattleManager.I.CurrentPlayer?.State.Current == Logic_Character_State.STATE.ATTACK_HOLD; }, 60);
+		CharacterBase leader = BattleManager.I.CurrentPlayer;
+		CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
+		leader.CacheTrans.position = slime.CacheTrans.position + Vector3.back * 11;
+		Shoot(leader, slime.CacheTrans.position, 4, 0.8f);
+		bool charged = false;
+		UiTests.Until(() => (charged |= leader.State.Current == Logic_Character_State.STATE.PLAYER_ATTACK_LANCE) && BattleManager.I.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN, 30);
+		Assert.True(charged);
+		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
+		Assert.False(leader.GetSphere().Intersects(slime.GetSphere()));
+		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 30);
+		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
+	}
+
+	[Fact]
+	public void ALanceRunEndingInsideTheSlimeIsCarriedOutAndEndsItsTurn() { Isolated.Run(typeof(BattleTests), nameof(LanceRunEndsItsTurn), 200); }
 
 	[Fact]
 	public void AQuestStartWithTooFewActionPointsOffersTheStaminaItem() { Isolated.Run(typeof(BattleTests), nameof(TooFewActionPoints), 200); }
