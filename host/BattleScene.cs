@@ -368,8 +368,8 @@ public static class BattleScene
 			25, 800, 50, 1, 30, 30, 30, 100, 6 } } };
 
 	/// A kind's HP where not 2400 (which lasts several of its turns; the slime's 800): the party ends the
-	/// dragon's battle before the stones of its meteors come to stand between them, and the mole's by the
-	/// first hit after its second dive.
+	/// dragon's battle before the stones of its meteors come to stand between them, and the mole's after a
+	/// few of its dives.
 	static readonly Dictionary<CHARA_TYPE, int> Healths = new Dictionary<CHARA_TYPE, int> { { CHARA_TYPE.SLIME, 800 }, { CHARA_TYPE.DRAGON, 600 }, { CHARA_TYPE.MOLE, 1800 } };
 
 	/// Kinds that are no objective: a phase of them alone ends.

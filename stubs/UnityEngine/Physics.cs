@@ -207,6 +207,7 @@ namespace UnityEngine
 			}
 			var normal = Vector3.zero;
 			if (axis >= 0) normal[axis] = -Mathf.Sign(d[axis]);
+			else if (radius > 0) { hit = new RaycastHit { collider = c, normal = -d }; return true; } // a sphere overlapping at the start: distance 0, the zero point, against the sweep
 			hit = new RaycastHit { collider = c, distance = near, point = ray.GetPoint(near) - normal * radius, normal = normal };
 			return true;
 		}
@@ -235,6 +236,7 @@ namespace UnityEngine
 		static RaycastHit[] CastAll(Ray ray, float radius, float maxDistance, int layerMask)
 		{
 			var hits = new List<RaycastHit>();
+			if (radius > 0 && (ray.direction == Vector3.zero || maxDistance <= 0)) return hits.ToArray(); // a sweep of no way or length meets nothing
 			foreach (Collider c in Colliders(layerMask))
 			{
 				RaycastHit h;

@@ -201,11 +201,12 @@ public class BattleTests
 	/// A touch on the player, dragged 2 units away from the target, held, and let go.
 	internal static void Shoot(CharacterBase player, CharacterBase target) { Shoot(player, target.CacheTrans.position); }
 
-	/// Drags back from the player, away from the target (2 units unless given), and holds the pull for the frames given before the release.
+	/// Drags back from the player, away from the target (2 units unless given; toward the near side when the target stands on
+	/// the player, as a frog landed on it), and holds the pull for the frames given before the release.
 	internal static void Shoot(CharacterBase player, Vector3 target, int held = 4, float pull = 2f)
 	{
 		Camera camera = BattleManager.I.BattleCamera.camera;
-		Vector3 from = player.CacheTrans.position, back = from + (from - target).normalized * pull;
+		Vector3 from = player.CacheTrans.position, away = (from - target).normalized, back = from + (away == Vector3.zero ? Vector3.back : away) * pull;
 		foreach (Vector3 at in new[] { from }.Concat(Enumerable.Repeat(back, held)))
 		{
 			Input.touches = new[] { new Touch { position = camera.WorldToScreenPoint(at) } };
@@ -662,17 +663,7 @@ public class BattleTests
 	/// full pull): its run ends inside the slime and is carried on out of it. The run's turn ends and the battle comes to its next turn.
 	static void LanceRunEndsItsTurn()
 	{
-		Menu_Home home = UiTests.AtHome();
-		UiTests.Server.Users[0].SlingDrawn = 119;
-		GachaGetModel drawn = null;
-		Singleton<HTTPRequest2>.I.RequestAPI<GachaGetModel>("/gacha/get", HTTP.MakePostParams2("sId", "1"), m => drawn = m);
-		UiTests.Until(() => drawn != null);
-		CharaModels worn = null;
-		Singleton<HTTPRequest2>.I.RequestAPI<CharaModels>("/chara/changeequipment", HTTP.MakePostParams2("charaId", "1", "equipmentId", drawn.equipments[0].id.ToString(), "position", "1"), m => worn = m);
-		UiTests.Until(() => worn != null);
-		UiTests.Tap(ToPartyConfirmation(home), "ButtonQuestStart");
-		UiTests.Until(() => { PassTalk(); return BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN && BattleManager.I.CurrentPlayer?.State.Current == Logic_Character_State.STATE.ATTACK_HOLD; }, 60);
-		CharacterBase leader = BattleManager.I.CurrentPlayer;
+		CharacterBase leader = LanceLeadersFirstTurn();
 		CharacterBase slime = BattleManager.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Enemy, GetCharactersLifeState.Alive).First();
 		leader.CacheTrans.position = slime.CacheTrans.position + Vector3.back * 11;
 		Shoot(leader, slime.CacheTrans.position, 4, 0.8f);
@@ -687,6 +678,44 @@ public class BattleTests
 
 	[Fact]
 	public void ALanceRunEndingInsideTheSlimeIsCarriedOutAndEndsItsTurn() { Isolated.Run(typeof(BattleTests), nameof(LanceRunEndsItsTurn), 200); }
+
+	/// A lance shot at its ally standing by the stage's wall (at z 8) ends its turn: the leader, wearing the lance as above, at its
+	/// first turn stands beside its ally and is shot toward it at a pull of 1.9; the run meets the ally it cannot pass and turns off
+	/// it. The run's turn ends and the battle comes to its next turn.
+	static void LanceShotAtAnAllyByTheWallEndsItsTurn()
+	{
+		CharacterBase leader = LanceLeadersFirstTurn();
+		CharacterBase ally = BattleManager.I.StageObjectManager.NonReservePlayers.First(p => p != leader);
+		leader.CacheTrans.position = new Vector3(-3.73f, 0, 7.45f);
+		ally.CacheTrans.position = new Vector3(-4.19f, 0, 7.89f);
+		Shoot(leader, ally.CacheTrans.position, 4, 1.9f);
+		bool charged = false;
+		UiTests.Until(() => (charged |= leader.State.Current == Logic_Character_State.STATE.PLAYER_ATTACK_LANCE) && BattleManager.I.State.CurrentStateNo != BATTLE_STATE.TURN_MAIN, 30);
+		Assert.True(charged);
+		Assert.NotEqual(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
+		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 30);
+		Assert.Equal(BATTLE_STATE.TURN_MAIN, BattleManager.I.State.CurrentStateNo);
+	}
+
+	[Fact]
+	public void ALanceShotAtAnAllyByTheWallEndsItsTurn() { Isolated.Run(typeof(BattleTests), nameof(LanceShotAtAnAllyByTheWallEndsItsTurn), 200); }
+
+	/// The leader wearing the lance the gacha gives next (the draws so far set to the ones before it), as the equipment menu puts it
+	/// on, in the quest picked in the quest menu, at its first turn.
+	static CharacterBase LanceLeadersFirstTurn()
+	{
+		Menu_Home home = UiTests.AtHome();
+		UiTests.Server.Users[0].SlingDrawn = 119;
+		GachaGetModel drawn = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<GachaGetModel>("/gacha/get", HTTP.MakePostParams2("sId", "1"), m => drawn = m);
+		UiTests.Until(() => drawn != null);
+		CharaModels worn = null;
+		Singleton<HTTPRequest2>.I.RequestAPI<CharaModels>("/chara/changeequipment", HTTP.MakePostParams2("charaId", "1", "equipmentId", drawn.equipments[0].id.ToString(), "position", "1"), m => worn = m);
+		UiTests.Until(() => worn != null);
+		UiTests.Tap(ToPartyConfirmation(home), "ButtonQuestStart");
+		UiTests.Until(() => { PassTalk(); return BattleManager.I?.State?.CurrentStateNo == BATTLE_STATE.TURN_MAIN && BattleManager.I.CurrentPlayer?.State.Current == Logic_Character_State.STATE.ATTACK_HOLD; }, 60);
+		return BattleManager.I.CurrentPlayer;
+	}
 
 	[Fact]
 	public void AQuestStartWithTooFewActionPointsOffersTheStaminaItem() { Isolated.Run(typeof(BattleTests), nameof(TooFewActionPoints), 200); }

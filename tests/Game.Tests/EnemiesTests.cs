@@ -72,6 +72,9 @@ public class EnemiesTests
 		{ "QUEEN", new object[] { new[] { Logic_Character_State.STATE.QUEEN_SPREAD_POISON, Logic_Character_State.STATE.DIE }, "Queen_SpreadPoison" } },
 	};
 
+	/// Kinds whose AI picks by its draws the actions Shows looks for.
+	static readonly string[] Drawn = { "DARK_MINOTAUR", "MINI_DRAGON", "FROG", "DRAIN_BAT" };
+
 	/// What a kind's own parts show in its battle beside its states' own (a sound, or an effect by its
 	/// prefab's name): its effect controller's (the dragon's roar as it first lands), a function its
 	/// model's clip events call (the minotaur's charge sound, the bull's idle effect), its variant's own
@@ -147,10 +150,34 @@ public class EnemiesTests
 		var show = Shows.ContainsKey(name) ? Shows[name] : new object[0];
 		var heard = new List<string>(); // the sounds started in the state Shows names for its sound
 		int started = 0;
+		var order = show.Length > 0 ? (Logic_Character_State.STATE[])show[0] : new Logic_Character_State.STATE[0];
+		Func<int> reached = () => { int at = 0; foreach (var s in states) if (at < order.Length && s == order[at]) at++; return at; };
+		// Whichever course the shots give the battle, the monster shows what Shows looks for: where its AI's draws pick it, below half
+		// its HP, until it has shown all, a player's short shot goes away from it, unless a hurt is looked for next, and the monster has
+		// four times its HP for the shots that hurt it all the same; the frog's turns are handed to it instead (as a battle's set-up
+		// hands them), since its tongue and its jump leave its players touching it, where any shot hurts it. The mole's killing shot
+		// is the first after one of its dives.
+		if (Drawn.Contains(name) && kind != CHARA_TYPE.FROG)
+		{
+			enemy.Parameter.MaxHP = enemy.Parameter.GetMaxHP() * 4;
+			enemy.Status.HP = enemy.Status.MaxHP;
+		}
+		Func<bool> holdOff = () =>
+		{
+			int at = reached();
+			if (kind == CHARA_TYPE.MOLE) return enemy.Status.NormalizedHP <= 0.5f && states.Skip(states.LastIndexOf(Logic_Character_State.STATE.MOLE_DIVE)).Contains(Logic_Character_State.STATE.DAMAGE);
+			return Drawn.Contains(name) && at < order.Length && order[at] != Logic_Character_State.STATE.DIE && order[at] != Logic_Character_State.STATE.DAMAGE && enemy.Status.NormalizedHP <= 0.5f;
+		};
 		BattleTests.Play(() =>
 		{
 			if (show.Length > 2 && enemy.State.Current == (Logic_Character_State.STATE)show[2]) heard.AddRange(sounds.Started.Skip(started));
 			started = sounds.Started.Count;
+			CharacterBase current = battle.CurrentCharacter;
+			if (battle.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN && current is Player && current.State.Current == Logic_Character_State.STATE.ATTACK_HOLD && holdOff())
+			{
+				if (kind == CHARA_TYPE.FROG) TakeTurn(enemy);
+				else BattleTests.Shoot(current, current.CacheTrans.position * 2 - enemy.CacheTrans.position, 4, 1f);
+			}
 			return false;
 		});
 		Console.WriteLine("[test] " + kind + ": states " + string.Join(" ", states) + "; HP " + enemy.Status.HP + "; battle " + battle.State.CurrentStateNo);
@@ -162,15 +189,12 @@ public class EnemiesTests
 		Assert.True(Singleton<SceneManager>.I.m_IsCleared, "the battle was lost");
 		if (Plays.ContainsKey(name)) Assert.Contains(Plays[name], sounds.Ended.Concat(effects.Shown));
 		if (show.Length == 0) return;
-		var order = (Logic_Character_State.STATE[])show[0];
-		int at = 0;
-		foreach (var s in states) if (at < order.Length && s == order[at]) at++;
+		int at = reached();
 		Assert.True(at == order.Length, "it never reached " + (at < order.Length ? order[at].ToString() : ""));
 		Assert.Contains((string)show[1], sounds.Ended);
 		if (show.Length > 2) Assert.Contains((string)show[1], heard);
-		// The mole's killing hit lands right after its dive, taken underground.
-		if (kind == CHARA_TYPE.MOLE) Assert.Equal(new[] { Logic_Character_State.STATE.MOLE_DIVE, Logic_Character_State.STATE.WAIT, Logic_Character_State.STATE.DAMAGE,
-			Logic_Character_State.STATE.DIE }, states.Skip(states.Count - 4));
+		// The mole's killing shot is the first after its dive, its first hit taken underground.
+		if (kind == CHARA_TYPE.MOLE) Assert.Matches("^MOLE_DIVE WAIT (DAMAGE )+DIE$", string.Join(" ", states.Skip(states.LastIndexOf(Logic_Character_State.STATE.MOLE_DIVE))));
 	}
 
 	/// The monster's turn, handed to it, followed while the turn lasts.
