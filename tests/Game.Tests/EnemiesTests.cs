@@ -154,12 +154,12 @@ public class EnemiesTests
 		Func<int> reached = () => { int at = 0; foreach (var s in states) if (at < order.Length && s == order[at]) at++; return at; };
 		// Whichever course the shots give the battle, the monster shows what Shows looks for: where its AI's draws pick it, below half
 		// its HP, until it has shown all, a player's short shot goes away from it, unless a hurt is looked for next, and the monster has
-		// four times its HP for the shots that hurt it all the same; the frog's turns are handed to it instead (as a battle's set-up
+		// twice its HP for the shots that hurt it all the same; the frog's turns are handed to it instead (as a battle's set-up
 		// hands them), since its tongue and its jump leave its players touching it, where any shot hurts it. The mole's killing shot
 		// is the first after one of its dives.
 		if (Drawn.Contains(name) && kind != CHARA_TYPE.FROG)
 		{
-			enemy.Parameter.MaxHP = enemy.Parameter.GetMaxHP() * 4;
+			enemy.Parameter.MaxHP = enemy.Parameter.GetMaxHP() * 2;
 			enemy.Status.HP = enemy.Status.MaxHP;
 		}
 		Func<bool> holdOff = () =>
