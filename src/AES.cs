@@ -69,7 +69,11 @@ public class AES{
 		MemoryStream mStream = new MemoryStream(bytes);
 		CryptoStream decryptStream = new CryptoStream(mStream, decryptor, CryptoStreamMode.Read);
 		
-		decryptStream.Read(decryptedBytes, 0, decryptedBytes.Length);
+		int totalRead = 0, readCount;
+		while ((readCount = decryptStream.Read(decryptedBytes, totalRead, decryptedBytes.Length - totalRead)) > 0) {
+			totalRead += readCount;
+		}
+		Array.Resize(ref decryptedBytes, totalRead);
 		if (withGzDecompress) {
 			decryptedBytes = GzDecompress(decryptedBytes);
 		}
@@ -149,7 +153,11 @@ public class AES{
 
 		using (var stream = new MemoryStream (encryptedBytes)) {
 			using (var decryptStream = new CryptoStream (stream, decryptor, CryptoStreamMode.Read)) {
-				decryptStream.Read (decryptedBytes, 0, decryptedBytes.Length);
+				int totalRead = 0, readCount;
+				while ((readCount = decryptStream.Read (decryptedBytes, totalRead, decryptedBytes.Length - totalRead)) > 0) {
+					totalRead += readCount;
+				}
+				Array.Resize (ref decryptedBytes, totalRead);
 			}
 		}
 
