@@ -14,17 +14,20 @@ public class ActionUntilCollisionDetect : CharacterActionBase, ICollisionDetecto
 
 	private CharacterActionBase currentAction;
 
+	private bool isCollisionDetected;
+
 	/// <summary>
 	/// The notifier is registered before the main action starts, so a collision can cut the main
 	/// action short and hand over to detectAction.
 	/// </summary>
 	protected override IEnumerator ActionRoutine()
 	{
+		isCollisionDetected = false;
 		notifier.Register(this);
 		currentAction = mainAction;
 		mainAction.SetOwner(owner);
 		yield return mainAction.Play();
-		if (detectAction != null)
+		if (isCollisionDetected && detectAction != null)
 		{
 			currentAction = detectAction;
 			detectAction.SetOwner(owner);
@@ -49,6 +52,7 @@ public class ActionUntilCollisionDetect : CharacterActionBase, ICollisionDetecto
 	/// </summary>
 	public void OnCollisionDetected(CollisionDetector detector, CharacterCollisionInfo info)
 	{
+		isCollisionDetected = true;
 		mainAction.Stop();
 		notifier.Unregister(this);
 	}
