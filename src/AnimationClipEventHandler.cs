@@ -9,6 +9,9 @@ public class AnimationClipEventHandler : MonoBehaviour
 
 	private void Start()
 	{
+		foreach (var existing in animation.clip.events)
+			if (existing.functionName == ON_ANIMATION_FINISHED)
+				return;
 		// Adds an event at the clip's end so OnAnimationFinished fires once the clip completes.
 		var m_event = new AnimationEvent();
 		m_event.time = animation.clip.length;
