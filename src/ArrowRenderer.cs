@@ -13,12 +13,12 @@ public class ArrowRenderer : MonoBehaviour {
 	}
 
 	public float Power {
-		// Power reads back as height/1000 while the setter writes value*500, so setting 1 reads
-		// back as 0.5.
+		// Power reads back as height/MAX_LENGTH and the setter writes value*MAX_LENGTH, so setting 1
+		// reads back as 1.
 		get { return this.m_Height / MAX_LENGTH; }
 
 		set { 
-			this.m_Height = value * 500;
+			this.m_Height = value * MAX_LENGTH;
 			this.m_Border.height = this.m_Height;
 			this.m_Border.Commit ();
 		}
