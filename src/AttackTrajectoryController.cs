@@ -61,9 +61,13 @@ public class AttackTrajectoryController : MonoBehaviour
 						return e;
 					});
 				}
-				// Parrying objects are removed only after the Any check above, so if every hit is
-				// removed here, First throws.
-				hits = hits.Where(h => h.transform.GetComponent<AttributeParry>() == null);
+				// Parrying objects are removed only after the Any check above, so the remaining
+				// hits are checked again before First.
+				hits = hits.Where(h => h.transform.GetComponent<AttributeParry>() == null).ToArray();
+				if (hits.Any() == false) {
+					_trajectoryDrawer.Curve = null;
+					return;
+				}
 				// The nearest hit by squared distance is taken, because the order of the cast
 				// results is not relied on.
 				RaycastHit hit = hits.OrderBy(h => (h.point - ray.origin).sqrMagnitude).First();
