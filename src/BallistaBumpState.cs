@@ -18,6 +18,8 @@ public class BallistaBumpState : BallistaStateBase
 
     EffectPlayer _effectPlayer = null;
 
+    bool _arrived = false;
+
     EffectBase slideEffectLeft;
     EffectBase slideEffectRight;
 
@@ -44,8 +46,8 @@ public class BallistaBumpState : BallistaStateBase
         _effectPlayer = Owner.ComponentCache
             .GetComponent<BallistaEffectPlayer>(true);
 
-        // Without an effect player the slide effects are never created, yet OnExit still stops
-        // them through _effectPlayer.
+        // Without an effect player the slide effects are never created, and OnExit does not stop
+        // them.
         if(_effectPlayer)
         {
             slideEffectLeft = _effectPlayer.PlayEffect("SLIDE", false);
@@ -71,9 +73,13 @@ public class BallistaBumpState : BallistaStateBase
         Owner.CacheCollider.enabled = true;
         TargetPoint = null;
         _lastHitObjects.Clear();
+        _arrived = false;
 
-        _effectPlayer.StopEffect(slideEffectLeft);
-        _effectPlayer.StopEffect(slideEffectRight);
+        if (_effectPlayer)
+        {
+            _effectPlayer.StopEffect(slideEffectLeft);
+            _effectPlayer.StopEffect(slideEffectRight);
+        }
         base.OnExit();
     }
 
@@ -123,11 +129,11 @@ public class BallistaBumpState : BallistaStateBase
 
             // Moves 50 units per second straight at the target, e.g. 0.02 s per frame gives 1 unit
             // per frame.
-            Owner.CacheTrans.position += (TargetPoint.Value - Owner.CacheTrans.position).normalized * 50 * Time.deltaTime;
-            // Arrival within 1 unit; at 50 units per second a long frame can step past the point,
-            // so this check may never pass.
-            if ((TargetPoint.Value - Owner.CacheTrans.position).sqrMagnitude <= (1 * 1))
+            Owner.CacheTrans.position = Vector3.MoveTowards(Owner.CacheTrans.position, TargetPoint.Value, 50 * Time.deltaTime);
+            // Arrival within 1 unit; the step never passes the point.
+            if (!_arrived && (TargetPoint.Value - Owner.CacheTrans.position).sqrMagnitude <= (1 * 1))
             {
+                _arrived = true;
                 // 目的地に到着
                 Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("Run"), false);
 
