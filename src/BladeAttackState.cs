@@ -105,9 +105,9 @@ public class BladeAttackState : WeaponAttackState
 		// the swing.
 		Owner.FreezeRigidbody();
 		
-		// The target's height is zeroed before LookAt. With an owner at ground height, this keeps
-		// the turn to the horizontal plane.
-		var target_pos_xz = new Vector3( mainTarget.CacheTrans.position.x, 0, mainTarget.CacheTrans.position.z );
+		// The target's height is replaced with the owner's before LookAt, which keeps the turn to
+		// the horizontal plane.
+		var target_pos_xz = new Vector3( mainTarget.CacheTrans.position.x, Owner.CacheTrans.position.y, mainTarget.CacheTrans.position.z );
 		Owner.CacheTrans.LookAt(target_pos_xz);
 		
 		// アニメーション

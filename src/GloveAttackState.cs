@@ -67,9 +67,9 @@ public class GloveAttackState : WeaponAttackState
         Owner.CacheAnimator.SetBool( AnimatorHashes.GetHash( "Attack" ) , true );
         NotifyAttackMotionStart();
 
-        // Y is zeroed so LookAt only yaws the owner; a raised or lowered target would otherwise
-        // tilt the body.
-        var target_pos_xz = new Vector3( mainTarget.CacheTrans.position.x , 0.0f , mainTarget.CacheTrans.position.z );
+        // Y is set to the owner's so LookAt only yaws the owner; a raised or lowered target would
+        // otherwise tilt the body.
+        var target_pos_xz = new Vector3( mainTarget.CacheTrans.position.x , Owner.CacheTrans.position.y , mainTarget.CacheTrans.position.z );
         Owner.CacheTrans.LookAt( target_pos_xz );
 
         _attackCount ++;
