@@ -26,6 +26,8 @@ class CameraAnimePlayer : MonoBehaviour {
 	
 	private float m_playTimeOld = 0f;			///< 前回calback時点のアニメ時間
 	
+	private bool m_isBackedUp = false;			///< バックアップ済みかどうか
+	
 	private List<CameraAnimeCut.Event> m_currentCutEventList = null;		///< 再生中のイベントリスト
 	
 	// public
@@ -105,6 +107,7 @@ class CameraAnimePlayer : MonoBehaviour {
 		this.m_backupNear = this.m_targetCamera.nearClipPlane;
 		this.m_backupFar = this.m_targetCamera.farClipPlane;
 		this.m_backupFov = this.m_targetCamera.fieldOfView;
+		this.m_isBackedUp = true;
 		// 実再生用パラメタ
 		this.m_currentPlayStepID = start_cut_index;
 		this.m_currentData = this.CreateCurrentAnimeObj();
@@ -178,6 +181,7 @@ class CameraAnimePlayer : MonoBehaviour {
 	
 	private void PlayNextAnime()
 	{
+		m_playTimeOld = 0f;
 		m_currentData = this.CreateNextAnimeObj();
 	}
 	
@@ -222,7 +226,7 @@ class CameraAnimePlayer : MonoBehaviour {
 		
 		// Restores the transform and lens saved in Play; set isReturnBackCameraTransform false to
 		// keep the last cut's pose.
-		if( m_isReturnBackCameraTransform )
+		if( m_isReturnBackCameraTransform && m_isBackedUp )
 		{
 			m_targetCamera.transform.position = m_backupPosition;
 			m_targetCamera.transform.rotation = m_backupRotation;
