@@ -700,9 +700,9 @@ public abstract class CharacterBase : StageObjectBase, ITurnMainHandler
                             continue;
                         }
 
-                        // This adds to the nullable multiplier, so a sub attack whose multiplier
-                        // is still null stays null after the addition.
-                        attack_info.FinalDamageMultiplier = attack_info.FinalDamageMultiplier + cps.DamageMultiplier;
+                        // This adds to the nullable multiplier; a sub attack whose multiplier
+                        // is still null is treated as 1.0 before the addition.
+                        attack_info.FinalDamageMultiplier = (attack_info.FinalDamageMultiplier ?? 1.0) + cps.DamageMultiplier;
                     }
                 }
             }
@@ -789,7 +789,7 @@ public abstract class CharacterBase : StageObjectBase, ITurnMainHandler
                                 continue;
                             }
 
-                            attack_info.FinalDamageMultiplier = attack_info.FinalDamageMultiplier + skill.DamageMultiplier;
+                            attack_info.FinalDamageMultiplier = (attack_info.FinalDamageMultiplier ?? 1.0) + skill.DamageMultiplier;
                         }
                     }
                 }
