@@ -589,6 +589,7 @@ public class CharacterGenerator : MonoBehaviour
             // The part's temporary clone is no longer needed once its mesh and effects have been
             // copied.
             element.DestroyObj();
+            m_Elements[ii] = null;
 
             // The table is rebuilt from every particle now on the skeleton, so recorded sizes are
             // the unscaled start sizes.
@@ -748,18 +749,27 @@ public class CharacterGenerator : MonoBehaviour
 
 
     /// <summary>
-    /// Adds up the min and max corners of every renderer rather than merging them, so the result is
-    /// a sum, not an enclosing box.
+    /// Merges the min and max corners of every renderer into one box that encloses them all.
     /// </summary>
     public CharacterBounds GetMeshBounds()
     {
         CharacterBounds bounds = new CharacterBounds();
         Renderer[] renderers = GetComponentsInChildren<Renderer>();
 
+        bool first = true;
         foreach (Renderer renderer in renderers)
         {
-            bounds.min += renderer.bounds.min;
-            bounds.max += renderer.bounds.max;
+            if (first)
+            {
+                bounds.min = renderer.bounds.min;
+                bounds.max = renderer.bounds.max;
+                first = false;
+            }
+            else
+            {
+                bounds.min = Vector3.Min(bounds.min, renderer.bounds.min);
+                bounds.max = Vector3.Max(bounds.max, renderer.bounds.max);
+            }
         }
 
         return bounds;
