@@ -63,7 +63,7 @@ public class CharacterParameter : DataClassBase
         {CHARA_TYPE.UNDEAD_KNIGHT, "Prefabs/Battle/Monster/UndeadKnight/UndeadKnight"},
         {CHARA_TYPE.GOLEM, "Prefabs/Battle/Monster/Golem/Golem"},
         {CHARA_TYPE.MINI_DRAGON, "Prefabs/Battle/Monster/MiniDragon/MiniDragon"},
-        {CHARA_TYPE.MUSHROOM, "Prefabs/Battle/Monster/Mushroom"},
+        {CHARA_TYPE.MUSHROOM, "Prefabs/Battle/Monster/Mushroom/Mushroom"},
         {CHARA_TYPE.DRAGON, "Prefabs/Battle/Monster/Dragon/Dragon"},
         {CHARA_TYPE.PLANT, "Prefabs/Battle/Monster/Plant/Plant"},
         {CHARA_TYPE.FROG, "Prefabs/Battle/Monster/Frog/Frog"},
