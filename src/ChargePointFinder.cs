@@ -85,10 +85,10 @@ public class ChargePointFinder : MonoBehaviour {
 		_leftCorner = diffClosedTwoCorners[0].abs;
 		_rightCorner = diffClosedTwoCorners[1].abs;
 
-		// The limit vectors start one radius plus margin to each side of the owner, so the chosen
+		// The limit vectors start one radius plus margin to each side of targetPoint, so the chosen
 		// direction stays inside the corner span.
-		var leftVector = (_leftCorner - LeftLimitVectorOrigin).normalized;
-		var rightVector = (_rightCorner - RightLimitVectorOrigin).normalized;
+		var leftVector = (_leftCorner - (targetPoint + LeftLimitVectorOrigin - Owner.CacheTrans.position)).normalized;
+		var rightVector = (_rightCorner - (targetPoint + RightLimitVectorOrigin - Owner.CacheTrans.position)).normalized;
 
 		// A factor of 0.3 to 0.7 keeps the direction away from either corner edge.
 		var newDirection = Vector3.Slerp(leftVector, rightVector, UnityEngine.Random.Range(0.3f, 0.7f));
