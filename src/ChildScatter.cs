@@ -44,14 +44,14 @@ public abstract class ChildScatter : MonoBehaviour {
       angle *= Mathf.Deg2Rad;
       var direction = new Vector3(Mathf.Cos(angle), 0, Mathf.Sin(angle));
 
-      // A direction blocked by a wall within range is dropped and retried at once, without
-      // counting or waiting.
-      if (Physics.Raycast(origin, direction, range, 1 << Layers.GetLayer("Wall"))) continue;
+      // A direction blocked by a wall within range is dropped and retried on the next frame,
+      // without counting.
+      if (Physics.Raycast(origin, direction, range, 1 << Layers.GetLayer("Wall"))) { yield return null; continue; }
 
       if (ChildRadius > 0) {
         var hits = Physics.SphereCastAll(origin, ChildRadius, direction, range, 1 << Layers.GetLayer("StageObject"));
         // A path crossing any stage object other than this one is likewise retried.
-        if (hits.Any((hit) => { return hit.collider.gameObject != this.gameObject; })) continue;
+        if (hits.Any((hit) => { return hit.collider.gameObject != this.gameObject; })) { yield return null; continue; }
       }
 
       var spawnPoint = GetChildSpawnPoint(direction);
