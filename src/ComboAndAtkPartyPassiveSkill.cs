@@ -1,8 +1,9 @@
 using SkillAttributes;
 
 /// <summary>
-/// Has no PartyPassiveSkill attribute, unlike the other party skills here.
+/// Has the PartyPassiveSkill attribute, like the other party skills here.
 /// </summary>
+[PartyPassiveSkill]
 [StatusUp(StatusUp.Type.Attack)]
 public class ComboAndAtkPartyPassiveSkill : MixedPassiveSkillBase
 {
