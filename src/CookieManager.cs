@@ -59,7 +59,7 @@ public class CookieManager : Singleton<CookieManager>{
 				continue;
 			}
 			string[] cookieConponentArray = c.Split('=');
-			dic[cookieConponentArray[0].Trim()] = cookieConponentArray[1].Trim();
+			dic[cookieConponentArray[0].Trim()] = cookieConponentArray.Length > 1 ? cookieConponentArray[1].Trim() : string.Empty;
 		}
 		foreach(string key in dic.Keys){
 			Debug.Log("CookieManager\tGenerateCookieDictionary\tkey=" + key);
