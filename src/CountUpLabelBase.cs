@@ -41,7 +41,7 @@ public abstract class CountUpLabelBase : MonoBehaviour
 		// Animation starts from whatever the label currently shows, so formats that fail parsing
 		// start from 0.
 		int prev = GetCurrentValue();
-		// Zero or negative durations set the text instantly and never call onAnimationFinished.
+		// Zero or negative durations set the text instantly and call onAnimationFinished right away.
 		if (animationDuration > float.Epsilon) {
 			iTween.ValueTo(this.gameObject,
 			               iTween.Hash("from", (float)prev,
@@ -61,6 +61,9 @@ public abstract class CountUpLabelBase : MonoBehaviour
 			})));
 		} else {
 			SetText(value);
+			if (onAnimationFinished != null) {
+				onAnimationFinished();
+			}
 		}
 	}
 
