@@ -166,7 +166,7 @@ public static class DamageUtils
 	public static bool CalculateMuteki(int rate)
 	{
 		bool result = false;
-		if (Random.Range(0, 100) <= rate)
+		if (Random.Range(0, 100) < rate)
 		{
 			result = true;
 		}
