@@ -64,10 +64,10 @@ public class DiscreteLinkSkill : LinkSkillBase
             effect.transform.position = Param.EffectStartPosition;
             effect.gameObject.SetActive(true);
 
-            // The start point adds EffectStartPosition to a position already set to it, so it ends
-            // at twice that vector; the end is random in x and z within ShootRange at height
+            // The start point is the effect's position, EffectStartPosition; the end is random
+            // in x and z within ShootRange at height
             // ExplosionPoint.
-            ShootBullet(effect.gameObject, effect.transform.position + Param.EffectStartPosition, new Vector3(
+            ShootBullet(effect.gameObject, effect.transform.position, new Vector3(
                 UnityEngine.Random.Range(-Param.ShootRange, Param.ShootRange),
                 Param.ExplosionPoint,
                 UnityEngine.Random.Range(-Param.ShootRange, Param.ShootRange)));
