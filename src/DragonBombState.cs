@@ -39,7 +39,7 @@ public class DragonBombState : State<CharacterBase>
 		var offset = Vector3Utils.ProjectOnPlane(Owner.CacheTrans.position, Vector3.up);
 		// Near-range radius from dragon parameter 30, defaulting to 5.
 		var radius = Owner.GetParameter(30, 5);
-		var nearAllIE = StageObjectUtils.Friends(StageObjectUtils.StageObjectsIntersectsWith(new Sphere(offset, radius)).OfType<CharacterBase>());
+		var nearAllIE = StageObjectUtils.Alive(StageObjectUtils.Friends(StageObjectUtils.StageObjectsIntersectsWith(new Sphere(offset, radius)).OfType<CharacterBase>()));
 		CharacterBase nearTarget;
 		Vector3 forward;
 		int i;
@@ -51,7 +51,7 @@ public class DragonBombState : State<CharacterBase>
 		if (nearAllIE.Any())
 		{
 		    // 近くにプレイヤーがいる場合は激近ユニットにあてる
-		    nearTarget = UnityUtils.ChooseOne(StageObjectUtils.Alive(StageObjectUtils.GetOpponents(Owner).Where(c => c.gameObject.activeInHierarchy)), m_random);
+		    nearTarget = UnityUtils.ChooseOne(StageObjectUtils.Alive(nearAllIE.Where(c => c.gameObject.activeInHierarchy)), m_random);
 		    forward = Quaternion.LookRotation(nearTarget.CacheTrans.position - Owner.CacheTrans.position) * Vector3.forward;
 
 		    for (i = 0; i < NEAR_SHELL_COUNT; i++)
