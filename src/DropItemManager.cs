@@ -227,7 +227,7 @@ public class DropItemManager : Singleton<DropItemManager> {
         StartCoroutine(DropCoinImpl(count, startPos));
     }
     IEnumerator DropCoinImpl(int count, Vector3 startPos ) {
-        int limit = count / 8;
+        int limit = Mathf.Max(count / 8, 1);
         bool divide = count > limit;
         divide = true;
         int coin_limit = DROP_COIN_COUNT_LIMIT;
@@ -235,8 +235,8 @@ public class DropItemManager : Singleton<DropItemManager> {
             coin_limit = LOW_DOROP_COUNT_LIMIT;
         }
 
-        // Fewer coins are shown than are earned: at most one per 8 coins, capped by the quality
-        // limit. For example, 100 coins on high quality give min(12, 120) = 12 effects; on low
+        // Fewer coins are shown than are earned: at most one per 8 coins (but at least one), capped
+        // by the quality limit. For example, 100 coins on high quality give min(12, 120) = 12 effects; on low
         // quality they give 2.
         int displayCount = Mathf.Clamp(Mathf.Clamp(count, 0, limit), 0, coin_limit);
         string path = effMng.EffectParam.Coin_Drop;
