@@ -18,8 +18,8 @@ public class DryardPollenState : State<CharacterBase>
 
     void Start()
     {
-        // The sphere is centred once at Start, so it keeps the position the owner had then and
-        // does not follow later moves.
+        // The sphere is created once at Start; its centre is moved to the owner's current
+        // position before each target search.
         _sphere = new Sphere
         {
             center = Owner.CacheTrans.position,
@@ -118,6 +118,8 @@ public class DryardPollenState : State<CharacterBase>
 
     private IEnumerable<CharacterBase> GetTargets()
     {
+        _sphere.center = Owner.CacheTrans.position;
+
         // ToArray takes a snapshot, so later filtering is not affected by objects that change
         // while being hit.
         var stageObjects = _sphere
