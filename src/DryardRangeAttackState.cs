@@ -98,7 +98,7 @@ public class DryardRangeAttackState : State<CharacterBase>
     }
 
     /// <summary>
-    /// As in the pollen state, the radius and centre are read once at Start.
+    /// As in the pollen state, the radius is read once at Start; the centre is refreshed in GetTargets.
     /// </summary>
     void Start()
     {
@@ -146,6 +146,7 @@ public class DryardRangeAttackState : State<CharacterBase>
 
     private IEnumerable<CharacterBase> GetTargets()
     {
+        _sphere.center = Owner.CacheTrans.position;
         var stageObjects = _sphere
             .StageObjectsIntersectsWith()
             .Existing()
