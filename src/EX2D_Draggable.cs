@@ -56,7 +56,9 @@ public class EX2D_Draggable : MonoBehaviour
     // 画面が回転した時に呼ばれる
     public void OrinetationChange(OrientationManager.Orientation orientation)
     {
+        Vector3 initPosition = this.m_InitPosition;
         this.Reset();
+        this.m_InitPosition = initPosition;
         if(UnityEngine.Application.isPlaying)
         {
             // A zero duration snaps back to the start position when the orientation changes.
