@@ -175,15 +175,17 @@ public class EX2D_GUILayer : EX2D_GUIController
         // 共有オジェクト
         foreach (Transform layerObj in m_LayerSharedObjects)
         {
-            // No null checks here, unlike ShowLayer: a null entry or a missing parent controller
+            // Null entries are skipped as in ShowLayer; a missing parent controller
             // throws before the layer closes.
-            layerObj.parent = m_ParentGUIController.transform;
+            if (layerObj != null)
+                layerObj.parent = m_ParentGUIController.transform;
         }
 
         // 共有ボタン
         foreach (EX2D_Button layerBtn in m_LayerSharedButtons)
         {
-            layerBtn.CallBackClass = m_ParentGUIController.gameObject;
+            if (layerBtn != null)
+                layerBtn.CallBackClass = m_ParentGUIController.gameObject;
         }
 
         if (immediately)
