@@ -39,6 +39,7 @@ public class EX2D_Ring : EX2D_Button
 	public void Reset()
 	{
 		m_transforms.Clear();
+		m_SelectedIndex = 0;
 		transform.localRotation = Quaternion.Euler(DeltaRotation);
 	}
 
@@ -116,6 +117,10 @@ public class EX2D_Ring : EX2D_Button
 		if (deltaRot >= 180)
 		{
 			deltaRot -= 360;
+		}
+		else if (deltaRot < -180)
+		{
+			deltaRot += 360;
 		}
 		// Only a drag past the threshold moves the selection, and only by one step whatever the
 		// size of the drag.
