@@ -162,6 +162,9 @@ public class EX2D_ScrollView : MonoBehaviour {
 	}
 	
 	public void Start() {
+		if (Panel == null) {
+			findParentAndBind(transform);
+		}
 		AddLocatorTransform();
 	}
 	
@@ -254,6 +257,8 @@ public class EX2D_ScrollView : MonoBehaviour {
 		
 		mTargetPage = iPageIndex;
 		mLocatorTransform.transform.localPosition = targetPostionVector;
+		m_LastFrameLocatorPos = targetPostionVector;
+		m_CurrentLocatorVelocity = Vector3.zero;
 		
 		
 		CurrentPage = iPageIndex;
@@ -592,7 +597,7 @@ public class EX2D_ScrollView : MonoBehaviour {
 		m_LastPhase = aPhase;
 		
 		// calc used to project panel movement
-		m_CurrentLocatorVelocity = (mLocatorTransform.transform.localPosition - m_LastFrameLocatorPos) / Time.deltaTime;
+		m_CurrentLocatorVelocity = Time.deltaTime > 0f ? (mLocatorTransform.transform.localPosition - m_LastFrameLocatorPos) / Time.deltaTime : Vector3.zero;
 		m_LastFrameLocatorPos = mLocatorTransform.transform.localPosition;
 		
 		// Speeds under BounceSpeed units per second in either direction are zeroed so momentum
