@@ -187,9 +187,9 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 				} else {
 					scale = mofumofuScreenSize / (mofumofuItemHeight * m_Line);
 					scale = Mathf.Min (scale, 1.0f);
-					// The horizontal fit path steps by index rather than col, so it assumes one
-					// item per column.
-					x = -m_StartPosition.x + (m_HeadMargin + (mofumofuItemWidth + m_MarginWidth) * index * scale) + m_ScrollItemOffset.x;
+					// The horizontal fit path steps by col, so items in one column share an x
+					// position.
+					x = -m_StartPosition.x + (m_HeadMargin + (mofumofuItemWidth + m_MarginWidth) * col * scale) + m_ScrollItemOffset.x;
 					y = m_StartPosition.y - (mofumofuItemHeight + m_MarginHeight) * line + m_ScrollItemOffset.y;
 					return new Vector3 (x, y , col * m_ZStep + m_ScrollItemOffset.z - 1);
 				}
@@ -198,9 +198,9 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 					x = m_StartPosition.x + (m_ItemWidth + m_MarginWidth) * line + m_ScrollItemOffset.x;
 					y = m_StartPosition.y - (m_HeadMargin + (m_ItemHeight + m_MarginHeight) * col) + m_ScrollItemOffset.y;
 				} else {
-					// Horizontal layout also steps by index instead of col. Each item advances a
-					// full item width whatever m_Line is.
-					x = -m_StartPosition.x + (m_HeadMargin + (m_ItemWidth + m_MarginWidth) * index) + m_ScrollItemOffset.x;
+					// Horizontal layout steps by col, so items in one column share an x
+					// position.
+					x = -m_StartPosition.x + (m_HeadMargin + (m_ItemWidth + m_MarginWidth) * col) + m_ScrollItemOffset.x;
 					y = m_StartPosition.y - (m_ItemHeight + m_MarginHeight) * line + m_ScrollItemOffset.y;
 				}
 			}
@@ -856,13 +856,14 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 		// start delays are staggered by 0.05 s.
 		for (int i = 0; i < Mathf.Min(m_Items.Count, 40); i++) {
 			Vector3 position = m_Items [i].transform.localPosition;
+			Transform itemTransform = m_Items [i].transform;
 			m_Items[i].transform.localPosition = position + Vector3.right * 1000;
 			iTween.ValueTo (m_Items[i], iTween.Hash (new object[]
 			{
 				"from",
-				Vector3.zero,
+				Vector3.right * 1000,
 				"to",
-				Vector3.left * -1000,
+				Vector3.zero,
 				"delay",
 				0.1f + 0.05f * i,
 				"easetype",
@@ -870,7 +871,7 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 				"onupdate",
 				(Action<Vector3>)delegate(Vector3 p)
 				{
-					base.transform.localPosition = p + position;
+					itemTransform.localPosition = p + position;
 				}
 			}));
 		}
