@@ -155,6 +155,7 @@ public class EX2D_Slider : MonoBehaviour
 			return;
 		
 		beingTouched = false;
+		isDrag = false;
 		
 		if(forceSnap)
 		{
