@@ -71,7 +71,7 @@ public class EffectCamera : MonoBehaviour
 
 		if (onComplete != null)
 		{
-			// A null argument keeps the earlier callback, which then runs again on completion.
+			// A null argument keeps any earlier callback that has not yet run.
 			OnComplete = onComplete;
 		}
 				
@@ -127,7 +127,9 @@ public class EffectCamera : MonoBehaviour
 	{			
 		if (OnComplete != null)
 		{
-			OnComplete ();
+			System.Action callback = OnComplete;
+			OnComplete = null;
+			callback ();
 		}
 		
 		// Fades back to the battle camera after the callback, every time.
