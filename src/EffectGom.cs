@@ -96,8 +96,13 @@ public class EffectGom : MonoBehaviour {
     // Only x and z are tweened back, so y keeps whatever offset it had.
     iTween.MoveTo(m_PullJoint.gameObject, iTween.Hash("x", m_OriginalOffset.x, "z", m_OriginalOffset.z, "islocal", true, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic));
 		yield return new WaitForSeconds(0.05f);
+		if (onEnd != null) {
+			onEnd();
+		}
+		// Reset waits for the tween's end, so it does not snap the joint mid-spring.
+		yield return new WaitForSeconds(0.45f);
 
-		OnReleased(onEnd);
+		OnReleased(null);
 	}
 
 	private void OnReleased(System.Action onEnd) {
