@@ -89,7 +89,7 @@ public class EmotionBalloon : EffectBase
 		// Stopping tweens first keeps a pending fade from an earlier play from hiding or
 		// destroying this one.
 		iTween.Stop(gameObject);
-		helper.UnRegister(this);
+		if(this.helper) { this.helper.UnRegister(this); }
 
 
 		this.helper = helper;
