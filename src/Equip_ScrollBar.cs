@@ -74,23 +74,22 @@ public class Equip_ScrollBar : MonoBehaviour
 			return;
 		}
 
-		// The travel length is always based on the border height, even for horizontal scrolling.
-		m_ScrollLength = m_BgBorder.height;
+		// The travel length is based on the border length along the scroll axis.
+		m_ScrollLength = (m_ScrollView.direction == EX2D_ScrollView_Direction.Vertical) ? m_BgBorder.height : m_BgBorder.width;
 
 		// スクロール範囲計算
 		if (m_ScrollView.direction == EX2D_ScrollView_Direction.Vertical)
 		{
 			m_ScaleRate = this.transform.localScale.y;
 			m_ScrollLength = m_ScrollLength - m_Bar.height;
-			// Vertical travel is multiplied by the scale while horizontal travel is divided by it,
-			// so the two axes convert differently.
+			// Travel is multiplied by the scale on both axes, and divided again when positioning.
 			m_ScrollLength *= m_ScaleRate;
 		}
 		else
 		{
 			m_ScaleRate = this.transform.localScale.x;
 			m_ScrollLength =  m_ScrollLength - m_Bar.width;
-			m_ScrollLength /= m_ScaleRate;
+			m_ScrollLength *= m_ScaleRate;
 		}
 
 		// キャラリストのパラメータ
@@ -123,7 +122,7 @@ public class Equip_ScrollBar : MonoBehaviour
 		if (m_ScrollView.direction == EX2D_ScrollView_Direction.Vertical)
 		{
 			// 縦スクロールのバーの座標の示す値
-			float val = ( param.m_ItemHeight + param.m_MarginHeight ) * ( m_ScrollViewHelper.Items.Count / param.m_Line ) - pos;
+			float val = ( param.m_ItemHeight + param.m_MarginHeight ) * Mathf.CeilToInt( (float)m_ScrollViewHelper.Items.Count / param.m_Line ) - pos;
 			locPos = m_ScrollLength * m_LocatorTrans.localPosition.y / val;
 
 			// スクロールフレーム内
@@ -146,7 +145,7 @@ public class Equip_ScrollBar : MonoBehaviour
 		else
 		{
 			// 横スクロールのバーの座標
-			float val = ( param.m_ItemWidth + param.m_MarginWidth ) * ( m_ScrollViewHelper.Items.Count / param.m_Line ) - pos;
+			float val = ( param.m_ItemWidth + param.m_MarginWidth ) * Mathf.CeilToInt( (float)m_ScrollViewHelper.Items.Count / param.m_Line ) - pos;
 			locPos = m_ScrollLength * m_LocatorTrans.localPosition.x / val;
 
 			// スクロールフレーム内
