@@ -37,6 +37,7 @@ public class Equip_ScrollView : MonoBehaviour {
 
 	private OnButtonPressedDelegate cachedTapEvent;
 	private EX2D_GUIController cachedController;
+	private Coroutine m_GachaCoroutine;
 
 	public EX2D_ScrollView scrollView;
 
@@ -269,10 +270,13 @@ public class Equip_ScrollView : MonoBehaviour {
 		scrollView.Helper.Clear(true, true);
 		scrollView.Helper.UpdateStartPosition();
 
-		// Stops only coroutines on this component, but AddGachaEquipments runs on GUIManager, so
-		// an earlier gacha load is not stopped by this.
+		// AddGachaEquipments runs on GUIManager, so an earlier gacha load is stopped there as well
+		// as any coroutines on this component.
 		StopAllCoroutines();
-		Singleton<GUIManager>.I.StartCoroutine(AddGachaEquipments(equipments, onPressed));
+		if(m_GachaCoroutine != null) {
+			Singleton<GUIManager>.I.StopCoroutine(m_GachaCoroutine);
+		}
+		m_GachaCoroutine = Singleton<GUIManager>.I.StartCoroutine(AddGachaEquipments(equipments, onPressed));
 	}
 
 	public IEnumerator AddGachaEquipments(List<EquipmentModel> equipments, Action<EquipmentModel> onPressed) {
