@@ -173,7 +173,7 @@ public class EquipmentModel
     }
     else if ( position == (int)EQUIPMENT_TYPE.ACCESSORY )
     {
-      return ToWeaponModel();
+      return ToAccessoryModel();
     }
 
     return null;
