@@ -131,6 +131,8 @@ public class EquipmentSlotIcon : MonoBehaviour {
 
     private exSprite m_RippleSprite;
 
+    private int m_LoadGeneration;
+
     public exSprite RippleSprite {
         get { return m_RippleSprite; }
     }
@@ -142,6 +144,7 @@ public class EquipmentSlotIcon : MonoBehaviour {
     public void SetSlotData(string elementImageName, int elementImageVersion, string slotImageNamePrefix, int slotImageVersion, Size size, bool isLocked, bool isSelected, bool isEnableLeft, float leftWidth, Action onPressed = null) {
         // Every icon starts hidden so a reused slot shows nothing stale while the new images load.
         // LoadIcon turns each one back on when its texture arrives.
+        m_LoadGeneration++;
         m_ElementIconSprite.gameObject.SetActive(false);
         m_LockIconSprite.gameObject.SetActive(false);
         m_SelectIconSprite.gameObject.SetActive(false);
@@ -190,6 +193,8 @@ public class EquipmentSlotIcon : MonoBehaviour {
         if(m_RippleSprite != null) {
             // Each call makes a new ripple child, so the previous one is destroyed first to keep
             // only one ripple per slot.
+            m_RippleSprite.gameObject.SetActive(false);
+            m_RippleSprite.transform.parent = null;
             GameObject.Destroy(m_RippleSprite.gameObject);
             m_RippleSprite = null;
         }
@@ -262,13 +267,14 @@ public class EquipmentSlotIcon : MonoBehaviour {
         Action onSuccess = null,
         bool enableOnLoadSuccess = true
     ) {
+        int generation = m_LoadGeneration;
         HTTPRequest2.I.LoadImage(
             path,
             version,
             (Texture2D texture, string image_path) => {
                 // The callback may run after the sprite has been destroyed. A destroyed Unity
                 // object compares equal to null, so the callback returns early.
-                if (sprite == null) {
+                if (sprite == null || generation != m_LoadGeneration) {
                     return;
                 }
 
