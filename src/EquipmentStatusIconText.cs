@@ -325,6 +325,10 @@ public class EquipmentStatusIconText : MonoBehaviour {
         if (!isRunnningSwapAnimation) {
             isRunnningSwapAnimation = true;
         }
+        textValue.gameObject.SetActive(true);
+        if (centering) {
+            Centering();
+        }
     }
 
     /// <summary>
