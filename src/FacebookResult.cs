@@ -38,13 +38,13 @@ public class FacebookNativeAppRequestResult : FacebookNativeResultBase {
 	public string	request;
 	public string	query;
 	/// <summary>
-	/// Joins entries with no separator, e.g. request r to a and b gives r_ar_b.
+	/// Joins entries with commas, e.g. request r to a and b gives r_a,r_b.
 	/// </summary>
 	public string ConcatenatedAllRequestId {
 		get {
 			string str = string.Empty;
 			foreach (var id in to) {
-				str += request + "_" + id;
+				str += (str.Length > 0 ? "," : string.Empty) + request + "_" + id;
 			}
 			return str;
 		}
