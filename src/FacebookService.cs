@@ -489,6 +489,8 @@ public class FacebookService : Singleton<FacebookService> {
 		} else {
 			// リクエストを削除
 			FacebookService.DeleteRequests( current.requestIds );
+			// 削除したら残りをチェックして処理
+			FacebookService.PostAndDeleteRequests( requestIdsEnum );
 		}
 	}
 
