@@ -16,6 +16,8 @@ public class FriendScrollView : MonoBehaviour
 
 	public System.Action<FriendModel> ButtonSelectPressed;
 
+	private Coroutine createListItemCoroutine;
+
 	public void Init()
 	{
 		scrollView.Helper.UpdateClipper();
@@ -28,9 +30,12 @@ public class FriendScrollView : MonoBehaviour
 
 	public void SetFriends(List<FriendModel> friends, bool withAnimation)
 	{
+		if (createListItemCoroutine != null)
+			StopCoroutine(createListItemCoroutine);
+
 		scrollView.Helper.Clear();
 
-		StartCoroutine(CreateListItemCoroutine(friends, withAnimation));
+		createListItemCoroutine = StartCoroutine(CreateListItemCoroutine(friends, withAnimation));
 	}
 
 	private IEnumerator CreateListItemCoroutine(List<FriendModel> friends, bool withAnimation)
