@@ -19,13 +19,15 @@ public class Frog_BubbleScatter : ChildSprinkler
     /// </summary>
     public const float PoisonPercent = 34f;
 
+    private static readonly System.Random UnseededRandom = new System.Random();
+
     protected override GameObject SpawnChild()
     {
         // ランダムシードがセットされていれば機能する
         this.RandomSeed = (this.RandomSeed == null) ? null : (int?)(this.RandomSeed.Value + 1);
         // Bumping the seed before each spawn gives every child a different but reproducible roll;
-        // with no seed the clock ticks are used, so results are not repeatable.
-        var random = new System.Random(this.RandomSeed == null ? (int)DateTime.Now.Ticks : this.RandomSeed.Value);
+        // with no seed one shared generator is used, so results are not repeatable.
+        var random = this.RandomSeed == null ? UnseededRandom : new System.Random(this.RandomSeed.Value);
         var bakuhatsu_gimmick_type = new SystemRandomLottery(random).ChooseIndex(BombPercent, PoisonPercent);
         GimmickResource resource;
         switch (bakuhatsu_gimmick_type)
