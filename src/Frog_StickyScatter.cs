@@ -9,6 +9,8 @@ public class Frog_StickyScatter : ChildSprinkler
 {
     public StickyFrog Owner { get; private set; }
 
+    private static readonly System.Random s_sharedRandom = new System.Random();
+
     /// <summary>
     /// How many turns each gel lasts; changes apply only to gel spawned afterwards.
     /// </summary>
@@ -37,7 +39,7 @@ public class Frog_StickyScatter : ChildSprinkler
         this.RandomSeed = (this.RandomSeed == null) ? null : (int?)(this.RandomSeed.Value + 1);
         // As in the bubble scatter, a set seed is bumped per child so each roll is repeatable but
         // different.
-        var random = new System.Random(this.RandomSeed == null ? (int)DateTime.Now.Ticks : this.RandomSeed.Value);
+        var random = this.RandomSeed == null ? s_sharedRandom : new System.Random(this.RandomSeed.Value);
         // 作成は1種類だけ
         var resource = Owner.GetStickyBubbleResource();
         FROG_BUBBLE_HOLE_TYPE hole_type;
