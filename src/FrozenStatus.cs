@@ -107,6 +107,7 @@ public class FrozenStatus : BadStatusBase, ITurnStartHandler, ICharacterDamageHa
         }
 
         UnityUtils.InvokeAfterSeconds(this, 0.7f, () => {
+            if (!IsFrozen) return;
             _owner.Effect.ActivateFrozenEffect(true, _owner.CacheTrans.position, _owner.CacheTrans, scale);
             Sounds.I.PlaySkillSE(Sounds.I.SkillSE.Skill_Frozen);
             SetOwnerShader();
