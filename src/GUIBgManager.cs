@@ -402,10 +402,15 @@ public class GUIBgManager : Singleton<GUIBgManager>
         float aspect = 1f;
 
         // Portrait keeps the listed size; landscape scales both sides by the GUI camera aspect.
-        // This needs bgSet set by an earlier background change.
+        // Without a bgSet from an earlier background change, the size is left as it is.
         if (orientation == OrientationManager.Orientation.LANDSCAPE)
         {
             aspect = GUIManager.I.GUICamera.aspect;
+        }
+
+        if (bgSet == null)
+        {
+            return;
         }
 
         Background.width = bgSet.size.x * aspect;
