@@ -74,6 +74,7 @@ public partial class GachaEquipmentListDisplay : GachaDisplayObjectHandlerBase
 	{
 		foreach (ListItemGachaEquipment m_listItem in m_listItems)
 		{
+			displayObjects.Remove(m_listItem.GetComponent<GachaShowCaseDisplayObject>());
 			UnityEngine.Object.Destroy(m_listItem.gameObject);
 		}
 		m_listItems.Clear();
