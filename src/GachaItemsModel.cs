@@ -54,7 +54,20 @@ public class ShopItems  {
     /// Ad（おすすめ出現装備）は4個まで。
     /// </summary>
     public System.Collections.Generic.List<EquipmentModel> GetEquipmentsForAd() {
-      return equipments;
+      var result = new System.Collections.Generic.List<EquipmentModel>();
+      if (equipments == null || equipmentIdsForAd == null) {
+        return result;
+      }
+      foreach (int adId in equipmentIdsForAd) {
+        if (result.Count >= 4) {
+          break;
+        }
+        EquipmentModel adEquipment = equipments.Find (e => e.equipmentId == adId);
+        if (adEquipment != null) {
+          result.Add (adEquipment);
+        }
+      }
+      return result;
     }
     public System.Collections.Generic.List<EquipmentModel> GetEquipmentsForRecommended() {
       return recommendedEquipments;
