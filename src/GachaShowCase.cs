@@ -227,6 +227,7 @@ public class GachaShowCase : MonoBehaviour {
 
 		// The current ad is shown immediately, without waiting for the first rotation tick.
 		if(adDefinitions != null && adDefinitions.Count > currentAdDefinitionIndex) {
+			currentAdEquipmentIndex %= adDefinitions[currentAdDefinitionIndex].equipments.Count;
 			ShowInfoPane(adDefinitions[currentAdDefinitionIndex], withAnimation);
 			ShowAdModel(adDefinitions[currentAdDefinitionIndex], withAnimation);
 		}
