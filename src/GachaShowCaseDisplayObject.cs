@@ -149,6 +149,7 @@ public class GachaShowCaseDisplayObject : MonoBehaviour {
 		// first values, even if the object has moved since then.
 		if(!isTransformCached) {
 			CacheTransforms();
+			isTransformCached = true;
 		}
 		if(withTween) {
 			foreach(var tweenDefinition in tweenDefinitions) {
