@@ -3,6 +3,7 @@ using UnityEngine;
 public class GivePlayerSP : MonoBehaviour, ICharacterDeathHandler
 {
     float rate = 1.0f;
+    bool rateSet = false;
 
     /// <summary>
     /// Only a Player dying shares SP; other characters are ignored.
@@ -27,10 +28,11 @@ public class GivePlayerSP : MonoBehaviour, ICharacterDeathHandler
 
     public void SetRate(float _rate)
     {
-        // Only raises the rate, up to 1; a lower value or one above 1 is ignored.
-        if (_rate > rate && _rate <= 1)
+        // The first call sets the rate; later calls only raise it, up to 1. A lower value or one above 1 is ignored.
+        if ((!rateSet || _rate > rate) && _rate <= 1)
         {
             rate = _rate;
+            rateSet = true;
         }
     }
 
