@@ -395,8 +395,10 @@ public class Golem :
 
 				SpeedCounter.InitDeltaSpeed();
 
-				SeparatePart(Head, HeadMesh, ref _separatedHead, GetHeadPart());
-				SeparatePart(LeftShoulder, LeftShoulderMesh, ref _separatedLeftShoulder, GetLeftArmPart());
+				if (!_separatedHead)
+					SeparatePart(Head, HeadMesh, ref _separatedHead, GetHeadPart());
+				if (!_separatedLeftShoulder)
+					SeparatePart(LeftShoulder, LeftShoulderMesh, ref _separatedLeftShoulder, GetLeftArmPart());
 				SeparatePart(Hip, HipMesh, ref _separatedHip, GetHipPart());
 				SeparatePart(RightShoulder, RightShoulderMesh, ref _separatedRightSholder, GetRightArmPart());
 
@@ -628,9 +630,9 @@ public class Golem :
 			m_AttackRanges.Add(attackRange);
 		}
 
-		// This table is built but is not passed to any iTween call in this method.
+		// Grows the markers to full size over 0.5 seconds, then calls onComplete.
 		Hashtable parameter = new Hashtable();
-		parameter["from"] = 0;
+		parameter["from"] = 0.0f;
 		parameter["to"] = 1.0f;
 		parameter["time"] = 0.5f;
 		parameter["onupdate"] = (Action<float>)((t) =>
@@ -646,6 +648,8 @@ public class Golem :
 			if (onComplete != null)
 				onComplete();
 		});
+
+		iTween.ValueTo(gameObject, parameter);
 	}
 
 	public void AbortStoneAttack()
