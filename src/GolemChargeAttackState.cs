@@ -79,8 +79,9 @@ public class GolemChargeAttackState : StateWithSession
 		GolemStone stone = collision.gameObject.GetComponent<GolemStone>();
 		if( stone )
 		{
-			// A stone that touches the golem takes 100 direct damage with no number shown.
-			Owner.CreateDirectDamageOperation(stone, 100, 0, 0, DAMAGE_FLAGS.DONT_SHOW_DAMAGE);
+			// A stone that touches the golem takes 100 direct damage, through the gimmick's own
+			// damage operation.
+			stone.Operator.ExecuteOperations(stone.CreateaDamageOperation(Owner, 100));
 		}
 	}
 
