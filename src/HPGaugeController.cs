@@ -54,6 +54,8 @@ public class HPGaugeController : MonoBehaviour
             OnCancel();
         }
 
+        this.currentHP = to;
+
     iTween.ValueTo(gameObject, iTween.Hash(
             "from", currentRingSize, 
             "to", HpToRingSize(to, maxHP), 
@@ -91,8 +93,7 @@ public class HPGaugeController : MonoBehaviour
     //アニメーション完了時にリングの大きさをセットする
   void OnComplete()
   {
-      // This uses currentHP, not the HP passed to SetHPRingTo, so the two must be kept in sync by
-      // the caller.
+      // This uses currentHP, which SetHPRingTo sets to the HP it was passed.
       currentRingSize = HpToRingSize(currentHP, maxHP);
   }
 
