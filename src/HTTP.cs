@@ -285,7 +285,7 @@ public class HTTP : Singleton<HTTP> {
 	{
 		string routedPath = string.Empty;
 		foreach(string key in Singleton<HTTP>.I.m_RoutingRules.Keys){
-			if(assetName.StartsWith(key)){
+			if(Regex.Match(assetName, key).Success){
 				routedPath = Singleton<HTTP>.I.m_RoutingRules[key];
 				break;
 			}
