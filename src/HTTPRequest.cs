@@ -48,6 +48,7 @@ public class HTTPRequest
 		{
 			Status = RequestStatus.CONNECTING;
 			progress = 0.0f;
+			time = 0f;
 				
 			// リクエストヘッダ生成
 			Hashtable requestHeaders = new Hashtable();
@@ -130,7 +131,7 @@ public class HTTPRequest
 					error = "timeout";
 					tmpStatus = RequestStatus.TIMED_OUT;
 				} else {
-					error = www.error;
+					error = Status == RequestStatus.TIMED_OUT ? "timeout" : www.error;
 					tmpStatus = RequestStatus.ERROR;
 				}
 					
