@@ -488,7 +488,7 @@ public class HTTPRequest2 : Singleton<HTTPRequest2>
 		}
 		Debug.Log("Request image = " + imagePath + version_extension);
 		StartCoroutine(this.Request<DummyModel>(REQ_TYPE.IMG, url, null, delegate(WWW www, ERROR_TYPE errorType) {
-			if (www.error != null && www.error.Length > 0) {
+			if (errorType != ERROR_TYPE.NONE || (www.error != null && www.error.Length > 0)) {
 				if (useMemcache)
 				{
 					foreach (ImageFail fail in cache.onFailList)
@@ -826,7 +826,9 @@ public class HTTPRequest2 : Singleton<HTTPRequest2>
 		while (true) {
 			yield return new WaitForSeconds (10.0f);
 			if (this.CatchedErrorModelList.Count > 0) {
-				foreach (ErrorCatchModel model in this.CatchedErrorModelList)
+				List<ErrorCatchModel> postList = this.CatchedErrorModelList;
+				this.CatchedErrorModelList = new List<ErrorCatchModel>();
+				foreach (ErrorCatchModel model in postList)
 				{
 					Debug.Log("[PostErrorMessage] Condition:" + model.Condition + " StackTrace: " + model.StackTrace);
 					this.RequestAPI<UnityErrorModel> ("/errortrace/unityerror", HTTP.MakePostParams2(
@@ -838,7 +840,7 @@ public class HTTPRequest2 : Singleton<HTTPRequest2>
 					});
 					yield return new WaitForSeconds(2.0f);
 				}
-				this.CatchedErrorModelList.Clear();
+				postList.Clear();
 			}
 		}
 	}
