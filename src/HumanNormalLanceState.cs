@@ -45,6 +45,7 @@ public class HumanNormalLanceState : WeaponAttackState
 		this.RunningMaxDistance = HumanNormalLanceState.GetRunningMaxDistance (this.WeaponSettings.WeaponLevel);
 		this.IsChargeMode = true;
 		this._cameraTargets.Clear ();
+        this._lastHitObjects.Clear();
         this.lastHitIsFriend = false;
 		base.OnEnter ();
 	}
@@ -202,9 +203,9 @@ public class HumanNormalLanceState : WeaponAttackState
         var delta = Owner.CacheTrans.position - Owner.Move.PreviousOrCurrentPosition;
 		StageObjectBase[] stageObjectBase = (from hit in StageObjectUtils.CastToStageObjects(Owner.GetLastSphere(),delta.normalized,delta.magnitude)
                                              select hit.transform.gameObject).Components<StageObjectBase>().Alive().ToArray();
-        // If the swept cast finds no ally, falls back to the current sphere overlap, which can
+        // If the swept cast finds no ally, adds the current sphere overlap, which can
         // also pick up objects the sweep missed.
-        if (stageObjectBase.Where(c => c.PlayerType == Owner.PlayerType).Count() == 0) stageObjectBase = StageObjectUtils.StageObjectsIntersectsWith(Owner.GetSphere()).Alive().ToArray();
+        if (stageObjectBase.Where(c => c.PlayerType == Owner.PlayerType).Count() == 0) stageObjectBase = stageObjectBase.Union(StageObjectUtils.StageObjectsIntersectsWith(Owner.GetSphere()).Alive()).ToArray();
 		StageObjectBase[] array = (from c in stageObjectBase
 		where c.PlayerType == this.Owner.PlayerType
 		select c).ToArray<StageObjectBase> ();
