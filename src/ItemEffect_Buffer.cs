@@ -22,6 +22,7 @@ public class ItemEffect_Buffer : MonoBehaviour
 
 	void Start () 
 	{
+		StartCoroutine (CreateCache ());
 	}
 
 	/// <summary>
