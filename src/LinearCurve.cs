@@ -49,7 +49,7 @@ public class LinearCurve : ICurve
 			var prevCurveSize = curveSize;
 			curveSize += magnitude / totalDistance;
 			// All points being identical gives a total of 0, so localT becomes NaN. A t above 1
-			// falls through to the first point.
+			// falls through to the last point.
 			if(t <= curveSize)
 			{
 				var localT = (t - prevCurveSize) / (magnitude / totalDistance);
@@ -57,6 +57,6 @@ public class LinearCurve : ICurve
 			}
 		}
 		
-		return Points.First();
+		return Points.Last();
 	}
 }
