@@ -209,7 +209,7 @@ public class ListItemCharacter : MonoBehaviour
 		{
 			complete_set_data();
 		}
-		this.ShowObject();
+		base.StartCoroutine(this.ShowObject());
 	}
 
 	private IEnumerator ShowObject()
