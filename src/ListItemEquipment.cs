@@ -57,11 +57,15 @@ public class ListItemEquipment : MonoBehaviour
 	[SerializeField]
 	private bool useTextureCache = false;
 	
+	private int m_LoadRequestId = 0;
+	
 	
 	public void Reset()
 	{
 		m_IsEquiped = false;
 		m_SelectCount = 0;
+		m_LoadRequestId++;
+		TextCountValue.gameObject.SetActive(true);
 		// The renderer stays off until a downloaded image has been applied to it.
 		texture.renderer.enabled = false;
 		texture.renderer.material.mainTexture = null;
@@ -412,13 +416,14 @@ public class ListItemEquipment : MonoBehaviour
 		// The loading animation stays on until a load succeeds; the error path only logs, leaving
 		// it visible.
 		m_LoadingAnimation.SetActive(true);
+		int requestId = ++m_LoadRequestId;
 		Debug.Log("[ListItem]Loadtexture cache="+useTextureCache);
 		Singleton<HTTPRequest2>.I.LoadImage(
 			modelName, version,
 			delegate(Texture2D image, string image_path) {
 				// Guards against the sprite having been destroyed while the download was in
-				// flight.
-				if(this.texture == null)
+				// flight, or the cell having been given new data since this load started.
+				if(this.texture == null || requestId != m_LoadRequestId)
 				{
 					return;
 				}
