@@ -89,6 +89,7 @@ public class ListItemEventTowerStage : MonoBehaviour
 			ImageInfoModel imageInfo = new ImageInfoModel();
 			imageInfo.imagePath = model.Boss;
 			imageInfo.imageVersion = model.BossVersion;
+			imageBoss.gameObject.SetActive(true);
 			imageBoss.StartLoadImage(imageInfo, true, delegate(){}); 
 		}
 		else
