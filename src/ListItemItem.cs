@@ -31,6 +31,7 @@ public class ListItemItem : MonoBehaviour
     bool beingTouched;
     bool longPressing;
     bool flicked;
+    Coroutine longPressCoroutine;
 
     Action<ListItemItem> m_OnItemSelected;
 
@@ -193,7 +194,11 @@ public class ListItemItem : MonoBehaviour
         if (gameObject.activeSelf && button.enabled)
         {
             // The repeat starts only for an active, enabled row.
-            StartCoroutine(LongPressedCoroutine());
+            if (longPressCoroutine != null)
+            {
+                StopCoroutine(longPressCoroutine);
+            }
+            longPressCoroutine = StartCoroutine(LongPressedCoroutine());
             longPressing = true;
         }
     }
