@@ -77,6 +77,11 @@ public class ListItemLobby : MonoBehaviour
 		}
 		// Each call makes a new player object; a failed load or missing component leaves the row
 		// without a character.
+		if (m_UICharacter != null)
+		{
+			Destroy(m_UICharacter.gameObject);
+			m_UICharacter = null;
+		}
 		GameObject obj = Instantiate(Resources.Load("Prefabs/UI/UIPlayer")) as GameObject;
 		if (obj == null)
 		{
