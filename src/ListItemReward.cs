@@ -47,14 +47,14 @@ public class ListItemReward : MonoBehaviour {
 	
 	public virtual void SetEquipmentData(EquipmentModel equipment, string avator = null, int count = 1){
 
-		// A count of one or less hides the badge; the badge is never re-enabled here, so a reused
-		// cell keeps it hidden until something else shows it.
+		// A count of one or less hides the badge; a larger count shows it with the count text.
 		if(count<=1)
 		{
 			itemCountBadge.SetActive(false);			
 		}
 		else
 		{
+			itemCountBadge.SetActive(true);
 			itemCount.text = count.ToString();
 		}
 
@@ -85,6 +85,7 @@ public class ListItemReward : MonoBehaviour {
 		}
 		else
 		{
+			itemCountBadge.SetActive(true);
 			itemCount.text = count.ToString();
 		}
 		
@@ -110,6 +111,7 @@ public class ListItemReward : MonoBehaviour {
 		}
 		else
 		{
+			itemCountBadge.SetActive(true);
 			itemCount.text = count.ToString();
 		}
 		
@@ -137,6 +139,7 @@ public class ListItemReward : MonoBehaviour {
 		}
 		else
 		{
+			itemCountBadge.SetActive(true);
 			itemCount.text = element.count.ToString();
 		}
 		
