@@ -12,12 +12,15 @@ public class ListItemShopItemContinue : ListItemShop
 
     #endregion
 
+    bool m_OwnGemSet;
+
     #region Monobehaviour Methods
 
     void Start()
     {
         // The gem line stays hidden until SetOwnGem is called.
-        m_TextOwnGem.gameObject.SetActive(false);
+        if (!m_OwnGemSet)
+            m_TextOwnGem.gameObject.SetActive(false);
     }
     #endregion
 
@@ -29,6 +32,7 @@ public class ListItemShopItemContinue : ListItemShop
 
     public void SetOwnGem(int gem)
     {
+        m_OwnGemSet = true;
         m_TextOwnGem.gameObject.SetActive(true);
         m_TextOwnGem.text = string.Format("You have {0} gem(s).", gem);
     }
