@@ -124,6 +124,7 @@ public class LobbyCharacterSelectButton : MonoBehaviour
     if (fieldSynergy == null || fieldSynergy.Count == 0)
     {
       this.enableFieldSynergy = false;
+      this.parameterPart.SetActive(true);
       this.fieldSynergyPart.SetActive(false);
     }
     else
