@@ -27,8 +27,8 @@ public class Logic_Character_Buff : Logic_Character_Base, ITurnChangeHandler, IR
 		if (_buffs != null && _buffs.ContainsKey(buffType) && _buffs[buffType].Count > 0)
 		{
 			int i = 0;
-			float tempmax = _buffs[buffType][0].BuffValue;
-			for (i = 1; i < _buffs[buffType].Count; i++)
+			float tempmax = float.MinValue;
+			for (i = 0; i < _buffs[buffType].Count; i++)
 			{
 				var cbuff = _buffs[buffType][i];
 				if (cbuff.ID == bid && cbuff.IsRunning)
@@ -36,7 +36,7 @@ public class Logic_Character_Buff : Logic_Character_Base, ITurnChangeHandler, IR
 					tempmax = (tempmax < cbuff.BuffValue) ? cbuff.BuffValue : tempmax;
 				}
 			}
-			return tempmax;
+			return tempmax == float.MinValue ? 0f : tempmax;
 		}
 		return 0f;
 	}
@@ -45,8 +45,8 @@ public class Logic_Character_Buff : Logic_Character_Base, ITurnChangeHandler, IR
 		if (_buffs != null && _buffs.ContainsKey(buffType) && _buffs[buffType].Count > 0)
 		{
 			int i = 0; 
-			float tempmin = _buffs[buffType][0].BuffValue;
-			for (i = 1; i < _buffs[buffType].Count; i++)
+			float tempmin = float.MaxValue;
+			for (i = 0; i < _buffs[buffType].Count; i++)
 			{
 				var cbuff = _buffs[buffType][i];
 				if (cbuff.ID == bid && cbuff.IsRunning)
@@ -54,7 +54,7 @@ public class Logic_Character_Buff : Logic_Character_Base, ITurnChangeHandler, IR
 					tempmin = (tempmin > cbuff.BuffValue) ? cbuff.BuffValue : tempmin;
 				}
 			}
-			return tempmin;
+			return tempmin == float.MaxValue ? 0f : tempmin;
 		}
 		return 0f;
 	}
@@ -68,8 +68,8 @@ public class Logic_Character_Buff : Logic_Character_Base, ITurnChangeHandler, IR
 		if (_buffs != null && _buffs.ContainsKey(buffType) && _buffs[buffType].Count > 0)
 		{
 			int i = 0;
-			int tempmax = _buffs[buffType][0].Turns;
-			for (i = 1; i < _buffs[buffType].Count; i++)
+			int tempmax = int.MinValue;
+			for (i = 0; i < _buffs[buffType].Count; i++)
 			{
 				var cbuff = _buffs[buffType][i];
 				if (cbuff.ID == bid && cbuff.IsRunning)
@@ -77,7 +77,7 @@ public class Logic_Character_Buff : Logic_Character_Base, ITurnChangeHandler, IR
 					tempmax = (tempmax >= cbuff.Turns) ? tempmax : cbuff.Turns;
 				}
 			}
-			return tempmax;
+			return tempmax == int.MinValue ? 0 : tempmax;
 		}
 		return 0;
 	}
@@ -86,8 +86,8 @@ public class Logic_Character_Buff : Logic_Character_Base, ITurnChangeHandler, IR
 		if (_buffs != null && _buffs.ContainsKey(buffType) && _buffs[buffType].Count > 0)
 		{
 			int i = 0;
-			int tempmin = _buffs[buffType][0].Turns;
-			for (i = 1; i < _buffs[buffType].Count; i++) 
+			int tempmin = int.MaxValue;
+			for (i = 0; i < _buffs[buffType].Count; i++) 
 			{
 				var cbuff = _buffs[buffType][i];
 				if (cbuff.ID == bid && cbuff.IsRunning)
@@ -95,7 +95,7 @@ public class Logic_Character_Buff : Logic_Character_Base, ITurnChangeHandler, IR
 					tempmin = (tempmin <= cbuff.Turns) ? tempmin : cbuff.Turns;
 				}
 			}
-			return tempmin;
+			return tempmin == int.MaxValue ? 0 : tempmin;
 		}
 		return 0;
 	}
