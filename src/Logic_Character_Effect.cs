@@ -567,9 +567,12 @@ public abstract class Logic_Character_Effect : Logic_Character_Base, ICharacterS
     public void PlayPassiveSkillEffect(PASSIVE_EFFECT_TYPE effect_type, bool chase = true)
     {
         // Throws KeyNotFoundException for a PASSIVE_EFFECT_TYPE not registered in Init, and fails
-        // the same way if Init has not run. The result is used without a null check, unlike the
-        // other CreateEffect calls.
+        // the same way if Init has not run. A null result plays nothing, like the other
+        // CreateEffect calls.
         EffectBase effect = EffectManager.I.CreateEffect(_skillEffects[effect_type], Owner.CacheTrans.position);
+        if (effect == null) {
+            return;
+        }
         if (chase == true)
         {
             Transform target = Owner.CacheTrans;
