@@ -41,7 +41,7 @@ public abstract class Logic_Character_StateEffect : Logic_Character_Base
 	}
 
 	private void AddEffectsForState(Logic_Character_State.STATE state) {
-		var nextEffects = GetEffectsForState (state);
+		var nextEffects = GetEffectsForState (state) ?? Enumerable.Empty<string> ();
 		// Removal runs before addition, and ToArray snapshots each query because RemoveEffect and
 		// AddEffect modify _effects while it is being filtered.
 		foreach (var effect in _effects.Where(effect => !nextEffects.Contains(effect)).ToArray()) {
