@@ -38,9 +38,10 @@ public class Logic_Mushroom_Effect : Logic_Character_Effect
 	{
 		if( !IsAngry ) return;
 		
-		// The array is not cleared here, so IsAngry stays true and a later BeginAnger will not
+		// The array is cleared here, so IsAngry becomes false and a later BeginAnger will
 		// restart the effects.
 		DeactivateEffects( _angerEffects );
+		_angerEffects = null;
 	}
 	
 	public void Jump()
