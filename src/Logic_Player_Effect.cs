@@ -19,6 +19,7 @@ public class Logic_Player_Effect : Logic_Character_Effect
 
 	EffectBase _sphereShield;
 	EffectBase _angelPower;
+	Vector3 _sphereShieldScale;
 
 	public Player Owner { get { return (Player)base.Owner; } }
 
@@ -241,6 +242,7 @@ public class Logic_Player_Effect : Logic_Character_Effect
 
 		EffectBase effect = ActivateEffect(Parameter.Player_SphereShield, false);
 		_sphereShield = effect;
+		_sphereShieldScale = _sphereShield.transform.localScale;
 		Chaser chase = _sphereShield.GetComponent<Chaser>();
 		chase.Chase = 0.3f;
 		chase.Target = Owner.Hip;
@@ -256,11 +258,11 @@ public class Logic_Player_Effect : Logic_Character_Effect
 		if (IsSphereShieldUnfolded == false) return;
 
 		// 表示中の生成アニメを殺す
-		iTween.StopByName(gameObject, "endSphereShield");
+		iTween.StopByName(_sphereShield.gameObject, "endSphereShield");
 
 		// The scale is captured before shrinking and restored on completion, so the pooled effect
 		// comes back at full size.
-		Vector3 scale = _sphereShield.transform.localScale;
+		Vector3 scale = _sphereShieldScale;
 		iTween.ValueTo(_sphereShield.gameObject, new Hashtable {
 			{ "name", "endSphereShield" },
 			{ "from", 0f },
