@@ -18,6 +18,7 @@ public class Logic_Wolf_Effect : Logic_Character_Effect {
 			yield return Parameter.WOLF_CORE_REVIVAL;
 			yield return Parameter.WOLF_CHARGE_START;
 			yield return Parameter.WOLF_BITE;
+			yield return Parameter.WOLF_HOWL;
 		}
 	}
 	
