@@ -47,11 +47,11 @@ public class MenuTitleController : Singleton<MenuTitleController> {
 	/// タイトル削除
 	/// </summary>
 	public void DismissTitle(bool animate) {
-		if (m_TextTitle.gameObject.activeInHierarchy) {
-			this.DismissAnimation( m_TextTitle.gameObject );
+		if (m_TitleBg.gameObject.activeInHierarchy) {
+			this.DismissAnimation( m_TitleBg.gameObject );
         }
-		if (m_TextTitleWithFace.gameObject.activeInHierarchy) {
-			this.DismissAnimation( m_TextTitleWithFace.gameObject );
+		if (m_TitleBgWithFace.gameObject.activeInHierarchy) {
+			this.DismissAnimation( m_TitleBgWithFace.gameObject );
         }
 	}
 	
