@@ -33,12 +33,12 @@ public class Menu_ActionDialog : EX2D_GUIController
 		// Buttons are matched by name, so the two buttons need different names.
 		if (iButton.name == forwardButton.name)
 		{
-			onClose = onForward;
+			onClose = onForward ?? onClose;
 			Close();
 		}
 		else if(iButton.name == backButton.name)
 		{
-			onClose = onBack;
+			onClose = onBack ?? onClose;
 			Close();
 		}
 		
