@@ -546,7 +546,7 @@ public class Menu_AdvancedLogin : EX2D_GUIController
 		subject += GameString.GetString(Message.Common_msg.FORGET_MAIL_SUBJECT);
 
 		// メールを開く＋件名＋本文
-		Application.OpenURL("mailto:" + mailAdress + "?subject=" + subject + "&body=%0D%0A%0D%0A" + reason + "%0D%0A" + appVersion);
+		Application.OpenURL("mailto:" + mailAdress + "?subject=" + System.Uri.EscapeDataString(subject) + "&body=%0D%0A%0D%0A" + System.Uri.EscapeDataString(reason) + "%0D%0A" + System.Uri.EscapeDataString(appVersion));
 	}
 
 	private void ShowAdvancedAuthSuccessDialog(string account = null)
@@ -864,10 +864,14 @@ public class Menu_AdvancedLogin : EX2D_GUIController
             default:
                 Dialog.ErrorDialog(response, errorCode => {
                     // An unknown error sends the player back to the title after the error dialog
-                    // closes. Other errors leave the player on this screen.
+                    // closes. Other errors leave the player on this screen and run onFailed.
                     if (errorCode == ErrorCode.ERR_UNKNOWN)
                     {
                         ReturnTitle();
+                    }
+                    else if (onFailed != null)
+                    {
+                        onFailed();
                     }
                 });
                 break;

@@ -639,7 +639,9 @@ public class UiTests
 		Press(login, "InputA_F", "Slime");
 		Press(login, "ButtonOK");
 		Until(() => opened.Count > 0);
-		string mail = Assert.Single(opened);
+		string link = Assert.Single(opened);
+		Assert.DoesNotContain("\n", link); // the values are carried encoded
+		string mail = Uri.UnescapeDataString(link); // as the mail app reads them from the link
 		Assert.StartsWith("OpenURL mailto:inquiry@support.example?", mail);
 		foreach (string value in new[] { GameString.GetString(Message.Common_msg.SELECT_SLING_ACCOUNT), "Player", "7", "hero@example.com", GameString.GetString(Message.Common_msg.ADVANCED_SECRET_Q2), "Slime" })
 			Assert.Contains("\n" + value + "\n", mail);
