@@ -108,12 +108,15 @@ public class Menu_AreaPointContinueDialog : EX2D_GUIController, IGUIMenu, IConti
 	}
 
 	/// <summary>
-	/// eventAreaPointUI is used here without a null check, so the effect must have loaded and
-	/// SetBattleInfo must have been called before opening.
+	/// eventAreaPointUI is skipped here when the effect failed to load; SetBattleInfo must have
+	/// been called before opening.
 	/// </summary>
 	public override void OnOpened()
 	{
-		eventAreaPointUI.SetTexts(m_UserBattleModel.continuousPoint.previousTurn, m_UserBattleModel.continuousPoint.maxTurn, m_UserBattleModel.battle.dungeonName);
+		if (eventAreaPointUI != null)
+		{
+			eventAreaPointUI.SetTexts(m_UserBattleModel.continuousPoint.previousTurn, m_UserBattleModel.continuousPoint.maxTurn, m_UserBattleModel.battle.dungeonName);
+		}
 		textTitle.text = m_UserBattleModel.continuousReward.title;
 		textNextReward.text = GameString.DecodeString(m_UserBattleModel.continuousReward.message);
 
@@ -183,8 +186,8 @@ public class Menu_AreaPointContinueDialog : EX2D_GUIController, IGUIMenu, IConti
 	bool m_animating;
 
 	/// <summary>
-	/// m_animating blocks repeat presses while the confirm dialog is up; it is cleared only by the
-	/// confirm dialog's second action.
+	/// m_animating blocks repeat presses while the confirm dialog is up; it is cleared by the
+	/// confirm dialog's second action or when the countdown of the first action ends.
 	/// </summary>
 	void OnButtonNoPressed(EX2D_Button btn)
 	{
@@ -195,13 +198,22 @@ public class Menu_AreaPointContinueDialog : EX2D_GUIController, IGUIMenu, IConti
 		{
 			// The point counter runs down to zero before the No callback fires, so the retire
 			// result follows the animation.
-			eventAreaPointUI.CountDownTo(0, () =>
+			Action onCounted = () =>
 			{
+				m_animating = false;
 				if (m_OnNoSeledted != null)
 				{
 					m_OnNoSeledted();
 				}
-			});
+			};
+			if (eventAreaPointUI != null)
+			{
+				eventAreaPointUI.CountDownTo(0, onCounted);
+			}
+			else
+			{
+				onCounted();
+			}
 		},
 			() =>
 			{
