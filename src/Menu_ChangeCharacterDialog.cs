@@ -55,8 +55,10 @@ public class Menu_ChangeCharacterDialog : EX2D_GUIController
 			}
 		}
 		if (auto_forward && CurrentState != State.Closed) {
-			if (Input.touchCount > 0 || Input.GetMouseButtonDown(0)) {
-				onForward();
+			if (onForward != null && (Input.touchCount > 0 || Input.GetMouseButtonDown(0))) {
+				System.Action action = onForward;
+				onForward = null;
+				action();
 				Close();
 			}
 		}
@@ -132,8 +134,10 @@ public class Menu_ChangeCharacterDialog : EX2D_GUIController
 		// closed first.
 		if (auto_forward) {
 			AIUtil.InvokeAfterSeconds(this, ()=>{
-				if (CurrentState != State.Closed) {
-					onForward();
+				if (CurrentState != State.Closed && onForward != null) {
+					System.Action action = onForward;
+					onForward = null;
+					action();
 					Close();
 				}
 			}, 2.0f);
