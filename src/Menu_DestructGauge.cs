@@ -243,8 +243,8 @@ public class Menu_DestructGauge : EX2D_GUIController
         if (isAction)
         {
             // With isAction, the icon at turn−1 flies off before the others are hidden. Turn 0
-            // indexes −1 and throws.
-            MovePrevReward(m_RewardObjCacheList.ElementAt(turn - 1), action);
+            // has no previous icon and hides the others at once.
+            MovePrevReward(turn > 0 ? m_RewardObjCacheList.ElementAt(turn - 1) : null, action);
         }
         else
         {
