@@ -803,8 +803,7 @@ public class Menu_Disintegration : EX2D_GUIController {
                   m_EquipmentsModel.equipments.Remove(
                     m_EquipmentsModel.equipments.
                     Where(c =>
-                      c.model.Equals(BaseEquipment.model) &&
-                      c.currentExperience == BaseEquipment.currentExperience)
+                      c.id == baseEquip_id)
                     .FirstOrDefault()
                   );
 
