@@ -85,7 +85,7 @@ public class Menu_ElementInfo : EX2D_GUIController
 			
 			// The skill panel shows only when that position has a passive skill. Otherwise it is
 			// hidden.
-			if(passive_list != null && passive_list.Count > 0 && usedIndex >= 0 && usedIndex < passive_list.Count)
+			if(elemSlot != null && passive_list != null && passive_list.Count > 0 && usedIndex >= 0 && usedIndex < passive_list.Count)
 			{
 				OnSelectSkill(elemSlot.slotIndex, passive_list[usedIndex]);
 			}
