@@ -579,8 +579,8 @@ public class Menu_ElementKyoka : EX2D_GUIController
                 OnBaseEquipmentSelected(selectedBaseModel);
             });
             // isStarting is cleared as soon as the evolve callback runs, while the result dialog
-            // is still opening. It is not cleared on the error path or when a material is missing,
-            // so in those cases the start button stays locked until Initialize runs again.
+            // is still opening. It is not cleared when a material is missing,
+            // so in that case the start button stays locked until Initialize runs again.
             isStarting = false;
         });
     }
@@ -762,9 +762,9 @@ public class Menu_ElementKyoka : EX2D_GUIController
         {
             var elementModel = m_Elements.elements.Find(e => e.id == evolveModel.id);
             int hasCount = elementModel != null ? elementModel.count : 0;
-            // This compares against evolveModel.count, but CalculateProgression and the material
-            // slots use evolveCount. A material the player does not own counts as 0.
-            if (hasCount < evolveModel.count)
+            // This compares against evolveCount, as CalculateProgression and the material
+            // slots do. A material the player does not own counts as 0.
+            if (hasCount < evolveModel.evolveCount)
             {
                 return false;
             }
@@ -879,6 +879,7 @@ public class Menu_ElementKyoka : EX2D_GUIController
                         });
                         break;
                     default:
+                        isStarting = false;
                         // Only ERR_UNKNOWN sends the player back to the title screen. For other
                         // errors the player stays on this screen after the dialog.
                         Dialog.ErrorDialog(evolveModel, code =>
