@@ -249,6 +249,9 @@ public class Menu_Equipment : EX2D_GUIController
 													ReturnTitle();
 													break;
 												default:
+													if (!initCharaId) {
+														ControllerEnabled = true;
+													}
 													break;
 											}
 										}
