@@ -278,6 +278,7 @@ public class Menu_EquipmentChange : EX2D_GUIController
 				Singleton<HTTPRequest2>.I.RequestAPI( "/chara/changeavatar", paramDic,	(ChangeAvaterModel changeAvaterModel) => {
 					if(changeAvaterModel.IsError())
 					{
+						Singleton<GUIManager>.I.DispConnecting(false, false, LayerMaskDef.Default);
 						Dialog.ErrorDialog( changeAvaterModel, (ErrorCode errorCode) => {
 							m_LoadFailedCount++;
 							switch(errorCode)
