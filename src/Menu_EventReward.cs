@@ -147,9 +147,8 @@ public class Menu_EventReward : EX2D_GUIController
 			param.message = string.Empty;
 		}
 
-		// An empty elements list is not checked here, so a popup with only elements and no text is
-		// rejected.
-		if( param.coin <= 0 && param.gem <= 0 && param.items == null && param.consumables == null && param.equipments == null && string.IsNullOrEmpty(param.title) && string.IsNullOrEmpty(param.message) )
+		// A popup with no coin, gem, reward list, title or message is rejected.
+		if( param.coin <= 0 && param.gem <= 0 && param.items == null && param.consumables == null && param.equipments == null && param.elements == null && string.IsNullOrEmpty(param.title) && string.IsNullOrEmpty(param.message) )
 		{
 			Debug.LogWarning("Parameter does not have any rewards.");
 			return false;
