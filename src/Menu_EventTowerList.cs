@@ -388,7 +388,7 @@ public class Menu_EventTowerList : EX2D_GUIController,
         // stamina cap is checked against current server values.
         RequestMy(delegate (UserMyModel userMy)
             {
-                Singleton<GUIManager>.I.DispConnecting( true, true, LayerMaskDef.GUI );
+                Singleton<GUIManager>.I.DispConnecting( false, false, LayerMaskDef.Default );
                 // A stage needing more stamina than the player's maximum can never be started, so
                 // it is rejected before the helper list opens.
                 if( stage.RequiredAction > userMy.my.maxAction )
@@ -493,7 +493,7 @@ public class Menu_EventTowerList : EX2D_GUIController,
 
         // Stamina recovery or a gold purchase is offered only when no token is held and current
         // stamina is below the stage's need; otherwise the battle is requested directly.
-        if (string.IsNullOrEmpty(GetQuestBattleToken()) && questData.RequiredAction > myModel.CurrentAction)
+        if (string.IsNullOrEmpty(this.questBattleToken) && questData.RequiredAction > myModel.CurrentAction)
         {
             GUIManager.GetMenu<Menu_Quest>(false).RecoverStaminaOrGuideToPurchaseGoldIfNeeded(
                 questData.qst, myExtModel, consumables,
