@@ -704,7 +704,7 @@ public class Menu_FaceInGame : EX2D_GUIController
 	{
 		foreach (var ring in StatusRings)
 		{
-			ring.SetActiveAttention(ring.Player.CanReserve);
+			ring.SetActiveAttention(ring.Player != null && ring.Player.CanReserve);
 		}
 	}
 
