@@ -167,7 +167,7 @@ public class Menu_Footer : EX2D_GUIController
      yield return null;
      // Scrolls left at 60 units per second, and stops once the right edge of the text passes the
      // end locator.
-     while( m_TipsLocatorEnd.position.x >= m_TextMesh.renderer.bounds.max.x)
+     while( m_TipsLocatorEnd.position.x < m_TextMesh.renderer.bounds.max.x)
      {
          x_offset -= 60f * Time.deltaTime;
          m_TextMeshTrans.SetX(m_TipsLocatorStart.position.x + x_offset);
