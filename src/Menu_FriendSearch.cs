@@ -37,9 +37,10 @@ public class Menu_FriendSearch : Menu_FriendListBase
     {
         List<LoadCommand> list = new List<LoadCommand>();
         list.AddRange(friendSearch.chara.GetLoadCommandList());
-        // With nothing to load for the character, the result is never shown.
+        // With nothing to load for the character, the result is shown at once.
         if (list.Count == 0)
         {
+            base.friendScrollView.SetFriends(new List<FriendModel> { friendSearch.ToFriendModel() }, withAnimation);
             return;
         }
         Singleton<ResourceManager>.I.Load(list, delegate (Dictionary<string, ResourceHolder> holders)
@@ -53,10 +54,11 @@ public class Menu_FriendSearch : Menu_FriendListBase
     }
 
     /// <summary>
-    /// Does not call the base open; it only marks that closing should return to the pub.
+    /// Calls the base open and marks that closing should return to the pub.
     /// </summary>
     public override void Open(string animationName)
     {
+        base.Open(animationName);
         this.m_BackToPub = true;
     }
 
