@@ -119,6 +119,11 @@ public class Menu_Gacha : EX2D_GUIController
 							Request3DModels(() => {
 								m_LoadSuccessCount += 1;
 							});
+						}, () => {
+							LoadingErrorOccured(HTTPRequest2.CreateClientErrorResponse<ResponseModel>(
+								ErrorCode.ERR_ASSET_DOWNLOAD_CONNECTION_TIMEOUT,
+								Message.Client_error_msg.ERR_CONNECTION_TIMEOUT
+								));
 						});
 						RequestShopWatch(() => {
 						});
@@ -340,12 +345,14 @@ public class Menu_Gacha : EX2D_GUIController
 		};
 		
 		Singleton<ResourceManager>.I.Load(loadCommands, (holders) => {
-			// onCompleted only runs when the BGM was loaded; otherwise the chain that waits on it
-			// never continues and the load never finishes.
+			// onCompleted only runs when the BGM was loaded; otherwise onFailed is called.
 			if (holders != null && holders.ContainsKey(GachaOpBGMName)) {
 				Singleton<Sounds>.I.PrepareBGM(new List<BGMClips> {
 					BGMClips.BGM_GachaOp_DL,
 				}, onCompleted);
+			}
+			else if (onFailed != null) {
+				onFailed();
 			}
 		});
 	}
@@ -777,6 +784,10 @@ public class Menu_Gacha : EX2D_GUIController
 							ControllerEnabled = true;
 						}
 					}
+					else {
+						Singleton<GUIManager>.I.DispConnecting(false, false);
+						ControllerEnabled = true;
+					}
 				});
 			}
 			else {
@@ -793,6 +804,7 @@ public class Menu_Gacha : EX2D_GUIController
 					() =>
 				{
 					if (this._state == State.Menu) {
+						ControllerEnabled = true;
 					}
 					else if (this._state == State.GachaResult) {
 						ControllerEnabled = true;
@@ -1260,9 +1272,11 @@ public class Menu_Gacha : EX2D_GUIController
 			                           OnButtonCosmoGachaPressed,
 			                           OnButtonViewAllPressed,
 			                           OnEquipmentSelected);
-			// The indexer throws for an item with no loaded showcase, so the null check below only
-			// catches a showcase entry stored as null.
-			var showCase = m_GachaShowCases[item];
+			// An item with no loaded showcase, or a showcase entry stored as null, is skipped.
+			GachaShowCase showCase = null;
+			if (m_GachaShowCases != null) {
+				m_GachaShowCases.TryGetValue(item, out showCase);
+			}
 			if (showCase == null) {
 				Debug.LogError("shopItem : " + item.id + " doesn't match any showcase.");
 				continue;
