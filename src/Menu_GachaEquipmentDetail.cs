@@ -365,7 +365,14 @@ public class Menu_GachaEquipmentDetail : EX2D_GUIController
 
 	protected override void OnLoadedData()
 	{
-		ShowViews();
+		if (cachedEquipmentModelList.Count > 1)
+		{
+			ShowViewsList();
+		}
+		else
+		{
+			ShowViews();
+		}
 	}
 
 	public override void OnOpened()
