@@ -42,11 +42,11 @@ public class Menu_Help : EX2D_GUIController
      **/
     void LoadContents()
     {
-        // Each open loads all pages again; the page list is never cleared here, so it grows on
-        // every open.
+        // Pages are loaded on the first open only; later opens reuse the pages already in the
+        // page list.
         Scroll.ResetScrollPos();
 
-        for (int i = 0; i < MAX_PAGES; i++)
+        for (int i = mContentList.Count; i < MAX_PAGES; i++)
         {
             // Pages are loaded from Resources as Help/Help0 to Help/Help3; a missing resource
             // would make the cast fail.
