@@ -296,7 +296,7 @@ public class Menu_InfoDialog : EX2D_GUIController, IGUIMenu, IContinueRetireDial
 
 		// Only visible side objectives count; a list with only hidden entries gets the same layout
 		// as having none.
-		hasSubQuest = model.sub != null && model.sub.Exists(s => s.IsVisible);
+		hasSubQuest = model != null && model.sub != null && model.sub.Exists(s => s.IsVisible);
 		toggleKey = hasSubQuest ? TOGGLE_KEY_SUBQUEST : TOGGLE_KEY_INITIAL;
 
 		this.m_ToggleBg.Set(toggleKey, false);
