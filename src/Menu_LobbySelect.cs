@@ -101,6 +101,7 @@ public class Menu_LobbySelect : EX2D_GUIController
 		set { m_SelectedDungeonInfo = value; }
 	}
 	string m_LobbyRequestToken = string.Empty;
+	Action m_OnFriendLobbyCreated;
 
 	#region SNS
 	[SerializeField]
@@ -574,10 +575,9 @@ public class Menu_LobbySelect : EX2D_GUIController
 		Singleton<LocalCacheManager>.I.My.Clear();
 		RequestMy((UserMyModel userMyModel) =>
 		{
-			// onComplete runs before any check, so the friend path opens the SNS invitation window
-			// even when stamina or tickets then turn out to be short.
+			// onComplete is kept and runs only after the friend lobby has been created.
 			if (onComplete != null)
-				onComplete();
+				m_OnFriendLobbyCreated = onComplete;
 			var dungeon = GetQuestDataModel(m_CurrentMode, m_SelectedDungeonInfo.dungeon_id, m_SelectedDungeonInfo.balloon_id, m_SelectedDungeonInfo.quest_id);
 			// チケット
 			if (dungeon.isTicket)
@@ -1306,8 +1306,8 @@ public class Menu_LobbySelect : EX2D_GUIController
 			UserLobby aLobby = lobby_lists [i];
 			GameObject oListItem = Instantiate(m_listItemLobbyPrefab) as GameObject;
 			oListItem.gameObject.name = "ButtonLobby";
-			// The lobby button's callback target is the Menu_Quest game object, not this menu.
-			oListItem.GetComponent<EX2D_Button>().CallBackClass = (GUIManager.GetMenu<Menu_Quest>(false)).gameObject;
+			// The lobby button's callback target is this menu.
+			oListItem.GetComponent<EX2D_Button>().CallBackClass = gameObject;
 			oListItem.GetComponent<EX2D_Button>().id = lobby_lists [i].userId;
 			oListItem.transform.parent = m_LobbyScrollViewHelper.ScrollView.transform;
 			var list_item = oListItem.GetComponent<ListItemLobby>();
@@ -1423,10 +1423,14 @@ public class Menu_LobbySelect : EX2D_GUIController
 					}
 					else
 					{
-						// Until this response arrives, m_UserLobby may be null or hold an older
-						// lobby. Pressing an invitation button first would then read a missing or
-						// stale invitationUrl.
+						// The invitation window opens only after m_UserLobby holds this lobby.
 						m_UserLobby = result.userLobby;
+						if (m_OnFriendLobbyCreated != null)
+						{
+							var onCreated = m_OnFriendLobbyCreated;
+							m_OnFriendLobbyCreated = null;
+							onCreated();
+						}
 					}
 					break;
 				case ErrorCode.ERR_QUEST_LACK_ACTION:	//quest開始時点で行動力不足
