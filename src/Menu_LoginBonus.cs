@@ -233,7 +233,7 @@ public class Menu_LoginBonus : EX2D_GUIController
         // cleared in full.
         foreach (var item in m_ListItems)
         {
-            if (item.gameObject == null)
+            if (item == null)
             {
                 continue;
             }
