@@ -50,6 +50,7 @@ public class Menu_MapFriend : EX2D_GUIController
 	private int m_OrderNum = 0;
 	private bool m_IsFollowing = false;
 	private bool m_IsFollowed = false;
+	private bool m_EnableOnError = false;
 
 	private Action m_Complete;
 	private EX2D_GUIController m_CacheController;
@@ -329,6 +330,7 @@ public class Menu_MapFriend : EX2D_GUIController
 				break;
 			case "ButtonFollow":
 				ControllerEnabled = false;
+				m_EnableOnError = true;
 				RequestFollow(
 					m_CurrentModel.id.ToString(), 
 					() => {
@@ -350,6 +352,8 @@ public class Menu_MapFriend : EX2D_GUIController
 							(button_type) =>
 							{
 								ControllerEnabled = true;
+								m_IsFollowing = true;
+								m_IsFollowed = m_CurrentModel.followStatus == (int)QuestFriendModel.FOLLOW_STATUS.MUTUALITY;
 								SwitchFollowButton(true);
 								var qMenu			=	GUIManager.GetMenu<Menu_Quest>(false);
 								UserQuestFriendModel	questFriendModel	=	qMenu.m_QuestFriend;
@@ -364,6 +368,7 @@ public class Menu_MapFriend : EX2D_GUIController
 				break;
 			case "ButtonUnfollow":
 				ControllerEnabled = false;
+				m_EnableOnError = true;
 				RequestUnFollow(
 					m_CurrentModel.id.ToString(),
 					() => {
@@ -385,6 +390,8 @@ public class Menu_MapFriend : EX2D_GUIController
 							(button_type) =>
 							{
 								ControllerEnabled = true;
+								m_IsFollowing = false;
+								m_IsFollowed = m_CurrentModel.followStatus == (int)QuestFriendModel.FOLLOW_STATUS.FOLLOW_A;
 								SwitchFollowButton(false);
 								var qMenu			=	GUIManager.GetMenu<Menu_Quest>(false);
 								UserQuestFriendModel	questFriendModel	=	qMenu.m_QuestFriend;
@@ -597,6 +604,8 @@ public class Menu_MapFriend : EX2D_GUIController
 	private void OperateFriendResponse(IErrorResponseModel response, Action onSuccess)
 	{
 		var error = response.GetErrorCode();
+		bool enableOnError = m_EnableOnError;
+		m_EnableOnError = false;
 		if (error != ErrorCode.NONE)
 		{
 		}
@@ -614,6 +623,10 @@ public class Menu_MapFriend : EX2D_GUIController
 			if (errorCode == ErrorCode.ERR_UNKNOWN)
 			{
 				ReturnTitle();
+			}
+			else if (enableOnError)
+			{
+				ControllerEnabled = true;
 			}
 		});
 	}
