@@ -36,10 +36,10 @@ public class Menu_ChangeCharacterDialog : EX2D_GUIController
 	{
 		Debug.Log("Button Pressed " + iButton.name);
 		if (iButton.name == forwardButton.name) {
-			onClose = onForward;
+			onClose = onForward ?? onClose;
 			Close();
 		} else if (iButton.name == backButton.name) {
-			onClose = onBack;
+			onClose = onBack ?? onClose;
 			Close();
 		}
 		onForward = null;

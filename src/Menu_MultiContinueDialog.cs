@@ -26,6 +26,10 @@ public class Menu_MultiContinueDialog : EX2D_GUIController
 		Debug.Log("Button Pressed " + iButton.name);
 		// Buttons are matched by name, so the two must keep different names. Both callbacks are
 		// cleared after any press, so a second press before closing does nothing.
+		if(onForward == null && onBack == null)
+		{
+			return;
+		}
 		if(iButton.name == forwardButton.name)
 		{
 			onClose = onForward;

@@ -29,7 +29,7 @@ public class RecipeCompDialog : EX2D_GUIController {
         if (iButton.name == forwardButton.name) {
             // The forward action is moved to onClose so it runs only after the close tween
             // finishes; the clears below would otherwise drop it.
-            onClose = onForward;
+            onClose = onForward ?? onClose;
             Close();
         }
 
