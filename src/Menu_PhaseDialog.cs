@@ -34,11 +34,13 @@ public class Menu_PhaseDialog : EX2D_GUIController
 		TextWordWrapper questNameWrapper = questTitle.GetComponent<TextWordWrapper> ();
 		questTitle.text = questNameWrapper.WrapText (GameString.DecodeString (battleData.QuestName));
 
-		var step = indicatorWidth / maxPhaseCount;
+		float width = indicatorWidth;
+		var step = width / maxPhaseCount;
+		phaeIconLine.SetActive (true);
 
 		//ランダムバトルの場合はフェイズ表示しない
 		if (maxPhaseCount == 0) {
-			indicatorWidth = 0;
+			width = 0;
 			step = 0;
 			phaeIconLine.SetActive (false);
 		}
@@ -52,7 +54,7 @@ public class Menu_PhaseDialog : EX2D_GUIController
 				continue;
 			}
 			icon.gameObject.SetActive (true);
-			icon.transform.localPosition = new Vector3(-1 * indicatorWidth / 2 + i * step, 0, -1);
+			icon.transform.localPosition = new Vector3(-1 * width / 2 + i * step, 0, -1);
 			// The phase that has just ended plays the cleared effect rather than the static CLEAR
 			// state.
 			if (i == currentPhase-1) {
