@@ -607,7 +607,8 @@ public class Menu_Pub : EX2D_GUIController
 	/// <summary>
 	/// Runs successCallback at once only if the player is age-verified and 13 or over. A verified
 	/// player under that gets limitMessage. An unverified player gets the age dialog first; the ext
-	/// data is then fetched again, and the callback runs if it now reports the player as verified.
+	/// data is then fetched again, and the callback runs if it now reports the player as verified
+	/// and 13 or over.
 	/// </summary>
 	public void CheckInputAge(string limitMessage,MyExtModel myExtModel,System.Action successCallback)
 	{
@@ -631,7 +632,7 @@ public class Menu_Pub : EX2D_GUIController
 			Dialog.AgeInputDialog( GameString.GetString(Message.Common_msg.REG_AGE_TITLE), (EX2D_DialogButtonType buttonType)=>{
 				RequestMyExt((UserMyExtModel updatedUserMyExtModel) => 
 					{
-						if(updatedUserMyExtModel.myExt.isAgeAuthenticated)
+						if(updatedUserMyExtModel.myExt.isAgeAuthenticated && updatedUserMyExtModel.myExt.is13thOver)
 						{
 							if(successCallback != null)
 							{

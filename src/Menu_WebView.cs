@@ -420,7 +420,7 @@ public class Menu_WebView : EX2D_GUIController
             Dialog.AgeInputDialog(GameString.GetString(Message.Common_msg.REG_AGE_TITLE), (buttonType) =>
             {
                 RequestMyExt((updatedUserMyExtModel) => {
-                    if (updatedUserMyExtModel.myExt.isAgeAuthenticated)
+                    if (updatedUserMyExtModel.myExt.isAgeAuthenticated && updatedUserMyExtModel.myExt.is13thOver)
                     {
                         if (successCallback != null)
                         {
