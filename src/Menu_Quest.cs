@@ -609,6 +609,7 @@ public partial class Menu_Quest : EX2D_GUIController
                                                 if (m_PreviousDungeonInfo.prev_dungeon_count < current_dungeon_count ||
                                                     string.IsNullOrEmpty(m_PreviousDungeonInfo.quest_name))
                                                 {
+                                                    ControllerEnabled = true;
                                                     m_MapCtrl.FlickRotate.enabled = true;
                                                     m_MapCtrl.enabled = true;
 
@@ -1797,6 +1798,16 @@ public partial class Menu_Quest : EX2D_GUIController
 
                 default:
                     {
+                        m_CurrentPage = m_PagePrevSpecialDungeon;
+                        if (m_MapCtrl != null)
+                        {
+                            m_MapCtrl.ControllerEnabled = true;
+                            m_MapCtrl.SetTownLocalPosCurrent(Vector3.zero);
+                            if (m_PagePrevSpecialDungeon == Page.BALLOON_SELECT)
+                            {
+                                Balloon.SetActiveBalloons(true);
+                            }
+                        }
                         Dialog.ErrorDialog(result, (errorCode) =>
                         {
                             if (errorCode == ErrorCode.ERR_UNKNOWN)
@@ -1893,6 +1904,7 @@ public partial class Menu_Quest : EX2D_GUIController
         {
             m_SelectedDungeonInfo = new CurrentDungeonInfo();
         }
+        m_SelectedDungeonInfo.dungeon_id = iButton.id;
 
         // A new list is assigned here instead of destroying the old items; those are removed by
         // the scroll helper when the next list is built.
