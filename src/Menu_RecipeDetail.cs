@@ -772,8 +772,10 @@ public class Menu_RecipeDetail : EX2D_GUIController
         m_EquipModel.SetLayer( LayerMaskDef.GUIModel );
 
         // The model is kept hidden until effectCheck shows the locator after the completion
-        // effect.
-        m_EquipModelLocator.gameObject.SetActive(false);
+        // effect. If effectCheck has already shown it, it stays visible.
+        if( m_BaseModel != null && m_BaseModel.activeSelf ){
+            m_EquipModelLocator.gameObject.SetActive(false);
+        }
 
         m_LoadingIndicator.SetActive( false );
     }
