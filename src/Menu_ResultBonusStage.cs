@@ -175,11 +175,12 @@ public class Menu_ResultBonusStage : EX2D_DetectTouch
 
     public void Open()
     {
-        base.Open();
         m_ButtonOk.gameObject.SetActive(false);
-        // Starts hidden at scale zero; the open transition or reward sequence scales it back up.
+        // Starts hidden at scale zero; OnOpened scales it back up, with or without the transition.
+        // Set before base.Open, which calls OnOpened at once.
         m_ScaleTarget.transform.localScale = Vector3.zero;
         m_stamp.transform.localScale = Vector3.zero;
+        base.Open();
     }
 
     public override void OnOpened()
@@ -188,6 +189,7 @@ public class Menu_ResultBonusStage : EX2D_DetectTouch
         // away.
         if(Singleton<BattleManager>.I.AnimationAssetMap == null)
         {
+            m_ScaleTarget.transform.localScale = Vector3.one;
             base.OnOpened();
 
             StartCoroutine("ShowRewards");
