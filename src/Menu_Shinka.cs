@@ -523,7 +523,7 @@ public class Menu_Shinka : EX2D_GUIController {
 		}
 
 		// Set before the request so a second press while the evolve request and asset loads run
-		// returns early; it is cleared again only inside GoShinkaResult.
+		// returns early; it is cleared again inside GoShinkaResult or when the request or load fails.
 		isStarting = true;
 
 		// 消費するアイテムをDictionary化
@@ -633,9 +633,10 @@ public class Menu_Shinka : EX2D_GUIController {
 
 			ErrorCode error = evolveModel.GetErrorCode();
 			if(error != ErrorCode.NONE) {
+				isStarting = false;
 				Dialog.ErrorDialog(evolveModel, ((ErrorCode errorCode) => {
 					// Only an unknown error sends the player back to the title; other errors just
-					// show the dialog, and isStarting stays true.
+					// show the dialog.
 					if(errorCode == ErrorCode.ERR_UNKNOWN) {
 						ReturnTitle();
 					}
@@ -725,8 +726,9 @@ public class Menu_Shinka : EX2D_GUIController {
 
 		Singleton<ResourceManager>.I.Load(commands, (dic) => {
 			// A null result means the load failed; the completion callback is then never called
-			// and isStarting stays true.
+			// and isStarting is cleared.
 			if(dic == null) {
+				isStarting = false;
 				Dialog.ErrorDialog(Message.error_msg.ERR_UNKNOWN);
 				return;
 			}
