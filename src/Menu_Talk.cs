@@ -227,6 +227,7 @@ public class Menu_Talk : EX2D_GUIController
 		
 		// m_TextureSize keeps one entry per character in the same order as m_TextureList. A
 		// missing texture gives zero size, and so an invisible portrait scale.
+		m_TextureSize.Clear();
 		foreach(Texture2D texture in m_TextureList)
 		{
 			if( texture == null )
@@ -269,8 +270,8 @@ public class Menu_Talk : EX2D_GUIController
 		{
 			for( int i = 0; i < m_EventParam.Header.Characters.Count; ++i )
 			{
-				m_EventCharacter[i].renderer.material = null;
 				m_EventCharacter[i].renderer.material.mainTexture = null;
+				m_EventCharacter[i].renderer.material = null;
 				Destroy(m_EventCharacter[i]);
 				m_EventCharacter[i] = null;
 			}
@@ -789,8 +790,11 @@ public class Menu_Talk : EX2D_GUIController
 
 				Singleton<GUIBgManager>.I.ChangeBg( common_event.Bg, () => 
 				{ 
-					DoEvent();
 					m_IsWait = false;
+					if (!m_IsFinished)
+					{
+						DoEvent();
+					}
 				} );
 				return;
 			}
@@ -801,6 +805,10 @@ public class Menu_Talk : EX2D_GUIController
 
 	private void ForceFinish()
 	{
+		if (m_IsFinished)
+		{
+			return;
+		}
 		m_CurrentEventProgress = m_EventParam.EventArray.Count;
 		DoNextEvent();
 	}
@@ -1061,7 +1069,10 @@ public class Menu_Talk : EX2D_GUIController
 			m_IsWait = false;
 			// This calls DoNextEvent directly, not UpdateEvent, so end-of-page actions for the
 			// download page are skipped.
-			DoNextEvent();
+			if (!m_IsFinished)
+			{
+				DoNextEvent();
+			}
 		}, true);
 	}
 
