@@ -69,6 +69,8 @@ public class Menu_TurnList : EX2D_GUIController
 		else
 		{
 			var speedCounters = group.Members.Where(c => !c.Owner.IsDead && c.gameObject.activeSelf).ToArray();
+			if(speedCounters.Length == 0) return;
+			lookCount = lookCount%speedCounters.Length;
 			Vector3 lookPosition = speedCounters[lookCount].Owner.CacheTrans.position;
 			Singleton<BattleManager>.I.BattleCamera.Pan(lookPosition,0.5f);
 			lookCount++;
