@@ -59,8 +59,8 @@ public class Menu_WebDebug : EX2D_GUIController
         webViewObject.SetMargins(
             (int)(WebViewViewport.x * Screen.width),
             (int)(WebViewViewport.y * Screen.height),
-            (int)(1 - WebViewViewport.width - (WebViewViewport.x * Screen.width * -1)),
-            (int)(1 - WebViewViewport.height - (WebViewViewport.y * Screen.height * -1))
+            (int)((1 - WebViewViewport.width - WebViewViewport.x) * Screen.width),
+            (int)((1 - WebViewViewport.height - WebViewViewport.y) * Screen.height)
             );
     }
 
