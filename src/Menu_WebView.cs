@@ -169,9 +169,10 @@ public class Menu_WebView : EX2D_GUIController
 			string userAgent = NetworkNative.getDefaultUserAgent();
 			string appVersion = GameString.GetString("SYS_APP_VERSION") + NetworkNative.getNativeVersionName();
 			string body = WWW.UnEscapeURL (msg);
-			int length = body.IndexOf(";", body.IndexOf("body"));
-			if (length < 0)
-				length = body.IndexOf("%3B", body.IndexOf("body"));
+			int bodyIndex = body.IndexOf("body");
+			int length = bodyIndex < 0 ? -1 : body.IndexOf(";", bodyIndex);
+			if (length < 0 && bodyIndex >= 0)
+				length = body.IndexOf("%3B", bodyIndex);
 			
 			if ((length >= 0) && body.Length > length)
 			{
