@@ -45,6 +45,9 @@ public class MeshAnimation : MonoBehaviour
 		if(m_Current == null) {
 			return;
 		}
+		if(m_Current.ClipList.Count == 0) {
+			return;
+		}
 
 		// A frame index past the end wraps to the first frame, so swapping in a shorter clip does
 		// not index out of range.
