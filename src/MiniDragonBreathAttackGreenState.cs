@@ -48,6 +48,7 @@ public class MiniDragonBreathAttackGreenState : State<CharacterBase>
 				Owner.Effect.BreathGreenEffect( Owner.CacheTrans.position );
 			});
 			this.InvokeAfterSeconds(1f, () => {
+				_sphere.center = Owner.CacheTrans.position;
 				var targets = GetTargets();
 				foreach (var target in targets)
 				{
@@ -73,8 +74,7 @@ public class MiniDragonBreathAttackGreenState : State<CharacterBase>
 
 	private void Start()
 	{
-		// The sphere centre is fixed at Start; if the dragon moves later the area stays where it
-		// was.
+		// The sphere is created at Start; its centre is moved to the dragon when damage is dealt.
 		_sphere = new Sphere();
 		_sphere.center = Owner.CacheTrans.position;
 		_sphere.radius = BREATH_SPHERE_RADIUS;
