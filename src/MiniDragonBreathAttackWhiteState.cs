@@ -28,6 +28,7 @@ public class MiniDragonBreathAttackWhiteState : State<CharacterBase>
 			// The effect plays at 0.15 seconds and damage follows at 1 second, both counted from
 			// reaching the breath-attack tag.
 			this.InvokeAfterSeconds(0.15f, () => {
+				_sphere.center = Owner.CacheTrans.position;
 				Owner.Effect.BreathWhiteEffect( Owner.CacheTrans.position );
 			});
 			this.InvokeAfterSeconds(1f, () => {
@@ -56,7 +57,7 @@ public class MiniDragonBreathAttackWhiteState : State<CharacterBase>
 
 	private void Start()
 	{
-		// The centre is captured once at Start and does not follow the dragon afterwards.
+		// The centre is set at Start and moved to the dragon's position when the effect plays.
 		_sphere = new Sphere();
 		_sphere.center = Owner.CacheTrans.position;
 		_sphere.radius = Owner.BREATH_RADIUS;
