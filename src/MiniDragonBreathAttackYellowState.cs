@@ -107,6 +107,7 @@ public class MiniDragonBreathAttackYellowState : State<CharacterBase>
 
 	private IEnumerable<CharacterBase> GetTargets()
     {
+		_sphere.center = Owner.CacheTrans.position;
         var objects = StageObjectUtils.StageObjectsIntersectsWith(_sphere).
             Existing().
             Alive().
