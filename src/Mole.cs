@@ -144,6 +144,7 @@ public class Mole : Monster, IRestorationHandler
     /// </summary>
     public void OnRestored()
     {
+        ChangeCollision(_collisionState);
         if (dive)
         {
             Animation.PlayDive();
