@@ -32,7 +32,7 @@ public class MultiPlayButton : MonoBehaviour
 					)
 				);
 
-		while(defferedMax == defferedCount)
+		while(defferedMax != defferedCount)
 		{
 			yield return null;
 		}
@@ -46,7 +46,7 @@ public class MultiPlayButton : MonoBehaviour
 							defferedCount++;
 						})
 					));
-		while(defferedMax == defferedCount)
+		while(defferedMax != defferedCount)
 		{
 			yield return null;
 		}
