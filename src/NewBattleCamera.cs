@@ -67,6 +67,7 @@ public class NewBattleCamera : MonoBehaviour
     [Range(-1.0f, 1.0f)]
     public float VerticalShift;
     private static readonly object TWEEN_USER_OPERATION_LOCKER = new object();
+    private bool _panDollyLocked;
     private float _fov = 50f;
     public float fov
     {
@@ -125,6 +126,10 @@ public class NewBattleCamera : MonoBehaviour
     {
         var renderers = gameObjects.SelectMany(go => GetRenderersInGameObject(go), (go, r) => new { go, r });
         var vertices = renderers.SelectMany(a => GeometryUtils.CreateAABBVertices(a.r.bounds) , (a, vertex) => vertex);
+        if (!vertices.Any())
+        {
+            return null;
+        }
         return DollyImpl(CalculateTargetPoint(vertices), Distance, time);
     }
     public YieldInstruction Dolly(Transform target, float distance, float time)
@@ -159,6 +164,7 @@ public class NewBattleCamera : MonoBehaviour
 
         // All dolly variants share the name "dolly", so starting a new one cancels any dolly still
         // running.
+        ReleasePanDollyLock();
         iTween.StopByName(gameObject, "dolly");
         iTween.ValueTo(gameObject, args);
         // Callers can yield this to wait for the tween's length. It only covers the duration and
@@ -173,11 +179,23 @@ public class NewBattleCamera : MonoBehaviour
         return DollyWithPanImpl(CalculateTargetPoint(vertices), rotation, distance, time);
     }
 
+    private void ReleasePanDollyLock()
+    {
+        if (_panDollyLocked)
+        {
+            _panDollyLocked = false;
+            ComponentCache.GetComponent<InputCameraController>(true).InputLocker.Unlock(TWEEN_USER_OPERATION_LOCKER);
+        }
+    }
+
     private YieldInstruction DollyWithPanImpl(Vector3 targetPoint, Quaternion targetRot, float distance, float time)
     {
         ComponentCache.GetComponent<ChaseCameraController>(true).ChasingTarget = null;
-        // User camera input is locked for the duration of the tween and released in oncomplete.
+        // User camera input is locked for the duration of the tween and released in oncomplete,
+        // or when another dolly stops the tween first.
+        ReleasePanDollyLock();
         ComponentCache.GetComponent<InputCameraController>(true).InputLocker.Lock(TWEEN_USER_OPERATION_LOCKER);
+        _panDollyLocked = true;
 
         var initialTargetPoint = TargetPoint;
         var initialDistance = Distance;
@@ -198,7 +216,7 @@ public class NewBattleCamera : MonoBehaviour
         });
         args["oncomplete"] = new Action(() =>
         {
-            ComponentCache.GetComponent<InputCameraController>(true).InputLocker.Unlock(TWEEN_USER_OPERATION_LOCKER);
+            ReleasePanDollyLock();
         });
         args["time"] = time;
         args["easetype"] = iTween.EaseType.easeInOutQuad;
@@ -274,6 +292,7 @@ public class NewBattleCamera : MonoBehaviour
             prevTargetPoint = cameraTarget;
         }
         // ドリー処理を止める
+        ReleasePanDollyLock();
         iTween.StopByName(gameObject, "dolly");
         // The chase controller is cleared so that it does not override this manual framing.
         ComponentCache.GetComponent<ChaseCameraController>(true).ChasingTarget = null;
