@@ -24,10 +24,15 @@ public class ObliquePhysics
 	public static Vector3 GetObliqueVelocity( Vector3 direction, Vector3 from, Vector3 to, float height )
 	{
 		// 飛ばしたい方向の大きさを求める
-		float distance = Mathf.Abs( (to - from).magnitude );
+		Vector3 diff = to - from;
+		float distance = Mathf.Abs( new Vector3( diff.x, 0f, diff.z ).magnitude );
+		float g = -ObliquePhysics.Gravity.y;
+		float upSpeed = Mathf.Sqrt( 2f * g * height );
+		float time = (upSpeed / g) + Mathf.Sqrt( 2f * (height - diff.y) / g );
+		Vector3 flat = new Vector3( direction.x, 0f, direction.z ).normalized;
 
 		// 距離に応じた速度に上方向の速度を加える
-		Vector3 velocity = (direction * distance) + (Vector3.up * 10);
+		Vector3 velocity = (flat * (distance / time)) + (Vector3.up * upSpeed);
 		return velocity;
 	}
 
