@@ -44,7 +44,10 @@ public abstract class OrientationHandler : MonoBehaviour {
 
 	void OnEnable() {
 		// Only root handlers register, and only once. OnEnable still applies the current mode
-		// every time.
+		// every time the manager exists.
+		if(Singleton<OrientationManager>.I == null){
+			return;
+		}
 		if( !m_Registered && parentHandler == null ) {
 			Singleton<OrientationManager>.I.OnChangedOrientation += _OnChangedOrientation;
 			m_Registered = true;
@@ -58,6 +61,12 @@ public abstract class OrientationHandler : MonoBehaviour {
 				Singleton<OrientationManager>.I.OnChangedOrientation -= _OnChangedOrientation;
 			}
 			m_Registered = false;
+		}
+	}
+
+	void OnDestroy() {
+		if( parentHandler ) {
+			parentHandler.OnChangedOrientationEvent -= _OnChangedOrientation;
 		}
 	}
 
