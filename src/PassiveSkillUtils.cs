@@ -96,7 +96,7 @@ public static class PassiveSkillUtils
         {
             // Every stat uses the weapon type for weapon-limited skills, so head and body bonuses
             // follow the equipped weapon too.
-            var weaponType = weapon.ToWeaponParameter().GetWeaponType();
+            var weaponType = weapon != null ? weapon.ToWeaponParameter().GetWeaponType() : WeaponParameter.TYPE.GLOVE;
             atkUp = new WeaponStatusUp(weapon, synergyRate, weaponType);
             hpUp = new HeadStatusUp(head, synergyRate, weaponType);
             defUp = new BodyStatusUp(body, synergyRate, weaponType);
