@@ -229,11 +229,11 @@ public class PhaseData
             DroppedCoin = m_Money;
             return remainMoney;
         }
-        if (m_Money > 0)
+        if (m_Money > 0 && m_SumMoneyPercent > 0)
         {
             // The multiply and divide are integer, so the float cast and Floor change nothing.
-            // Example: 100 coins, 30 of 70 percent gives 3000/70 = 42. A zero percent sum would
-            // throw here.
+            // Example: 100 coins, 30 of 70 percent gives 3000/70 = 42. A zero percent sum gives
+            // no share here; the last enemy receives the remainder.
             int ret = (int)Math.Floor((float)(m_Money * chara.Parameter.RewardMoneyPer / m_SumMoneyPercent));
             DroppedCoin += ret;
             return ret;
@@ -275,7 +275,7 @@ public class PhaseData
             // 最後のキャラなら残りのアイテムを配布する
             dropCount = m_Items.Count - DroppedItemModelIdx;
         }
-        else
+        else if (m_SumItemPercent > 0)
         {
             // Same integer share as coins, e.g. 5 items at 30 of 70 gives 150/70 = 2 items; it can
             // be 0, and GetRange then returns an empty list.
