@@ -161,8 +161,8 @@ public class QuestBalloonController : MonoBehaviour
             }
         }
 
-        // The callback fires from the last balloon's tween; with no balloons CellAnimation returns
-        // early and the callback is never called.
+        // The callback fires from the last balloon's tween; with no balloons CellAnimation calls
+        // it at once.
         CellAnimation(m_BalloonListItems, "ScaleIn", delegate()
         {
             m_BalloonListItems.ForEach(delegate(GameObject bln)
@@ -280,6 +280,10 @@ public class QuestBalloonController : MonoBehaviour
     {
         if (cells == null || cells.Count == 0)
         {
+            if (callback != null)
+            {
+                callback.Invoke();
+            }
             return;
         }
 
