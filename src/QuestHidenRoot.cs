@@ -194,8 +194,8 @@ public class QuestHidenRoot : MonoBehaviour
         }
 
         // All pieces share one parent, so destroying it removes the whole route; an empty route
-        // list throws here.
-        GameObject parentObj = roots[0].transform.parent.gameObject;
+        // list has no parent to reach and is only removed.
+        GameObject parentObj = roots.Count > 0 ? roots[0].transform.parent.gameObject : null;
 
         if (parentObj != null)
         {
