@@ -291,6 +291,11 @@ public class QuestListDialog : MonoBehaviour
 	{
         // 起動.
         this.gameObject.SetActive(true);
+
+        if (callback != null)
+        {
+            callback();
+        }
     }
 
     private void OnScrollViewTransformModified(EX2D_ScrollView scrollView)
