@@ -26,6 +26,8 @@ public class RankingContents : MonoBehaviour {
         if(0< elem.userRanking &&
             elem.userRanking <= 3)
             CreateIcon(elem.userRanking);
+        else
+            ReleaseIcon();
 
         Rank.enabled = elem.userRanking > 3;
         Rank.text = elem.userRanking.ToString();
