@@ -190,7 +190,7 @@ public class Recipe_ScrollView : MonoBehaviour
 
                             // Aspect relative to 16:9; on a 1920x1080 landscape screen the ratio
                             // is 1 and the tap limit is 60 pixels.
-                            var ratio = resolutionSize.y / resolutionSize.x / (16f / 9f);
+                            var ratio = resolutionSize.x / resolutionSize.y / (16f / 9f);
 
                             // Moves under the scaled threshold count as a tap; larger ones count
                             // as a scroll and reset the flag.
@@ -217,15 +217,15 @@ public class Recipe_ScrollView : MonoBehaviour
 	#endregion
 	#region Method
     /// <summary>
-    /// Clears old items, starts the build coroutine, then sorts immediately while items are still
-    /// being added.
+    /// Clears old items, starts the build coroutine, then sorts the items added so far, and all of
+    /// them again once the coroutine has added the rest.
     /// </summary>
     public void LoadRecipe(RecipeModels items)
     {
         Helper.Clear(true /* clearPanel */, true /* temporaryPanel */);
         m_CacheRecipes = items;
         var l = m_CacheRecipes.recipes;
-        Singleton<GUIManager>.I.StartCoroutine(AddListItems(items.recipes));
+        Singleton<GUIManager>.I.StartCoroutine(AddListItemsAndSort(items.recipes));
 
         if (ScrollViewSorter != null)
         {
@@ -233,6 +233,16 @@ public class Recipe_ScrollView : MonoBehaviour
             ScrollViewSorter.SortByCurrentType();
         }
 
+    }
+
+    private IEnumerator AddListItemsAndSort(List<RecipeModel> itemsBase)
+    {
+        yield return Singleton<GUIManager>.I.StartCoroutine(AddListItems(itemsBase));
+
+        if (ScrollViewSorter != null)
+        {
+            ScrollViewSorter.SortByCurrentType();
+        }
     }
 
     /// <summary>
