@@ -249,8 +249,8 @@ public class ResourceManager : Singleton<ResourceManager>
 	{
 		// コマンドの発行が終わったままの検知
 		float timer = 0f;
-		// The deadline scales with batch size, e.g. 3 commands get 90 seconds. The timer is never
-		// advanced, so the loop runs until every command completes.
+		// The deadline scales with batch size, e.g. 3 commands get 90 seconds. The timer advances
+		// by each frame's delta time.
 		float time_out_time = TIMEOUT_TIME * commands.Count;
 		while(timer <= time_out_time)
 		{
@@ -298,11 +298,15 @@ public class ResourceManager : Singleton<ResourceManager>
 				yield break;
 			}
 
+			timer += Time.deltaTime;
 			yield return null;
 		}
 
 		// Reached only after the deadline passes.
-		oncomplete (null);
+		if(oncomplete != null)
+		{
+			oncomplete (null);
+		}
 
 		yield break;
 	}
@@ -452,16 +456,29 @@ public class ResourceManager : Singleton<ResourceManager>
         }
         else
         {
-            var textAsset = www.assetBundle.mainAsset as TextAsset;
-            var textAsset2 = www.assetBundle.Load(downloading_command.GetBytesLengthAssetName()) as TextAsset;
-            www.assetBundle.Unload(false);
-            Debug.Log(downloading_command.GetBytesLengthAssetName() + " bytes length" + int.Parse(textAsset2.text));
-            byte[] keyazuStrings = AES.Decrypt(textAsset.bytes, downloading_command.CipherKey);
-            int len = int.Parse(textAsset2.text);
-            byte[] bytes = new byte[len];
-            // Decryption output may be longer than the real data, so only the first len bytes are
-            // used to rebuild the bundle.
-            Array.Copy(keyazuStrings, bytes, len);
+            byte[] bytes = null;
+            try
+            {
+                var textAsset = www.assetBundle.mainAsset as TextAsset;
+                var textAsset2 = www.assetBundle.Load(downloading_command.GetBytesLengthAssetName()) as TextAsset;
+                www.assetBundle.Unload(false);
+                Debug.Log(downloading_command.GetBytesLengthAssetName() + " bytes length" + int.Parse(textAsset2.text));
+                byte[] keyazuStrings = AES.Decrypt(textAsset.bytes, downloading_command.CipherKey);
+                int len = int.Parse(textAsset2.text);
+                bytes = new byte[len];
+                // Decryption output may be longer than the real data, so only the first len bytes are
+                // used to rebuild the bundle.
+                Array.Copy(keyazuStrings, bytes, len);
+            }
+            catch (Exception ex)
+            {
+                Debug.LogError("[ResourceManager] failed to read a downloaded asset. : " + www.url + " error:" + ex);
+                www.Dispose();
+                downloading_command.errorMessage = ex.Message;
+                downloading_command.Complete();
+                downloading_command = null;
+                yield break;
+            }
             var request = AssetBundle.CreateFromMemory(bytes);
             yield return request;
             new_ref_asset.SetResource(request.assetBundle);
