@@ -52,6 +52,8 @@ public class RichTextHelper : MonoBehaviour {
     /// <param name="color">The color.</param>
     public void SetColor(Color32 color) {
         m_Color = color;
+
+        UpdateTextMesh();
     }
 
     /// <summary>Set the color.</summary>
@@ -59,6 +61,8 @@ public class RichTextHelper : MonoBehaviour {
     public void SetColor(Color color) {
         // Rounds each 0 to 1 channel to 0 to 255; 0.5 becomes 128.
         m_Color = new Color32 ((byte)Mathf.RoundToInt(color.r * 255f), (byte)Mathf.RoundToInt(color.g * 255f), (byte)Mathf.RoundToInt(color.b * 255f), (byte)Mathf.RoundToInt(color.a * 255f));
+
+        UpdateTextMesh();
     }
     #endregion
 
