@@ -45,10 +45,10 @@ public class SceneManager : Singleton<SceneManager> {
 	}
 
 	/// <summary>
-	/// The flag is set for every destination, not only for loads that come from Battle.
+	/// The flag is set only for loads of UIScene that come from Battle.
 	/// </summary>
 	private IEnumerator coroutine(Scene name) {
-		m_LoadedUISceneFromBattle = true;
+		m_LoadedUISceneFromBattle = (name == Scene.UIScene && Application.loadedLevelName == Scene.Battle.ToString());
 		if (name == Scene.UIScene) {
 			
 			// The handlers are added on each UIScene load and cleared only when going to another
