@@ -32,6 +32,9 @@ public class SerialActionPlayer : CharacterActionBase
 	/// </summary>
 	protected override void OnStop()
 	{
-		currentAction.Stop();
+		if (currentAction != null)
+		{
+			currentAction.Stop();
+		}
 	}
 }
