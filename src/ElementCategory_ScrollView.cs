@@ -132,7 +132,7 @@ public class ElementCategory_ScrollView : MonoBehaviour
 			backgroundBorder.Commit();
 			
 			var pos = backgroundBorder.transform.localPosition;
-			backgroundBorder.transform.localPosition = new Vector3(pos.x, scrollView.transform.localPosition.y / 2, pos.z);
+			backgroundBorder.transform.localPosition = new Vector3(pos.x, scrollView.transform.localPosition.y, pos.z);
 		}
 
 		foreach(exSprite exs in backgroundSprites)

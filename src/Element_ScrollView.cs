@@ -468,9 +468,7 @@ public class Element_ScrollView : MonoBehaviour
             backgroundBorder.Commit();
 
             var pos = backgroundBorder.transform.localPosition;
-			// Places the frame halfway between the parent origin and the scroll view's y, not at
-			// the view's centre.
-			backgroundBorder.transform.localPosition = new Vector3(pos.x, (scrollView.transform.localPosition.y / 2f), pos.z);
+			backgroundBorder.transform.localPosition = new Vector3(pos.x, scrollView.transform.localPosition.y, pos.z);
 		}
 		
 		foreach (var sprite in backgroundSprites)

@@ -465,7 +465,7 @@ public class Equip_ScrollView : MonoBehaviour {
 			Vector3 bgPos = backgroundBorder.transform.localPosition;
 			backgroundBorder.transform.localPosition = new Vector3(
 				bgPos.x
-				, scrollView.transform.localPosition.y / 2
+				, scrollView.transform.localPosition.y
 				, bgPos.z
 			);
 		}

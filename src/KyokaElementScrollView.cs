@@ -268,9 +268,7 @@ public class KyokaElementScrollView : MonoBehaviour {
 			backgroundBorder.Commit ();
 			
 			Vector3 pos = backgroundBorder.transform.localPosition;
-			// The border's y is set to half of the scroll view's local y rather than to the full
-			// value.
-			backgroundBorder.transform.localPosition = new Vector3( pos.x, scrollView.transform.localPosition.y / 2, pos.z);
+			backgroundBorder.transform.localPosition = new Vector3( pos.x, scrollView.transform.localPosition.y, pos.z);
 		}
 
 		foreach ( exSprite backgroundSprite in backgroundSprites ) {

@@ -515,7 +515,7 @@ public class Recipe_ScrollView : MonoBehaviour
             backgroundBorder.Commit();
 
             var p = backgroundBorder.transform.localPosition;
-            backgroundBorder.transform.localPosition = new Vector3(p.x, scrollView.transform.localPosition.y / 2, p.z);
+            backgroundBorder.transform.localPosition = new Vector3(p.x, scrollView.transform.localPosition.y, p.z);
         }
 
         foreach (exSprite s2 in backgroundSprites)

@@ -293,7 +293,7 @@ public class ShinkaEquipmentScrollView : MonoBehaviour
             backgroundBorder.Commit();
 
             var pos = backgroundBorder.transform.localPosition;
-            backgroundBorder.transform.localPosition = new Vector3(pos.x, scrollView.transform.localPosition.y / 2, pos.z);
+            backgroundBorder.transform.localPosition = new Vector3(pos.x, scrollView.transform.localPosition.y, pos.z);
         }
         // backgroundSprites must be assigned; a null array throws in this loop.
         foreach (var sprite in backgroundSprites)

@@ -285,8 +285,7 @@ public class SlotEquipmentScrollView : MonoBehaviour
             backgroundBorder.Commit();
 
             Vector3 pos = backgroundBorder.transform.localPosition;
-            // Uses half the view's local y rather than the view's own y.
-            backgroundBorder.transform.localPosition = new Vector3(pos.x, scrollView.transform.localPosition.y / 2.0f, pos.z);
+            backgroundBorder.transform.localPosition = new Vector3(pos.x, scrollView.transform.localPosition.y, pos.z);
         }
 
         foreach (var sprite in backgroundSprites)
