@@ -61,8 +61,7 @@ public class SkillControll : MonoBehaviour
 		// The type argument is ignored; camera A always runs.
 		yield return StartCoroutine( UpdateStartCameraA () );
 
-		while (true)
-			yield return null;
+		yield return null;
 	}
 
 	/// <summary>
