@@ -39,8 +39,11 @@ public class SlimeAttackState : StateWithSession
 	{
 		// Damage, sound and animator reset happen on exit, so any state change away from attack
 		// applies the hit.
-		DealDamage(_attackTarget);
-		Owner.Sound.AttackSE();
+		if (_attackTarget)
+		{
+			DealDamage(_attackTarget);
+			Owner.Sound.AttackSE();
+		}
 		Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("Attack"), false);
 		_attackTarget = null;
 		base.OnExit();

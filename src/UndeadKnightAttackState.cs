@@ -51,10 +51,12 @@ public class UndeadKnightAttackState : StateWithSession
 	/// </summary>
 	public override void OnExit ()
 	{
-		DealDamage ( _attackTarget );
+		if ( _attackTarget ) {
+			DealDamage ( _attackTarget );
 
-		Singleton<Sounds>.I.PlayBattleSE(Singleton<Sounds>.I.BattleSE.Player_AttackCut);
-		Owner.Effect.AttackEffect ( _attackTarget.CacheTrans.position );
+			Singleton<Sounds>.I.PlayBattleSE(Singleton<Sounds>.I.BattleSE.Player_AttackCut);
+			Owner.Effect.AttackEffect ( _attackTarget.CacheTrans.position );
+		}
 		Owner.CacheAnimator.SetBool ( AnimatorHashes.GetHash ( "Attack" ), false );
 		_attackTarget = null;
 		base.OnExit ();

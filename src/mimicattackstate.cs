@@ -86,7 +86,10 @@ public class MimicAttackState : StateWithSession
 	{
 		// Damage is dealt when the state exits, so it lands on the next state change rather than
 		// at the bite sound.
-		DealDamage( _attackTarget );
+		if ( _attackTarget )
+		{
+			DealDamage( _attackTarget );
+		}
 
 		Owner.CacheAnimator.SetBool( AnimatorHashes.GetHash( "Attack" ), false );
 		_attackTarget = null;
