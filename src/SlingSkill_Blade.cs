@@ -106,9 +106,9 @@ public class SlingSkill_Blade : SlingSkillBase
 	/// @override
 	public override void Shoot(ICurve curve, int? randomSeed)
 	{
-		// Raised once per shot here; each hit branch and each end-of-flight branch below lowers it
-		// once.
-		this.dcn++;
+		// Raised once per target kind here; each hit branch and each end-of-flight branch below
+		// lowers it once.
+		this.dcn += 2;
 		bool isHitEnemies = false;
 		bool isHitFriend = false;
 
@@ -163,6 +163,16 @@ public class SlingSkill_Blade : SlingSkillBase
 			// hitEnemies and hitFriends now hold the splash queries, so this test runs them once
 			// more before removing the bullet and stopping the tween.
 			if ( hitEnemies.Count() > 0 || hitFriends.Count() > 0 ) {
+				// oncomplete will not run once the tween stops, so kinds not hit in flight get
+				// splash at the curve end here.
+				if ( isHitFriend == false ) {
+					this.GivePower(GetHitFriends(bounceCurve, SPLASH_ATTACK_RADIUS));
+					this.dcn--;
+				}
+				if ( isHitEnemies == false ) {
+					GiveDamage(GetHitEnemies(bounceCurve, SPLASH_ATTACK_RADIUS));
+					this.dcn--;
+				}
 				// 弾削除
 				if ( effect ) {
 					Singleton<EffectManager>.I.DestroyEffect(effect);
