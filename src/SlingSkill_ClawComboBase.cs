@@ -49,9 +49,9 @@ public class SlingSkill_ClawComboBase : SlingSkill_ThrowObject
 			
 			foreach (var enemy in hitEnemies)
 			{
-				// A dead or missing enemy ends this round for every enemy after it in the
-				// sequence, not just itself.
-				if (enemy == null || enemy.IsDead) { break; }
+				// A dead or missing enemy is skipped this round; the enemies after it in the
+				// sequence still take damage.
+				if (enemy == null || enemy.IsDead) { continue; }
 				
 				var damage = CreateSkillDamageOperation(enemy, attackPower, attar_attackPower, GetAttribute());
 				
