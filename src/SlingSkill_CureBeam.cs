@@ -104,8 +104,8 @@ public class SlingSkill_CureBeam : SlingSkillBase
 					chara.Operator.ExecuteOperations(operation);
 				}
 
-				// effect is set to null here so the coroutine does not destroy the same effect a
-				// second time after OnHit returns.
+				// effect is set to null here; the coroutine ends right after OnHit returns, so it
+				// does not destroy the same effect a second time.
 				Singleton<EffectManager>.I.DestroyEffect(effect);
 				effect = null;
 
@@ -153,7 +153,7 @@ public class SlingSkill_CureBeam : SlingSkillBase
 			{
 				Singleton<Sounds>.I.PlaySkillSE(Singleton<Sounds>.I.SkillSE.Skill_Cure);
 				OnHit(hit_objects.First().GetComponent<CharacterBase>(), trans.position);
-				break;
+				yield break;
 			}
 
 			time += Time.deltaTime;
