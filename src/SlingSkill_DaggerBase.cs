@@ -113,6 +113,14 @@ public abstract class SlingSkill_DaggerBase : SlingSkill_Lance {
         {
             effect = new GameObject("Dagger");
         }
+        if (EffectBuffObj == null)
+        {
+            EffectBuffObj = new GameObject("IceDaggerBuffObj");
+        }
+        if (m_EffectPrefab == null)
+        {
+            LoadEffect(DAGGER_PATH);
+        }
         
         if (is_first_pull)
         {
