@@ -52,7 +52,7 @@ public class SlingSkill_DrainBall : SlingSkill_ThrowObject
         {
             if (enemy == null || enemy.IsDead)
             {
-                break;
+                continue;
             }
 
             Operation operation = CreateSkillDamageOperation(enemy, attackPower , attar_attackPower, GetAttribute());
