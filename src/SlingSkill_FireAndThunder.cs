@@ -35,6 +35,7 @@ public class SlingSkill_FireAndThunder : SlingSkillBase
     private float lastChargedRateInSkillTime = 1.0f;
 
     private SlingSkillParameter m_parameter;
+    private HashSet<EffectBase> scaledCloudEffects = new HashSet<EffectBase>();
 
     public override bool IsPullEnable() { return _is_pull_enabled; }
 
@@ -291,9 +292,9 @@ public class SlingSkill_FireAndThunder : SlingSkillBase
         {
             cloudEffect = EffectManager.I.CreateEffect(CLOUD_PATH);
             if(cloudEffect == null) return;
-            // The cloud is scaled once, on creation only. Later frames just move it to follow the
+            // The cloud is scaled once per pooled instance. Later frames just move it to follow the
             // user.
-            AdjustParticleScale(cloudEffect, 2.5f);
+            if(scaledCloudEffects.Add(cloudEffect)) AdjustParticleScale(cloudEffect, 2.5f);
         }
 
         cloudEffect.CacheTrans.position = User.CacheTrans.position;
@@ -372,9 +373,14 @@ public class SlingSkill_FireAndThunder : SlingSkillBase
           var bulletobj = EffectManager.I.CreateEffect (BULLET_EFFECT_PATH);
           var bullatrans = User.WeaponControl.Weapon.transform;
 
-         // If no bolt could be created, this returns with _shootingBullets already raised and
-         // pulling still disabled.
-         if(bulletobj == null) return ;
+         // If no bolt could be created, the attack ends at once and pulling is restored.
+         if(bulletobj == null) {
+             _shootingBullets = 0;
+             _pulling = false;
+             _is_pull_enabled = true;
+             ResetChargeRate();
+             return ;
+         }
 
           bulletobj.CacheTrans.position = bullatrans.position;
           bulletobj.CacheTrans.rotation = User.CacheTrans.rotation;

@@ -47,6 +47,7 @@ public class SlingSkill_FireAndThunderV1 : SlingSkillBase {
 	//Effect
 	private EffectBase chargingAuraEffect;
 	private EffectBase cloudEffect;
+	private HashSet<EffectBase> scaledCloudEffects = new HashSet<EffectBase>();
 	
 	private float skillTime;
 	private Vector3 coreTargetPosition = Vector3.zero;
@@ -381,9 +382,11 @@ public class SlingSkill_FireAndThunderV1 : SlingSkillBase {
 				return;
 			}
 			
-			// Scaled once at creation, because startSize is multiplied and would compound on every
-			// frame. Local simulation keeps the particles moving with the cloud.
-			AdjustParticleScale(cloudEffect, 4.0f);
+			// Scaled once per pooled instance, because startSize is multiplied and would compound on
+			// every reuse. Local simulation keeps the particles moving with the cloud.
+			if (scaledCloudEffects.Add(cloudEffect)) {
+				AdjustParticleScale(cloudEffect, 4.0f);
+			}
 		}
 		
 		// Follows the aimed point each frame at a fixed height of 5.5.
