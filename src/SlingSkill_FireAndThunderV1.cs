@@ -435,8 +435,11 @@ public class SlingSkill_FireAndThunderV1 : SlingSkillBase {
 			Transform weaponTransform = User.WeaponControl.Weapon.transform;
 
 			if (bulletobj == null) {
-				// If the bullet fails to spawn, this returns with _shootingBullets still raised
-				// and _pulling still true, so DontFinishSlingSkill stays true.
+				// If the bullet fails to spawn, the shot count and the pull are released so
+				// DontFinishSlingSkill can turn false and the sling can be pulled again.
+				--_shootingBullets;
+				_pulling = false;
+				_is_pull_enabled = true;
 				return;
 			}
 			
