@@ -123,6 +123,15 @@ public class SlingSkill_GateOfBabylonBase : SlingSkill_Lance
         effect.transform.position = User.CacheTrans.position;
         effect.transform.rotation = Quaternion.LookRotation(GetShootDirection());
 
+        if (EffectBuffObj == null)
+        {
+            EffectBuffObj = new GameObject("IceDaggerBuffObj");
+        }
+        if (m_EffectPrefab == null)
+        {
+            LoadEffect(DAGGER_PATH);
+        }
+
         for (int i = 0; i < daggernum; i++)
         {
             // A dagger is placed only while the pool holds instances. With an empty buffer the
