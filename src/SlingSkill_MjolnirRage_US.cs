@@ -208,6 +208,7 @@ public class SlingSkill_MjolnirRage_US : SlingSkill_PoursSword
         if (currentEffect == null)
         {
             Cancel();
+            return;
         }
 
         _dealingDamage = true;
