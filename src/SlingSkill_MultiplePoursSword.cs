@@ -272,7 +272,7 @@ public class SlingSkill_MultiplePoursSword : SlingSkillBase
 			StartCoroutine(DealDamage(targets, ChargeAttackPower, ChargeAttrAttackPower));
 			if (eff != null)
 			{
-				DestroyEffect(eff, CHARGE_SWORD_DESTROY_TIME);
+				User.InvokeAfterSeconds(CHARGE_SWORD_DESTROY_TIME, () => { Singleton<EffectManager>.I.DestroyEffect(eff); });
 				_pulling = false;
 				_is_pull_enabled = true;
 			}
@@ -357,7 +357,6 @@ public class SlingSkill_MultiplePoursSword : SlingSkillBase
 			}
 		});
 		ht["oncomplete"] = new System.Action(() => {
-			_shootingBullets--;
 			if (oncomplete != null) { oncomplete(bulletobj); }});
 		ht["easetype"] = iTween.EaseType.easeInOutSine;
 		
@@ -459,8 +458,7 @@ public class SlingSkill_MultiplePoursSword : SlingSkillBase
 	{
 		User.InvokeAfterSeconds(time, () => {
 			Singleton<EffectManager>.I.DestroyEffect(effect);
-			// This decrement is paired with the increment in ShootSword, and the charged path also
-			// passes through here on completion.
+			// This decrement is paired with the increment in ShootSword.
 			_shootingBullets--;
 		});
 	}
