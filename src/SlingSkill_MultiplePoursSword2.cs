@@ -364,8 +364,9 @@ public class SlingSkill_MultiplePoursSword2 : SlingSkillBase
 
 			if (eff != null)
 			{
-				// The ring is destroyed after a delay; DestroyEffect also decrements
-				// _shootingBullets even though this path never incremented it.
+				// The ring is destroyed after a delay; DestroyEffect decrements _shootingBullets,
+				// so it is incremented here first.
+				_shootingBullets++;
 				DestroyEffect(eff, CHARGE_SWORD_DESTROY_TIME);
 				_pulling = false;
 				_is_pull_enabled = true;
