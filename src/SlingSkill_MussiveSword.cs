@@ -154,6 +154,9 @@ public class SlingSkill_MussiveSword : SlingSkillBase
 	/// </summary>
 	void AttackBySword (StageObjectBase target, Operation damageOp, int count)
 	{
+		if (count <= 0) {
+			_shooting = false;
+		}
 		for (int i = 0; i < count; i++) {
 
 			var targetBounds = target.GetMaxBounds ();
@@ -172,8 +175,8 @@ public class SlingSkill_MussiveSword : SlingSkillBase
 			effect.transform.position = effect.transform.position - effect.transform.forward * 2;
 
 			var swordController = effect.GetComponent <SwordController> ();
-			// Any blade landing clears the shooting flag; with a count of 0 it is never cleared
-			// here.
+			// Any blade landing clears the shooting flag; with a count of 0 it is cleared
+			// before the loop.
 			System.Action onAttacked = ()=>{
 				_shooting = false;
 			};
