@@ -115,7 +115,7 @@ public class SlingSkill_FireAndThunder : SlingSkillBase
                 // Once skill time has run out, the hold time is reduced by the seconds spent
                 // beyond the converted skill-point time, so the rate reflects only the part of the
                 // hold that fell inside the skill window.
-                return 1.0f + CHARGE_RATE * ((Time.time - _pullingStartTime - (skillTime -User.Status.GetConvertedSkillPointToTime())) / STRONG_CHARGE_TIME);
+                return 1.0f + CHARGE_RATE * Mathf.Min(1.0f, (Time.time - _pullingStartTime - (skillTime -User.Status.GetConvertedSkillPointToTime())) / STRONG_CHARGE_TIME);
             }
 
             // Reached in solo mode when the hold is at least STRONG_CHARGE_TIME with skill time

@@ -184,7 +184,7 @@ public class SlingSkill_FireAndThunderV1 : SlingSkillBase {
                 // Once skill time has run out, the time past the point the converted skill points
                 // could cover is taken off the held time, so charge stops growing from that
                 // moment.
-                return 1.0f + CHARGE_RATE * ((Time.time - _pullingStartTime - (skillTime - (User.Status.GetConvertedSkillPointToTime()))) / STRONG_CHARGE_TIME);
+                return 1.0f + CHARGE_RATE * Mathf.Min(1.0f, (Time.time - _pullingStartTime - (skillTime - (User.Status.GetConvertedSkillPointToTime()))) / STRONG_CHARGE_TIME);
             }
             else
             {

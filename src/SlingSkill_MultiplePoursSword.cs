@@ -88,7 +88,7 @@ public class SlingSkill_MultiplePoursSword : SlingSkillBase
 				// converted is taken off the pull time. Example: pull held 8s, skillTime 6,
 				// converted time 4, STRONG_CHARGE_TIME 10, CHARGE_RATE 2 gives 1 + 2 * (8 - 2) /
 				// 10 = 2.2.
-				return 1 + CHARGE_RATE * ( (Time.time - _pullingStartTime - ( skillTime - User.Status.GetConvertedSkillPointToTime() )) / STRONG_CHARGE_TIME );
+				return 1 + CHARGE_RATE * Mathf.Min( 1.0f, (Time.time - _pullingStartTime - ( skillTime - User.Status.GetConvertedSkillPointToTime() )) / STRONG_CHARGE_TIME );
 			}
 			else
 			{

@@ -123,7 +123,7 @@ public class SlingSkill_MultiplePoursSword2 : SlingSkillBase
 				if (Time.time - _pullingStartTime < STRONG_CHARGE_TIME && User.Status.SkillTime > 0)
 					return 1f + CHARGE_RATE * ((Time.time - _pullingStartTime) / STRONG_CHARGE_TIME);
 				else if (User.Status.SkillTime <= 0)
-					return 1f + CHARGE_RATE * ((Time.time - _pullingStartTime - (skillTime - User.Status.GetConvertedSkillPointToTime())) / STRONG_CHARGE_TIME);
+					return 1f + CHARGE_RATE * Mathf.Min(1f, (Time.time - _pullingStartTime - (skillTime - User.Status.GetConvertedSkillPointToTime())) / STRONG_CHARGE_TIME);
 				else
 					return 1f + CHARGE_RATE;
 			}

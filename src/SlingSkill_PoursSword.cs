@@ -99,7 +99,7 @@ public abstract class SlingSkill_PoursSword : SlingSkillBase
                     // Once skill time has run out, the charge time is reduced by the skill time
                     // used past the converted skill points, so the rate stops counting the
                     // overrun.
-                    return 1.0f + CHARGE_RATE * ((Time.time - _pullingStartTime - (skillTime - User.Status.GetConvertedSkillPointToTime()))/STRONG_CHARGE_TIME);
+                    return 1.0f + CHARGE_RATE * Mathf.Min(1.0f, (Time.time - _pullingStartTime - (skillTime - User.Status.GetConvertedSkillPointToTime()))/STRONG_CHARGE_TIME);
                 } else {
                     return 1.0f + CHARGE_RATE;
                 }
