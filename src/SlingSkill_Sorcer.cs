@@ -84,6 +84,7 @@ public abstract class SlingSkill_Sorcer : SlingSkillBase
         // fields set just above.
         ShootSorcer(sorcer_R);
         ShootSorcer(sorcer_L);
+        PlaySE();
     }
 
     protected virtual void PlaySE()
