@@ -205,9 +205,9 @@ public class SlingSkill_SpreadShield : SlingSkillBase
     float CalculateRate(float dis)
     {
         float rate = 1;
-        // Enemies at or beyond the range get the STRONG_RATE multiplier and nearer ones get 1.
-        // With the defaults, an enemy at distance 3 (squared 9) takes 10 times the damage.
-        if (dis >= STRONG_RANGE)
+        // Enemies at or within the range get the STRONG_RATE multiplier and farther ones get 1.
+        // With the defaults, an enemy at distance 1 (squared 1) takes 10 times the damage.
+        if (dis <= STRONG_RANGE)
         {
             rate = STRONG_RATE;
         }
