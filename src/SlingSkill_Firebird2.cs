@@ -12,6 +12,7 @@ public class SlingSkill_Firebird2 : SlingSkillBase
 	private Object bird_prefab;
 	private int shoot_num = 0;
     private bool shoot_lock = false;
+    private int shoot_serial;
     private readonly string EFFECT_PATH = "Effects/Sling_Skill/prefab/fire_bird_2";
 
 	public override SKILL_LAUNCH_TYPE LaunchType { get { return SKILL_LAUNCH_TYPE.CHARGE_WAIT; } }	// 攻撃の仕方
@@ -62,6 +63,7 @@ public class SlingSkill_Firebird2 : SlingSkillBase
 		// The lock blocks pulling until the interval passes.
 		shoot_num++;
 		shoot_lock = true;
+		var serial = ++shoot_serial;
 		
 		Singleton<Sounds>.I.PlaySkillSE(Singleton<Sounds>.I.SkillSE.Skill_Phenix_Fly);
 		
@@ -116,8 +118,8 @@ public class SlingSkill_Firebird2 : SlingSkillBase
                 // Pulling unlocks after INTERVAL_TIME (1.5 s), but the bird lives for ROAD_TIME
                 // (3.5 s). The gauge ratio is t/1.5, so at t=0.75 it is 0.5, and it passes 1 after
                 // 1.5 s.
-                shoot_lock = t < INTERVAL_TIME;
-                UpdateChargeGauge(t/INTERVAL_TIME, false);
+                if (serial == shoot_serial) shoot_lock = t < INTERVAL_TIME;
+                if (serial == shoot_serial) UpdateChargeGauge(t/INTERVAL_TIME, false);
 				return;
 			});
 			h["easetype"] = iTween.EaseType.linear;
@@ -126,7 +128,7 @@ public class SlingSkill_Firebird2 : SlingSkillBase
 			h["oncomplete"] = (System.Action)delegate()
 			{
 				shoot_num--;
-                shoot_lock = false;
+                if (serial == shoot_serial) shoot_lock = false;
 				GameObject.Destroy(effect);
 				bullet.Clear();
 				return;};

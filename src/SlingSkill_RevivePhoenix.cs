@@ -19,6 +19,7 @@ public class SlingSkill_RevivePhoenix : SlingSkillBase
     /// Blocks pulling until the current bird has flown INTERVAL_TIME seconds.
     /// </summary>
     private bool shoot_lock;
+    private int shoot_serial;
     public override SKILL_LAUNCH_TYPE LaunchType { get { return SKILL_LAUNCH_TYPE.CHARGE_WAIT; } }
     public override SKILL_EFFECT_TYPE EffectType { get { return SKILL_EFFECT_TYPE.DAMAGE; } }
     public override string EFFECT_WORLD_PATH { get{ 
@@ -75,6 +76,7 @@ public class SlingSkill_RevivePhoenix : SlingSkillBase
     {
         shoot_num++;
         shoot_lock = true;
+        var serial = ++shoot_serial;
 
         Sounds.I.PlaySkillSE(Sounds.I.SkillSE.Skill_Phenix_Fly);
 
@@ -106,14 +108,14 @@ public class SlingSkill_RevivePhoenix : SlingSkillBase
         shoot_param["onupdate"] = (System.Action<float>)((t) => {
             // The linear tween value equals elapsed seconds, so with INTERVAL_TIME 1.5 the lock
             // lifts at 1.5 s and the gauge reaches 1 then, before the 2.9 s flight ends.
-            shoot_lock = t < INTERVAL_TIME;
-            UpdateChargeGauge(t / INTERVAL_TIME);
+            if (serial == shoot_serial) shoot_lock = t < INTERVAL_TIME;
+            if (serial == shoot_serial) UpdateChargeGauge(t / INTERVAL_TIME);
         });
         shoot_param["easetype"] = iTween.EaseType.linear;
         shoot_param["oncomplete"] = (System.Action)(() => {
             // The lock is also cleared here, in case INTERVAL_TIME is at least ROAD_TIME.
             shoot_num--;
-            shoot_lock = false;
+            if (serial == shoot_serial) shoot_lock = false;
             EffectManager.I.DestroyEffect(effect);
             bullet.Clear();
         });

@@ -139,6 +139,7 @@ public abstract class SlingSkill_SummonMonster : SlingSkillBase
 		// passed INTERVAL_TIME.
 		shoot_num++;
 		shoot_lock = true;
+		var serial = ++shoot_serial;
 		PlaySE();
         var effect = Instantiate(monster_prefab) as GameObject;
 		
@@ -178,14 +179,14 @@ public abstract class SlingSkill_SummonMonster : SlingSkillBase
             bulletTransform.position = origin_pos + dir_xz * t * SPEED;
 			// With INTERVAL_TIME 1.5, the next shot unlocks 1.5 seconds in and the gauge is full
 			// at that point.
-			shoot_lock = t < INTERVAL_TIME;
-            UpdateChargeGauge(t / INTERVAL_TIME);
+			if (serial == shoot_serial) shoot_lock = t < INTERVAL_TIME;
+            if (serial == shoot_serial) UpdateChargeGauge(t / INTERVAL_TIME);
         });
         ht["easetype"] = iTween.EaseType.linear;
         ht["oncomplete"] = new Action(() =>
         {
 			shoot_num --;
-			shoot_lock = false;
+			if (serial == shoot_serial) shoot_lock = false;
             Destroy(effect);
             bullet.Clear();
         });
@@ -194,6 +195,7 @@ public abstract class SlingSkill_SummonMonster : SlingSkillBase
 	
 	int shoot_num;
 	bool shoot_lock;
+	int shoot_serial;
 	
     public override void Cancel()
     {
