@@ -3,6 +3,7 @@ using System.Collections;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 /// <summary>
@@ -83,6 +84,10 @@ public class SpeechText : MonoBehaviour
             // Without animation the text is shown whole, tags included, and no event or wait tag
             // is run.
             m_TextMesh.text = text;
+            if (ShadowTextMesh != null)
+            {
+                ShadowTextMesh.text = "<color=" + HTMLColorCode(ShadowColor) + ">" + Regex.Replace(text ?? string.Empty, "<[^>]*>", string.Empty) + "</color>";
+            }
             if (OnComplete != null)
             {
                 OnComplete();
@@ -171,7 +176,7 @@ public class SpeechText : MonoBehaviour
                     
                     // The number after "<wait" is seconds; text that float.Parse cannot read
                     // throws and ends the typing.
-                    yield return new WaitForSeconds(float.Parse(args));
+                    yield return new WaitForSeconds(float.Parse(args, CultureInfo.InvariantCulture));
 
                     charListLike.MoveNext(); //ignore tag
                     parsingTagValue += 2;
@@ -265,13 +270,16 @@ public class SpeechText : MonoBehaviour
             tagList = new List<string>();
             charList = new List<string>();
         }
+        else if (OnComplete != null)
+        {
+            OnComplete();
+        }
     }
 
     public string HTMLColorCode(Color color)
     {
-        // Each channel is printed in hex with no padding, so values under 16 come out as one
-        // digit, e.g. 8 gives "8" rather than "08".
-        return "#" + ((int)(color.r * 255)).ToString("X") + ((int)(color.g * 255)).ToString("X") + ((int)(color.b * 255)).ToString("X") + ((int)(color.a * 255)).ToString("X");
+        // Each channel is printed as two hex digits, e.g. 8 gives "08".
+        return "#" + ((int)(color.r * 255)).ToString("X2") + ((int)(color.g * 255)).ToString("X2") + ((int)(color.b * 255)).ToString("X2") + ((int)(color.a * 255)).ToString("X2");
     }
 
     public GameObject TargetObject 
