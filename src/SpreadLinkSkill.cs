@@ -83,6 +83,11 @@ public class SpreadLinkSkill : LinkSkillBase
 
                 // The bullet waits at its start point for Gap seconds before it moves.
                 yield return new WaitForSeconds( Param.Gap );
+                // 待機中に命中してプールへ戻った弾は射出しない
+                if( !effect.gameObject.activeSelf )
+                {
+                    continue;
+                }
                 // 射出
                 ShootBullet(effect.gameObject, effect.transform.position, effect.transform.position + direction * Param.EndPoint);
             }
