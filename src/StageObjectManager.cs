@@ -145,7 +145,7 @@ public class StageObjectManager : MonoBehaviour
 
         // stageObject.IdがnextStageObjectIdを上回っていて、重複しない状態を保ちます。
         // これは共闘の整合性のために必要です.
-        _nextStageObjectId = id + 1;
+        _nextStageObjectId = Math.Max(_nextStageObjectId, id + 1);
 
         _logger.LogDebug("The new stage object `{0}' added.", stageObject);
     }
