@@ -35,12 +35,14 @@ public class State_Battle_BattleEnd : State_Battle_Base {
     /// </summary>
     private string m_ContinueRequestToken = string.Empty;
     private Menu_MultiContinueDialog m_ConfirmDialog;
+    private bool m_HostCountdownStarted = false;
     public State_Battle_BattleEnd() {}
     public override void OnEnter() {
         // The state object is reused, so per-battle fields are reset on every entry.
         friendModel = null;
         m_TalkEventNo = 0;
         m_QuestResult = null;
+        m_HostCountdownStarted = false;
         GUIManager.GetMenu<Menu_FaceInGame>(false).Close();
         GUIManager.GetMenu<Menu_InfoDialog>(false).Close();
         AllSlingUI.I.UpperUI.gameObject.SetActive(false);
@@ -286,7 +288,8 @@ public class State_Battle_BattleEnd : State_Battle_Base {
         });
         continueDialog.ConfirmText = GameString.GetString(Message.Common_msg.CONTINUE_CHECK);
         continueDialog.OpenPanel("None", true);
-        if (Singleton<CoopManager>.I.IsCoop){
+        if (Singleton<CoopManager>.I.IsCoop && !m_HostCountdownStarted){
+            m_HostCountdownStarted = true;
             StartCoroutine("CheckHostContinueTimeForMulti");
         }
     }
@@ -602,9 +605,8 @@ public class State_Battle_BattleEnd : State_Battle_Base {
     }
 
     void ShowLoadingTips() {
-        // m_QuestResult is set only by a result response; the first-battle path passes
-        // dontShowTips so it never reaches this point with null.
-        var text = m_QuestResult.tips;
+        // m_QuestResult is set only by a result response and may still be null here.
+        var text = m_QuestResult != null ? m_QuestResult.tips : null;
         if(!string.IsNullOrEmpty(text)) {
             Singleton<GUIManager>.I.DispLoadingTipsSpecificText(true, text);
         } else {
