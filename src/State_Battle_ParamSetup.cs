@@ -318,9 +318,12 @@ public class State_Battle_ParamSetup : State<BattleManager>
         phase.PlaceNo = model.no;
         phase.PhaseType = (PhaseIconController.PHASE_TYPE) model.phaseType;
         phase.AllowEnemyFirstAttack = model.enemyFirstAttack;
-        // Reads model.reward before the null check below, so a null reward throws here.
-        phase.Money = model.reward.money;
-        phase.Exp = model.reward.experience;
+        // Money and experience are left at their defaults when the reward block is missing.
+        if (model.reward != null)
+        {
+            phase.Money = model.reward.money;
+            phase.Exp = model.reward.experience;
+        }
         phase.Items = new List<ItemModel>();
         if (model.reward != null && model.reward.items != null)
         {
@@ -342,7 +345,10 @@ public class State_Battle_ParamSetup : State<BattleManager>
         phase.ExtraPhaseData = CreatePhaseData(model.ExtraPhase ,extra_phase_count+1);
         phase.turnLimit = model.turnLimit;
         phase.turnType = model.turnType;
-        phase.Equipment = model.reward.equipment;
+        if (model.reward != null)
+        {
+            phase.Equipment = model.reward.equipment;
+        }
 
         WallData wall = new WallData();
         if (model.wall != null)
