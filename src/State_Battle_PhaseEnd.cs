@@ -243,8 +243,8 @@ public class State_Battle_PhaseEnd : State_Battle_Base
 	{
 		Singleton<Sounds>.I.FadeOutBGM(2.0f);
 
-		// Unlike the other paths, this uses VictoryAnimation without a null check.
-		while ( Singleton<BattleManager>.I.VictoryAnimation.IsPlaying() || Singleton<DropItemManager>.I.DropItemLocker.IsLocked ) {
+		// Unlike the other paths, this waits on VictoryAnimation without playing it.
+		while ( ( Singleton<BattleManager>.I.VictoryAnimation != null && Singleton<BattleManager>.I.VictoryAnimation.IsPlaying() ) || Singleton<DropItemManager>.I.DropItemLocker.IsLocked ) {
 			yield return null;
 		}
 
