@@ -10,10 +10,11 @@ using UnityEngine;
 public abstract class State_Character_SubStateManager<TSubState> : State_Monster_SkillAttack
 {
 	/// <summary>
-	/// Null only for a reference-type TSubState; for an enum the default value counts as a previous
-	/// sub-state.
+	/// Null only for a reference-type TSubState; for an enum it holds the default value until the
+	/// first sub-state has run, which _hasLastSubState tells apart.
 	/// </summary>
 	private TSubState _lastSubState;
+	private bool _hasLastSubState;
 	private Dictionary<TSubState, TSubState> _transitions = new Dictionary<TSubState, TSubState>();
 
 	/// <summary>最後に処理されたサブステートを取得する。</summary>
@@ -81,7 +82,7 @@ public abstract class State_Character_SubStateManager<TSubState> : State_Monster
 		if (!forced) {
 			// The table is followed from the last sub-state; when there is no entry for it, the
 			// default is used.
-			if (this._lastSubState != null && this._transitions.ContainsKey(this._lastSubState)) {
+			if (this._hasLastSubState && this._lastSubState != null && this._transitions.ContainsKey(this._lastSubState)) {
 				// 2回目以降はtransitionから取得
 				next = this._transitions[this._lastSubState];
 			}
@@ -95,6 +96,7 @@ public abstract class State_Character_SubStateManager<TSubState> : State_Monster
 		// Recorded only after the sub-state coroutine has finished, so a run that stops part way
 		// keeps the earlier value.
 		this._lastSubState = next;
+		this._hasLastSubState = true;
 		// After each sub-state the owner goes back to waiting.
 		this.Owner.State.Change(Logic_Character_State.STATE.WAIT, true);
 	}
