@@ -64,9 +64,9 @@ public class State_Wolf_Charge : State<CharacterBase> {
 			}
 			
 			while(true) {
-				// The ray runs from the target point back through the owner, so it points behind
-				// the direction of travel.
-				var ray = new Ray(Owner.CacheTrans.position, Owner.CacheTrans.position - targetPoints.Peek());
+				// The ray runs from the owner toward the target point, along the direction of
+				// travel.
+				var ray = new Ray(Owner.CacheTrans.position, targetPoints.Peek() - Owner.CacheTrans.position);
 				var distance = targetPoints.Peek() - Owner.CacheTrans.position;
 				
 				RotateToPoint(targetPoints.Peek());
@@ -82,7 +82,7 @@ public class State_Wolf_Charge : State<CharacterBase> {
 					
 				var sqrProjectedDistances = charas.Select(a => new {
 					prop = a,
-					projection = Vector3.Project(a.hit.point, ray.direction),
+					projection = ray.origin + Vector3.Project(a.hit.point - ray.origin, ray.direction),
 				}).Select(a => new {
 					prop = a,
 					sqrDistance = (a.projection - Owner.CacheTrans.position).sqrMagnitude,
