@@ -146,12 +146,12 @@ public class SubQuestInfoListResult : MonoBehaviour
 				this.m_Anchor.localPosition = localPosition;
 			}
 		}
-		// Indexes m_ItemList by the position in the cached list, so an entry that is not
-		// NowAchieved but hidden would have no matching row.
-		List<SubQuestModel> nowAchievedList = this.m_CachedSubInfoList.FindAll((SubQuestModel info) => !info.NowAchieved);
+		// Indexes m_ItemList by the position in the visible list, so only visible entries that
+		// are not NowAchieved are played.
+		List<SubQuestModel> nowAchievedList = this.m_CachedSubInfoList.FindAll((SubQuestModel info) => !info.NowAchieved && info.IsVisible);
 		nowAchievedList.ForEach(delegate(SubQuestModel un)
 		{
-			base.StartCoroutine(this.m_ItemList[this.m_CachedSubInfoList.IndexOf(un)].PlayEvent(null));
+			base.StartCoroutine(this.m_ItemList[list.IndexOf(un)].PlayEvent(null));
 		});
 	}
 
@@ -214,7 +214,8 @@ public class SubQuestInfoListResult : MonoBehaviour
     /// </summary>
     public IEnumerator Play(Action onComplete)
     {
-        List<SubQuestModel> complete_list = m_CachedSubInfoList.FindAll((SubQuestModel sub) => sub.NowAchieved);
+        List<SubQuestModel> complete_list = m_CachedSubInfoList.FindAll((SubQuestModel sub) => sub.NowAchieved && sub.IsVisible);
+        List<SubQuestModel> visible_list = m_CachedSubInfoList.FindAll((SubQuestModel sub) => sub.IsVisible);
 
         if( (complete_list != null) && (complete_list.Count > 0) )
         {
@@ -227,7 +228,7 @@ public class SubQuestInfoListResult : MonoBehaviour
                 // invokes it keeps the wait loop running forever.
                 Action action = () => { --complete_cnt; Singleton<Sounds>.I.PlayBattleSE(Singleton<Sounds>.I.BattleSE.Player_GetItem); };
                 
-                StartCoroutine(m_ItemList[m_CachedSubInfoList.IndexOf(sub)].PlayEvent(action));
+                StartCoroutine(m_ItemList[visible_list.IndexOf(sub)].PlayEvent(action));
             }
 
             while (true)
