@@ -42,7 +42,7 @@ public class SyncPoint<T> where T:Coop_Model_SyncPoint
 	public void Start(Func<T> createmodel, Action<T> onreceived, Action oncomplete, bool is_sender, float timeout_time=60, Action ondisconnect=null)
 	{
         // Wraps the callback so the connecting indicator is hidden before the caller's code runs.
-        // A null callback still throws once this wrapper runs.
+        // A null callback is skipped once this wrapper runs.
         var new_oncomplete = oncomplete;
         oncomplete = () =>
         {
@@ -51,7 +51,10 @@ public class SyncPoint<T> where T:Coop_Model_SyncPoint
                 GUIManager.I.DispConnecting(false);
             }
             
-            new_oncomplete();
+            if (new_oncomplete != null)
+            {
+                new_oncomplete();
+            }
         };
 
 		// 送信データを作る
