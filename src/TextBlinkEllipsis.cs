@@ -56,11 +56,11 @@ public class TextBlinkEllipsis : MonoBehaviour
     {
         StopAllCoroutines();
         // Restores the text without dots, so the next StartBlink reads a clean base.
-        textMesh.text = baseText;
+        if (baseText != null) textMesh.text = baseText;
     }
     void OnDestroy()
     {
-        textMesh.text = baseText;
+        if (baseText != null) textMesh.text = baseText;
     }
 
     /// <summary>
