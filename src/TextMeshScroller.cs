@@ -123,7 +123,7 @@ public class TextMeshScroller : MonoBehaviour
 			transform.localPosition += velocity * m_SpeedRate * Time.deltaTime;
 
 			{
-				var textPos = m_Text.transform.localPosition;
+				var textPos = transform.localPosition;
 
 				// Once the text's right edge passes the start position it jumps to the respawn
 				// offset and the pause interval restarts.
