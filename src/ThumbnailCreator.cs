@@ -80,12 +80,12 @@ public class ThumbnailCreator : MonoBehaviour
 		// カメラ位置調整
 		camera.transform.parent = target.transform.FindChildByName("Head").transform;
 		
-		// Setting local scale to the inverse of world scale brings the target to unit size so
-		// every thumbnail is framed alike.
+		// Dividing local scale by world scale brings the target to unit size so every thumbnail
+		// is framed alike.
 		target.transform.localScale = new Vector3(
-			1 / target.transform.lossyScale.x,
-			1 / target.transform.lossyScale.y,
-			1 / target.transform.lossyScale.z
+			target.transform.localScale.x / target.transform.lossyScale.x,
+			target.transform.localScale.y / target.transform.lossyScale.y,
+			target.transform.localScale.z / target.transform.lossyScale.z
 		);
 		
 		var animator = target.GetComponentInChildren<Animator>();
@@ -133,7 +133,7 @@ public class ThumbnailCreator : MonoBehaviour
 	{
 		var bakLayer = target.layer;
 		
-		// The render texture has a 24-bit depth buffer and is not released here.
+		// The render texture has a 24-bit depth buffer and is released once the pixels are read.
 		var rt = new RenderTexture((int)Size.x, (int)Size.y, 24);
 		
 		base.camera.targetTexture = rt;   // 出力先のRenderTextureを変更
@@ -146,6 +146,11 @@ public class ThumbnailCreator : MonoBehaviour
 		// ReadPixels copies from the active render texture, so it must be set just before.
 		texture.ReadPixels(new Rect(0, 0, rt.width, rt.height), 0, 0);
 		texture.Apply();
+		
+		base.camera.targetTexture = null;
+		RenderTexture.active = null;
+		rt.Release();
+		Destroy(rt);
 		
 		target.SetLayer(bakLayer);
 
