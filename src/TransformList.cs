@@ -60,7 +60,7 @@ public class TransformList: MonoBehaviour
 	private void GetChild (Transform check_root)
 	{
 		int ChildCount = check_root.GetChildCount ();
-		m_DictList.Add (check_root.name, check_root);
+		if (!m_DictList.ContainsKey (check_root.name)) m_DictList.Add (check_root.name, check_root);
 
 		if (ChildCount > 0) {
 			for (int i = 0; i < ChildCount; ++i) {
