@@ -235,8 +235,8 @@ public class TutorialManager : Singleton<TutorialManager>
         if (CurrentQueue.targetPhaseID >= 0)
         {
             // Drops steps whose phase has already passed; a later step with a negative phase stops
-            // the loop because the current phase is never lower than it.
-            while (battleManager.CurrentPhaseId > CurrentQueue.targetPhaseID)
+            // the loop.
+            while (CurrentQueue.targetPhaseID >= 0 && battleManager.CurrentPhaseId > CurrentQueue.targetPhaseID)
             {
                 tutorialParams.Dequeue();
                 if (CurrentQueue == null) break;//必要かどうか意識する
@@ -830,7 +830,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
             // Starting here while another enqueued tutorial is already at the front would show the
             // front step, not this one.
-            if (tutorial.ShowImmedietely())
+            if (tutorial.ShowImmedietely() && !this.IsRunning)
             {
                 this.IsRunning = true;
                 this.DisposeCurrentQueue();
