@@ -32,6 +32,10 @@ public class UIEventEffectHolder : MonoBehaviour
 		var effects = animationEffect.GetEffectAssetPaths()
 			.ConvertAll(
 				p => Instantiate(Resources.Load(p, typeof(GameObject))) as GameObject);
+		if (setParentLayer)
+		{
+			effects.ForEach(e => e.SetLayer(gameObject.layer));
+		}
 		
 		ShowEffectImpl(animationEffect, destroyOnAnimationFinished, effects);
 	}
