@@ -529,7 +529,7 @@ public class UITutorialManager : Singleton<UITutorialManager>
 
             return isCameraView;
         }
-        else if(isOpen && !string.IsNullOrEmpty(Current.targetMenuName))
+        else if(isOpen && Current != null && !string.IsNullOrEmpty(Current.targetMenuName))
         {
             // Without a previous controller the menu is looked up by the new step's
             // targetMenuName, after the same wait as the step being left.
@@ -721,6 +721,7 @@ public class UITutorialManager : Singleton<UITutorialManager>
                 bool nto = Current.isTalkeToNext;
                 bool iar = Current.isArrow;
                 bool is_btn = !string.IsNullOrEmpty(Current.targetButtonName);
+                bool olb = Current.onEndRequestAPILoginbonus;
 
                 // The dialog is moved to the step's offsets and depth before opening;
                 // CloseTutObjects later puts it back to the defaults.
@@ -769,7 +770,7 @@ public class UITutorialManager : Singleton<UITutorialManager>
                         {
                             // A login bonus request set on the step is checked only when a
                             // talk-only step closes.
-                            if (Current.onEndRequestAPILoginbonus)
+                            if (olb)
                             {
                                 GUIManager.GetMenu<Menu_LoginBonus>(false).CheckToOpen();
                             }
@@ -913,7 +914,7 @@ public class UITutorialManager : Singleton<UITutorialManager>
 
                         // On the gousei list the target is the item worn in position 1 by the
                         // first leader character.
-                        for (int i = 0; i < charas.Length; i++)
+                        for (int i = 0; charas != null && i < charas.Length; i++)
                         {
                             if (sc != null) { break; }
                             if (!charas[i].leader) { continue; }
@@ -1467,19 +1468,19 @@ public class UITutorialManager : Singleton<UITutorialManager>
             switch (anckor)
             {
                 case exPlane.Anchor.TopLeft:
-                case exPlane.Anchor.TopCenter:
-                case exPlane.Anchor.TopRight:
-                    pos.y += 0;
-                    break;
                 case exPlane.Anchor.MidLeft:
-                case exPlane.Anchor.MidCenter:
-                case exPlane.Anchor.MidRight:
-                    pos.y += zz / 2;
-                    break;
                 case exPlane.Anchor.BotLeft:
+                    pos.x += xx / 2;
+                    break;
+                case exPlane.Anchor.TopCenter:
+                case exPlane.Anchor.MidCenter:
                 case exPlane.Anchor.BotCenter:
+                    pos.x += 0;
+                    break;
+                case exPlane.Anchor.TopRight:
+                case exPlane.Anchor.MidRight:
                 case exPlane.Anchor.BotRight:
-                    pos.y += zz;
+                    pos.x -= xx / 2;
                     break;
             }
 
