@@ -251,8 +251,8 @@ public class SubQuestModel
     }
 
     /// <summary>
-    /// As written, a sub quest is hidden only when its view status matches neither listed value and
-    /// it is not complete.
+    /// A sub quest that is not complete is shown only when it is always visible, or when it is
+    /// invisible until achieved and has just been achieved.
     /// </summary>
     public bool IsVisible
     {
@@ -265,7 +265,7 @@ public class SubQuestModel
 
             if (this.viewStatus == (int)ViewStatus.INVISIBLE_UNTIL_ACHIEVED)
             {
-                return true;
+                return this.NowAchieved;
             }
 
             if (this.viewStatus == (int)ViewStatus.ALWAYS_VISIBLE)
