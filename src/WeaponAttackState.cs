@@ -807,8 +807,11 @@ public abstract class WeaponAttackState : State<CharacterBase>, ICollisionDetect
         float org_distance = battle_camera.Distance;
         float timer = 0;
 
-        this.EffectPlayer.PlayEffectOneShot(WeaponAttackEffectID.ComboLink_Hand, Vector3.zero);
-        this.EffectPlayer.PlayEffectOneShot(WeaponAttackEffectID.ComboLink_Floor, Vector3.zero);
+        if (EffectPlayer)
+        {
+            this.EffectPlayer.PlayEffectOneShot(WeaponAttackEffectID.ComboLink_Hand, Vector3.zero);
+            this.EffectPlayer.PlayEffectOneShot(WeaponAttackEffectID.ComboLink_Floor, Vector3.zero);
+        }
         // Zooms in by up to 6 units over 0.15 seconds, holds for 0.45 seconds, then releases the
         // override.
         while (timer <= 0.15f)
