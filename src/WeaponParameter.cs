@@ -166,7 +166,7 @@ public class WeaponParameter
 			return result;
 		}
 		// Keeps only skills whose class name resolves to a subclass of SlingSkillBase, keyed by
-		// the runtime type; two skills of the same type make ToDictionary throw.
+		// the resolved type; two skills of the same type make ToDictionary throw.
 		return (from skill in Skills
 				select new { 
 	skill = skill, 
@@ -174,7 +174,7 @@ public class WeaponParameter
 } into a
 		where a.type != null
 		where a.type.IsSubclassOf(typeof(SlingSkillBase))
-		select a.skill).ToDictionary((SkillModel skill) => skill.GetType());
+		select a).ToDictionary(x => x.type, x => x.skill);
 	}
 
 	public WeaponParameter()
