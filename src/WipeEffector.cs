@@ -159,11 +159,14 @@ public class WipeEffector : MonoBehaviour
 			Initialize ();
 		}
 
-		// Stored before the stop below, so that stop's completion already runs the new callback.
-		this.onComplete = onComplete;
+		// The earlier callback is cleared first, so the stop below does not run it again.
+		this.onComplete = null;
 
 		// 念のために止めてから.
 		OnStop ();
+
+		// Stored after the stop above, so the new callback runs only when this wipe completes.
+		this.onComplete = onComplete;
 
 		// 境界情報を作る.
 		SetMeshBounds ();
@@ -277,10 +280,10 @@ public class WipeEffector : MonoBehaviour
 		// Reverse sweeps from the base up to the top; otherwise from the top down to the base.
 		if (reverse) {
 			// バウンド内の最高値を探し.
-			endOffset = GetHighestHeight ();
+			endOffset = GetHighestHeight () - this.transform.position.y;
 			startOffset = 0.0f;
 		} else {
-			startOffset = GetHighestHeight ();
+			startOffset = GetHighestHeight () - this.transform.position.y;
 			endOffset = 0.0f;
 		}
 	}
