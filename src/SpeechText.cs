@@ -84,10 +84,7 @@ public class SpeechText : MonoBehaviour
             // Without animation the text is shown whole, tags included, and no event or wait tag
             // is run.
             m_TextMesh.text = text;
-            if (ShadowTextMesh != null)
-            {
-                ShadowTextMesh.text = "<color=" + HTMLColorCode(ShadowColor) + ">" + Regex.Replace(text ?? string.Empty, "<[^>]*>", string.Empty) + "</color>";
-            }
+            SetShadowText(text ?? string.Empty);
             if (OnComplete != null)
             {
                 OnComplete();
@@ -227,13 +224,7 @@ public class SpeechText : MonoBehaviour
                         m_TextMesh.text = string.Join(string.Empty, currentTextBuffer.ToArray()); // Attach '>'
                     }
 
-                    if (ShadowTextMesh != null)
-                    {
-                        // The shadow gets the plain text in ShadowColor, so it stays one colour
-                        // whatever tags the main text uses.
-                        var shadow = Regex.Replace(m_TextMesh.text, "<[^>]*>", string.Empty);
-                        ShadowTextMesh.text = "<color=" + HTMLColorCode(ShadowColor) + ">" + shadow + "</color>";
-                    }
+                    SetShadowText(m_TextMesh.text);
 
                     if (onTyped != null)
                     {
@@ -273,6 +264,17 @@ public class SpeechText : MonoBehaviour
         else if (OnComplete != null)
         {
             OnComplete();
+        }
+    }
+
+    void SetShadowText(string text)
+    {
+        if (ShadowTextMesh != null)
+        {
+            // The shadow gets the plain text in ShadowColor, so it stays one colour
+            // whatever tags the main text uses.
+            var shadow = Regex.Replace(text, "<[^>]*>", string.Empty);
+            ShadowTextMesh.text = "<color=" + HTMLColorCode(ShadowColor) + ">" + shadow + "</color>";
         }
     }
 
