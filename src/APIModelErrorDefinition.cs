@@ -79,8 +79,7 @@ public static class APIModelErrorDefinition
 		// registered type.
 		dictionary.Add(typeof(ChangeAvaterModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_CHARA_NAME_TOO_LONG:
 			case ErrorCode.ERR_CHARA_INVALID_FACE_VALUE:
@@ -102,8 +101,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(CompoModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_EQUIPMENT_COMPO_LACK_MONEY || errorCode2 == ErrorCode.ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH || errorCode2 == ErrorCode.ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT || errorCode2 == ErrorCode.ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND || errorCode2 == ErrorCode.ERR_EQUIPMENT_COMPO_BASE_IS_NOT_OWN_BASE || errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_EQUIPMENT_COMPO_ALREADY)
+			if (errorCode == ErrorCode.ERR_EQUIPMENT_COMPO_LACK_MONEY || errorCode == ErrorCode.ERR_EQUIPMENT_COMPO_MATERIAL_NOT_ENOUGH || errorCode == ErrorCode.ERR_EQUIPMENT_COMPO_CANNOT_EVOLVE_EQUIPMENT || errorCode == ErrorCode.ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND || errorCode == ErrorCode.ERR_EQUIPMENT_COMPO_BASE_IS_NOT_OWN_BASE || errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_EQUIPMENT_COMPO_ALREADY)
 			{
 				return true;
 			}
@@ -111,8 +109,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(ContinueResultModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_QUEST_LACK_GOLD || errorCode2 == ErrorCode.ERR_QUEST_NOT_EXIST_QUEST_DATA || errorCode2 == ErrorCode.ERR_COOP_CONTINUE_CAN_NOT_CONTINUE_IN_NOT_BATTLE || errorCode2 == ErrorCode.ERR_COOP_CONTINUE_NOT_OWNER || errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY)
+			if (errorCode == ErrorCode.ERR_QUEST_LACK_GOLD || errorCode == ErrorCode.ERR_QUEST_NOT_EXIST_QUEST_DATA || errorCode == ErrorCode.ERR_COOP_CONTINUE_CAN_NOT_CONTINUE_IN_NOT_BATTLE || errorCode == ErrorCode.ERR_COOP_CONTINUE_NOT_OWNER || errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY)
 			{
 				return true;
 			}
@@ -120,8 +117,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(CoopFindModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_COOP_FIND_ALREADY_CANCELED:
 			case ErrorCode.ERR_COOP_FIND_ALREADY_BATTLE_WITH_OTHER:
@@ -138,8 +134,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(CoopNodeGetModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY)
+			if (errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY)
 			{
 				return true;
 			}
@@ -147,8 +142,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(EquipmentReduceModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_EQUIPMENT_REDUCE_NOT_EXIST:
 			case ErrorCode.ERR_EQUIPMENT_REDUCE_ALREADY:
@@ -162,8 +156,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(EvolveModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_EQUIPMENT_COMPO_BASE_IS_NOT_FOUND:
 			case ErrorCode.ERR_EQUIPMENT_COMPO_BASE_IS_NOT_OWN_BASE:
@@ -179,8 +172,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(ExtendBoxModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_GOLD_LACK_GOLD:
 			case ErrorCode.ERR_GOLD_ALREADY_FULL_ACTION:
@@ -194,8 +186,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(FriendSearchModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_FRIEND_EMPTY_CODE || errorCode2 == ErrorCode.ERR_FRIEND_NOT_EXIST_INVITE_CODE || errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_FRIEND_CANNOT_FOLLOW_MYSELF)
+			if (errorCode == ErrorCode.ERR_FRIEND_EMPTY_CODE || errorCode == ErrorCode.ERR_FRIEND_NOT_EXIST_INVITE_CODE || errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_FRIEND_CANNOT_FOLLOW_MYSELF)
 			{
 				return true;
 			}
@@ -203,8 +194,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(FriendsModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_FRIEND_CANNOT_FOLLOW_MYSELF:
 			case ErrorCode.ERR_FRIEND_NOT_EXIST_USER:
@@ -219,8 +209,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(GachaDrawModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_GACHA_INVALID_TOKEN:
 			case ErrorCode.ERR_GACHA_DRAW_LACK_GOLD:
@@ -236,8 +225,7 @@ public static class APIModelErrorDefinition
 		// one leaves the other unchanged.
 		dictionary.Add(typeof(GoldUseModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_GOLD_LACK_GOLD:
 			case ErrorCode.ERR_GOLD_ALREADY_FULL_ACTION:
@@ -251,8 +239,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(InviteCodeModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_USER_ALREADY_EXIST_INVITE_CODE:
 			case ErrorCode.ERR_USER_CODE_IS_TOO_SHORT:
@@ -267,8 +254,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(ItemSellModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_ITEM_NOT_ENOUGH:
 			case ErrorCode.ERR_ITEM_NOT_EXIST:
@@ -283,8 +269,7 @@ public static class APIModelErrorDefinition
 		// accepts them, not only this one.
 		dictionary.Add(typeof(LoginModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_MAINTENANCE:
 			case ErrorCode.ERR_UPDATE_FORCE:
@@ -296,8 +281,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(MessageListModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_MESSAGE_BODY_TOO_LONG || errorCode2 == ErrorCode.ERR_MESSAGE_NOT_TO_USER || errorCode2 == ErrorCode.ERR_MESSAGE_NG_WORD || errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_USER_INVALID_NAME)
+			if (errorCode == ErrorCode.ERR_MESSAGE_BODY_TOO_LONG || errorCode == ErrorCode.ERR_MESSAGE_NOT_TO_USER || errorCode == ErrorCode.ERR_MESSAGE_NG_WORD || errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_USER_INVALID_NAME)
 			{
 				return true;
 			}
@@ -305,8 +289,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(PresentAcceptResultModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_PRESENT_NOT_EXIST_PRESENT:
 			case ErrorCode.ERR_PRESENT_NOT_MY_PRESENT:
@@ -319,8 +302,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(QuestResultModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_QUEST_NOT_EXIST_QUEST_DATA || errorCode2 == ErrorCode.ERR_QUEST_NO_RESULT_PARAM || errorCode2 == ErrorCode.ERR_QUEST_NOT_SUPPORT_PARAM || errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY)
+			if (errorCode == ErrorCode.ERR_QUEST_NOT_EXIST_QUEST_DATA || errorCode == ErrorCode.ERR_QUEST_NO_RESULT_PARAM || errorCode == ErrorCode.ERR_QUEST_NOT_SUPPORT_PARAM || errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY)
 			{
 				return true;
 			}
@@ -331,8 +313,7 @@ public static class APIModelErrorDefinition
 		// known for this request and shown as a plain notice.
 		dictionary.Add(typeof(ResponseModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_REGISTER_SLINGSHOT_ACCOUNT_NOT_INPUT_EMAIL:
 			case ErrorCode.ERR_REGISTER_SLINGSHOT_ACCOUNT_NOT_INPUT_PASSWORD:
@@ -377,8 +358,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(ResultOnlyModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_FRIEND_CANNOT_FOLLOW_MYSELF:
 			case ErrorCode.ERR_FRIEND_NOT_EXIST_USER:
@@ -398,8 +378,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(SerialsModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_SERIAL_EMPTY_ID || errorCode2 == ErrorCode.ERR_SERIAL_EMPTY_CODE || errorCode2 == ErrorCode.SERIAL_NOT_INPUT_PERIOD || errorCode2 == ErrorCode.SERIAL_INPUT_LOCK || errorCode2 == ErrorCode.SERIAL_CODE_IS_INVALID || errorCode2 == ErrorCode.SERIAL_CODE_IS_ALREADY_USED || errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_SERIAL_REWARD_DATA)
+			if (errorCode == ErrorCode.ERR_SERIAL_EMPTY_ID || errorCode == ErrorCode.ERR_SERIAL_EMPTY_CODE || errorCode == ErrorCode.SERIAL_NOT_INPUT_PERIOD || errorCode == ErrorCode.SERIAL_INPUT_LOCK || errorCode == ErrorCode.SERIAL_CODE_IS_INVALID || errorCode == ErrorCode.SERIAL_CODE_IS_ALREADY_USED || errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_SERIAL_REWARD_DATA)
 			{
 				return true;
 			}
@@ -407,8 +386,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(UserBattleModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_QUEST_ALREADY_CLOSE_QUEST || errorCode2 == ErrorCode.ERR_QUEST_BOX_OVERFLOW || errorCode2 == ErrorCode.ERR_QUEST_APK_VERSION_OLD || errorCode2 == ErrorCode.ERR_QUEST_NOT_EXIST || errorCode2 == ErrorCode.ERR_QUEST_CANNOT_PLAY_QUEST || errorCode2 == ErrorCode.ERR_QUEST_LACK_ACTION || errorCode2 == ErrorCode.ERR_COOP_CHECK_NOT_APPLIED || errorCode2 == ErrorCode.ERR_COOP_CHECK_LACK_ACTION || errorCode2 == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY || errorCode2 == ErrorCode.ERR_COOP_PLAYING || errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED)
+			if (errorCode == ErrorCode.ERR_QUEST_ALREADY_CLOSE_QUEST || errorCode == ErrorCode.ERR_QUEST_BOX_OVERFLOW || errorCode == ErrorCode.ERR_QUEST_APK_VERSION_OLD || errorCode == ErrorCode.ERR_QUEST_NOT_EXIST || errorCode == ErrorCode.ERR_QUEST_CANNOT_PLAY_QUEST || errorCode == ErrorCode.ERR_QUEST_LACK_ACTION || errorCode == ErrorCode.ERR_COOP_CHECK_NOT_APPLIED || errorCode == ErrorCode.ERR_COOP_CHECK_LACK_ACTION || errorCode == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY || errorCode == ErrorCode.ERR_COOP_PLAYING || errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED)
 			{
 				return true;
 			}
@@ -416,8 +394,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(UserLobbyApplyModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_COOP_APPLY_ERR_MY:
 			case ErrorCode.ERR_COOP_APPLY_ERR_ALREADY_PLAYING:
@@ -433,8 +410,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(UserLobbyCharasModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY)
+			if (errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY)
 			{
 				return true;
 			}
@@ -442,8 +418,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(UserLobbyGuestCancelModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY || errorCode2 == ErrorCode.ERR_COOP_CANCEL_CAN_NOT_CANCEL_OWNER)
+			if (errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY || errorCode == ErrorCode.ERR_COOP_CANCEL_CAN_NOT_CANCEL_OWNER)
 			{
 				return true;
 			}
@@ -451,8 +426,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(UserLobbyListModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY || errorCode2 == ErrorCode.ERR_COOP_CHECK_LACK_ACTION)
+			if (errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_COOP_SEARCH_NOT_FOUND_LOBBY || errorCode == ErrorCode.ERR_COOP_CHECK_LACK_ACTION)
 			{
 				return true;
 			}
@@ -460,8 +434,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(UserLobbyModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_COOP_APPLY_ERR_MY:
 			case ErrorCode.ERR_COOP_APPLY_ERR_ALREADY_PLAYING:
@@ -476,8 +449,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(UserMyModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_USER_EMPTY_DEVICE_ID:
 			case ErrorCode.ERR_USER_INVALID_NAME:
@@ -496,8 +468,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(UserSettingModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_USERSETTING_EMPTY_PASSWORD:
 			case ErrorCode.ERR_USERSETTING_INVALID_PASSWORD:
@@ -525,8 +496,7 @@ public static class APIModelErrorDefinition
 		// CommonErrorDefinition.
 		dictionary.Add(typeof(CanPurchaseModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_GOLD_SAFETY_LOCK_PASSWORD_IS_NOT_VALID || errorCode2 == ErrorCode.ERR_GOLD_CHARGE_IS_NOT_ENABLED || errorCode2 == ErrorCode.ERR_GOLD_OVER_LIMIT_OF_CHARGE || errorCode2 == ErrorCode.ERR_GOLD_OVER_LIMITTER_OVERUSE)
+			if (errorCode == ErrorCode.ERR_GOLD_SAFETY_LOCK_PASSWORD_IS_NOT_VALID || errorCode == ErrorCode.ERR_GOLD_CHARGE_IS_NOT_ENABLED || errorCode == ErrorCode.ERR_GOLD_OVER_LIMIT_OF_CHARGE || errorCode == ErrorCode.ERR_GOLD_OVER_LIMITTER_OVERUSE)
 			{
 				return true;
 			}
@@ -536,8 +506,7 @@ public static class APIModelErrorDefinition
 		// fall-through in the other entries.
 		dictionary.Add(typeof(FollowModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_FRIEND_CANNOT_FOLLOW_MYSELF:
 			case ErrorCode.ERR_FRIEND_NOT_EXIST_USER:
@@ -553,8 +522,7 @@ public static class APIModelErrorDefinition
 		// appears in both.
 		dictionary.Add(typeof(UnfollowModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_FRIEND_NOT_EXIST_USER:
 			case ErrorCode.ERR_FRIEND_NOT_FOLLOW:
@@ -582,8 +550,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(ElementEquipResultModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_ELEMENT_EQUIPMENT_PARAM_NOTHING_USER_EQUIPMENT_ID:
 			case ErrorCode.ERR_ELEMENT_EQUIPMENT_PARAM_NOTHING_ELEMENT_ID:
@@ -604,8 +571,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(ElementEvolveResultModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_ELEMENT_EVOLVE_PARAM_NOTHING_ELEMENT_ID:
 			case ErrorCode.ERR_ELEMENT_EVOLVE_ELEMENT_NOTHING:
@@ -620,8 +586,7 @@ public static class APIModelErrorDefinition
 		// itself. Without it, IsKnownError would return false even for timeouts on this type.
 		dictionary.Add(typeof(EquipmentFavoriteModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT:
 			case ErrorCode.ERR_UNCONNECTED:
@@ -631,8 +596,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(CoopInviteModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_MUTUAL_INVITE_REQ_PARAM_EMPTY:
 			case ErrorCode.ERR_MUTUAL_INVITE_TO_USER_LOW_VERSION:
@@ -646,8 +610,7 @@ public static class APIModelErrorDefinition
 		// is what makes them known.
 		dictionary.Add(typeof(FriendStatusModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT:
 			case ErrorCode.ERR_UNCONNECTED:
@@ -659,8 +622,7 @@ public static class APIModelErrorDefinition
 		// is what makes them known.
 		dictionary.Add(typeof(EquipmentShowDetailModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT:
 			case ErrorCode.ERR_UNCONNECTED:
@@ -672,8 +634,7 @@ public static class APIModelErrorDefinition
 		// each one has to be edited on its own.
 		dictionary.Add(typeof(FacebookLoginModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_USER_EMPTY_FACEBOOK_ACCOUNT)
+			if (errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_USER_EMPTY_FACEBOOK_ACCOUNT)
 			{
 				return true;
 			}
@@ -681,8 +642,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(FacebookPresentModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_USER_EMPTY_FACEBOOK_ACCOUNT)
+			if (errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_USER_EMPTY_FACEBOOK_ACCOUNT)
 			{
 				return true;
 			}
@@ -690,8 +650,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(FacebookListModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_USER_EMPTY_FACEBOOK_ACCOUNT)
+			if (errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_USER_EMPTY_FACEBOOK_ACCOUNT)
 			{
 				return true;
 			}
@@ -699,8 +658,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(FacebookAcceptModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_USER_EMPTY_FACEBOOK_ACCOUNT)
+			if (errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_USER_EMPTY_FACEBOOK_ACCOUNT)
 			{
 				return true;
 			}
@@ -708,8 +666,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(FacebookRequestModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			if (errorCode2 == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode2 == ErrorCode.ERR_UNCONNECTED || errorCode2 == ErrorCode.ERR_USER_EMPTY_FACEBOOK_ACCOUNT)
+			if (errorCode == ErrorCode.ERR_API_REQUEST_CONNECTION_TIMEOUT || errorCode == ErrorCode.ERR_UNCONNECTED || errorCode == ErrorCode.ERR_USER_EMPTY_FACEBOOK_ACCOUNT)
 			{
 				return true;
 			}
@@ -717,8 +674,7 @@ public static class APIModelErrorDefinition
 		});
 		dictionary.Add(typeof(ConsumableUseModel), delegate(ErrorCode errorCode)
 		{
-			ErrorCode errorCode2 = errorCode;
-			switch (errorCode2)
+			switch (errorCode)
 			{
 			case ErrorCode.ERR_CONSUMABLE_USE_NOTHING_RECOVERY_ITEM:
 			case ErrorCode.ERR_CONSUMABLE_USE_ITEM_NOT_ENOUGH:
