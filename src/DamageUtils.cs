@@ -31,33 +31,33 @@ public static class DamageUtils
 			int resistance = defender.resistance.GetResistance(AttackAttributes.Gravity);
 			// Bit 31 lets the hit ignore full gravity resistance, bit 30 lets it hit a defender at
 			// 1 HP or less, and bit 29 scales from defMaxHP instead of current HP.
-			bool flag = (attackInfo.flag & int.MinValue) != 0;
-			bool flag2 = (attackInfo.flag & 1073741824) != 0;
-			bool flag3 = (attackInfo.flag & 536870912) != 0;
+			bool ignoresFullResistance = (attackInfo.flag & int.MinValue) != 0;
+			bool hitsAtOneHP = (attackInfo.flag & 1073741824) != 0;
+			bool scalesFromMaxHP = (attackInfo.flag & 536870912) != 0;
 			long baseDamage;
-			if ((resistance >= 100 && !flag) || (defender.HP <= 1f && !flag2))
+			if ((resistance >= 100 && !ignoresFullResistance) || (defender.HP <= 1f && !hitsAtOneHP))
 			{
 				baseDamage = 0L;
 			}
 			else
 			{
-				float num = attackInfo.AttackAttributesValue;
-				baseDamage = (long)((double)((!flag3) ? defender.HP : attackInfo.defMaxHP) * (double)num);
+				float gravityRate = attackInfo.AttackAttributesValue;
+				baseDamage = (long)((double)((!scalesFromMaxHP) ? defender.HP : attackInfo.defMaxHP) * (double)gravityRate);
 			}
 			return new DamageResult
 			{
 				BaseDamage = baseDamage
 			};
 		}
-		double num2 = defender.Defense;
-		double num3 = attackInfo.Attack;
+		double defense = defender.Defense;
+		double attack = attackInfo.Attack;
 		bool isCritical;
 		// The hit is critical when the attack direction is within 90 degrees of the defender's
 		// facing, meaning it comes from behind.
 		if (!attackInfo.NoCritical && IsPhysicalAttack(attackInfo.Attributes) && attackInfo.Direction.HasValue && Vector3.Angle(attackInfo.Direction.Value, defender.Direction) <= 90f)
 		{
 			isCritical = true;
-			num3 *= Mathf.Max(attacker.CriticalMultiplier, 1f);
+			attack *= Mathf.Max(attacker.CriticalMultiplier, 1f);
 		}
 		else
 		{
@@ -73,39 +73,39 @@ public static class DamageUtils
 		}
 		if (defender.NoDamage)
 		{
-			DamageResult result2 = default(DamageResult);
-			result2.IsCritical = isCritical;
-			return result2;
+			DamageResult result = default(DamageResult);
+			result.IsCritical = isCritical;
+			return result;
 		}
-		num3 *= Mathf.Max(attacker.AttackMultiplier, 0f);
+		attack *= Mathf.Max(attacker.AttackMultiplier, 0f);
 		if (defender.resistance != null)
 		{
-			num3 = defender.resistance.CalcDamage(num3, attackInfo.Attributes, attackInfo.DownResist);
+			attack = defender.resistance.CalcDamage(attack, attackInfo.Attributes, attackInfo.DownResist);
 		}
 		// Combo damage starts from the attack after resistances. When NoComboDamage is set, it
 		// becomes zero through the clamp below.
-		double num4 = (!attackInfo.NoComboDamage) ? (num3 * (double)Mathf.Max(attacker.ComboMultiplier, 0f)) : 0.0;
+		double comboAttack = (!attackInfo.NoComboDamage) ? (attack * (double)Mathf.Max(attacker.ComboMultiplier, 0f)) : 0.0;
 		DamageResult damageResult;
-		DamageResult damageResult2;
+		DamageResult comboResult;
 		if (IsPhysicalAttack(attackInfo.Attributes))
 		{
-			num2 *= (double)Mathf.Max(defender.DefenseMultiplier, 0f);
-			damageResult = CalculateDamage(num3, num2);
-			damageResult2 = CalculateDamage(num4, num2);
+			defense *= (double)Mathf.Max(defender.DefenseMultiplier, 0f);
+			damageResult = CalculateDamage(attack, defense);
+			comboResult = CalculateDamage(comboAttack, defense);
 		}
 		else
 		{
 			damageResult = new DamageResult
 			{
-				BaseDamage = System.Convert.ToInt64(num3)
+				BaseDamage = System.Convert.ToInt64(attack)
 			};
-			damageResult2 = new DamageResult
+			comboResult = new DamageResult
 			{
-				BaseDamage = System.Convert.ToInt64(num4)
+				BaseDamage = System.Convert.ToInt64(comboAttack)
 			};
 		}
 		// ComboDamage holds only the extra damage above the base hit, and it is never negative.
-		damageResult.ComboDamage = System.Math.Max(damageResult2.BaseDamage - damageResult.BaseDamage, 0L);
+		damageResult.ComboDamage = System.Math.Max(comboResult.BaseDamage - damageResult.BaseDamage, 0L);
 		if ((attackInfo.flag & 1) != 0)
 		{
 			defender.DamageCutMultiplier = defender.DamageCutMultiplier * defender.SkillDmgMultiplier;
@@ -154,10 +154,10 @@ public static class DamageUtils
 		// Only bits 1 to 15 are read, so bit 0 never appears in the list.
 		for (int i = 1; i < 16; i++)
 		{
-			int num = 1 << i;
-			if ((elementBits & num) != 0)
+			int elementBit = 1 << i;
+			if ((elementBits & elementBit) != 0)
 			{
-				list.Add((AttackAttributes)num);
+				list.Add((AttackAttributes)elementBit);
 			}
 		}
 		return list;
