@@ -156,47 +156,47 @@ public class WeaponControl : Logic_Character_Base
 		}
 		m_Weapon = (Object.Instantiate(weaponPrefab) as GameObject);
 		// The prefab's own Animator is removed, so the model does not run its own animation.
-		Animator component = m_Weapon.GetComponent<Animator>();
-		if (component) {
-			Object.Destroy(component);
+		Animator animator = m_Weapon.GetComponent<Animator>();
+		if (animator) {
+			Object.Destroy(animator);
 		}
-		Transform[] componentsInChildren = m_Weapon.GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren) {
+		Transform[] children = m_Weapon.GetComponentsInChildren<Transform>();
+		foreach (Transform child in children) {
 			// Locators are found by exact child name, and the last match of each name wins.
-			if (transform.name == "POS_SLING") {
-				MiddleBowstringLocator = transform;
+			if (child.name == "POS_SLING") {
+				MiddleBowstringLocator = child;
 				// The rest position is stored here so Update can restore it after the string is
 				// released.
 				_defaultMiddleBowstringLocatorPosition = MiddleBowstringLocator.localPosition;
-			} else if (transform.name == "POS_SLING_R") {
-				RightBowstringLocator = transform;
-			} else if (transform.name == "POS_SLING_L") {
-				LeftBowstringLocator = transform;
-			} else if (transform.name == "Top_null") {
-				TopLocator = transform;
+			} else if (child.name == "POS_SLING_R") {
+				RightBowstringLocator = child;
+			} else if (child.name == "POS_SLING_L") {
+				LeftBowstringLocator = child;
+			} else if (child.name == "Top_null") {
+				TopLocator = child;
 			}
 		}
 		// The string lines are built only if all three sling locators exist; otherwise
 		// UpdateEffect exits early every frame.
 		if ((bool)MiddleBowstringLocator && (bool)LeftBowstringLocator && (bool)RightBowstringLocator) {
-			GameObject gameObject = new GameObject("Bowstring1");
-			gameObject.transform.parent = m_Weapon.transform;
-			gameObject.transform.localPosition = Vector3.zero;
-			m_SlingEffect = gameObject.AddComponent<LineRenderer>();
+			GameObject bowstring1 = new GameObject("Bowstring1");
+			bowstring1.transform.parent = m_Weapon.transform;
+			bowstring1.transform.localPosition = Vector3.zero;
+			m_SlingEffect = bowstring1.AddComponent<LineRenderer>();
 			m_SlingEffect.SetVertexCount(2);
 			m_SlingEffect.SetWidth(0.2f, 0.2f);
 			// Lines start hidden; UpdateEffect shows them only once an effect centre is set.
 			m_SlingEffect.gameObject.SetActive(false);
-			GameObject gameObject2 = new GameObject("Bowstring2");
-			gameObject2.transform.parent = m_Weapon.transform;
-			gameObject2.transform.localPosition = Vector3.zero;
-			m_SlingEffect2 = gameObject2.AddComponent<LineRenderer>();
+			GameObject bowstring2 = new GameObject("Bowstring2");
+			bowstring2.transform.parent = m_Weapon.transform;
+			bowstring2.transform.localPosition = Vector3.zero;
+			m_SlingEffect2 = bowstring2.AddComponent<LineRenderer>();
 			m_SlingEffect2.SetVertexCount(2);
 			m_SlingEffect2.SetWidth(0.2f, 0.2f);
 			m_SlingEffect2.gameObject.SetActive(false);
-			string text = "Effects/Materials/eff_0000";
-			if (!string.IsNullOrEmpty(text)) {
-				Material material = Resources.Load(text) as Material;
+			string materialPath = "Effects/Materials/eff_0000";
+			if (!string.IsNullOrEmpty(materialPath)) {
+				Material material = Resources.Load(materialPath) as Material;
 				if (material != null) {
 					m_SlingEffect.sharedMaterial = material;
 					m_SlingEffect2.sharedMaterial = material;
@@ -205,38 +205,35 @@ public class WeaponControl : Logic_Character_Base
 		}
 		// Reparenting also clears the local transform, so the model sits on the parent bone.
 		SetParent(weaponParent);
-		MeshRenderer[] componentsInChildren3 = m_Weapon.GetComponentsInChildren<MeshRenderer>();
-		if (componentsInChildren3 != null) {
-			MeshRenderer[] array2 = componentsInChildren3;
-			foreach (MeshRenderer meshRenderer in array2) {
+		MeshRenderer[] meshRenderers = m_Weapon.GetComponentsInChildren<MeshRenderer>();
+		if (meshRenderers != null) {
+			foreach (MeshRenderer meshRenderer in meshRenderers) {
 				Material[] sharedMaterials = meshRenderer.sharedMaterials;
-				foreach (Material material3 in sharedMaterials) {
-					if (material3 != null) {
+				foreach (Material material in sharedMaterials) {
+					if (material != null) {
 						// Each material's shader is looked up again by name so the locally loaded
 						// shader is used.
-						material3.shader = Shader.Find(material3.shader.name);
+						material.shader = Shader.Find(material.shader.name);
 					}
 				}
 			}
 		}
-		SkinnedMeshRenderer[] componentsInChildren4 = m_Weapon.GetComponentsInChildren<SkinnedMeshRenderer>();
-		if (componentsInChildren4 != null) {
-			SkinnedMeshRenderer[] array3 = componentsInChildren4;
-			foreach (SkinnedMeshRenderer skinnedMeshRenderer in array3) {
-				Material[] sharedMaterials2 = skinnedMeshRenderer.sharedMaterials;
-				foreach (Material material4 in sharedMaterials2) {
-					if (material4 != null) {
-						material4.shader = Shader.Find(material4.shader.name);
+		SkinnedMeshRenderer[] skinnedMeshRenderers = m_Weapon.GetComponentsInChildren<SkinnedMeshRenderer>();
+		if (skinnedMeshRenderers != null) {
+			foreach (SkinnedMeshRenderer skinnedMeshRenderer in skinnedMeshRenderers) {
+				Material[] sharedMaterials = skinnedMeshRenderer.sharedMaterials;
+				foreach (Material material in sharedMaterials) {
+					if (material != null) {
+						material.shader = Shader.Find(material.shader.name);
 					}
 				}
 			}
 		}
 		// The whole weapon hierarchy is moved to layer 11.
 		m_Weapon.SetLayer(11);
-		AudioSource[] componentsInChildren5 = m_Weapon.GetComponentsInChildren<AudioSource>();
-		if (componentsInChildren5 != null && Singleton<UserSettings>.I != null) {
-			AudioSource[] array4 = componentsInChildren5;
-			foreach (AudioSource audioSource in array4) {
+		AudioSource[] audioSources = m_Weapon.GetComponentsInChildren<AudioSource>();
+		if (audioSources != null && Singleton<UserSettings>.I != null) {
+			foreach (AudioSource audioSource in audioSources) {
 				// Sound is fully on or fully off, following the SE setting; volumes stay as
 				// authored when no settings exist.
 				audioSource.volume = ((!Singleton<UserSettings>.I.SEEnabled) ? 0f : 1f);
