@@ -48,7 +48,7 @@ public class SSB_ModelViewer : Singleton<SSB_ModelViewer>
 		// switches.
 		HasParticleEffects = psystems.Any(); 
 		foreach (ParticleSystem ps in psystems)
-			ps.gameObject.layer = 9;
+			ps.gameObject.layer = (int)LayerMaskDef.GUI;
 
 		skeleton.transform.position = BodyPosition;
 		skeleton.transform.eulerAngles = BodyRotation;
@@ -65,7 +65,7 @@ public class SSB_ModelViewer : Singleton<SSB_ModelViewer>
 		ParticleSystem[] psystems = weapon.GetComponentsInChildren<ParticleSystem>();
 		HasParticleEffects = psystems.Any();
 		foreach (ParticleSystem ps in psystems)
-			ps.gameObject.layer = 9;
+			ps.gameObject.layer = (int)LayerMaskDef.GUI;
 
 		skeleton.gameObject.SetActive(false);
 		isShowingBody = false;

@@ -645,7 +645,7 @@ public class Stage : Singleton<Stage>
 	}
 	
 	/// <summary>
-	/// Puts every "board" under a top-level "barrier" child on layer 11.
+	/// Puts every "board" under a top-level "barrier" child on the Player layer.
 	/// </summary>
 	public void SetLayer()
 	{
@@ -658,7 +658,7 @@ public class Stage : Singleton<Stage>
 			if (tf.name.Contains ("barrier")) {
 				var Transforms = tf.GetComponentsInChildren<Transform> ().Where (t => t.name.Contains ("board")).ToList ();
 				foreach (var Transform in Transforms) {
-					Transform.gameObject.SetLayer(11);
+					Transform.gameObject.SetLayer(LayerMaskDef.Player);
 				}
 			}
 		}

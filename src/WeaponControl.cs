@@ -229,8 +229,8 @@ public class WeaponControl : Logic_Character_Base
 				}
 			}
 		}
-		// The whole weapon hierarchy is moved to layer 11.
-		m_Weapon.SetLayer(11);
+		// The whole weapon hierarchy is moved to the Player layer.
+		m_Weapon.SetLayer(LayerMaskDef.Player);
 		AudioSource[] audioSources = m_Weapon.GetComponentsInChildren<AudioSource>();
 		if (audioSources != null && Singleton<UserSettings>.I != null) {
 			foreach (AudioSource audioSource in audioSources) {
