@@ -634,13 +634,13 @@ public class Stage : Singleton<Stage>
 		return position;
 	}
 	
-	public void SetActiveStage(bool flag)
+	public void SetActiveStage(bool isActive)
 	{
 		if( stageobject_root ){
-			stageobject_root.SetActive( flag );
+			stageobject_root.SetActive( isActive );
 		}
 		if( wallobject_outlook ){
-			wallobject_outlook.SetActive( flag );
+			wallobject_outlook.SetActive( isActive );
 		}
 	}
 	
@@ -656,9 +656,9 @@ public class Stage : Singleton<Stage>
 		}
 		foreach (var tf in childTfs) {
 			if (tf.name.Contains ("barrier")) {
-				var Transforms = tf.GetComponentsInChildren<Transform> ().Where (t => t.name.Contains ("board")).ToList ();
-				foreach (var Transform in Transforms) {
-					Transform.gameObject.SetLayer(LayerMaskDef.Player);
+				var boards = tf.GetComponentsInChildren<Transform> ().Where (t => t.name.Contains ("board")).ToList ();
+				foreach (var board in boards) {
+					board.gameObject.SetLayer(LayerMaskDef.Player);
 				}
 			}
 		}
