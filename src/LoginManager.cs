@@ -125,10 +125,10 @@ public class LoginManager : Singleton<LoginManager>
 				switch (errorCode) {
 				case ErrorCode.ERR_MAINTENANCE: {
 				       
-					    string[] array = GameString.GetString(Message.error_msg.ERR_MAINTENANCE);
+					    string[] errorTexts = GameString.GetString(Message.error_msg.ERR_MAINTENANCE);
 						Dialog.Open(
 							"None",
-							array[0],
+							errorTexts[0],
 							EX2D_DialogType.OK,
 							(ret) =>
 							{
@@ -136,16 +136,16 @@ public class LoginManager : Singleton<LoginManager>
 									complete(errorCode);
 								}
 							},
-							array[1]);
+							errorTexts[1]);
 					} break;
 
 				case ErrorCode.ERR_UPDATE_FORCE: {
 					
 						
-						string[] array = GameString.GetString(Message.error_msg.ERR_UPDATE_FORCE);
+						string[] errorTexts = GameString.GetString(Message.error_msg.ERR_UPDATE_FORCE);
 						Dialog.Open(
 							"None",
-							array[0],
+							errorTexts[0],
 							EX2D_DialogType.OK,
 							(ret) =>
 						    {
@@ -159,7 +159,7 @@ public class LoginManager : Singleton<LoginManager>
 									complete(errorCode);
 								}
 							},
-							array[1]);
+							errorTexts[1]);
 					} break;
 
 					case ErrorCode.NON_ERROR: {
