@@ -130,14 +130,14 @@ public class CharacterStatusCalculator
         // 99 stands for an empty slot, as set in CharacterStatusContext.
         int[] materials = new int[3] { context.weaponMaterial, context.headMaterial, context.bodyMaterial };
 
-        int num = 0;
+        int synergyPairCount = 0;
         for (int i = 0; i < materials.Length; i++)
         {
             for (int j = i + 1; j < materials.Length; j++)
             {
                 if (CheckSynergyEffectivePair(materials[i], materials[j]))
                 {
-                    num++;
+                    synergyPairCount++;
                 }
             }
         }
@@ -145,7 +145,7 @@ public class CharacterStatusCalculator
         // Three slots give at most three pairs. One or two linked pairs take index 2 and all three
         // take index 3, so synergyRateList must hold at least four entries. Index 1 is never read
         // here.
-        switch (num)
+        switch (synergyPairCount)
         {
             case 1:
             case 2:  

@@ -57,8 +57,8 @@ public class LobbyRegularSelectWindow : MonoBehaviour
 				if (onCharacterPressed != null){
 					// The slot is found by its position in the array, so the callback gets an
 					// index that matches charaModels and uiPlayers.
-					int num = Array.FindIndex<LobbyCharacterSelectButton>(this.characterSelectButtons, (LobbyCharacterSelectButton b) => (UnityEngine.Object)b == (UnityEngine.Object)btn);
-					onCharacterPressed(this, num);
+					int slotIndex = Array.FindIndex<LobbyCharacterSelectButton>(this.characterSelectButtons, (LobbyCharacterSelectButton b) => (UnityEngine.Object)b == (UnityEngine.Object)btn);
+					onCharacterPressed(this, slotIndex);
 				}
 			};
       charaSelectButton.Init(onPressed);

@@ -11,9 +11,9 @@ public class SlingArrowRenderer : MonoBehaviour
         CacheBorder = GetComponent<exSpriteBorder>();
     }
 
-    public void SetActive (bool flag)
+    public void SetActive (bool isActive)
     {
-        gameObject.SetActive(flag);
+        gameObject.SetActive(isActive);
     }
 
     public void SetLength (float percent)

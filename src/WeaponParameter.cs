@@ -150,8 +150,8 @@ public class WeaponParameter
 	{
 		// These indices follow a different order from TYPE, e.g. 'h' gives 1 here and HAMMER is
 		// also 1, but 'l' gives 2 and LANCE is 2, and 'r' gives 3 where ROD is 3.
-		int num = "bhlrg".IndexOf(weaponName[2]);
-		return (num != -1) ? num : 0;
+		int typeIndex = "bhlrg".IndexOf(weaponName[2]);
+		return (typeIndex != -1) ? typeIndex : 0;
 	}
 
 	public TYPE GetWeaponType()
