@@ -14,8 +14,8 @@ public class LobbyFieldSynergyPart : MonoBehaviour
   {
     if (synergy == null || synergy.Count == 0)
     {
-      foreach (Component component in this.m_materialIconLocators)
-        component.gameObject.SetActive(false);
+      foreach (Component locator in this.m_materialIconLocators)
+        locator.gameObject.SetActive(false);
     }
     else
     {
