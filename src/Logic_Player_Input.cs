@@ -171,8 +171,7 @@ public class Logic_Player_Input : Logic_Character_Base {
 		{
 			if (Input.touchCount >= 1)
 			{
-				float d = Input.GetTouch(0).deltaPosition.sqrMagnitude;
-				return d;
+				return Input.GetTouch(0).deltaPosition.sqrMagnitude;
 			}
 		}
 

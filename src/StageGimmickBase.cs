@@ -235,8 +235,7 @@ public abstract class StageGimmickBase : StageObjectBase, ILived, IRestorable, I
     {
         if (dry_run)
         {
-            long dmg = DamageUtils.CalculateDamage(attacker, this, attack, null).Damage;
-            return dmg;
+            return DamageUtils.CalculateDamage(attacker, this, attack, null).Damage;
         }
 
         return DamageWithAttack(attacker, attack);
