@@ -606,9 +606,9 @@ public class State_Battle_BattleEnd : State_Battle_Base {
 
     void ShowLoadingTips() {
         // m_QuestResult is set only by a result response and may still be null here.
-        var text = m_QuestResult != null ? m_QuestResult.tips : null;
-        if(!string.IsNullOrEmpty(text)) {
-            Singleton<GUIManager>.I.DispLoadingTipsSpecificText(true, text);
+        var tips = m_QuestResult != null ? m_QuestResult.tips : null;
+        if(!string.IsNullOrEmpty(tips)) {
+            Singleton<GUIManager>.I.DispLoadingTipsSpecificText(true, tips);
         } else {
             var tipsCaption = Singleton<SceneManager>.I.m_IsCleared ? "CLEAR_QUEST" : "FAIL_QUEST";
             Singleton<GUIManager>.I.DispLoadingTips(true, tipsCaption);
