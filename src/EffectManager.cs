@@ -69,12 +69,12 @@ public class EffectManager : Singleton<EffectManager>
 			return ;
 		}
         
-        GameObject gameObject = m_EffectPrefabs[path];
+        GameObject effectPrefab = m_EffectPrefabs[path];
         
-        if (gameObject != null)
+        if (effectPrefab != null)
         {
             // エフェクト中にEffectBaseない場合はだめ
-            if (null == gameObject.GetComponent<EffectBase>())
+            if (null == effectPrefab.GetComponent<EffectBase>())
             {
                 _logger.LogError("EffectBase not found in the effect `{0}'.", path);
                 return;
@@ -84,7 +84,7 @@ public class EffectManager : Singleton<EffectManager>
             for( int count = 0; count<cache_num;count++ )
             {
                 //エフェクトの生成
-                GameObject obj = Instantiate(gameObject) as GameObject;
+                GameObject obj = Instantiate(effectPrefab) as GameObject;
 
                 if( obj != null )
                 {
@@ -190,27 +190,27 @@ public class EffectManager : Singleton<EffectManager>
         }
         
         // A null result means no Resources asset at this path; that returns false.
-        GameObject gameObject = Resources.Load(path, typeof(GameObject)) as GameObject;
+        GameObject effectPrefab = Resources.Load(path, typeof(GameObject)) as GameObject;
         
         // ロードしたエフェクトが空だったら、処理終了
-        if (gameObject != null)
+        if (effectPrefab != null)
         {
             // エフェクトにEffectBaseがない場合はだめ
-            if (null == gameObject.GetComponent<EffectBase>())
+            if (null == effectPrefab.GetComponent<EffectBase>())
             {
                 _logger.LogError("EffectBase not found in the effect `{0}'.", path);
                 return false;
             }
             
             // ロードしたエフェクトに名前を設定
-            m_EffectPrefabs.Add(path, gameObject);
+            m_EffectPrefabs.Add(path, effectPrefab);
             m_EffectBuffer.Add(path, new Queue<EffectBase>());
 
             //指定された数のエフェクトのキャッシュを登録する
             for( int count = 0; count<cache_num;count++ )
             {
                 //エフェクトの生成
-                GameObject obj = Instantiate(gameObject) as GameObject;
+                GameObject obj = Instantiate(effectPrefab) as GameObject;
 
                 if( obj != null )
                 {
