@@ -11,14 +11,14 @@ public static class CollisionUtil
 		if (parent == null || collision_prefab == null) {
 			return null;
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(collision_prefab);
-		if (gameObject == null) {
+		GameObject child = (GameObject)UnityEngine.Object.Instantiate(collision_prefab);
+		if (child == null) {
 			return null;
 		}
-		gameObject.transform.parent = parent.transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.identity;
-		return gameObject;
+		child.transform.parent = parent.transform;
+		child.transform.localPosition = Vector3.zero;
+		child.transform.localRotation = Quaternion.identity;
+		return child;
 	}
 
 	[Serializable]
