@@ -520,7 +520,6 @@ public class CharacterGenerator : MonoBehaviour
         List<Transform> bones = new List<Transform>();
         //生成したボーン達
         Transform[] generated_bones = gameObject.GetComponentsInChildren<Transform>(true);
-        Transform transform = gameObject.transform;
         for (int ii = 0; ii < (int)PARTS_INDEX.MAX_NUM; ++ii)
         {
             CharacterElement element = m_Elements[ii];
