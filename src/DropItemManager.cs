@@ -86,22 +86,22 @@ public class DropItemManager : Singleton<DropItemManager> {
             if (phase.Equipment != null) {
                 // Rarity values other than 10 through 60 in steps of 10 load no chest effect.
                 switch (phase.Equipment.rarity) {
-                    case 10:
+                    case (int)RARITY_TYPE.C:
                         effMng.LoadEffect(effMng.EffectParam.TreasureBox_Drop_BasePath + RARITY_TYPE.C, 1);
                         break;
-                    case 20:
+                    case (int)RARITY_TYPE.B:
                         effMng.LoadEffect(effMng.EffectParam.TreasureBox_Drop_BasePath + RARITY_TYPE.B, 1);
                         break;
-                    case 30:
+                    case (int)RARITY_TYPE.A:
                         effMng.LoadEffect(effMng.EffectParam.TreasureBox_Drop_BasePath + RARITY_TYPE.A, 1);
                         break;
-                    case 40:
+                    case (int)RARITY_TYPE.S:
                         effMng.LoadEffect(effMng.EffectParam.TreasureBox_Drop_BasePath + RARITY_TYPE.S, 1);
                         break;
-                    case 50:
+                    case (int)RARITY_TYPE.SS:
                         effMng.LoadEffect(effMng.EffectParam.TreasureBox_Drop_BasePath + RARITY_TYPE.SS, 1);
                         break;
-                    case 60:
+                    case (int)RARITY_TYPE.LE:
                         effMng.LoadEffect(effMng.EffectParam.TreasureBox_Drop_BasePath + RARITY_TYPE.LE, 1);
                         break;
                 }
