@@ -345,8 +345,7 @@ public class GachaController : MonoBehaviour
 
 	private Transform GetRootTransform()
 	{
-		bool flag = !this.root;
-		if (flag)
+		if (!this.root)
 		{
 			// The lookup is cached. Find returns null if the object does not exist, and reading
 			// .transform on it then throws.
@@ -357,8 +356,7 @@ public class GachaController : MonoBehaviour
 
 	public Transform GetStandLocator()
 	{
-		bool flag = !this.stand_locator;
-		if (flag)
+		if (!this.stand_locator)
 		{
 			this.stand_locator = GameObject.Find("gacha_background/loc_root/stand_loc").transform;
 		}
@@ -369,8 +367,7 @@ public class GachaController : MonoBehaviour
 	{
 		get
 		{
-			bool flag = this.background_root == null;
-			if (flag)
+			if (this.background_root == null)
 			{
 				this.background_root = GameObject.Find("GachaRoot/gacha_background/model_root");
 			}
@@ -380,8 +377,7 @@ public class GachaController : MonoBehaviour
 
 	private MeshRenderer GetFadeRenderer()
 	{
-		bool flag = !this.fade_renderer;
-		if (flag)
+		if (!this.fade_renderer)
 		{
 			this.fade_renderer = base.transform.FindChild("Fade").gameObject.GetComponent<MeshRenderer>();
 		}
@@ -390,8 +386,7 @@ public class GachaController : MonoBehaviour
 
 	private UnityEngine.Object GetCharacterPrefab()
 	{
-		bool flag = !this.character_prefab;
-		if (flag)
+		if (!this.character_prefab)
 		{
 			this.character_prefab = Resources.Load(CharacterGenerator.UIPlayerPrefabPath);
 		}
@@ -400,8 +395,7 @@ public class GachaController : MonoBehaviour
 
 	public GameObject GetCachaCameraController()
 	{
-		bool flag = this.gacha_cameracontroller == null;
-		if (flag)
+		if (this.gacha_cameracontroller == null)
 		{
 			this.gacha_cameracontroller = GameObject.Find("CameraController");
 		}
@@ -485,8 +479,7 @@ public class GachaController : MonoBehaviour
 	{
 		// The sound paths are set and the list is filled only on the first call. Later events
 		// reuse the same callers and only reset their played flags.
-		bool flag = this.gacha_se_Callers.Count != 0;
-		if (!flag)
+		if (this.gacha_se_Callers.Count == 0)
 		{
 			this.slime_Se.Path = Singleton<Sounds>.I.UISE.Gacha_Slime;
 			this.slime_runstart.Path = Singleton<Sounds>.I.UISE.Gacha_Slime_runstart;
@@ -529,8 +522,7 @@ public class GachaController : MonoBehaviour
 					}
 					// This runs every frame in RESULT, so a change of orientation while the result
 					// is shown switches the framing right away.
-					bool flag2 = Singleton<OrientationManager>.I && num != 2;
-					if (flag2)
+					if (Singleton<OrientationManager>.I && num != 2)
 					{
 						OrientationManager.Orientation currentMode = Singleton<OrientationManager>.I.CurrentMode;
 						OrientationManager.Orientation orientation = currentMode;
@@ -560,26 +552,22 @@ public class GachaController : MonoBehaviour
 			{
 				current.CheckAndCallSE(this.notice_event_timer);
 			}
-			bool flag3 = this.notice_event_timer >= this.notice_event_limit_time;
-			if (flag3)
+			if (this.notice_event_timer >= this.notice_event_limit_time)
 			{
 				this.Skip(true);
 			}
 			else
 			{
-				bool flag4 = this.notice_event_timer >= this.notice_event_allow_skip_time;
-				if (flag4)
+				if (this.notice_event_timer >= this.notice_event_allow_skip_time)
 				{
 					// Input.touchCount > 0 is true on every frame a finger stays down, so one long
 					// touch can add several taps within a few frames. With
 					// skip_notice_event_tap_count at 2, a press held for two frames is enough to
 					// skip.
-					bool flag5 = Input.touchCount > 0 || Input.GetMouseButtonDown(0);
-					if (flag5)
+					if (Input.touchCount > 0 || Input.GetMouseButtonDown(0))
 					{
 						this.skip_tap_count++;
-						bool flag6 = this.skip_tap_count >= this.skip_notice_event_tap_count;
-						if (flag6)
+						if (this.skip_tap_count >= this.skip_notice_event_tap_count)
 						{
 							this.SkipNotice();
 							this.Skip(true);
@@ -591,8 +579,7 @@ public class GachaController : MonoBehaviour
 				}
 				// SkipNotice() can set this flag from outside; the skip then happens on the next
 				// notice frame that is not spent counting a tap.
-				bool flag7 = this.isSkipNotice;
-				if (flag7)
+				if (this.isSkipNotice)
 				{
 					this.Skip(true);
 				}
@@ -603,8 +590,7 @@ public class GachaController : MonoBehaviour
 	private void SetCameraValue(GachaController.CameraParameter param)
 	{
 		GachaCamera componentInChildren = this.GetCachaCameraController().GetComponentInChildren<GachaCamera>();
-		bool flag = componentInChildren == null;
-		if (!flag)
+		if (componentInChildren != null)
 		{
 			componentInChildren.pos_offset = new Vector3(param.pos_offset_x_for_landscape, 0f, 0f);
 			componentInChildren.camera.fov = param.fov;
@@ -693,8 +679,7 @@ public class GachaController : MonoBehaviour
 		// Skip can be reached from the timer, the tap count and the external flag. The RESULT
 		// guard makes sure the result sound, the fade and DispResult are started only once for
 		// each event.
-		bool flag = this.State == GachaController.EVENT_STATE.RESULT;
-		if (!flag)
+		if (this.State != GachaController.EVENT_STATE.RESULT)
 		{
 			this.StartCoroutine(this.PlayResultSE());
 			// The state is set before the fade starts, so Update stops driving the notice timer
@@ -775,29 +760,25 @@ public class GachaController : MonoBehaviour
 		// 60 uses the legend sound. Any other value plays no sound but still loads the result
 		// prefabs with its two-digit suffix, so those prefabs have to exist for every rarity value
 		// that can be passed in.
-		bool flag = rare == 30 || rare == 40;
-		if (flag)
+		if (rare == 30 || rare == 40)
 		{
 			empty = Singleton<Sounds>.I.UISE.Gacha_GetA;
 		}
 		else
 		{
-			bool flag2 = rare == 50;
-			if (flag2)
+			if (rare == 50)
 			{
 				empty = Singleton<Sounds>.I.UISE.Gacha_GetSS;
 			}
 			else
 			{
-				bool flag3 = rare == 60;
-				if (flag3)
+				if (rare == 60)
 				{
 					empty = Singleton<Sounds>.I.UISE.Gacha_GetLegend;
 				}
 			}
 		}
-		bool flag4 = !string.IsNullOrEmpty(empty);
-		if (flag4)
+		if (!string.IsNullOrEmpty(empty))
 		{
 			Singleton<Sounds>.I.PlayUISE(empty, 1f, 1f);
 		}
@@ -841,29 +822,24 @@ public class GachaController : MonoBehaviour
 	{
 		this.BackgroundRoot.SetActive(false);
 		this.SetActiveBgRoad(false);
-		bool flag = disp_Rare_event;
-		if (flag)
+		if (disp_Rare_event)
 		{
 			this.CreateRareEffect(equip.rarity, (EQUIPMENT_TYPE)equip.position);
 		}
 		this.State = GachaController.EVENT_STATE.RESULT;
-		bool flag2 = this.notice_slime;
-		if (flag2)
+		if (this.notice_slime)
 		{
 			UnityEngine.Object.Destroy(this.notice_slime);
 		}
-		bool flag3 = this.notice_tresurebox;
-		if (flag3)
+		if (this.notice_tresurebox)
 		{
 			UnityEngine.Object.Destroy(this.notice_tresurebox);
 		}
-		bool flag4 = this.notice_gate != null;
-		if (flag4)
+		if (this.notice_gate != null)
 		{
 			UnityEngine.Object.Destroy(this.notice_gate);
 		}
-		bool flag5 = this.notice_cutin != null;
-		if (flag5)
+		if (this.notice_cutin != null)
 		{
 			UnityEngine.Object.Destroy(this.notice_cutin);
 		}
@@ -905,12 +881,10 @@ public class GachaController : MonoBehaviour
 		// Position 1 is the weapon path: the model is shown on a stand instead of on the
 		// mannequin. Hammers, gloves and any model with a child named "small" use the smaller
 		// stand animation.
-		bool flag6 = equip.position == 1;
-		if (flag6)
+		if (equip.position == 1)
 		{
 			ResourceHolder resource = Singleton<ResourceManager>.I.GetResource(equip.model);
-			bool flag7 = resource != null;
-			if (flag7)
+			if (resource != null)
 			{
 				this.result_obj = (UnityEngine.Object.Instantiate(resource.Resource) as GameObject);
 				WeaponParameter.TYPE weaponType = equip.ToWeaponModel().ToWeaponParameter().GetWeaponType();
@@ -936,8 +910,7 @@ public class GachaController : MonoBehaviour
 					for (int j = 0; j < sharedMaterials.Length; j++)
 					{
 						Material material = sharedMaterials[j];
-						bool flag8 = material != null;
-						if (flag8)
+						if (material != null)
 						{
 							// Each material's shader is looked up again by name, so the loaded
 							// model uses the shader instance available at runtime. This changes
@@ -972,8 +945,7 @@ public class GachaController : MonoBehaviour
 			}
 			ResourceHolder resource2 = Singleton<ResourceManager>.I.GetResource(path2);
 			ResourceHolder resource3 = Singleton<ResourceManager>.I.GetResource(path);
-			bool flag9 = resource2 != null && resource3 != null;
-			if (flag9)
+			if (resource2 != null && resource3 != null)
 			{
 				// The mannequin is created with the equipment swapped into either the head or the
 				// body slot. Both resources must already be loaded (see PlayEvent); if either is
@@ -1003,8 +975,7 @@ public class GachaController : MonoBehaviour
 			}
 		}
 		// onLoadComplete is called whether or not the model was created.
-		bool flag10 = onLoadComplete != null;
-		if (flag10)
+		if (onLoadComplete != null)
 		{
 			onLoadComplete();
 		}
@@ -1018,38 +989,31 @@ public class GachaController : MonoBehaviour
 	public void Reset()
 	{
 		this.State = GachaController.EVENT_STATE.WAIT;
-		bool flag = this.result_obj != null;
-		if (flag)
+		if (this.result_obj != null)
 		{
 			UnityEngine.Object.Destroy(this.result_obj);
 		}
-		bool flag2 = this.notice_gate != null;
-		if (flag2)
+		if (this.notice_gate != null)
 		{
 			UnityEngine.Object.Destroy(this.notice_gate);
 		}
-		bool flag3 = this.notice_cutin != null;
-		if (flag3)
+		if (this.notice_cutin != null)
 		{
 			UnityEngine.Object.Destroy(this.notice_cutin);
 		}
-		bool flag4 = this.rare_icon != null;
-		if (flag4)
+		if (this.rare_icon != null)
 		{
 			UnityEngine.Object.Destroy(this.rare_icon);
 		}
-		bool flag5 = this.rare_result_effect != null;
-		if (flag5)
+		if (this.rare_result_effect != null)
 		{
 			UnityEngine.Object.Destroy(this.rare_result_effect);
 		}
-		bool flag6 = this.rare_disp_effect_landscape != null;
-		if (flag6)
+		if (this.rare_disp_effect_landscape != null)
 		{
 			UnityEngine.Object.Destroy(this.rare_disp_effect_landscape);
 		}
-		bool flag7 = this.rare_disp_effect_portrait != null;
-		if (flag7)
+		if (this.rare_disp_effect_portrait != null)
 		{
 			UnityEngine.Object.Destroy(this.rare_disp_effect_portrait);
 		}
@@ -1058,8 +1022,7 @@ public class GachaController : MonoBehaviour
 		cachaCameraController.animation.Stop();
 		cachaCameraController.transform.ClearLocal();
 		GachaCamera componentInChildren = cachaCameraController.GetComponentInChildren<GachaCamera>();
-		bool flag8 = componentInChildren != null;
-		if (flag8)
+		if (componentInChildren != null)
 		{
 			componentInChildren.enabled = false;
 			componentInChildren.IsEnableControl = false;
@@ -1080,8 +1043,7 @@ public class GachaController : MonoBehaviour
 	public GameObject GetChildCamera()
 	{
 		Transform transform = this.GetCachaCameraController().transform.FindChild("Main Camera");
-		bool flag = transform == null;
-		if (flag)
+		if (transform == null)
 		{
 			Debug.LogError("[GachaController] Can't find gacha Main Camera");
 			return null;
@@ -1091,26 +1053,22 @@ public class GachaController : MonoBehaviour
 
 	public void SetActiveBgRoad(bool active)
 	{
-		bool flag = this.m_RoadObj == null;
-		if (flag)
+		if (this.m_RoadObj == null)
 		{
 			GameObject backgroundRoot = this.BackgroundRoot;
-			bool flag2 = backgroundRoot != null;
-			if (flag2)
+			if (backgroundRoot != null)
 			{
 				// Searches inactive children too, since the road may be disabled when first looked
 				// up; the result is cached in m_RoadObj, so a road that appears later under a
 				// different parent is not found again.
 				Transform transform = backgroundRoot.GetComponentsInChildren<Transform>(true).ToList<Transform>().Find((Transform t) => t.name.Equals("road"));
-				bool flag3 = transform != null;
-				if (flag3)
+				if (transform != null)
 				{
 					this.m_RoadObj = transform.gameObject;
 				}
 			}
 		}
-		bool flag4 = this.m_RoadObj != null;
-		if (flag4)
+		if (this.m_RoadObj != null)
 		{
 			this.m_RoadObj.SetActive(active);
 		}
@@ -1156,11 +1114,9 @@ public class GachaController : MonoBehaviour
 		/// </summary>
 		public void CheckAndCallSE(float time)
 		{
-			bool flag = this.is_called;
-			if (!flag)
+			if (!this.is_called)
 			{
-				bool flag2 = time < this.call_time;
-				if (!flag2)
+				if (!(time < this.call_time))
 				{
 					this.is_called = true;
 					Singleton<Sounds>.I.PlayUISE(this.path, 1f, 1f);
