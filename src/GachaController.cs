@@ -406,11 +406,10 @@ public class GachaController : MonoBehaviour
 	{
 		OrientationManager.Orientation currentMode = Singleton<OrientationManager>.I.CurrentMode;
 		Transform standLocator = this.GetStandLocator();
-		EQUIPMENT_TYPE equipment_TYPE = type;
 		Transform result;
-		if (equipment_TYPE != EQUIPMENT_TYPE.HEAD)
+		if (type != EQUIPMENT_TYPE.HEAD)
 		{
-			if (equipment_TYPE != EQUIPMENT_TYPE.BODY)
+			if (type != EQUIPMENT_TYPE.BODY)
 			{
 				result = standLocator;
 			}
@@ -496,46 +495,45 @@ public class GachaController : MonoBehaviour
 
 	private void Update()
 	{
-		GachaController.EVENT_STATE event_STATE = this.State;
-		if (event_STATE != GachaController.EVENT_STATE.NOTICE)
+		GachaController.EVENT_STATE currentState = this.State;
+		if (currentState != GachaController.EVENT_STATE.NOTICE)
 		{
-			if (event_STATE == GachaController.EVENT_STATE.RESULT)
+			if (currentState == GachaController.EVENT_STATE.RESULT)
 			{
 				bool flag = this.equip_model == null;
 				if (!flag)
 				{
-					// num selects an entry in the camera parameter arrays: 0 is head, 1 is body,
+					// cameraParamIndex selects an entry in the camera parameter arrays: 0 is head, 1 is body,
 					// and 2 (MAX_NUM) means any other slot. Other slots leave the camera as it is,
 					// because both arrays hold only two entries.
-					int num = 2;
+					int cameraParamIndex = (int)GachaController.CAMERA_PARAM_POSITION.MAX_NUM;
 					EQUIPMENT_TYPE position = (EQUIPMENT_TYPE)this.equip_model.position;
 					if (position != EQUIPMENT_TYPE.BODY)
 					{
 						if (position == EQUIPMENT_TYPE.HEAD)
 						{
-							num = 0;
+							cameraParamIndex = (int)GachaController.CAMERA_PARAM_POSITION.HEAD;
 						}
 					}
 					else
 					{
-						num = 1;
+						cameraParamIndex = (int)GachaController.CAMERA_PARAM_POSITION.BODY;
 					}
 					// This runs every frame in RESULT, so a change of orientation while the result
 					// is shown switches the framing right away.
-					if (Singleton<OrientationManager>.I && num != 2)
+					if (Singleton<OrientationManager>.I && cameraParamIndex != (int)GachaController.CAMERA_PARAM_POSITION.MAX_NUM)
 					{
 						OrientationManager.Orientation currentMode = Singleton<OrientationManager>.I.CurrentMode;
-						OrientationManager.Orientation orientation = currentMode;
-						if (orientation != OrientationManager.Orientation.LANDSCAPE)
+						if (currentMode != OrientationManager.Orientation.LANDSCAPE)
 						{
-							if (orientation == OrientationManager.Orientation.PORTRAIT)
+							if (currentMode == OrientationManager.Orientation.PORTRAIT)
 							{
-								this.SetCameraValue(this.portrait_camera_param[num]);
+								this.SetCameraValue(this.portrait_camera_param[cameraParamIndex]);
 							}
 						}
 						else
 						{
-							this.SetCameraValue(this.landscape_camera_param[num]);
+							this.SetCameraValue(this.landscape_camera_param[cameraParamIndex]);
 						}
 					}
 				}
@@ -548,9 +546,9 @@ public class GachaController : MonoBehaviour
 			// notice_event_allow_skip_time. With the defaults, nothing is skippable for the first
 			// 1 second and the phase ends by itself at 3.6 seconds.
 			this.notice_event_timer += Time.deltaTime;
-			foreach (GachaController.GachaSeCaller current in this.gacha_se_Callers)
+			foreach (GachaController.GachaSeCaller seCaller in this.gacha_se_Callers)
 			{
-				current.CheckAndCallSE(this.notice_event_timer);
+				seCaller.CheckAndCallSE(this.notice_event_timer);
 			}
 			if (this.notice_event_timer >= this.notice_event_limit_time)
 			{
@@ -589,13 +587,13 @@ public class GachaController : MonoBehaviour
 
 	private void SetCameraValue(GachaController.CameraParameter param)
 	{
-		GachaCamera componentInChildren = this.GetCachaCameraController().GetComponentInChildren<GachaCamera>();
-		if (componentInChildren != null)
+		GachaCamera gachaCamera = this.GetCachaCameraController().GetComponentInChildren<GachaCamera>();
+		if (gachaCamera != null)
 		{
-			componentInChildren.pos_offset = new Vector3(param.pos_offset_x_for_landscape, 0f, 0f);
-			componentInChildren.camera.fov = param.fov;
-			componentInChildren.targetOffset = new Vector3(0f, param.y_offset, 0f);
-			componentInChildren.distance = param.distance;
+			gachaCamera.pos_offset = new Vector3(param.pos_offset_x_for_landscape, 0f, 0f);
+			gachaCamera.camera.fov = param.fov;
+			gachaCamera.targetOffset = new Vector3(0f, param.y_offset, 0f);
+			gachaCamera.distance = param.distance;
 		}
 	}
 
@@ -614,14 +612,14 @@ public class GachaController : MonoBehaviour
 		this.onComplete = oncomplete;
 		this.notice_event_timer = 0f;
 		this.skip_tap_count = 0;
-		foreach (GachaController.GachaSeCaller current in this.gacha_se_Callers)
+		foreach (GachaController.GachaSeCaller seCaller in this.gacha_se_Callers)
 		{
-			current.Reset();
+			seCaller.Reset();
 		}
-		GachaCamera componentInChildren = this.GetCachaCameraController().GetComponentInChildren<GachaCamera>();
-		componentInChildren.enabled = false;
-		componentInChildren.IsEnableControl = false;
-		componentInChildren.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
+		GachaCamera gachaCamera = this.GetCachaCameraController().GetComponentInChildren<GachaCamera>();
+		gachaCamera.enabled = false;
+		gachaCamera.IsEnableControl = false;
+		gachaCamera.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 		this.equip_model = equip;
 		this.mannequin_model = result_model;
 		GENDER gender = (GENDER)equip.gender;
@@ -653,22 +651,22 @@ public class GachaController : MonoBehaviour
 	private void CreateNoticeObject(RARITY_TYPE rare)
 	{
 		UnityRandomLottery unityRandomLottery = new UnityRandomLottery();
-		int index = unityRandomLottery.ChooseIndex(this.slime_select_percent[rare]);
-		string path = string.Format(this.SLIME_PATH, index.ToString("D2"));
-		this.notice_slime = (UnityEngine.Object.Instantiate(Resources.Load(path)) as GameObject);
-		int index2 = unityRandomLottery.ChooseIndex(this.tresurebox_select_percent[rare]);
-		string path2 = string.Format(this.TRESUREBOX_PATH, index2.ToString("D2"));
-		this.notice_tresurebox = (UnityEngine.Object.Instantiate(Resources.Load(path2)) as GameObject);
-		Transform transform = this.notice_tresurebox.transform;
+		int slimeIndex = unityRandomLottery.ChooseIndex(this.slime_select_percent[rare]);
+		string slimePath = string.Format(this.SLIME_PATH, slimeIndex.ToString("D2"));
+		this.notice_slime = (UnityEngine.Object.Instantiate(Resources.Load(slimePath)) as GameObject);
+		int boxIndex = unityRandomLottery.ChooseIndex(this.tresurebox_select_percent[rare]);
+		string boxPath = string.Format(this.TRESUREBOX_PATH, boxIndex.ToString("D2"));
+		this.notice_tresurebox = (UnityEngine.Object.Instantiate(Resources.Load(boxPath)) as GameObject);
+		Transform boxTransform = this.notice_tresurebox.transform;
 		// The box is parented to a bone inside the slime prefab. Every slime prefab needs the path
 		// chr_null/Waist/slime_loc, or FindChild returns null and the box stays at the slime's
 		// origin.
-		transform.parent = this.notice_slime.transform.FindChild("chr_null/Waist/slime_loc");
-		transform.localPosition = Vector3.zero;
-		transform.localRotation = Quaternion.identity;
-		int index3 = unityRandomLottery.ChooseIndex(this.gate_select_percent[rare]);
-		string path3 = string.Format(this.GATE_PATH, index3.ToString("D2"));
-		this.notice_gate = (UnityEngine.Object.Instantiate(Resources.Load(path3)) as GameObject);
+		boxTransform.parent = this.notice_slime.transform.FindChild("chr_null/Waist/slime_loc");
+		boxTransform.localPosition = Vector3.zero;
+		boxTransform.localRotation = Quaternion.identity;
+		int gateIndex = unityRandomLottery.ChooseIndex(this.gate_select_percent[rare]);
+		string gatePath = string.Format(this.GATE_PATH, gateIndex.ToString("D2"));
+		this.notice_gate = (UnityEngine.Object.Instantiate(Resources.Load(gatePath)) as GameObject);
 		this.notice_gate.transform.parent = this.GetRootTransform();
 		this.notice_cutin = (UnityEngine.Object.Instantiate(Resources.Load(this.CUTIN_EFFECT_PATH)) as GameObject);
 		this.notice_cutin.transform.parent = this.GetRootTransform();
@@ -755,32 +753,32 @@ public class GachaController : MonoBehaviour
 
 	private void CreateRareEffect(int rare, EQUIPMENT_TYPE position)
 	{
-		string empty = string.Empty;
+		string sePath = string.Empty;
 		// Rarity arrives as a raw number: 30 and 40 share the A sound, 50 uses the SS sound, and
 		// 60 uses the legend sound. Any other value plays no sound but still loads the result
 		// prefabs with its two-digit suffix, so those prefabs have to exist for every rarity value
 		// that can be passed in.
 		if (rare == 30 || rare == 40)
 		{
-			empty = Singleton<Sounds>.I.UISE.Gacha_GetA;
+			sePath = Singleton<Sounds>.I.UISE.Gacha_GetA;
 		}
 		else
 		{
 			if (rare == 50)
 			{
-				empty = Singleton<Sounds>.I.UISE.Gacha_GetSS;
+				sePath = Singleton<Sounds>.I.UISE.Gacha_GetSS;
 			}
 			else
 			{
 				if (rare == 60)
 				{
-					empty = Singleton<Sounds>.I.UISE.Gacha_GetLegend;
+					sePath = Singleton<Sounds>.I.UISE.Gacha_GetLegend;
 				}
 			}
 		}
-		if (!string.IsNullOrEmpty(empty))
+		if (!string.IsNullOrEmpty(sePath))
 		{
-			Singleton<Sounds>.I.PlayUISE(empty, 1f, 1f);
+			Singleton<Sounds>.I.PlayUISE(sePath, 1f, 1f);
 		}
 		string path = string.Format("Gacha/prefab/Result/gacha_result_{0}", rare.ToString("D2"));
 		this.rare_icon = (UnityEngine.Object.Instantiate(Resources.Load(path)) as GameObject);
@@ -888,9 +886,8 @@ public class GachaController : MonoBehaviour
 			{
 				this.result_obj = (UnityEngine.Object.Instantiate(resource.Resource) as GameObject);
 				WeaponParameter.TYPE weaponType = equip.ToWeaponModel().ToWeaponParameter().GetWeaponType();
-				WeaponParameter.TYPE type = weaponType;
 				Transform parent;
-				if (type != WeaponParameter.TYPE.HAMMER && type != WeaponParameter.TYPE.GLOVE && !(this.result_obj.transform.FindChild("small") != null))
+				if (weaponType != WeaponParameter.TYPE.HAMMER && weaponType != WeaponParameter.TYPE.GLOVE && !(this.result_obj.transform.FindChild("small") != null))
 				{
 					parent = this.GetStandLocator().FindChild("gacha_weapon_anim");
 				}
@@ -902,10 +899,9 @@ public class GachaController : MonoBehaviour
 				this.result_obj.transform.ClearLocal();
 				parent.gameObject.animation.Play("idle");
 				Renderer[] componentsInChildren = this.result_obj.GetComponentsInChildren<Renderer>();
-				Renderer[] array = componentsInChildren;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < componentsInChildren.Length; i++)
 				{
-					Renderer renderer = array[i];
+					Renderer renderer = componentsInChildren[i];
 					Material[] sharedMaterials = renderer.sharedMaterials;
 					for (int j = 0; j < sharedMaterials.Length; j++)
 					{
@@ -927,33 +923,33 @@ public class GachaController : MonoBehaviour
 		}
 		else
 		{
-			UIPlayer uIPlayer = this.CreateUIPlayer();
-			string path = chara.head.model;
-			string path2 = chara.body.model;
+			UIPlayer uiPlayer = this.CreateUIPlayer();
+			string headPath = chara.head.model;
+			string bodyPath = chara.body.model;
 			EQUIPMENT_TYPE position = (EQUIPMENT_TYPE)equip.position;
 			if (position != EQUIPMENT_TYPE.BODY)
 			{
 				if (position == EQUIPMENT_TYPE.HEAD)
 				{
-					path = equip.model;
-					path = path.Replace("%s", chara.avatar.face);
+					headPath = equip.model;
+					headPath = headPath.Replace("%s", chara.avatar.face);
 				}
 			}
 			else
 			{
-				path2 = equip.model;
+				bodyPath = equip.model;
 			}
-			ResourceHolder resource2 = Singleton<ResourceManager>.I.GetResource(path2);
-			ResourceHolder resource3 = Singleton<ResourceManager>.I.GetResource(path);
-			if (resource2 != null && resource3 != null)
+			ResourceHolder bodyResource = Singleton<ResourceManager>.I.GetResource(bodyPath);
+			ResourceHolder headResource = Singleton<ResourceManager>.I.GetResource(headPath);
+			if (bodyResource != null && headResource != null)
 			{
 				// The mannequin is created with the equipment swapped into either the head or the
 				// body slot. Both resources must already be loaded (see PlayEvent); if either is
 				// missing, the instantiated UIPlayer is kept but is not set up or tracked in
 				// result_obj.
-				uIPlayer.Init(resource2.Resource, resource3.Resource, null, WeaponParameter.TYPE.BLADE, LayerMaskDef.GUIModel, true);
-				uIPlayer.CacheTrans.parent = this.GetStandLocator();
-				uIPlayer.CacheTrans.ClearLocal();
+				uiPlayer.Init(bodyResource.Resource, headResource.Resource, null, WeaponParameter.TYPE.BLADE, LayerMaskDef.GUIModel, true);
+				uiPlayer.CacheTrans.parent = this.GetStandLocator();
+				uiPlayer.CacheTrans.ClearLocal();
 				RuntimeAnimatorController controller;
 				// When the rare event is shown, the gacha motion is used; otherwise the enforce
 				// motion is used.
@@ -965,9 +961,9 @@ public class GachaController : MonoBehaviour
 				{
 					controller = (Resources.Load("Gacha/Controller/enforce_motionController") as RuntimeAnimatorController);
 				}
-				uIPlayer.SetMotion(controller);
-				uIPlayer.SetEyeType(chara.IsMan(), chara.avatar.eye);
-				this.result_obj = uIPlayer.gameObject;
+				uiPlayer.SetMotion(controller);
+				uiPlayer.SetEyeType(chara.IsMan(), chara.avatar.eye);
+				this.result_obj = uiPlayer.gameObject;
 			}
 			else
 			{
@@ -1021,13 +1017,13 @@ public class GachaController : MonoBehaviour
 		GameObject cachaCameraController = this.GetCachaCameraController();
 		cachaCameraController.animation.Stop();
 		cachaCameraController.transform.ClearLocal();
-		GachaCamera componentInChildren = cachaCameraController.GetComponentInChildren<GachaCamera>();
-		if (componentInChildren != null)
+		GachaCamera gachaCamera = cachaCameraController.GetComponentInChildren<GachaCamera>();
+		if (gachaCamera != null)
 		{
-			componentInChildren.enabled = false;
-			componentInChildren.IsEnableControl = false;
-			componentInChildren.transform.ClearLocal();
-			componentInChildren.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
+			gachaCamera.enabled = false;
+			gachaCamera.IsEnableControl = false;
+			gachaCamera.transform.ClearLocal();
+			gachaCamera.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 		}
 		this.BackgroundRoot.SetActive(true);
 		this.SetActiveBgRoad(false);
@@ -1042,13 +1038,13 @@ public class GachaController : MonoBehaviour
 
 	public GameObject GetChildCamera()
 	{
-		Transform transform = this.GetCachaCameraController().transform.FindChild("Main Camera");
-		if (transform == null)
+		Transform cameraTransform = this.GetCachaCameraController().transform.FindChild("Main Camera");
+		if (cameraTransform == null)
 		{
 			Debug.LogError("[GachaController] Can't find gacha Main Camera");
 			return null;
 		}
-		return transform.gameObject;
+		return cameraTransform.gameObject;
 	}
 
 	public void SetActiveBgRoad(bool active)
@@ -1061,10 +1057,10 @@ public class GachaController : MonoBehaviour
 				// Searches inactive children too, since the road may be disabled when first looked
 				// up; the result is cached in m_RoadObj, so a road that appears later under a
 				// different parent is not found again.
-				Transform transform = backgroundRoot.GetComponentsInChildren<Transform>(true).ToList<Transform>().Find((Transform t) => t.name.Equals("road"));
-				if (transform != null)
+				Transform roadTransform = backgroundRoot.GetComponentsInChildren<Transform>(true).ToList<Transform>().Find((Transform t) => t.name.Equals("road"));
+				if (roadTransform != null)
 				{
-					this.m_RoadObj = transform.gameObject;
+					this.m_RoadObj = roadTransform.gameObject;
 				}
 			}
 		}
