@@ -758,19 +758,19 @@ public class GachaController : MonoBehaviour
 		// 60 uses the legend sound. Any other value plays no sound but still loads the result
 		// prefabs with its two-digit suffix, so those prefabs have to exist for every rarity value
 		// that can be passed in.
-		if (rare == 30 || rare == 40)
+		if (rare == (int)RARITY_TYPE.A || rare == (int)RARITY_TYPE.S)
 		{
 			sePath = Singleton<Sounds>.I.UISE.Gacha_GetA;
 		}
 		else
 		{
-			if (rare == 50)
+			if (rare == (int)RARITY_TYPE.SS)
 			{
 				sePath = Singleton<Sounds>.I.UISE.Gacha_GetSS;
 			}
 			else
 			{
-				if (rare == 60)
+				if (rare == (int)RARITY_TYPE.LE)
 				{
 					sePath = Singleton<Sounds>.I.UISE.Gacha_GetLegend;
 				}
@@ -879,7 +879,7 @@ public class GachaController : MonoBehaviour
 		// Position 1 is the weapon path: the model is shown on a stand instead of on the
 		// mannequin. Hammers, gloves and any model with a child named "small" use the smaller
 		// stand animation.
-		if (equip.position == 1)
+		if (equip.position == (int)EQUIPMENT_TYPE.WEAPON)
 		{
 			ResourceHolder resource = Singleton<ResourceManager>.I.GetResource(equip.model);
 			if (resource != null)
