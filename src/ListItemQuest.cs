@@ -113,7 +113,6 @@ public class ListItemQuest : MonoBehaviour
 		string text = quest.phaseCount.ToString();
 		string text2 = quest.name;
 		string text3 = (!quest.isTicket) ? quest.requiredAction.ToString() : quest.requiredTicket.ToString();
-		string text4 = additionalMessage;
 		// Mode value 0 plus SPECIAL and MULTI are drawn; any other mode hides the row and leaves
 		// every field untouched.
 		if (mode != 0)
@@ -136,10 +135,10 @@ public class ListItemQuest : MonoBehaviour
 		}
 		m_TextStamina.SetText(text3);
 		// Empty or null campaign text hides the whole campaign group.
-		m_CampainGrp.SetActive(!string.IsNullOrEmpty(text4));
-		if (!string.IsNullOrEmpty(text4))
+		m_CampainGrp.SetActive(!string.IsNullOrEmpty(additionalMessage));
+		if (!string.IsNullOrEmpty(additionalMessage))
 		{
-			m_TextCampaign.SetText(GameString.DecodeString(text4));
+			m_TextCampaign.SetText(GameString.DecodeString(additionalMessage));
 			TextMeshScroller component = m_TextCampaign.GetComponent<TextMeshScroller>();
 			if (component != null)
 			{
@@ -210,8 +209,7 @@ public class ListItemQuest : MonoBehaviour
 				PresentModel presentModel = new PresentModel();
 				presentModel.type = compRewards[0].type;
 				presentModel.attributes = compRewards[0].attributes;
-				PresentModel model = presentModel;
-				m_SubQuestCompRewards.SetData(sub, model);
+				m_SubQuestCompRewards.SetData(sub, presentModel);
 			}
 		}
 		else if (!string.IsNullOrEmpty(quest.addMsg))
@@ -220,8 +218,7 @@ public class ListItemQuest : MonoBehaviour
 		}
 		m_BaseInfoPosTweener.Set((!flag) ? "Default" : "Add");
 		// A ticket quest without a cached ticket leaves the action icon as it was.
-		bool flag2 = quest.isTicket && Singleton<LocalCacheManager>.I.Ticket != null;
-		if (flag2)
+		if (quest.isTicket && Singleton<LocalCacheManager>.I.Ticket != null)
 		{
 			bool flag3 = string.IsNullOrEmpty(Singleton<LocalCacheManager>.I.Ticket.anotherActionIconImage);
 			m_ActionIcon.gameObject.SetActive(!flag3);
