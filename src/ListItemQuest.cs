@@ -110,9 +110,9 @@ public class ListItemQuest : MonoBehaviour
 
 	public void SetData(Menu_Quest.Mode mode, QuestDataModel quest, string additionalMessage = "", List<SubQuestModel> sub = null, List<UserUSPresentModel> compRewards = null)
 	{
-		string text = quest.phaseCount.ToString();
-		string text2 = quest.name;
-		string text3 = (!quest.isTicket) ? quest.requiredAction.ToString() : quest.requiredTicket.ToString();
+		string phaseCountText = quest.phaseCount.ToString();
+		string questName = quest.name;
+		string costText = (!quest.isTicket) ? quest.requiredAction.ToString() : quest.requiredTicket.ToString();
 		// Mode value 0 plus SPECIAL and MULTI are drawn; any other mode hides the row and leaves
 		// every field untouched.
 		if (mode != 0)
@@ -123,26 +123,26 @@ public class ListItemQuest : MonoBehaviour
 				return;
 			}
 		}
-		m_TextBattleCount.SetText(text);
-		m_TextQuestName.SetText(text2);
+		m_TextBattleCount.SetText(phaseCountText);
+		m_TextQuestName.SetText(questName);
 		// Shrinks names wider than 190 units; height shrinks half as much. Example: width 380
 		// gives x 0.5, y 0.75. Narrower names keep their current scale, which is never reset to 1.
-		float a = 190f / m_TextQuestName.textMesh.renderer.bounds.size.x;
-		if (a < 1f)
+		float scaleX = 190f / m_TextQuestName.textMesh.renderer.bounds.size.x;
+		if (scaleX < 1f)
 		{
-			float y = 1f - (1f - a) / 2f;
-			m_TextQuestName.transform.localScale = new Vector3(a, y, 1f);
+			float scaleY = 1f - (1f - scaleX) / 2f;
+			m_TextQuestName.transform.localScale = new Vector3(scaleX, scaleY, 1f);
 		}
-		m_TextStamina.SetText(text3);
+		m_TextStamina.SetText(costText);
 		// Empty or null campaign text hides the whole campaign group.
 		m_CampainGrp.SetActive(!string.IsNullOrEmpty(additionalMessage));
 		if (!string.IsNullOrEmpty(additionalMessage))
 		{
 			m_TextCampaign.SetText(GameString.DecodeString(additionalMessage));
-			TextMeshScroller component = m_TextCampaign.GetComponent<TextMeshScroller>();
-			if (component != null)
+			TextMeshScroller scroller = m_TextCampaign.GetComponent<TextMeshScroller>();
+			if (scroller != null)
 			{
-				component.CheckAndStartScroll();
+				scroller.CheckAndStartScroll();
 			}
 		}
 		m_BaseInfoPosTweener.Init();
@@ -191,14 +191,14 @@ public class ListItemQuest : MonoBehaviour
 			// same label.
 			iTween.ScaleBy(m_NewLabel, iTween.Hash("amount", 1.1f * Vector3.one, "time", 0.3f, "looptype", iTween.LoopType.pingPong));
 		}
-		bool flag = false;
+		bool hasAddedInfo = false;
 		// The sub-mission panel counts as added content even when the list is empty, and
 		// quest.addMsg is only checked when there is no sub list.
 		if (sub != null && m_SubQuestInfo != null)
 		{
 			m_SubQuestInfo.SetData(sub);
 			m_SubQuestInfoIcon.SetData(sub);
-			flag = true;
+			hasAddedInfo = true;
 			StartCoroutine(StartSubMissionInfoScrol());
 			// Only the first completion reward is shown. The reward panels are filled by
 			// coroutines because they wait until their objects are active.
@@ -214,15 +214,15 @@ public class ListItemQuest : MonoBehaviour
 		}
 		else if (!string.IsNullOrEmpty(quest.addMsg))
 		{
-			flag = true;
+			hasAddedInfo = true;
 		}
-		m_BaseInfoPosTweener.Set((!flag) ? "Default" : "Add");
+		m_BaseInfoPosTweener.Set((!hasAddedInfo) ? "Default" : "Add");
 		// A ticket quest without a cached ticket leaves the action icon as it was.
 		if (quest.isTicket && Singleton<LocalCacheManager>.I.Ticket != null)
 		{
-			bool flag3 = string.IsNullOrEmpty(Singleton<LocalCacheManager>.I.Ticket.anotherActionIconImage);
-			m_ActionIcon.gameObject.SetActive(!flag3);
-			if (!flag3)
+			bool noIconImage = string.IsNullOrEmpty(Singleton<LocalCacheManager>.I.Ticket.anotherActionIconImage);
+			m_ActionIcon.gameObject.SetActive(!noIconImage);
+			if (!noIconImage)
 			{
 				// Version is held to at least 1.
 				LoadAnotherActionIcon(Singleton<LocalCacheManager>.I.Ticket.anotherActionIconImage, Mathf.Max(Singleton<LocalCacheManager>.I.Ticket.anotherActionIconVersion, 1));
@@ -231,9 +231,9 @@ public class ListItemQuest : MonoBehaviour
 		m_ToggleActiveActionIcon.Set((!quest.isTicket) ? "Stamina" : "Ticket", false);
 		if (m_IconMaterial != null)
 		{
-			bool flag4 = quest.IsEnableMaterial;
-			m_IconMaterial.transform.parent.gameObject.SetActive(flag4);
-			if (flag4)
+			bool isEnableMaterial = quest.IsEnableMaterial;
+			m_IconMaterial.transform.parent.gameObject.SetActive(isEnableMaterial);
+			if (isEnableMaterial)
 			{
 				// Drops null entries and material codes 0 and 99; 99 also serves as the fallback
 				// icon when nothing remains.
@@ -295,16 +295,16 @@ public class ListItemQuest : MonoBehaviour
 
 	public void Resize()
 	{
-		ScaleOrientationHandler component = GetComponent<ScaleOrientationHandler>();
-		if (component != null)
+		ScaleOrientationHandler scaleHandler = GetComponent<ScaleOrientationHandler>();
+		if (scaleHandler != null)
 		{
 			if (Singleton<OrientationManager>.I.CurrentMode == OrientationManager.Orientation.PORTRAIT)
 			{
-				base.transform.localScale = component.portraitLocalScale;
+				base.transform.localScale = scaleHandler.portraitLocalScale;
 			}
 			else
 			{
-				base.transform.localScale = component.landscapeLocalScale;
+				base.transform.localScale = scaleHandler.landscapeLocalScale;
 			}
 		}
 	}
@@ -325,8 +325,8 @@ public class ListItemQuest : MonoBehaviour
 		}
 		if (!(m_SubQuestRewards == null))
 		{
-			int num = m_ToggleActiveDrawGrp.SetNext();
-			if (num == 2)
+			int drawGrpIndex = m_ToggleActiveDrawGrp.SetNext();
+			if (drawGrpIndex == 2)
 			{
 				m_SubQuestCompRewards.SetActive(true);
 				m_BGSubQuestRewardNew.SetActive(m_New.activeSelf);
@@ -361,21 +361,21 @@ public class ListItemQuest : MonoBehaviour
 				m_ActionIcon.width = texture.width;
 				m_ActionIcon.height = texture.height;
 				m_ActionIcon.color = Color.white;
-				float num = Mathf.Max(m_ActionIcon.width, m_ActionIcon.height);
-				float num2 = ACTION_ICON_BASE_SCALE;
+				float iconSize = Mathf.Max(m_ActionIcon.width, m_ActionIcon.height);
+				float targetSize = ACTION_ICON_BASE_SCALE;
 				// Scale setting 0 keeps native size, a positive value is the target size in units,
 				// and a negative value uses 22. Example: a 44x22 texture with target 22 gets scale
 				// 0.5.
 				if (Singleton<LocalCacheManager>.I.Ticket.anotherActionIconScale == 0)
 				{
-					num2 = num;
+					targetSize = iconSize;
 				}
 				else if (Singleton<LocalCacheManager>.I.Ticket.anotherActionIconScale > 0)
 				{
-					num2 = Singleton<LocalCacheManager>.I.Ticket.anotherActionIconScale;
+					targetSize = Singleton<LocalCacheManager>.I.Ticket.anotherActionIconScale;
 				}
-				float d = num2 / num;
-				((exSpriteBase)m_ActionIcon).scale = Vector2.one * d;
+				float iconScale = targetSize / iconSize;
+				((exSpriteBase)m_ActionIcon).scale = Vector2.one * iconScale;
 				m_ActionIcon.Commit();
 			}
 		});
