@@ -113,9 +113,9 @@ public class ListItemQuest : MonoBehaviour
 		string phaseCountText = quest.phaseCount.ToString();
 		string questName = quest.name;
 		string costText = (!quest.isTicket) ? quest.requiredAction.ToString() : quest.requiredTicket.ToString();
-		// Mode value 0 plus SPECIAL and MULTI are drawn; any other mode hides the row and leaves
+		// NORMAL plus SPECIAL and MULTI are drawn; any other mode hides the row and leaves
 		// every field untouched.
-		if (mode != 0)
+		if (mode != Menu_Quest.Mode.NORMAL)
 		{
 			if (mode != Menu_Quest.Mode.SPECIAL && mode != Menu_Quest.Mode.MULTI)
 			{
