@@ -143,9 +143,9 @@ public class ListItemQuestBalloon : MonoBehaviour
 		{
 			// Matching is by id, so groups with duplicate ids all resolve to the first index and
 			// only that one can be active.
-			int num = m_IconList.FindIndex((IconGroup elem) => elem.id == grp.id);
-			grp.SetActive(num == state);
-			if (num == state)
+			int groupIndex = m_IconList.FindIndex((IconGroup elem) => elem.id == grp.id);
+			grp.SetActive(groupIndex == state);
+			if (groupIndex == state)
 			{
 				m_CurrentGroup = grp;
 			}
@@ -167,8 +167,8 @@ public class ListItemQuestBalloon : MonoBehaviour
 		m_NumberLabel.gameObject.SetActive(false);
 		// Groups whose name contains "Boss" hide the number.
 		m_NumberSprite.gameObject.SetActive(!m_CurrentGroup.name.Contains("Boss"));
-		int num2 = 0;
-		int num3 = 0;
+		int subTotal = 0;
+		int subCleared = 0;
 		if (questModels != null)
 		{
 			foreach (QuestDataModel questModel in questModels)
@@ -177,28 +177,28 @@ public class ListItemQuestBalloon : MonoBehaviour
 				{
 					continue;
 				}
-				num2 += questModel.sub.Count;
+				subTotal += questModel.sub.Count;
 				foreach (SubQuestModel item in questModel.sub)
 				{
 					if (item.IsComplete)
 					{
-						num3++;
+						subCleared++;
 					}
 				}
 			}
 		}
 		// With no sub-missions across all quests, the tally is hidden and its fonts keep their old
 		// values.
-		if (num2 == 0)
+		if (subTotal == 0)
 		{
 			m_SubQuestObj.SetActive(false);
 			return;
 		}
-		bool flag = m_CurrentGroup.name.Contains("Boss");
-		bool flag2 = m_CurrentGroup.name.Contains("New");
+		bool isBoss = m_CurrentGroup.name.Contains("Boss");
+		bool isNew = m_CurrentGroup.name.Contains("New");
 		// Plain markers place the tally lower and smaller (y 54, scale 0.8); Boss or New markers
 		// use y 73 at full scale.
-		if (!flag && !flag2)
+		if (!isBoss && !isNew)
 		{
 			m_SubQuestObj.transform.SetLocalY(54f);
 			((exSpriteBase)m_SubQuestFont).scale = new Vector2(0.8f, 0.8f);
@@ -211,8 +211,8 @@ public class ListItemQuestBalloon : MonoBehaviour
 			((exSpriteBase)m_SubQuestFontTotal).scale = Vector2.one;
 		}
 		m_SubQuestObj.SetActive(true);
-		m_SubQuestFont.text = num3.ToString("0");
-		m_SubQuestFontTotal.text = num2.ToString("0");
+		m_SubQuestFont.text = subCleared.ToString("0");
+		m_SubQuestFontTotal.text = subTotal.ToString("0");
 		m_SubQuestFont.Commit();
 		m_SubQuestFontTotal.Commit();
 	}
