@@ -82,23 +82,23 @@ public class ListItemDailyBonus : MonoBehaviour
 		this.SetCountText(model.GetItemCountText());
 		this.SetItemName(model.GetItemName());
 		// Colliders and buttons in all children are turned off, so the entry takes no touches.
-		BoxCollider[] componentsInChildren = base.gameObject.GetComponentsInChildren<BoxCollider>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		BoxCollider[] colliders = base.gameObject.GetComponentsInChildren<BoxCollider>();
+		for (int i = 0; i < colliders.Length; i++)
 		{
-			BoxCollider boxCollider = componentsInChildren[i];
+			BoxCollider boxCollider = colliders[i];
 			boxCollider.enabled = false;
 		}
-		EX2D_Button[] componentsInChildren2 = base.gameObject.GetComponentsInChildren<EX2D_Button>();
-		for (int j = 0; j < componentsInChildren2.Length; j++)
+		EX2D_Button[] buttons = base.gameObject.GetComponentsInChildren<EX2D_Button>();
+		for (int j = 0; j < buttons.Length; j++)
 		{
-			EX2D_Button eX2D_Button = componentsInChildren2[j];
-			eX2D_Button.enabled = false;
+			EX2D_Button button = buttons[j];
+			button.enabled = false;
 		}
 	}
 
 	private void OnPressedButton(EX2D_Button btn)
 	{
-		EquipmentModel obj = new EquipmentModel
+		EquipmentModel equipmentModel = new EquipmentModel
 		{
 			equipmentId = 30174,
 			name = "LoveアラカルトMode",
@@ -115,7 +115,7 @@ public class ListItemDailyBonus : MonoBehaviour
 			rarity = 50,
 			skills = new List<SkillModel>()
 		};
-		this.m_OnPressEquipButton(obj);
+		this.m_OnPressEquipButton(equipmentModel);
 	}
 
 	public void LoadImage(string modelName, int version)
@@ -131,9 +131,9 @@ public class ListItemDailyBonus : MonoBehaviour
 	private void SetupImage(PresentModel presentModel)
 	{
 		RewardModel.TYPE rewardType = presentModel.GetRewardType();
-		bool flag = rewardType == RewardModel.TYPE.EQUIP || rewardType == RewardModel.TYPE.ITEM || rewardType == RewardModel.TYPE.ELEMENT || rewardType == RewardModel.TYPE.CONSUMABLE;
-		this.listItemEquipment.gameObject.SetActive(flag);
-		this.presentIcon.gameObject.SetActive(!flag);
+		bool usesEquipmentView = rewardType == RewardModel.TYPE.EQUIP || rewardType == RewardModel.TYPE.ITEM || rewardType == RewardModel.TYPE.ELEMENT || rewardType == RewardModel.TYPE.CONSUMABLE;
+		this.listItemEquipment.gameObject.SetActive(usesEquipmentView);
+		this.presentIcon.gameObject.SetActive(!usesEquipmentView);
 		switch (rewardType)
 		{
 		case RewardModel.TYPE.COIN:
@@ -179,15 +179,15 @@ public class ListItemDailyBonus : MonoBehaviour
 	/// </summary>
 	private void SetBorder(int rarity)
 	{
-		int num = Mathf.Max(0, rarity / 10);
-		this.m_Background.SetSprite(this.m_BackgroundPattern.frameInfos[num].atlas, this.m_BackgroundPattern.frameInfos[num].index);
+		int frameIndex = Mathf.Max(0, rarity / 10);
+		this.m_Background.SetSprite(this.m_BackgroundPattern.frameInfos[frameIndex].atlas, this.m_BackgroundPattern.frameInfos[frameIndex].index);
 		this.m_Background.Commit();
 	}
 
 	private void SetBackground(int rarity)
 	{
-		int num = Mathf.Max(0, rarity / 10);
-		this.m_Border.SetSprite(this.m_BorderPattern.frameInfos[num].atlas, this.m_BorderPattern.frameInfos[num].index);
+		int frameIndex = Mathf.Max(0, rarity / 10);
+		this.m_Border.SetSprite(this.m_BorderPattern.frameInfos[frameIndex].atlas, this.m_BorderPattern.frameInfos[frameIndex].index);
 		this.m_Border.Commit();
 	}
 
