@@ -26,8 +26,8 @@ public class ListItemSubQuestReward : MonoBehaviour
   private Color GetGreyOutColor()
   {
     // The same grey is used for the text and both icons so a completed row dims evenly.
-    float num = 0.149019614f;
-    return new Color(num, num, num, 1f);
+    float grey = 0.149019614f;
+    return new Color(grey, grey, grey, 1f);
   }
 
   private void SetupText(PresentModel model, bool bIsComplete)
@@ -42,12 +42,12 @@ public class ListItemSubQuestReward : MonoBehaviour
 	private void SetupImage(PresentModel presentModel, bool bIsComplete)
   {
     RewardModel.TYPE rewardType = presentModel.GetRewardType();
-    bool flag1 = this.UseListItemEquipment(rewardType);
+    bool usesEquipmentIcon = this.UseListItemEquipment(rewardType);
     // Only one of the two icons is visible, chosen by reward type, but the colour and reset steps
     // below touch both.
-    this.ToggleIcon(flag1);
-    Color color1 = !bIsComplete ? Color.white : this.GetGreyOutColor();
-    this.presentIcon.m_InitColor = color1;
+    this.ToggleIcon(usesEquipmentIcon);
+    Color color = !bIsComplete ? Color.white : this.GetGreyOutColor();
+    this.presentIcon.m_InitColor = color;
     switch (rewardType)
     {
       case RewardModel.TYPE.COIN:
@@ -74,7 +74,7 @@ public class ListItemSubQuestReward : MonoBehaviour
     }
     // Applied after the switch so the colour is set on the equipment icon whichever data setter
     // ran.
-    this.listItemEquipment.m_InitColor = color1;
+    this.listItemEquipment.m_InitColor = color;
     this.listItemEquipment.SetNoText();
     // Counts are cleared here because the row's text already shows " x" and the count.
     this.listItemEquipment.SetCountText(string.Empty);
