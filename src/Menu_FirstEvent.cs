@@ -60,15 +60,15 @@ public class Menu_FirstEvent : EX2D_GUIController
         // カメラを取得
         m_BgCamera = GameObject.Find("GUI/GUIBGManager").camera;
 
-        string text = GameString.GetString(Message.Common_msg.FIRST_EVENT_MESSAGE);
+        string portraitMessage = GameString.GetString(Message.Common_msg.FIRST_EVENT_MESSAGE);
         // Newlines become backticks so one split handles both separators; each piece is one text
         // line.
-        text = text.Replace("\n","`");
-        m_PortraitTexts.AddRange(text.Split('`'));
+        portraitMessage = portraitMessage.Replace("\n","`");
+        m_PortraitTexts.AddRange(portraitMessage.Split('`'));
 
-        string text2 = GameString.GetString(Message.Common_msg.FIRST_EVENT_MESSAGE);
-        text2 = text2.Replace("\n","`");
-        m_LandscapeTexts.AddRange(text2.Split('`'));
+        string landscapeMessage = GameString.GetString(Message.Common_msg.FIRST_EVENT_MESSAGE);
+        landscapeMessage = landscapeMessage.Replace("\n","`");
+        m_LandscapeTexts.AddRange(landscapeMessage.Split('`'));
 
         // 縦・・・・テキストの生成
         for (int i = 0; i < m_PortraitTexts.Count; i++)
