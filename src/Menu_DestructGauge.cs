@@ -91,21 +91,21 @@ public class Menu_DestructGauge : EX2D_GUIController
 		{
             for (int i = 0; i < m_GaugeSetupNum; i++)
             {
-                var obj = UnityEngine.Object.Instantiate( m_GaugePrefab.gameObject ) as GameObject;
-                obj.name = obj.name + "_" + m_GaugeObjCacheList.Count.ToString("D2");
-                var line = obj.GetComponent<GaugeLine>();
+                var segment = UnityEngine.Object.Instantiate( m_GaugePrefab.gameObject ) as GameObject;
+                segment.name = segment.name + "_" + m_GaugeObjCacheList.Count.ToString("D2");
+                var line = segment.GetComponent<GaugeLine>();
                 m_GaugeObjCacheList.Add(line);
                 // Segment i is coloured by its position i/N, so the first segment gets the first
                 // colour of the list.
                 line.SetColor( GetRateColor( (float)i / (float)m_GaugeSetupNum ) );
-                obj.transform.parent = m_GaugeLocator;
-                obj.transform.ClearLocal();
+                segment.transform.parent = m_GaugeLocator;
+                segment.transform.ClearLocal();
                 // Lays segments out around the locator: with 2 segments and an offset of 8, x is
                 // -8 and 0. Integer division leaves odd counts uneven.
-                obj.transform.localPosition = Vector3.right * i * m_GaugeIntervalOffset
+                segment.transform.localPosition = Vector3.right * i * m_GaugeIntervalOffset
                                                     - Vector3.right * (m_GaugeSetupNum / 2) * m_GaugeIntervalOffset
                                                     + Vector3.forward * -1.0f;
-                obj.SetLayer(this.gameObject.layer);
+                segment.SetLayer(this.gameObject.layer);
             }
         }
 
@@ -166,23 +166,23 @@ public class Menu_DestructGauge : EX2D_GUIController
         {
             float ratio = 100f;
 
-            var obj = UnityEngine.Object.Instantiate(m_RewardPrefab.gameObject) as GameObject;
-            obj.name = obj.name + "_" + m_RewardObjCacheList.Count.ToString("D2");
-            var line = obj.GetComponent<DestructRewardItem>();
-            m_RewardObjCacheList.Add(line);
-            line.SetImage(item.path, item.ver, (ratio >= 100f));
-            line.SetActiveGrayScale(false);
-            obj.transform.parent = m_RewardLocator;
-            obj.transform.ClearLocal();
+            var rewardObj = UnityEngine.Object.Instantiate(m_RewardPrefab.gameObject) as GameObject;
+            rewardObj.name = rewardObj.name + "_" + m_RewardObjCacheList.Count.ToString("D2");
+            var rewardItem = rewardObj.GetComponent<DestructRewardItem>();
+            m_RewardObjCacheList.Add(rewardItem);
+            rewardItem.SetImage(item.path, item.ver, (ratio >= 100f));
+            rewardItem.SetActiveGrayScale(false);
+            rewardObj.transform.parent = m_RewardLocator;
+            rewardObj.transform.ClearLocal();
             // Divides out the locator scale so each icon ends at 0.8 of the world scale whatever
             // the locator is scaled to.
-            obj.transform.localScale = new Vector3( (1.0f / m_RewardLocator.localScale.x) * 0.8f, (1.0f / m_RewardLocator.localScale.y) * 0.8f, 1.0f );
+            rewardObj.transform.localScale = new Vector3( (1.0f / m_RewardLocator.localScale.x) * 0.8f, (1.0f / m_RewardLocator.localScale.y) * 0.8f, 1.0f );
             // per maps 0–100 onto the gauge width, centred: with offset 8 and 2 segments, per 100
             // gives x 16 − 8 = 8.
-            obj.transform.localPosition = Vector3.right * (item.per * m_GaugeIntervalOffset * m_GaugeSetupNum / 100f)
+            rewardObj.transform.localPosition = Vector3.right * (item.per * m_GaugeIntervalOffset * m_GaugeSetupNum / 100f)
                                                 - Vector3.right * (m_GaugeIntervalOffset * m_GaugeSetupNum / 2)
                                                 + Vector3.forward * (-1.0f * (m_RewardData.Count - m_RewardObjCacheList.Count) - 1.0f);
-            obj.SetLayer(this.gameObject.layer);
+            rewardObj.SetLayer(this.gameObject.layer);
         }
 
         // Aligns the reward row with the gauge horizontally.
@@ -287,13 +287,13 @@ public class Menu_DestructGauge : EX2D_GUIController
     public void SetBreakRate( float rate )
     {
         // Whole percents only: with 2 segments, a rate of 0.74 gives 2×74/100 = 1 lit segment.
-        var current = m_GaugeObjCacheList.Count * Mathf.FloorToInt( rate * 100.0f ) / 100;
+        var litCount = m_GaugeObjCacheList.Count * Mathf.FloorToInt( rate * 100.0f ) / 100;
         for ( int i = 0; i < m_GaugeObjCacheList.Count; i++ )
         {
-            m_GaugeObjCacheList[i].gameObject.SetActive( i < current );
+            m_GaugeObjCacheList[i].gameObject.SetActive( i < litCount );
         }
 
-        MoveBalloon( rate, current );
+        MoveBalloon( rate, litCount );
 
         m_BalloonLocator.SetText( Mathf.FloorToInt( rate * 100.0f ).ToString() );
     }
@@ -362,7 +362,7 @@ public class Menu_DestructGauge : EX2D_GUIController
         return Color.Lerp( cur, next, currentRate );
     }
 
-    private void MoveBalloon(float rate, int current)
+    private void MoveBalloon(float rate, int litCount)
     {
         GameObject gaugeObj = null;
 
@@ -376,9 +376,9 @@ public class Menu_DestructGauge : EX2D_GUIController
         }
         else
         {
-            // current can equal the segment count only when the rate is 1 or more, which the
+            // litCount can equal the segment count only when the rate is 1 or more, which the
             // branch above handles.
-            gaugeObj = m_GaugeObjCacheList[current].SpriteObj;
+            gaugeObj = m_GaugeObjCacheList[litCount].SpriteObj;
         }
 
         Mesh mesh = gaugeObj.GetComponent<MeshFilter>().sharedMesh;
