@@ -540,14 +540,14 @@ public class Menu_ResultInGame : EX2D_GUIController
 		{
 			// Seven icons per row, rows going downward. Example: index 9 is row 1, column 2, at
 			// (110, -55) with the default 55 margin.
-			int num = resultIndex / 7;
+			int row = resultIndex / 7;
 			int cnt = resultIndex % 7;
 			GameObject prefab = Instantiate(listItemTreasureBoxPrefab) as GameObject;
 			prefab.name = "RewardEquipment";
 			prefab.GetComponent<ListItemTreasureBox>().SetEquipmentData(data, null, 1);
 			prefab.transform.localScale = Vector3.zero;
 			prefab.transform.parent = offsetAnchor;
-			prefab.transform.localPosition = new Vector3(cnt * offsetMargin.x, num * offsetMargin.y * -1, 0);
+			prefab.transform.localPosition = new Vector3(cnt * offsetMargin.x, row * offsetMargin.y * -1, 0);
 			
 			listItemRewards.Add(prefab);
 			resultIndex += 1;
@@ -555,14 +555,14 @@ public class Menu_ResultInGame : EX2D_GUIController
 
 		foreach(var data in rewardItems)
 		{
-			int num = resultIndex / 7;
+			int row = resultIndex / 7;
 			int cnt = resultIndex % 7;
 			GameObject prefab = Instantiate(listItemRewardPrefab) as GameObject;
 			prefab.name = "RewardItem";
 			prefab.GetComponent<ListItemReward>().SetItemData(data, data.count);
 			prefab.transform.localScale = Vector3.zero;
 			prefab.transform.parent = offsetAnchor;
-			prefab.transform.localPosition = new Vector3(cnt * offsetMargin.x, num * offsetMargin.y * -1, 0);
+			prefab.transform.localPosition = new Vector3(cnt * offsetMargin.x, row * offsetMargin.y * -1, 0);
 			
 			listItemRewards.Add(prefab);
 			resultIndex += 1;
@@ -570,7 +570,7 @@ public class Menu_ResultInGame : EX2D_GUIController
 
         if (resultData.reward.recipe != null)
         {
-            int num = resultIndex / 7;
+            int row = resultIndex / 7;
             int cnt = resultIndex % 7;
             GameObject prefab = Instantiate(listItemRewardRecipePrefab) as GameObject;
             prefab.name = "RewardRecipe";
@@ -580,7 +580,7 @@ public class Menu_ResultInGame : EX2D_GUIController
             prefab.GetComponent<ListItemReward>().SetPieceData(resultData.reward.recipe.pieces[no]);
             prefab.transform.localScale = Vector3.zero;
             prefab.transform.parent = offsetAnchor;
-            prefab.transform.localPosition = new Vector3(cnt * offsetMargin.x, num * offsetMargin.y * -1, 0);
+            prefab.transform.localPosition = new Vector3(cnt * offsetMargin.x, row * offsetMargin.y * -1, 0);
 
             listItemRewards.Add(prefab);
             resultIndex += 1;
