@@ -144,11 +144,11 @@ public class Menu_InitialWeaponSelect : EX2D_GUIController {
         for(int i = 0; i < INITIAL_WEAPON_NUM; ++i){
         	WeaponInfo info = weaponInfoDefinitions[i];
 		    Object objRes = Resources.Load(path + weaponInfoDefinitions[i].model_name);
-		    GameObject obj2 = Instantiate(objRes) as GameObject;
+		    GameObject weaponObj = Instantiate(objRes) as GameObject;
 		    // Info is added only when the model instantiates, so m_currentWeaponInfos stays
 		    // index-aligned with the ring's children even if one model fails to load.
-		    if(obj2 != null){
-		        obj2.SetLayer(LayerMaskDef.GUIModel);
+		    if(weaponObj != null){
+		        weaponObj.SetLayer(LayerMaskDef.GUIModel);
 		        // The wrapper locator is what the ring positions and rotates, which keeps the
 		        // per-weapon offset and rotation on the child intact.
 		        var parent = new GameObject();
@@ -156,7 +156,7 @@ public class Menu_InitialWeaponSelect : EX2D_GUIController {
 		        var parentTransform = parent.transform;
 		        parentTransform.ClearLocal();
 		        
-		        var objTransform = obj2.transform;
+		        var objTransform = weaponObj.transform;
 		        objTransform.parent = parentTransform;
 		        objTransform.localPosition = info.position;
 				objTransform.localRotation = Quaternion.Euler(info.eulerRotation);
