@@ -141,17 +141,17 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 				// last earlier item only. When index is 0 the loop does not run, so both sizes
 				// stay 0.
 				for (int i = 0; i < index; i++) {
-					var itemContainer2 = Items [i].GetComponent<ListItemContainer> ();
-					totalAnotherDirectionItemSize += itemContainer2.height;
-					mainDirectionItemSize = itemContainer2.width;
+					var itemContainer = Items [i].GetComponent<ListItemContainer> ();
+					totalAnotherDirectionItemSize += itemContainer.height;
+					mainDirectionItemSize = itemContainer.width;
 				}
 				x = m_StartPosition.x + (mainDirectionItemSize + m_MarginWidth) * line + m_ScrollItemOffset.x;
 				y = m_StartPosition.y - (m_HeadMargin + totalAnotherDirectionItemSize + m_MarginHeight * col) + m_ScrollItemOffset.y;
 			} else {
 				for (int i = 0; i < index; i++) {
-					var itemContainer2 = Items [i].GetComponent<ListItemContainer> ();
-					mainDirectionItemSize += itemContainer2.width;
-					totalAnotherDirectionItemSize = itemContainer2.height;
+					var itemContainer = Items [i].GetComponent<ListItemContainer> ();
+					mainDirectionItemSize += itemContainer.width;
+					totalAnotherDirectionItemSize = itemContainer.height;
 				}
 				x = -m_StartPosition.x + (m_HeadMargin + mainDirectionItemSize + m_MarginWidth * col) + m_ScrollItemOffset.x;
 				y = m_StartPosition.y - (totalAnotherDirectionItemSize + m_MarginHeight) * line + m_ScrollItemOffset.y;
@@ -245,17 +245,17 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 		// This always computes the laid-out slot rather than the live transform, so it gives the
 		// target rect even while an item is tweening. The result is relative to the GUIManager,
 		// the same frame as ScrollViewAreaRect.
-		Vector3 vector = this.CalculateItemPosition (index) + m_ScrollView.LocatorTransform.localPosition + base.transform.position - Singleton<GUIManager>.I.transform.position;
+		Vector3 itemPosition = this.CalculateItemPosition (index) + m_ScrollView.LocatorTransform.localPosition + base.transform.position - Singleton<GUIManager>.I.transform.position;
 		Vector3 itemSize = GetItemSize (index);
-		return new Rect (vector.x - itemSize.x / 2f, vector.y - itemSize.y / 2f, itemSize.x, itemSize.y);
+		return new Rect (itemPosition.x - itemSize.x / 2f, itemPosition.y - itemSize.y / 2f, itemSize.x, itemSize.y);
 	}
 
 	public Rect GetItemNormalizedRect(int index) {
 		// Unlike GetItemRect, this uses the item's current localPosition, so the rect follows an
 		// item that is in mid-animation.
-		Vector3 vector = this.GetItemPosition(index) + m_ScrollView.LocatorTransform.localPosition + base.transform.position - Singleton<GUIManager>.I.transform.position;
+		Vector3 itemPosition = this.GetItemPosition(index) + m_ScrollView.LocatorTransform.localPosition + base.transform.position - Singleton<GUIManager>.I.transform.position;
 		Vector3 itemSize = GetItemSize(index);
-		return this.CalculateNormalizedRect(vector, itemSize);
+		return this.CalculateNormalizedRect(itemPosition, itemSize);
 	}
 
 	public Vector3 GetNextItemPosition ()
@@ -273,15 +273,15 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 		Vector3 itemPosition = GetItemPosition (index);
 		float scrollPosition = 0f;
 		if (ScrollView.direction == EX2D_ScrollView_Direction.Vertical) {
-			float num = ScrollView.ScrollContentSize.y - ScrollView.ScrollViewSize.y;
+			float maxScroll = ScrollView.ScrollContentSize.y - ScrollView.ScrollViewSize.y;
 			// Vertical scroll positions run from 0 to contentHeight − viewHeight. The clamp keeps
 			// the last items from being pulled above the bottom edge.
-			scrollPosition = Mathf.Clamp (-itemPosition.y + m_StartPosition.y - m_HeadMargin, 0f, num);
+			scrollPosition = Mathf.Clamp (-itemPosition.y + m_StartPosition.y - m_HeadMargin, 0f, maxScroll);
 		} else {
 			// Horizontal scroll positions are zero or negative, running from viewWidth −
 			// contentWidth to 0. That is why the clamp bounds are swapped here.
-			float num = ScrollView.ScrollViewSize.x - ScrollView.ScrollContentSize.x;
-			scrollPosition = Mathf.Clamp (-itemPosition.x - m_StartPosition.x + m_HeadMargin, num, 0f);
+			float minScroll = ScrollView.ScrollViewSize.x - ScrollView.ScrollContentSize.x;
+			scrollPosition = Mathf.Clamp (-itemPosition.x - m_StartPosition.x + m_HeadMargin, minScroll, 0f);
 		}
 		
 		ScrollView.SetScrollPositionWithTween (scrollPosition, 1f, onTweenFinished);
@@ -332,9 +332,9 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 		// A width below epsilon marks the cache as invalid. Awake and OnScrollViewSizeUpdated both
 		// reset it with MinMaxRect, which gives a zero width.
 		if (m_CachedScrollViewAreaRect.width < float.Epsilon) {
-			Vector3 vector = this._CalculateCenterInWorld ();
-			Vector3 vector2 = Vector3.Scale ((Vector3)ScrollView.ScrollViewSize, ScrollView.transform.lossyScale);
-			m_CachedScrollViewAreaRect = new Rect (vector.x - vector2.x / 2f, vector.y - vector2.y / 2f, vector2.x, vector2.y);
+			Vector3 centerInWorld = this._CalculateCenterInWorld ();
+			Vector3 sizeInWorld = Vector3.Scale ((Vector3)ScrollView.ScrollViewSize, ScrollView.transform.lossyScale);
+			m_CachedScrollViewAreaRect = new Rect (centerInWorld.x - sizeInWorld.x / 2f, centerInWorld.y - sizeInWorld.y / 2f, sizeInWorld.x, sizeInWorld.y);
 		}
 		return m_CachedScrollViewAreaRect;
 	}
@@ -411,40 +411,40 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 			if (ScrollView.direction == EX2D_ScrollView_Direction.Vertical) { 
 				// N columns have N − 1 gaps, so one margin is taken off. The extra 60 added below
 				// is fixed padding at the bottom of vertical lists only.
-				int num = m_HeadMargin + m_TailMargin + (m_ItemHeight + m_MarginHeight) * itemsPerColumn - m_MarginHeight;
+				int contentLength = m_HeadMargin + m_TailMargin + (m_ItemHeight + m_MarginHeight) * itemsPerColumn - m_MarginHeight;
 				if (itemFitToScrollView) {
 					// Fit mode shrinks items by viewWidth / (itemWidth × m_Line), so the length is
 					// scaled by the same factor. Unlike the item scale, this factor is not capped
 					// at 1.
-					num = Mathf.RoundToInt(num * ScrollView.ScrollViewSize.x / (m_ItemWidth * m_Line));
+					contentLength = Mathf.RoundToInt(contentLength * ScrollView.ScrollViewSize.x / (m_ItemWidth * m_Line));
 				}
-				ScrollView.ScrollContentSize = new Vector2 (ScrollView.ScrollContentSize.x + ofsX, num + ofsY + 60);
+				ScrollView.ScrollContentSize = new Vector2 (ScrollView.ScrollContentSize.x + ofsX, contentLength + ofsY + 60);
 			} else {
-				int num = m_HeadMargin + m_TailMargin + (m_ItemWidth + m_MarginWidth) * itemsPerColumn - m_MarginWidth;
+				int contentLength = m_HeadMargin + m_TailMargin + (m_ItemWidth + m_MarginWidth) * itemsPerColumn - m_MarginWidth;
 				if (itemFitToScrollView) {
-					num = Mathf.RoundToInt(num * ScrollView.ScrollViewSize.y / (m_ItemHeight * m_Line));
+					contentLength = Mathf.RoundToInt(contentLength * ScrollView.ScrollViewSize.y / (m_ItemHeight * m_Line));
 				}
-				ScrollView.ScrollContentSize = new Vector2(num + ofsX, ScrollView.ScrollContentSize.y + ofsY);
+				ScrollView.ScrollContentSize = new Vector2(contentLength + ofsX, ScrollView.ScrollContentSize.y + ofsY);
 			}
 		} else {
 			if (ScrollView.direction == EX2D_ScrollView_Direction.Vertical) { 
-				int num = m_HeadMargin + m_TailMargin;
+				int contentLength = m_HeadMargin + m_TailMargin;
 				// The variable-size total ignores m_Line and counts each item as a full step,
 				// which matches the stacking in CalculateItemPosition.
 				foreach (var item in Items) {
 					var itemContainer = item.GetComponent<ListItemContainer> ();
-					num += itemContainer.height + m_MarginHeight;
+					contentLength += itemContainer.height + m_MarginHeight;
 				}
-				num -= m_MarginHeight;
-				ScrollView.ScrollContentSize = new Vector2 (ScrollView.ScrollContentSize.x + ofsX, num + ofsY + 60);
+				contentLength -= m_MarginHeight;
+				ScrollView.ScrollContentSize = new Vector2 (ScrollView.ScrollContentSize.x + ofsX, contentLength + ofsY + 60);
 			} else {
-				int num = m_HeadMargin + m_TailMargin;
+				int contentLength = m_HeadMargin + m_TailMargin;
 				foreach (var item in Items) {
 					var itemContainer = item.GetComponent<ListItemContainer> ();
-					num += itemContainer.width + m_MarginWidth;
+					contentLength += itemContainer.width + m_MarginWidth;
 				}
-				num -= m_MarginWidth;
-				ScrollView.ScrollContentSize = new Vector2 (num + ofsX, ScrollView.ScrollContentSize.y + ofsY);
+				contentLength -= m_MarginWidth;
+				ScrollView.ScrollContentSize = new Vector2 (contentLength + ofsX, ScrollView.ScrollContentSize.y + ofsY);
 			}
 		}
 		
@@ -491,16 +491,16 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 	
 	private void RescaleItems ()
 	{
-		foreach (GameObject current in m_Items) {
-			if (current == null) {
+		foreach (GameObject item in m_Items) {
+			if (item == null) {
 				continue;
 			}
 			if (ScrollView.direction == EX2D_ScrollView_Direction.Vertical) { 
 				Vector3 localScale = Vector3.one * Mathf.Min (ScrollView.ScrollViewSize.x / (m_ItemWidth * m_Line), 1f);
-				current.transform.localScale = localScale;
+				item.transform.localScale = localScale;
 			} else {
 				Vector3 localScale = Vector3.one * Mathf.Min (ScrollView.ScrollViewSize.y / (m_ItemHeight * m_Line), 1f);
-				current.transform.localScale = localScale;
+				item.transform.localScale = localScale;
 			}
 		}
 	}
@@ -523,15 +523,15 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 
 		// Null entries are skipped without using up an index, so the items after them close the
 		// gap.
-		foreach (GameObject current in m_Items) {
-			if (current == null) {
+		foreach (GameObject item in m_Items) {
+			if (item == null) {
 				continue;
 			}
 			Vector3 position = this.CalculateItemPosition (index);
 			// Only the easeTarget item glides to its new slot over 0.25 s. Every other item jumps
 			// straight to its slot.
-			if (easeTarget != null && easeTarget.Equals (current.transform)) {
-				iTween.MoveTo (current.gameObject, iTween.Hash (new object[] {
+			if (easeTarget != null && easeTarget.Equals (item.transform)) {
+				iTween.MoveTo (item.gameObject, iTween.Hash (new object[] {
 						"position",
 						position,
 						"islocal",
@@ -542,7 +542,7 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 						iTween.EaseType.easeInOutQuart
 					}));
 			} else {
-				current.transform.localPosition = position;
+				item.transform.localPosition = position;
 			}
 			index++;
 		}
@@ -693,12 +693,12 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 	public void Clear (bool destroyObject = true, bool positionReset = false)
 	{
 		if (destroyObject) {
-			foreach (GameObject current in m_Items) {
-				UnityEngine.Object.Destroy (current);
+			foreach (GameObject item in m_Items) {
+				UnityEngine.Object.Destroy (item);
 			}
 			
-			foreach (GameObject current in m_ExcludedItems) {
-				UnityEngine.Object.Destroy (current);
+			foreach (GameObject item in m_ExcludedItems) {
+				UnityEngine.Object.Destroy (item);
 			}
 
 			for (int index = 0; index < m_Items.Count; index++) {
@@ -714,12 +714,12 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 		} else {
 			// Without destroying, excluded items go back into m_Items as hidden objects, so the
 			// next Filter can sort them again.
-			foreach (GameObject current in m_Items) {
-				current.SetActive (false);
+			foreach (GameObject item in m_Items) {
+				item.SetActive (false);
 			}
 			
-			foreach (GameObject current in m_ExcludedItems) {
-				current.SetActive (false);
+			foreach (GameObject item in m_ExcludedItems) {
+				item.SetActive (false);
 			}
 			m_Items.AddRange (m_ExcludedItems);
 			m_ExcludedItems.Clear ();
@@ -906,17 +906,17 @@ public class EX2D_ScrollView_Helper : MonoBehaviour
 	private void OnDrawGizmos ()
 	{
 		{
-			Vector3 vector = ScrollView.transform.position;
-			Vector3 vector2 = Vector3.Scale ((Vector3)ScrollView.ScrollViewSize, ScrollView.transform.lossyScale);
+			Vector3 center = ScrollView.transform.position;
+			Vector3 size = Vector3.Scale ((Vector3)ScrollView.ScrollViewSize, ScrollView.transform.lossyScale);
 			Gizmos.color = Color.cyan;
-			Gizmos.DrawWireCube (vector, vector2);
+			Gizmos.DrawWireCube (center, size);
 		}
 
 		
 		for (int i = 0; i < Items.Count; i++) {
-			Vector3 vector = this.GetItemPosition(i) + m_ScrollView.LocatorTransform.localPosition + base.transform.position;
-			Vector3 vector2 = GetItemSize (i);
-			Gizmos.DrawWireCube (vector, vector2);
+			Vector3 center = this.GetItemPosition(i) + m_ScrollView.LocatorTransform.localPosition + base.transform.position;
+			Vector3 size = GetItemSize (i);
+			Gizmos.DrawWireCube (center, size);
 		}
 
 		// The rest of this method runs only in the editor. It copies the single-value size and
