@@ -83,16 +83,16 @@ public class EX2D_Button : MonoBehaviour
 		{
 			while (enumerator.MoveNext())
 			{
-				exSprite current = enumerator.Current;
-				current.SetActiveGrayScale(active);
+				exSprite sprite = enumerator.Current;
+				sprite.SetActiveGrayScale(active);
 			}
 		}
-		using (List<exSpriteBorder>.Enumerator enumerator2 = TransformExtension.GetAllComponents<exSpriteBorder>(base.transform).GetEnumerator())
+		using (List<exSpriteBorder>.Enumerator borderEnumerator = TransformExtension.GetAllComponents<exSpriteBorder>(base.transform).GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (borderEnumerator.MoveNext())
 			{
-				exSpriteBorder current2 = enumerator2.Current;
-				current2.SetActiveGrayScale(active);
+				exSpriteBorder border = borderEnumerator.Current;
+				border.SetActiveGrayScale(active);
 			}
 		}
 	}
@@ -158,13 +158,13 @@ public class EX2D_Button : MonoBehaviour
 	{
 		if (prevObj != null)
 		{
-			EX2D_GUIController component = prevObj.GetComponent<EX2D_GUIController>();
-			this.RemoveCallBacks(component);
+			EX2D_GUIController prevController = prevObj.GetComponent<EX2D_GUIController>();
+			this.RemoveCallBacks(prevController);
 		}
 		if (newObj != null)
 		{
-			EX2D_GUIController component2 = newObj.GetComponent<EX2D_GUIController>();
-			this.SetCallBacks(component2);
+			EX2D_GUIController newController = newObj.GetComponent<EX2D_GUIController>();
+			this.SetCallBacks(newController);
 		}
 	}
 
@@ -285,10 +285,10 @@ public class EX2D_Button : MonoBehaviour
 		return this.mMovedPosition;
 	}
 
-	public void SetScaleSetting(Vector3 v1, Vector3 v2)
+	public void SetScaleSetting(Vector3 defaultScale, Vector3 pressedScale)
 	{
-		this.DefaultScale = v1;
-		this.PressedScale = v2;
+		this.DefaultScale = defaultScale;
+		this.PressedScale = pressedScale;
 		base.transform.localScale = this.DefaultScale;
 	}
 
@@ -343,8 +343,8 @@ public class EX2D_Button : MonoBehaviour
 		{
 			while (enumerator.MoveNext())
 			{
-				exSpriteBorder current = enumerator.Current;
-				current.SetActiveGrayScale(gray);
+				exSpriteBorder border = enumerator.Current;
+				border.SetActiveGrayScale(gray);
 			}
 		}
 		this.fonts.ForEach(delegate(exSpriteFont font)
