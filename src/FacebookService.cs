@@ -413,20 +413,20 @@ public class FacebookService : Singleton<FacebookService> {
 					return;
 				}
 				// 送信 or 受領完了時のダイアログを表示
-				Message.Common_msg str1 = Message.Common_msg.BLANK;
-				Message.Common_msg str2 = Message.Common_msg.BLANK;
+				Message.Common_msg messageId = Message.Common_msg.BLANK;
+				Message.Common_msg descriptionId = Message.Common_msg.BLANK;
 				switch( actionType ) {
 					case FacebookService.OGActionType.askfor:
-						str1 = Message.Common_msg.FACEBOOK_SEND_REQUEST_MESSAGE;
-						str2 = Message.Common_msg.FACEBOOK_SEND_REQUEST_LIMIT_DESCRIPTION;
+						messageId = Message.Common_msg.FACEBOOK_SEND_REQUEST_MESSAGE;
+						descriptionId = Message.Common_msg.FACEBOOK_SEND_REQUEST_LIMIT_DESCRIPTION;
 						break;
 					case FacebookService.OGActionType.send:
-						str1 = Message.Common_msg.FACEBOOK_SEND_PRESENT_MESSAGE;
-						str2 = Message.Common_msg.FACEBOOK_SEND_PRESENT_LIMIT_DESCRIPTION;
+						messageId = Message.Common_msg.FACEBOOK_SEND_PRESENT_MESSAGE;
+						descriptionId = Message.Common_msg.FACEBOOK_SEND_PRESENT_LIMIT_DESCRIPTION;
 						break;
 				}
 				
-				string alertMsg = GameString.GetString(str1) + "\n" + GameString.GetString(str2);
+				string alertMsg = GameString.GetString(messageId) + "\n" + GameString.GetString(descriptionId);
 				Dialog.Open( "ScaleIn", alertMsg, EX2D_DialogType.OK, null, null );
 				if( onSucceeded != null ) {
 					onSucceeded.Invoke( result );
