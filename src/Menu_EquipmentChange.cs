@@ -319,13 +319,13 @@ public class Menu_EquipmentChange : EX2D_GUIController
 					// Unequipping runs before equipping, so an id that appears in both lists ends
 					// up equipped to this character. -1 marks an item as worn by no one.
 					foreach( var r in removed ) {
-						int index2 = m_EquipmentsModel.equipments.FindIndex(c => c.id == r);
+						int equipmentIndex = m_EquipmentsModel.equipments.FindIndex(c => c.id == r);
 						// Ids not present in the equipment list are ignored.
-						if (index2 >= 0) m_EquipmentsModel.equipments[index2].equipCharaId = -1;
+						if (equipmentIndex >= 0) m_EquipmentsModel.equipments[equipmentIndex].equipCharaId = -1;
 					}
 					foreach( var r in equiped ) {
-						int index2 = m_EquipmentsModel.equipments.FindIndex(c => c.id == r);
-						if (index2 >= 0) m_EquipmentsModel.equipments[index2].equipCharaId = modifiedChara.charaId;
+						int equipmentIndex = m_EquipmentsModel.equipments.FindIndex(c => c.id == r);
+						if (equipmentIndex >= 0) m_EquipmentsModel.equipments[equipmentIndex].equipCharaId = modifiedChara.charaId;
 					}
 
 					Singleton<LocalCacheManager>.I.Equipments.Update(m_EquipmentsModel);
