@@ -154,22 +154,22 @@ public class Menu_Home : EX2D_GUIController
 
 						Singleton<ResourceManager>.I.Load(loadCommands, (resources) =>
 					    {
-							bool flag = false;
+							bool loadFailed = false;
 							// A null result or any null entry fails the whole home load, so one
 							// missing character asset sends the player back to the title through
 							// OnLoadDataFailed.
 							if (resources == null) { //読み込み失敗
-								flag = true;
+								loadFailed = true;
 							}
 							else {
 								foreach (var resource in resources.Values) {
 									if (resource == null) {
-										flag = true;
+										loadFailed = true;
 										break;
 									}
 								}
 							}
-							if (flag) {	//読み込み失敗
+							if (loadFailed) {	//読み込み失敗
 								LoadingErrorOccured(HTTPRequest2.CreateClientErrorResponse<ResponseModel>(ErrorCode.ERR_ASSET_DOWNLOAD_CONNECTION_TIMEOUT,
 								                                                                          Message.Client_error_msg.ERR_CONNECTION_TIMEOUT));
 								return;
