@@ -100,22 +100,21 @@ public class Menu_ResultBonusStage : EX2D_DetectTouch
 
             foreach(var item in _bonusData.bonusReward.turnItems)
             {
-                TurnRewardItemModel title = item;
                 Debug.LogWarning("----------------------------");
-                Debug.LogWarning("toTurn : " + title.toTurn);
-                Debug.LogWarning("fromTurn : " + title.fromTurn);
+                Debug.LogWarning("toTurn : " + item.toTurn);
+                Debug.LogWarning("fromTurn : " + item.fromTurn);
 
-                if(title.items != null)
+                if(item.items != null)
                 {
-                    foreach(var reward in title.items)
+                    foreach(var reward in item.items)
                     {
                         Debug.LogWarning(reward.desc);
                     }
                 }
 
-                if(title.equipments != null)
+                if(item.equipments != null)
                 {
-                    foreach(var reward in title.equipments)
+                    foreach(var reward in item.equipments)
                     {
                         Debug.LogWarning(reward.model);
                     }
