@@ -428,9 +428,8 @@ public class GachaController : MonoBehaviour
 	private Transform GetRareDispEffectLocator()
 	{
 		OrientationManager.Orientation currentMode = Singleton<OrientationManager>.I.CurrentMode;
-		bool flag = currentMode == OrientationManager.Orientation.LANDSCAPE;
 		Transform result;
-		if (flag)
+		if (currentMode == OrientationManager.Orientation.LANDSCAPE)
 		{
 			result = this.rare_disp_landscape;
 		}
@@ -500,8 +499,7 @@ public class GachaController : MonoBehaviour
 		{
 			if (currentState == GachaController.EVENT_STATE.RESULT)
 			{
-				bool flag = this.equip_model == null;
-				if (!flag)
+				if (this.equip_model != null)
 				{
 					// cameraParamIndex selects an entry in the camera parameter arrays: 0 is head, 1 is body,
 					// and 2 (MAX_NUM) means any other slot. Other slots leave the camera as it is,
@@ -625,8 +623,7 @@ public class GachaController : MonoBehaviour
 		GENDER gender = (GENDER)equip.gender;
 		// Equipment that is not tied to one gender (ALL or ERROR) uses the gender of the
 		// mannequin.
-		bool flag = gender == GENDER.ALL || gender == GENDER.ERROR;
-		if (flag)
+		if (gender == GENDER.ALL || gender == GENDER.ERROR)
 		{
 			gender = ((!result_model.IsMan()) ? GENDER.WOMAN : GENDER.MAN);
 		}
