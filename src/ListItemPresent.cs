@@ -45,8 +45,8 @@ public class ListItemPresent : MonoBehaviour
 	public void SetPresentInfo(PresentModel presentModel, Action<PresentModel> onButtonRecievePressed)
 	{
 		textPresentDescription.text = GameString.DecodeString(presentModel.GetItemDescriptionText());
-		TextWordWrapper component = textMessage.GetComponent<TextWordWrapper>();
-		textMessage.text = component.WrapText(GameString.DecodeString(presentModel.GetMessagetext()));
+		TextWordWrapper wordWrapper = textMessage.GetComponent<TextWordWrapper>();
+		textMessage.text = wordWrapper.WrapText(GameString.DecodeString(presentModel.GetMessagetext()));
 		textRecievedTime.text = presentModel.GetElapsedTimeText();
 		SetupImage(presentModel);
 		// The handler captures this presentModel; calling again replaces the button delegate, so
@@ -65,9 +65,9 @@ public class ListItemPresent : MonoBehaviour
 		RewardModel.TYPE rewardType = presentModel.GetRewardType();
 		// Equipment-like rewards use the equipment cell; every other type uses the plain icon, and
 		// exactly one of the two is active.
-		bool flag = rewardType == RewardModel.TYPE.EQUIP || rewardType == RewardModel.TYPE.ITEM || rewardType == RewardModel.TYPE.ELEMENT || rewardType == RewardModel.TYPE.CONSUMABLE;
-		listItemEquipment.gameObject.SetActive(flag);
-		presentIcon.gameObject.SetActive(!flag);
+		bool usesEquipmentView = rewardType == RewardModel.TYPE.EQUIP || rewardType == RewardModel.TYPE.ITEM || rewardType == RewardModel.TYPE.ELEMENT || rewardType == RewardModel.TYPE.CONSUMABLE;
+		listItemEquipment.gameObject.SetActive(usesEquipmentView);
+		presentIcon.gameObject.SetActive(!usesEquipmentView);
 		// Types not listed leave the icon in whatever state it was last set to.
 		switch (rewardType)
 		{
