@@ -131,9 +131,9 @@ public class ListItemCharacter : MonoBehaviour
 			return;
 		}
 		this.m_TextMate.gameObject.SetActive(show);
-		string @string = GameString.GetString(Message.Common_msg.GACHA_MY_FP, -1);
-		@string = string.Format(@string, mate.ToString());
-		this.m_TextMate.text = @string;
+		string mateText = GameString.GetString(Message.Common_msg.GACHA_MY_FP, -1);
+		mateText = string.Format(mateText, mate.ToString());
+		this.m_TextMate.text = mateText;
 	}
 
 	public void SetData(QuestFriendModel quest, EX2D_GUIController owner, LayerMaskDef layer = LayerMaskDef.GUI)
@@ -176,8 +176,8 @@ public class ListItemCharacter : MonoBehaviour
 		}
 		if (this.m_TextCharaDeffence != null)
 		{
-			int num = chara.body.def + chara.head.def;
-			this.m_TextCharaDeffence.text = num.ToString();
+			int totalDef = chara.body.def + chara.head.def;
+			this.m_TextCharaDeffence.text = totalDef.ToString();
 		}
 		if (this.m_TextComment != null && !string.IsNullOrEmpty(comment))
 		{
@@ -189,12 +189,12 @@ public class ListItemCharacter : MonoBehaviour
 		}
 		// A new model is loaded and instantiated on every call and parented under the locator.
 		// This entry owns it and destroys it in OnDestroy.
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/UIPlayer")) as GameObject;
-		if (gameObject == null)
+		GameObject playerObj = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/UIPlayer")) as GameObject;
+		if (playerObj == null)
 		{
 			return;
 		}
-		this.m_UICharacter = gameObject.GetComponent<UIPlayer>();
+		this.m_UICharacter = playerObj.GetComponent<UIPlayer>();
 		if (this.m_UICharacter == null)
 		{
 			return;
@@ -234,19 +234,19 @@ public class ListItemCharacter : MonoBehaviour
 	/// </summary>
 	public EX2D_Button GetChildButton(string button_name)
 	{
-		EX2D_Button[] componentsInChildren = base.GetComponentsInChildren<EX2D_Button>();
-		if (componentsInChildren == null || componentsInChildren.Count<EX2D_Button>() == 0)
+		EX2D_Button[] buttons = base.GetComponentsInChildren<EX2D_Button>();
+		if (buttons == null || buttons.Count<EX2D_Button>() == 0)
 		{
 			return null;
 		}
-		IEnumerable<EX2D_Button> source = from b in componentsInChildren
+		IEnumerable<EX2D_Button> matches = from b in buttons
 		where b.name == button_name
 		select b;
-		if (source.Count<EX2D_Button>() == 0)
+		if (matches.Count<EX2D_Button>() == 0)
 		{
 			return null;
 		}
-		return source.First<EX2D_Button>();
+		return matches.First<EX2D_Button>();
 	}
 
 	/// <summary>
