@@ -189,7 +189,7 @@ public class ListItemCharacter : MonoBehaviour
 		}
 		// A new model is loaded and instantiated on every call and parented under the locator.
 		// This entry owns it and destroys it in OnDestroy.
-		GameObject playerObj = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/UIPlayer")) as GameObject;
+		GameObject playerObj = UnityEngine.Object.Instantiate(Resources.Load(CharacterGenerator.UIPlayerPrefabPath)) as GameObject;
 		if (playerObj == null)
 		{
 			return;
