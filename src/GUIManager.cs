@@ -90,11 +90,11 @@ public class GUIManager : Singleton<GUIManager>
 
 		//just instantiate. 
 		if (m_CommonDialogPrefab != null) {
-			GameObject gameObject = Instantiate (m_CommonDialogPrefab) as GameObject;
-			if (gameObject != null) {
-				EX2D_GUIController menu = gameObject.GetComponent<EX2D_GUIController> ();
+			GameObject dialogObj = Instantiate (m_CommonDialogPrefab) as GameObject;
+			if (dialogObj != null) {
+				EX2D_GUIController menu = dialogObj.GetComponent<EX2D_GUIController> ();
 				if (menu != null) {
-					gameObject.transform.parent = transform;
+					dialogObj.transform.parent = transform;
 					menu.GUICamera = m_CommonDialogCamera;					
 					// The common dialog is registered under its prefab name and drawn by its own
 					// camera, not the GUI camera.
@@ -330,16 +330,16 @@ public class GUIManager : Singleton<GUIManager>
 				
 				// dialog panel or private panel disp.
 				if ( usePrivateSpace ) {
-					UISpace uISpace = _CreateUISpace( menu );
-					if ( null == uISpace ) {
+					UISpace uiSpace = _CreateUISpace( menu );
+					if ( null == uiSpace ) {
 						Debug.LogError("Failed create UISpace.");
 						menu.transform.parent = parent;
 						if ( key != string.Empty && controller != null ) {
 							controller.GUICamera = instance.m_GUICamera;
 						}
 					} else {
-						uISpace.transform.parent = instance.transform;
-						uISpace.transform.localPosition = new Vector3( 0.0f, 4000.0f, 0.0f );
+						uiSpace.transform.parent = instance.transform;
+						uiSpace.transform.localPosition = new Vector3( 0.0f, 4000.0f, 0.0f );
 					}
 				}else {
 					menu.transform.parent = parent;
@@ -373,27 +373,27 @@ public class GUIManager : Singleton<GUIManager>
 			return null;
 		}
 		
-		GameObject gameObject = Instantiate( uiSpacePrefab ) as GameObject;
-		if ( null == gameObject ) {
+		GameObject spaceObj = Instantiate( uiSpacePrefab ) as GameObject;
+		if ( null == spaceObj ) {
 			return null;
 		}
 		
-		UISpace uISpace = gameObject.GetComponent<UISpace>();
+		UISpace uiSpace = spaceObj.GetComponent<UISpace>();
 		
-		if ( null == uISpace ) {
-			Destroy( gameObject );
+		if ( null == uiSpace ) {
+			Destroy( spaceObj );
 			return null;
 		}
 		
 		EX2D_GUIController controller = uiObject.GetComponent<EX2D_GUIController>();
 		if ( null != controller ) {
-			uISpace.AddController( controller );
+			uiSpace.AddController( controller );
 		}else {
-			uiObject.transform.parent = uISpace.transform;
+			uiObject.transform.parent = uiSpace.transform;
 		}
 		
-		uISpace.SetBaseDepth( 100 );
-		return uISpace;
+		uiSpace.SetBaseDepth( 100 );
+		return uiSpace;
 	}
 	
 	/// <summary>
@@ -405,17 +405,17 @@ public class GUIManager : Singleton<GUIManager>
 		GUIManager instance = GUIManager.GetInstance();
 		if ( false == instance.m_MenuDict.ContainsKey( name ) ) {
 			try {
-				GameObject gameObject = Instantiate( Resources.Load( path ) ) as GameObject;
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localRotation = Quaternion.identity;
-				gameObject.transform.parent = instance.gameObject.transform;
-				gameObject.layer = LayerMask.NameToLayer( "GUI" );
+				GameObject menuObj = Instantiate( Resources.Load( path ) ) as GameObject;
+				menuObj.transform.localPosition = Vector3.zero;
+				menuObj.transform.localRotation = Quaternion.identity;
+				menuObj.transform.parent = instance.gameObject.transform;
+				menuObj.layer = LayerMask.NameToLayer( "GUI" );
 				// Instantiate appends "(Clone)", and it is stripped here so the object keeps its
 				// resource name.
-				gameObject.name = gameObject.name.Replace( "(Clone)", string.Empty );
-				gameObject.SetActive( false );
+				menuObj.name = menuObj.name.Replace( "(Clone)", string.Empty );
+				menuObj.SetActive( false );
 				
-				EX2D_GUIController controller = gameObject.GetComponent<EX2D_GUIController>();
+				EX2D_GUIController controller = menuObj.GetComponent<EX2D_GUIController>();
 				if ( controller != null ) {
 					controller.GUICamera = instance.GUICamera;
 					controller.ControllerEnabled = false;
@@ -527,10 +527,10 @@ public class GUIManager : Singleton<GUIManager>
 		GameObject instance = Instantiate( m_EquipScrollView_Prefab ) as GameObject;
 		if ( instance != null ) {
 			Equip_ScrollView scrollView = instance.GetComponent<Equip_ScrollView>();
-			Transform transform = instance.transform;
-			transform.parent = parent;
-			transform.ClearLocal();
-			transform.SetZ( -1.0f );
+			Transform scrollTransform = instance.transform;
+			scrollTransform.parent = parent;
+			scrollTransform.ClearLocal();
+			scrollTransform.SetZ( -1.0f );
 			scrollView.SetOffset( offset );
 			if ( param == null ) param = new EX2D_ScrollView_Parameter();
 			scrollView.scrollView.Helper.SetParam( param );
