@@ -304,7 +304,7 @@ public class Menu_Config : EX2D_GUIController
 			};
 			break;
 		case "ButtonRotation":
-			string current = m_UserSettings.setting.autorotation;
+			string prevAutorotation = m_UserSettings.setting.autorotation;
 			if (onOff == ON) {
 				m_UserSettings.setting.autorotation = ON;
 			} else {
@@ -320,12 +320,12 @@ public class Menu_Config : EX2D_GUIController
 			};
 
 			failed = delegate() {
-				m_UserSettings.setting.autorotation = current;
+				m_UserSettings.setting.autorotation = prevAutorotation;
 			};
 			break;
 
 		case "ButtonQuality":
-			string current2 = m_UserSettings.setting.highquality;
+			string prevHighQuality = m_UserSettings.setting.highquality;
 
 			m_UserSettings.setting.highquality = onOff;
 			// The quality flag is applied before the request and is not reverted on failure.
@@ -338,7 +338,7 @@ public class Menu_Config : EX2D_GUIController
 			};
 			
 			failed = delegate() {
-				m_UserSettings.setting.highquality = current2;
+				m_UserSettings.setting.highquality = prevHighQuality;
 			};
 			break;
 		default:
