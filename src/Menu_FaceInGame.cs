@@ -410,8 +410,8 @@ public class Menu_FaceInGame : EX2D_GUIController
 		yourTurn.ShowAddLimitTurn(turn, () =>
 		{
 			GUIManager.GetMenu<Menu_TurnList>(false).AddLimitTurnAnimation();
-			int num = Singleton<BattleManager>.I.LimitTurn - Singleton<BattleManager>.I.CurrentTurnNo + turn;
-			GUIManager.GetMenu<Menu_TurnList>(false).SetLimitTurnText(num.ToString());
+			int limitTurnLeft = Singleton<BattleManager>.I.LimitTurn - Singleton<BattleManager>.I.CurrentTurnNo + turn;
+			GUIManager.GetMenu<Menu_TurnList>(false).SetLimitTurnText(limitTurnLeft.ToString());
 		});
 	}
 
