@@ -1336,19 +1336,19 @@ public partial class Menu_Kyoka : EX2D_GUIController
 
     private int CalcAwakeNum(EquipmentModel baseEquipment, Dictionary<ItemModel, int> currentSelectedItems)
     {
-        int num = baseEquipment.awake;
+        int awakeNum = baseEquipment.awake;
 
         foreach (var item in currentSelectedItems)
         {
             if (item.Key.canAwake(baseEquipment.rarity))
             {
-                num += item.Value;
+                awakeNum += item.Value;
             }
         }
 
         // Each copy of a matching awakening item adds one step, limited to the range 0 to
         // maxAwakeNum; for example an awake of 3 plus 4 items with a max of 5 gives 5.
-        return Mathf.Clamp(num, 0, baseEquipment.maxAwakeNum);
+        return Mathf.Clamp(awakeNum, 0, baseEquipment.maxAwakeNum);
     }
 
     private int CalcAwakeMax(EquipmentModel baseEquipment, Dictionary<ItemModel, int> currentSelectedItems)
