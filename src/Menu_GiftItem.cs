@@ -234,8 +234,8 @@ public class Menu_GiftItem : EX2D_GUIController
     switch(m_SettingModel.Reward.Type)
     {
     case RewardModel.TYPE.GEM: // クリスタル
-      int num = m_SettingModel.Reward.Gem;
-      result = num.ToString() + GameString.GetString(Common_msg.SYS_CRYSTAL);
+      int gem = m_SettingModel.Reward.Gem;
+      result = gem.ToString() + GameString.GetString(Common_msg.SYS_CRYSTAL);
       break;
     case RewardModel.TYPE.COIN: // ゴールド
       int price = m_SettingModel.Reward.Coin;
