@@ -271,8 +271,8 @@ public class EX2D_Button : MonoBehaviour
 	/// </summary>
 	private Rect TouchAreaRect()
 	{
-		BoxCollider component = base.GetComponent<BoxCollider>();
-		return new Rect(base.transform.position.x + (component.center.x - component.size.x / 2f) * base.transform.lossyScale.x, base.transform.position.y + (component.center.y - component.size.y / 2f) * base.transform.lossyScale.y, component.size.x * base.transform.lossyScale.x, component.size.y * base.transform.lossyScale.y);
+		BoxCollider boxCollider = base.GetComponent<BoxCollider>();
+		return new Rect(base.transform.position.x + (boxCollider.center.x - boxCollider.size.x / 2f) * base.transform.lossyScale.x, base.transform.position.y + (boxCollider.center.y - boxCollider.size.y / 2f) * base.transform.lossyScale.y, boxCollider.size.x * base.transform.lossyScale.x, boxCollider.size.y * base.transform.lossyScale.y);
 	}
 
 	public Vector3 GetStartPosition()
