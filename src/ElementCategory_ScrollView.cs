@@ -105,19 +105,19 @@ public class ElementCategory_ScrollView : MonoBehaviour
 		if(collisionMaskHeader != null)
 		{
 			var p = collisionMaskHeader.transform.localPosition;
-			var s1 = collisionMaskHeader.size;
+			var headerSize = collisionMaskHeader.size;
 
 			// The header and footer masks sit just outside the top and bottom edges of the scroll
 			// area, which blocks touches beyond it.
-			collisionMaskHeader.transform.localPosition = new Vector3(p.x, scrollView.transform.localPosition.y + size.y / 2f + s1.y / 2f, p.z);		
+			collisionMaskHeader.transform.localPosition = new Vector3(p.x, scrollView.transform.localPosition.y + size.y / 2f + headerSize.y / 2f, p.z);		
 		}
 
 		if(collisionMaskFooter != null)
 		{
 			var p = collisionMaskFooter.transform.localPosition;
-			var s2 = collisionMaskFooter.size;
+			var footerSize = collisionMaskFooter.size;
 			
-			collisionMaskFooter.transform.localPosition = new Vector3(p.x, scrollView.transform.localPosition.y - size.y / 2f - s2.y / 2f, p.z);		
+			collisionMaskFooter.transform.localPosition = new Vector3(p.x, scrollView.transform.localPosition.y - size.y / 2f - footerSize.y / 2f, p.z);		
 		}
 
 		// The background is wider by one border on each side. For example, a 400 by 300 view gives
