@@ -54,8 +54,8 @@ public partial class GachaEquipmentListDisplay : GachaDisplayObjectHandlerBase
 			{
 				listItemGachaEquipment = (UnityEngine.Object.Instantiate(listItemPrefab) as ListItemGachaEquipment);
 				m_listItems.Add(listItemGachaEquipment);
-				GachaShowCaseDisplayObject component = listItemGachaEquipment.GetComponent<GachaShowCaseDisplayObject>();
-				displayObjects.Add(component);
+				GachaShowCaseDisplayObject displayObject = listItemGachaEquipment.GetComponent<GachaShowCaseDisplayObject>();
+				displayObjects.Add(displayObject);
 			}
 			else
 			{
