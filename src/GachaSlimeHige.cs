@@ -71,8 +71,7 @@ public class GachaSlimeHige : GachaDisplayObjectHandlerBase
 	private void OnDestroy()
 	{
 		// Passing true includes inactive children, so locators under hidden objects also unload.
-		PrefabLocator[] componentsInChildren = GetComponentsInChildren<PrefabLocator>(true);
-		foreach (PrefabLocator prefabLocator in componentsInChildren)
+		foreach (PrefabLocator prefabLocator in GetComponentsInChildren<PrefabLocator>(true))
 		{
 			prefabLocator.ForceUnloadPrefab();
 		}
