@@ -146,8 +146,8 @@ public class ListItemCharacterConfirm : MonoBehaviour
 			GameObject[] captionAndIcon = this.m_CaptionAndIcon;
 			for (int i = 0; i < captionAndIcon.Length; i++)
 			{
-				GameObject gameObject = captionAndIcon[i];
-				gameObject.SetActive(!this.m_MultiLobbyMode);
+				GameObject part = captionAndIcon[i];
+				part.SetActive(!this.m_MultiLobbyMode);
 			}
 		}
 	}
