@@ -36,15 +36,15 @@ public class LoadingTipsWindow : MonoBehaviour
 
   private void OnLevelWasLoaded(int level)
   {
-    GameObject gameObject = GameObject.Find("GUI");
-    if ((UnityEngine.Object) gameObject == (UnityEngine.Object) null)
+    GameObject guiObject = GameObject.Find("GUI");
+    if ((UnityEngine.Object) guiObject == (UnityEngine.Object) null)
     {
       Debug.LogError((object) "GUI does not exist in this scene...");
     }
     else
     {
       // Follows the new scene's GUI object in x and y while keeping its own depth.
-      this.transform.localPosition = Vector3Utils.MergeZ(gameObject.transform.localPosition, this.transform.localPosition.z);
+      this.transform.localPosition = Vector3Utils.MergeZ(guiObject.transform.localPosition, this.transform.localPosition.z);
     }
   }
 
@@ -98,15 +98,15 @@ public class LoadingTipsWindow : MonoBehaviour
         return GameString.DecodeString(messageList.messages[index]);
       }
     }
-    LoadingTipsWindow.MessageList messageList1 = this.messageLists.Find((Predicate<LoadingTipsWindow.MessageList>) (e => e.key == tipsKey));
-    if (messageList1 == null)
+    LoadingTipsWindow.MessageList tipsList = this.messageLists.Find((Predicate<LoadingTipsWindow.MessageList>) (e => e.key == tipsKey));
+    if (tipsList == null)
     {
       Debug.LogError((object) ("[LoadingTipsWindow] Unkown key : " + tipsKey));
       return string.Empty;
     }
-    int index1 = UnityEngine.Random.Range(0, messageList1.messages.Count);
+    int tipsIndex = UnityEngine.Random.Range(0, tipsList.messages.Count);
     // Enum.Parse throws if a stored name is not a Common_msg member.
-    Message.Common_msg result = (Message.Common_msg) Enum.Parse(typeof (Message.Common_msg), messageList1.messages[index1]);
+    Message.Common_msg result = (Message.Common_msg) Enum.Parse(typeof (Message.Common_msg), tipsList.messages[tipsIndex]);
     return GameString.GetString(result, -1);
   }
 
