@@ -333,9 +333,9 @@ public class Menu_Friend : EX2D_GUIController
 			if( button == null )continue;
 			button.enabled = active;
 			
-			BoxCollider collider = item.GetComponent< BoxCollider >();
-			if( collider == null )continue;
-			collider.enabled = active;
+			BoxCollider boxCollider = item.GetComponent< BoxCollider >();
+			if( boxCollider == null )continue;
+			boxCollider.enabled = active;
 		}
 	}
 
