@@ -300,10 +300,10 @@ public abstract class Menu_FriendListBase : EX2D_GUIController
     {
         Menu_FriendDetail menu = GUIManager.GetMenu<Menu_FriendDetail>(false);
         menu.CloseFriendDetail();
-        Menu_ChatRoom menu2 = GUIManager.GetMenu<Menu_ChatRoom>(false);
-        menu2.SetFriendInfo(friendModel.chara, friendModel.id);
-        menu2.SetMenuToBack(base.GetType());
-        Singleton<GUIBgManager>.I.Transition(this, menu2, delegate
+        Menu_ChatRoom chatRoom = GUIManager.GetMenu<Menu_ChatRoom>(false);
+        chatRoom.SetFriendInfo(friendModel.chara, friendModel.id);
+        chatRoom.SetMenuToBack(base.GetType());
+        Singleton<GUIBgManager>.I.Transition(this, chatRoom, delegate
         {
         }, delegate
         {
