@@ -45,11 +45,11 @@ public class Menu_FriendSearch : Menu_FriendListBase
         }
         Singleton<ResourceManager>.I.Load(list, delegate (Dictionary<string, ResourceHolder> holders)
         {
-            List<FriendModel> list2 = new List<FriendModel>
+            List<FriendModel> friends = new List<FriendModel>
             {
                 friendSearch.ToFriendModel()
             };
-            base.friendScrollView.SetFriends(list2, withAnimation);
+            base.friendScrollView.SetFriends(friends, withAnimation);
         }, null, null);
     }
 
