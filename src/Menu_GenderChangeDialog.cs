@@ -211,12 +211,12 @@ public class Menu_GenderChangeDialog : EX2D_GUIController
 					{
 						if (equipments != null)
 						{
-							int index2 = equipments.equipments.FindIndex((EquipmentModel x) => x.id == equipment.id);
-							if (index2 >= 0)
+							int equipmentIndex = equipments.equipments.FindIndex((EquipmentModel x) => x.id == equipment.id);
+							if (equipmentIndex >= 0)
 							{
-								equipments.equipments[index2] = model.genderChangedEquipment;
+								equipments.equipments[equipmentIndex] = model.genderChangedEquipment;
 								// The changed equipment is stored as unequipped (-1) in the cache.
-								equipments.equipments[index2].equipCharaId = -1;
+								equipments.equipments[equipmentIndex].equipCharaId = -1;
 								Singleton<LocalCacheManager>.I.Equipments.Update(equipments);
 							}
 						}
