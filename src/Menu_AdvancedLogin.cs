@@ -693,9 +693,9 @@ public class Menu_AdvancedLogin : EX2D_GUIController
                 });
 				break;
             case "InputPassword":
-                var input2 = iButton.GetComponent<Keyboard>();
+                var passwordInput = iButton.GetComponent<Keyboard>();
                 // The password is never written back to the keyboard, so nothing of it is shown.
-                input2.Open((Keyboard.RESULT result, string _text) => {
+                passwordInput.Open((Keyboard.RESULT result, string _text) => {
                     if (result == Keyboard.RESULT.SUCCESS)
                     {
                         m_Password = _text;
