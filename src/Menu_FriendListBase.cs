@@ -241,12 +241,12 @@ public abstract class Menu_FriendListBase : EX2D_GUIController
                 }
                 return;
             }
-            string str = this.GetFriendModelAPIString() + "?page=" + page;
+            string apiPath = this.GetFriendModelAPIString() + "?page=" + page;
             if (!string.IsNullOrEmpty(this.addRequestParam))
             {
-                str = this.GetFriendModelAPIString() + "?" + this.addRequestParam + "&page=" + page;
+                apiPath = this.GetFriendModelAPIString() + "?" + this.addRequestParam + "&page=" + page;
             }
-            Singleton<HTTPRequest2>.I.RequestAPI<FriendsModel>(str, delegate (FriendsModel friends)
+            Singleton<HTTPRequest2>.I.RequestAPI<FriendsModel>(apiPath, delegate (FriendsModel friends)
             {
                 if (!friends.IsError())
                 {
