@@ -42,7 +42,7 @@ public class ButtonInputBlocker : MonoBehaviour
 			// own touches.
 			simpleBlocker.transform.localPosition = new Vector3(0f, 0f, 2f);
 			simpleBlocker.AddComponent<BoxCollider>();
-			simpleBlocker.layer = 9;
+			simpleBlocker.layer = (int)LayerMaskDef.GUI;
 			simpleBlocker.GetComponent<BoxCollider>().size = new Vector3(colliderSize, colliderSize, 1f);
 		}
 	}
@@ -59,7 +59,7 @@ public class ButtonInputBlocker : MonoBehaviour
 				blocker.transform.parent = transform;
 				blocker.transform.localPosition = Vector3.zero;
 				blocker.AddComponent<BoxCollider>();
-				blocker.layer = 9;
+				blocker.layer = (int)LayerMaskDef.GUI;
 				blocker.GetComponent<BoxCollider>().size = new Vector3(colliderSize, colliderSize, 1f);
 				BoxCollider boxCollider = blocker.GetComponent<BoxCollider>();
 				switch (i)
