@@ -219,7 +219,7 @@ public class ListItemDailyBonus : MonoBehaviour
 	/// </summary>
 	private void SetWeaponType(int position)
 	{
-		if (position == 1)
+		if (position == (int)EQUIPMENT_TYPE.WEAPON)
 		{
 			this.m_IconWeaponType.gameObject.SetActive(true);
 		}
