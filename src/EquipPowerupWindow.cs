@@ -241,7 +241,7 @@ public class EquipPowerupWindow : MonoBehaviour
 		}
 		// The skill-level row is filled only for position 3 with a skill. This is the same test
 		// OffsetUI uses to show rightSkillGroup.
-		if(cachedEquipmentModel.position == 3 && cachedEquipmentModel.maxSkillLevel > 0)
+		if(cachedEquipmentModel.position == (int)EQUIPMENT_TYPE.BODY && cachedEquipmentModel.maxSkillLevel > 0)
 		{
 			currentSkillLevelIconTextLocator.GetInstance<EquipmentStatusIconText>().SetEquipmentInfo(equipment, StatusIconIndex.SKILLLEVEL);
 		}
@@ -256,7 +256,7 @@ public class EquipPowerupWindow : MonoBehaviour
 			status_NextIconText.SetText(equipment.addedParamByAwake.ToString(), true);
 			status_NextIconText.StartSwapAnimation();
 		}
-		if(cachedEquipmentModel.position == 3 && cachedEquipmentModel.maxSkillLevel > 0)
+		if(cachedEquipmentModel.position == (int)EQUIPMENT_TYPE.BODY && cachedEquipmentModel.maxSkillLevel > 0)
 		{
 			nextSkillLevelIconTextLocator.GetInstance<EquipmentStatusIconText>().SetEquipmentInfo(equipment, StatusIconIndex.SKILLLEVEL);
 		}
@@ -339,7 +339,7 @@ public class EquipPowerupWindow : MonoBehaviour
 
 		// The text is written only for skill-bearing position-3 items. The blink below still runs
 		// on skill_animation whatever the item is.
-		if(cachedEquipmentModel.position == 3 && cachedEquipmentModel.maxSkillLevel > 0)
+		if(cachedEquipmentModel.position == (int)EQUIPMENT_TYPE.BODY && cachedEquipmentModel.maxSkillLevel > 0)
 		{
 			next_skill_level_icon.SetText(skill_level.ToString() + "/" + max_skillLevel.ToString(), false);
 		}
@@ -372,7 +372,7 @@ public class EquipPowerupWindow : MonoBehaviour
 		}
 
 		// 覚醒もよしなに入れる
-		if(rarity >= 30)
+		if(rarity >= (int)RARITY_TYPE.A)
 		{
 			EquipmentStatusIconText next_awake_icon = nextAwakeIconTextLocator.GetInstance<EquipmentStatusIconText>();
 			next_awake_icon.SetText(next_awake_num.ToString() + "/" + next_awake_max.ToString(), false);
@@ -536,7 +536,7 @@ public class EquipPowerupWindow : MonoBehaviour
 		float scaleY = 0.0f;
 
 		// 誰が出しているか調べるすべがないのでここで分岐してみる
-		if (cachedEquipmentModel.position == 3 && cachedEquipmentModel.maxSkillLevel > 0) { // 本体
+		if (cachedEquipmentModel.position == (int)EQUIPMENT_TYPE.BODY && cachedEquipmentModel.maxSkillLevel > 0) { // 本体
 			foreach (exSpriteBorder border in borders) {
 				border.height = BODYHEIGHT;
 				border.Commit ();
