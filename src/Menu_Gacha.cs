@@ -236,7 +236,7 @@ public class Menu_Gacha : EX2D_GUIController
 		List<LoadCommand> loadCommands = new List<LoadCommand>();
 		foreach (ShopItems shopItem in m_GachaItemsModel.shopItems) {
 			foreach (EquipmentModel equipmentModel in shopItem.GetEquipmentsForAd()) {
-				if (equipmentModel.position == 2) {
+				if (equipmentModel.position == (int)EQUIPMENT_TYPE.HEAD) {
 					loadCommands.Add(new LoadCommand(equipmentModel.model.Replace("%s", "m1"), equipmentModel.modelVersion));
 					loadCommands.Add(new LoadCommand(equipmentModel.model.Replace("%s", "f1"), equipmentModel.modelVersion));
 				}
@@ -738,7 +738,7 @@ public class Menu_Gacha : EX2D_GUIController
 			else if (CanRetry()) {
 				// Retrying from a result with rarity 30 or more asks for confirmation before the
 				// current result is dropped; lower rarities retry at once.
-				if(m_PreviousGachaGetModel.equipments[0].rarity >= 30) {
+				if(m_PreviousGachaGetModel.equipments[0].rarity >= (int)RARITY_TYPE.A) {
 					Dialog.Open(
 						"ScaleIn",
 						GameString.GetString(Message.Common_msg.GACHA_RETRY_CONFIRM_DIALOG_MESSAGE),
@@ -852,7 +852,7 @@ public class Menu_Gacha : EX2D_GUIController
 		if (gacha_controller != null) {
 			List<LoadCommand> loadCommands = new List<LoadCommand>();
 			// Position 2 models are templates with "%s" replaced by the m1-m3 and f1-f3 variants.
-			if (equipment.position == 2) {
+			if (equipment.position == (int)EQUIPMENT_TYPE.HEAD) {
 				loadCommands.Add(new LoadCommand(equipment.model.Replace("%s", "m1"),   equipment.modelVersion, false));
 				loadCommands.Add(new LoadCommand(equipment.model.Replace("%s", "m2"),   equipment.modelVersion, false));
 				loadCommands.Add(new LoadCommand(equipment.model.Replace("%s", "m3"),   equipment.modelVersion, false));
@@ -866,7 +866,7 @@ public class Menu_Gacha : EX2D_GUIController
 
 			// Any position except 1 also loads the male and female mannequin head and body models
 			// for the reveal.
-			if (equipment.position != 1) {
+			if (equipment.position != (int)EQUIPMENT_TYPE.WEAPON) {
 				CharaModel male = CharaModel.GetMannequinModel(GENDER.MALE, m_CharaModel);
 				CharaModel female = CharaModel.GetMannequinModel(GENDER.FEMALE, m_CharaModel);
 				loadCommands.Add(new LoadCommand(male.head.model, 1));
