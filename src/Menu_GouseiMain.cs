@@ -402,9 +402,9 @@ public partial class Menu_GouseiMain : EX2D_GUIController
                 chara_model = new CharaModel();
                 chara_model.avatar = new AvatarModel();
                 chara_model.avatar.face = target_gender == GENDER.MALE ? "m1" : "f1";
-                chara_model.weapon = mannequinModels.Where(c => c.position == 1).First().ToWeaponModel();
-                chara_model.head = mannequinModels.Where(c => c.gender == (int)target_gender && c.position == 2).First().ToHeadModel();
-                chara_model.body = mannequinModels.Where(c => c.gender == (int)target_gender && c.position == 3).First().ToBodyModel();
+                chara_model.weapon = mannequinModels.Where(c => c.position == (int)EQUIPMENT_TYPE.WEAPON).First().ToWeaponModel();
+                chara_model.head = mannequinModels.Where(c => c.gender == (int)target_gender && c.position == (int)EQUIPMENT_TYPE.HEAD).First().ToHeadModel();
+                chara_model.body = mannequinModels.Where(c => c.gender == (int)target_gender && c.position == (int)EQUIPMENT_TYPE.BODY).First().ToBodyModel();
             }
         }
 
@@ -494,7 +494,7 @@ public partial class Menu_GouseiMain : EX2D_GUIController
     {
         GoseiResult.SetActive(true);
         // Position 3 equipment that has skill levels gets the larger window with the skill gauges.
-        if (BaseEquipment.position == 3 && BaseEquipment.maxSkillLevel > 0)
+        if (BaseEquipment.position == (int)EQUIPMENT_TYPE.BODY && BaseEquipment.maxSkillLevel > 0)
             ChangeCommonWindow(true);
         else
             ChangeCommonWindow(false);
@@ -709,7 +709,7 @@ public partial class Menu_GouseiMain : EX2D_GUIController
 
         // Skips the skill gauge only when both hold; the window itself is enlarged only for
         // position 3 with a skill level above zero.
-        if(BaseEquipment.position != 3 && BaseEquipment.maxSkillLevel <= 0)
+        if(BaseEquipment.position != (int)EQUIPMENT_TYPE.BODY && BaseEquipment.maxSkillLevel <= 0)
         {
             OnGouseiAnimationFinished();
             yield break;
