@@ -924,7 +924,7 @@ public class UITutorialManager : Singleton<UITutorialManager>
                                 ListItemEquipment item = tr.GetComponent<ListItemEquipment>();
                                 if (item == null) { continue; }
                                 if (item.equipment.equipCharaId != charas[i].charaId) { continue; }
-                                if (item.equipment.position != 1) { continue; }
+                                if (item.equipment.position != (int)EQUIPMENT_TYPE.WEAPON) { continue; }
                                 sc = tr;
                                 break;
                             }
@@ -950,7 +950,7 @@ public class UITutorialManager : Singleton<UITutorialManager>
                             // On gousei main the target is the item worn in position 1 by the
                             // first character in the list.
                             if (item.equipment.equipCharaId != charas[0].charaId) { continue; }
-                            if (item.equipment.position != 1) { continue; }
+                            if (item.equipment.position != (int)EQUIPMENT_TYPE.WEAPON) { continue; }
                             sc = tr;
                             break;
                         }
