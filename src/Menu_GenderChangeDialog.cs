@@ -50,7 +50,7 @@ public class Menu_GenderChangeDialog : EX2D_GUIController
 		this.equipment = equipment;
 		this.ownerController = ownerController;
 		shinkaItem.SetNoItem();
-		if (equipment.gender == 1)
+		if (equipment.gender == (int)GENDER.MALE)
 		{
 			Color fadedMale = maleColor;
 			fadedMale.a = 0.2f;
@@ -126,7 +126,7 @@ public class Menu_GenderChangeDialog : EX2D_GUIController
 
 	private void SetGenderIcon()
 	{
-		if (equipment.gender == 1)
+		if (equipment.gender == (int)GENDER.MALE)
 		{
 			currentGender.SetIndex(0);
 			changedGender.SetIndex(1);
