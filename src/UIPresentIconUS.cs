@@ -32,16 +32,16 @@ public class UIPresentIconUS : MonoBehaviour
 	{
 		// The child takes this object's layer so the same camera renders it. Scale one and
 		// position zero seat it exactly on the parent.
-		GameObject	gameObject	=	Object.Instantiate( prefab ) as GameObject;
-		gameObject.transform.parent			=	base.transform;
-		gameObject.transform.localScale		=	Vector3.one;
-		gameObject.transform.localPosition	=	Vector3.zero;
-		gameObject.layer	=	base.transform.gameObject.layer;
+		GameObject	itemObj	=	Object.Instantiate( prefab ) as GameObject;
+		itemObj.transform.parent			=	base.transform;
+		itemObj.transform.localScale		=	Vector3.one;
+		itemObj.transform.localPosition	=	Vector3.zero;
+		itemObj.layer	=	base.transform.gameObject.layer;
 
 		// The prefab must carry an exSprite, otherwise the colour assignment throws. Commit is
 		// needed to push the colour change.
-		var exSprite	=	gameObject.GetComponent<exSprite>();
-		exSprite.color	=	itemColor;
-		exSprite.Commit();
+		var sprite	=	itemObj.GetComponent<exSprite>();
+		sprite.color	=	itemColor;
+		sprite.Commit();
 	}
 }
