@@ -610,8 +610,8 @@ public class Menu_WebView : EX2D_GUIController
 
     private void ShowChatRoom(FriendModel friendModel)
     {
-        var menu1 = GUIManager.GetMenu<Menu_FriendDetail>();
-        menu1.CloseFriendDetail();
+        var detailMenu = GUIManager.GetMenu<Menu_FriendDetail>();
+        detailMenu.CloseFriendDetail();
 
         var menu = GUIManager.GetMenu<Menu_ChatRoom>();
         menu.SetFriendInfo(friendModel.chara, friendModel.id);
