@@ -866,8 +866,7 @@ public class GachaController : MonoBehaviour
 			{
 				gacha_camera.Update();
 				gacha_camera.IsEnableControl = true;
-				bool hasCallback = onCameraAnimationComplete != null;
-				if (hasCallback)
+				if (onCameraAnimationComplete != null)
 				{
 					onCameraAnimationComplete();
 				}
