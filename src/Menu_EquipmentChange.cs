@@ -432,15 +432,15 @@ public class Menu_EquipmentChange : EX2D_GUIController
 	}
 
 	private void GoShop() {
-		Menu_Shop menu_Shop = GUIManager.GetMenu<Menu_Shop>();
-		menu_Shop.EnableBackground(false);
+		Menu_Shop shopMenu = GUIManager.GetMenu<Menu_Shop>();
+		shopMenu.EnableBackground(false);
 		GUIManager.CloseFooter();
-		GUIManager.OpenFooter(menu_Shop, LayerMaskDef.GUIOverClip, () => { menu_Shop.OnEscape(); }, null );
-		menu_Shop.EscapeEvent = () => {
-			Singleton<GUIBgManager>.I.Transition(menu_Shop, this, () => {}, null, "bg_party" );
+		GUIManager.OpenFooter(shopMenu, LayerMaskDef.GUIOverClip, () => { shopMenu.OnEscape(); }, null );
+		shopMenu.EscapeEvent = () => {
+			Singleton<GUIBgManager>.I.Transition(shopMenu, this, () => {}, null, "bg_party" );
 		};
 
-		Singleton<GUIBgManager>.I.Transition(this, menu_Shop, () => {}, null, "bg_02" );
+		Singleton<GUIBgManager>.I.Transition(this, shopMenu, () => {}, null, "bg_02" );
 	}
 
 	private void PlayTrialVoice() {
