@@ -255,11 +255,11 @@ public class Menu_GachaEquipmentDetail : EX2D_GUIController
 	private void ShowViewsList()
 	{
 		Menu_Gacha menu = GUIManager.GetMenu<Menu_Gacha>();
-		Menu_EquipmentDetail menu_EquipmentDetail = GUIManager.GetMenu<Menu_EquipmentDetail>();
+		Menu_EquipmentDetail detailMenu = GUIManager.GetMenu<Menu_EquipmentDetail>();
 		equipListItemContainer.Initialize(this, cachedEquipmentModelList, delegate(EquipmentModel equip)
 		{
-			menu_EquipmentDetail.SetEquipmentInfo(this, equip);
-			menu_EquipmentDetail.OpenPanel();
+			detailMenu.SetEquipmentInfo(this, equip);
+			detailMenu.OpenPanel();
 			GachaController gachaController = Singleton<GUIBgManager>.I.GetGachaController();
 			// Stays null when there is no draw controller, so both camera blocks are skipped.
 			GachaCamera gacha_camera = ((!(gachaController != null)) ? null : gachaController.GetCachaCameraController().GetComponentInChildren<GachaCamera>());
@@ -268,7 +268,7 @@ public class Menu_GachaEquipmentDetail : EX2D_GUIController
 				gacha_camera.enabled = false;
 				gacha_camera.IsEnableControl = false;
 			}
-			menu_EquipmentDetail.OnCloseCallback = delegate
+			detailMenu.OnCloseCallback = delegate
 			{
 				if (menu != null)
 				{
@@ -324,10 +324,10 @@ public class Menu_GachaEquipmentDetail : EX2D_GUIController
 		menu.OpenPanel();
 		menu.OnCloseCallback = delegate
 		{
-			Menu_Gacha menu_Gacha = GUIManager.GetMenu<Menu_Gacha>();
-			if (menu_Gacha != null)
+			Menu_Gacha gachaMenu = GUIManager.GetMenu<Menu_Gacha>();
+			if (gachaMenu != null)
 			{
-				menu_Gacha.ControllerEnabled = true;
+				gachaMenu.ControllerEnabled = true;
 			}
 		};
 	}
