@@ -894,11 +894,11 @@ public class GachaController : MonoBehaviour
 				this.result_obj.transform.parent = parent;
 				this.result_obj.transform.ClearLocal();
 				parent.gameObject.animation.Play("idle");
-				Renderer[] componentsInChildren = this.result_obj.GetComponentsInChildren<Renderer>();
-				for (int i = 0; i < componentsInChildren.Length; i++)
+				Renderer[] renderers = this.result_obj.GetComponentsInChildren<Renderer>();
+				for (int i = 0; i < renderers.Length; i++)
 				{
-					Renderer renderer = componentsInChildren[i];
-					Material[] sharedMaterials = renderer.sharedMaterials;
+					Renderer childRenderer = renderers[i];
+					Material[] sharedMaterials = childRenderer.sharedMaterials;
 					for (int j = 0; j < sharedMaterials.Length; j++)
 					{
 						Material material = sharedMaterials[j];
