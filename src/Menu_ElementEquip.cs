@@ -713,11 +713,11 @@ public class Menu_ElementEquip : EX2D_GUIController
                     // cleared after the first response. Reusing the old dictionary entry would
                     // resend a token that was already cleared.
                     postParams["token"] = Singleton<LoginManager>.I.GenerateCachedToken(EQUIP_API_PATH);
-                    Singleton<HTTPRequest2>.I.RequestAPI<ElementEquipResultModel>(EQUIP_API_PATH, postParams, (ElementEquipResultModel result2) =>
+                    Singleton<HTTPRequest2>.I.RequestAPI<ElementEquipResultModel>(EQUIP_API_PATH, postParams, (ElementEquipResultModel equipResult) =>
                     {
-                        if (result2.IsError())
+                        if (equipResult.IsError())
                         {
-                            Dialog.ErrorDialog(result2, (errorCode) =>
+                            Dialog.ErrorDialog(equipResult, (errorCode) =>
                             {
                                 switch (errorCode)
                                 {
@@ -738,7 +738,7 @@ public class Menu_ElementEquip : EX2D_GUIController
                         //前のトークンを削除
                         Singleton<LoginManager>.I.ClearCachedToken(EQUIP_API_PATH);
 
-                        onFinished(result2);
+                        onFinished(equipResult);
                     });
                 }
                 else
