@@ -112,11 +112,11 @@ public class ListItemCharacter : MonoBehaviour
 	{
 	}
 
-	public void SetRefollowIcon(bool flag)
+	public void SetRefollowIcon(bool show)
 	{
 		if (this.m_RefollowObject != null)
 		{
-			this.m_RefollowObject.SetActive(flag);
+			this.m_RefollowObject.SetActive(show);
 		}
 	}
 

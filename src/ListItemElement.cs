@@ -117,10 +117,10 @@ public class ListItemElement : MonoBehaviour
 	/// <summary>
 	/// Turns off both the button flag and its collider, so a disabled entry takes no touches.
 	/// </summary>
-	public void ButtonEnable(bool flag)
+	public void ButtonEnable(bool isEnabled)
 	{
-		this.Button.ButtonEnable = flag;
-		this.Button.collider.enabled = flag;
+		this.Button.ButtonEnable = isEnabled;
+		this.Button.collider.enabled = isEnabled;
 	}
 
 	private void OnPressed()

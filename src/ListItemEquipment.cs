@@ -474,17 +474,17 @@ public class ListItemEquipment : MonoBehaviour
 		m_MaskUnderFrame.SetActive(mask);
 	}
 	
-	public void ButtonEnable(bool flag)
+	public void ButtonEnable(bool isEnabled)
 	{
 		EX2D_Button button = GetComponent<EX2D_Button>();
 		// The collider is toggled even when the button component is missing.
-		m_BoxCollider.enabled = flag;
+		m_BoxCollider.enabled = isEnabled;
 				
 		if( button == null ) {
 			return;
 		}
 		
-		button.ButtonEnable = flag;
+		button.ButtonEnable = isEnabled;
 	}
 	
 	public void SetNoText()
