@@ -601,26 +601,26 @@ public class ListItemEquipment : MonoBehaviour
 		m_selectedMark.gameObject.SetActive (enable);
 	}
 	
-	public void SetSelectedNum(bool active, string num)
+	public void SetSelectedNum(bool active, string numText)
 	{
 		if(m_SelectedNum != null) {
 			m_SelectedNum.SetActive(active);
 		}
 		if(m_SelectedNumLabel != null) {
-			m_SelectedNumLabel.SetText(num);
+			m_SelectedNumLabel.SetText(numText);
 		}
 		
 		// The mask follows the selected-number badge, covering the icon while a number shows.
 		m_Mask.SetActive(active);
 	}
 	
-	public void SetItemCountBadge(bool active, int num)
+	public void SetItemCountBadge(bool active, int count)
 	{
 		if(m_ItemCountBadge != null) {
 			m_ItemCountBadge.SetActive(active);
 		}
 		if(m_ItemCountBadgeLabel != null) {
-			m_ItemCountBadgeLabel.text = num.ToString();
+			m_ItemCountBadgeLabel.text = count.ToString();
 		}
 	}
 	
