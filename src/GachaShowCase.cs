@@ -382,8 +382,8 @@ public class GachaShowCase : MonoBehaviour {
 		button.SetOnPressedDelegate(onPressed);
 	}
 
-	public void SetOwnGemNumber(int num) {
-		m_OwnGem = num;
+	public void SetOwnGemNumber(int ownGem) {
+		m_OwnGem = ownGem;
 	}
 
 	void UpdateOwnGemNumber() {
