@@ -117,12 +117,12 @@ public class Menu_EquipmentChange : EX2D_GUIController
 		PlayTrialVoice();
 	}
 
-	private void SetTextAndChangeColorIfSelected(TextMesh textMesh, string str, bool changeColor) {
+	private void SetTextAndChangeColorIfSelected(TextMesh textMesh, string text, bool changeColor) {
 		// A label is highlighted only when colouring is requested, it already held text, and the
 		// new text differs from it. The first fill of an empty label always uses the default
 		// colour.
-		bool isSelected = changeColor && string.IsNullOrEmpty(textMesh.text) == false && textMesh.text != str;
-		textMesh.text = str;
+		bool isSelected = changeColor && string.IsNullOrEmpty(textMesh.text) == false && textMesh.text != text;
+		textMesh.text = text;
 		textMesh.color = isSelected ? SelectedLabelColor : DefaultLabelColor;
 	}
 					
