@@ -345,8 +345,7 @@ public class GachaController : MonoBehaviour
 
 	private Transform GetRootTransform()
 	{
-		bool flag = !this.root;
-		if (flag)
+		if (!this.root)
 		{
 			// The lookup is cached. Find returns null if the object does not exist, and reading
 			// .transform on it then throws.
@@ -357,8 +356,7 @@ public class GachaController : MonoBehaviour
 
 	public Transform GetStandLocator()
 	{
-		bool flag = !this.stand_locator;
-		if (flag)
+		if (!this.stand_locator)
 		{
 			this.stand_locator = GameObject.Find("gacha_background/loc_root/stand_loc").transform;
 		}
@@ -369,8 +367,7 @@ public class GachaController : MonoBehaviour
 	{
 		get
 		{
-			bool flag = this.background_root == null;
-			if (flag)
+			if (this.background_root == null)
 			{
 				this.background_root = GameObject.Find("GachaRoot/gacha_background/model_root");
 			}
@@ -380,8 +377,7 @@ public class GachaController : MonoBehaviour
 
 	private MeshRenderer GetFadeRenderer()
 	{
-		bool flag = !this.fade_renderer;
-		if (flag)
+		if (!this.fade_renderer)
 		{
 			this.fade_renderer = base.transform.FindChild("Fade").gameObject.GetComponent<MeshRenderer>();
 		}
@@ -390,8 +386,7 @@ public class GachaController : MonoBehaviour
 
 	private UnityEngine.Object GetCharacterPrefab()
 	{
-		bool flag = !this.character_prefab;
-		if (flag)
+		if (!this.character_prefab)
 		{
 			this.character_prefab = Resources.Load(CharacterGenerator.UIPlayerPrefabPath);
 		}
@@ -400,8 +395,7 @@ public class GachaController : MonoBehaviour
 
 	public GameObject GetCachaCameraController()
 	{
-		bool flag = this.gacha_cameracontroller == null;
-		if (flag)
+		if (this.gacha_cameracontroller == null)
 		{
 			this.gacha_cameracontroller = GameObject.Find("CameraController");
 		}
@@ -412,11 +406,10 @@ public class GachaController : MonoBehaviour
 	{
 		OrientationManager.Orientation currentMode = Singleton<OrientationManager>.I.CurrentMode;
 		Transform standLocator = this.GetStandLocator();
-		EQUIPMENT_TYPE equipment_TYPE = type;
 		Transform result;
-		if (equipment_TYPE != EQUIPMENT_TYPE.HEAD)
+		if (type != EQUIPMENT_TYPE.HEAD)
 		{
-			if (equipment_TYPE != EQUIPMENT_TYPE.BODY)
+			if (type != EQUIPMENT_TYPE.BODY)
 			{
 				result = standLocator;
 			}
@@ -435,9 +428,8 @@ public class GachaController : MonoBehaviour
 	private Transform GetRareDispEffectLocator()
 	{
 		OrientationManager.Orientation currentMode = Singleton<OrientationManager>.I.CurrentMode;
-		bool flag = currentMode == OrientationManager.Orientation.LANDSCAPE;
 		Transform result;
-		if (flag)
+		if (currentMode == OrientationManager.Orientation.LANDSCAPE)
 		{
 			result = this.rare_disp_landscape;
 		}
@@ -485,8 +477,7 @@ public class GachaController : MonoBehaviour
 	{
 		// The sound paths are set and the list is filled only on the first call. Later events
 		// reuse the same callers and only reset their played flags.
-		bool flag = this.gacha_se_Callers.Count != 0;
-		if (!flag)
+		if (this.gacha_se_Callers.Count == 0)
 		{
 			this.slime_Se.Path = Singleton<Sounds>.I.UISE.Gacha_Slime;
 			this.slime_runstart.Path = Singleton<Sounds>.I.UISE.Gacha_Slime_runstart;
@@ -503,47 +494,44 @@ public class GachaController : MonoBehaviour
 
 	private void Update()
 	{
-		GachaController.EVENT_STATE event_STATE = this.State;
-		if (event_STATE != GachaController.EVENT_STATE.NOTICE)
+		GachaController.EVENT_STATE currentState = this.State;
+		if (currentState != GachaController.EVENT_STATE.NOTICE)
 		{
-			if (event_STATE == GachaController.EVENT_STATE.RESULT)
+			if (currentState == GachaController.EVENT_STATE.RESULT)
 			{
-				bool flag = this.equip_model == null;
-				if (!flag)
+				if (this.equip_model != null)
 				{
-					// num selects an entry in the camera parameter arrays: 0 is head, 1 is body,
+					// cameraParamIndex selects an entry in the camera parameter arrays: 0 is head, 1 is body,
 					// and 2 (MAX_NUM) means any other slot. Other slots leave the camera as it is,
 					// because both arrays hold only two entries.
-					int num = 2;
+					int cameraParamIndex = (int)GachaController.CAMERA_PARAM_POSITION.MAX_NUM;
 					EQUIPMENT_TYPE position = (EQUIPMENT_TYPE)this.equip_model.position;
 					if (position != EQUIPMENT_TYPE.BODY)
 					{
 						if (position == EQUIPMENT_TYPE.HEAD)
 						{
-							num = 0;
+							cameraParamIndex = (int)GachaController.CAMERA_PARAM_POSITION.HEAD;
 						}
 					}
 					else
 					{
-						num = 1;
+						cameraParamIndex = (int)GachaController.CAMERA_PARAM_POSITION.BODY;
 					}
 					// This runs every frame in RESULT, so a change of orientation while the result
 					// is shown switches the framing right away.
-					bool flag2 = Singleton<OrientationManager>.I && num != 2;
-					if (flag2)
+					if (Singleton<OrientationManager>.I && cameraParamIndex != (int)GachaController.CAMERA_PARAM_POSITION.MAX_NUM)
 					{
 						OrientationManager.Orientation currentMode = Singleton<OrientationManager>.I.CurrentMode;
-						OrientationManager.Orientation orientation = currentMode;
-						if (orientation != OrientationManager.Orientation.LANDSCAPE)
+						if (currentMode != OrientationManager.Orientation.LANDSCAPE)
 						{
-							if (orientation == OrientationManager.Orientation.PORTRAIT)
+							if (currentMode == OrientationManager.Orientation.PORTRAIT)
 							{
-								this.SetCameraValue(this.portrait_camera_param[num]);
+								this.SetCameraValue(this.portrait_camera_param[cameraParamIndex]);
 							}
 						}
 						else
 						{
-							this.SetCameraValue(this.landscape_camera_param[num]);
+							this.SetCameraValue(this.landscape_camera_param[cameraParamIndex]);
 						}
 					}
 				}
@@ -556,30 +544,26 @@ public class GachaController : MonoBehaviour
 			// notice_event_allow_skip_time. With the defaults, nothing is skippable for the first
 			// 1 second and the phase ends by itself at 3.6 seconds.
 			this.notice_event_timer += Time.deltaTime;
-			foreach (GachaController.GachaSeCaller current in this.gacha_se_Callers)
+			foreach (GachaController.GachaSeCaller seCaller in this.gacha_se_Callers)
 			{
-				current.CheckAndCallSE(this.notice_event_timer);
+				seCaller.CheckAndCallSE(this.notice_event_timer);
 			}
-			bool flag3 = this.notice_event_timer >= this.notice_event_limit_time;
-			if (flag3)
+			if (this.notice_event_timer >= this.notice_event_limit_time)
 			{
 				this.Skip(true);
 			}
 			else
 			{
-				bool flag4 = this.notice_event_timer >= this.notice_event_allow_skip_time;
-				if (flag4)
+				if (this.notice_event_timer >= this.notice_event_allow_skip_time)
 				{
 					// Input.touchCount > 0 is true on every frame a finger stays down, so one long
 					// touch can add several taps within a few frames. With
 					// skip_notice_event_tap_count at 2, a press held for two frames is enough to
 					// skip.
-					bool flag5 = Input.touchCount > 0 || Input.GetMouseButtonDown(0);
-					if (flag5)
+					if (Input.touchCount > 0 || Input.GetMouseButtonDown(0))
 					{
 						this.skip_tap_count++;
-						bool flag6 = this.skip_tap_count >= this.skip_notice_event_tap_count;
-						if (flag6)
+						if (this.skip_tap_count >= this.skip_notice_event_tap_count)
 						{
 							this.SkipNotice();
 							this.Skip(true);
@@ -591,8 +575,7 @@ public class GachaController : MonoBehaviour
 				}
 				// SkipNotice() can set this flag from outside; the skip then happens on the next
 				// notice frame that is not spent counting a tap.
-				bool flag7 = this.isSkipNotice;
-				if (flag7)
+				if (this.isSkipNotice)
 				{
 					this.Skip(true);
 				}
@@ -602,14 +585,13 @@ public class GachaController : MonoBehaviour
 
 	private void SetCameraValue(GachaController.CameraParameter param)
 	{
-		GachaCamera componentInChildren = this.GetCachaCameraController().GetComponentInChildren<GachaCamera>();
-		bool flag = componentInChildren == null;
-		if (!flag)
+		GachaCamera gachaCamera = this.GetCachaCameraController().GetComponentInChildren<GachaCamera>();
+		if (gachaCamera != null)
 		{
-			componentInChildren.pos_offset = new Vector3(param.pos_offset_x_for_landscape, 0f, 0f);
-			componentInChildren.camera.fov = param.fov;
-			componentInChildren.targetOffset = new Vector3(0f, param.y_offset, 0f);
-			componentInChildren.distance = param.distance;
+			gachaCamera.pos_offset = new Vector3(param.pos_offset_x_for_landscape, 0f, 0f);
+			gachaCamera.camera.fov = param.fov;
+			gachaCamera.targetOffset = new Vector3(0f, param.y_offset, 0f);
+			gachaCamera.distance = param.distance;
 		}
 	}
 
@@ -628,21 +610,20 @@ public class GachaController : MonoBehaviour
 		this.onComplete = oncomplete;
 		this.notice_event_timer = 0f;
 		this.skip_tap_count = 0;
-		foreach (GachaController.GachaSeCaller current in this.gacha_se_Callers)
+		foreach (GachaController.GachaSeCaller seCaller in this.gacha_se_Callers)
 		{
-			current.Reset();
+			seCaller.Reset();
 		}
-		GachaCamera componentInChildren = this.GetCachaCameraController().GetComponentInChildren<GachaCamera>();
-		componentInChildren.enabled = false;
-		componentInChildren.IsEnableControl = false;
-		componentInChildren.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
+		GachaCamera gachaCamera = this.GetCachaCameraController().GetComponentInChildren<GachaCamera>();
+		gachaCamera.enabled = false;
+		gachaCamera.IsEnableControl = false;
+		gachaCamera.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 		this.equip_model = equip;
 		this.mannequin_model = result_model;
 		GENDER gender = (GENDER)equip.gender;
 		// Equipment that is not tied to one gender (ALL or ERROR) uses the gender of the
 		// mannequin.
-		bool flag = gender == GENDER.ALL || gender == GENDER.ERROR;
-		if (flag)
+		if (gender == GENDER.ALL || gender == GENDER.ERROR)
 		{
 			gender = ((!result_model.IsMan()) ? GENDER.WOMAN : GENDER.MAN);
 		}
@@ -667,22 +648,22 @@ public class GachaController : MonoBehaviour
 	private void CreateNoticeObject(RARITY_TYPE rare)
 	{
 		UnityRandomLottery unityRandomLottery = new UnityRandomLottery();
-		int index = unityRandomLottery.ChooseIndex(this.slime_select_percent[rare]);
-		string path = string.Format(this.SLIME_PATH, index.ToString("D2"));
-		this.notice_slime = (UnityEngine.Object.Instantiate(Resources.Load(path)) as GameObject);
-		int index2 = unityRandomLottery.ChooseIndex(this.tresurebox_select_percent[rare]);
-		string path2 = string.Format(this.TRESUREBOX_PATH, index2.ToString("D2"));
-		this.notice_tresurebox = (UnityEngine.Object.Instantiate(Resources.Load(path2)) as GameObject);
-		Transform transform = this.notice_tresurebox.transform;
+		int slimeIndex = unityRandomLottery.ChooseIndex(this.slime_select_percent[rare]);
+		string slimePath = string.Format(this.SLIME_PATH, slimeIndex.ToString("D2"));
+		this.notice_slime = (UnityEngine.Object.Instantiate(Resources.Load(slimePath)) as GameObject);
+		int boxIndex = unityRandomLottery.ChooseIndex(this.tresurebox_select_percent[rare]);
+		string boxPath = string.Format(this.TRESUREBOX_PATH, boxIndex.ToString("D2"));
+		this.notice_tresurebox = (UnityEngine.Object.Instantiate(Resources.Load(boxPath)) as GameObject);
+		Transform boxTransform = this.notice_tresurebox.transform;
 		// The box is parented to a bone inside the slime prefab. Every slime prefab needs the path
 		// chr_null/Waist/slime_loc, or FindChild returns null and the box stays at the slime's
 		// origin.
-		transform.parent = this.notice_slime.transform.FindChild("chr_null/Waist/slime_loc");
-		transform.localPosition = Vector3.zero;
-		transform.localRotation = Quaternion.identity;
-		int index3 = unityRandomLottery.ChooseIndex(this.gate_select_percent[rare]);
-		string path3 = string.Format(this.GATE_PATH, index3.ToString("D2"));
-		this.notice_gate = (UnityEngine.Object.Instantiate(Resources.Load(path3)) as GameObject);
+		boxTransform.parent = this.notice_slime.transform.FindChild("chr_null/Waist/slime_loc");
+		boxTransform.localPosition = Vector3.zero;
+		boxTransform.localRotation = Quaternion.identity;
+		int gateIndex = unityRandomLottery.ChooseIndex(this.gate_select_percent[rare]);
+		string gatePath = string.Format(this.GATE_PATH, gateIndex.ToString("D2"));
+		this.notice_gate = (UnityEngine.Object.Instantiate(Resources.Load(gatePath)) as GameObject);
 		this.notice_gate.transform.parent = this.GetRootTransform();
 		this.notice_cutin = (UnityEngine.Object.Instantiate(Resources.Load(this.CUTIN_EFFECT_PATH)) as GameObject);
 		this.notice_cutin.transform.parent = this.GetRootTransform();
@@ -693,8 +674,7 @@ public class GachaController : MonoBehaviour
 		// Skip can be reached from the timer, the tap count and the external flag. The RESULT
 		// guard makes sure the result sound, the fade and DispResult are started only once for
 		// each event.
-		bool flag = this.State == GachaController.EVENT_STATE.RESULT;
-		if (!flag)
+		if (this.State != GachaController.EVENT_STATE.RESULT)
 		{
 			this.StartCoroutine(this.PlayResultSE());
 			// The state is set before the fade starts, so Update stops driving the notice timer
@@ -770,36 +750,32 @@ public class GachaController : MonoBehaviour
 
 	private void CreateRareEffect(int rare, EQUIPMENT_TYPE position)
 	{
-		string empty = string.Empty;
+		string sePath = string.Empty;
 		// Rarity arrives as a raw number: 30 and 40 share the A sound, 50 uses the SS sound, and
 		// 60 uses the legend sound. Any other value plays no sound but still loads the result
 		// prefabs with its two-digit suffix, so those prefabs have to exist for every rarity value
 		// that can be passed in.
-		bool flag = rare == 30 || rare == 40;
-		if (flag)
+		if (rare == (int)RARITY_TYPE.A || rare == (int)RARITY_TYPE.S)
 		{
-			empty = Singleton<Sounds>.I.UISE.Gacha_GetA;
+			sePath = Singleton<Sounds>.I.UISE.Gacha_GetA;
 		}
 		else
 		{
-			bool flag2 = rare == 50;
-			if (flag2)
+			if (rare == (int)RARITY_TYPE.SS)
 			{
-				empty = Singleton<Sounds>.I.UISE.Gacha_GetSS;
+				sePath = Singleton<Sounds>.I.UISE.Gacha_GetSS;
 			}
 			else
 			{
-				bool flag3 = rare == 60;
-				if (flag3)
+				if (rare == (int)RARITY_TYPE.LE)
 				{
-					empty = Singleton<Sounds>.I.UISE.Gacha_GetLegend;
+					sePath = Singleton<Sounds>.I.UISE.Gacha_GetLegend;
 				}
 			}
 		}
-		bool flag4 = !string.IsNullOrEmpty(empty);
-		if (flag4)
+		if (!string.IsNullOrEmpty(sePath))
 		{
-			Singleton<Sounds>.I.PlayUISE(empty, 1f, 1f);
+			Singleton<Sounds>.I.PlayUISE(sePath, 1f, 1f);
 		}
 		string path = string.Format("Gacha/prefab/Result/gacha_result_{0}", rare.ToString("D2"));
 		this.rare_icon = (UnityEngine.Object.Instantiate(Resources.Load(path)) as GameObject);
@@ -841,29 +817,24 @@ public class GachaController : MonoBehaviour
 	{
 		this.BackgroundRoot.SetActive(false);
 		this.SetActiveBgRoad(false);
-		bool flag = disp_Rare_event;
-		if (flag)
+		if (disp_Rare_event)
 		{
 			this.CreateRareEffect(equip.rarity, (EQUIPMENT_TYPE)equip.position);
 		}
 		this.State = GachaController.EVENT_STATE.RESULT;
-		bool flag2 = this.notice_slime;
-		if (flag2)
+		if (this.notice_slime)
 		{
 			UnityEngine.Object.Destroy(this.notice_slime);
 		}
-		bool flag3 = this.notice_tresurebox;
-		if (flag3)
+		if (this.notice_tresurebox)
 		{
 			UnityEngine.Object.Destroy(this.notice_tresurebox);
 		}
-		bool flag4 = this.notice_gate != null;
-		if (flag4)
+		if (this.notice_gate != null)
 		{
 			UnityEngine.Object.Destroy(this.notice_gate);
 		}
-		bool flag5 = this.notice_cutin != null;
-		if (flag5)
+		if (this.notice_cutin != null)
 		{
 			UnityEngine.Object.Destroy(this.notice_cutin);
 		}
@@ -895,8 +866,7 @@ public class GachaController : MonoBehaviour
 			{
 				gacha_camera.Update();
 				gacha_camera.IsEnableControl = true;
-				bool hasCallback = onCameraAnimationComplete != null;
-				if (hasCallback)
+				if (onCameraAnimationComplete != null)
 				{
 					onCameraAnimationComplete();
 				}
@@ -905,18 +875,15 @@ public class GachaController : MonoBehaviour
 		// Position 1 is the weapon path: the model is shown on a stand instead of on the
 		// mannequin. Hammers, gloves and any model with a child named "small" use the smaller
 		// stand animation.
-		bool flag6 = equip.position == 1;
-		if (flag6)
+		if (equip.position == (int)EQUIPMENT_TYPE.WEAPON)
 		{
 			ResourceHolder resource = Singleton<ResourceManager>.I.GetResource(equip.model);
-			bool flag7 = resource != null;
-			if (flag7)
+			if (resource != null)
 			{
 				this.result_obj = (UnityEngine.Object.Instantiate(resource.Resource) as GameObject);
 				WeaponParameter.TYPE weaponType = equip.ToWeaponModel().ToWeaponParameter().GetWeaponType();
-				WeaponParameter.TYPE type = weaponType;
 				Transform parent;
-				if (type != WeaponParameter.TYPE.HAMMER && type != WeaponParameter.TYPE.GLOVE && !(this.result_obj.transform.FindChild("small") != null))
+				if (weaponType != WeaponParameter.TYPE.HAMMER && weaponType != WeaponParameter.TYPE.GLOVE && !(this.result_obj.transform.FindChild("small") != null))
 				{
 					parent = this.GetStandLocator().FindChild("gacha_weapon_anim");
 				}
@@ -927,17 +894,15 @@ public class GachaController : MonoBehaviour
 				this.result_obj.transform.parent = parent;
 				this.result_obj.transform.ClearLocal();
 				parent.gameObject.animation.Play("idle");
-				Renderer[] componentsInChildren = this.result_obj.GetComponentsInChildren<Renderer>();
-				Renderer[] array = componentsInChildren;
-				for (int i = 0; i < array.Length; i++)
+				Renderer[] renderers = this.result_obj.GetComponentsInChildren<Renderer>();
+				for (int i = 0; i < renderers.Length; i++)
 				{
-					Renderer renderer = array[i];
-					Material[] sharedMaterials = renderer.sharedMaterials;
+					Renderer childRenderer = renderers[i];
+					Material[] sharedMaterials = childRenderer.sharedMaterials;
 					for (int j = 0; j < sharedMaterials.Length; j++)
 					{
 						Material material = sharedMaterials[j];
-						bool flag8 = material != null;
-						if (flag8)
+						if (material != null)
 						{
 							// Each material's shader is looked up again by name, so the loaded
 							// model uses the shader instance available at runtime. This changes
@@ -954,34 +919,33 @@ public class GachaController : MonoBehaviour
 		}
 		else
 		{
-			UIPlayer uIPlayer = this.CreateUIPlayer();
-			string path = chara.head.model;
-			string path2 = chara.body.model;
+			UIPlayer uiPlayer = this.CreateUIPlayer();
+			string headPath = chara.head.model;
+			string bodyPath = chara.body.model;
 			EQUIPMENT_TYPE position = (EQUIPMENT_TYPE)equip.position;
 			if (position != EQUIPMENT_TYPE.BODY)
 			{
 				if (position == EQUIPMENT_TYPE.HEAD)
 				{
-					path = equip.model;
-					path = path.Replace("%s", chara.avatar.face);
+					headPath = equip.model;
+					headPath = headPath.Replace("%s", chara.avatar.face);
 				}
 			}
 			else
 			{
-				path2 = equip.model;
+				bodyPath = equip.model;
 			}
-			ResourceHolder resource2 = Singleton<ResourceManager>.I.GetResource(path2);
-			ResourceHolder resource3 = Singleton<ResourceManager>.I.GetResource(path);
-			bool flag9 = resource2 != null && resource3 != null;
-			if (flag9)
+			ResourceHolder bodyResource = Singleton<ResourceManager>.I.GetResource(bodyPath);
+			ResourceHolder headResource = Singleton<ResourceManager>.I.GetResource(headPath);
+			if (bodyResource != null && headResource != null)
 			{
 				// The mannequin is created with the equipment swapped into either the head or the
 				// body slot. Both resources must already be loaded (see PlayEvent); if either is
 				// missing, the instantiated UIPlayer is kept but is not set up or tracked in
 				// result_obj.
-				uIPlayer.Init(resource2.Resource, resource3.Resource, null, WeaponParameter.TYPE.BLADE, LayerMaskDef.GUIModel, true);
-				uIPlayer.CacheTrans.parent = this.GetStandLocator();
-				uIPlayer.CacheTrans.ClearLocal();
+				uiPlayer.Init(bodyResource.Resource, headResource.Resource, null, WeaponParameter.TYPE.BLADE, LayerMaskDef.GUIModel, true);
+				uiPlayer.CacheTrans.parent = this.GetStandLocator();
+				uiPlayer.CacheTrans.ClearLocal();
 				RuntimeAnimatorController controller;
 				// When the rare event is shown, the gacha motion is used; otherwise the enforce
 				// motion is used.
@@ -993,9 +957,9 @@ public class GachaController : MonoBehaviour
 				{
 					controller = (Resources.Load("Gacha/Controller/enforce_motionController") as RuntimeAnimatorController);
 				}
-				uIPlayer.SetMotion(controller);
-				uIPlayer.SetEyeType(chara.IsMan(), chara.avatar.eye);
-				this.result_obj = uIPlayer.gameObject;
+				uiPlayer.SetMotion(controller);
+				uiPlayer.SetEyeType(chara.IsMan(), chara.avatar.eye);
+				this.result_obj = uiPlayer.gameObject;
 			}
 			else
 			{
@@ -1003,8 +967,7 @@ public class GachaController : MonoBehaviour
 			}
 		}
 		// onLoadComplete is called whether or not the model was created.
-		bool flag10 = onLoadComplete != null;
-		if (flag10)
+		if (onLoadComplete != null)
 		{
 			onLoadComplete();
 		}
@@ -1018,38 +981,31 @@ public class GachaController : MonoBehaviour
 	public void Reset()
 	{
 		this.State = GachaController.EVENT_STATE.WAIT;
-		bool flag = this.result_obj != null;
-		if (flag)
+		if (this.result_obj != null)
 		{
 			UnityEngine.Object.Destroy(this.result_obj);
 		}
-		bool flag2 = this.notice_gate != null;
-		if (flag2)
+		if (this.notice_gate != null)
 		{
 			UnityEngine.Object.Destroy(this.notice_gate);
 		}
-		bool flag3 = this.notice_cutin != null;
-		if (flag3)
+		if (this.notice_cutin != null)
 		{
 			UnityEngine.Object.Destroy(this.notice_cutin);
 		}
-		bool flag4 = this.rare_icon != null;
-		if (flag4)
+		if (this.rare_icon != null)
 		{
 			UnityEngine.Object.Destroy(this.rare_icon);
 		}
-		bool flag5 = this.rare_result_effect != null;
-		if (flag5)
+		if (this.rare_result_effect != null)
 		{
 			UnityEngine.Object.Destroy(this.rare_result_effect);
 		}
-		bool flag6 = this.rare_disp_effect_landscape != null;
-		if (flag6)
+		if (this.rare_disp_effect_landscape != null)
 		{
 			UnityEngine.Object.Destroy(this.rare_disp_effect_landscape);
 		}
-		bool flag7 = this.rare_disp_effect_portrait != null;
-		if (flag7)
+		if (this.rare_disp_effect_portrait != null)
 		{
 			UnityEngine.Object.Destroy(this.rare_disp_effect_portrait);
 		}
@@ -1057,14 +1013,13 @@ public class GachaController : MonoBehaviour
 		GameObject cachaCameraController = this.GetCachaCameraController();
 		cachaCameraController.animation.Stop();
 		cachaCameraController.transform.ClearLocal();
-		GachaCamera componentInChildren = cachaCameraController.GetComponentInChildren<GachaCamera>();
-		bool flag8 = componentInChildren != null;
-		if (flag8)
+		GachaCamera gachaCamera = cachaCameraController.GetComponentInChildren<GachaCamera>();
+		if (gachaCamera != null)
 		{
-			componentInChildren.enabled = false;
-			componentInChildren.IsEnableControl = false;
-			componentInChildren.transform.ClearLocal();
-			componentInChildren.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
+			gachaCamera.enabled = false;
+			gachaCamera.IsEnableControl = false;
+			gachaCamera.transform.ClearLocal();
+			gachaCamera.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 		}
 		this.BackgroundRoot.SetActive(true);
 		this.SetActiveBgRoad(false);
@@ -1079,38 +1034,33 @@ public class GachaController : MonoBehaviour
 
 	public GameObject GetChildCamera()
 	{
-		Transform transform = this.GetCachaCameraController().transform.FindChild("Main Camera");
-		bool flag = transform == null;
-		if (flag)
+		Transform cameraTransform = this.GetCachaCameraController().transform.FindChild("Main Camera");
+		if (cameraTransform == null)
 		{
 			Debug.LogError("[GachaController] Can't find gacha Main Camera");
 			return null;
 		}
-		return transform.gameObject;
+		return cameraTransform.gameObject;
 	}
 
 	public void SetActiveBgRoad(bool active)
 	{
-		bool flag = this.m_RoadObj == null;
-		if (flag)
+		if (this.m_RoadObj == null)
 		{
 			GameObject backgroundRoot = this.BackgroundRoot;
-			bool flag2 = backgroundRoot != null;
-			if (flag2)
+			if (backgroundRoot != null)
 			{
 				// Searches inactive children too, since the road may be disabled when first looked
 				// up; the result is cached in m_RoadObj, so a road that appears later under a
 				// different parent is not found again.
-				Transform transform = backgroundRoot.GetComponentsInChildren<Transform>(true).ToList<Transform>().Find((Transform t) => t.name.Equals("road"));
-				bool flag3 = transform != null;
-				if (flag3)
+				Transform roadTransform = backgroundRoot.GetComponentsInChildren<Transform>(true).ToList<Transform>().Find((Transform t) => t.name.Equals("road"));
+				if (roadTransform != null)
 				{
-					this.m_RoadObj = transform.gameObject;
+					this.m_RoadObj = roadTransform.gameObject;
 				}
 			}
 		}
-		bool flag4 = this.m_RoadObj != null;
-		if (flag4)
+		if (this.m_RoadObj != null)
 		{
 			this.m_RoadObj.SetActive(active);
 		}
@@ -1156,11 +1106,9 @@ public class GachaController : MonoBehaviour
 		/// </summary>
 		public void CheckAndCallSE(float time)
 		{
-			bool flag = this.is_called;
-			if (!flag)
+			if (!this.is_called)
 			{
-				bool flag2 = time < this.call_time;
-				if (!flag2)
+				if (!(time < this.call_time))
 				{
 					this.is_called = true;
 					Singleton<Sounds>.I.PlayUISE(this.path, 1f, 1f);

@@ -117,12 +117,12 @@ public class Menu_EquipmentChange : EX2D_GUIController
 		PlayTrialVoice();
 	}
 
-	private void SetTextAndChangeColorIfSelected(TextMesh textMesh, string str, bool changeColor) {
+	private void SetTextAndChangeColorIfSelected(TextMesh textMesh, string text, bool changeColor) {
 		// A label is highlighted only when colouring is requested, it already held text, and the
 		// new text differs from it. The first fill of an empty label always uses the default
 		// colour.
-		bool isSelected = changeColor && string.IsNullOrEmpty(textMesh.text) == false && textMesh.text != str;
-		textMesh.text = str;
+		bool isSelected = changeColor && string.IsNullOrEmpty(textMesh.text) == false && textMesh.text != text;
+		textMesh.text = text;
 		textMesh.color = isSelected ? SelectedLabelColor : DefaultLabelColor;
 	}
 					
@@ -319,13 +319,13 @@ public class Menu_EquipmentChange : EX2D_GUIController
 					// Unequipping runs before equipping, so an id that appears in both lists ends
 					// up equipped to this character. -1 marks an item as worn by no one.
 					foreach( var r in removed ) {
-						int index2 = m_EquipmentsModel.equipments.FindIndex(c => c.id == r);
+						int equipmentIndex = m_EquipmentsModel.equipments.FindIndex(c => c.id == r);
 						// Ids not present in the equipment list are ignored.
-						if (index2 >= 0) m_EquipmentsModel.equipments[index2].equipCharaId = -1;
+						if (equipmentIndex >= 0) m_EquipmentsModel.equipments[equipmentIndex].equipCharaId = -1;
 					}
 					foreach( var r in equiped ) {
-						int index2 = m_EquipmentsModel.equipments.FindIndex(c => c.id == r);
-						if (index2 >= 0) m_EquipmentsModel.equipments[index2].equipCharaId = modifiedChara.charaId;
+						int equipmentIndex = m_EquipmentsModel.equipments.FindIndex(c => c.id == r);
+						if (equipmentIndex >= 0) m_EquipmentsModel.equipments[equipmentIndex].equipCharaId = modifiedChara.charaId;
 					}
 
 					Singleton<LocalCacheManager>.I.Equipments.Update(m_EquipmentsModel);
@@ -432,15 +432,15 @@ public class Menu_EquipmentChange : EX2D_GUIController
 	}
 
 	private void GoShop() {
-		Menu_Shop menu_Shop = GUIManager.GetMenu<Menu_Shop>();
-		menu_Shop.EnableBackground(false);
+		Menu_Shop shopMenu = GUIManager.GetMenu<Menu_Shop>();
+		shopMenu.EnableBackground(false);
 		GUIManager.CloseFooter();
-		GUIManager.OpenFooter(menu_Shop, LayerMaskDef.GUIOverClip, () => { menu_Shop.OnEscape(); }, null );
-		menu_Shop.EscapeEvent = () => {
-			Singleton<GUIBgManager>.I.Transition(menu_Shop, this, () => {}, null, "bg_party" );
+		GUIManager.OpenFooter(shopMenu, LayerMaskDef.GUIOverClip, () => { shopMenu.OnEscape(); }, null );
+		shopMenu.EscapeEvent = () => {
+			Singleton<GUIBgManager>.I.Transition(shopMenu, this, () => {}, null, "bg_party" );
 		};
 
-		Singleton<GUIBgManager>.I.Transition(this, menu_Shop, () => {}, null, "bg_02" );
+		Singleton<GUIBgManager>.I.Transition(this, shopMenu, () => {}, null, "bg_02" );
 	}
 
 	private void PlayTrialVoice() {

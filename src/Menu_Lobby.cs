@@ -294,7 +294,8 @@ public class Menu_Lobby : EX2D_GUIController
 	{
 		// Checks only the three partner UIPlayers, so the battle request waits on the partner's
 		// models alone.
-		foreach (UIPlayer partnerPlayer in GetUIPlayers(false))
+		UIPlayer[] partnerPlayers = GetUIPlayers(false);
+		foreach (UIPlayer partnerPlayer in partnerPlayers)
 		{
 			if (!assetLoadCompletionDictionary.ContainsKey(partnerPlayer) || !assetLoadCompletionDictionary[partnerPlayer])
 			{
@@ -391,13 +392,13 @@ public class Menu_Lobby : EX2D_GUIController
 		UpdateFieldSynergyStatus(fieldSynergy);
 		if (playerCharaModels != null && playerCharaModels.Count > 0)
 		{
-			UIPlayer[] playerUIPlayers = GetUIPlayers(true);
-			playerRegularSelectWindow.SetCharaModels(playerCharaModels, GetSelectedCharas(), playerUIPlayers, lastFieldSynergy);
+			UIPlayer[] myPlayers = GetUIPlayers(true);
+			playerRegularSelectWindow.SetCharaModels(playerCharaModels, GetSelectedCharas(), myPlayers, lastFieldSynergy);
 		}
 		if (partnerCharaModels != null && partnerCharaModels.Count > 0)
 		{
-			UIPlayer[] partnerUIPlayers = GetUIPlayers(false);
-			partnerRegularSelectWindow.SetCharaModels(partnerCharaModels, GetSelectedCharas(), partnerUIPlayers, lastFieldSynergy);
+			UIPlayer[] partnerPlayers = GetUIPlayers(false);
+			partnerRegularSelectWindow.SetCharaModels(partnerCharaModels, GetSelectedCharas(), partnerPlayers, lastFieldSynergy);
 		}
 	}
 
@@ -650,7 +651,7 @@ public class Menu_Lobby : EX2D_GUIController
 			elapsedSeconds = 0f;
 		}
 		// timeoutFlag makes OnTimeout fire only once, even though the timer keeps counting.
-		if (!timeoutFlag && elapsedSeconds > 180f)
+		if (!timeoutFlag && elapsedSeconds > timeoutSeconds)
 		{
 			timeoutFlag = true;
 			OnTimeout();
@@ -687,15 +688,15 @@ public class Menu_Lobby : EX2D_GUIController
 		{
 			// FindIndex gives -1 for a role that is not picked, so the partner can receive -1 in
 			// either slot.
-			int idx1 = selectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN);
-			int idx2 = selectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.SUB);
-			Coop_Model_Select coop_Model_Select = new Coop_Model_Select(Singleton<CoopManager>.I);
-			coop_Model_Select.CharacterIds = new List<int>();
+			int mainIndex = selectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN);
+			int subIndex = selectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.SUB);
+			Coop_Model_Select selectModel = new Coop_Model_Select(Singleton<CoopManager>.I);
+			selectModel.CharacterIds = new List<int>();
 			// Order matters: the receiver treats the first id as MAIN and the second as SUB.
-			coop_Model_Select.CharacterIds.Add(idx1);
-			coop_Model_Select.CharacterIds.Add(idx2);
-			coop_Model_Select.SelectComplete = completed;
-			Singleton<ValnetixWebSocket>.I.Send(coop_Model_Select);
+			selectModel.CharacterIds.Add(mainIndex);
+			selectModel.CharacterIds.Add(subIndex);
+			selectModel.SelectComplete = completed;
+			Singleton<ValnetixWebSocket>.I.Send(selectModel);
 		}
 	}
 
@@ -703,12 +704,12 @@ public class Menu_Lobby : EX2D_GUIController
 	{
 		if (!string.IsNullOrEmpty(Singleton<ValnetixWebSocket>.I.toId))
 		{
-			Coop_Model_Select coop_Model_Select = new Coop_Model_Select(Singleton<CoopManager>.I);
-			coop_Model_Select.SelectComplete = false;
+			Coop_Model_Select selectModel = new Coop_Model_Select(Singleton<CoopManager>.I);
+			selectModel.SelectComplete = false;
 			// An empty id list plus PartnerCancelled tells the partner this player has left.
-			coop_Model_Select.PartnerCancelled = true;
-			coop_Model_Select.CharacterIds = new List<int>();
-			Singleton<ValnetixWebSocket>.I.Send(coop_Model_Select);
+			selectModel.PartnerCancelled = true;
+			selectModel.CharacterIds = new List<int>();
+			Singleton<ValnetixWebSocket>.I.Send(selectModel);
 		}
 	}
 
@@ -971,10 +972,10 @@ public class Menu_Lobby : EX2D_GUIController
 
 	private void OnButtonInvitePressed<T>() where T : SNS.SNSPostBase, new()
 	{
-		string @string = GameString.GetString(Message.Common_msg.COOP_INVITATION_BODY);
-		string string2 = GameString.GetString(Message.Common_msg.PUB_STORE_URL_ANDROID);
+		string invitationFormat = GameString.GetString(Message.Common_msg.COOP_INVITATION_BODY);
+		string storeUrl = GameString.GetString(Message.Common_msg.PUB_STORE_URL_ANDROID);
 		// Slot 0 of the invitation body is the lobby invitation URL and slot 1 is the store URL.
-		string message = string.Format(@string, m_UserLobby.invitationUrl, string2);
+		string message = string.Format(invitationFormat, m_UserLobby.invitationUrl, storeUrl);
 		T val = new T();
 		val.invitationMode = SNS.INVITATION_MODE.COOP;
 		val.invitationURL = m_UserLobby.invitationUrl;
@@ -1146,23 +1147,23 @@ public class Menu_Lobby : EX2D_GUIController
 	public void CaptureCharacter(Action oncomplete)
 	{
 		List<GameObject> list = new List<GameObject>();
-		UIPlayer[] playerUIPlayers = GetUIPlayers(true);
-		UIPlayer[] partnerUIPlayers = GetUIPlayers(false);
+		UIPlayer[] myPlayers = GetUIPlayers(true);
+		UIPlayer[] partnerPlayers = GetUIPlayers(false);
 		if (m_IsHost)
 		{
 			// The order is host MAIN, guest MAIN, host SUB, guest SUB, so both clients capture the
 			// same order from their own side.
-			list.Add(playerUIPlayers[Singleton<CoopManager>.I.MySelectedIndexes[0]].gameObject);
-			list.Add(partnerUIPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[0]].gameObject);
-			list.Add(playerUIPlayers[Singleton<CoopManager>.I.MySelectedIndexes[1]].gameObject);
-			list.Add(partnerUIPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[1]].gameObject);
+			list.Add(myPlayers[Singleton<CoopManager>.I.MySelectedIndexes[0]].gameObject);
+			list.Add(partnerPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[0]].gameObject);
+			list.Add(myPlayers[Singleton<CoopManager>.I.MySelectedIndexes[1]].gameObject);
+			list.Add(partnerPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[1]].gameObject);
 		}
 		else
 		{
-			list.Add(partnerUIPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[0]].gameObject);
-			list.Add(playerUIPlayers[Singleton<CoopManager>.I.MySelectedIndexes[0]].gameObject);
-			list.Add(partnerUIPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[1]].gameObject);
-			list.Add(playerUIPlayers[Singleton<CoopManager>.I.MySelectedIndexes[1]].gameObject);
+			list.Add(partnerPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[0]].gameObject);
+			list.Add(myPlayers[Singleton<CoopManager>.I.MySelectedIndexes[0]].gameObject);
+			list.Add(partnerPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[1]].gameObject);
+			list.Add(myPlayers[Singleton<CoopManager>.I.MySelectedIndexes[1]].gameObject);
 		}
 		// The lobby's scale is reset, and each model's local scale is set to the reciprocal of its
 		// world scale. Example: a world scale of 2 gives 0.5, which brings it back to 1.
