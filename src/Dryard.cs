@@ -390,23 +390,23 @@ public class Dryard : Monster, IRestorationHandler
 			this.slimeparameter.RewardMoneyPer = 0;
 			this.SlimeNormalATB = this.slimeparameter.GetAtb();
 		}
-		GameObject subModel = this.resource.GetSubModel("DryardMainBodyCollider");
-		if (subModel != null)
+		GameObject mainBodyCollider = this.resource.GetSubModel("DryardMainBodyCollider");
+		if (mainBodyCollider != null)
 		{
-			subModel.transform.parent = base.transform;
-			subModel.transform.ClearLocal();
+			mainBodyCollider.transform.parent = base.transform;
+			mainBodyCollider.transform.ClearLocal();
 		}
-		GameObject subModel2 = this.resource.GetSubModel("BodyCollider");
-		if (subModel2 != null)
+		GameObject bodyCollider = this.resource.GetSubModel("BodyCollider");
+		if (bodyCollider != null)
 		{
-			subModel2.transform.parent = base.transform;
-			subModel2.transform.ClearLocal();
+			bodyCollider.transform.parent = base.transform;
+			bodyCollider.transform.ClearLocal();
 		}
-		GameObject subModel3 = this.resource.GetSubModel("SlingSkillCollider");
-		if (subModel3 != null)
+		GameObject slingSkillCollider = this.resource.GetSubModel("SlingSkillCollider");
+		if (slingSkillCollider != null)
 		{
-			subModel3.transform.parent = base.transform;
-			subModel3.transform.ClearLocal();
+			slingSkillCollider.transform.parent = base.transform;
+			slingSkillCollider.transform.ClearLocal();
 		}
 	}
 
@@ -439,11 +439,11 @@ public class Dryard : Monster, IRestorationHandler
 		// name, and is then returned through DestroyTentacle to deactivate and enqueue it.
 		for (int i = 0; i < 8; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.TentaclePrefab) as GameObject;
-			if (gameObject != null)
+			GameObject tentacle = UnityEngine.Object.Instantiate(this.TentaclePrefab) as GameObject;
+			if (tentacle != null)
 			{
-				gameObject.transform.parent = this.CacheTrans;
-				Renderer[] componentsInChildren = gameObject.GetComponentsInChildren<Renderer>();
+				tentacle.transform.parent = this.CacheTrans;
+				Renderer[] componentsInChildren = tentacle.GetComponentsInChildren<Renderer>();
 				for (int j = 0; j < componentsInChildren.Length; j++)
 				{
 					Renderer renderer = componentsInChildren[j];
@@ -458,7 +458,7 @@ public class Dryard : Monster, IRestorationHandler
 						}
 					}
 				}
-				this.DestroyTentacle(gameObject, 0f);
+				this.DestroyTentacle(tentacle, 0f);
 			}
 		}
 		return true;
@@ -492,21 +492,21 @@ public class Dryard : Monster, IRestorationHandler
 	{
 		if (this.m_TentacleBuffer.Count > 0)
 		{
-			GameObject gameObject = this.m_TentacleBuffer.Dequeue();
-			gameObject.transform.parent = this.CacheTrans;
-			gameObject.transform.localPosition = position;
-			gameObject.transform.localRotation = rotation;
-			gameObject.SetActive(true);
-			return gameObject;
+			GameObject pooledTentacle = this.m_TentacleBuffer.Dequeue();
+			pooledTentacle.transform.parent = this.CacheTrans;
+			pooledTentacle.transform.localPosition = position;
+			pooledTentacle.transform.localRotation = rotation;
+			pooledTentacle.SetActive(true);
+			return pooledTentacle;
 		}
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(this.TentaclePrefab) as GameObject;
-		if (gameObject2 != null)
+		GameObject tentacle = UnityEngine.Object.Instantiate(this.TentaclePrefab) as GameObject;
+		if (tentacle != null)
 		{
-			gameObject2.transform.parent = this.CacheTrans;
-			gameObject2.transform.localPosition = position;
-			gameObject2.transform.localRotation = rotation;
+			tentacle.transform.parent = this.CacheTrans;
+			tentacle.transform.localPosition = position;
+			tentacle.transform.localRotation = rotation;
 		}
-		return gameObject2;
+		return tentacle;
 	}
 
 	public override IEnumerable<LoadCommand> GetResourceLoadingCommands(MonsterParameter parameter)
@@ -555,40 +555,40 @@ public class Dryard : Monster, IRestorationHandler
 		{
 			return 0.0;
 		}
-		float num = base.Status.NormalizedHP * 100f;
-		float num2 = 0f;
+		float hpPercent = base.Status.NormalizedHP * 100f;
+		float percent = 0f;
 		// Integer division drops partial tens of combo.
-		float num3 = (float)(this.GetPlayerComboCount() / 10) * 1.5f;
-		if (num < 10f)
+		float comboBonus = (float)(this.GetPlayerComboCount() / 10) * 1.5f;
+		if (hpPercent < 10f)
 		{
-			num2 = 100f;
+			percent = 100f;
 		}
-		else if (num < 50f)
+		else if (hpPercent < 50f)
 		{
-			num2 = 90f;
+			percent = 90f;
 		}
-		else if (num < 60f)
+		else if (hpPercent < 60f)
 		{
-			num2 = 70f;
+			percent = 70f;
 		}
-		else if (num < 70f)
+		else if (hpPercent < 70f)
 		{
-			num2 = 50f;
+			percent = 50f;
 		}
 		else
 		{
-			if (num >= 80f)
+			if (hpPercent >= 80f)
 			{
 				return 0.0;
 			}
-			num2 = 0f;
+			percent = 0f;
 		}
-		num2 += num3;
-		if (num2 > 100f)
+		percent += comboBonus;
+		if (percent > 100f)
 		{
-			num2 = 100f;
+			percent = 100f;
 		}
-		return (double)num2;
+		return (double)percent;
 	}
 
 	/// <summary>
@@ -597,31 +597,31 @@ public class Dryard : Monster, IRestorationHandler
 	/// </summary>
 	public double RecallPercent()
 	{
-		float num = 1f;
+		float recallRate = 1f;
 		if (this.isflower)
 		{
-			num = this.RecallRate();
+			recallRate = this.RecallRate();
 		}
-		int num2 = this.GetSlime().Length;
+		int slimeCount = this.GetSlime().Length;
 		if (this.turnCount < 2)
 		{
 			return 0.0;
 		}
-		if (num2 >= 7)
+		if (slimeCount >= 7)
 		{
 			return 0.0;
 		}
-		if (num2 < 3)
+		if (slimeCount < 3)
 		{
-			return (double)(25f * num);
+			return (double)(25f * recallRate);
 		}
-		if (num2 < 5)
+		if (slimeCount < 5)
 		{
-			return (double)(10f * num);
+			return (double)(10f * recallRate);
 		}
-		if (num2 < 7)
+		if (slimeCount < 7)
 		{
-			return (double)(5f * num);
+			return (double)(5f * recallRate);
 		}
 		return 0.0;
 	}
@@ -642,34 +642,34 @@ public class Dryard : Monster, IRestorationHandler
 	public double[] AttackPercent()
 	{
 		int playerComboCount = this.GetPlayerComboCount();
-		double num;
-		double num2;
-		double num3;
+		double attackWeight;
+		double guardWeight;
+		double pollenWeight;
 		if (this.isflower)
 		{
-			num = (double)(50 - playerComboCount / 10);
-			num2 = (double)(30 + playerComboCount / 10 / 2);
+			attackWeight = (double)(50 - playerComboCount / 10);
+			guardWeight = (double)(30 + playerComboCount / 10 / 2);
 			if (this.guard)
 			{
-				num2 = 0.0;
+				guardWeight = 0.0;
 			}
-			num3 = 100.0 - (num + num2);
+			pollenWeight = 100.0 - (attackWeight + guardWeight);
 		}
 		else
 		{
-			num = (double)(80 - playerComboCount / 10);
+			attackWeight = (double)(80 - playerComboCount / 10);
 			if (this.guard)
 			{
-				num = 100.0;
+				attackWeight = 100.0;
 			}
-			num2 = 100.0 - num;
-			num3 = 0.0;
+			guardWeight = 100.0 - attackWeight;
+			pollenWeight = 0.0;
 		}
 		return new double[]
 		{
-			num,
-			num2,
-			num3
+			attackWeight,
+			guardWeight,
+			pollenWeight
 		};
 	}
 
@@ -679,12 +679,12 @@ public class Dryard : Monster, IRestorationHandler
 		{
 			return player;
 		})).ToArray<Player>();
-		int num = 0;
-		foreach (Player current in playerInstance)
+		int comboCount = 0;
+		foreach (Player player in playerInstance)
 		{
-			num += current.ComboCounter.ComboCount;
+			comboCount += player.ComboCounter.ComboCount;
 		}
-		return num;
+		return comboCount;
 	}
 
 	public override ICharacterAI AddAI()
