@@ -131,83 +131,83 @@ public class Logic_BallistaMetal_Status : Logic_Monster_Status, IRestorationHand
 	{
 		// damageDirection must have a value; calling without one throws before any armour is
 		// touched.
-		float num = Vector3.Angle(damageDirection.Value, Owner.GetStats().Direction);
-		double num2 = damage;
-		double num3 = damage;
-		double num4 = comboDamage;
+		float hitAngle = Vector3.Angle(damageDirection.Value, Owner.GetStats().Direction);
+		double armorDamage = damage;
+		double bodyDamage = damage;
+		double bodyComboDamage = comboDamage;
 		if (attackAttributes == AttackAttributes.Crush)
 		{
-			num2 *= (double)Parameter.Crush;
+			armorDamage *= (double)Parameter.Crush;
 		}
 		if (attackAttributes == AttackAttributes.Magic)
 		{
-			num2 *= (double)Parameter.Magic;
+			armorDamage *= (double)Parameter.Magic;
 		}
 		if (attackAttributes == AttackAttributes.Blow)
 		{
-			num2 *= (double)Parameter.Blow;
+			armorDamage *= (double)Parameter.Blow;
 		}
 		if (attackAttributes == AttackAttributes.Slash)
 		{
-			num2 *= (double)Parameter.Slash;
+			armorDamage *= (double)Parameter.Slash;
 		}
 		if (attackAttributes == AttackAttributes.Thrust)
 		{
-			num2 *= (double)Parameter.Thrust;
+			armorDamage *= (double)Parameter.Thrust;
 		}
-		float num5 = 1f;
-		float num6 = 1f;
+		float damageRate = 1f;
+		float comboDamageRate = 1f;
 		if (Parameter.DamageRate > 0f)
 		{
-			num5 = Parameter.DamageRate;
+			damageRate = Parameter.DamageRate;
 		}
 		if (Parameter.ComboDamageRate > 0f)
 		{
-			num6 = Parameter.ComboDamageRate;
+			comboDamageRate = Parameter.ComboDamageRate;
 		}
 		// Caps only the armour damage; the value passed to base keeps the unscaled damage.
-		num2 = Math.Min(num2, DamageUtils.MAX_DAMAGE);
+		armorDamage = Math.Min(armorDamage, DamageUtils.MAX_DAMAGE);
 		// 135 degrees or more means the hit travels against the facing, so it lands on the front.
 		// 90 degrees or less lands on the back.
-		if (num >= 135f)
+		if (hitAngle >= 135f)
 		{
-			m_FrontHp -= (int)num2;
+			m_FrontHp -= (int)armorDamage;
 			// Once this armour is at or below zero, the full unscaled damage and combo damage go
 			// through.
 			if (m_FrontHp > 0)
 			{
-				num3 *= (double)num5;
-				num4 *= (double)num6;
+				bodyDamage *= (double)damageRate;
+				bodyComboDamage *= (double)comboDamageRate;
 			}
 		}
-		else if (num < 135f && num > 90f && Owner.IsCharacterInLeft(attacker))
+		else if (hitAngle < 135f && hitAngle > 90f && Owner.IsCharacterInLeft(attacker))
 		{
-			m_LeftHp -= (int)num2;
+			m_LeftHp -= (int)armorDamage;
 			if (m_LeftHp > 0)
 			{
-				num3 *= (double)num5;
-				num4 *= (double)num6;
+				bodyDamage *= (double)damageRate;
+				bodyComboDamage *= (double)comboDamageRate;
 			}
 		}
-		else if (num < 135f && num > 90f && !Owner.IsCharacterInLeft(attacker))
+		else if (hitAngle < 135f && hitAngle > 90f && !Owner.IsCharacterInLeft(attacker))
 		{
-			m_RightHp -= (int)num2;
+			m_RightHp -= (int)armorDamage;
 			if (m_RightHp > 0)
 			{
-				num3 *= (double)num5;
-				num4 *= (double)num6;
+				bodyDamage *= (double)damageRate;
+				bodyComboDamage *= (double)comboDamageRate;
 			}
 		}
-		else if (num <= 90f)
+		else if (hitAngle <= 90f)
 		{
-			m_BackHp -= (int)num2;
+			m_BackHp -= (int)armorDamage;
 			if (m_BackHp > 0)
 			{
-				num3 *= (double)num5;
-				num4 *= (double)num6;
+				bodyDamage *= (double)damageRate;
+				bodyComboDamage *= (double)comboDamageRate;
 			}
 		}
-		return base.DirectDamage((long)num3, randomSeed, flags, (long)num4, attackAttributes, attacker, atkParam, damageDirection);
+		return base.DirectDamage((long)bodyDamage, randomSeed, flags, (long)bodyComboDamage, attackAttributes, attacker, atkParam, damageDirection);
 	}
 
 	/// <summary>
@@ -215,24 +215,24 @@ public class Logic_BallistaMetal_Status : Logic_Monster_Status, IRestorationHand
 	/// </summary>
 	public int DropItemIndex()
 	{
-		int num = 4;
+		int brokenSides = 4;
 		if (IsLiveFront)
 		{
-			num--;
+			brokenSides--;
 		}
 		if (IsLiveRight)
 		{
-			num--;
+			brokenSides--;
 		}
 		if (IsLiveLeft)
 		{
-			num--;
+			brokenSides--;
 		}
 		if (IsLiveBack)
 		{
-			num--;
+			brokenSides--;
 		}
-		return num;
+		return brokenSides;
 	}
 
 	/// <summary>
@@ -280,10 +280,10 @@ public class Logic_BallistaMetal_Status : Logic_Monster_Status, IRestorationHand
 		{
 			// The path is tied to the model's hierarchy names. If the model is renamed, parts
 			// silently stop being removed.
-			Transform transform = Owner.CacheTrans.FindChild("Ballista_Metal(Clone)/e_b_1005_02/Ballista_parts_" + name);
-			if ((bool)transform)
+			Transform part = Owner.CacheTrans.FindChild("Ballista_Metal(Clone)/e_b_1005_02/Ballista_parts_" + name);
+			if ((bool)part)
 			{
-				UnityEngine.Object.Destroy(transform.gameObject, 0f);
+				UnityEngine.Object.Destroy(part.gameObject, 0f);
 			}
 		}
 	}
