@@ -69,14 +69,14 @@ public class WindDragonAI : MonoBehaviour, ICharacterAI, ICharacterDeathHandler
 			});
 			// Summoning takes precedence over a pending tail attack, which then stays queued until
 			// a turn with no summon.
-			int num = this.CheckSummon();
-			if (num > 0)
+			int summonCount = this.CheckSummon();
+			if (summonCount > 0)
 			{
 				// The same seed drives the local placement roll and is passed on with the
 				// operation, so positions can be reproduced from the seed.
 				int randomSeed = _owner.GetRandomSeed();
 				System.Random random = new System.Random(randomSeed);
-				Vector3[] summonPositions = AIUtil.GridPointsSpherePlacableRandTake(Singleton<Stage>.I, 1f, 1f, 1f, random, num);
+				Vector3[] summonPositions = AIUtil.GridPointsSpherePlacableRandTake(Singleton<Stage>.I, 1f, 1f, 1f, random, summonCount);
 				this._owner.Operator.ExecuteOperations(new Operation[]
 				{
 					new DragonSummonOperation
@@ -133,23 +133,23 @@ public class WindDragonAI : MonoBehaviour, ICharacterAI, ICharacterDeathHandler
 	{
 		WindDragonAI.ActionType result = WindDragonAI.ActionType.FLUTTER;
 		float normalizedHP = this._owner.Status.NormalizedHP;
-		int num;
+		int hpRow;
 		// Exactly half health still uses the upper-health row.
 		if (normalizedHP >= 0.5f)
 		{
-			num = 0;
+			hpRow = 0;
 		}
 		else
 		{
-			num = 1;
+			hpRow = 1;
 		}
 		// The chosen index is cast straight to ActionType, so the weight order must match FLUTTER,
 		// BREATH, TORNADO.
 		result = (WindDragonAI.ActionType)this.m_lottery.ChooseIndex(new double[]
 		{
-			(double)this.ACTION_TABLE[num, 0],
-			(double)this.ACTION_TABLE[num, 1],
-			(double)this.ACTION_TABLE[num, 2]
+			(double)this.ACTION_TABLE[hpRow, 0],
+			(double)this.ACTION_TABLE[hpRow, 1],
+			(double)this.ACTION_TABLE[hpRow, 2]
 		});
 		return result;
 	}
@@ -157,36 +157,36 @@ public class WindDragonAI : MonoBehaviour, ICharacterAI, ICharacterDeathHandler
 	private int CheckSummon()
 	{
 		IEnumerable<CharacterBase> enemies = StageObjectUtils.Enemies<CharacterBase>(StageObjectManager.I.NonReserveCharacters);
-		int num = 0;
-		foreach (CharacterBase current in enemies)
+		int minionCount = 0;
+		foreach (CharacterBase enemy in enemies)
 		{
-			if (current.CharacterType == this.m_summonCharaType)
+			if (enemy.CharacterType == this.m_summonCharaType)
 			{
-				num++;
+				minionCount++;
 			}
 		}
 		// Parameter 17 is the minion cap; the more minions alive, the lower the chance: at 5+
 		// parameter 20, at 3+ parameter 21, otherwise 22. With defaults and 4 minions alive: 10%
 		// chance to summon 3.
-		if (num < this._owner.GetParameter(17, 7))
+		if (minionCount < this._owner.GetParameter(17, 7))
 		{
-			int num2 = 0;
-			if (num >= this._owner.GetParameter(18, 5))
+			int summonChance = 0;
+			if (minionCount >= this._owner.GetParameter(18, 5))
 			{
-				num2 = this._owner.GetParameter(20, 5);
+				summonChance = this._owner.GetParameter(20, 5);
 			}
-			else if (num >= this._owner.GetParameter(19, 3))
+			else if (minionCount >= this._owner.GetParameter(19, 3))
 			{
-				num2 = this._owner.GetParameter(21, 10);
+				summonChance = this._owner.GetParameter(21, 10);
 			}
 			else
 			{
-				num2 = this._owner.GetParameter(22, 25);
+				summonChance = this._owner.GetParameter(22, 25);
 			}
-			if (this.m_lottery.TrueOrNot(num2))
+			if (this.m_lottery.TrueOrNot(summonChance))
 			{
 				// Summons enough to fill back up to the cap, not a fixed count.
-				return this._owner.GetParameter(17, 7) - num;
+				return this._owner.GetParameter(17, 7) - minionCount;
 			}
 		}
 		return 0;
@@ -250,11 +250,10 @@ public class WindDragonAI : MonoBehaviour, ICharacterAI, ICharacterDeathHandler
 	{
 		// When the dragon dies, every living minion of the summon type takes a hit of 100 times
 		// its max HP so it is sure to fall.
-		CharacterBase[] array = StageObjectUtils.Alive<CharacterBase>(StageObjectUtils.Enemies<CharacterBase>(StageObjectManager.I.Characters)).ToArray<CharacterBase>();
-		CharacterBase[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		CharacterBase[] livingEnemies = StageObjectUtils.Alive<CharacterBase>(StageObjectUtils.Enemies<CharacterBase>(StageObjectManager.I.Characters)).ToArray<CharacterBase>();
+		for (int i = 0; i < livingEnemies.Length; i++)
 		{
-			CharacterBase charaBase = array2[i];
+			CharacterBase charaBase = livingEnemies[i];
 			if (charaBase.CharacterType == this.m_summonCharaType)
 			{
 				AttackInfo atkinfo = new AttackInfo
