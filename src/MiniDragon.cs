@@ -169,73 +169,73 @@ public class MiniDragon : Monster
 
 		// Each optional hit collider is parented to its bone and its local transform reset, so it
 		// follows the animation.
-		var collider1 = resource.GetSubModel("MiniDragonMainBodyCollider");
-		if (collider1 != null)
+		var mainBodyCollider = resource.GetSubModel("MiniDragonMainBodyCollider");
+		if (mainBodyCollider != null)
 		{
-			collider1.transform.parent = Hip;
-			collider1.transform.ClearLocal();
+			mainBodyCollider.transform.parent = Hip;
+			mainBodyCollider.transform.ClearLocal();
 		}
 
-		var collider2 = resource.GetSubModel("MiniDragonSubBodyCollider");
-		if (collider2 != null)
+		var subBodyCollider = resource.GetSubModel("MiniDragonSubBodyCollider");
+		if (subBodyCollider != null)
 		{
-			collider2.transform.parent = Hip;
-			collider2.transform.ClearLocal();
+			subBodyCollider.transform.parent = Hip;
+			subBodyCollider.transform.ClearLocal();
 		}
 
-		var collider3 = resource.GetSubModel("MiniDragonHeadCollider");
-		if (collider3 != null)
+		var headCollider = resource.GetSubModel("MiniDragonHeadCollider");
+		if (headCollider != null)
 		{
-			collider3.transform.parent = Head;
-			collider3.transform.ClearLocal();
+			headCollider.transform.parent = Head;
+			headCollider.transform.ClearLocal();
 		}
 
-		var collider4 = resource.GetSubModel("MiniDragonLeftMainWingCollider");
-		if (collider4 != null)
+		var leftMainWingCollider = resource.GetSubModel("MiniDragonLeftMainWingCollider");
+		if (leftMainWingCollider != null)
 		{
-			collider4.transform.parent = LeftWingRoot;
-			collider4.transform.ClearLocal();
+			leftMainWingCollider.transform.parent = LeftWingRoot;
+			leftMainWingCollider.transform.ClearLocal();
 		}
 
-		var collider5 = resource.GetSubModel("MiniDragonLeftSubWingCollider");
-		if (collider5 != null)
+		var leftSubWingCollider = resource.GetSubModel("MiniDragonLeftSubWingCollider");
+		if (leftSubWingCollider != null)
 		{
-			collider5.transform.parent = LeftWingEnd;
-			collider5.transform.ClearLocal();
+			leftSubWingCollider.transform.parent = LeftWingEnd;
+			leftSubWingCollider.transform.ClearLocal();
 		}
 
-		var collider6 = resource.GetSubModel("MiniDragonRightMainWingCollider");
-		if (collider6 != null)
+		var rightMainWingCollider = resource.GetSubModel("MiniDragonRightMainWingCollider");
+		if (rightMainWingCollider != null)
 		{
-			collider6.transform.parent = RightWingRoot;
-			collider6.transform.ClearLocal();
+			rightMainWingCollider.transform.parent = RightWingRoot;
+			rightMainWingCollider.transform.ClearLocal();
 		}
 
-		var collider7 = resource.GetSubModel("MiniDragonRightSubWingCollider");
-		if (collider7 != null)
+		var rightSubWingCollider = resource.GetSubModel("MiniDragonRightSubWingCollider");
+		if (rightSubWingCollider != null)
 		{
-			collider7.transform.parent = RightWingEnd;
-			collider7.transform.ClearLocal();
+			rightSubWingCollider.transform.parent = RightWingEnd;
+			rightSubWingCollider.transform.ClearLocal();
 		}
 
-		var collider8 = resource.GetSubModel("MiniDragonTailCollider");
-		if (collider8 != null)
+		var tailCollider = resource.GetSubModel("MiniDragonTailCollider");
+		if (tailCollider != null)
 		{
 			// The tail collider sits on the middle tail bone, not the tail root.
-			collider8.transform.parent = TailMiddle;
-			collider8.transform.ClearLocal();
+			tailCollider.transform.parent = TailMiddle;
+			tailCollider.transform.ClearLocal();
 		}
 
 		// A missing collider only logs a warning. Init continues, and that body part simply has no
 		// hit area.
-		if (collider1 == null ||
-			collider2 == null ||
-			collider3 == null ||
-			collider4 == null ||
-			collider5 == null ||
-			collider6 == null ||
-			collider7 == null ||
-			collider8 == null)
+		if (mainBodyCollider == null ||
+			subBodyCollider == null ||
+			headCollider == null ||
+			leftMainWingCollider == null ||
+			leftSubWingCollider == null ||
+			rightMainWingCollider == null ||
+			rightSubWingCollider == null ||
+			tailCollider == null)
 		{
 			Debug.LogWarning("Failed Load MiniDragon Collider");
 		}
