@@ -97,15 +97,15 @@ public class SlimeAttackState : StateWithSession
 	/// </summary>
 	private void PercentDamage(CharacterBase target)
 	{
-		float num = (float)Owner.GetParameter(6, 0) / 100f;
-		float num2 = (float)Owner.GetParameter(7, 0) / 100f;
+		float knockBackSpeed = (float)Owner.GetParameter(6, 0) / 100f;
+		float knockBackDuration = (float)Owner.GetParameter(7, 0) / 100f;
 		AttackInfo attack = new AttackInfo
 		{
 			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0),
 			Attributes = AttackAttributes.Gravity,
 			AttackAttributesValue = Owner.PercentRate()
 		};
-		DirectDamageOperation directDamageOperation = Owner.CreateDamageOperation(target, attack, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, num, num2, null);
+		DirectDamageOperation directDamageOperation = Owner.CreateDamageOperation(target, attack, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, knockBackSpeed, knockBackDuration, null);
 		target.Operator.ExecuteOperations(directDamageOperation);
 	}
 }
