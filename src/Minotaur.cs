@@ -365,41 +365,41 @@ public class Minotaur : Monster, IRestorationHandler
 		this.Shield = this.Model.Find("Root/Waist/Spine01/Spine02/LeftShoulder/LeftUpperArm/LeftForeArm/LeftHand/LeftHand_end/Wep_null_L");
 		// Each optional collider sub-model is parented to its bone and its local transform is
 		// reset so it sits exactly on that bone.
-		GameObject subModel = base.resource.GetSubModel("RightHandCollider");
-		if (subModel != null)
+		GameObject rightHandCollider = base.resource.GetSubModel("RightHandCollider");
+		if (rightHandCollider != null)
 		{
-			subModel.transform.parent = this.Right;
-			subModel.transform.ClearLocal();
+			rightHandCollider.transform.parent = this.Right;
+			rightHandCollider.transform.ClearLocal();
 		}
-		GameObject subModel2 = base.resource.GetSubModel("LeftHandCollider");
-		if (subModel2 != null)
+		GameObject leftHandCollider = base.resource.GetSubModel("LeftHandCollider");
+		if (leftHandCollider != null)
 		{
-			subModel2.transform.parent = this.Left;
-			subModel2.transform.ClearLocal();
+			leftHandCollider.transform.parent = this.Left;
+			leftHandCollider.transform.ClearLocal();
 		}
-		GameObject subModel3 = base.resource.GetSubModel("HeadCollider");
-		if (subModel3 != null)
+		GameObject headCollider = base.resource.GetSubModel("HeadCollider");
+		if (headCollider != null)
 		{
-			subModel3.transform.parent = this.Head;
-			subModel3.transform.ClearLocal();
+			headCollider.transform.parent = this.Head;
+			headCollider.transform.ClearLocal();
 		}
-		GameObject subModel4 = base.resource.GetSubModel("AxeCollider");
-		if (subModel4 != null)
+		GameObject axeCollider = base.resource.GetSubModel("AxeCollider");
+		if (axeCollider != null)
 		{
-			subModel4.transform.parent = this.Axe;
-			subModel4.transform.ClearLocal();
+			axeCollider.transform.parent = this.Axe;
+			axeCollider.transform.ClearLocal();
 		}
-		GameObject subModel5 = base.resource.GetSubModel("ShieldCollider");
-		if (subModel5 != null)
+		GameObject shieldCollider = base.resource.GetSubModel("ShieldCollider");
+		if (shieldCollider != null)
 		{
-			subModel5.transform.parent = this.Shield;
-			subModel5.transform.ClearLocal();
+			shieldCollider.transform.parent = this.Shield;
+			shieldCollider.transform.ClearLocal();
 		}
-		GameObject subModel6 = base.resource.GetSubModel("SlingSkillCollider");
-		if (subModel6 != null)
+		GameObject slingSkillCollider = base.resource.GetSubModel("SlingSkillCollider");
+		if (slingSkillCollider != null)
 		{
-			subModel6.transform.parent = base.gameObject.transform;
-			subModel6.transform.ClearLocal();
+			slingSkillCollider.transform.parent = base.gameObject.transform;
+			slingSkillCollider.transform.ClearLocal();
 		}
 		this.isNoDamage = false;
 		// The ATB is captured before any rage so Rage() has a base to scale from.
@@ -477,8 +477,8 @@ public class Minotaur : Monster, IRestorationHandler
 	public double[] AttackPercent()
 	{
 		Player[] source = StageObjectUtils.Alive<Player>(StageObjectUtils.Friends<Player>(StageObjectManager.I.Players)).Select((Player player) => player).ToArray<Player>();
-		int num = source.Length;
-		if (num >= 3)
+		int playerCount = source.Length;
+		if (playerCount >= 3)
 		{
 			return new double[]
 			{
