@@ -89,7 +89,7 @@ public class IronGiantSwordState : State<CharacterBase>
 		AttackInfo attackInfo = new AttackInfo();
 		attackInfo.Attack = this.Owner.GetParameter( 0, 0 );
 		attackInfo.Attributes = AttackAttributes.Slash;
-		AttackInfo item = attackInfo;
+		AttackInfo slashAttack = attackInfo;
 		List<AttackInfo> list = new List<AttackInfo>();
 		// Each set bit in Elements adds its own elemental hit; with zero bits only the slash hit
 		// is dealt.
@@ -100,32 +100,31 @@ public class IronGiantSwordState : State<CharacterBase>
 			attackInfo = new AttackInfo();
 			attackInfo.Attack = Mathf.RoundToInt( ( float )this.Owner.GetElementAttackPower( 0 ) );
 			attackInfo.Attributes = i;
-			AttackInfo item2 = attackInfo;
-			list.Add( item2 );
+			list.Add( attackInfo );
 		}
 
 		if ( this.Owner.IsChargeMode() )
 		{
 			// Each charge adds parameter 16 percent, default 50: with 2 charges and 50, the
 			// multiplier is 1 + 2 * 0.5 = 2.
-			float num = 1f + this.Owner.ChargeCount * ( this.Owner.GetParameter( 16, 50 ) / 100f );
-			item.Attack *= num;
-			foreach ( var attackInfo2 in list )
+			float chargeMultiplier = 1f + this.Owner.ChargeCount * ( this.Owner.GetParameter( 16, 50 ) / 100f );
+			slashAttack.Attack *= chargeMultiplier;
+			foreach ( var elementAttack in list )
 			{
-				attackInfo2.Attack *= num;
+				elementAttack.Attack *= chargeMultiplier;
 			}
 		}
 
 		// The effect array holds the slash hit first and then the elemental hits in bit order.
-		AttackInfo[] array = new AttackInfo[ list.Count + 1 ];
-		array[ 0 ] = item;
+		AttackInfo[] effectAttacks = new AttackInfo[ list.Count + 1 ];
+		effectAttacks[ 0 ] = slashAttack;
 		for ( int l = 0; l < list.Count; l++ )
 		{
-			array[ l + 1 ] = list[ l ];
+			effectAttacks[ l + 1 ] = list[ l ];
 		}
 
-		this.Owner.PlayAttrEffect( array, target );
-		var operation = this.Owner.CreateDamageOperation( target, item, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, 3f, 0.8f, list.ToArray() );
+		this.Owner.PlayAttrEffect( effectAttacks, target );
+		var operation = this.Owner.CreateDamageOperation( target, slashAttack, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, 3f, 0.8f, list.ToArray() );
 
 		target.Operator.ExecuteOperations( new Operation[]
 		{
