@@ -18,19 +18,19 @@ public class MinotaurAI : MonoBehaviour, ICharacterAI
 			return;
 		}
 		Vector3[] path = StageObjectUtils.FindPath(this._owner, characterBase);
-		int num;
+		int choice;
 		// When under the rage HP threshold and not yet raging, 80% rages. The 20% branch skips the
 		// turn only while guarding, otherwise it falls through.
 		if (this._owner.isRageHP() && !this._owner.IsRage)
 		{
-			num = this.lottery.ChooseIndex(new double[]
+			choice = this.lottery.ChooseIndex(new double[]
 			{
 				80.0,
 				20.0
 			});
-			if (num != 0)
+			if (choice != 0)
 			{
-				if (num == 1)
+				if (choice == 1)
 				{
 					if (this._owner.Guard)
 					{
@@ -51,7 +51,7 @@ public class MinotaurAI : MonoBehaviour, ICharacterAI
 				return;
 			}
 		}
-		Vector3 vector;
+		Vector3 wallPoint;
 		Vector3 targetPoint;
 		if (this._owner.Guard)
 		{
@@ -71,14 +71,14 @@ public class MinotaurAI : MonoBehaviour, ICharacterAI
 				this._owner.MyTurnCount = 0;
 				return;
 			}
-			num = this.lottery.ChooseIndex(new double[]
+			choice = this.lottery.ChooseIndex(new double[]
 			{
 				70.0,
 				30.0
 			});
-			if (num != 0)
+			if (choice != 0)
 			{
-				if (num == 1)
+				if (choice == 1)
 				{
 					this.SkipState();
 					return;
@@ -88,11 +88,11 @@ public class MinotaurAI : MonoBehaviour, ICharacterAI
 			{
 				// Without a wall hit, the target is the current position. The point is pulled back
 				// by Radius so the body stops short of the wall.
-				if (!AIUtil.IntersectsWithWall(this._owner.GetRay(), out vector))
+				if (!AIUtil.IntersectsWithWall(this._owner.GetRay(), out wallPoint))
 				{
-					vector = this._owner.CacheTrans.position;
+					wallPoint = this._owner.CacheTrans.position;
 				}
-				targetPoint = vector - this._owner.CacheTrans.forward * this._owner.Radius;
+				targetPoint = wallPoint - this._owner.CacheTrans.forward * this._owner.Radius;
 				this._owner.Operator.ExecuteOperations(new Operation[]
 				{
 					new MinotaurChargeAttackOperation
@@ -104,10 +104,10 @@ public class MinotaurAI : MonoBehaviour, ICharacterAI
 			}
 			return;
 		}
-		num = this.lottery.ChooseIndex(this._owner.AttackPercent());
-		if (num != 0)
+		choice = this.lottery.ChooseIndex(this._owner.AttackPercent());
+		if (choice != 0)
 		{
-			if (num == 1)
+			if (choice == 1)
 			{
 				// The counter restarts whenever guard is entered.
 				this._owner.MyTurnCount = 0;
