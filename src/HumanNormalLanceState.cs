@@ -93,14 +93,14 @@ public class HumanNormalLanceState : WeaponAttackState
 	private void ProcessHitWithAllies (StageObjectBase[] hitAllies)
 	{
 		if (hitAllies.Any ()) {
-			StageObjectBase stageObjectBase = hitAllies.First ();
-			Vector3 normal = StageObjectUtils.DirectionForTarget (stageObjectBase, this.Owner);
+			StageObjectBase ally = hitAllies.First ();
+			Vector3 normal = StageObjectUtils.DirectionForTarget (ally, this.Owner);
 		    // Only rebounds when the ally lies ahead of the movement direction; an ally behind,
 		    // such as one just left after a rebound, is ignored.
-		    if (Vector3.Dot((stageObjectBase.transform.position - Owner.Move.PreviousOrCurrentPosition).normalized, Owner.CacheTrans.forward) > 0)
+		    if (Vector3.Dot((ally.transform.position - Owner.Move.PreviousOrCurrentPosition).normalized, Owner.CacheTrans.forward) > 0)
 		    {
                 this.lastHitIsFriend = true;
-                var prevHitInfo = GetAllyHitInfo(stageObjectBase);
+                var prevHitInfo = GetAllyHitInfo(ally);
                 if (prevHitInfo != null)
                 {
                     normal = prevHitInfo.Value.normal;
@@ -109,7 +109,7 @@ public class HumanNormalLanceState : WeaponAttackState
                     this.Owner.transform.position = prevHitInfo.Value.point;
                 }
                 var op = new SyncTransformOperation(this.Owner.CacheTrans);
-                var cc = stageObjectBase.GetComponent<ComboCounter>();
+                var cc = ally.GetComponent<ComboCounter>();
 
                 var newDirection = Vector3.Reflect(this.Owner.Move.MoveDir, normal);
                 newDirection.y = 0f;
@@ -122,7 +122,7 @@ public class HumanNormalLanceState : WeaponAttackState
                         NewDirection = newDirection,
                         NewSpeed = this.RunningReboundSpeed * this.AllyReboundBonus,
                         Distance = this.RunningReboundDistance * this.AllyReboundBonus,
-                        HitCharaId = stageObjectBase.Id
+                        HitCharaId = ally.Id
                     });
                 }
                 else
@@ -141,7 +141,7 @@ public class HumanNormalLanceState : WeaponAttackState
 	private void ProcessHitWithEnemies (StageObjectBase[] hitObjects, StageObjectBase[] hitAllies)
 	{
 		// Allies are excluded here; they are handled by ProcessHitWithAllies.
-		IEnumerable<StageObjectBase> enumerable = hitObjects.Except (hitAllies);
+		IEnumerable<StageObjectBase> hitEnemies = hitObjects.Except (hitAllies);
 		bool hitSomeone = false;
 		// Combo count before this update's hits, passed to the hit-count effect so it can show the
 		// change.
@@ -149,8 +149,8 @@ public class HumanNormalLanceState : WeaponAttackState
 		if (this.ComboCounter) {
 			lastCombo = this.ComboCounter.ComboCount;
 		}
-		foreach (StageObjectBase current in enumerable) {
-			if (_lastHitObjects.Contains(current))
+		foreach (StageObjectBase hitObject in hitEnemies) {
+			if (_lastHitObjects.Contains(hitObject))
 			{
 				continue;
 			}
@@ -166,17 +166,16 @@ public class HumanNormalLanceState : WeaponAttackState
 				Direction = new Vector3?(this.Owner.CacheTrans.forward),
 				Attributes = AttackAttributes.Thrust
 			};
-			StageObjectBase stageObjectBase = current;
-			if (stageObjectBase is CharacterBase) {
-				CharacterBase enemy = (CharacterBase)stageObjectBase;
+			if (hitObject is CharacterBase) {
+				CharacterBase enemy = (CharacterBase)hitObject;
 				DirectDamageOperation op = this.Owner.CreateDamageOperation (enemy, info, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, 0f, 0f, allEffectiveSubAttackInfos.ToArray ());
 				enemy.Operator.ExecuteOperations (new Operation[]
 				{
 					op
 				});
 				this.PlayAttrEffect (allEffectiveSubAttackInfos, enemy);
-			} else if (stageObjectBase is StageGimmickBase) {
-				StageGimmickBase gimmick = (StageGimmickBase)stageObjectBase;
+			} else if (hitObject is StageGimmickBase) {
+				StageGimmickBase gimmick = (StageGimmickBase)hitObject;
 				long remainingHP = gimmick.DamageWithAttack (this.Owner, Convert.ToInt32(info.Attack), true);
 				GimmickDamageOperation op = gimmick.CreateaDamageOperation (this.Owner, remainingHP);
 				gimmick.Operator.ExecuteOperations (new Operation[]
@@ -185,8 +184,8 @@ public class HumanNormalLanceState : WeaponAttackState
 				});
 			}
 			if (this.EffectPlayer) {
-				this.EffectPlayer.PlayEffectOneShot (WeaponAttackEffectID.LanceHit, current.CacheTrans.position);
-				this.EffectPlayer.PlayEffectOneShot (WeaponAttackEffectID.GloveHitMoji, current.CacheTrans.position);
+				this.EffectPlayer.PlayEffectOneShot (WeaponAttackEffectID.LanceHit, hitObject.CacheTrans.position);
+				this.EffectPlayer.PlayEffectOneShot (WeaponAttackEffectID.GloveHitMoji, hitObject.CacheTrans.position);
 			}
 		}
 		if (this.ComboCounter) {
@@ -201,23 +200,23 @@ public class HumanNormalLanceState : WeaponAttackState
 	protected override void OnRunningUpdate ()
 	{
         var delta = Owner.CacheTrans.position - Owner.Move.PreviousOrCurrentPosition;
-		StageObjectBase[] stageObjectBase = (from hit in StageObjectUtils.CastToStageObjects(Owner.GetLastSphere(),delta.normalized,delta.magnitude)
+		StageObjectBase[] hitObjects = (from hit in StageObjectUtils.CastToStageObjects(Owner.GetLastSphere(),delta.normalized,delta.magnitude)
                                              select hit.transform.gameObject).Components<StageObjectBase>().Alive().ToArray();
         // If the swept cast finds no ally, adds the current sphere overlap, which can
         // also pick up objects the sweep missed.
-        if (stageObjectBase.Where(c => c.PlayerType == Owner.PlayerType).Count() == 0) stageObjectBase = stageObjectBase.Union(StageObjectUtils.StageObjectsIntersectsWith(Owner.GetSphere()).Alive()).ToArray();
-		StageObjectBase[] array = (from c in stageObjectBase
+        if (hitObjects.Where(c => c.PlayerType == Owner.PlayerType).Count() == 0) hitObjects = hitObjects.Union(StageObjectUtils.StageObjectsIntersectsWith(Owner.GetSphere()).Alive()).ToArray();
+		StageObjectBase[] hitAllies = (from c in hitObjects
 		where c.PlayerType == this.Owner.PlayerType
 		select c).ToArray<StageObjectBase> ();
 		// Enemies are processed before allies, so damage is dealt before any rebound operation
 		// changes direction this update.
-		this.ProcessHitWithEnemies (stageObjectBase, array);
-		this.ProcessHitWithAllies (array);
+		this.ProcessHitWithEnemies (hitObjects, hitAllies);
+		this.ProcessHitWithAllies (hitAllies);
         // Replaced, not merged, each update: an object drops out as soon as contact breaks and can
         // be hit again later.
         _lastHitObjects.Clear();
-        _lastHitObjects.UnionWith(stageObjectBase);
-		this._cameraTargets.UnionWith (from h in stageObjectBase
+        _lastHitObjects.UnionWith(hitObjects);
+		this._cameraTargets.UnionWith (from h in hitObjects
 		where h.PlayerType != this.Owner.PlayerType
 		select h);
 		this.Owner.CameraController.SetTargets<StageObjectBase> (this._cameraTargets);
@@ -246,11 +245,10 @@ public class HumanNormalLanceState : WeaponAttackState
 	/// </summary>
 	private static float GetRunningInitialSpeed (WeaponLevel weaponLevel)
 	{
-		WeaponLevel weaponLevel2 = weaponLevel;
-		if (weaponLevel2 == WeaponLevel.High) {
+		if (weaponLevel == WeaponLevel.High) {
 			return 34f;
 		}
-		if (weaponLevel2 != WeaponLevel.Middle) {
+		if (weaponLevel != WeaponLevel.Middle) {
 			return 23f;
 		}
 		return 27.5f;
@@ -261,11 +259,10 @@ public class HumanNormalLanceState : WeaponAttackState
 	/// </summary>
 	private static float GetRunningMaxDistance (WeaponLevel weaponLevel)
 	{
-		WeaponLevel weaponLevel2 = weaponLevel;
-		if (weaponLevel2 == WeaponLevel.High) {
+		if (weaponLevel == WeaponLevel.High) {
 			return 55f;
 		}
-		if (weaponLevel2 != WeaponLevel.Middle) {
+		if (weaponLevel != WeaponLevel.Middle) {
 			return 29f;
 		}
 		return 37f;
@@ -276,11 +273,10 @@ public class HumanNormalLanceState : WeaponAttackState
 	/// </summary>
 	private static WeaponAttackEffectID GetTrailEffectID (WeaponLevel weaponLevel)
 	{
-		WeaponLevel weaponLevel2 = weaponLevel;
-		if (weaponLevel2 == WeaponLevel.High) {
+		if (weaponLevel == WeaponLevel.High) {
 			return WeaponAttackEffectID.LanceTrailLevel3;
 		}
-		if (weaponLevel2 != WeaponLevel.Middle) {
+		if (weaponLevel != WeaponLevel.Middle) {
 			return WeaponAttackEffectID.LanceTrailLevel1;
 		}
 		return WeaponAttackEffectID.LanceTrailLevel2;
