@@ -95,13 +95,12 @@ public class CrabMove : CharacterActionBase
 	private float CalcSpeed(Vector3 direction)
 	{
 		float angle = Vector3.Angle(owner.CacheTrans.forward, direction);
-		float num = moveSpeed;
-		CrabMove.AnglePower[] array = anglePowers;
-		foreach (CrabMove.AnglePower anglePower in array)
+		float speed = moveSpeed;
+		foreach (CrabMove.AnglePower anglePower in anglePowers)
 		{
-			num = anglePower.Apply(angle, num);
+			speed = anglePower.Apply(angle, speed);
 		}
-		return num;
+		return speed;
 	}
 
 	protected override void OnStop()
