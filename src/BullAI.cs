@@ -14,14 +14,13 @@ public class BullAI : MonoBehaviour, ICharacterAI
     // Bullの行動を決定し実行する
     public void Play()
     {
-		Vector3 point;
+		Vector3 targetPoint;
 		// The target is where the bull's ray hits a wall within its radius. With no wall, the
 		// target is its own position, so it charges nowhere.
-		if (!AIUtil.IntersectsWithWall(_owner.GetRay(), _owner.Radius, out point))
+		if (!AIUtil.IntersectsWithWall(_owner.GetRay(), _owner.Radius, out targetPoint))
 		{
-			point = _owner.CacheTrans.position;
+			targetPoint = _owner.CacheTrans.position;
 		}
-		Vector3 targetPoint = point;
 
         _owner.Operator.ExecuteOperations(new BullSkillAttackOperation() { TargetPoint = targetPoint });
 	}

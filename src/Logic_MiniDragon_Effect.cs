@@ -57,8 +57,7 @@ public class Logic_MiniDragon_Effect : Logic_Character_Effect
 	/// </summary>
 	private string GetBreathWait(CHARA_TYPE char_type)
 	{
-		var CharaType = char_type;
-		switch (CharaType)
+		switch (char_type)
 		{
 			case CHARA_TYPE.MINI_DRAGON_BLUE:
 			case CHARA_TYPE.KING_MINI_DRAGON_BLUE:

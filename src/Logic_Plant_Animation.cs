@@ -124,16 +124,14 @@ public class Logic_Plant_Animation : CharacterAnimation
 		// Set before the tween so LateUpdate starts aiming the neck on the next frame; the caller
 		// must clear RotationNeck to stop it.
 		_RatotationNeck = true;
-		Vector3 from = fromVec;
-		Vector3 to = toDirVec;
 		iTween.ValueTo(Owner.Neck.gameObject, iTween.Hash(
-			"from", from,
-			"to", to,
+			"from", fromVec,
+			"to", toDirVec,
 			"time", 0.5f,
-			"onupdate", (System.Action<Vector3>)((vector3) => {
+			"onupdate", (System.Action<Vector3>)((direction) => {
 		// Only the direction is kept; LateUpdate uses it as the aim, so its length does not
 		// matter.
-		_NeckDirVector = vector3.normalized;
+		_NeckDirVector = direction.normalized;
 		}),
 			"oncomplete", (System.Action)(() =>
 						  {

@@ -58,13 +58,12 @@ public class MinotaurChargeAttackState : RushAttackStateBase
 			Attack = this.Owner.Parameter.AttackPowers.ElementAtOrDefault(1),
 			Attributes = AttackAttributes.Thrust
 		};
-		List<AttackInfo> list2 = list;
-		AttackInfo item = new AttackInfo
+		AttackInfo elementAttack = new AttackInfo
 		{
 			Attack = this.Owner.GetElementAttackPower(1),
 			Attributes = this.Owner.attributes[0]
 		};
-		list2.Add(item);
+		list.Add(elementAttack);
 		DirectDamageOperation operation = this.Owner.CreateDamageOperation(chara, attackInfo, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, 3f, 1f, list.ToArray());
 		HitEffectOperation hitEffectOperation = this.Owner.Effect.CreateHitEffectParameter();
 		this.Owner.PlayAttrEffect(list, (CharacterBase)chara);
