@@ -13,12 +13,12 @@ public class SlimeAI : MonoBehaviour, ICharacterAI
 			_owner.Operator.ExecuteOperations(new CharacterStateOperation(), new FinishTurnOperation());
 			return;
 		}
-		Vector3[] array = StageObjectUtils.FindPath(_owner, characterBase);
+		Vector3[] path = StageObjectUtils.FindPath(_owner, characterBase);
 		// Charges toward the first step of the path after the start point; assumes the path has at
 		// least two points.
 		SlimeChargeOperation operation = new SlimeChargeOperation
 		{
-			TargetPoint = array[1]
+			TargetPoint = path[1]
 		};
 		_owner.Operator.ExecuteOperations(operation);
 	}
