@@ -121,12 +121,12 @@ public class WindDragonAI : MonoBehaviour, ICharacterAI, ICharacterDeathHandler
 	{
 		// Parameters 7, 9 and 11 fill the upper-health row and 8, 10 and 12 the lower; the
 		// defaults match the initial table.
-		this.ACTION_TABLE[0, 0] = this._owner.GetParameter(7, 50);
-		this.ACTION_TABLE[1, 0] = this._owner.GetParameter(8, 20);
-		this.ACTION_TABLE[0, 1] = this._owner.GetParameter(9, 30);
-		this.ACTION_TABLE[1, 1] = this._owner.GetParameter(10, 40);
-		this.ACTION_TABLE[0, 2] = this._owner.GetParameter(11, 20);
-		this.ACTION_TABLE[1, 2] = this._owner.GetParameter(12, 40);
+		this.ACTION_TABLE[0, 0] = this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.FLUTTER_RATE_1, 50);
+		this.ACTION_TABLE[1, 0] = this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.FLUTTER_RATE_2, 20);
+		this.ACTION_TABLE[0, 1] = this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.BREATH_RATE_1, 30);
+		this.ACTION_TABLE[1, 1] = this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.BREATH_RATE_2, 40);
+		this.ACTION_TABLE[0, 2] = this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.TORNADO_RATE_1, 20);
+		this.ACTION_TABLE[1, 2] = this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.TORNADO_RATE_2, 40);
 	}
 
 	private WindDragonAI.ActionType GetNextActionType()
@@ -168,25 +168,25 @@ public class WindDragonAI : MonoBehaviour, ICharacterAI, ICharacterDeathHandler
 		// Parameter 17 is the minion cap; the more minions alive, the lower the chance: at 5+
 		// parameter 20, at 3+ parameter 21, otherwise 22. With defaults and 4 minions alive: 10%
 		// chance to summon 3.
-		if (minionCount < this._owner.GetParameter(17, 7))
+		if (minionCount < this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.SUMMON_CNT_MAX, 7))
 		{
 			int summonChance = 0;
-			if (minionCount >= this._owner.GetParameter(18, 5))
+			if (minionCount >= this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.SUMMON_CNT_MIDDLE, 5))
 			{
-				summonChance = this._owner.GetParameter(20, 5);
+				summonChance = this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.SUMMON_RATE_1, 5);
 			}
-			else if (minionCount >= this._owner.GetParameter(19, 3))
+			else if (minionCount >= this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.SUMMON_CNT_MIN, 3))
 			{
-				summonChance = this._owner.GetParameter(21, 10);
+				summonChance = this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.SUMMON_RATE_2, 10);
 			}
 			else
 			{
-				summonChance = this._owner.GetParameter(22, 25);
+				summonChance = this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.SUMMON_RATE_3, 25);
 			}
 			if (this.m_lottery.TrueOrNot(summonChance))
 			{
 				// Summons enough to fill back up to the cap, not a fixed count.
-				return this._owner.GetParameter(17, 7) - minionCount;
+				return this._owner.GetParameter(WindDragon.ATTACK_NUMBERS.SUMMON_CNT_MAX, 7) - minionCount;
 			}
 		}
 		return 0;
