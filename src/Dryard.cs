@@ -310,7 +310,7 @@ public class Dryard : Monster, IRestorationHandler
 		{
 			if (this.CharacterType == CHARA_TYPE.DRYARD_GUARDS)
 			{
-				return this.GetParameter(21, 0);
+				return this.GetParameter(ATTACK_NUMBERS.BRAVE_SKILL_RATE, 0);
 			}
 			return base.LinkSkillResist;
 		}
@@ -540,7 +540,7 @@ public class Dryard : Monster, IRestorationHandler
 		{
 			// Parameter 20 is a percentage of skill damage removed; the default 99 leaves 1% of
 			// skill damage.
-			stats.SkillDmgMultiplier = (float)(100 - this.GetParameter(20, 99)) / 100f;
+			stats.SkillDmgMultiplier = (float)(100 - this.GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
 		}
 		return stats;
 	}
@@ -702,80 +702,80 @@ public class Dryard : Monster, IRestorationHandler
 	/// </summary>
 	public float FlowerRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(6) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.FLOWER_RATE) / 100f;
 	}
 
 	public float FlowerATBRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(7) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.FLOWER_ATB_RATE) / 100f;
 	}
 
 	public int CureHP()
 	{
-		return Mathf.RoundToInt((float)base.Status.MaxHP * ((float)this.Parameter.AttackPowers.ElementAtOrDefault(8) / 100f));
+		return Mathf.RoundToInt((float)base.Status.MaxHP * ((float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.CURE_RATE) / 100f));
 	}
 
 	public float RecallRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(9) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RECALL_RATE) / 100f;
 	}
 
 	public float SlimeRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(10) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_RATE) / 100f;
 	}
 
 	public float SlimeATBRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(11) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_ATB_RATE) / 100f;
 	}
 
 	public float SlimeFlowerRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(12) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_FLOWER_RATE) / 100f;
 	}
 
 	public float SlimeFlowerATBRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(13) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_FLOWER_ATB_RATE) / 100f;
 	}
 
 	protected override int ElementRateIndex
 	{
 		get
 		{
-			return 5;
+			return ATTACK_NUMBERS.ELEMENT_RATE;
 		}
 	}
 
 	public float WindGuardElementRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(14) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.WIND_ELEMENT_RATE) / 100f;
 	}
 
 	public float PoisonRate()
 	{
-		return 10f * (float)this.GetParameter(15, 210) / 100f;
+		return 10f * (float)this.GetParameter(ATTACK_NUMBERS.POISON_RATE, 210) / 100f;
 	}
 
 	public int GuardResistRate()
 	{
 		// Integer math happens before rounding: default 250 gives 25.
-		return Mathf.RoundToInt((float)(10 * this.GetParameter(16, 250) / 100));
+		return Mathf.RoundToInt((float)(10 * this.GetParameter(ATTACK_NUMBERS.GUARD_RESIST_RATE, 250) / 100));
 	}
 
 	public int FlowerResistRate()
 	{
-		return Mathf.RoundToInt((float)(10 * this.GetParameter(17, 250) / 100));
+		return Mathf.RoundToInt((float)(10 * this.GetParameter(ATTACK_NUMBERS.FLOWER_RESIST_RATE, 250) / 100));
 	}
 
 	public float RangeAttackRadius()
 	{
-		return (float)this.GetParameter(18, 7);
+		return (float)this.GetParameter(ATTACK_NUMBERS.RANGE_ATTACK_RADIUS, 7);
 	}
 
 	public float GuardAttackRadius()
 	{
-		return (float)this.GetParameter(19, 6);
+		return (float)this.GetParameter(ATTACK_NUMBERS.GUARD_ATTACK_RADIUS, 6);
 	}
 }
