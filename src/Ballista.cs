@@ -105,7 +105,7 @@ public class Ballista : Monster, ICharacterDamageHandler
 			// For BALLISTA_GUARDS, parameter 4 gives the link skill resistance, with 0 as the
 			// fallback.
 			if (this.CharacterType == CHARA_TYPE.BALLISTA_GUARDS) {
-				return GetParameter(4, 0);
+				return GetParameter(AttackNumbers.BraveSkillRate, 0);
 			}
 			return base.LinkSkillResist;
 		}
@@ -162,7 +162,7 @@ public class Ballista : Monster, ICharacterDamageHandler
 		var stats = base.GetStats();
 		if (this.CharacterType == CHARA_TYPE.BALLISTA_GUARDS) {
 			// 命の樹防衛（自爆型バリスタ）は削り追加特製値が補正される
-			stats.SkillDmgMultiplier = (100 - GetParameter(3, 99)) / 100f;
+			stats.SkillDmgMultiplier = (100 - GetParameter(AttackNumbers.SkillResist, 99)) / 100f;
 		}
 		return stats;
 	}

@@ -262,7 +262,7 @@ public class Cockatrice : Monster, IRestorationHandler
             // Only COCKATRICE_GUARDS reads resist from parameter 12, default 0.
             if(CharacterType == CHARA_TYPE.COCKATRICE_GUARDS)
             {
-                return GetParameter(12, 0);
+                return GetParameter(ATTACK_NUMBERS.BRAVE_SKILL_RATE, 0);
             }
 
             return  base.LinkSkillResist;
@@ -278,7 +278,7 @@ public class Cockatrice : Monster, IRestorationHandler
         {
             // Parameter 11 is a percent reduction; e.g. 30 gives a multiplier of 0.7, and the
             // default 99 gives 0.01.
-            stats.SkillDmgMultiplier = (100 - GetParameter(11, 99)) / 100f;
+            stats.SkillDmgMultiplier = (100 - GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
         }
 
         return stats;

@@ -324,7 +324,7 @@ public class Minotaur : Monster, IRestorationHandler
 		{
 			if (this.CharacterType == CHARA_TYPE.MINOTAUR_GUARDS)
 			{
-				return this.GetParameter(9, 0);
+				return this.GetParameter(ATTACK_NUMBERS.BRAVE_SKILL_RATE, 0);
 			}
 			return base.LinkSkillResist;
 		}
@@ -347,7 +347,7 @@ public class Minotaur : Monster, IRestorationHandler
 		{
 			// GetParameter(8) is a resist percentage, defaulting to 99. For example, 30 gives a
 			// multiplier of 0.7.
-			stats.SkillDmgMultiplier = (float)(100 - this.GetParameter(8, 99)) / 100f;
+			stats.SkillDmgMultiplier = (float)(100 - this.GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
 		}
 		return stats;
 	}
@@ -499,29 +499,29 @@ public class Minotaur : Monster, IRestorationHandler
 	/// </summary>
 	public float RageAttackRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(3) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_ATTACK) / 100f;
 	}
 
 	public float RageDefenseRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(4) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_DEFENSE) / 100f;
 	}
 
 	public float RageATBRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(5) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_ATB) / 100f;
 	}
 
 	public float RageHP()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(6) / 100f;
+		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_HP) / 100f;
 	}
 
 	protected override int ElementRateIndex
 	{
 		get
 		{
-			return 2;
+			return ATTACK_NUMBERS.ELEMENT_RATE;
 		}
 	}
 
@@ -530,6 +530,6 @@ public class Minotaur : Monster, IRestorationHandler
 	/// </summary>
 	public float ScaleRate()
 	{
-		return (float)this.GetParameter(7, 50) / 100f;
+		return (float)this.GetParameter(ATTACK_NUMBERS.SCALE_RATE, 50) / 100f;
 	}
 }

@@ -141,7 +141,7 @@ public class Plant : Monster
         get
         {
             if (CharacterType == CHARA_TYPE.PLANT_GUARDS)
-                return GetParameter(6, 0);
+                return GetParameter(ATTACK_NUMBERS.BRAVE_SKILL_RATE, 0);
 
             return base.LinkSkillResist;
         }
@@ -219,7 +219,7 @@ public class Plant : Monster
         {
             // Example: parameter 5 = 30 gives a 0.7 skill damage multiplier; the default of 99
             // gives 0.01.
-            stats.SkillDmgMultiplier = (100 - GetParameter(5, 99)) / 100.0f;
+            stats.SkillDmgMultiplier = (100 - GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100.0f;
         }
 
         return stats;
@@ -325,15 +325,15 @@ public class Plant : Monster
         Animation.RotateNeck(Animation.NeckDirVector, CacheTrans.forward, () => Animation.RotationNeck = false);
     }
 
-    protected override int ElementRateIndex { get { return 1; } }
+    protected override int ElementRateIndex { get { return ATTACK_NUMBERS.ELEMENT_RATE; } }
 
     public float AttackAngle()
     {
-        return GetParameter(2, 45);
+        return GetParameter(ATTACK_NUMBERS.ATTACK_ANGLE, 45);
     }
 
     public float AttackRadius()
     {
-        return GetParameter(3, 8);
+        return GetParameter(ATTACK_NUMBERS.ATTACK_RADIUS, 8);
     }
 }

@@ -196,7 +196,7 @@ public class Slime : Monster
 			// Only SLIME_GUARDS reads its link skill resist from parameter 5, default 0.
 			if (base.CharacterType == CHARA_TYPE.SLIME_GUARDS)
 			{
-				return GetParameter(5, 0);
+				return GetParameter(ATTACK_NUMBERS.BRAVE_SKILL_RATE, 0);
 			}
 			return base.LinkSkillResist;
 		}
@@ -226,19 +226,19 @@ public class Slime : Monster
 		{
 			// Parameter 4 is a reduction percentage; e.g. 30 gives 0.7, and the default 99 gives
 			// 0.01.
-			stats.SkillDmgMultiplier = (float)(100 - GetParameter(4, 99)) / 100f;
+			stats.SkillDmgMultiplier = (float)(100 - GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
 		}
 		return stats;
 	}
 
-	protected override int ElementRateIndex => 1;
+	protected override int ElementRateIndex => ATTACK_NUMBERS.ELEMENT_RATE;
 
 	/// <summary>
 	/// Parameter 3 as a fraction, e.g. default 10 gives 0.1.
 	/// </summary>
 	public float PercentRate()
 	{
-		return (float)GetParameter(3, 10) / 100f;
+		return (float)GetParameter(ATTACK_NUMBERS.PERCENT_RATE, 10) / 100f;
 	}
 
 	/// <summary>
