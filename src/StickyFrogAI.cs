@@ -51,8 +51,8 @@ public class StickyFrogAI : MonoBehaviour, ICharacterAI, IRestorationHandler
 			{
 				RandomSeed = _owner.GetRandomSeed(),
 				points = _owner.StickyScatter.Points.ToArray(),
-				restTurn = _owner.GetParameter(23, 3),
-				speedRate = _owner.GetParameter(24, 50)
+				restTurn = _owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.GEL_REST_TURN, 3),
+				speedRate = _owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.GEL_SPEED_RATE, 50)
 			});
 			return;
 		}
@@ -68,21 +68,21 @@ public class StickyFrogAI : MonoBehaviour, ICharacterAI, IRestorationHandler
 		{
 			if (opponent)
 			{
-				weights.Add(_owner.GetParameter(5, 20));
-				weights.Add(_owner.GetParameter(6, 35));
-				weights.Add(_owner.GetParameter(7, 5));
-				weights.Add(_owner.GetParameter(8, 35));
-				weights.Add(_owner.GetParameter(9, 5));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.LOW_SLEEP_RATE, 20));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.LOW_JUMP_RATE, 35));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.LOW_BUBBLE_RATE, 5));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.LOW_TONGUE_RATE, 35));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.LOW_GEL_RATE, 5));
 			}
 			else
 			{
-				weights.Add(_owner.GetParameter(10, 50));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.LOW_NO_PL_SLEEP_RATE, 50));
 				// With no opponent, the jump attack has no target, so its weight is forced to
 				// zero.
 				weights.Add(0.0);
-				weights.Add(_owner.GetParameter(11, 20));
-				weights.Add(_owner.GetParameter(12, 10));
-				weights.Add(_owner.GetParameter(13, 20));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.LOW_NO_PL_BUBBLE_RATE, 20));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.LOW_NO_PL_TONGUE_RATE, 10));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.LOW_NO_PL_GEL_RATE, 20));
 			}
 		}
 		else
@@ -90,18 +90,18 @@ public class StickyFrogAI : MonoBehaviour, ICharacterAI, IRestorationHandler
 			if (opponent)
 			{
 				weights.Add(0.0);
-				weights.Add(_owner.GetParameter(15, 60));
-				weights.Add(_owner.GetParameter(16, 10));
-				weights.Add(_owner.GetParameter(17, 20));
-				weights.Add(_owner.GetParameter(18, 10));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.HIGH_JUMP_RATE, 60));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.HIGH_BUBBLE_RATE, 10));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.HIGH_TONGUE_RATE, 20));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.HIGH_GEL_RATE, 10));
 			}
 			else
 			{
 				weights.Add(0.0);
 				weights.Add(0.0);
-				weights.Add(_owner.GetParameter(20, 25));
-				weights.Add(_owner.GetParameter(21, 50));
-				weights.Add(_owner.GetParameter(22, 25));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.HIGH_NO_PL_BUBBLE_RATE, 25));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.HIGH_NO_PL_TONGUE_RATE, 50));
+				weights.Add(_owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.HIGH_NO_PL_GEL_RATE, 25));
 			}
 		}
 
@@ -143,8 +143,8 @@ public class StickyFrogAI : MonoBehaviour, ICharacterAI, IRestorationHandler
 				{
 					RandomSeed = _owner.GetRandomSeed(),
 					points = _owner.StickyScatter.Points.ToArray(),
-					restTurn = _owner.GetParameter(23, 3),
-					speedRate = _owner.GetParameter(24, 50)
+					restTurn = _owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.GEL_REST_TURN, 3),
+					speedRate = _owner.GetParameter(StickyFrog.ATTACK_NUMBERS_EX.GEL_SPEED_RATE, 50)
 				});
 				break;
 		}
