@@ -88,7 +88,7 @@ public class DarkLightDemonEnergyBall : State<CharacterBase>
                             Owner.Sound.PlayBlast();
                             // Blast radius comes from the boss parameter table, not from a fixed
                             // value.
-                            var AllRange = Owner.GetParameter(5,2);
+                            var AllRange = Owner.GetParameter(DarkLightDemon.ATTACK_NUMBERS.ENERGY_BALL_RANGE,2);
                             var friends = StageObjectUtils.StageObjectsIntersectsWith(new Sphere(target.CacheTrans.position, AllRange))
                                                           .OfType<CharacterBase>()
                                                           .Friends<CharacterBase>();
@@ -98,8 +98,8 @@ public class DarkLightDemonEnergyBall : State<CharacterBase>
                             {
                                 // The damage is split into a magic part and a dark element part,
                                 // and both are passed so the hit effect shows both attributes.
-                                var attack = new AttackInfo() { Attack = Owner.GetParameter(0, 0), Attributes = AttackAttributes.Magic };
-                                var elem = new AttackInfo() {Attack = Owner.GetElementAttackPower(0), Attributes = AttackAttributes.Dark };
+                                var attack = new AttackInfo() { Attack = Owner.GetParameter(DarkLightDemon.ATTACK_NUMBERS.ENERGY_BALL, 0), Attributes = AttackAttributes.Magic };
+                                var elem = new AttackInfo() {Attack = Owner.GetElementAttackPower(DarkLightDemon.ATTACK_NUMBERS.ENERGY_BALL), Attributes = AttackAttributes.Dark };
 
                                 Owner.PlayAttrEffect(new AttackInfo[] { attack, elem }, v);
 

@@ -83,7 +83,7 @@ public class DarkLightDemonScatter : State<CharacterBase>
                         var pointer = GimmickCreator.Create(GIMMICK_TYPE.DARK_LIGHT_DEMON_POINTER, target, Owner);
                         StageObjectManager.I.AddStageObject(pointer);
                         // Landing radius comes from the parameter table.
-                        var AllRange = Owner.GetParameter(7, 3);
+                        var AllRange = Owner.GetParameter(DarkLightDemon.ATTACK_NUMBERS.PILLER_RANGE, 3);
                         var friends = StageObjectUtils.StageObjectsIntersectsWith(new Sphere(target, AllRange)).OfType<CharacterBase>().Friends<CharacterBase>();
                         foreach (var p in friends)
                         {
@@ -121,8 +121,8 @@ public class DarkLightDemonScatter : State<CharacterBase>
     /// </summary>
     private void DealDamage(CharacterBase _target)
     {
-        var attack = new AttackInfo() { Attack = Owner.GetParameter(2, 0), Attributes = AttackAttributes.Magic };
-        var elem = new AttackInfo() { Attack = Owner.GetElementAttackPower(2), Attributes = AttackAttributes.Dark };
+        var attack = new AttackInfo() { Attack = Owner.GetParameter(DarkLightDemon.ATTACK_NUMBERS.POINTER, 0), Attributes = AttackAttributes.Magic };
+        var elem = new AttackInfo() { Attack = Owner.GetElementAttackPower(DarkLightDemon.ATTACK_NUMBERS.POINTER), Attributes = AttackAttributes.Dark };
 
         Owner.PlayAttrEffect(new AttackInfo[] { attack, elem }, _target);
         var dmg =

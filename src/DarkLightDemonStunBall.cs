@@ -79,21 +79,21 @@ public class DarkLightDemonStunBall : State<CharacterBase>
                             Owner.Effect.ActivateEffect(Owner.Effect.Parameter.DarkLightDemon_Explode, target.CacheTrans.position);
                             Owner.Sound.PlayBlast();
                             // Blast radius comes from the parameter table.
-                            var AllRange = Owner.GetParameter(6,1);
+                            var AllRange = Owner.GetParameter(DarkLightDemon.ATTACK_NUMBERS.STUN_BALL_RANGE,1);
                             var friends = StageObjectUtils.StageObjectsIntersectsWith(new Sphere(target.CacheTrans.position, AllRange))
                                                           .OfType<CharacterBase>()
                                                           .Friends<CharacterBase>();
                             foreach(var v in friends)
                             {
-                                var attack = new AttackInfo() { Attack = Owner.GetParameter(1, 0), Attributes = AttackAttributes.Magic };
-                                var elem = new AttackInfo() {Attack = Owner.GetElementAttackPower(1), Attributes = AttackAttributes.Dark };
+                                var attack = new AttackInfo() { Attack = Owner.GetParameter(DarkLightDemon.ATTACK_NUMBERS.STUN_BALL, 0), Attributes = AttackAttributes.Magic };
+                                var elem = new AttackInfo() {Attack = Owner.GetElementAttackPower(DarkLightDemon.ATTACK_NUMBERS.STUN_BALL), Attributes = AttackAttributes.Dark };
 
                                 Owner.PlayAttrEffect(new AttackInfo[] { attack, elem }, v);
 
                                 // Stun length in turns comes from the parameter table.
                                 var stunOP = new ToBeStunStatusOperation()
                                 {
-                                    turn_count = Owner.GetParameter(11,2)
+                                    turn_count = Owner.GetParameter(DarkLightDemon.ATTACK_NUMBERS.STUN_TURN,2)
                                 };
 
                                 var dmg = Owner.CreateDamageOperation(
