@@ -87,7 +87,7 @@ public class IronGiantSwordState : State<CharacterBase>
 	private void DealDamage( CharacterBase target )
 	{
 		AttackInfo attackInfo = new AttackInfo();
-		attackInfo.Attack = this.Owner.GetParameter( 0, 0 );
+		attackInfo.Attack = this.Owner.GetParameter( IronGiant.ATTACK_NUMBERS.SWORD_ATTACK, 0 );
 		attackInfo.Attributes = AttackAttributes.Slash;
 		AttackInfo slashAttack = attackInfo;
 		List<AttackInfo> list = new List<AttackInfo>();
@@ -98,7 +98,7 @@ public class IronGiantSwordState : State<CharacterBase>
 		foreach ( var i in elementsFromBit )
 		{
 			attackInfo = new AttackInfo();
-			attackInfo.Attack = Mathf.RoundToInt( ( float )this.Owner.GetElementAttackPower( 0 ) );
+			attackInfo.Attack = Mathf.RoundToInt( ( float )this.Owner.GetElementAttackPower( IronGiant.ATTACK_NUMBERS.SWORD_ATTACK ) );
 			attackInfo.Attributes = i;
 			list.Add( attackInfo );
 		}
@@ -107,7 +107,7 @@ public class IronGiantSwordState : State<CharacterBase>
 		{
 			// Each charge adds parameter 16 percent, default 50: with 2 charges and 50, the
 			// multiplier is 1 + 2 * 0.5 = 2.
-			float chargeMultiplier = 1f + this.Owner.ChargeCount * ( this.Owner.GetParameter( 16, 50 ) / 100f );
+			float chargeMultiplier = 1f + this.Owner.ChargeCount * ( this.Owner.GetParameter( IronGiant.ATTACK_NUMBERS.CHARGE_SWORD_POWER, 50 ) / 100f );
 			slashAttack.Attack *= chargeMultiplier;
 			foreach ( var elementAttack in list )
 			{
