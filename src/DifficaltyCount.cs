@@ -77,21 +77,21 @@ public class DifficaltyCount : MonoBehaviour
 		this.m_RateSpriteBase.gameObject.SetActive(true);
 		for (int i = 0; i < difficult; i++)
 		{
-			Transform transform = UnityEngine.Object.Instantiate(this.m_RateSpriteBase.transform) as Transform;
-			transform.parent = this.m_RateLocator;
+			Transform rateSprite = UnityEngine.Object.Instantiate(this.m_RateSpriteBase.transform) as Transform;
+			rateSprite.parent = this.m_RateLocator;
 			// Each copy is placed one step further right, the step being width plus margin times
 			// scale.x; for example width 20, margin 4 and scale 1 give x = 0, 24, 48.
-			transform.localPosition = Vector3.right * (this.m_SpriteWidth + this.m_SpriteMargin) * (float)this.m_RateSpriteList.Count * this.m_RateSpriteBase.scale.x;
-			this.m_RateSpriteList.Add(transform);
+			rateSprite.localPosition = Vector3.right * (this.m_SpriteWidth + this.m_SpriteMargin) * (float)this.m_RateSpriteList.Count * this.m_RateSpriteBase.scale.x;
+			this.m_RateSpriteList.Add(rateSprite);
 		}
 		this.m_RateSpriteBase.gameObject.SetActive(false);
 		if (this.m_Bg != null)
 		{
 			Vector3 localPosition = this.m_Bg.transform.localPosition;
-			float num = Mathf.Abs(localPosition.x - this.m_RateLocator.transform.localPosition.x);
+			float bgGapX = Mathf.Abs(localPosition.x - this.m_RateLocator.transform.localPosition.x);
 			// Keeps the gap between background and locator on both sides, converted to sprite
 			// units by dividing by scale.x, plus one step per star.
-			this.m_Bg.width = num * 2f / this.m_RateSpriteBase.scale.x + (this.m_SpriteWidth + this.m_SpriteMargin) * (float)this.m_RateSpriteList.Count;
+			this.m_Bg.width = bgGapX * 2f / this.m_RateSpriteBase.scale.x + (this.m_SpriteWidth + this.m_SpriteMargin) * (float)this.m_RateSpriteList.Count;
 			this.m_Bg.Commit();
 		}
 		this.m_RateLocator.localPosition = this.m_LocatorBasePos + Vector3.right * this.m_SpriteMargin / 2f;
