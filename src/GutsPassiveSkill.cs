@@ -13,8 +13,8 @@ public class GutsPassiveSkill : PassiveSkillBase
 	{
 		// Float division keeps the fraction; integer division would give 0 below full HP. max_hp
 		// must not be zero.
-		float num = (float)hp / (float)max_hp;
-		return this.rate <= num;
+		float hpRate = (float)hp / (float)max_hp;
+		return this.rate <= hpRate;
 	}
 
 	public override void Apply(Player target, SkillModel skill)
