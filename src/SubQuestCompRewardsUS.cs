@@ -30,10 +30,9 @@ public class SubQuestCompRewardsUS : MonoBehaviour
 
 	private Color GetGreyOutColor()
 	{
-		float num = 0.149019614f;
+		float grey = 0.149019614f;
 		// The same grey goes to red, green and blue. Alpha stays 1, so the reward stays opaque.
-		Color result = new Color(num, num, num, 1f);
-		return result;
+		return new Color(grey, grey, grey, 1f);
 	}
 
 	private void SetupImage(PresentModel presentModel, bool bIsComplete = false)
