@@ -149,13 +149,13 @@ public class LinkSkillBase : MonoBehaviour
 
     private bool IsNoComboDamage()
     {
-        bool flag = false;
-        // Only a value of exactly 1 turns the flag on; the float is cut to an int first, so 1.5
+        bool noComboDamage = false;
+        // Only a value of exactly 1 sets noComboDamage; the float is cut to an int first, so 1.5
         // also counts.
         if (AddParameter != null && AddParameter.Keys.Contains("NoComboDamage") && (int)AddParameter["NoComboDamage"] == 1)
         {
-            flag = true;
+            noComboDamage = true;
         }
-        return flag;
+        return noComboDamage;
     }
 }
