@@ -185,14 +185,14 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
         if (Singleton<DataTransferManager>.I.CoopMode && Singleton<CoopManager>.I.IsControllablePlayer(Owner.Id))
         {
             GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).Open("None");
-            SlingSkillBase component = Owner.GetComponent<SlingSkillBase>();
-            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).SetLaunchType(component.LaunchType, component.EffectType);
+            SlingSkillBase ownerSkill = Owner.GetComponent<SlingSkillBase>();
+            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).SetLaunchType(ownerSkill.LaunchType, ownerSkill.EffectType);
         }
         else if (!Singleton<DataTransferManager>.I.CoopMode)
         {
             GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).Open("None");
-            SlingSkillBase component2 = Owner.GetComponent<SlingSkillBase>();
-            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).SetLaunchType(component2.LaunchType, component2.EffectType);
+            SlingSkillBase ownerSkill = Owner.GetComponent<SlingSkillBase>();
+            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).SetLaunchType(ownerSkill.LaunchType, ownerSkill.EffectType);
         }
 
         Owner.StopRigidbody();
