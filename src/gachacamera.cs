@@ -82,21 +82,21 @@ public class GachaCamera : MonoBehaviour
 				touching = false;
 			}
 		}
-		Vector3 vector = targetOffset;
+		Vector3 pivot = targetOffset;
 		if (target != null)
 		{
-			vector += target.position;
+			pivot += target.position;
 		}
-		Quaternion quaternion = calcQuat();
-		Vector3 vector2 = quaternion * Vector3.forward;
+		Quaternion orbitRotation = calcQuat();
+		Vector3 viewDir = orbitRotation * Vector3.forward;
 		// With zero angles and distance 10, the camera sits at the pivot minus (0, 0, 10).
-		trans.position = vector - vector2 * distance;
+		trans.position = pivot - viewDir * distance;
 		Vector3 upwards = upvector;
 		if (updateUpVector)
 		{
-			upwards = quaternion * upvector;
+			upwards = orbitRotation * upvector;
 		}
-		trans.rotation = Quaternion.LookRotation(vector2, upwards);
+		trans.rotation = Quaternion.LookRotation(viewDir, upwards);
 		if ((bool)Singleton<OrientationManager>.I && Singleton<OrientationManager>.I.CurrentMode == OrientationManager.Orientation.LANDSCAPE)
 		{
 			// Offset is in camera-local axes, so it follows the orbit.
@@ -106,21 +106,21 @@ public class GachaCamera : MonoBehaviour
 
 	private Quaternion calcQuat()
 	{
-		Quaternion identity = Quaternion.identity;
-		Quaternion quaternion = Quaternion.AngleAxis(eulerAngle.x, Vector3.right);
-		Quaternion quaternion2 = Quaternion.AngleAxis(eulerAngle.y, Vector3.up);
-		Quaternion quaternion3 = Quaternion.AngleAxis(eulerAngle.z, Vector3.forward);
+		Quaternion rotation = Quaternion.identity;
+		Quaternion rotX = Quaternion.AngleAxis(eulerAngle.x, Vector3.right);
+		Quaternion rotY = Quaternion.AngleAxis(eulerAngle.y, Vector3.up);
+		Quaternion rotZ = Quaternion.AngleAxis(eulerAngle.z, Vector3.forward);
 		switch (rotationType)
 		{
 		case ROTATION_TYPE.XYZ:
 			// The rightmost rotation acts first: XYZ turns about z, then y, then x; ZYX the
 			// reverse.
-			identity = quaternion * quaternion2 * quaternion3;
+			rotation = rotX * rotY * rotZ;
 			break;
 		case ROTATION_TYPE.ZYX:
-			identity = quaternion3 * quaternion2 * quaternion;
+			rotation = rotZ * rotY * rotX;
 			break;
 		}
-		return identity;
+		return rotation;
 	}
 }
