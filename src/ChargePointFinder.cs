@@ -25,12 +25,12 @@ public class ChargePointFinder : MonoBehaviour {
 	/// </summary>
 	public Vector3[] GetTargetPoints() {
 		var points = new List<Vector3>();
-		// The int overload of Range excludes the maximum, so num is 2 or 3.
-		int num = UnityEngine.Random.Range(2, 4);
+		// The int overload of Range excludes the maximum, so bounceCount is 2 or 3.
+		int bounceCount = UnityEngine.Random.Range(2, 4);
 		Vector3 hitPoint;
 		Vector3 point = _owner.CacheTrans.position;
 		Vector3 direction;
-		for(int i=0; i < num; i++) {
+		for(int i=0; i < bounceCount; i++) {
 			// The first leg runs straight ahead along the owner's facing; later legs pick a
 			// direction from the last wall point.
 			if(i == 0) {
