@@ -39,10 +39,10 @@ public class PathLineObjects : MonoBehaviour
 			if (!item.name.Contains(m_Suffix)) {
 				continue;
 			}
-			int num = 0;
+			int pointIndex = 0;
 			// Children whose name holds the suffix but whose remainder is not an integer are
 			// skipped, so the sort parse cannot fail.
-			if (!int.TryParse(item.name.Replace(m_Suffix + "_", string.Empty), out num)) {
+			if (!int.TryParse(item.name.Replace(m_Suffix + "_", string.Empty), out pointIndex)) {
 				continue;
 			}
 			m_PointList.Add(item);
@@ -79,17 +79,17 @@ public class PathLineObjects : MonoBehaviour
 			return;
 		}
 		for (int i = 0; i < m_PointList.Count - 1; i++) {
-			Transform transform = m_PointList[i];
-			Transform t = m_PointList[i + 1];
-			Vector3 vector = t.position - transform.position;
-			m_ScalingList[i].position = transform.position + vector / 2f;
+			Transform point = m_PointList[i];
+			Transform nextPoint = m_PointList[i + 1];
+			Vector3 segment = nextPoint.position - point.position;
+			m_ScalingList[i].position = point.position + segment / 2f;
 			// Y scale and texture tiling both follow the distance so the pattern stays even; e.g.
 			// distance 20 gives y scale 200 and tiling 2.
-			m_ScalingList[i].localScale = new Vector3(40F, vector.magnitude * 10F, 1F);
-			m_ScalingList[i].rotation = Quaternion.LookRotation(vector);
+			m_ScalingList[i].localScale = new Vector3(40F, segment.magnitude * 10F, 1F);
+			m_ScalingList[i].rotation = Quaternion.LookRotation(segment);
 			// Adds 90 degrees on x so the segment's own y axis lies along the line.
 			m_ScalingList[i].rotation = Quaternion.Euler(m_ScalingList[i].eulerAngles + new Vector3(90F, 0F, 0F));
-			m_ScalingList[i].renderer.material.mainTextureScale = new Vector2(1, vector.magnitude / 10);
+			m_ScalingList[i].renderer.material.mainTextureScale = new Vector2(1, segment.magnitude / 10);
 		}
 	}
 }
