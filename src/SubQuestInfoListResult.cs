@@ -83,10 +83,10 @@ public class SubQuestInfoListResult : MonoBehaviour
 		List<SubQuestModel> allInfo = new List<SubQuestModel>(subInfo);
 		// Only visible entries get rows, so m_ItemList indices line up with m_CachedSubInfoList
 		// only when every entry is visible.
-		List<SubQuestModel> list = allInfo.FindAll((SubQuestModel info) => info.IsVisible);
-		if (list != null)
+		List<SubQuestModel> visibleList = allInfo.FindAll((SubQuestModel info) => info.IsVisible);
+		if (visibleList != null)
 		{
-			list.ForEach(delegate(SubQuestModel info)
+			visibleList.ForEach(delegate(SubQuestModel info)
 			{
 				ResultSubQuest resultSubQuest = this.GenerateItem();
 				if (resultSubQuest != null)
@@ -151,7 +151,7 @@ public class SubQuestInfoListResult : MonoBehaviour
 		List<SubQuestModel> nowAchievedList = this.m_CachedSubInfoList.FindAll((SubQuestModel info) => !info.NowAchieved && info.IsVisible);
 		nowAchievedList.ForEach(delegate(SubQuestModel un)
 		{
-			base.StartCoroutine(this.m_ItemList[list.IndexOf(un)].PlayEvent(null));
+			base.StartCoroutine(this.m_ItemList[visibleList.IndexOf(un)].PlayEvent(null));
 		});
 	}
 
