@@ -299,7 +299,7 @@ public class SlingSkill_MjolnirRage_US : SlingSkill_PoursSword
             }
 
             // With no contact in flight, the splash is centred on the curve end at t = 1.
-            var hitEnemies2 = GetHitEnemies(bounceCurve, SPLASH_ATTACK_RADIUS);
+            var splashEnemies = GetHitEnemies(bounceCurve, SPLASH_ATTACK_RADIUS);
             OnCompleteRotateAxe(bulletTransform.position);
 
 			if (effect != null)
@@ -307,7 +307,7 @@ public class SlingSkill_MjolnirRage_US : SlingSkill_PoursSword
 				EffectManager.I.DestroyEffect(effect);
 			}
 
-			GiveDamage(hitEnemies2);
+			GiveDamage(splashEnemies);
 
 			_shootingBullets--;
         });
