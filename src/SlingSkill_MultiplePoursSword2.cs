@@ -348,9 +348,9 @@ public class SlingSkill_MultiplePoursSword2 : SlingSkillBase
 			return;
 		}
 
-		var effect2 = currentEffect;
+		var chargeRing = currentEffect;
 
-		if (effect2 == null)
+		if (chargeRing == null)
 		{
 			Cancel();
 			return;
@@ -379,7 +379,7 @@ public class SlingSkill_MultiplePoursSword2 : SlingSkillBase
 		// swing as in progress straight away.
 		_dealingDamage = true;
 
-		StartCoroutine(RotateSwordAttack(effect2, onComplete));
+		StartCoroutine(RotateSwordAttack(chargeRing, onComplete));
 	}
 
 	protected virtual void PlaySkillSE()
