@@ -4,10 +4,10 @@ public class CountDownDeathImmunityPassiveSkill : PassiveSkillBase
 	{
 		// Unlike the other skills, this sets no component: when the status component is absent the
 		// immunity is silently not applied.
-		CountDownDeathStatus component = target.ComponentCache.GetComponent<CountDownDeathStatus>(false);
-		if (component)
+		CountDownDeathStatus countDownDeathStatus = target.ComponentCache.GetComponent<CountDownDeathStatus>(false);
+		if (countDownDeathStatus)
 		{
-			component.IsImmuneToCountDownDeath = true;
+			countDownDeathStatus.IsImmuneToCountDownDeath = true;
 		}
 	}
 }

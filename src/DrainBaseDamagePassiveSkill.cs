@@ -4,12 +4,12 @@ public class DrainBaseDamagePassiveSkill : PassiveSkillBase
 	{
 		// The drain component is reused if present, so several drain skills add onto one
 		// component.
-		BaseDamageDrain component = target.gameObject.GetComponent<BaseDamageDrain>();
-		if (component == null)
+		BaseDamageDrain drain = target.gameObject.GetComponent<BaseDamageDrain>();
+		if (drain == null)
 		{
-			component = target.gameObject.AddComponent<BaseDamageDrain>();
+			drain = target.gameObject.AddComponent<BaseDamageDrain>();
 		}
 		// The rate is a percentage, so 15 becomes a recovery rate of 0.15.
-		component.AddRecoveryRate((float)skill.rate / 100f);
+		drain.AddRecoveryRate((float)skill.rate / 100f);
 	}
 }

@@ -3,10 +3,10 @@ public class FrozenImmunityPassiveSkill : PassiveSkillBase
 	public override void Apply(Player target, SkillModel skill)
 	{
 		// Does nothing when the player has no frozen status component.
-		FrozenStatus component = target.ComponentCache.GetComponent<FrozenStatus>(false);
-		if (component)
+		FrozenStatus frozenStatus = target.ComponentCache.GetComponent<FrozenStatus>(false);
+		if (frozenStatus)
 		{
-			component.IsImmuneToFrozen = true;
+			frozenStatus.IsImmuneToFrozen = true;
 		}
 	}
 }

@@ -3,10 +3,10 @@ public class PetrifiedImmunityPassiveSkill : PassiveSkillBase
 	public override void Apply(Player target, SkillModel skill)
 	{
 		// Does nothing when the player has no petrified status component.
-		PetrifiedStatus component = target.ComponentCache.GetComponent<PetrifiedStatus>(false);
-		if (component)
+		PetrifiedStatus petrifiedStatus = target.ComponentCache.GetComponent<PetrifiedStatus>(false);
+		if (petrifiedStatus)
 		{
-			component.IsImmuneToPetrified = true;
+			petrifiedStatus.IsImmuneToPetrified = true;
 		}
 	}
 }

@@ -3,10 +3,10 @@ public class PoisonImmunityPassiveSkill : PassiveSkillBase
 	public override void Apply(Player target, SkillModel skill)
 	{
 		// Does nothing when the player has no poison status component.
-		PoisonStatus component = target.ComponentCache.GetComponent<PoisonStatus>(false);
-		if (component)
+		PoisonStatus poisonStatus = target.ComponentCache.GetComponent<PoisonStatus>(false);
+		if (poisonStatus)
 		{
-			component.IsImmuneToPoison = true;
+			poisonStatus.IsImmuneToPoison = true;
 		}
 	}
 }

@@ -3,10 +3,10 @@ public class ReduceImmunityPassiveSkill : PassiveSkillBase
 	public override void Apply(Player target, SkillModel skill)
 	{
 		// Does nothing when the player has no reduce status component.
-		ReduceStatus component = target.ComponentCache.GetComponent<ReduceStatus>(false);
-		if (component)
+		ReduceStatus reduceStatus = target.ComponentCache.GetComponent<ReduceStatus>(false);
+		if (reduceStatus)
 		{
-			component.IsImmuneToReduce = true;
+			reduceStatus.IsImmuneToReduce = true;
 		}
 	}
 }

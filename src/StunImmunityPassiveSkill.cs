@@ -3,10 +3,10 @@ public class StunImmunityPassiveSkill : PassiveSkillBase
 	public override void Apply(Player target, SkillModel skill)
 	{
 		// Does nothing when the player has no stun status component.
-		StunStatus component = target.ComponentCache.GetComponent<StunStatus>(false);
-		if (component)
+		StunStatus stunStatus = target.ComponentCache.GetComponent<StunStatus>(false);
+		if (stunStatus)
 		{
-			component.IsImmuneToStun = true;
+			stunStatus.IsImmuneToStun = true;
 		}
 	}
 }
