@@ -88,9 +88,8 @@ public class SlingSkill_Firebird2 : SlingSkillBase
 			int attack = Mathf.RoundToInt(GetAttackPower());
 			int attr = Mathf.RoundToInt (GetAttrAttackPower ());
 			{
-				StageObjectBase e = obj;
-                Operation operation = CreateSkillDamageOperation(e, attack, attr, GetAttribute(), null);
-				e.Operator.ExecuteOperations (new[]{operation});
+                Operation operation = CreateSkillDamageOperation(obj, attack, attr, GetAttribute(), null);
+				obj.Operator.ExecuteOperations (new[]{operation});
 			}
 
 			bullet.Clear();
