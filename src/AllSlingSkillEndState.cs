@@ -11,8 +11,8 @@ public class AllSlingSkillEndState : State<CharacterBase> {
 	}
 
 	public override void OnEnter () {
-		var ss = UnityUtils.GetComponent<SlingSkillBase>(Owner, false);
-		if (ss) ss.Finish();
+		var slingSkill = UnityUtils.GetComponent<SlingSkillBase>(Owner, false);
+		if (slingSkill) slingSkill.Finish();
 
 		Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingWait"), false);
 		Owner.CacheAnimator.SetBool(AnimatorHashes.GetHash("SlingPull"), false);
