@@ -460,11 +460,11 @@ public class ResourceManager : Singleton<ResourceManager>
             try
             {
                 var textAsset = www.assetBundle.mainAsset as TextAsset;
-                var textAsset2 = www.assetBundle.Load(downloading_command.GetBytesLengthAssetName()) as TextAsset;
+                var bytesLengthAsset = www.assetBundle.Load(downloading_command.GetBytesLengthAssetName()) as TextAsset;
                 www.assetBundle.Unload(false);
-                Debug.Log(downloading_command.GetBytesLengthAssetName() + " bytes length" + int.Parse(textAsset2.text));
+                Debug.Log(downloading_command.GetBytesLengthAssetName() + " bytes length" + int.Parse(bytesLengthAsset.text));
                 byte[] keyazuStrings = AES.Decrypt(textAsset.bytes, downloading_command.CipherKey);
-                int len = int.Parse(textAsset2.text);
+                int len = int.Parse(bytesLengthAsset.text);
                 bytes = new byte[len];
                 // Decryption output may be longer than the real data, so only the first len bytes are
                 // used to rebuild the bundle.
