@@ -175,8 +175,8 @@ public class SlingSkill_DoubleWave : SlingSkill_ThrowObject
             var target = kvp.Value;
             // Enemies already hit by the main ring this tick are skipped, so no one takes near and
             // far damage on the same tick.
-            var c = hitEnemies.Where(c1 => c1.Id == target.Id).FirstOrDefault();
-            if (c != null)
+            var alreadyHit = hitEnemies.Where(enemy => enemy.Id == target.Id).FirstOrDefault();
+            if (alreadyHit != null)
                 continue;
 
             if (!target.IsDead && target.IsEnemy)
