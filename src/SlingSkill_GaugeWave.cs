@@ -215,7 +215,7 @@ public abstract class SlingSkill_GaugeWave : SlingSkill_ThrowObject
 	/// </summary>
 	private void ChangeGaugeStatus (float rate)
 	{
-		GaugeStatus temp = currentGaugeStates;
+		GaugeStatus previousGaugeStatus = currentGaugeStates;
 		if (rate > M_GAUGE_WIDTH_RATE) {
 			currentGaugeStates = GaugeStatus.L;
 		} else if (rate <= M_GAUGE_WIDTH_RATE && rate > S_GAUGE_WIDTH_RATE) {
@@ -223,7 +223,7 @@ public abstract class SlingSkill_GaugeWave : SlingSkill_ThrowObject
 		} else if (rate <= S_GAUGE_WIDTH_RATE) {
 			currentGaugeStates = GaugeStatus.S;
 		}
-		if (temp != currentGaugeStates) {
+		if (previousGaugeStatus != currentGaugeStates) {
 			ShowChargeEffect ();
 			SetPowerRate ();
 		}
