@@ -49,12 +49,12 @@ public class SlingSkill_Glove : SlingSkillBase
 			AIUtil.InvokeAfterSeconds( User, () => {
 				// All three bullets share one curve object, so each offset to Point2 adds to the
 				// ones before it.
-				BounceCurve curve2 = (BounceCurve)curve;
+				BounceCurve bounceCurve = (BounceCurve)curve;
 				// A given seed makes the spread repeatable; otherwise the current time seeds it.
 				System.Random random = new System.Random( randomSeed != null ? (int)randomSeed : (int)DateTime.Now.Ticks );
-				curve2.Point2 += AIUtil.onUnitSphere( random ).ProjectOnPlane (Vector3.up) * RANDOM_ERROR;
+				bounceCurve.Point2 += AIUtil.onUnitSphere( random ).ProjectOnPlane (Vector3.up) * RANDOM_ERROR;
 
-				EffectBase effect = User.Effect.ActivateGloveBulletEffect (curve2.Evaluate (0.0f));
+				EffectBase effect = User.Effect.ActivateGloveBulletEffect (bounceCurve.Evaluate (0.0f));
 				SlingSkillBullet bullet = effect.GetComponent<SlingSkillBullet> ();
 				Transform bulletTransform = bullet.transform;
 				effect.GetComponent<Chaser> ().ChangeTarget (null);
@@ -79,7 +79,7 @@ public class SlingSkill_Glove : SlingSkillBase
 						damagedEnemy.Operator.ExecuteOperations( operation );
 					}
 					else {
-						bulletTransform.position = curve2.Evaluate(t);
+						bulletTransform.position = bounceCurve.Evaluate(t);
 					}
 				});
 				iTweenArgs ["easetype"] = iTween.EaseType.easeOutQuad;
