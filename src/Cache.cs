@@ -112,16 +112,16 @@ public static class Cache {
 		string[] files = Directory.GetFiles(path);
 		string[] directories = Directory.GetDirectories(path);
 		//	ファイル削除
-		foreach (string tmp in files) {
+		foreach (string file in files) {
 			try {
-			File.Delete(tmp);
+			File.Delete(file);
 			} catch(Exception e) {
 				Debug.LogError(e.Message);
 			}
 		}
 		//	サブディレクトリ探索
-		foreach (string tmp in directories) {
-			TryDeleteRecursively(tmp);
+		foreach (string directory in directories) {
+			TryDeleteRecursively(directory);
 		}
 		//	自分を削除
 		try {
