@@ -125,9 +125,9 @@ public class SubQuestInfoList : MonoBehaviour
 	{
 		// Waits one frame so the new items have initialised before their text scrolling starts.
 		yield return null;
-		foreach( var tmp in m_ItemList )
+		foreach( var item in m_ItemList )
 		{
-			tmp.StartTextScrol();
+			item.StartTextScrol();
 		}
 	}
 

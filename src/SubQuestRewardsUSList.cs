@@ -119,15 +119,15 @@ public class SubQuestRewardsUSList : MonoBehaviour
 	
 	private void CreateItems(List<SubQuestModel> sub)
     {
-		foreach (var s in sub)
+		foreach (var subQuest in sub)
 		{
-			foreach (var reward in s.rewards)
+			foreach (var reward in subQuest.rewards)
 			{
 			    CreateItem(new PresentModel() 
 				{
 					type = reward.type,
 					attributes = reward.attributes
-				}, s.IsComplete);
+				}, subQuest.IsComplete);
 				// Only the first reward of each sub quest gets an item.
 				break;
 			}
@@ -138,9 +138,9 @@ public class SubQuestRewardsUSList : MonoBehaviour
 	{
 		// Waits one frame so the new items are set up before their text starts scrolling.
 		yield return null;
-		foreach (var tmp in m_ItemList)
+		foreach (var item in m_ItemList)
 		{
-			tmp.StartTextScrol();
+			item.StartTextScrol();
 		}
 	}
 	
