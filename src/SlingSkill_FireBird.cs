@@ -193,14 +193,13 @@ public class SlingSkill_Firebird : SlingSkillBase
         
         // Uses the touched object without a null or death check, so it needs a live target from
         // the bullet.
-        bullet.OnCollidedEvent = obj =>
+        bullet.OnCollidedEvent = enemy =>
         {
             //ダメージ SE
             Singleton<Sounds>.I.PlaySkillSE(Singleton<Sounds>.I.SkillSE.Skill_Phenix_Hit);
             
             int attackPower = Mathf.RoundToInt(GetAttackPower());
             int attar_attackPower = Mathf.RoundToInt(GetAttrAttackPower());
-            StageObjectBase enemy = obj;
             Operation damage = CreateSkillDamageOperation( enemy, attackPower , attar_attackPower, GetAttribute() );
             enemy.Operator.ExecuteOperations(new[] { damage });
             bullet.Clear();

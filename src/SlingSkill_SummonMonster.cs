@@ -147,11 +147,10 @@ public abstract class SlingSkill_SummonMonster : SlingSkillBase
 		PlayAnimation(anim);
 
         var bullet = effect.GetComponent<SlingSkillBullet>();
-        bullet.OnCollidedEvent = obj =>
+        bullet.OnCollidedEvent = enemy =>
         {
             var attackPower = Mathf.RoundToInt(GetAttackPower());
             var attr_attackpower = Mathf.RoundToInt(GetAttrAttackPower());
-            var enemy = obj;
             var damage = CreateSkillDamageOperation(enemy, attackPower, attr_attackpower, GetAttribute(), null);
             enemy.Operator.ExecuteOperations(damage);
             // Clearing the bullet after the first collision means each summon damages one enemy.
