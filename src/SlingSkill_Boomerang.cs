@@ -75,15 +75,13 @@ public class SlingSkill_Boomerang : SlingSkillBase
 		
 		var bullet = effect.GetComponent<SlingSkillBullet>();
 		// Runs for every collision, so one boomerang can hit several enemies along its path.
-		bullet.OnCollidedEvent = obj =>
+		bullet.OnCollidedEvent = target =>
 		{
 			var attackPower = Mathf.RoundToInt(GetAttackPower());
 			var attr_attackpower = Mathf.RoundToInt(GetAttrAttackPower());
 			
-			var dst = obj;
-			
-			var skillDamage = CreateSkillDamageOperation(dst, attackPower, attr_attackpower, GetAttribute());
-			dst.Operator.ExecuteOperations(skillDamage);
+			var skillDamage = CreateSkillDamageOperation(target, attackPower, attr_attackpower, GetAttribute());
+			target.Operator.ExecuteOperations(skillDamage);
 
 			bullet.Clear();
 		};

@@ -121,15 +121,13 @@ public class SlingSkill_BoomerangStar : SlingSkill_ThrowObject
 		var effect = Instantiate(shuriken_prefab) as GameObject;
 		
 		var bullet = effect.GetComponent<SlingSkillBullet>();
-		bullet.OnCollidedEvent = obj =>
+		bullet.OnCollidedEvent = target =>
 		{
 			var attackPower = Mathf.RoundToInt(GetAttackPower());
 			var attr_attackpower = Mathf.RoundToInt(GetAttrAttackPower());
 			
-			var dst = obj;
-			
-			var skillDamage = CreateSkillDamageOperation(dst, attackPower, attr_attackpower, GetAttribute());
-			dst.Operator.ExecuteOperations(skillDamage);
+			var skillDamage = CreateSkillDamageOperation(target, attackPower, attr_attackpower, GetAttribute());
+			target.Operator.ExecuteOperations(skillDamage);
 
 			bullet.Clear();
 		};
