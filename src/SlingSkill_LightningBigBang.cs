@@ -83,8 +83,7 @@ public class SlingSkill_LightningBigBang : SlingSkill_Blade
 		int attr_attackpower = Mathf.RoundToInt(GetAttrAttackPower()/2);
 		// Last hit frame per target id, local to this cross.
 		Dictionary<int, int> hit_object_dict = new Dictionary<int, int>();
-		bullet.OnCollidedEvent = delegate(StageObjectBase obj) {			
-			StageObjectBase target = obj;
+		bullet.OnCollidedEvent = delegate(StageObjectBase target) {			
 			
 			bullet.Clear();
 

@@ -57,11 +57,10 @@ public class SlingSkill_Reflectbeam : SlingSkillBase
         // Spawns 1 unit above the user's position.
         effect.CacheTrans.position = User.CacheTrans.position + new Vector3(0, 1, 0);
 
-        bullet.OnCollidedEvent = (StageObjectBase obj) =>
+        bullet.OnCollidedEvent = (StageObjectBase target) =>
         {
             var attackpower = Mathf.RoundToInt(GetAttackPower());
             var attr_attackpower = Mathf.RoundToInt(GetAttrAttackPower());
-            var target = obj;
             Operation damage = CreateSkillDamageOperation(target, attackpower, attr_attackpower, GetAttribute());
 
             target.Operator.ExecuteOperations(damage);
@@ -72,7 +71,7 @@ public class SlingSkill_Reflectbeam : SlingSkillBase
 
             // The push-away direction is flattened to the ground plane, so the bounce never tilts
             // the beam up or down.
-            var vec = effect.CacheTrans.position - obj.CacheTrans.position;
+            var vec = effect.CacheTrans.position - target.CacheTrans.position;
             vec = new Vector3(vec.x, 0, vec.z);
             vec.Normalize();
             // The average of the incoming and reflected directions gives half a bounce. Averaging

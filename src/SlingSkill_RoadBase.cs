@@ -104,11 +104,10 @@ public class SlingSkill_RoadBase : SlingSkillBase{
 
 		// Every collision damages the object that was touched, so one streak can hit several
 		// enemies along its path.
-		bullet.OnCollidedEvent = obj => {
+		bullet.OnCollidedEvent = target => {
 			var attack_power = Mathf.RoundToInt(GetAttackPower());
 			var attr_attack_power = Mathf.RoundToInt(GetAttrAttackPower());
 			
-			var target = obj;
 			var op = CreateSkillDamageOperation(target, attack_power, attr_attack_power, GetAttribute());
 			if (target != null && !target.IsDead) {
 				target.Operator.ExecuteOperations(op); 

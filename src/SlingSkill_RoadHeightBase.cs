@@ -112,11 +112,10 @@ public class SlingSkill_RoadHeightBase : SlingSkillBase{
 		}
 		var bullet = go.GetComponent<SlingSkillBullet>();
 		
-		bullet.OnCollidedEvent = obj => {
+		bullet.OnCollidedEvent = target => {
 			var attack_power = Mathf.RoundToInt(GetAttackPower());
 			var attr_attack_power = Mathf.RoundToInt(GetAttrAttackPower());
 			
-			var target = obj;
 			var op = CreateSkillDamageOperation(target, attack_power, attr_attack_power, GetAttribute());
 			if (target != null && !target.IsDead) {
 				target.Operator.ExecuteOperations(op); 
