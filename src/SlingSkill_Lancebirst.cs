@@ -94,9 +94,8 @@ public class SlingSkill_Lancebirst : SlingSkillBase
 				return (o.IsEnemy && !o.IsDead);
 			});
 			foreach (StageObjectBase enemy in splashedTargets) {
-				StageObjectBase enemyBase = enemy;
-				Operation splashDamage = CreateSkillDamageOperation(enemyBase, attackPower, attr_attackpower,GetAttribute());
-				enemyBase.Operator.ExecuteOperations(splashDamage);
+				Operation splashDamage = CreateSkillDamageOperation(enemy, attackPower, attr_attackpower,GetAttribute());
+				enemy.Operator.ExecuteOperations(splashDamage);
 			}
 			
 			// The effect is destroyed here, so the tween's complete callback should not also run

@@ -69,9 +69,8 @@ public class SlingSkill_Shuriken : TerminatableSlingSkill
 
                 int attackPower = Mathf.RoundToInt(GetAttackPower());
                 int attr_attackpower = Mathf.RoundToInt(GetAttrAttackPower());
-                var target = stageObject;
-                var damage = CreateSkillDamageOperation(target, attackPower, attr_attackpower, GetAttribute(), null);
-                target.Operator.ExecuteOperations(damage);
+                var damage = CreateSkillDamageOperation(stageObject, attackPower, attr_attackpower, GetAttribute(), null);
+                stageObject.Operator.ExecuteOperations(damage);
                 // Damage is dealt on each collision event the bullet raises; Clear runs after
                 // every hit.
                 bullet.Clear();
