@@ -82,10 +82,9 @@ public class DiscreteLinkSkill : LinkSkillBase
         // The -1 argument is passed as given to LinearCurve.
         LinearCurve curve = new LinearCurve(new[] { startPoint, endPoint }, -1);
         Vector3 axis = UnityEngine.Random.onUnitSphere;
-        var target = obj;
 
         // iTween drives t from 0 to 1 over Param.MoveTime seconds.
-        iTween.ValueTo(target, new Hashtable()
+        iTween.ValueTo(obj, new Hashtable()
         {
             {"from", 0f},
             {"to", 1f},
