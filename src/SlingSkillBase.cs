@@ -245,9 +245,9 @@ public abstract class SlingSkillBase : MonoBehaviour {
 			return ((StageGimmickBase)target).CreateaDamageOperation(User, damage);
 		}
 
-        int reaAttackPower = attackPower;
+        int realAttackPower = attackPower;
         int realAttrAttackPower = attr_attackpower;
-		DAMAGE_FLAGS flag = DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_REVENGE;
+		DAMAGE_FLAGS damageFlags = DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_REVENGE;
 
 		//スキルバリア判定
 		bool isSkillBarrier = false;
@@ -262,10 +262,10 @@ public abstract class SlingSkillBase : MonoBehaviour {
 		if(isSkillBarrier)
 		{
 			Debug.Log("[SkillBarrier:y]Skill is barriered ...");
-			reaAttackPower = 0;
+			realAttackPower = 0;
 			realAttrAttackPower = 0;
 			
-			flag |= DAMAGE_FLAGS.SKILL_BARRIER;
+			damageFlags |= DAMAGE_FLAGS.SKILL_BARRIER;
 		}
 
         var AttackInfolist = new List<AttackInfo>();
@@ -285,12 +285,12 @@ public abstract class SlingSkillBase : MonoBehaviour {
 
         return User.CreateDamageOperation(target, new AttackInfo()
         {
-            Attack = reaAttackPower,
+            Attack = realAttackPower,
             NoCritical = true,
             NoComboDamage = true,
             flag = 1
         },
-            flag,
+            damageFlags,
             0f,
             0f,
             AttackInfolist.ToArray());
