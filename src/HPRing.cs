@@ -25,7 +25,7 @@ public class HPRing : MonoBehaviour
 		inst._prevHP = 0f;
 		inst.SetHP (0f);
 		inst.SetColor(color);
-		inst.gameObject.SetLayer(11);
+		inst.gameObject.SetLayer(LayerMaskDef.Player);
 
 		return inst;
 	}
