@@ -150,18 +150,18 @@ public class HPRing : MonoBehaviour
 	
 	private IEnumerator UpdateHPRing(float to)
 	{
-		float ctr = 0.0f;
+		float elapsed = 0.0f;
 		float baseHP = _prevHP;
 		// Rate per second; from 1.0 to 0.2 over 0.8 s it is -1.0 per second.
 		float dhp = (to - _prevHP) / ANIMATION_TIME;
 		m_isUpdateGauge = true;
 		m_nextHP = to;
 
-		while(ctr < ANIMATION_TIME)
+		while(elapsed < ANIMATION_TIME)
 		{
-			_prevHP = baseHP + dhp * ctr;
+			_prevHP = baseHP + dhp * elapsed;
 			m_RingMaterial.SetFloat("_HPRatio", _prevHP);
-			ctr += Time.deltaTime;
+			elapsed += Time.deltaTime;
 			yield return null;
 		}
 		// The loop stops at or past ANIMATION_TIME, so the exact target is set afterwards.
