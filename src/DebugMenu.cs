@@ -69,15 +69,15 @@ public class DebugMenu : Singleton<DebugMenu> {
         GUI.Label( rect, flags[ i ].name );
         switch( flags[ i ].ui ) {
           case INTERFACE.CHECK_BOX:
-            Rect  rect2     = new Rect( rect.x + rect.width, rect.y, rect.width, rect.height );
-            bool  check_box = GUI.Toggle  ( rect2, ( flags[ i ].val == 1 ? true : false ), "" );
+            Rect  checkBoxRect = new Rect( rect.x + rect.width, rect.y, rect.width, rect.height );
+            bool  check_box = GUI.Toggle  ( checkBoxRect, ( flags[ i ].val == 1 ? true : false ), "" );
             flags[ i ].val  = ( check_box == true ? 1 : 0 );
             break;
           case INTERFACE.SLIDER:
-            Rect  rect3 = new Rect( rect.x + rect.width, rect.y, rect.width, rect.height );
+            Rect  sliderRect = new Rect( rect.x + rect.width, rect.y, rect.width, rect.height );
             // The slider returns a float and the cast truncates it toward zero, so with a 0 to 100
             // range a reading of 42.9 is stored as 42.
-            flags[ i ].val  = ( int )GUI.HorizontalSlider( rect3, ( float )flags[ i ].val, ( float )flags[ i ].slider_min, ( float )flags[ i ].slider_max );
+            flags[ i ].val  = ( int )GUI.HorizontalSlider( sliderRect, ( float )flags[ i ].val, ( float )flags[ i ].slider_min, ( float )flags[ i ].slider_max );
             break;
         }
         rect = new Rect( rect.x, rect.y + rect.height, rect.width, rect.height );
