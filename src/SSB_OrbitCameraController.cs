@@ -101,10 +101,10 @@ public class SSB_OrbitCameraController : MonoBehaviour {
                 vec = vec.normalized * -distance; //target座標のスケールに適応
 
                 // TransformDirection maps screen x and y onto the camera's right and up axes.
-                Vector3 v3 = this.target.position + this.camera.transform.TransformDirection(vec); //カメラのX平面＋targetのY平面上の移動ベクトル
+                Vector3 destination = this.target.position + this.camera.transform.TransformDirection(vec); //カメラのX平面＋targetのY平面上の移動ベクトル
                 // Each frame eases only a small share of the step: at 60 fps with Dampening 5, the
                 // target covers about 0.8% of it.
-                this.target.position = Vector3.Lerp(this.target.position, v3, Time.deltaTime * Dampening * 0.1f);
+                this.target.position = Vector3.Lerp(this.target.position, destination, Time.deltaTime * Dampening * 0.1f);
 
                 this.prevFrameMousePos = Input.mousePosition;
             }
