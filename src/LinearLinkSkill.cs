@@ -54,15 +54,15 @@ public class LinearLinkSkill : LinkSkillBase
         var layer = 1 << Layers.GetLayer("StageObject");
         var hitContainer = new List<RaycastHit>();
         // 指定方向分のレイキャスト
-        foreach (var dir in Param.Direction)
+        foreach (var angle in Param.Direction)
         {
             // Rotates the character's forward around the vertical axis by the listed angle in
             // degrees, e.g. 0 is straight ahead and 90 is to the right.
-            var d = Quaternion.Euler(0f, dir, 0f) * Character.CacheTrans.forward;
+            var direction = Quaternion.Euler(0f, angle, 0f) * Character.CacheTrans.forward;
 
             // An infinite sphere cast means range is unlimited along each direction; only the
             // StageObject layer is checked.
-            var hits = Physics.SphereCastAll(Character.CacheTrans.position, Param.Radius, d, Mathf.Infinity, layer);
+            var hits = Physics.SphereCastAll(Character.CacheTrans.position, Param.Radius, direction, Mathf.Infinity, layer);
 
             // Hits from overlapping directions are not merged, so one object hit by two directions
             // is damaged twice.
@@ -72,7 +72,7 @@ public class LinearLinkSkill : LinkSkillBase
             var effect = Singleton<EffectManager>.I.CreateEffect(Param.EffectNameKey + Param.EffectSize);
             effect.transform.position = Character.CacheTrans.position + Param.EffectPosition;
             effect.gameObject.SetActive(true);
-            effect.CacheTrans.forward = d;
+            effect.CacheTrans.forward = direction;
             var life = effect.GetMaxDuration();
             // The effect goes back to the pool once its longest particle duration has run out.
             AIUtil.InvokeAfterSeconds(Character, () =>
