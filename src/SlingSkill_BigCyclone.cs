@@ -115,12 +115,12 @@ public class SlingSkill_BigCyclone : SlingSkill_ThrowObject
 	        {
 	            damageOp = CreateSkillDamageOperation(enemy, attackPower, attr_attackpower, GetAttribute());
                 
-                var dOp = damageOp as DirectDamageOperation;
+                var directDamageOp = damageOp as DirectDamageOperation;
 
                 // Monsters are knocked toward the tornado centre, pulling them inward.
-                dOp.KnockBackParameter.Direction = (center - enemy.transform.position).normalized;
-                dOp.KnockBackParameter.Duration = 0.5f;
-                dOp.KnockBackParameter.InitialSpeed = 5f;
+                directDamageOp.KnockBackParameter.Direction = (center - enemy.transform.position).normalized;
+                directDamageOp.KnockBackParameter.Duration = 0.5f;
+                directDamageOp.KnockBackParameter.InitialSpeed = 5f;
 
                 enemy.Operator.ExecuteOperations(damageOp);
 	        }
