@@ -122,8 +122,8 @@ public class SlingSkill_Blade : SlingSkillBase
 		var bulletTransform = bullet.transform;
 		// Allies inside the splash radius at the curve end get GivePower as soon as the shot is
 		// fired, before the bullet moves.
-		var connhits = GetHitFriends(bounceCurve, SPLASH_ATTACK_RADIUS);
-		this.GivePower(connhits);
+		var splashFriends = GetHitFriends(bounceCurve, SPLASH_ATTACK_RADIUS);
+		this.GivePower(splashFriends);
 		// iTween.ValueToプロパティ
 		var iTweenProp = new Hashtable();
 		iTweenProp["name"] = "shoot";			// 識別名
