@@ -685,14 +685,14 @@ public class SlingSkill_GateOfBabylonBase : SlingSkill_Lance
             // The array holds normal daggers first and extras after them, in slots daggernum to
             // daggernum + extraDaggerNum - 1. It is resized to match the loaded counts.
             dagger = new GameObject[daggernum + extraDaggerNum];
-            UnityEngine.Vector3[] rr = m_parameter.GetVector3ArrayParam("DAGGER_POSITION_RANDOMIZE");
+            UnityEngine.Vector3[] randomizeRanges = m_parameter.GetVector3ArrayParam("DAGGER_POSITION_RANDOMIZE");
             // Each vector's x and y give the min and max random offset for one axis. Fewer than
             // three entries keeps zero offsets.
-            if (rr != null && rr.Length >= 3)
+            if (randomizeRanges != null && randomizeRanges.Length >= 3)
             {
-                xRandomizeRange = rr[0];
-                yRandomizeRange = rr[1];
-                zRandomizeRange = rr[2];
+                xRandomizeRange = randomizeRanges[0];
+                yRandomizeRange = randomizeRanges[1];
+                zRandomizeRange = randomizeRanges[2];
             }
             m_useRandomRotation = m_parameter.GetIntParam("USE_RANDOM_ROTATION") > 0;
         }
