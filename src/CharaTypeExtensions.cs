@@ -8,7 +8,7 @@ public static class CharaTypeExtensions
     public static string ToPascalCaseString( this CHARA_TYPE charaType )
     {
         // Capitalises one underscore-separated word: "SLIME" becomes "Slime", "x" becomes "X".
-        System.Func<string, string> cul = (string s) =>
+        System.Func<string, string> capitalizeWord = (string s) =>
         {
             // A word of zero or one character is handled here, so an empty segment from doubled or
             // edge underscores returns "" instead of failing on s[0].
@@ -23,7 +23,7 @@ public static class CharaTypeExtensions
         // name turns into its digits, for example "42".
         return string.Join( string.Empty
                           , ( from s in charaType.ToString().Split( '_' )
-                              select cul( s ) ).ToArray() );
+                              select capitalizeWord( s ) ).ToArray() );
     }
 
     /// <summary>
@@ -34,10 +34,10 @@ public static class CharaTypeExtensions
     {
         string result = null;
 
-        int v = (int)charaType;
-        if ( v >= 0 && v < paths.Length )
+        int index = (int)charaType;
+        if ( index >= 0 && index < paths.Length )
         {
-            result = paths[v];
+            result = paths[index];
         }
 
         // A null slot inside the array is treated the same as an out-of-range value and uses the
