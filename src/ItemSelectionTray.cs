@@ -125,8 +125,8 @@ public class ItemSelectionTray : MonoBehaviour {
     {
         // Each add raises the count by exactly one. The multiplier is reset to 0 before Commit
         // applies the change.
-        int c = targetContainer.GetCount() + 1;
-        targetContainer.SetCount(c);
+        int newCount = targetContainer.GetCount() + 1;
+        targetContainer.SetCount(newCount);
         targetContainer.SetMultiplier(0f);
         targetContainer.Commit();
 
@@ -168,8 +168,8 @@ public class ItemSelectionTray : MonoBehaviour {
         var hold = Array.Find<PrefabLocator>(locators,
                                         delegate(PrefabLocator l)
                                         {
-                                            var gapmi = l.GetInstance<GouseiItemModelContainer>();
-                                            return gapmi.Equals(itemModel);
+                                            var container = l.GetInstance<GouseiItemModelContainer>();
+                                            return container.Equals(itemModel);
                                         }
                                     );
         if (hold != null)
@@ -187,10 +187,10 @@ public class ItemSelectionTray : MonoBehaviour {
     {
         foreach (var l in locators)
         {
-            var gapmi = l.GetInstance<GouseiItemModelContainer>();
-            if (gapmi.Empty())
+            var container = l.GetInstance<GouseiItemModelContainer>();
+            if (container.Empty())
             {
-                return gapmi;
+                return container;
             }
         }
 
