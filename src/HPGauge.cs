@@ -12,11 +12,11 @@ public class HPGauge : MonoBehaviour
     {
         // The gauge prefab is loaded from Resources; if it is missing, the material stays null and
         // the setters will throw.
-        GameObject HPGauge = UnityEngine.Object.Instantiate(Resources.Load(HP_GAUGE_PATH)) as GameObject;
+        GameObject gaugeObject = UnityEngine.Object.Instantiate(Resources.Load(HP_GAUGE_PATH)) as GameObject;
         
-        if (HPGauge != null)
+        if (gaugeObject != null)
         {
-            m_HPGaugeMaterial = HPGauge.renderer.material;
+            m_HPGaugeMaterial = gaugeObject.renderer.material;
         }
     }
 
