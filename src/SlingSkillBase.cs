@@ -268,10 +268,10 @@ public abstract class SlingSkillBase : MonoBehaviour {
 			damageFlags |= DAMAGE_FLAGS.SKILL_BARRIER;
 		}
 
-        var AttackInfolist = new List<AttackInfo>();
+        var attackInfoList = new List<AttackInfo>();
         // The single-attribute hit is only added when the weapon has both a nonzero attribute
         // power and a real attribute.
-        if (attr_attackpower != 0 && attr != AttackAttributes.MAX_NUM) AttackInfolist.Add(new AttackInfo() { Attack = realAttrAttackPower, Attributes = attr, NoCritical = true, NoComboDamage = true, flag = 1 });
+        if (attr_attackpower != 0 && attr != AttackAttributes.MAX_NUM) attackInfoList.Add(new AttackInfo() { Attack = realAttrAttackPower, Attributes = attr, NoCritical = true, NoComboDamage = true, flag = 1 });
 
 		// Multiple-attribute hits are dropped entirely under a barrier instead of being zeroed.
 		if(multipleAttrs != null && multipleAttrs.Count > 0 && !isSkillBarrier)
@@ -279,7 +279,7 @@ public abstract class SlingSkillBase : MonoBehaviour {
 			foreach(var kv in multipleAttrs)
 			{
 				Debug.Log("[SlingSkillBase:r]" + kv.Value + "  " + kv.Key);
-				AttackInfolist.Add(new AttackInfo() { Attack = kv.Value, Attributes = kv.Key, NoCritical = true, NoComboDamage = true, flag = 1 });
+				attackInfoList.Add(new AttackInfo() { Attack = kv.Value, Attributes = kv.Key, NoCritical = true, NoComboDamage = true, flag = 1 });
 			}
 		}
 
@@ -293,7 +293,7 @@ public abstract class SlingSkillBase : MonoBehaviour {
             damageFlags,
             0f,
             0f,
-            AttackInfolist.ToArray());
+            attackInfoList.ToArray());
     }
 	#endregion
 
