@@ -144,8 +144,7 @@ public class Keyboard : MonoBehaviour
 	public bool CheckAlpabet()
 	{
 		// An empty text matches, since * allows zero chars.
-		bool result = Regex.IsMatch(m_cachedTextMesh.text, @"^[a-zA-Z0-9_]*$");
-		return result;
+		return Regex.IsMatch(m_cachedTextMesh.text, @"^[a-zA-Z0-9_]*$");
 	}
 
 	public string GetText()
