@@ -195,11 +195,11 @@ public abstract class SlingSkill_Wave : SlingSkill_ThrowObject {
 			obj.Operator.ExecuteOperations(op);
 		}
 		// An enemy inside both the sphere and an arc is damaged twice in one tick.
-		foreach(var obj in subAttackTargets){
-			var go = obj.Value;
-			if( !go.IsDead && go.IsEnemy ){
-				var op = CreateSkillDamageOperation(go, subAttack_power, subAttr_attack_power, GetAttribute());
-				go.Operator.ExecuteOperations(op);
+		foreach(var kvp in subAttackTargets){
+			var target = kvp.Value;
+			if( !target.IsDead && target.IsEnemy ){
+				var op = CreateSkillDamageOperation(target, subAttack_power, subAttr_attack_power, GetAttribute());
+				target.Operator.ExecuteOperations(op);
 			}
 		}
 	}
@@ -207,8 +207,8 @@ public abstract class SlingSkill_Wave : SlingSkill_ThrowObject {
 	public void GetSubAttackTarget( List<FanArea> _targetArea ){
 		foreach( var area in _targetArea )
 		{
-			var target = GetTargets( area );
-			foreach( var obj in target )
+			var targets = GetTargets( area );
+			foreach( var obj in targets )
 			{
 				if( !subAttackTargets.ContainsKey(obj.Id ) )
 				{
