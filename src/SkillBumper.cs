@@ -5,8 +5,8 @@ public class SkillBumper : StageGimmickBase {
   /// Registers the bumper as a stage object on creation; Kill removes it again.
   /// </summary>
   public static SkillBumper Create(Player owner, Vector3 position) {
-    var obj = (GameObject)Resources.Load(PREFAB_PATH);
-    var go = (GameObject)GameObject.Instantiate(obj);
+    var prefab = (GameObject)Resources.Load(PREFAB_PATH);
+    var go = (GameObject)GameObject.Instantiate(prefab);
     var bumper = go.GetComponent<SkillBumper>();
     bumper.Init(owner, GIMMICK_TYPE.MAX_NUM, null);
     bumper.CacheTrans.position = position;
