@@ -170,8 +170,8 @@ public class ResultSubQuest : MonoBehaviour {
 
 	Color GetGreyOutColor(){
 		// 38/255, about 0.149, is a dark grey with full alpha.
-		float v = 38 / 255f;
-		return new Color( v, v, v, 1f);
+		float grey = 38 / 255f;
+		return new Color( grey, grey, grey, 1f);
 	}
 
 

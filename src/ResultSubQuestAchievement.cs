@@ -79,8 +79,8 @@ public class ResultSubQuestAchievement : MonoBehaviour {
 	}
 
 	Color GetGreyOutColor(){
-		float v = 38 / 255f;
-		return new Color( v, v, v, 1f);
+		float grey = 38 / 255f;
+		return new Color( grey, grey, grey, 1f);
 	}
 
 
