@@ -35,10 +35,10 @@ public class LightningBeamController : MonoBehaviour
 		}
 	}
 
-	private void SetColliderActive(bool flag)
+	private void SetColliderActive(bool active)
 	{
 		foreach (var col in colliders){
-			col.enabled = flag;
+			col.enabled = active;
 		}
 	}
 

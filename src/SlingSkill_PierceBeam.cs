@@ -218,11 +218,11 @@ public abstract class SlingSkill_PierceBeam : SlingSkill_Blade
         SetActiveEffect(_pulling);
     }
 
-    private void SetActiveEffect(bool flag)
+    private void SetActiveEffect(bool active)
     {
         if (effect != null)
         {
-            effect.gameObject.SetActive(flag);
+            effect.gameObject.SetActive(active);
         }
     }
 
