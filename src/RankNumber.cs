@@ -7,11 +7,11 @@ public class RankNumber : MonoBehaviour
 	[SerializeField]
 	Texture2D[] textures;
 
-	public void Set(Material[] digits, int num)
+	public void Set(Material[] digits, int number)
 	{
 		// Digits come least significant first: 120 gives 0, 2, 1, so digits[0] receives the ones
 		// digit.
-		int[] keta = IntStringUtil.ToDigitArray(num);
+		int[] keta = IntStringUtil.ToDigitArray(number);
 
 		for(int cnt = 0; cnt < keta.Length; cnt++)
 		{
@@ -22,20 +22,20 @@ public class RankNumber : MonoBehaviour
 
 public class IntStringUtil
 {
-	public static int StringLength(int num)
+	public static int StringLength(int number)
 	{
-		return Digit(num).Count();
+		return Digit(number).Count();
 	}
 
-	public static int[] ToDigitArray(int num)
+	public static int[] ToDigitArray(int number)
 	{
-		return Digit(num).ToArray();
+		return Digit(number).ToArray();
 	}
 
-	static System.Collections.Generic.IEnumerable<int> Digit(int num)
+	static System.Collections.Generic.IEnumerable<int> Digit(int number)
 	{
 		int prev = -1;
-		int current = num;
+		int current = number;
 		do
 		{
 			prev = current % 10;
