@@ -360,10 +360,10 @@ public class SlingSkill_GateOfBabylonBase : SlingSkill_Lance
 
     void ShootDagger(Vector3 dir, GameObject bulletobj)
     {
-            UnityRandomLottery eff = new UnityRandomLottery();
+            UnityRandomLottery lottery = new UnityRandomLottery();
             // The cut sound plays on roughly half of the daggers, which keeps rapid volleys from
             // stacking every sound.
-            if (eff.TrueOrNot(50)) {
+            if (lottery.TrueOrNot(50)) {
                     Sounds.I.PlayBattleSE(Sounds.I.BattleSE.Player_AttackCut);
             }
         SlingSkillBullet bullet = bulletobj.GetComponent<SlingSkillBullet>();
