@@ -150,14 +150,14 @@ public class SlingSkill_FireAndThunder : SlingSkillBase
     /// </summary>
     public Dictionary<AttackAttributes, float> ChargeMultipleAttributesAttackPowers()
     {
-        var ret = GetMultipleAttributesAttackPowers();
+        var attrPowers = GetMultipleAttributesAttackPowers();
 
         var newAttResults = new Dictionary<AttackAttributes, float>();
-        foreach(var value in ret)
+        foreach(var pair in attrPowers)
         {
-            var newvalue = value.Value * ChargeRate;
-            newAttResults.Add(value.Key, newvalue);
-            Debug.Log("[SlingSkillBase:g]ChargeMultipleAttributesAttackPowers -> " + value.Key +"  "+ value.Value);
+            var newvalue = pair.Value * ChargeRate;
+            newAttResults.Add(pair.Key, newvalue);
+            Debug.Log("[SlingSkillBase:g]ChargeMultipleAttributesAttackPowers -> " + pair.Key +"  "+ pair.Value);
         }
         return newAttResults;
     }
