@@ -11,9 +11,9 @@ public class HPRing : MonoBehaviour
 	public static HPRing Create(Transform parent, Vector3 position, float scale, Color color)
 	{
 		// The loaded prefab must carry an HPRing on itself or a child, or inst is null.
-		GameObject ret = ((GameObject)GameObject.Instantiate(Resources.Load(PREFAB_PATH)));
+		GameObject ringObject = ((GameObject)GameObject.Instantiate(Resources.Load(PREFAB_PATH)));
 
-		var inst = ret.GetComponentInChildren<HPRing>();
+		var inst = ringObject.GetComponentInChildren<HPRing>();
 		inst.m_CacheTrans.parent = parent;
 		inst.m_CacheTrans.localPosition = position;
 		inst.m_CacheTrans.localScale = Vector3.one * scale;
