@@ -202,11 +202,11 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
         // team or life state.
         foreach (var player in Singleton<BattleManager>.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Any, GetCharactersLifeState.Any))
         {
-            Component[] handler = player.GetComponents(typeof(IGlobalSlingSkillHandler));
-            foreach (var c in handler)
+            Component[] handlers = player.GetComponents(typeof(IGlobalSlingSkillHandler));
+            foreach (var c in handlers)
             {
-                var com = (IGlobalSlingSkillHandler)c;
-                com.OnGlobalSlingSkillStart();
+                var handler = (IGlobalSlingSkillHandler)c;
+                handler.OnGlobalSlingSkillStart();
             }
         }
     }
