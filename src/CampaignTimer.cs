@@ -201,8 +201,8 @@ public class CampaignTimer : MonoBehaviour {
 	{
 		// e.g. 3725 seconds gives 01:02:05; hours are not capped at 24.
 		int h = left / (60 * 60);
-		int mTmp =(left - h * 60 * 60);
-		int m = mTmp / 60;
+		int secondsPastHour =(left - h * 60 * 60);
+		int m = secondsPastHour / 60;
 		int s = left % 60;
 		string format = "{0:00}:{1:00}:{2:00}";
 		if (left <= HURRY_UP_TIME) {
