@@ -59,13 +59,13 @@ public class LightningBeamController : MonoBehaviour
 		while (timer <= time) {
 			timer += Time.deltaTime;
 
-			float s = beams[0].localScale.y;
-			if (s < 1){
-				s += Time.deltaTime;
-				if (1 <= s){
-					s = 1;
+			float scaleY = beams[0].localScale.y;
+			if (scaleY < 1){
+				scaleY += Time.deltaTime;
+				if (1 <= scaleY){
+					scaleY = 1;
 				}
-				SetBeamScale(s);
+				SetBeamScale(scaleY);
 			}
 
 			transform.Rotate(new Vector3(0, 0, 12));
