@@ -107,8 +107,8 @@ public class RotateAnimationPlayer : MonoBehaviour
         }
         else
         {
-            System.Collections.Generic.IList<MeshRenderer> m = obj.GetComponentsInChildren<MeshRenderer>();
-            foreach (MeshRenderer ren in m)
+            System.Collections.Generic.IList<MeshRenderer> meshRenderers = obj.GetComponentsInChildren<MeshRenderer>();
+            foreach (MeshRenderer ren in meshRenderers)
             {
                 ren.enabled = isEnable;
             }
