@@ -779,10 +779,9 @@ public class SlingSkill_GateOfBabylonBase : SlingSkill_Lance
         if (_pulling && (User.Status.SkillTime > 0 || AllSlingSkillManager.I.IsUsing))
         {
             // SkillBar フィーバー中カットイン
-            float denominator = STRONG_LASER_TIME;
             // Gauge rate is elapsed charge divided by STRONG_LASER_TIME. It passes 1 if charging
             // continues.
-            normalizedGaugeRate = (Time.time - _pullingStartTime) / denominator;
+            normalizedGaugeRate = (Time.time - _pullingStartTime) / STRONG_LASER_TIME;
             UpdateChargeGauge(normalizedGaugeRate, false);
         }
         else if (_pulling && User.Status.SkillTime <= 0 && AllSlingSkillManager.I.IsUsing)
