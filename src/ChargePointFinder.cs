@@ -42,9 +42,8 @@ public class ChargePointFinder : MonoBehaviour {
 			// The returned bool is not checked, so hitPoint is used as it comes back even when no
 			// wall is reported.
 			AIUtil.IntersectsWithWall(ray, out hitPoint);
-			var newPoint = hitPoint;
-			points.Add(newPoint);
-			point = newPoint;
+			points.Add(hitPoint);
+			point = hitPoint;
 		}
 		var nearestOpponent = StageObjectUtils.NearestOpponent(_owner);
 		// The final point is where the opponent stands now, not where it is when the wolf gets
