@@ -61,7 +61,6 @@ public class SlingSkill_Shuriken : TerminatableSlingSkill
         origin_pos = new Vector3(origin_pos.x, 0, origin_pos.z);
         bulletTransform.position = origin_pos;
         bulletTransform.localRotation = User.CacheTrans.localRotation;
-        var originalBullet = bullet;
         bullet.OnCollidedEvent = stageObject =>
             {
                 var attackPosition = stageObject.transform.position;
@@ -86,11 +85,11 @@ public class SlingSkill_Shuriken : TerminatableSlingSkill
 				}
 			)},
 			{"easetype", iTween.EaseType.linear},
-			{"oncomplete", GetCompleter(originalBullet)},
+			{"oncomplete", GetCompleter(bullet)},
 		};
         // Cleanup runs on normal completion and on abort; only an abort has to stop the running
         // tween before the object is destroyed.
-        RegisterFinalizer(originalBullet, aborted =>
+        RegisterFinalizer(bullet, aborted =>
         {
             if (aborted) 
             {
