@@ -107,7 +107,7 @@ public class Mimic : Monster, ICharacterDamageHandler, IRestorationHandler
 		get
 		{
 			if ( CharacterType == CHARA_TYPE.MIMIC_GUARDS )
-				return GetParameter( 4, 0 );
+				return GetParameter( AttackNumbers.BraveSkillRate, 0 );
 			return base.LinkSkillResist;
 		}
 	}
@@ -123,9 +123,9 @@ public class Mimic : Monster, ICharacterDamageHandler, IRestorationHandler
 
 		if ( CharacterType == CHARA_TYPE.MIMIC_GUARDS )
 		{
-			// Parameter 3 is a percentage cut to skill damage. With the default 99, skill damage
+			// SkillResist is a percentage cut to skill damage. With the default 99, skill damage
 			// is multiplied by (100 - 99) / 100 = 0.01.
-			result.SkillDmgMultiplier = (100 - GetParameter( 3, 99 )) / 100f;
+			result.SkillDmgMultiplier = (100 - GetParameter( AttackNumbers.SkillResist, 99 )) / 100f;
 		}
 		return result;
 	}
@@ -191,7 +191,7 @@ public class Mimic : Monster, ICharacterDamageHandler, IRestorationHandler
 		base.OnInitialized( e );
 	}
 	
-	protected override int ElementRateIndex { get { return 1; } }
+	protected override int ElementRateIndex { get { return AttackNumbers.ElementRate; } }
 
 	/// <summary>
 	/// These are parameter indices; ElementRate matches ElementRateIndex.
