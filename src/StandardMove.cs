@@ -35,7 +35,7 @@ public class StandardMove : CharacterActionBase
 		{
 			yield return null;
 			timer += Time.deltaTime;
-			if (timer >= 15f)
+			if (timer >= timeouttime)
 			{
 				break;
 			}
