@@ -124,7 +124,7 @@ public class SlingSkill_CosmicBurst : SlingSkillBase
 			attackPower = Mathf.RoundToInt(attackPower * 0.8f);
 			attrAttackPower = Mathf.RoundToInt(attrAttackPower * 0.8f);
 		}
-		else if (chargeTime < 3f)
+		else if (chargeTime < CHARGE_MAX_TIME)
 		{
 			effect = Singleton<EffectManager>.I.CreateEffect(EFFECT_BURST_MIDDLE_PATH);
 			radius = 4f;
@@ -134,7 +134,7 @@ public class SlingSkill_CosmicBurst : SlingSkillBase
 		else
 		{
 			effect = Singleton<EffectManager>.I.CreateEffect(EFFECT_BURST_LARGE_PATH);
-			radius = 6f;
+			radius = CHARGE_MAX_RADIUS;
 		}
 
 		effect.Stop();
