@@ -71,9 +71,8 @@ public class WolfSoul : StageGimmickBase, IGlobalTurnEndHandler
 		// only living souls.
 		Owner.Souls.Add(this);
 		StageObjectManager.I.AddStageObject(this);
-		// Uses the literal 0.75, the same value as GroundedHeight and the fall target, so the
-		// model starts at grounded height.
-		Model.transform.localPosition = Vector3Utils.YReplacedBy(Model.transform.localPosition, 0.75f);
+		// GroundedHeight is also the fall target, so the model starts at grounded height.
+		Model.transform.localPosition = Vector3Utils.YReplacedBy(Model.transform.localPosition, GroundedHeight);
 	}
 
 	public override void Kill(CharacterBase attacker)
@@ -98,7 +97,7 @@ public class WolfSoul : StageGimmickBase, IGlobalTurnEndHandler
 		Model.transform.parent = ((Component)this).transform;
 		// Stops any running tween on the model so the fall and scale tweens do not fight it.
 		iTween.Stop(Model);
-		iTween.MoveTo(Model, iTween.Hash(new object[12] { "isLocal", true, "x", 0f, "y", 0.75f, "z", 0f, "time", 0.4f, "easetype", iTween.EaseType.easeInOutCirc }));
+		iTween.MoveTo(Model, iTween.Hash(new object[12] { "isLocal", true, "x", 0f, "y", GroundedHeight, "z", 0f, "time", 0.4f, "easetype", iTween.EaseType.easeInOutCirc }));
 		iTween.ScaleTo(Model, iTween.Hash(new object[12] { "isLocal", true, "x", 1f, "y", 1f, "z", 1f, "time", 0.4f, "easetype", iTween.EaseType.easeInOutCirc }));
 	}
 }
