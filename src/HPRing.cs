@@ -11,9 +11,9 @@ public class HPRing : MonoBehaviour
 	public static HPRing Create(Transform parent, Vector3 position, float scale, Color color)
 	{
 		// The loaded prefab must carry an HPRing on itself or a child, or inst is null.
-		GameObject ret = ((GameObject)GameObject.Instantiate(Resources.Load(PREFAB_PATH)));
+		GameObject ringObject = ((GameObject)GameObject.Instantiate(Resources.Load(PREFAB_PATH)));
 
-		var inst = ret.GetComponentInChildren<HPRing>();
+		var inst = ringObject.GetComponentInChildren<HPRing>();
 		inst.m_CacheTrans.parent = parent;
 		inst.m_CacheTrans.localPosition = position;
 		inst.m_CacheTrans.localScale = Vector3.one * scale;
@@ -25,7 +25,7 @@ public class HPRing : MonoBehaviour
 		inst._prevHP = 0f;
 		inst.SetHP (0f);
 		inst.SetColor(color);
-		inst.gameObject.SetLayer(11);
+		inst.gameObject.SetLayer(LayerMaskDef.Player);
 
 		return inst;
 	}
@@ -150,18 +150,18 @@ public class HPRing : MonoBehaviour
 	
 	private IEnumerator UpdateHPRing(float to)
 	{
-		float ctr = 0.0f;
+		float elapsed = 0.0f;
 		float baseHP = _prevHP;
 		// Rate per second; from 1.0 to 0.2 over 0.8 s it is -1.0 per second.
 		float dhp = (to - _prevHP) / ANIMATION_TIME;
 		m_isUpdateGauge = true;
 		m_nextHP = to;
 
-		while(ctr < ANIMATION_TIME)
+		while(elapsed < ANIMATION_TIME)
 		{
-			_prevHP = baseHP + dhp * ctr;
+			_prevHP = baseHP + dhp * elapsed;
 			m_RingMaterial.SetFloat("_HPRatio", _prevHP);
-			ctr += Time.deltaTime;
+			elapsed += Time.deltaTime;
 			yield return null;
 		}
 		// The loop stops at or past ANIMATION_TIME, so the exact target is set afterwards.

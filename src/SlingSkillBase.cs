@@ -245,9 +245,9 @@ public abstract class SlingSkillBase : MonoBehaviour {
 			return ((StageGimmickBase)target).CreateaDamageOperation(User, damage);
 		}
 
-        int reaAttackPower = attackPower;
+        int realAttackPower = attackPower;
         int realAttrAttackPower = attr_attackpower;
-		DAMAGE_FLAGS flag = DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_REVENGE;
+		DAMAGE_FLAGS damageFlags = DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DISABLE_REVENGE;
 
 		//スキルバリア判定
 		bool isSkillBarrier = false;
@@ -262,16 +262,16 @@ public abstract class SlingSkillBase : MonoBehaviour {
 		if(isSkillBarrier)
 		{
 			Debug.Log("[SkillBarrier:y]Skill is barriered ...");
-			reaAttackPower = 0;
+			realAttackPower = 0;
 			realAttrAttackPower = 0;
 			
-			flag |= DAMAGE_FLAGS.SKILL_BARRIER;
+			damageFlags |= DAMAGE_FLAGS.SKILL_BARRIER;
 		}
 
-        var AttackInfolist = new List<AttackInfo>();
+        var attackInfoList = new List<AttackInfo>();
         // The single-attribute hit is only added when the weapon has both a nonzero attribute
         // power and a real attribute.
-        if (attr_attackpower != 0 && attr != AttackAttributes.MAX_NUM) AttackInfolist.Add(new AttackInfo() { Attack = realAttrAttackPower, Attributes = attr, NoCritical = true, NoComboDamage = true, flag = 1 });
+        if (attr_attackpower != 0 && attr != AttackAttributes.MAX_NUM) attackInfoList.Add(new AttackInfo() { Attack = realAttrAttackPower, Attributes = attr, NoCritical = true, NoComboDamage = true, flag = 1 });
 
 		// Multiple-attribute hits are dropped entirely under a barrier instead of being zeroed.
 		if(multipleAttrs != null && multipleAttrs.Count > 0 && !isSkillBarrier)
@@ -279,21 +279,21 @@ public abstract class SlingSkillBase : MonoBehaviour {
 			foreach(var kv in multipleAttrs)
 			{
 				Debug.Log("[SlingSkillBase:r]" + kv.Value + "  " + kv.Key);
-				AttackInfolist.Add(new AttackInfo() { Attack = kv.Value, Attributes = kv.Key, NoCritical = true, NoComboDamage = true, flag = 1 });
+				attackInfoList.Add(new AttackInfo() { Attack = kv.Value, Attributes = kv.Key, NoCritical = true, NoComboDamage = true, flag = 1 });
 			}
 		}
 
         return User.CreateDamageOperation(target, new AttackInfo()
         {
-            Attack = reaAttackPower,
+            Attack = realAttackPower,
             NoCritical = true,
             NoComboDamage = true,
             flag = 1
         },
-            flag,
+            damageFlags,
             0f,
             0f,
-            AttackInfolist.ToArray());
+            attackInfoList.ToArray());
     }
 	#endregion
 

@@ -185,14 +185,14 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
         if (Singleton<DataTransferManager>.I.CoopMode && Singleton<CoopManager>.I.IsControllablePlayer(Owner.Id))
         {
             GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).Open("None");
-            SlingSkillBase component = Owner.GetComponent<SlingSkillBase>();
-            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).SetLaunchType(component.LaunchType, component.EffectType);
+            SlingSkillBase ownerSkill = Owner.GetComponent<SlingSkillBase>();
+            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).SetLaunchType(ownerSkill.LaunchType, ownerSkill.EffectType);
         }
         else if (!Singleton<DataTransferManager>.I.CoopMode)
         {
             GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).Open("None");
-            SlingSkillBase component2 = Owner.GetComponent<SlingSkillBase>();
-            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).SetLaunchType(component2.LaunchType, component2.EffectType);
+            SlingSkillBase ownerSkill = Owner.GetComponent<SlingSkillBase>();
+            GUIManager.GetMenu<Menu_SkillLaunchHelper>(false).SetLaunchType(ownerSkill.LaunchType, ownerSkill.EffectType);
         }
 
         Owner.StopRigidbody();
@@ -202,11 +202,11 @@ public abstract class SlingSkillStateBase : State_Player_RubberPulling
         // team or life state.
         foreach (var player in Singleton<BattleManager>.I.GetCharacters(GetCharactersPlayerType.Any, GetCharactersTeamType.Any, GetCharactersLifeState.Any))
         {
-            Component[] handler = player.GetComponents(typeof(IGlobalSlingSkillHandler));
-            foreach (var c in handler)
+            Component[] handlers = player.GetComponents(typeof(IGlobalSlingSkillHandler));
+            foreach (var c in handlers)
             {
-                var com = (IGlobalSlingSkillHandler)c;
-                com.OnGlobalSlingSkillStart();
+                var handler = (IGlobalSlingSkillHandler)c;
+                handler.OnGlobalSlingSkillStart();
             }
         }
     }

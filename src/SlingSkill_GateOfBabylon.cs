@@ -360,10 +360,10 @@ public class SlingSkill_GateOfBabylonBase : SlingSkill_Lance
 
     void ShootDagger(Vector3 dir, GameObject bulletobj)
     {
-            UnityRandomLottery eff = new UnityRandomLottery();
+            UnityRandomLottery lottery = new UnityRandomLottery();
             // The cut sound plays on roughly half of the daggers, which keeps rapid volleys from
             // stacking every sound.
-            if (eff.TrueOrNot(50)) {
+            if (lottery.TrueOrNot(50)) {
                     Sounds.I.PlayBattleSE(Sounds.I.BattleSE.Player_AttackCut);
             }
         SlingSkillBullet bullet = bulletobj.GetComponent<SlingSkillBullet>();
@@ -685,14 +685,14 @@ public class SlingSkill_GateOfBabylonBase : SlingSkill_Lance
             // The array holds normal daggers first and extras after them, in slots daggernum to
             // daggernum + extraDaggerNum - 1. It is resized to match the loaded counts.
             dagger = new GameObject[daggernum + extraDaggerNum];
-            UnityEngine.Vector3[] rr = m_parameter.GetVector3ArrayParam("DAGGER_POSITION_RANDOMIZE");
+            UnityEngine.Vector3[] randomizeRanges = m_parameter.GetVector3ArrayParam("DAGGER_POSITION_RANDOMIZE");
             // Each vector's x and y give the min and max random offset for one axis. Fewer than
             // three entries keeps zero offsets.
-            if (rr != null && rr.Length >= 3)
+            if (randomizeRanges != null && randomizeRanges.Length >= 3)
             {
-                xRandomizeRange = rr[0];
-                yRandomizeRange = rr[1];
-                zRandomizeRange = rr[2];
+                xRandomizeRange = randomizeRanges[0];
+                yRandomizeRange = randomizeRanges[1];
+                zRandomizeRange = randomizeRanges[2];
             }
             m_useRandomRotation = m_parameter.GetIntParam("USE_RANDOM_ROTATION") > 0;
         }
@@ -779,10 +779,9 @@ public class SlingSkill_GateOfBabylonBase : SlingSkill_Lance
         if (_pulling && (User.Status.SkillTime > 0 || AllSlingSkillManager.I.IsUsing))
         {
             // SkillBar フィーバー中カットイン
-            float denominator = STRONG_LASER_TIME;
             // Gauge rate is elapsed charge divided by STRONG_LASER_TIME. It passes 1 if charging
             // continues.
-            normalizedGaugeRate = (Time.time - _pullingStartTime) / denominator;
+            normalizedGaugeRate = (Time.time - _pullingStartTime) / STRONG_LASER_TIME;
             UpdateChargeGauge(normalizedGaugeRate, false);
         }
         else if (_pulling && User.Status.SkillTime <= 0 && AllSlingSkillManager.I.IsUsing)
