@@ -543,11 +543,10 @@ public class Menu_Disintegration : EX2D_GUIController {
     // counts as new.
     bool is_new_item = SelectedListItems.Where(c => c.GetComponent<ListItemEquipment>().item.id == itemModel.id).Count() == 0;
 
-    var item = itemModel;
     GameObject go = GameObject.Instantiate(ListItemPrefab, Vector3.zero, Quaternion.identity) as GameObject;
     ListItemEquipment li = go.GetComponent<ListItemEquipment>();
     li.name = "SelectedListItem";
-    li.SetItemData(item, true);
+    li.SetItemData(itemModel, true);
     li.SetNoText();
     li.SetCountText();
     // 消す。enableで制御する方針に
@@ -570,7 +569,7 @@ public class Menu_Disintegration : EX2D_GUIController {
       // SelectedListItems, so it never counts toward totals.
       int index = 0;
       for (int i = 0; i < SelectedListItems.Count; ++i) {
-        if (SelectedListItems[i].GetComponent<ListItemEquipment>().item.id == item.id) {
+        if (SelectedListItems[i].GetComponent<ListItemEquipment>().item.id == itemModel.id) {
           index = i;
           break;
         }
