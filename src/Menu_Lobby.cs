@@ -651,7 +651,7 @@ public class Menu_Lobby : EX2D_GUIController
 			elapsedSeconds = 0f;
 		}
 		// timeoutFlag makes OnTimeout fire only once, even though the timer keeps counting.
-		if (!timeoutFlag && elapsedSeconds > timeoutSeconds)
+		if (!timeoutFlag && elapsedSeconds > 180f)
 		{
 			timeoutFlag = true;
 			OnTimeout();
