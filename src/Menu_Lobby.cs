@@ -690,13 +690,13 @@ public class Menu_Lobby : EX2D_GUIController
 			// either slot.
 			int mainIndex = selectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN);
 			int subIndex = selectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.SUB);
-			Coop_Model_Select selectModel = new Coop_Model_Select(Singleton<CoopManager>.I);
-			selectModel.CharacterIds = new List<int>();
+			Coop_Model_Select coop_Model_Select = new Coop_Model_Select(Singleton<CoopManager>.I);
+			coop_Model_Select.CharacterIds = new List<int>();
 			// Order matters: the receiver treats the first id as MAIN and the second as SUB.
-			selectModel.CharacterIds.Add(mainIndex);
-			selectModel.CharacterIds.Add(subIndex);
-			selectModel.SelectComplete = completed;
-			Singleton<ValnetixWebSocket>.I.Send(selectModel);
+			coop_Model_Select.CharacterIds.Add(mainIndex);
+			coop_Model_Select.CharacterIds.Add(subIndex);
+			coop_Model_Select.SelectComplete = completed;
+			Singleton<ValnetixWebSocket>.I.Send(coop_Model_Select);
 		}
 	}
 
@@ -704,12 +704,12 @@ public class Menu_Lobby : EX2D_GUIController
 	{
 		if (!string.IsNullOrEmpty(Singleton<ValnetixWebSocket>.I.toId))
 		{
-			Coop_Model_Select selectModel = new Coop_Model_Select(Singleton<CoopManager>.I);
-			selectModel.SelectComplete = false;
+			Coop_Model_Select coop_Model_Select = new Coop_Model_Select(Singleton<CoopManager>.I);
+			coop_Model_Select.SelectComplete = false;
 			// An empty id list plus PartnerCancelled tells the partner this player has left.
-			selectModel.PartnerCancelled = true;
-			selectModel.CharacterIds = new List<int>();
-			Singleton<ValnetixWebSocket>.I.Send(selectModel);
+			coop_Model_Select.PartnerCancelled = true;
+			coop_Model_Select.CharacterIds = new List<int>();
+			Singleton<ValnetixWebSocket>.I.Send(coop_Model_Select);
 		}
 	}
 
