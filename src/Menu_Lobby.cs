@@ -294,10 +294,10 @@ public class Menu_Lobby : EX2D_GUIController
 	{
 		// Checks only the three partner UIPlayers, so the battle request waits on the partner's
 		// models alone.
-		UIPlayer[] partnerPlayers = GetUIPlayers(false);
-		foreach (UIPlayer partnerPlayer in partnerPlayers)
+		UIPlayer[] array = GetUIPlayers(false);
+		foreach (UIPlayer uIPlayer in array)
 		{
-			if (!assetLoadCompletionDictionary.ContainsKey(partnerPlayer) || !assetLoadCompletionDictionary[partnerPlayer])
+			if (!assetLoadCompletionDictionary.ContainsKey(uIPlayer) || !assetLoadCompletionDictionary[uIPlayer])
 			{
 				return false;
 			}
@@ -352,35 +352,35 @@ public class Menu_Lobby : EX2D_GUIController
 
 	private void UpdateCharacterWindow(LobbyRegularSelectWindow selectWindow, QuestFriendModel friendModel, List<CharaModel> charaModels, List<LOBBY_CHARACTER_SELECT_STATUS> selectStatuses, bool isPlayer, bool withAnimation)
 	{
-		UIPlayer[] slotPlayers = GetUIPlayers(isPlayer);
-		for (int i = 0; i < slotPlayers.Length; i++)
+		UIPlayer[] array = GetUIPlayers(isPlayer);
+		for (int i = 0; i < array.Length; i++)
 		{
-			UIPlayer slotPlayer = slotPlayers[i];
+			UIPlayer uIPlayer = array[i];
 			// Slots that are already loaded skip the reload, so calling this again after a
 			// rotation does not download twice.
-			if (assetLoadCompletionDictionary.ContainsKey(slotPlayer) && assetLoadCompletionDictionary[slotPlayer])
+			if (assetLoadCompletionDictionary.ContainsKey(uIPlayer) && assetLoadCompletionDictionary[uIPlayer])
 			{
 				selectWindow.EnableLoadingIndicator(i, false);
 				continue;
 			}
 			selectWindow.EnableLoadingIndicator(i, true);
-			CharacterGenerator generator = slotPlayer.gameObject.GetComponentInChildren<CharacterGenerator>();
+			CharacterGenerator componentInChildren = uIPlayer.gameObject.GetComponentInChildren<CharacterGenerator>();
 			// The generator is reset before reuse because the same UIPlayer objects are shared by
 			// both orientation windows.
-			generator.Reset();
+			componentInChildren.Reset();
 			// A per-iteration copy is needed because the callback runs later; capturing i would
 			// see its final value.
 			int ii = i;
-			slotPlayer.InitWithDownLoadAsset(charaModels[i], (LayerMaskDef)base.gameObject.layer, delegate
+			uIPlayer.InitWithDownLoadAsset(charaModels[i], (LayerMaskDef)base.gameObject.layer, delegate
 			{
-				slotPlayers[ii].gameObject.AddComponent<MaskedObject>();
+				array[ii].gameObject.AddComponent<MaskedObject>();
 				selectWindow.EnableLoadingIndicator(ii, false);
-				assetLoadCompletionDictionary[slotPlayers[ii]] = true;
+				assetLoadCompletionDictionary[array[ii]] = true;
 			});
 		}
 		// Selected models from both sides are passed so the window can show the field synergy for
 		// the current picks.
-		selectWindow.SetCharaModels(charaModels, GetSelectedCharas(), slotPlayers, lastFieldSynergy);
+		selectWindow.SetCharaModels(charaModels, GetSelectedCharas(), array, lastFieldSynergy);
 		SetCharacterWindowParameters(selectWindow, friendModel, selectStatuses, isPlayer, withAnimation);
 	}
 
@@ -392,13 +392,13 @@ public class Menu_Lobby : EX2D_GUIController
 		UpdateFieldSynergyStatus(fieldSynergy);
 		if (playerCharaModels != null && playerCharaModels.Count > 0)
 		{
-			UIPlayer[] myPlayers = GetUIPlayers(true);
-			playerRegularSelectWindow.SetCharaModels(playerCharaModels, GetSelectedCharas(), myPlayers, lastFieldSynergy);
+			UIPlayer[] uIPlayers = GetUIPlayers(true);
+			playerRegularSelectWindow.SetCharaModels(playerCharaModels, GetSelectedCharas(), uIPlayers, lastFieldSynergy);
 		}
 		if (partnerCharaModels != null && partnerCharaModels.Count > 0)
 		{
-			UIPlayer[] partnerPlayers = GetUIPlayers(false);
-			partnerRegularSelectWindow.SetCharaModels(partnerCharaModels, GetSelectedCharas(), partnerPlayers, lastFieldSynergy);
+			UIPlayer[] uIPlayers2 = GetUIPlayers(false);
+			partnerRegularSelectWindow.SetCharaModels(partnerCharaModels, GetSelectedCharas(), uIPlayers2, lastFieldSynergy);
 		}
 	}
 
@@ -688,13 +688,13 @@ public class Menu_Lobby : EX2D_GUIController
 		{
 			// FindIndex gives -1 for a role that is not picked, so the partner can receive -1 in
 			// either slot.
-			int mainIndex = selectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN);
-			int subIndex = selectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.SUB);
+			int idx1 = selectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN);
+			int idx2 = selectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.SUB);
 			Coop_Model_Select coop_Model_Select = new Coop_Model_Select(Singleton<CoopManager>.I);
 			coop_Model_Select.CharacterIds = new List<int>();
 			// Order matters: the receiver treats the first id as MAIN and the second as SUB.
-			coop_Model_Select.CharacterIds.Add(mainIndex);
-			coop_Model_Select.CharacterIds.Add(subIndex);
+			coop_Model_Select.CharacterIds.Add(idx1);
+			coop_Model_Select.CharacterIds.Add(idx2);
 			coop_Model_Select.SelectComplete = completed;
 			Singleton<ValnetixWebSocket>.I.Send(coop_Model_Select);
 		}
@@ -735,10 +735,10 @@ public class Menu_Lobby : EX2D_GUIController
 		{
 			return;
 		}
-		LOBBY_CHARACTER_SELECT_STATUS pressedStatus = m_PlayerCharacterSelectionStatuses[index];
+		LOBBY_CHARACTER_SELECT_STATUS lOBBY_CHARACTER_SELECT_STATUS = m_PlayerCharacterSelectionStatuses[index];
 		// Counts the slots that hold MAIN or SUB. Example: [MAIN, NON, SUB] gives 2.
-		int pickCount = m_PlayerCharacterSelectionStatuses.FindAll((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN || e == LOBBY_CHARACTER_SELECT_STATUS.SUB).Count;
-		switch (pickCount)
+		int num = m_PlayerCharacterSelectionStatuses.FindAll((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN || e == LOBBY_CHARACTER_SELECT_STATUS.SUB).Count;
+		switch (num)
 		{
 		case 0:
 			// The first pick always becomes MAIN.
@@ -747,11 +747,11 @@ public class Menu_Lobby : EX2D_GUIController
 		case 1:
 			// With one pick, a free slot becomes SUB and pressing the MAIN slot clears it; at this
 			// count the one pick is always MAIN.
-			if (pressedStatus == LOBBY_CHARACTER_SELECT_STATUS.NON_SELECT)
+			if (lOBBY_CHARACTER_SELECT_STATUS == LOBBY_CHARACTER_SELECT_STATUS.NON_SELECT)
 			{
 				m_PlayerCharacterSelectionStatuses[index] = LOBBY_CHARACTER_SELECT_STATUS.SUB;
 			}
-			else if (pressedStatus == LOBBY_CHARACTER_SELECT_STATUS.MAIN)
+			else if (lOBBY_CHARACTER_SELECT_STATUS == LOBBY_CHARACTER_SELECT_STATUS.MAIN)
 			{
 				m_PlayerCharacterSelectionStatuses[index] = LOBBY_CHARACTER_SELECT_STATUS.NON_SELECT;
 			}
@@ -760,18 +760,18 @@ public class Menu_Lobby : EX2D_GUIController
 		{
 			// With both picked, a new slot takes SUB from the old one. Clearing MAIN promotes SUB
 			// to MAIN. Example: [MAIN, SUB, NON] and pressing 0 gives [NON, MAIN, NON].
-			int subIndex = m_PlayerCharacterSelectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.SUB);
-			if (pressedStatus == LOBBY_CHARACTER_SELECT_STATUS.NON_SELECT)
+			int num2 = m_PlayerCharacterSelectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.SUB);
+			if (lOBBY_CHARACTER_SELECT_STATUS == LOBBY_CHARACTER_SELECT_STATUS.NON_SELECT)
 			{
 				m_PlayerCharacterSelectionStatuses[index] = LOBBY_CHARACTER_SELECT_STATUS.SUB;
-				m_PlayerCharacterSelectionStatuses[subIndex] = LOBBY_CHARACTER_SELECT_STATUS.NON_SELECT;
+				m_PlayerCharacterSelectionStatuses[num2] = LOBBY_CHARACTER_SELECT_STATUS.NON_SELECT;
 			}
-			else if (pressedStatus == LOBBY_CHARACTER_SELECT_STATUS.MAIN)
+			else if (lOBBY_CHARACTER_SELECT_STATUS == LOBBY_CHARACTER_SELECT_STATUS.MAIN)
 			{
 				m_PlayerCharacterSelectionStatuses[index] = LOBBY_CHARACTER_SELECT_STATUS.NON_SELECT;
-				m_PlayerCharacterSelectionStatuses[subIndex] = LOBBY_CHARACTER_SELECT_STATUS.MAIN;
+				m_PlayerCharacterSelectionStatuses[num2] = LOBBY_CHARACTER_SELECT_STATUS.MAIN;
 			}
-			else if (pressedStatus == LOBBY_CHARACTER_SELECT_STATUS.SUB)
+			else if (lOBBY_CHARACTER_SELECT_STATUS == LOBBY_CHARACTER_SELECT_STATUS.SUB)
 			{
 				m_PlayerCharacterSelectionStatuses[index] = LOBBY_CHARACTER_SELECT_STATUS.NON_SELECT;
 			}
@@ -782,10 +782,10 @@ public class Menu_Lobby : EX2D_GUIController
 		RelaySelectedData(m_PlayerCharacterSelectionStatuses, false);
 		playerRegularSelectWindow.SetSelection(m_PlayerCharacterSelectionStatuses);
 		UpdateAllChara();
-		int newPickCount = m_PlayerCharacterSelectionStatuses.FindAll((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN || e == LOBBY_CHARACTER_SELECT_STATUS.SUB).Count;
+		int num3 = m_PlayerCharacterSelectionStatuses.FindAll((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN || e == LOBBY_CHARACTER_SELECT_STATUS.SUB).Count;
 		// Ready is allowed only with exactly MAIN and SUB set, as the rules above never allow more
 		// than two picks.
-		bool enable = newPickCount >= 2;
+		bool enable = num3 >= 2;
 		m_ButtonReady.Enable(enable);
 		m_ButtonReady.SetGrayScale(!enable);
 	}
@@ -923,16 +923,16 @@ public class Menu_Lobby : EX2D_GUIController
 	private void OnButtonReadyYesPressed()
 	{
 		List<int> list = new List<int>();
-		int mainIndex = m_PlayerCharacterSelectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN);
-		int subIndex = m_PlayerCharacterSelectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.SUB);
+		int num = m_PlayerCharacterSelectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.MAIN);
+		int num2 = m_PlayerCharacterSelectionStatuses.FindIndex((LOBBY_CHARACTER_SELECT_STATUS e) => e == LOBBY_CHARACTER_SELECT_STATUS.SUB);
 		// Both roles must be set; a missing one shows an error and leaves the state as it was.
-		if (mainIndex < 0 || subIndex < 0)
+		if (num < 0 || num2 < 0)
 		{
 			OpenNotSelectCompletedDialog();
 			return;
 		}
-		list.Add(mainIndex);
-		list.Add(subIndex);
+		list.Add(num);
+		list.Add(num2);
 		Singleton<CoopManager>.I.MySelected = true;
 		Singleton<CoopManager>.I.MySelectedIndexes = list;
 		PlayerReady = true;
@@ -972,10 +972,10 @@ public class Menu_Lobby : EX2D_GUIController
 
 	private void OnButtonInvitePressed<T>() where T : SNS.SNSPostBase, new()
 	{
-		string invitationFormat = GameString.GetString(Message.Common_msg.COOP_INVITATION_BODY);
-		string storeUrl = GameString.GetString(Message.Common_msg.PUB_STORE_URL_ANDROID);
+		string @string = GameString.GetString(Message.Common_msg.COOP_INVITATION_BODY);
+		string string2 = GameString.GetString(Message.Common_msg.PUB_STORE_URL_ANDROID);
 		// Slot 0 of the invitation body is the lobby invitation URL and slot 1 is the store URL.
-		string message = string.Format(invitationFormat, m_UserLobby.invitationUrl, storeUrl);
+		string message = string.Format(@string, m_UserLobby.invitationUrl, string2);
 		T val = new T();
 		val.invitationMode = SNS.INVITATION_MODE.COOP;
 		val.invitationURL = m_UserLobby.invitationUrl;
@@ -1147,23 +1147,23 @@ public class Menu_Lobby : EX2D_GUIController
 	public void CaptureCharacter(Action oncomplete)
 	{
 		List<GameObject> list = new List<GameObject>();
-		UIPlayer[] myPlayers = GetUIPlayers(true);
-		UIPlayer[] partnerPlayers = GetUIPlayers(false);
+		UIPlayer[] uIPlayers = GetUIPlayers(true);
+		UIPlayer[] uIPlayers2 = GetUIPlayers(false);
 		if (m_IsHost)
 		{
 			// The order is host MAIN, guest MAIN, host SUB, guest SUB, so both clients capture the
 			// same order from their own side.
-			list.Add(myPlayers[Singleton<CoopManager>.I.MySelectedIndexes[0]].gameObject);
-			list.Add(partnerPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[0]].gameObject);
-			list.Add(myPlayers[Singleton<CoopManager>.I.MySelectedIndexes[1]].gameObject);
-			list.Add(partnerPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[1]].gameObject);
+			list.Add(uIPlayers[Singleton<CoopManager>.I.MySelectedIndexes[0]].gameObject);
+			list.Add(uIPlayers2[Singleton<CoopManager>.I.PartnerSelectedIndexes[0]].gameObject);
+			list.Add(uIPlayers[Singleton<CoopManager>.I.MySelectedIndexes[1]].gameObject);
+			list.Add(uIPlayers2[Singleton<CoopManager>.I.PartnerSelectedIndexes[1]].gameObject);
 		}
 		else
 		{
-			list.Add(partnerPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[0]].gameObject);
-			list.Add(myPlayers[Singleton<CoopManager>.I.MySelectedIndexes[0]].gameObject);
-			list.Add(partnerPlayers[Singleton<CoopManager>.I.PartnerSelectedIndexes[1]].gameObject);
-			list.Add(myPlayers[Singleton<CoopManager>.I.MySelectedIndexes[1]].gameObject);
+			list.Add(uIPlayers2[Singleton<CoopManager>.I.PartnerSelectedIndexes[0]].gameObject);
+			list.Add(uIPlayers[Singleton<CoopManager>.I.MySelectedIndexes[0]].gameObject);
+			list.Add(uIPlayers2[Singleton<CoopManager>.I.PartnerSelectedIndexes[1]].gameObject);
+			list.Add(uIPlayers[Singleton<CoopManager>.I.MySelectedIndexes[1]].gameObject);
 		}
 		// The lobby's scale is reset, and each model's local scale is set to the reciprocal of its
 		// world scale. Example: a world scale of 2 gives 0.5, which brings it back to 1.
