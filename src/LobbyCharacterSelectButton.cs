@@ -109,14 +109,14 @@ public class LobbyCharacterSelectButton : MonoBehaviour
     uiPlayer.CacheTrans.localScale = Vector3.one;
     // Passive-skill stats use the other selected characters. squadFlag tells whether this
     // character is one of them.
-    CharaModel[] otherCharas = selectedCharas.FindAll((Predicate<CharaModel>) (x => x.charaId != charaModel.charaId)).ToArray();
+    CharaModel[] array = selectedCharas.FindAll((Predicate<CharaModel>) (x => x.charaId != charaModel.charaId)).ToArray();
     bool squadFlag = selectedCharas.Exists((Predicate<CharaModel>) (x => x.charaId == charaModel.charaId));
     this.atkIconText.SetIconIndex(StatusIconIndex.ATK);
-		this.atkIconText.SetText(charaModel.GetAtkIncludingPassiveSkill(otherCharas, squadFlag).ToString(), false);
+		this.atkIconText.SetText(charaModel.GetAtkIncludingPassiveSkill(array, squadFlag).ToString(), false);
     this.hpIconText.SetIconIndex(StatusIconIndex.HP);
-		this.hpIconText.SetText(charaModel.GetHpIncludingPassiveSkill(otherCharas, squadFlag).ToString(), false);
+		this.hpIconText.SetText(charaModel.GetHpIncludingPassiveSkill(array, squadFlag).ToString(), false);
     this.defIconText.SetIconIndex(StatusIconIndex.DEF);
-		this.defIconText.SetText(charaModel.GetDefIncludingPassiveSkill(otherCharas, squadFlag).ToString(), false);
+		this.defIconText.SetText(charaModel.GetDefIncludingPassiveSkill(array, squadFlag).ToString(), false);
     this.weaponSynergyText.SetSynergyInfo(EQUIPMENT_TYPE.WEAPON, charaModel.weapon.material, fieldSynergy);
     this.headSynergyText.SetSynergyInfo(EQUIPMENT_TYPE.HEAD, charaModel.head.material, fieldSynergy);
     this.bodySynergyText.SetSynergyInfo(EQUIPMENT_TYPE.BODY, charaModel.body.material, fieldSynergy);
@@ -139,11 +139,11 @@ public class LobbyCharacterSelectButton : MonoBehaviour
   public void SetSelected(LOBBY_CHARACTER_SELECT_STATUS selectionStatus)
   {
     // MAIN shows marker one and SUB shows marker two. Any other status hides all the markers.
-    bool isMain = selectionStatus == LOBBY_CHARACTER_SELECT_STATUS.MAIN;
-    bool isSub = selectionStatus == LOBBY_CHARACTER_SELECT_STATUS.SUB;
-    this.selectedMarker.gameObject.SetActive(isMain || isSub);
-    this.selectionNumberOne.gameObject.SetActive(isMain);
-    this.selectionNumberTwo.gameObject.SetActive(isSub);
+    bool flag1 = selectionStatus == LOBBY_CHARACTER_SELECT_STATUS.MAIN;
+    bool flag2 = selectionStatus == LOBBY_CHARACTER_SELECT_STATUS.SUB;
+    this.selectedMarker.gameObject.SetActive(flag1 || flag2);
+    this.selectionNumberOne.gameObject.SetActive(flag1);
+    this.selectionNumberTwo.gameObject.SetActive(flag2);
   }
 
   public UIPlayer GetUIPlayer()
@@ -157,8 +157,8 @@ public class LobbyCharacterSelectButton : MonoBehaviour
       return;
     // The stats and the synergy indicators take turns. The cosine period is 2π / 1.5, about 4.2 s,
     // so each one shows for about 2.1 s.
-    float wave = Mathf.Cos(Time.timeSinceLevelLoad * 1.5f);
-    this.parameterPart.SetActive(0.0 <= (double) wave);
-    this.fieldSynergyPart.SetActive(0.0 > (double) wave);
+    float num = Mathf.Cos(Time.timeSinceLevelLoad * 1.5f);
+    this.parameterPart.SetActive(0.0 <= (double) num);
+    this.fieldSynergyPart.SetActive(0.0 > (double) num);
   }
 }
