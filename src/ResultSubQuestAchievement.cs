@@ -49,17 +49,17 @@ public class ResultSubQuestAchievement : MonoBehaviour {
 
 		// True only when every sub quest is complete. An empty list also gives true, so the row is
 		// greyed out.
-		var allSubQuestsComplete = true;
+		var achievementMaterializeCount = true;
 		foreach( var item in subInfo ){
 			if( !item.IsComplete ){
-				allSubQuestsComplete = false;		//once failed
+				achievementMaterializeCount = false;		//once failed
 				break;
 			}
 		}
-		var textColor = allSubQuestsComplete ? GetGreyOutColor() : Color.white;
-		m_AchievementText.color	= textColor;
+		var state = achievementMaterializeCount ? GetGreyOutColor() : Color.white;
+		m_AchievementText.color	= state;
 
-		SetupImage( model, allSubQuestsComplete );
+		SetupImage( model, achievementMaterializeCount );
 
 		//achievementComplete -------------------
 		bool achievementComplete = true;
@@ -149,20 +149,20 @@ public class ResultSubQuestAchievement : MonoBehaviour {
 	public void CreateCompleteEffectAnimation(){
 		if( m_EffectParenet == null ) return;
 
-		var effect = Instantiate( m_CompleteEffectObj ) as GameObject;
-		effect.transform.parent = m_EffectParenet;
+		var obj = Instantiate( m_CompleteEffectObj ) as GameObject;
+		obj.transform.parent = m_EffectParenet;
 		// The effect is placed at local (1,1,1) under the effect parent, not at its origin.
-		effect.transform.localPosition = Vector3.one;
-		effect.SetLayer( m_EffectParenet.gameObject.layer );
+		obj.transform.localPosition = Vector3.one;
+		obj.SetLayer( m_EffectParenet.gameObject.layer );
 	}
 
 	void CreateCompletedEffect(){
 		if( m_EffectParenet == null ) return;
 
-		var effect = Instantiate( m_NormalEffectObj ) as GameObject;
-		effect.transform.parent = m_EffectParenet;
-		effect.transform.localPosition = Vector3.one;
-		effect.SetLayer( m_EffectParenet.gameObject.layer );
+		var obj = Instantiate( m_NormalEffectObj ) as GameObject;
+		obj.transform.parent = m_EffectParenet;
+		obj.transform.localPosition = Vector3.one;
+		obj.SetLayer( m_EffectParenet.gameObject.layer );
 	}
 
 }
