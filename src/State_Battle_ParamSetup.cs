@@ -697,8 +697,7 @@ public class State_Battle_ParamSetup : State<BattleManager>
             
             foreach (var monster in phase.GetMonsterList())
             {
-                var type1 = StageObjectResourceProvider.GetCharacterResource((int)monster.Monster).characterType;
-                switch (type1)
+                switch (StageObjectResourceProvider.GetCharacterResource((int)monster.Monster).characterType)
                 {
                     case CharacterType.Human:
                     case CharacterType.UndeadKnight:
