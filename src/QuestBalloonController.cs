@@ -292,15 +292,15 @@ public class QuestBalloonController : MonoBehaviour
         // sequence.
         m_AnimationHash = cells[cells.Count - 1];
 
-        cells.ForEach(delegate(GameObject obj)
+        cells.ForEach(delegate(GameObject cell)
         {
             switch (mode)
             {
                 case "ScaleIn":
-                    obj.transform.localScale = new Vector3(0, 0, 1);
+                    cell.transform.localScale = new Vector3(0, 0, 1);
                     ++cnt;
                     iTween.ScaleTo(
-                        obj,
+                        cell,
                         iTween.Hash(
                             "x", 1f,
                             "y", 1f,
@@ -308,7 +308,7 @@ public class QuestBalloonController : MonoBehaviour
                             "delay", cnt * 0.05f,
                             "oncomplete", (Action)delegate()
                             {
-                                if (m_AnimationHash.Equals(obj))
+                                if (m_AnimationHash.Equals(cell))
                                 {
 						        	if(callback != null)
 						        	{

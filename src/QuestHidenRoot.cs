@@ -96,11 +96,11 @@ public class QuestHidenRoot : MonoBehaviour
 
                 if (m_PieceList.TryGetValue(key, out roots))
                 {
-                    roots.ForEach(delegate(GameObject obj)
+                    roots.ForEach(delegate(GameObject piece)
                     {
-                        if (obj != null)
+                        if (piece != null)
                         {
-                            Destroy(obj);
+                            Destroy(piece);
                         }
                     });
                 }
@@ -252,10 +252,10 @@ public class QuestHidenRoot : MonoBehaviour
 
 		// Pieces reveal one after another, each m_OpenSpanSec later than the last: the third
 		// starts 0.2 s in.
-		roots.ForEach(delegate(GameObject obj)
+		roots.ForEach(delegate(GameObject piece)
 		{
-            Transform quad = obj.transform.FindChild("Quad");
-            Transform quad_road = obj.transform.FindChild("Quad_road");
+            Transform quad = piece.transform.FindChild("Quad");
+            Transform quad_road = piece.transform.FindChild("Quad_road");
             Renderer quad_rndr = null;
 
             if (quad != null)
@@ -290,7 +290,7 @@ public class QuestHidenRoot : MonoBehaviour
             else
             {
                 iTween.ValueTo(
-                    obj,
+                    piece,
                     iTween.Hash(
                         "from", 0f,
                         "to", 1f,
@@ -306,7 +306,7 @@ public class QuestHidenRoot : MonoBehaviour
                                 {
                                     particle.SetActive(true);
                                     Transform particleTrans = particle.transform;
-                                    particleTrans.parent = obj.transform;
+                                    particleTrans.parent = piece.transform;
                                     particleTrans.localPosition = Vector3.zero;
                                 }
                             }
