@@ -107,7 +107,7 @@ public class YourTurn : MonoBehaviour
             this.yourTurnAnimation.Play("start");
 
             yourTurnTween.Set("Right" + tweenSuffix);
-            yourTurnTween.PlayTween("Center" + tweenSuffix, delegate(GameObject i)
+            yourTurnTween.PlayTween("Center" + tweenSuffix, delegate(GameObject obj)
             {
                 // Once the banner reaches the center it holds for 1.65 seconds before the end clip
                 // starts.
