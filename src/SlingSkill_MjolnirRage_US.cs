@@ -368,15 +368,15 @@ public class SlingSkill_MjolnirRage_US : SlingSkill_PoursSword
     {
         // Spreads the bullets evenly around the vertical axis: 5 bullets sit 72 degrees apart, at
         // 0, 72, 144, 216 and 288.
-        float dir = 360f / BulletCount;
-		float direction = 0;
+        float angleStep = 360f / BulletCount;
+		float angle = 0;
 
         for(int count = 0; count < BulletCount; count++)
         {
-            Quaternion newdir = Quaternion.AngleAxis(direction, Vector3.up);
+            Quaternion newdir = Quaternion.AngleAxis(angle, Vector3.up);
             StartCoroutine(CreateBullet(startPos, newdir));
 
-            direction += dir;
+            angle += angleStep;
         }
     }
 
