@@ -46,11 +46,11 @@ public class FaceStatus : MonoBehaviour
 
     private string CalcLeftTime(int refreshAt, int interval)
     {
-        int src = LocalCacheManager.I.ServerDate.CurrentUnixTime();
+        int now = LocalCacheManager.I.ServerDate.CurrentUnixTime();
         // The time left until the next recovery tick. For example, with an interval of 300,
         // refreshAt 1000 and a current time of 1130: 300 - 130 = 170, which displays as "02:50".
         // An interval of zero would divide by zero.
-        int diff = interval - ((src - refreshAt) % interval);
+        int diff = interval - ((now - refreshAt) % interval);
         int min = diff / 60;
         int sec = diff % 60;
         string time_str = String.Format("{0:00}:{1:00}", min, sec);
