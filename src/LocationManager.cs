@@ -152,9 +152,9 @@ public class LocationManager : Singleton<LocationManager>
 	/// on the current culture and number formatting.
 	/// </summary>
 	public string GenerateLocationDataHash() {
-		string str = Latitude.ToString()+Longitude.ToString();			
+		string hashInput = Latitude.ToString()+Longitude.ToString();			
 
-		return MD5.GenerateHash(str);
+		return MD5.GenerateHash(hashInput);
 	}
 
 	/// <summary>
