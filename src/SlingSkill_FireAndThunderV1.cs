@@ -226,9 +226,9 @@ public class SlingSkill_FireAndThunderV1 : SlingSkillBase {
 
     public Dictionary<AttackAttributes, float> ChargeMultipleAttributesAttackPowers()
     {
-        Dictionary<AttackAttributes, float> dic = GetMultipleAttributesAttackPowers();
+        Dictionary<AttackAttributes, float> attrPowers = GetMultipleAttributesAttackPowers();
         Dictionary<AttackAttributes, float> chargeDic = new Dictionary<AttackAttributes, float>();
-        foreach (KeyValuePair<AttackAttributes, float> pair in dic)
+        foreach (KeyValuePair<AttackAttributes, float> pair in attrPowers)
         {
             // Each attribute power is scaled by the same ChargeRate as the base attack power.
             float attrPower = pair.Value * ChargeRate;
