@@ -21,7 +21,7 @@ public class AttackUPRequiredCurrentHPPassiveSkill : PassiveSkillBase
 
     public override void Apply(Player target, SkillModel skill)
     {
-        rate = (float)skill.rate2 / 100f;
+        rate = skill.rate2 / 100f;
         damageMultiplier = (float)skill.rate / 100f;
     }
 }

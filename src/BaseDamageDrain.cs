@@ -22,7 +22,7 @@ public class BaseDamageDrain : MonoBehaviour, ICharacterAttackHandler
 		}
 
 		// Only the non-combo part heals and floors toward zero, e.g. (120 - 20) * 0.15 = 15.
-		int recoverValue = Mathf.FloorToInt((float)(finalDamage-comboDamage) * this.recoveryPerDamage);
+		int recoverValue = Mathf.FloorToInt((finalDamage-comboDamage) * this.recoveryPerDamage);
 		if (recoverValue <= 0)
 		{
 			return;

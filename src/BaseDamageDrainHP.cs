@@ -18,7 +18,7 @@ public class BaseDamageDrainHP : MonoBehaviour, ICharacterAttackHandler
         }
 
         // Floored per hit, so small hits with a low rate heal nothing: 5 * 0.15 = 0.75 gives 0.
-        int recoverValue = Mathf.FloorToInt((float)(finalDamage - comboDamage) * this.recoveryPerDamage);
+        int recoverValue = Mathf.FloorToInt((finalDamage - comboDamage) * this.recoveryPerDamage);
         if (recoverValue <= 0)
         {
             return;

@@ -469,7 +469,7 @@ public class BladeAttackState : WeaponAttackState
 		float levelMagni = 0.1f;
 		float maxSpeedRatio = 10;
 		Player lPlayer = Owner as Player;
-		float lComboNum = (float)lPlayer.ComboCounter.ComboCount;
+		float lComboNum = lPlayer.ComboCounter.ComboCount;
 		// The ratio grows 0.1 per combo hit above 1 and is capped at 10. For example, 20 hits
 		// gives 3, and the first launch tween takes 0.6 / 3 = 0.2 s.
 		float lComboSub = (float)lComboNum * levelMagni + 1;

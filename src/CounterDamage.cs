@@ -45,7 +45,7 @@ public class CounterDamage : MonoBehaviour, ICharacterDamageHandler
         operation.AttackAttributes = AttackAttributes.Counter;
         operation.Attacker = target;
         // rate is a percentage: 200 damage at rate 30 returns round(60) = 60.
-        operation.Damage = Mathf.RoundToInt((float)damage * rate/100);
+        operation.Damage = Mathf.RoundToInt(damage * rate/100);
         // The counter can reduce the attacker but never kill it.
         operation.DamageFlags = DAMAGE_FLAGS.DONT_DIE;
         operation.KnockBackParameter = new KnockBackParameter();

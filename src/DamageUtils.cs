@@ -113,8 +113,8 @@ public static class DamageUtils
 		// DamageCutMultiplier only takes effect when a final multiplier is given.
 		if (attackInfo.FinalDamageMultiplier.HasValue)
 		{
-			damageResult.BaseDamage = System.Convert.ToInt64((double)damageResult.BaseDamage * attackInfo.FinalDamageMultiplier.Value * defender.DamageCutMultiplier);
-			damageResult.ComboDamage = System.Convert.ToInt64((double)damageResult.ComboDamage * attackInfo.FinalDamageMultiplier.Value * defender.DamageCutMultiplier);
+			damageResult.BaseDamage = System.Convert.ToInt64(damageResult.BaseDamage * attackInfo.FinalDamageMultiplier.Value * defender.DamageCutMultiplier);
+			damageResult.ComboDamage = System.Convert.ToInt64(damageResult.ComboDamage * attackInfo.FinalDamageMultiplier.Value * defender.DamageCutMultiplier);
 		}
 		damageResult.IsCritical = isCritical;
 		return damageResult;

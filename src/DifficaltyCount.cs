@@ -36,7 +36,7 @@ public class DifficaltyCount : MonoBehaviour
 		this.m_LastDifficult = -1;
 		if (this.m_RateSpriteBase != null)
 		{
-			this.m_SpriteWidth = (float)this.m_RateSpriteBase.width;
+			this.m_SpriteWidth = this.m_RateSpriteBase.width;
 		}
 		if (this.m_RateLocator != null)
 		{
@@ -81,7 +81,7 @@ public class DifficaltyCount : MonoBehaviour
 			rateSprite.parent = this.m_RateLocator;
 			// Each copy is placed one step further right, the step being width plus margin times
 			// scale.x; for example width 20, margin 4 and scale 1 give x = 0, 24, 48.
-			rateSprite.localPosition = Vector3.right * (this.m_SpriteWidth + this.m_SpriteMargin) * (float)this.m_RateSpriteList.Count * this.m_RateSpriteBase.scale.x;
+			rateSprite.localPosition = Vector3.right * (this.m_SpriteWidth + this.m_SpriteMargin) * this.m_RateSpriteList.Count * this.m_RateSpriteBase.scale.x;
 			this.m_RateSpriteList.Add(rateSprite);
 		}
 		this.m_RateSpriteBase.gameObject.SetActive(false);
@@ -91,7 +91,7 @@ public class DifficaltyCount : MonoBehaviour
 			float bgGapX = Mathf.Abs(localPosition.x - this.m_RateLocator.transform.localPosition.x);
 			// Keeps the gap between background and locator on both sides, converted to sprite
 			// units by dividing by scale.x, plus one step per star.
-			this.m_Bg.width = bgGapX * 2f / this.m_RateSpriteBase.scale.x + (this.m_SpriteWidth + this.m_SpriteMargin) * (float)this.m_RateSpriteList.Count;
+			this.m_Bg.width = bgGapX * 2f / this.m_RateSpriteBase.scale.x + (this.m_SpriteWidth + this.m_SpriteMargin) * this.m_RateSpriteList.Count;
 			this.m_Bg.Commit();
 		}
 		this.m_RateLocator.localPosition = this.m_LocatorBasePos + Vector3.right * this.m_SpriteMargin / 2f;

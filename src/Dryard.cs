@@ -262,7 +262,7 @@ public class Dryard : Monster, IRestorationHandler
 		if (this.isflower)
 		{
 			this.ResistChanger.AddResist(AttackAttributes.Fire, this.FlowerResistRate());
-			this.Parameter.Atb = Mathf.RoundToInt((float)this.Parameter.GetAtb() * this.FlowerATBRate());
+			this.Parameter.Atb = Mathf.RoundToInt(this.Parameter.GetAtb() * this.FlowerATBRate());
 			SlimeFlower[] slime = this.GetSlime();
 			this.Animation.PlayFlower();
 			this.CacheAnimator.Play(AnimatorHashes.GetHash("FlowerIdle"));
@@ -540,7 +540,7 @@ public class Dryard : Monster, IRestorationHandler
 		{
 			// Parameter 20 is a percentage of skill damage removed; the default 99 leaves 1% of
 			// skill damage.
-			stats.SkillDmgMultiplier = (float)(100 - this.GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
+			stats.SkillDmgMultiplier = (100 - this.GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
 		}
 		return stats;
 	}
@@ -558,7 +558,7 @@ public class Dryard : Monster, IRestorationHandler
 		float hpPercent = base.Status.NormalizedHP * 100f;
 		float percent = 0f;
 		// Integer division drops partial tens of combo.
-		float comboBonus = (float)(this.GetPlayerComboCount() / 10) * 1.5f;
+		float comboBonus = (this.GetPlayerComboCount() / 10) * 1.5f;
 		if (hpPercent < 10f)
 		{
 			percent = 100f;
@@ -629,7 +629,7 @@ public class Dryard : Monster, IRestorationHandler
 	public void FlowerATBUpdate()
 	{
 		// Uses the ATB saved at Init, so repeated calls do not compound the scaling.
-		this.Parameter.Atb = Mathf.RoundToInt((float)this.NormalATB * this.FlowerATBRate());
+		this.Parameter.Atb = Mathf.RoundToInt(this.NormalATB * this.FlowerATBRate());
 		this.SpeedCounter.InitDeltaSpeed();
 		this.IsFlower = true;
 		this.ResistChanger.AddResist(AttackAttributes.Fire, this.FlowerResistRate());
@@ -647,8 +647,8 @@ public class Dryard : Monster, IRestorationHandler
 		double pollenWeight;
 		if (this.isflower)
 		{
-			attackWeight = (double)(50 - playerComboCount / 10);
-			guardWeight = (double)(30 + playerComboCount / 10 / 2);
+			attackWeight = 50 - playerComboCount / 10;
+			guardWeight = 30 + playerComboCount / 10 / 2;
 			if (this.guard)
 			{
 				guardWeight = 0.0;
@@ -657,7 +657,7 @@ public class Dryard : Monster, IRestorationHandler
 		}
 		else
 		{
-			attackWeight = (double)(80 - playerComboCount / 10);
+			attackWeight = 80 - playerComboCount / 10;
 			if (this.guard)
 			{
 				attackWeight = 100.0;
@@ -702,12 +702,12 @@ public class Dryard : Monster, IRestorationHandler
 	/// </summary>
 	public float FlowerRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.FLOWER_RATE) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.FLOWER_RATE) / 100f;
 	}
 
 	public float FlowerATBRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.FLOWER_ATB_RATE) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.FLOWER_ATB_RATE) / 100f;
 	}
 
 	public int CureHP()
@@ -717,27 +717,27 @@ public class Dryard : Monster, IRestorationHandler
 
 	public float RecallRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RECALL_RATE) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RECALL_RATE) / 100f;
 	}
 
 	public float SlimeRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_RATE) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_RATE) / 100f;
 	}
 
 	public float SlimeATBRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_ATB_RATE) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_ATB_RATE) / 100f;
 	}
 
 	public float SlimeFlowerRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_FLOWER_RATE) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_FLOWER_RATE) / 100f;
 	}
 
 	public float SlimeFlowerATBRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_FLOWER_ATB_RATE) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.SLIME_FLOWER_ATB_RATE) / 100f;
 	}
 
 	protected override int ElementRateIndex
@@ -750,32 +750,32 @@ public class Dryard : Monster, IRestorationHandler
 
 	public float WindGuardElementRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.WIND_ELEMENT_RATE) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.WIND_ELEMENT_RATE) / 100f;
 	}
 
 	public float PoisonRate()
 	{
-		return 10f * (float)this.GetParameter(ATTACK_NUMBERS.POISON_RATE, 210) / 100f;
+		return 10f * this.GetParameter(ATTACK_NUMBERS.POISON_RATE, 210) / 100f;
 	}
 
 	public int GuardResistRate()
 	{
 		// Integer math happens before rounding: default 250 gives 25.
-		return Mathf.RoundToInt((float)(10 * this.GetParameter(ATTACK_NUMBERS.GUARD_RESIST_RATE, 250) / 100));
+		return Mathf.RoundToInt(10 * this.GetParameter(ATTACK_NUMBERS.GUARD_RESIST_RATE, 250) / 100);
 	}
 
 	public int FlowerResistRate()
 	{
-		return Mathf.RoundToInt((float)(10 * this.GetParameter(ATTACK_NUMBERS.FLOWER_RESIST_RATE, 250) / 100));
+		return Mathf.RoundToInt(10 * this.GetParameter(ATTACK_NUMBERS.FLOWER_RESIST_RATE, 250) / 100);
 	}
 
 	public float RangeAttackRadius()
 	{
-		return (float)this.GetParameter(ATTACK_NUMBERS.RANGE_ATTACK_RADIUS, 7);
+		return this.GetParameter(ATTACK_NUMBERS.RANGE_ATTACK_RADIUS, 7);
 	}
 
 	public float GuardAttackRadius()
 	{
-		return (float)this.GetParameter(ATTACK_NUMBERS.GUARD_ATTACK_RADIUS, 6);
+		return this.GetParameter(ATTACK_NUMBERS.GUARD_ATTACK_RADIUS, 6);
 	}
 }

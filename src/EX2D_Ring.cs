@@ -192,6 +192,6 @@ public class EX2D_Ring : EX2D_Button
 	{
 		// The rest rotation is DeltaRotation plus index steps along Axis; 360/Count is integer
 		// division and throws when the list is empty.
-		return  Quaternion.Euler(DeltaRotation + (this.Axis * (float)index * (360/m_transforms.Count)))  ;
+		return  Quaternion.Euler(DeltaRotation + (this.Axis * index * (360/m_transforms.Count)))  ;
 	}
 }

@@ -31,7 +31,7 @@ public class EnemyParamDown : MonoBehaviour, ICharacterAttackHandler
             var operation = new ToBeReducedStatusOperation
             {
                 type = (int)param._type,
-                reduceRate = (float)param._reduceRate,
+                reduceRate = param._reduceRate,
                 turnCount = param._turnCount
             };
 

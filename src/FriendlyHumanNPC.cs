@@ -124,7 +124,7 @@ public class FriendlyHumanNPC : HumanEnemy
 		if ( Parameter.moveSpeedBuffValue > 0)
 		{
 			// A move buff is applied only for values above 0.
-			Buff buff = new Buff( (float)Parameter.moveSpeedBuffValue , (int)1 , true , -1 );
+			Buff buff = new Buff( Parameter.moveSpeedBuffValue , 1 , true , -1 );
 			this.Buff.AddBuff( BUFF_TYPE.MOVE , buff );
 		}
 	}

@@ -11,7 +11,7 @@ public class FrogJumpAttackState : State_Character_JumpAttack
     /// <summary>
     /// Attack index 0 selects jump attack power and animation.
     /// </summary>
-    protected override int AttackNumber { get { return (int)Frog.ATTACK_NUMBERS.JUMP_ATTACK; } }
+    protected override int AttackNumber { get { return Frog.ATTACK_NUMBERS.JUMP_ATTACK; } }
 
     /// <summary>
     /// Targets at least 5 units away allow a second jump.

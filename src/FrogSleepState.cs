@@ -275,7 +275,7 @@ public partial class FrogSleepState : State<CharacterBase>, ICharacterStatusObse
         if (_bubble)
         {
             // バブルが残っている場合は回復する
-            Owner.Status.Recover(Mathf.RoundToInt(Owner.GetStats().AttackPowers.ElementAtOrDefault((int)Frog.ATTACK_NUMBERS.SLEEP)), true);
+            Owner.Status.Recover(Mathf.RoundToInt(Owner.GetStats().AttackPowers.ElementAtOrDefault(Frog.ATTACK_NUMBERS.SLEEP)), true);
 
             Owner.Effect.RecoverEffect();
         }

@@ -63,12 +63,12 @@ public class FrogTongueAttackState : State<CharacterBase>
             {
                 var physicalAttack = new AttackInfo
                 {
-                    Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault((int)Frog.ATTACK_NUMBERS.TONGUE_ATTACK),
+                    Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Frog.ATTACK_NUMBERS.TONGUE_ATTACK),
                     Attributes = AttackAttributes.Blow,
                 };
                 var elementAttack = new AttackInfo
                 {
-                    Attack = Owner.GetElementAttackPower((int)Frog.ATTACK_NUMBERS.TONGUE_ATTACK),
+                    Attack = Owner.GetElementAttackPower(Frog.ATTACK_NUMBERS.TONGUE_ATTACK),
                     Attributes = Owner.attributes[0],
                 };
 

@@ -52,8 +52,8 @@ public class GachaBannerListItem : MonoBehaviour
 					Material material = new Material(m_BannerSprite.renderer.sharedMaterial);
 					material.mainTexture = texture;
 					m_BannerSprite.renderer.material = material;
-					m_BannerSprite.width = (float)texture.width;
-					m_BannerSprite.height = (float)texture.height;
+					m_BannerSprite.width = texture.width;
+					m_BannerSprite.height = texture.height;
 					m_BannerSprite.Commit ();
 					var lLocalPos = m_Locator.localPosition;
 					// Places the locator two thirds of the texture height below the origin, e.g. a

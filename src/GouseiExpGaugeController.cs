@@ -27,19 +27,19 @@ public class GouseiExpGaugeController : MonoBehaviour
 
 	public void SetMaxExp(int max)
 	{
-		maxExp = (float)max;
+		maxExp = max;
 	}
 
 	public void SetExpectedExp(int expected)
 	{
-		expectedExp = (float)expected;
+		expectedExp = expected;
 
 		UpdateGauges();
 	}
 
 	public void SetNextExp(int next)
 	{
-		nextExp = (float)next;
+		nextExp = next;
 
 		UpdateGauges();
 	}

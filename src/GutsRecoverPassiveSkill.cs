@@ -10,6 +10,6 @@ public class GutsRecoverPassiveSkill : GutsPassiveSkill
 			gutsAndRecover = target.gameObject.AddComponent<GutsAndRecover>();
 		}
 		// rate2 is a percentage, so 30 becomes 0.3.
-		gutsAndRecover.SetSurviveRate((float)skill.rate2 / 100f);
+		gutsAndRecover.SetSurviveRate(skill.rate2 / 100f);
 	}
 }

@@ -113,10 +113,10 @@ public class IronGiant : Monster, ICharacterDeathHandler, IRestorationHandler
 		{
 			// Only defence is raised by charge here; spell power is raised per cast in
 			// IronGiantMagicState.DealDamage.
-			stats.Defense = stats.Defense * (1 + GetParameter((int)ATTACK_NUMBERS.CHARGE_DEFENCE_POWER, 50) / 100f);
+			stats.Defense = stats.Defense * (1 + GetParameter(ATTACK_NUMBERS.CHARGE_DEFENCE_POWER, 50) / 100f);
 		}
 
-		stats.SkillDmgMultiplier = (100 - GetParameter((int)ATTACK_NUMBERS.SKILL_RESIST, 50)) / 100f;
+		stats.SkillDmgMultiplier = (100 - GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 50)) / 100f;
 
 		return stats;
 	}
@@ -174,7 +174,7 @@ public class IronGiant : Monster, ICharacterDeathHandler, IRestorationHandler
 
     public override int LinkSkillResist
     {
-        get { return GetParameter((int)ATTACK_NUMBERS.BRAVE_SKILL_RATE, 0); }
+        get { return GetParameter(ATTACK_NUMBERS.BRAVE_SKILL_RATE, 0); }
     }
 
     public void OnRestored()
@@ -220,13 +220,13 @@ public class IronGiant : Monster, ICharacterDeathHandler, IRestorationHandler
 		m_nearAttackArea = AIUtil.CreateFanArea(this, false);
 		m_nearAttackArea.CentralAngle = 360;
 		// Parameters are stored in tenths: a default of 80 gives a radius of 8 units.
-		m_nearAttackArea.Radius = GetParameter((int)ATTACK_NUMBERS.SWORD_DISTANCE, 80) / 10f;
+		m_nearAttackArea.Radius = GetParameter(ATTACK_NUMBERS.SWORD_DISTANCE, 80) / 10f;
 		m_nearAttackArea.Color = new Color(1, 0, 0, 0.5f);
 		m_nearAttackArea.Show(false);
 
 		m_swordAtkArea = AIUtil.CreateFanArea(this, false);
-		m_swordAtkArea.CentralAngle = GetParameter((int)ATTACK_NUMBERS.SWORD_RANGE, 120);
-		m_swordAtkArea.Radius = GetParameter((int)ATTACK_NUMBERS.SWORD_DISTANCE, 80) / 10f;
+		m_swordAtkArea.CentralAngle = GetParameter(ATTACK_NUMBERS.SWORD_RANGE, 120);
+		m_swordAtkArea.Radius = GetParameter(ATTACK_NUMBERS.SWORD_DISTANCE, 80) / 10f;
 		m_swordAtkArea.Color = new Color(1, 0, 0, 0.5f);
 		m_swordAtkArea.Hide();
 
@@ -346,6 +346,6 @@ public class IronGiant : Monster, ICharacterDeathHandler, IRestorationHandler
 
     protected override int ElementRateIndex
     {
-        get { return (int) ATTACK_NUMBERS.ELEMENT_RATE; }
+        get { return ATTACK_NUMBERS.ELEMENT_RATE; }
     }
 }

@@ -67,7 +67,7 @@ public class IronGiantAI : MonoBehaviour, ICharacterAI
         var target = players.First();
 		// The melee reach uses the same tenths rule as the sword fan: the default 80 gives 8
 		// units, measured to the nearest friend.
-		if((target.CacheTrans.position - m_owner.CacheTrans.position).magnitude <= m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.SWORD_DISTANCE, 80) / 10f)
+		if((target.CacheTrans.position - m_owner.CacheTrans.position).magnitude <= m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.SWORD_DISTANCE, 80) / 10f)
 		{
 			m_owner.Operator.ExecuteOperations(new IronGiantSwordOperation
 			{
@@ -108,14 +108,14 @@ public class IronGiantAI : MonoBehaviour, ICharacterAI
 				{
 					TargetPoint = target.CacheTrans.position,
 
-					AttackPower = m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.MAGIC_FIRE),
-					ElementAttackPower = m_owner.GetElementAttackPower((int)IronGiant.ATTACK_NUMBERS.MAGIC_FIRE),
-					Range = m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.FIRE_ST_DOWN_RANGE, 30) / 10f,
+					AttackPower = m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.MAGIC_FIRE),
+					ElementAttackPower = m_owner.GetElementAttackPower(IronGiant.ATTACK_NUMBERS.MAGIC_FIRE),
+					Range = m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.FIRE_ST_DOWN_RANGE, 30) / 10f,
 					Element = AttackAttributes.Fire,
 					ReduceType = (REDUCED_PARAM_TYPE)m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.FIRE_ST_DOWN_TYPE, (int)REDUCED_PARAM_TYPE.DEF),
-					ReduceRate = m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.FIRE_ST_DOWN_RATE, 20),
-					ReduceTurn = m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.FIRE_ST_DOWN_TURN, 3),
-					ChargeRate = m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.CHARGE_MAGIC_FIRE_POWER, 50),
+					ReduceRate = m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.FIRE_ST_DOWN_RATE, 20),
+					ReduceTurn = m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.FIRE_ST_DOWN_TURN, 3),
+					ChargeRate = m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.CHARGE_MAGIC_FIRE_POWER, 50),
 
 				};
 				break;
@@ -126,14 +126,14 @@ public class IronGiantAI : MonoBehaviour, ICharacterAI
 				{
 					TargetPoint = target.CacheTrans.position,
 
-					AttackPower = m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.MAGIC_DARK),
-					ElementAttackPower = m_owner.GetElementAttackPower((int)IronGiant.ATTACK_NUMBERS.MAGIC_DARK),
-					Range = m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.DARK_ST_DOWN_RANGE, 30) / 10f,
+					AttackPower = m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.MAGIC_DARK),
+					ElementAttackPower = m_owner.GetElementAttackPower(IronGiant.ATTACK_NUMBERS.MAGIC_DARK),
+					Range = m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.DARK_ST_DOWN_RANGE, 30) / 10f,
 					Element = AttackAttributes.Dark,
 					ReduceType = (REDUCED_PARAM_TYPE)m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.DARK_ST_DOWN_TYPE, (int)REDUCED_PARAM_TYPE.MAGIC),
-					ReduceRate = m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.DARK_ST_DOWN_RATE, 20),
-					ReduceTurn = m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.DARK_ST_DOWN_TURN, 3),
-					ChargeRate = m_owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.CHARGE_MAGIC_DARK_POWER, 50),
+					ReduceRate = m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.DARK_ST_DOWN_RATE, 20),
+					ReduceTurn = m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.DARK_ST_DOWN_TURN, 3),
+					ChargeRate = m_owner.GetParameter(IronGiant.ATTACK_NUMBERS.CHARGE_MAGIC_DARK_POWER, 50),
 				}; 
 				break;
 		}

@@ -61,7 +61,7 @@ public class IronGiantBeamState : State<CharacterBase>
             {
                 // The muzzle sits BEAM_RANGE/10 units ahead of the beam bone, so the sphere cast
                 // does not begin inside the giant.
-                var o = Owner.GetBeamRoot().position + Owner.CacheTrans.forward * Owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.BEAM_RANGE, 30) / 10f;
+                var o = Owner.GetBeamRoot().position + Owner.CacheTrans.forward * Owner.GetParameter(IronGiant.ATTACK_NUMBERS.BEAM_RANGE, 30) / 10f;
                 Owner.Sound.PlayBeamShot();
 
                 var effect = Owner.Effect.ActivateEffect(Owner.Effect.Parameter.IronGiant_Beam, true);
@@ -96,7 +96,7 @@ public class IronGiantBeamState : State<CharacterBase>
 	private void Shoot(Vector3 from, Vector3 to)
 	{
 		var list = new List<StageObjectBase>();
-		float range = Owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.BEAM_RANGE, 30) / 10f;
+		float range = Owner.GetParameter(IronGiant.ATTACK_NUMBERS.BEAM_RANGE, 30) / 10f;
 		RaycastHit[] hits = StageObjectUtils.CastToStageObjects(new Sphere(from, range), Vector3.Normalize(to - from), Vector3.Distance(to, from));
 		foreach (var h in hits)
 		{
@@ -124,7 +124,7 @@ public class IronGiantBeamState : State<CharacterBase>
             new AttackInfo
             {
                 Attributes = AttackAttributes.Gravity,
-                AttackAttributesValue = Owner.GetParameter((int)IronGiant.ATTACK_NUMBERS.BEAM_DAMAGE_RATE, 90) / 100f,
+                AttackAttributesValue = Owner.GetParameter(IronGiant.ATTACK_NUMBERS.BEAM_DAMAGE_RATE, 90) / 100f,
                 flag = 0x60000000,
             },
             DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.NO_RANDOM | DAMAGE_FLAGS.DISABLE_COUNTER, 0);

@@ -98,7 +98,7 @@ public class IronGiantSwordState : State<CharacterBase>
 		foreach ( var i in elementsFromBit )
 		{
 			attackInfo = new AttackInfo();
-			attackInfo.Attack = Mathf.RoundToInt( ( float )this.Owner.GetElementAttackPower( IronGiant.ATTACK_NUMBERS.SWORD_ATTACK ) );
+			attackInfo.Attack = Mathf.RoundToInt( this.Owner.GetElementAttackPower( IronGiant.ATTACK_NUMBERS.SWORD_ATTACK ) );
 			attackInfo.Attributes = i;
 			list.Add( attackInfo );
 		}

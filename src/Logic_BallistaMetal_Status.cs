@@ -137,23 +137,23 @@ public class Logic_BallistaMetal_Status : Logic_Monster_Status, IRestorationHand
 		double bodyComboDamage = comboDamage;
 		if (attackAttributes == AttackAttributes.Crush)
 		{
-			armorDamage *= (double)Parameter.Crush;
+			armorDamage *= Parameter.Crush;
 		}
 		if (attackAttributes == AttackAttributes.Magic)
 		{
-			armorDamage *= (double)Parameter.Magic;
+			armorDamage *= Parameter.Magic;
 		}
 		if (attackAttributes == AttackAttributes.Blow)
 		{
-			armorDamage *= (double)Parameter.Blow;
+			armorDamage *= Parameter.Blow;
 		}
 		if (attackAttributes == AttackAttributes.Slash)
 		{
-			armorDamage *= (double)Parameter.Slash;
+			armorDamage *= Parameter.Slash;
 		}
 		if (attackAttributes == AttackAttributes.Thrust)
 		{
-			armorDamage *= (double)Parameter.Thrust;
+			armorDamage *= Parameter.Thrust;
 		}
 		float damageRate = 1f;
 		float comboDamageRate = 1f;

@@ -60,7 +60,7 @@ public abstract class Logic_Character_Shield : Logic_Character_Base, IBattleChar
     {
         if (!_unfolded) return;
         float attack = attacker.GetStats().AttackPowers.ElementAtOrDefault(attackNumber);
-        _hp -= (int)System.Math.Min(DamageUtils.CalculateDamage(attacker, this, attack).Damage, (long)_hp);
+        _hp -= (int)System.Math.Min(DamageUtils.CalculateDamage(attacker, this, attack).Damage, _hp);
         if (_hp <= 0) Fold();
     }
 }

@@ -27,7 +27,7 @@ public class Logic_Frog_Animation : CharacterAnimation
 
     public void BeginJumpAttack()
     {
-        CacheAnimator.SetInteger(AnimatorHashes.GetHash("AttackType"), (int)Frog.ATTACK_NUMBERS.JUMP_ATTACK);
+        CacheAnimator.SetInteger(AnimatorHashes.GetHash("AttackType"), Frog.ATTACK_NUMBERS.JUMP_ATTACK);
         CacheAnimator.SetBool(AnimatorHashes.GetHash("Attack"), true);
     }
 
@@ -40,7 +40,7 @@ public class Logic_Frog_Animation : CharacterAnimation
     {
 		// AttackType must be set before Attack goes true so the animator picks the right branch on
 		// the transition.
-		CacheAnimator.SetInteger(AnimatorHashes.GetHash("AttackType"), (int)Frog.ATTACK_NUMBERS.BUBBLE_ATTACK);
+		CacheAnimator.SetInteger(AnimatorHashes.GetHash("AttackType"), Frog.ATTACK_NUMBERS.BUBBLE_ATTACK);
 		CacheAnimator.SetBool(AnimatorHashes.GetHash("Attack"), true);
         // The Attack flag is cleared on the next delayed call rather than immediately, giving the
         // animator one update to see it as true.
@@ -49,7 +49,7 @@ public class Logic_Frog_Animation : CharacterAnimation
 
     public void BeginSleep()
     {
-		CacheAnimator.SetInteger(AnimatorHashes.GetHash("AttackType"), (int)Frog.ATTACK_NUMBERS.SLEEP);
+		CacheAnimator.SetInteger(AnimatorHashes.GetHash("AttackType"), Frog.ATTACK_NUMBERS.SLEEP);
 		CacheAnimator.SetBool(AnimatorHashes.GetHash("Attack"), true);
     }
 
@@ -60,7 +60,7 @@ public class Logic_Frog_Animation : CharacterAnimation
 
     public YieldInstruction TongueAttack()
     {
-        CacheAnimator.SetInteger(AnimatorHashes.GetHash("AttackType"), (int)Frog.ATTACK_NUMBERS.TONGUE_ATTACK);
+        CacheAnimator.SetInteger(AnimatorHashes.GetHash("AttackType"), Frog.ATTACK_NUMBERS.TONGUE_ATTACK);
         CacheAnimator.SetBool(AnimatorHashes.GetHash("Attack"), true);
         // The returned instruction lets a coroutine wait until the Attack flag has been reset.
         return AIUtil.InvokeAfterSeconds(Owner, () => CacheAnimator.SetBool(AnimatorHashes.GetHash("Attack"), false), 0f);

@@ -14,7 +14,7 @@ public class LoginBonusGameObjectLoader : ILoginBonusGameObjectLoarder
     public void LoadLoginBonusGameObject(ILoginBonusData data, System.Action<GameObject> callback)
 	{
 		List<LoadCommand> requestList = new List<LoadCommand>();
-		requestList.Add(new LoadCommand(data.ModelName, (int)data.ModelVersion, false));
+		requestList.Add(new LoadCommand(data.ModelName, data.ModelVersion, false));
 
         Singleton<ResourceManager>.I.Load(requestList,
 			(holders) => {

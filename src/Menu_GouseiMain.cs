@@ -752,7 +752,7 @@ public partial class Menu_GouseiMain : EX2D_GUIController
             StartLevelUpTextAnimation();
             // Counts up to the final skill level: with a final level of 5 and max_index 2, passes
             // show 3, 4 and 5.
-            SetResultSkillLevel(m_CompoModel.compo.skillLevel-(max_index-current_index), (int)BaseEquipment.maxSkillLevel);
+            SetResultSkillLevel(m_CompoModel.compo.skillLevel-(max_index-current_index), BaseEquipment.maxSkillLevel);
             m_CompoResultSkillGauge.SetValue(0);
             current_index++;
         }

@@ -1330,7 +1330,7 @@ public partial class Menu_Kyoka : EX2D_GUIController
                 nextSkillLevel, equipmentModel.maxSkillLevel,
                 skillLevelup,
                 nextParam, levelup,
-                totalAwake, totalAwakeMax, equipmentModel.maxAwakeNum, addedParamByAwake, awakeup, (int)equipmentModel.rarity);
+                totalAwake, totalAwakeMax, equipmentModel.maxAwakeNum, addedParamByAwake, awakeup, equipmentModel.rarity);
         }
     }
 

@@ -285,7 +285,7 @@ public class Menu_LoginBonus : EX2D_GUIController
             {
                 // Row selection by integer division. Idx 1-5 give 0, so y is -165. Idx 6-10 give
                 // 1, so y is -260. For example, idx 6 gives (6-1)/5 = 1.
-                var y = (int)((idx-1) / 5) != 1 ? -165.0f : -260.0f;
+                var y = ((idx-1) / 5) != 1 ? -165.0f : -260.0f;
                 instance.transform.localPosition = new Vector3 (ofs[idx], y, -150.0f);
                 instance.transform.localScale = new Vector3 (0.75f, 0.75f, 1.0f);
                 instance.collider.enabled = false;

@@ -460,7 +460,7 @@ public class Menu_MapFriend : EX2D_GUIController
 			friend.chara = m_CurrentModel.chara;
 			friend.appeal = m_CurrentModel.appeal;
 			friend.isNew = false;
-			friend.followStatus = (int)m_CurrentModel.followStatus;
+			friend.followStatus = m_CurrentModel.followStatus;
 
 			mfd.SetFriendInfo(friend, m_IsFollowing, m_IsFollowed);
 			mfd.SetDelegates(

@@ -46,7 +46,7 @@ public class Menu_MonsterList : EX2D_GUIController {
 
 		}
 
-		bg.height = 80f * (float)groups.Count;
+		bg.height = 80f * groups.Count;
 		bg.Commit();
 	}
 

@@ -198,7 +198,7 @@ public class Menu_Registration : EX2D_GUIController
 			{
 				// Sent to the server one higher than SelectedWeaponNo; 0 means no weapon menu was
 				// found.
-				initWeapon = (int)(weaponSelectMenu.SelectedWeaponNo + 1);
+				initWeapon = weaponSelectMenu.SelectedWeaponNo + 1;
 			}
 
             // 初期キャラ／必須＆自由項目【顔】

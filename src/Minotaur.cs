@@ -237,7 +237,7 @@ public class Minotaur : Monster, IRestorationHandler
 	public void Rage()
 	{
 		this.isRage = true;
-		this.Parameter.Atb = (int)((float)this.NormalATB * this.RageATBRate());
+		this.Parameter.Atb = (int)(this.NormalATB * this.RageATBRate());
 		// The speed counter is reset so the new Atb takes effect.
 		this.SpeedCounter.InitDeltaSpeed();
 	}
@@ -347,7 +347,7 @@ public class Minotaur : Monster, IRestorationHandler
 		{
 			// GetParameter(8) is a resist percentage, defaulting to 99. For example, 30 gives a
 			// multiplier of 0.7.
-			stats.SkillDmgMultiplier = (float)(100 - this.GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
+			stats.SkillDmgMultiplier = (100 - this.GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
 		}
 		return stats;
 	}
@@ -499,22 +499,22 @@ public class Minotaur : Monster, IRestorationHandler
 	/// </summary>
 	public float RageAttackRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_ATTACK) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_ATTACK) / 100f;
 	}
 
 	public float RageDefenseRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_DEFENSE) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_DEFENSE) / 100f;
 	}
 
 	public float RageATBRate()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_ATB) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_ATB) / 100f;
 	}
 
 	public float RageHP()
 	{
-		return (float)this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_HP) / 100f;
+		return this.Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.RAGE_HP) / 100f;
 	}
 
 	protected override int ElementRateIndex
@@ -530,6 +530,6 @@ public class Minotaur : Monster, IRestorationHandler
 	/// </summary>
 	public float ScaleRate()
 	{
-		return (float)this.GetParameter(ATTACK_NUMBERS.SCALE_RATE, 50) / 100f;
+		return this.GetParameter(ATTACK_NUMBERS.SCALE_RATE, 50) / 100f;
 	}
 }

@@ -80,7 +80,7 @@ public class QueenAttackState : StateWithSession
             new AttackInfo()
             {
                 Attack = Owner.GetElementAttackPower(Queen.ATTACK_NUMBERS.ATTACK),
-                Attributes = Owner.attributes[(int)Queen.ATTACK_NUMBERS.ATTACK],
+                Attributes = Owner.attributes[Queen.ATTACK_NUMBERS.ATTACK],
             }
         };
 

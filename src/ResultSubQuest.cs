@@ -138,7 +138,7 @@ public class ResultSubQuest : MonoBehaviour {
 			m_CompleteParticle.transform.position = this.transform.position;
 			m_CompleteParticle.gameObject.SetActive(true);
 			// Emits a full burst at the row's position.
-			m_CompleteParticle.Emit( ( int)m_CompleteParticle.maxParticles);
+			m_CompleteParticle.Emit( m_CompleteParticle.maxParticles);
 		}
 	}
 

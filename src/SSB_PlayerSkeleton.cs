@@ -71,7 +71,7 @@ public class SSB_PlayerSkeleton : MonoBehaviour {
 
 			SetEyeType(
                 m_CharaModel.IsMan(),
-                (int)m_CharaModel.avatar.eye
+                m_CharaModel.avatar.eye
 			);
 
 			m_CacheGenerator.StartBlink();
@@ -187,7 +187,7 @@ public class SSB_PlayerSkeleton : MonoBehaviour {
 
     private void StartBlink(CharaModel chara)
     {
-        this.SetEyeType(chara.IsMan(), (int)chara.avatar.eye);
+        this.SetEyeType(chara.IsMan(), chara.avatar.eye);
         m_CacheGenerator.StartBlink();
     }
 }

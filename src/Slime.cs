@@ -226,7 +226,7 @@ public class Slime : Monster
 		{
 			// Parameter 4 is a reduction percentage; e.g. 30 gives 0.7, and the default 99 gives
 			// 0.01.
-			stats.SkillDmgMultiplier = (float)(100 - GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
+			stats.SkillDmgMultiplier = (100 - GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
 		}
 		return stats;
 	}
@@ -238,7 +238,7 @@ public class Slime : Monster
 	/// </summary>
 	public float PercentRate()
 	{
-		return (float)GetParameter(ATTACK_NUMBERS.PERCENT_RATE, 10) / 100f;
+		return GetParameter(ATTACK_NUMBERS.PERCENT_RATE, 10) / 100f;
 	}
 
 	/// <summary>

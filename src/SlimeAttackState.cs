@@ -97,8 +97,8 @@ public class SlimeAttackState : StateWithSession
 	/// </summary>
 	private void PercentDamage(CharacterBase target)
 	{
-		float knockBackSpeed = (float)Owner.GetParameter(Slime.ATTACK_NUMBERS.KNOCK_BACK_SPEED, 0) / 100f;
-		float knockBackDuration = (float)Owner.GetParameter(Slime.ATTACK_NUMBERS.KNOCK_BACK_DURATION, 0) / 100f;
+		float knockBackSpeed = Owner.GetParameter(Slime.ATTACK_NUMBERS.KNOCK_BACK_SPEED, 0) / 100f;
+		float knockBackDuration = Owner.GetParameter(Slime.ATTACK_NUMBERS.KNOCK_BACK_DURATION, 0) / 100f;
 		AttackInfo attack = new AttackInfo
 		{
 			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0),

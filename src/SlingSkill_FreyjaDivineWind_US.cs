@@ -130,7 +130,7 @@ public class SlingSkill_FreyjaDivineWind_US : SlingSkill_BlastBase
 	protected int ATTACK_NUM_VALUE
 	{
 		get { return attack_num ; }
-		set { attack_num =(int)value ; }
+		set { attack_num =value ; }
 	}
 	
 	protected float ATTACK_INTERVAL

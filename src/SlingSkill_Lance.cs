@@ -121,7 +121,7 @@ public class SlingSkill_Lance : SlingSkillBase
 
 
 		// 傷を与える(敵を索敵して当たり判定をチェックする)
-		var hits = Physics.SphereCastAll(laserTransform.position.YReplacedBy(0), radius, laserTransform.forward, Mathf.Infinity, (int)AIUtil.PLAYER_LAYER_MASK);
+		var hits = Physics.SphereCastAll(laserTransform.position.YReplacedBy(0), radius, laserTransform.forward, Mathf.Infinity, AIUtil.PLAYER_LAYER_MASK);
 		
 		var enemies = hits.Select(h => h.collider.gameObject).Components<StageObjectBase>().Alive().Enemies().ToArray();
 		

@@ -47,7 +47,7 @@ public class SlingSkill_LightningShot : SlingSkill_Lance
 			radius = 0.25f * 2f;
 		}
 		// Cast starts at ground level and is unbounded in length.
-		var hits = Physics.SphereCastAll((laserCache.position).YReplacedBy(0.0f), radius, laserCache.forward, float.PositiveInfinity, (int)AIUtil.PLAYER_LAYER_MASK);
+		var hits = Physics.SphereCastAll((laserCache.position).YReplacedBy(0.0f), radius, laserCache.forward, float.PositiveInfinity, AIUtil.PLAYER_LAYER_MASK);
 		var enemies = hits.Select((h) => h.collider.gameObject).Components<StageObjectBase>().Alive().Enemies();
 		int attackPower = Mathf.RoundToInt(GetAttackPower() * ((strongLaser) ? (1.0f) : (0.5f)));
 		int attr_attackpower = Mathf.RoundToInt(GetAttrAttackPower() * ((strongLaser) ? (1.0f) : (0.5f)));

@@ -251,8 +251,8 @@ public class SlingSkill_MjolnirRage_US : SlingSkill_PoursSword
 
         args["name"] = "shoot";
 
-        args["from"] = (float)0.0f;
-        args["to"] = (float)1.0f;
+        args["from"] = 0.0f;
+        args["to"] = 1.0f;
         // The id includes the object name so that each bullet's tween is told apart.
         args["id"] = "bullet" + bullet.gameObject.name;
 
@@ -410,8 +410,8 @@ public class SlingSkill_MjolnirRage_US : SlingSkill_PoursSword
 
         Hashtable shootArgs = new Hashtable();
 
-        shootArgs["from"] = (float)0.0f;
-        shootArgs["to"] = (float)1.0f;
+        shootArgs["from"] = 0.0f;
+        shootArgs["to"] = 1.0f;
 
         shootArgs["time"] = DisappearTime;
 

@@ -468,7 +468,7 @@ public class SlingSkill_MultiplePoursSword : SlingSkillBase
 		float radiusrate = GetRadiusRate(EmergeSword && _pulling);
 		RaycastHit[] hits = Physics.SphereCastAll(
 			effectTrans.position.YReplacedBy(0), User.Radius * radiusrate,
-			User.CacheTrans.forward, float.PositiveInfinity, (int)AIUtil.PLAYER_LAYER_MASK);
+			User.CacheTrans.forward, float.PositiveInfinity, AIUtil.PLAYER_LAYER_MASK);
 		
 		return hits.Select(h => h.collider.gameObject).Components<StageObjectBase>().Alive().Enemies().ToList();
 	}

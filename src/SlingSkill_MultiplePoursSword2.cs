@@ -607,7 +607,7 @@ public class SlingSkill_MultiplePoursSword2 : SlingSkillBase
 		// The radius is enlarged only while a charge is being held.
 		var radius = GetRadiusRate(EmergeSword && _pulling);
 
-		var hits = Physics.SphereCastAll(sword.position, User.Radius * radius, dir, DISTANCE, (int)AIUtil.PLAYER_LAYER_MASK);
+		var hits = Physics.SphereCastAll(sword.position, User.Radius * radius, dir, DISTANCE, AIUtil.PLAYER_LAYER_MASK);
 		return UnityUtils.Components<StageObjectBase>(hits.Select(h => h.collider.gameObject)).Alive().Enemies().ToList();
 	}
 

@@ -111,7 +111,7 @@ public class SlingSkill_MussiveSword : SlingSkillBase
 		var rayTo = User.CacheTrans.position + User.CacheTrans.forward * 15f * User.Sling.Power;
 		// The cast starts at ground height and runs without a length limit, so any enemy along the
 		// facing direction can become the target.
-		var hits = Physics.SphereCastAll (User.CacheTrans.position.YReplacedBy (0), 0.3f, User.CacheTrans.forward, Mathf.Infinity, (int)AIUtil.PLAYER_LAYER_MASK);
+		var hits = Physics.SphereCastAll (User.CacheTrans.position.YReplacedBy (0), 0.3f, User.CacheTrans.forward, Mathf.Infinity, AIUtil.PLAYER_LAYER_MASK);
 		var target = hits.Select (h => h.collider.gameObject).Components <StageObjectBase> ().Alive<StageObjectBase>().Enemies().ToArray();
 		// The curve is rebuilt every frame with no target; the nearest-listed enemy, if any,
 		// shortens it to that enemy's distance.

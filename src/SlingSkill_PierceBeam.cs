@@ -247,7 +247,7 @@ public abstract class SlingSkill_PierceBeam : SlingSkill_Blade
     private IEnumerable<StageObjectBase> GetTargets(Transform trans)
     {
         var allStageObjects =
-            from hit in Physics.SphereCastAll(User.CacheTrans.position.YReplacedBy(0), ATTACK_RADIUS, trans.forward, Mathf.Infinity, (int)AIUtil.PLAYER_LAYER_MASK)
+            from hit in Physics.SphereCastAll(User.CacheTrans.position.YReplacedBy(0), ATTACK_RADIUS, trans.forward, Mathf.Infinity, AIUtil.PLAYER_LAYER_MASK)
             select new { hit = hit, chara = hit.collider.GetComponent<StageObjectBase>() };
 
         // distance is squared, so ATTACK_DISTANCE is compared as a squared length: 100 allows

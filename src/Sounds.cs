@@ -453,16 +453,16 @@ public class Sounds : Singleton<Sounds>
 
     public void SaveTo()
     {
-        PlayerPrefs.SetInt(SETTING_SE, (m_IsSEEnabled == false) ? (int)0 : (int)1);
-        PlayerPrefs.SetInt(SETTING_BGM, (m_IsBGMEnabled == false) ? (int)0 : (int)1);
+        PlayerPrefs.SetInt(SETTING_SE, (m_IsSEEnabled == false) ? 0 : 1);
+        PlayerPrefs.SetInt(SETTING_BGM, (m_IsBGMEnabled == false) ? 0 : 1);
         PlayerPrefs.Save();
     }
 
     public void LoadFrom()
     {
         // Any stored value other than 1 reads as disabled; a missing key defaults to enabled.
-        m_IsSEEnabled = (PlayerPrefs.GetInt(SETTING_SE, (int)1) == (int)1) ? true : false;
-        m_IsBGMEnabled = (PlayerPrefs.GetInt(SETTING_BGM, (int)1) == (int)1) ? true : false;
+        m_IsSEEnabled = (PlayerPrefs.GetInt(SETTING_SE, 1) == 1) ? true : false;
+        m_IsBGMEnabled = (PlayerPrefs.GetInt(SETTING_BGM, 1) == 1) ? true : false;
     }
 
     public void Vibe()
@@ -553,7 +553,7 @@ public class Sounds : Singleton<Sounds>
             yield break;
         }
 
-        m_BGMPlayer.audio.volume = (m_IsBGMEnabled == false) ? (float)0 : (float)1;
+        m_BGMPlayer.audio.volume = (m_IsBGMEnabled == false) ? 0 : 1;
         AudioClip next_clip = null;
 
         if (BGMClipPair.TABLE[(int)clipIndex].is_builtin) {
@@ -610,7 +610,7 @@ public class Sounds : Singleton<Sounds>
         {
             // Volume starts at zero even when music is disabled, so a disabled player stays
             // silent.
-            m_BGMPlayer.audio.volume = (float)0;
+            m_BGMPlayer.audio.volume = 0;
             if (BGMEnabled)
             {
                 iTween.ValueTo(m_BGMPlayer.gameObject, iTween.Hash(
@@ -646,7 +646,7 @@ public class Sounds : Singleton<Sounds>
         iTween.Stop(m_BGMPlayer.gameObject);
         iTween.ValueTo(m_BGMPlayer.gameObject, iTween.Hash(
             "name", "FadeOut",
-            "from", (float)m_BGMPlayer.audio.volume,
+            "from", m_BGMPlayer.audio.volume,
             "to", (float)0,
             "time", duration,
             "onupdate", (Action<float>)((float val) =>
@@ -884,7 +884,7 @@ public class Sounds : Singleton<Sounds>
     /// </summary>
     void ResumeBGM()
     {
-        float volume = m_IsBGMEnabled == false ? (float)0 : (float)1;
+        float volume = m_IsBGMEnabled == false ? 0 : 1;
 
         // 再生中、かつ再生中のクリップのボリュームが同じ場合は何もしない
         if (m_BGMPlayer.isPlaying && Math.Abs(m_BGMPlayer.volume - volume) < float.Epsilon)
@@ -892,7 +892,7 @@ public class Sounds : Singleton<Sounds>
             return;
         }
 
-        m_BGMPlayer.audio.volume = (m_IsBGMEnabled == false) ? (float)0 : (float)1;
+        m_BGMPlayer.audio.volume = (m_IsBGMEnabled == false) ? 0 : 1;
         m_BGMPlayer.Play();
     }
 

@@ -97,11 +97,11 @@ public class SubQuestInfoListResult : MonoBehaviour
 					{
 						// Row n sits at n * m_Margin, for example the third row with margin 40 is
 						// at 80.
-						resultSubQuest.transform.localPosition = new Vector3(0f, (float)this.m_ItemList.Count * this.m_Margin, -1f);
+						resultSubQuest.transform.localPosition = new Vector3(0f, this.m_ItemList.Count * this.m_Margin, -1f);
 					}
 					else
 					{
-						resultSubQuest.transform.localPosition = new Vector3((float)this.m_ItemList.Count * this.m_Margin, 0f, -1f);
+						resultSubQuest.transform.localPosition = new Vector3(this.m_ItemList.Count * this.m_Margin, 0f, -1f);
 					}
 					resultSubQuest.gameObject.SetLayer(base.gameObject.layer, false);
 					resultSubQuest.SetData(info);
@@ -115,11 +115,11 @@ public class SubQuestInfoListResult : MonoBehaviour
 			this.m_AchievementItem.transform.ClearLocal();
 			if (this.m_Dir == SubQuestInfoListResult.ListDir.VERTICAL)
 			{
-				this.m_AchievementItem.transform.localPosition = new Vector3(0f, (float)this.m_ItemList.Count * this.m_Margin, -1f);
+				this.m_AchievementItem.transform.localPosition = new Vector3(0f, this.m_ItemList.Count * this.m_Margin, -1f);
 			}
 			else
 			{
-				this.m_AchievementItem.transform.localPosition = new Vector3((float)this.m_ItemList.Count * this.m_Margin, 0f, -1f);
+				this.m_AchievementItem.transform.localPosition = new Vector3(this.m_ItemList.Count * this.m_Margin, 0f, -1f);
 			}
 			this.m_AchievementItem.gameObject.SetLayer(base.gameObject.layer, false);
 			// Only the first completion reward is shown. compReward was checked to be non-empty
@@ -137,11 +137,11 @@ public class SubQuestInfoListResult : MonoBehaviour
 				{
 					// Vertical centering uses Count, which also covers the extra achievement row.
 					// Horizontal uses Count - 1, for example 3 rows with margin 40 give x = -40.
-					localPosition.y = (float)this.m_ItemList.Count * this.m_Margin * -0.5f;
+					localPosition.y = this.m_ItemList.Count * this.m_Margin * -0.5f;
 				}
 				else
 				{
-					localPosition.x = (float)(this.m_ItemList.Count - 1) * this.m_Margin * -0.5f;
+					localPosition.x = (this.m_ItemList.Count - 1) * this.m_Margin * -0.5f;
 				}
 				this.m_Anchor.localPosition = localPosition;
 			}

@@ -30,9 +30,9 @@ public class QuestFriendModel
 	/// </summary>
 	public enum FOLLOW_STATUS
 	{
-		NOTHING = (int)global::FOLLOW_STATUS.NONE_FOLLOW,
-		FOLLOW_A = (int)global::FOLLOW_STATUS.SINGLE_FOLLOW,
-		MUTUALITY = (int)global::FOLLOW_STATUS.RERATION_FOLLOW,
+		NOTHING = global::FOLLOW_STATUS.NONE_FOLLOW,
+		FOLLOW_A = global::FOLLOW_STATUS.SINGLE_FOLLOW,
+		MUTUALITY = global::FOLLOW_STATUS.RERATION_FOLLOW,
 	}
 }
 

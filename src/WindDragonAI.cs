@@ -147,9 +147,9 @@ public class WindDragonAI : MonoBehaviour, ICharacterAI, ICharacterDeathHandler
 		// BREATH, TORNADO.
 		result = (WindDragonAI.ActionType)this.m_lottery.ChooseIndex(new double[]
 		{
-			(double)this.ACTION_TABLE[hpRow, 0],
-			(double)this.ACTION_TABLE[hpRow, 1],
-			(double)this.ACTION_TABLE[hpRow, 2]
+			this.ACTION_TABLE[hpRow, 0],
+			this.ACTION_TABLE[hpRow, 1],
+			this.ACTION_TABLE[hpRow, 2]
 		});
 		return result;
 	}
@@ -258,7 +258,7 @@ public class WindDragonAI : MonoBehaviour, ICharacterAI, ICharacterDeathHandler
 			{
 				AttackInfo atkinfo = new AttackInfo
 				{
-					Attack = (float)charaBase.Parameter.GetMaxHP() * 100f
+					Attack = charaBase.Parameter.GetMaxHP() * 100f
 				};
 				DirectDamageOperation op = owner.CreateDamageOperation(charaBase, atkinfo, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE | DAMAGE_FLAGS.DONT_SHOW_DAMAGE, 0f, 0f, null);
 				charaBase.Operator.ExecuteOperations(new Operation[]
