@@ -193,7 +193,7 @@ public class BattleManager : Singleton<BattleManager>
         GetCharactersTeamType teamType = GetCharactersTeamType.Any,
         GetCharactersLifeState lifeState = GetCharactersLifeState.Any)
     {
-        var characters = this.StageObjectManager.Characters as IEnumerable<CharacterBase>;
+        var characters = this.StageObjectManager.Characters;
 
         characters = characters.Existing();
 

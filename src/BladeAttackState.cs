@@ -242,7 +242,7 @@ public class BladeAttackState : WeaponAttackState
 			.Existing()
 				.Alive()
 				.Where(obj => obj.gameObject.activeInHierarchy && obj.PlayerType != Owner.PlayerType)
-				.ToArray() as StageObjectBase[];
+				.ToArray();
 
 		Damage(targets);
 		
@@ -263,7 +263,7 @@ public class BladeAttackState : WeaponAttackState
 			.Existing()
 				.Alive()
 				.Where(obj => obj.gameObject.activeInHierarchy && obj.PlayerType != Owner.PlayerType)
-				.ToArray() as StageObjectBase[];
+				.ToArray();
 
 		Damage(targets, bladeAttackRate.firstSlash);
 
@@ -293,7 +293,7 @@ public class BladeAttackState : WeaponAttackState
 			.Existing()
 				.Alive()
 				.Where(obj => obj.gameObject.activeInHierarchy && obj.PlayerType != Owner.PlayerType)
-				.ToArray() as StageObjectBase[];
+				.ToArray();
 
 		Damage(targets, bladeAttackRate.hammer);
 		
@@ -314,7 +314,7 @@ public class BladeAttackState : WeaponAttackState
 			.Existing()
 				.Alive()
 				.Where(obj => obj.gameObject.activeInHierarchy && obj.PlayerType != Owner.PlayerType)
-				.ToArray() as StageObjectBase[];
+				.ToArray();
 
 		var effectPos = GeometryUtils.GetMiddlePoint(targets.Select(t => t.CacheTrans.position).ToArray());
 		//エフェクトの再生
@@ -341,7 +341,7 @@ public class BladeAttackState : WeaponAttackState
 			.Existing()
 				.Alive()
 				.Where(obj => obj.gameObject.activeInHierarchy && obj.PlayerType != Owner.PlayerType)
-				.ToArray() as StageObjectBase[];
+				.ToArray();
 
 		Damage(targets, bladeAttackRate.upperAndSmashFirst);
 
@@ -372,7 +372,7 @@ public class BladeAttackState : WeaponAttackState
 			.Existing()
 				.Alive()
 				.Where(obj => obj.gameObject.activeInHierarchy && obj.PlayerType != Owner.PlayerType)
-				.ToArray() as StageObjectBase[];
+				.ToArray();
 
 		// GroundSmashAttack centres its effects on the owner rather than on the targets.
 		var effectPos = Owner.CacheTrans.position;
@@ -395,7 +395,7 @@ public class BladeAttackState : WeaponAttackState
 			.Existing()
 				.Alive()
 				.Where(obj => obj.gameObject.activeInHierarchy && obj.PlayerType != Owner.PlayerType)
-				.ToArray() as StageObjectBase[];
+				.ToArray();
 
 		// The combo hits pass knockback false, so targets are not pushed away and stay in place
 		// for the launch tweens and the follow-up hits.

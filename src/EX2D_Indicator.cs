@@ -34,11 +34,11 @@ public class EX2D_Indicator : MonoBehaviour
         // placed from viewport coordinates instead.
         transform.parent = EX2D_IndicatorManager.GetInstance().transform;
 
-        (GetComponent<exSpriteBase>() as exPlane).renderCamera = EX2D_IndicatorManager.GetInstance().RenderCamera;
+        GetComponent<exSpriteBase>().renderCamera = EX2D_IndicatorManager.GetInstance().RenderCamera;
 
         foreach (exSpriteBase base2d in GetComponentsInChildren<exSpriteBase>())
         {
-            (base2d as exPlane).renderCamera = EX2D_IndicatorManager.GetInstance().RenderCamera;
+            base2d.renderCamera = EX2D_IndicatorManager.GetInstance().RenderCamera;
         }
 
     }

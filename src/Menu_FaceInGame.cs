@@ -592,7 +592,7 @@ public class Menu_FaceInGame : EX2D_GUIController
 			}
 			else
 			{
-				StatusRingController ringController = ring as StatusRingController;
+				StatusRingController ringController = ring;
 				skillCounter.transform.parent = ringController.transform;
 				// Forward offset places the counter in front of the ring's sprites.
 				skillCounter.transform.localPosition = Vector3.forward * 10f;

@@ -133,7 +133,7 @@ public class Menu_FacebookList : EX2D_GUIController
 
         // フッターを開く
         GUIManager.OpenFooter(
-            this as EX2D_GUIController,
+            this,
             OnBackButtonPressed,
             GoHome
         );

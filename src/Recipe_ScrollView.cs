@@ -375,7 +375,7 @@ public class Recipe_ScrollView : MonoBehaviour
                               // stays on this item.
                               if (pieceModel.transform.GetChild(i).gameObject.renderer.materials[j].name.StartsWith(targetMaterial))
                               {
-                                  pieceModel.transform.GetChild(i).gameObject.renderer.materials[j].mainTexture = image as Texture;
+                                  pieceModel.transform.GetChild(i).gameObject.renderer.materials[j].mainTexture = image;
                                   break;
                               }
                           }

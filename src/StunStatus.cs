@@ -190,7 +190,7 @@ public class StunStatus : BadStatusBase, ITurnStartHandler, ICharacterDeathHandl
 	
 	/// <summary>スタンエフェクトを更新する</summary>
 	private void UpdateEffect() {
-		var effect = this._owner.Effect as Logic_Character_Effect;
+		var effect = this._owner.Effect;
 		if (effect != null) {
 			var target = this.GetEffect(effect);
 			if (target != null) {
