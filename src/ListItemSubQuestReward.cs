@@ -32,7 +32,7 @@ public class ListItemSubQuestReward : MonoBehaviour
 
   private void SetupText(PresentModel model, bool bIsComplete)
   {
-    if (this.m_Description == (UnityEngine.Object) null)
+    if (this.m_Description == null)
       return;
     this.m_Description.text = model.GetItemName() + " x" + model.GetItemCountText();
     Color color = !bIsComplete ? Color.white : this.GetGreyOutColor();

@@ -56,12 +56,12 @@ public class ListItemTreasureBox : ListItemReward
     this.box.SetActive(false);
     iTween.ScaleTo(this.icon.gameObject, iTween.Hash(new object[6]
     {
-      (object) "scale",
-      (object) Vector3.one,
-      (object) "easetype",
-      (object) iTween.EaseType.easeOutBack,
-      (object) "time",
-      (object) 0.2f
+      "scale",
+      Vector3.one,
+      "easetype",
+      iTween.EaseType.easeOutBack,
+      "time",
+      0.2f
     }));
   }
 
@@ -84,7 +84,7 @@ public class ListItemTreasureBox : ListItemReward
     Singleton<HTTPRequest2>.I.LoadImage(modelName, (ImageSuccess) ((image, image_path) =>
     {
       // On a null image the indicator keeps running and the old texture stays.
-      if (!((UnityEngine.Object)image != (UnityEngine.Object)null))
+      if (!(image != null))
         return;
       this.indicator.Stop();
       ((Component)this.texture).renderer.material.mainTexture = (Texture)image;
@@ -120,7 +120,7 @@ public class ListItemTreasureBox : ListItemReward
         texture = this.LE;
         break;
     }
-    if (!((UnityEngine.Object) texture != (UnityEngine.Object) null))
+    if (!(texture != null))
       return;
     this.boxBottom.material.SetTexture("_MainTex", texture);
     this.boxTop.material.SetTexture("_MainTex", texture);

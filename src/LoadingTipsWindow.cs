@@ -22,14 +22,14 @@ public class LoadingTipsWindow : MonoBehaviour
   private void Awake()
   {
     // A copy that comes in with a newly loaded scene destroys itself, so the first instance stays.
-    if ((UnityEngine.Object) LoadingTipsWindow._instance != (UnityEngine.Object) null)
+    if (LoadingTipsWindow._instance != null)
     {
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.Destroy(this.gameObject);
     }
     else
     {
       LoadingTipsWindow._instance = this;
-      UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
       this.root.SetActive(false);
     }
   }
@@ -37,9 +37,9 @@ public class LoadingTipsWindow : MonoBehaviour
   private void OnLevelWasLoaded(int level)
   {
     GameObject guiObject = GameObject.Find("GUI");
-    if ((UnityEngine.Object) guiObject == (UnityEngine.Object) null)
+    if (guiObject == null)
     {
-      Debug.LogError((object) "GUI does not exist in this scene...");
+      Debug.LogError("GUI does not exist in this scene...");
     }
     else
     {
@@ -101,7 +101,7 @@ public class LoadingTipsWindow : MonoBehaviour
     LoadingTipsWindow.MessageList tipsList = this.messageLists.Find((Predicate<LoadingTipsWindow.MessageList>) (e => e.key == tipsKey));
     if (tipsList == null)
     {
-      Debug.LogError((object) ("[LoadingTipsWindow] Unkown key : " + tipsKey));
+      Debug.LogError("[LoadingTipsWindow] Unkown key : " + tipsKey);
       return string.Empty;
     }
     int tipsIndex = UnityEngine.Random.Range(0, tipsList.messages.Count);

@@ -52,14 +52,14 @@ public class LobbyFieldSynergyPart : MonoBehaviour
     LobbyFieldSynergyUpDownArrowSwitcher switcher = this.GetSwitcher(index);
     // A positive rate gives the up arrow and a negative rate the down arrow.
     LobbyFieldSynergyUpDownArrowSwitcher.InnerState state = rate == 0 ? LobbyFieldSynergyUpDownArrowSwitcher.InnerState.OFF : (0 >= rate ? LobbyFieldSynergyUpDownArrowSwitcher.InnerState.DOWN_ON : LobbyFieldSynergyUpDownArrowSwitcher.InnerState.UP_ON);
-    if (!((UnityEngine.Object) switcher != (UnityEngine.Object) null))
+    if (!(switcher != null))
       return;
-    Debug.Log((object) string.Concat(new object[4]
+    Debug.Log(string.Concat(new object[4]
     {
-      (object) "[FSPSetArrow:b]",
-      (object) index,
-      (object) "   ",
-      (object) rate
+      "[FSPSetArrow:b]",
+      index,
+      "   ",
+      rate
     }));
     switcher.SwitchArrow(state);
   }
@@ -67,14 +67,14 @@ public class LobbyFieldSynergyPart : MonoBehaviour
   public void SetIcon(int index, int materialId)
   {
     IconMaterial iconMaterial = this.GetIconMaterial(index);
-    if (!((UnityEngine.Object) iconMaterial != (UnityEngine.Object) null))
+    if (!(iconMaterial != null))
       return;
-    Debug.Log((object) string.Concat(new object[4]
+    Debug.Log(string.Concat(new object[4]
     {
-      (object) "[FSPSeticon:g]",
-      (object) index,
-      (object) "   ",
-      (object) materialId
+      "[FSPSeticon:g]",
+      index,
+      "   ",
+      materialId
     }));
     iconMaterial.SetMaterialIcon(materialId);
   }

@@ -13,7 +13,7 @@ public class LobbyFieldSynergyUpDownArrowSwitcher : MonoBehaviour
 
   public void SwitchArrow(LobbyFieldSynergyUpDownArrowSwitcher.InnerState state)
   {
-    Debug.Log((object) state);
+    Debug.Log(state);
     switch (state)
     {
       case LobbyFieldSynergyUpDownArrowSwitcher.InnerState.OFF:

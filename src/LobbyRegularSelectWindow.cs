@@ -57,7 +57,7 @@ public class LobbyRegularSelectWindow : MonoBehaviour
 				if (onCharacterPressed != null){
 					// The slot is found by its position in the array, so the callback gets an
 					// index that matches charaModels and uiPlayers.
-					int slotIndex = Array.FindIndex<LobbyCharacterSelectButton>(this.characterSelectButtons, (LobbyCharacterSelectButton b) => (UnityEngine.Object)b == (UnityEngine.Object)btn);
+					int slotIndex = Array.FindIndex<LobbyCharacterSelectButton>(this.characterSelectButtons, (LobbyCharacterSelectButton b) => b == btn);
 					onCharacterPressed(this, slotIndex);
 				}
 			};
