@@ -137,7 +137,7 @@ public class EquipmentScrollViewSorter : ScrollViewSorterBase<EQUIPMENT_FILTER_T
 
 		// Only works if the MALE and FEMALE values are the same numbers stored in
 		// equipment.gender.
-		switch ((GENDER_FILTER_TYPE)currentGenderFilterType)
+		switch (currentGenderFilterType)
 		{
 			case GENDER_FILTER_TYPE.ALL:
 				result = true;
@@ -193,7 +193,7 @@ public class EquipmentScrollViewSorter : ScrollViewSorterBase<EQUIPMENT_FILTER_T
 		int quaternary = equipmentId;
 		int quinary = id;
 
-		switch ((EQUIPMENT_SORT_TYPE)currentSortType)
+		switch (currentSortType)
 		{
 			case EQUIPMENT_SORT_TYPE.ATK:
 				primary = -(equipmentA.atk - equipmentB.atk);
@@ -260,15 +260,15 @@ public class EquipmentScrollViewSorter : ScrollViewSorterBase<EQUIPMENT_FILTER_T
 	/// </summary>
 	protected override bool IsAvailableCombinationImpl()
 	{
-		switch ((EQUIPMENT_SORT_TYPE) currentSortType) {
+		switch (currentSortType) {
 			case EQUIPMENT_SORT_TYPE.ATK:
-				if ((EQUIPMENT_FILTER_TYPE) currentFilterType == EQUIPMENT_FILTER_TYPE.WEAPON) {
+				if (currentFilterType == EQUIPMENT_FILTER_TYPE.WEAPON) {
 					return true;
 				} else {
 					return false;
 				}
 			case EQUIPMENT_SORT_TYPE.DEF:
-				if ((EQUIPMENT_FILTER_TYPE) currentFilterType == EQUIPMENT_FILTER_TYPE.BODY)
+				if (currentFilterType == EQUIPMENT_FILTER_TYPE.BODY)
 				{
 					return true;
 				}
@@ -277,8 +277,8 @@ public class EquipmentScrollViewSorter : ScrollViewSorterBase<EQUIPMENT_FILTER_T
 					return false;
 				}
 			case EQUIPMENT_SORT_TYPE.HP:
-				if ((EQUIPMENT_FILTER_TYPE) currentFilterType == EQUIPMENT_FILTER_TYPE.HEAD
-					|| (EQUIPMENT_FILTER_TYPE)currentFilterType == EQUIPMENT_FILTER_TYPE.ACCESSORY)
+				if (currentFilterType == EQUIPMENT_FILTER_TYPE.HEAD
+					|| currentFilterType == EQUIPMENT_FILTER_TYPE.ACCESSORY)
 				{
 					return true;
 				}
@@ -287,7 +287,7 @@ public class EquipmentScrollViewSorter : ScrollViewSorterBase<EQUIPMENT_FILTER_T
 					return false;
 				}
 			case EQUIPMENT_SORT_TYPE.GENDER:
-				if ((EQUIPMENT_FILTER_TYPE)currentFilterType != EQUIPMENT_FILTER_TYPE.WEAPON)
+				if (currentFilterType != EQUIPMENT_FILTER_TYPE.WEAPON)
 				{
 					return true;
 				}

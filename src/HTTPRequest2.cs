@@ -788,7 +788,7 @@ public class HTTPRequest2 : Singleton<HTTPRequest2>
 	void OnDisable()
 	{
 		if (IsPostErrorCatch) {
-			Application.RegisterLogCallback((Application.LogCallback)null);
+			Application.RegisterLogCallback(null);
 			StopCoroutine ("PostErrorMessage");
 		}
 	}

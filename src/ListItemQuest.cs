@@ -375,7 +375,7 @@ public class ListItemQuest : MonoBehaviour
 					targetSize = Singleton<LocalCacheManager>.I.Ticket.anotherActionIconScale;
 				}
 				float iconScale = targetSize / iconSize;
-				((exSpriteBase)m_ActionIcon).scale = Vector2.one * iconScale;
+				m_ActionIcon.scale = Vector2.one * iconScale;
 				m_ActionIcon.Commit();
 			}
 		});

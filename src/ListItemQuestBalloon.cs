@@ -201,14 +201,14 @@ public class ListItemQuestBalloon : MonoBehaviour
 		if (!isBoss && !isNew)
 		{
 			m_SubQuestObj.transform.SetLocalY(54f);
-			((exSpriteBase)m_SubQuestFont).scale = new Vector2(0.8f, 0.8f);
-			((exSpriteBase)m_SubQuestFontTotal).scale = new Vector2(0.8f, 0.8f);
+			m_SubQuestFont.scale = new Vector2(0.8f, 0.8f);
+			m_SubQuestFontTotal.scale = new Vector2(0.8f, 0.8f);
 		}
 		else
 		{
 			m_SubQuestObj.transform.SetLocalY(73f);
-			((exSpriteBase)m_SubQuestFont).scale = Vector2.one;
-			((exSpriteBase)m_SubQuestFontTotal).scale = Vector2.one;
+			m_SubQuestFont.scale = Vector2.one;
+			m_SubQuestFontTotal.scale = Vector2.one;
 		}
 		m_SubQuestObj.SetActive(true);
 		m_SubQuestFont.text = subCleared.ToString("0");

@@ -87,16 +87,16 @@ public class ListItemTreasureBox : ListItemReward
       if (!(image != null))
         return;
       this.indicator.Stop();
-      ((Component)this.texture).renderer.material.mainTexture = (Texture)image;
+      this.texture.renderer.material.mainTexture = image;
       this.texture.color = Color.white;
       this.texture.Commit();
-    }), (ImageFail)null, 0.0f, false);
+    }), null, 0.0f, false);
   }
 
   public override void SetEquipmentData(EquipmentModel equipment, string avator = null, int count = 1)
   {
     base.SetEquipmentData(equipment, avator, count);
-    Texture texture = (Texture) new Texture();
+    Texture texture = new Texture();
     // Rarity is grouped by tens, so rarity 34 gives 3 and the A box texture. Values outside 1 to 6
     // keep the new empty Texture.
     switch (equipment.rarity / 10)

@@ -61,14 +61,14 @@ public class LoadingTipsWindow : MonoBehaviour
   private void ShowImpl(string text, UICharaFace.FACE_TYPE faceType)
   {
     this.root.SetActive(true);
-    this.textTips.text = ((Component) this.textTips).GetComponent<TextWordWrapper>().WrapText(text);
+    this.textTips.text = this.textTips.GetComponent<TextWordWrapper>().WrapText(text);
     if (faceType != UICharaFace.FACE_TYPE.NONE)
     {
-      ((Component) this.uiCharaFace).gameObject.SetActive(true);
-      this.uiCharaFace.SetIcon(faceType, (System.Action) null);
+      this.uiCharaFace.gameObject.SetActive(true);
+      this.uiCharaFace.SetIcon(faceType, null);
     }
     else
-      ((Component) this.uiCharaFace).gameObject.SetActive(false);
+      this.uiCharaFace.gameObject.SetActive(false);
   }
 
   public void Hide()

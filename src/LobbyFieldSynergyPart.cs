@@ -23,28 +23,28 @@ public class LobbyFieldSynergyPart : MonoBehaviour
       int count = synergy.Count;
       for (int index = 0; index < count; ++index)
       {
-				((Component)this.m_materialIconLocators[index]).gameObject.SetActive(true);
+				this.m_materialIconLocators[index].gameObject.SetActive(true);
         this.SetIcon(index, synergy[index].material);
         // The rate is rounded first, so a value between -0.5 and 0.5 gives no arrow.
         this.SetArrow(index, Mathf.RoundToInt(synergy[index].rate));
       }
       for (int index = count; index < this.m_materialIconLocators.Length; ++index)
-				((Component)this.m_materialIconLocators[index]).gameObject.SetActive(false);
+				this.m_materialIconLocators[index].gameObject.SetActive(false);
     }
   }
 
   public IconMaterial GetIconMaterial(int index)
   {
     if (this.m_materialIconLocators.Length <= index)
-      return (IconMaterial) null;
+      return null;
     return this.m_materialIconLocators[index].GetInstance<IconMaterial>();
   }
 
   public LobbyFieldSynergyUpDownArrowSwitcher GetSwitcher(int index)
   {
     if (this.m_materialIconLocators.Length <= index)
-      return (LobbyFieldSynergyUpDownArrowSwitcher) null;
-		return ((Component)this.m_materialIconLocators[index]).GetComponent<LobbyFieldSynergyUpDownArrowSwitcher>();
+      return null;
+		return this.m_materialIconLocators[index].GetComponent<LobbyFieldSynergyUpDownArrowSwitcher>();
   }
 
   public void SetArrow(int index, int rate)

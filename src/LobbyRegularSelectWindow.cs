@@ -152,8 +152,8 @@ public class LobbyRegularSelectWindow : MonoBehaviour
   {
     if (withAnimation)
     {
-      this.characterSelectTween.PlayTween(tweenName, (Action<GameObject>) null);
-      this.playerNameTween.PlayTween(tweenName, (Action<GameObject>) null);
+      this.characterSelectTween.PlayTween(tweenName, null);
+      this.playerNameTween.PlayTween(tweenName, null);
     }
     else
     {
@@ -165,8 +165,8 @@ public class LobbyRegularSelectWindow : MonoBehaviour
   public UIPlayer GetUIPlayerIndexAt(int index)
   {
     // Indices past the last slot give null and do not throw.
-    if (((IEnumerable<LobbyCharacterSelectButton>) this.characterSelectButtons).Count<LobbyCharacterSelectButton>() <= index)
-      return (UIPlayer) null;
+    if (this.characterSelectButtons.Count<LobbyCharacterSelectButton>() <= index)
+      return null;
     return this.characterSelectButtons[index].GetUIPlayer();
   }
 
@@ -181,8 +181,8 @@ public class LobbyRegularSelectWindow : MonoBehaviour
     {
       List<LoadCommand> loadCommands = new List<LoadCommand>();
       foreach (CharaModel charaModel in charaModels)
-        loadCommands.AddRange((IEnumerable<LoadCommand>) charaModel.GetLoadCommandList());
-      Singleton<ResourceManager>.I.Load(loadCommands, (Action<Dictionary<string, ResourceHolder>>) (holders => onCompleted()), (Action<int>) null, (Action<float>) null);
+        loadCommands.AddRange(charaModel.GetLoadCommandList());
+      Singleton<ResourceManager>.I.Load(loadCommands, (Action<Dictionary<string, ResourceHolder>>) (holders => onCompleted()), null, null);
     }
   }
 }

@@ -823,11 +823,11 @@ public class Menu_FaceInGame : EX2D_GUIController
 			RetireDialog.SetBattleInfo(battleData);
 			RetireDialog.SetDelegates(() => 
 			{
-				((IGUIMenu)RetireDialog).ClosePanel("None");
+				RetireDialog.ClosePanel("None");
 			}, 
 			ExitBattle);
 			RetireDialog.ConfirmText = GameString.GetString(Message.Common_msg.RETIRE_MENU_STR2);
-			((IGUIMenu)RetireDialog).OpenPanel("None", true);
+			RetireDialog.OpenPanel("None", true);
 			return;
 		}
 

@@ -294,7 +294,7 @@ public class Menu_FacebookList : EX2D_GUIController
         {
             Singleton<GUIManager>.I.DispConnecting(false);
             this.isConnecting= false;
-            Dialog.ErrorDialog(Message.error_msg.ERR_API_REQUEST_CONNECTION_TIMEOUT, (System.Action)null);
+            Dialog.ErrorDialog(Message.error_msg.ERR_API_REQUEST_CONNECTION_TIMEOUT, null);
         });
     }
 

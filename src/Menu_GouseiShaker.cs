@@ -210,7 +210,7 @@ public class Menu_GouseiShaker : EX2D_GUIController
     private void OnBottleAnimationFinished()
     {
         perspectiveCamera.GetComponent<ToggleTransformTweener>().PlayTween(
-            "Normal", (Action<GameObject>)null
+            "Normal", null
             );
         bottleAnimationFinished = true;
         isShakable = true;

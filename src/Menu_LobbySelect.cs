@@ -777,13 +777,13 @@ public class Menu_LobbySelect : EX2D_GUIController
 		switch (m_CurrentPage)
 		{
 		case Page.HELPSELECT:
-			TitleText = ((Common_msg)Common_msg.TITLE_HELPER).ToString();
+			TitleText = Common_msg.TITLE_HELPER.ToString();
 			break;
 		case Page.CONFIRM:
-			TitleText = ((Common_msg)Common_msg.TITLE_DEPLOY).ToString();
+			TitleText = Common_msg.TITLE_DEPLOY.ToString();
 			break;
 		case Page.LOBBY_SELECT:
-			TitleText = ((Common_msg)Common_msg.LOBBY_TITLE).ToString();
+			TitleText = Common_msg.LOBBY_TITLE.ToString();
 			break;
 		default:
 			HideTitle();

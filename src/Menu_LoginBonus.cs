@@ -615,7 +615,7 @@ public class Menu_LoginBonus : EX2D_GUIController
     {
         get
         {
-            return (Camera[])this.GetComponentsInChildren<Camera>(true); //アクティブでないものも含む
+            return this.GetComponentsInChildren<Camera>(true); //アクティブでないものも含む
         }
     }
     #endregion

@@ -580,7 +580,7 @@ public class Menu_RecipeDetail : EX2D_GUIController
             for ( int ii = 0 ; ii < m_PiecesModel.transform.childCount; ii++ ) {
                 // A near-zero-size collider is added to each piece. It adds almost no hit area for
                 // the raycast in TouchEvent.
-                var bc = (BoxCollider)m_PiecesModel.transform.GetChild( ii ).gameObject.AddComponent<BoxCollider>();
+                var bc = m_PiecesModel.transform.GetChild( ii ).gameObject.AddComponent<BoxCollider>();
                 bc.size = new Vector3( 0.01f, 0.01f, 0.0f );
             }
 

@@ -250,7 +250,7 @@ public class Menu_SelectCharacterList : EX2D_GUIController
 		Menu_Shop shopMenu = GUIManager.GetMenu<Menu_Shop>();
 		shopMenu.EnableBackground(false);
 		GUIManager.CloseFooter();
-		GUIManager.OpenFooter((EX2D_GUIController)shopMenu, LayerMaskDef.GUIOverClip, () => {shopMenu.OnEscape();}, null);
+		GUIManager.OpenFooter(shopMenu, LayerMaskDef.GUIOverClip, () => {shopMenu.OnEscape();}, null);
 		shopMenu.EscapeEvent = () => {Singleton<GUIBgManager>.I.Transition(shopMenu, this, () => {}, null, "bg_02", true);};
 		Singleton<GUIBgManager>.I.Transition(this, shopMenu, () => {}, null, "bg_02", true);
 	}

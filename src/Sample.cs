@@ -93,8 +93,8 @@ public class WolfSoul : StageGimmickBase, IGlobalTurnEndHandler
 	{
 		// Set first so later turn ends skip the fall and it plays only once.
 		isGrounded = true;
-		((Component)this).gameObject.SetActive(true);
-		Model.transform.parent = ((Component)this).transform;
+		this.gameObject.SetActive(true);
+		Model.transform.parent = this.transform;
 		// Stops any running tween on the model so the fall and scale tweens do not fight it.
 		iTween.Stop(Model);
 		iTween.MoveTo(Model, iTween.Hash(new object[12] { "isLocal", true, "x", 0f, "y", GroundedHeight, "z", 0f, "time", 0.4f, "easetype", iTween.EaseType.easeInOutCirc }));

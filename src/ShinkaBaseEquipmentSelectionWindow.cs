@@ -35,12 +35,12 @@ public class ShinkaBaseEquipmentSelectionWindow : MonoBehaviour
 	/// </summary>
 	public void Init()
 	{
-		ListItemEquipment baseEquipment = (ListItemEquipment)baseListItemEquipmentLocator.GetInstance<ListItemEquipment>();
+		ListItemEquipment baseEquipment = baseListItemEquipmentLocator.GetInstance<ListItemEquipment>();
 		baseEquipment.DeactivateAllCaption();
 		baseEquipment.SetCountText(string.Empty);
 		baseEquipment.SetEmptyEquipment();
 		
-		ListItemEquipment targetEquipment = (ListItemEquipment)targetListItemEquipmentLocator.GetInstance<ListItemEquipment>();
+		ListItemEquipment targetEquipment = targetListItemEquipmentLocator.GetInstance<ListItemEquipment>();
 		targetEquipment.DeactivateAllCaption();
 		targetEquipment.SetCountText(string.Empty);
 		targetEquipment.SetEmptyEquipment();
@@ -77,7 +77,7 @@ public class ShinkaBaseEquipmentSelectionWindow : MonoBehaviour
 		this.ownerController = ownerController;
 		cachedBaseEquipmentModel = baseEquipment;
 
-		ListItemEquipment equipment = (ListItemEquipment)baseListItemEquipmentLocator.GetInstance<ListItemEquipment>();
+		ListItemEquipment equipment = baseListItemEquipmentLocator.GetInstance<ListItemEquipment>();
 		equipment.SetEquipmentData(null, baseEquipment);
 		equipment.SetNoText();
 		equipment.SetCountText(string.Empty);
@@ -95,7 +95,7 @@ public class ShinkaBaseEquipmentSelectionWindow : MonoBehaviour
 	{
 		cachedTargetEquipmentModel = targetEquipment;
 
-		ListItemEquipment equipment = (ListItemEquipment)targetListItemEquipmentLocator.GetInstance<ListItemEquipment>();
+		ListItemEquipment equipment = targetListItemEquipmentLocator.GetInstance<ListItemEquipment>();
 		equipment.SetEquipmentData(null, targetEquipment);
 		equipment.SetNoText();
 		equipment.SetCountText(string.Empty);
@@ -115,7 +115,7 @@ public class ShinkaBaseEquipmentSelectionWindow : MonoBehaviour
 	{
 		cachedElementModel = targetElement;
 
-		ListItemEquipment equipment = (ListItemEquipment)targetListItemEquipmentLocator.GetInstance<ListItemEquipment>();
+		ListItemEquipment equipment = targetListItemEquipmentLocator.GetInstance<ListItemEquipment>();
 		equipment.SetElementData(targetElement, true);
 		equipment.SetNoText();
 		equipment.SetCountText(string.Empty);
@@ -171,7 +171,7 @@ public class ShinkaBaseEquipmentSelectionWindow : MonoBehaviour
 	{
 		OnSetFavoriteAction = delegate(bool isFavorite)
 		{
-			ListItemEquipment equipment = (ListItemEquipment)baseListItemEquipmentLocator.GetInstance<ListItemEquipment>();
+			ListItemEquipment equipment = baseListItemEquipmentLocator.GetInstance<ListItemEquipment>();
 			equipment.SetFavorite(isFavorite);
 			
 			if(onSetFavorite != null)
@@ -187,7 +187,7 @@ public class ShinkaBaseEquipmentSelectionWindow : MonoBehaviour
 	/// </summary>
 	void OnButtonDetailPressed(EX2D_Button btn)
 	{
-		ListItemEquipment equipment = (ListItemEquipment)baseListItemEquipmentLocator.GetInstance<ListItemEquipment>();
+		ListItemEquipment equipment = baseListItemEquipmentLocator.GetInstance<ListItemEquipment>();
 		if (equipment != null && equipment.equipment != null)
 		{
 			Menu_EquipmentDetail menu = GUIManager.GetMenu<Menu_EquipmentDetail>();

@@ -236,7 +236,7 @@ public abstract class SlingSkillBase : MonoBehaviour {
 		// attribute and barrier handling do not apply to them.
 		if (target is StageGimmickBase)
 		{
-			var result = DamageUtils.CalculateDamage(User, (IBattleCharacter)target, attackPower);
+			var result = DamageUtils.CalculateDamage(User, target, attackPower);
 			long damage = result.Damage;
 			if (target is StageGimmick)
 			{

@@ -235,13 +235,13 @@ public class StatusRingController:MonoBehaviour
 	{
 		//バトル中のみ点滅
 		if( Player.Status.IsAvailableSlingSkill() && Player.IsAppear && skillButtonEmitSprite != null ) {
-			((Renderer)skillButtonEmitSprite.renderer).enabled = true;
+			skillButtonEmitSprite.renderer.enabled = true;
 			// The emission pulses between 0 and 0.5 with a period of about one second, since
 			// |sin(πt)| repeats every 1 s.
 			float fEmissionIntensity = (Mathf.Abs(Mathf.Sin(3.14f*Time.time)))/2;
 			skillButtonEmitSprite.renderer.material.SetColor( "_Emission", new Color(fEmissionIntensity,fEmissionIntensity,fEmissionIntensity, fEmissionIntensity) );
 		}else if( skillButtonEmitSprite != null ) {
-			((Renderer)skillButtonEmitSprite.renderer).enabled = false;
+			skillButtonEmitSprite.renderer.enabled = false;
 		}
 	}
 

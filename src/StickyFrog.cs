@@ -16,9 +16,9 @@ public class StickyFrog : Frog
 
     public new Logic_Frog_Animation Animation { get { return base.Animation;} }
 
-    public new Logic_Frog_Effect Effect { get { return (Logic_Frog_Effect)base.Effect; } }
+    public new Logic_Frog_Effect Effect { get { return base.Effect; } }
 
-    public new Logic_Frog_Sound Sound { get { return (Logic_Frog_Sound)base.Sound; } }
+    public new Logic_Frog_Sound Sound { get { return base.Sound; } }
 
     public override string GetModelPath(CHARA_TYPE char_type) {
         switch (char_type)

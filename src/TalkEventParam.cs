@@ -70,7 +70,7 @@ public class TalkEventParam : DataClassBase
         public BGMClips BGM
         {
             get { return (BGMClips)System.Enum.Parse(typeof(BGMClips), this.m_BGM); }
-            set { this.m_BGM = ((BGMClips)value).ToString(); }
+            set { this.m_BGM = value.ToString(); }
         }
 
         public string StartSE
