@@ -56,12 +56,12 @@ public class ListItemTreasureBox : ListItemReward
     this.box.SetActive(false);
     iTween.ScaleTo(this.icon.gameObject, iTween.Hash(new object[6]
     {
-      (object) "scale",
-      (object) Vector3.one,
-      (object) "easetype",
-      (object) iTween.EaseType.easeOutBack,
-      (object) "time",
-      (object) 0.2f
+      "scale",
+      Vector3.one,
+      "easetype",
+      iTween.EaseType.easeOutBack,
+      "time",
+      0.2f
     }));
   }
 
@@ -84,19 +84,19 @@ public class ListItemTreasureBox : ListItemReward
     Singleton<HTTPRequest2>.I.LoadImage(modelName, (ImageSuccess) ((image, image_path) =>
     {
       // On a null image the indicator keeps running and the old texture stays.
-      if (!((UnityEngine.Object)image != (UnityEngine.Object)null))
+      if (!(image != null))
         return;
       this.indicator.Stop();
-      ((Component)this.texture).renderer.material.mainTexture = (Texture)image;
+      this.texture.renderer.material.mainTexture = image;
       this.texture.color = Color.white;
       this.texture.Commit();
-    }), (ImageFail)null, 0.0f, false);
+    }), null, 0.0f, false);
   }
 
   public override void SetEquipmentData(EquipmentModel equipment, string avator = null, int count = 1)
   {
     base.SetEquipmentData(equipment, avator, count);
-    Texture texture = (Texture) new Texture();
+    Texture texture = new Texture();
     // Rarity is grouped by tens, so rarity 34 gives 3 and the A box texture. Values outside 1 to 6
     // keep the new empty Texture.
     switch (equipment.rarity / 10)
@@ -120,7 +120,7 @@ public class ListItemTreasureBox : ListItemReward
         texture = this.LE;
         break;
     }
-    if (!((UnityEngine.Object) texture != (UnityEngine.Object) null))
+    if (!(texture != null))
       return;
     this.boxBottom.material.SetTexture("_MainTex", texture);
     this.boxTop.material.SetTexture("_MainTex", texture);

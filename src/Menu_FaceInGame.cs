@@ -592,7 +592,7 @@ public class Menu_FaceInGame : EX2D_GUIController
 			}
 			else
 			{
-				StatusRingController ringController = ring as StatusRingController;
+				StatusRingController ringController = ring;
 				skillCounter.transform.parent = ringController.transform;
 				// Forward offset places the counter in front of the ring's sprites.
 				skillCounter.transform.localPosition = Vector3.forward * 10f;
@@ -823,11 +823,11 @@ public class Menu_FaceInGame : EX2D_GUIController
 			RetireDialog.SetBattleInfo(battleData);
 			RetireDialog.SetDelegates(() => 
 			{
-				((IGUIMenu)RetireDialog).ClosePanel("None");
+				RetireDialog.ClosePanel("None");
 			}, 
 			ExitBattle);
 			RetireDialog.ConfirmText = GameString.GetString(Message.Common_msg.RETIRE_MENU_STR2);
-			((IGUIMenu)RetireDialog).OpenPanel("None", true);
+			RetireDialog.OpenPanel("None", true);
 			return;
 		}
 

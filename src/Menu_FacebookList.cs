@@ -133,7 +133,7 @@ public class Menu_FacebookList : EX2D_GUIController
 
         // フッターを開く
         GUIManager.OpenFooter(
-            this as EX2D_GUIController,
+            this,
             OnBackButtonPressed,
             GoHome
         );
@@ -294,7 +294,7 @@ public class Menu_FacebookList : EX2D_GUIController
         {
             Singleton<GUIManager>.I.DispConnecting(false);
             this.isConnecting= false;
-            Dialog.ErrorDialog(Message.error_msg.ERR_API_REQUEST_CONNECTION_TIMEOUT, (System.Action)null);
+            Dialog.ErrorDialog(Message.error_msg.ERR_API_REQUEST_CONNECTION_TIMEOUT, null);
         });
     }
 
