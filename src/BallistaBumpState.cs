@@ -99,7 +99,7 @@ public class BallistaBumpState : BallistaStateBase
                 {
                     // Objects of the owner's own side are still hit, but with zero power; a
                     // missing first attack power also gives zero.
-                    var attackPower = (stageObj.PlayerType == Owner.PlayerType) ? 0 : Owner.Parameter.AttackPowers.ElementAtOrDefault(0);
+                    var attackPower = (stageObj.PlayerType == Owner.PlayerType) ? 0 : Owner.Parameter.AttackPowers.ElementAtOrDefault(Ballista.AttackNumbers.Bump);
                     if (stageObj is CharacterBase)
                     {
                         stageObj.Operator.ExecuteOperations(

@@ -54,13 +54,13 @@ public class BatAttackState : State<CharacterBase>
 		// The base hit uses unscaled attack power 0 as Thrust; the element hit uses power 0 scaled
 		// by the element rate with the first attribute. Both go into one damage operation.
 		var originalAttr = new AttackInfo() {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Bat.ATTACK_NUMBERS.ATTACK),
 			Attributes = AttackAttributes.Thrust
 		};
 
 		var attr = new AttackInfo()
 		{
-			Attack = Owner.GetElementAttackPower(0),
+			Attack = Owner.GetElementAttackPower(Bat.ATTACK_NUMBERS.ATTACK),
 			Attributes = Owner.attributes[0],
 		};
 

@@ -77,13 +77,13 @@ public class BatSonicAttackState : State<CharacterBase>
 		foreach (var target in targets)
 		{
 			var originalAttr = new AttackInfo() {
-				Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(2),
+				Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Bat.ATTACK_NUMBERS.SONIC_ATTACK),
 				Attributes = AttackAttributes.Thrust
 			};
 
 			var attr = new AttackInfo()
 			{
-				Attack = Owner.GetElementAttackPower(2),
+				Attack = Owner.GetElementAttackPower(Bat.ATTACK_NUMBERS.SONIC_ATTACK),
 				Attributes = Owner.attributes[0],
 			};
 

@@ -95,7 +95,7 @@ public class BatSpAttackState : State<CharacterBase>
 			batAttack.atkParam.decreaseComboRate = Owner.GetParameter(DrainBat.ATTACK_NUMBERS_EX.SP_COMBO_DAMAGE_RATE, 10);
 		}
 
-		var batElementAttack = new AttackInfo {Attack = Owner.GetElementAttackPower(1), Attributes = Owner.attributes[0]};
+		var batElementAttack = new AttackInfo {Attack = Owner.GetElementAttackPower(DrainBat.ATTACK_NUMBERS_EX.SP_ATTACK), Attributes = Owner.attributes[0]};
 
 		if ((SpAttackMode & 0x2) != 0)
 		{

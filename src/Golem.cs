@@ -725,7 +725,7 @@ public class Golem :
 						{
 							i.Add(new AttackInfo()
 							{
-								Attack = GetElementAttackPower(1),
+								Attack = GetElementAttackPower(ATTACK_NUMBERS.STONE_ATTACK),
 								Attributes = attributes[0],
 							});
 							var infiniteAttackInfo = new AttackInfo()

@@ -95,14 +95,14 @@ public class GolemChargeAttackState : StateWithSession
 		{
 			new AttackInfo()
 			{
-				Attack = Owner.GetElementAttackPower(0),
+				Attack = Owner.GetElementAttackPower(Golem.ATTACK_NUMBERS.CHARGE),
 				Attributes = Owner.attributes[0],
 			},
 		};
 
 		AttackInfo crushInfo = new AttackInfo()
 		{
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Golem.ATTACK_NUMBERS.CHARGE),
 			Attributes = AttackAttributes.Crush,
 		};
 

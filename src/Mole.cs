@@ -31,7 +31,7 @@ public class Mole : Monster, IRestorationHandler
     /// <summary>
     /// Index 3 is ATTACK_NUMBERS.ELEMENT_RATE; keep the two in step if the table layout changes.
     /// </summary>
-    protected override int ElementRateIndex { get { return 3; } }
+    protected override int ElementRateIndex { get { return ATTACK_NUMBERS.ELEMENT_RATE; } }
 
     #region アタック
 

@@ -95,7 +95,7 @@ public class MoleGraveAttackState : StateWithSession
 		};
 
 		var attackInfoForFire = new AttackInfo {
-			Attack = Owner.GetElementAttackPower( 1 ),
+			Attack = Owner.GetElementAttackPower( Mole.ATTACK_NUMBERS.GRAVE_ATTACK ),
 			Attributes = Owner.attributes[ 0 ] // CharacterAttributeGridに依らず固定。
 		};
 

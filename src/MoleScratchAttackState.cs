@@ -65,7 +65,7 @@ public class MoleScratchAttackState : StateWithSession
 		};
 
 		var attackInfoForElement = new AttackInfo {
-			Attack = Owner.GetElementAttackPower( 0 ),
+			Attack = Owner.GetElementAttackPower( Mole.ATTACK_NUMBERS.SCRATCH_ATTACK ),
 			Attributes = Owner.attributes[ 0 ] // CharacterAttributeGridに依らず固定。
 		};
 
