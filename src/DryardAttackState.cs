@@ -82,10 +82,10 @@ public class DryardAttackState : State<CharacterBase>
     /// </summary>
     void DealDamage(CharacterBase target){
         //Dryard attr attack
-        var attrAttack = new AttackInfo {Attack = Owner.GetElementAttackPower(0) * Owner.WindGuardElementMultiplier, Attributes = Owner.attributes[0]};
+        var attrAttack = new AttackInfo {Attack = Owner.GetElementAttackPower(Dryard.ATTACK_NUMBERS.ATTACK) * Owner.WindGuardElementMultiplier, Attributes = Owner.attributes[0]};
 
         //Dryard attack
-        var dryardAttackPower = Owner.Parameter.AttackPowers.ElementAtOrDefault(0);
+        var dryardAttackPower = Owner.Parameter.AttackPowers.ElementAtOrDefault(Dryard.ATTACK_NUMBERS.ATTACK);
         var dryardAttack = new AttackInfo {Attack = dryardAttackPower, Attributes = AttackAttributes.Thrust};
 
         var operation = Owner.CreateDamageOperation (target, dryardAttack,

@@ -83,10 +83,10 @@ public class DryardGuardState : State<CharacterBase>
     void DealDamage(CharacterBase target){
 
         //Dryard attr attack
-        var attrAttack = new AttackInfo {Attack = Owner.GetElementAttackPower(4) * Owner.WindGuardElementMultiplier, Attributes = Owner.attributes[0]};
+        var attrAttack = new AttackInfo {Attack = Owner.GetElementAttackPower(Dryard.ATTACK_NUMBERS.WIND_GUARD) * Owner.WindGuardElementMultiplier, Attributes = Owner.attributes[0]};
 
         //Dryard attack
-        var dryardAttackPower = Owner.Parameter.AttackPowers.ElementAtOrDefault(4);
+        var dryardAttackPower = Owner.Parameter.AttackPowers.ElementAtOrDefault(Dryard.ATTACK_NUMBERS.WIND_GUARD);
         var dryardAttack = new AttackInfo {Attack = dryardAttackPower};
 
         var operation = Owner.CreateDamageOperation (target, dryardAttack,

@@ -78,11 +78,11 @@ public class MinotaurAttackState : StateWithSession
 		// both can show attribute effects.
 		AttackInfo attackInfo = new AttackInfo
 		{
-			Attack = this.Owner.Parameter.AttackPowers.ElementAtOrDefault(0)
+			Attack = this.Owner.Parameter.AttackPowers.ElementAtOrDefault(Minotaur.ATTACK_NUMBERS.ATTACK)
 		};
 		AttackInfo attackInfo2 = new AttackInfo
 		{
-			Attack = this.Owner.GetElementAttackPower(0),
+			Attack = this.Owner.GetElementAttackPower(Minotaur.ATTACK_NUMBERS.ATTACK),
 			Attributes = this.Owner.attributes[0]
 		};
 		DirectDamageOperation operation = this.Owner.CreateDamageOperation(target, attackInfo, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, 3f, 2f, new AttackInfo[]

@@ -55,12 +55,12 @@ public class MinotaurChargeAttackState : RushAttackStateBase
 		List<AttackInfo> list = new List<AttackInfo>();
 		AttackInfo attackInfo = new AttackInfo
 		{
-			Attack = this.Owner.Parameter.AttackPowers.ElementAtOrDefault(1),
+			Attack = this.Owner.Parameter.AttackPowers.ElementAtOrDefault(Minotaur.ATTACK_NUMBERS.CHARGE),
 			Attributes = AttackAttributes.Thrust
 		};
 		AttackInfo elementAttack = new AttackInfo
 		{
-			Attack = this.Owner.GetElementAttackPower(1),
+			Attack = this.Owner.GetElementAttackPower(Minotaur.ATTACK_NUMBERS.CHARGE),
 			Attributes = this.Owner.attributes[0]
 		};
 		list.Add(elementAttack);

@@ -109,11 +109,11 @@ public class MinotaurDarkAttackState : State<CharacterBase>
         {
             var attack = new AttackInfo
             {
-                Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0),
+                Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Minotaur.ATTACK_NUMBERS.ATTACK),
             };
             var elementalAttack = new AttackInfo
             {
-                Attack = Owner.GetElementAttackPower(0),
+                Attack = Owner.GetElementAttackPower(Minotaur.ATTACK_NUMBERS.ATTACK),
                 Attributes = Owner.attributes[0],
             };
 

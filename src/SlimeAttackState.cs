@@ -53,11 +53,11 @@ public class SlimeAttackState : StateWithSession
 	{
 		AttackInfo attackInfo = new AttackInfo
 		{
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0)
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Slime.ATTACK_NUMBERS.CHARGE)
 		};
 		AttackInfo attackParam = new AttackInfo
 		{
-			Attack = Owner.GetElementAttackPower(0),
+			Attack = Owner.GetElementAttackPower(Slime.ATTACK_NUMBERS.CHARGE),
 			Attributes = Owner.attributes[0]
 		};
 		if (Owner.attributes[0] == AttackAttributes.None)
@@ -101,7 +101,7 @@ public class SlimeAttackState : StateWithSession
 		float knockBackDuration = (float)Owner.GetParameter(Slime.ATTACK_NUMBERS.KNOCK_BACK_DURATION, 0) / 100f;
 		AttackInfo attack = new AttackInfo
 		{
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Slime.ATTACK_NUMBERS.CHARGE),
 			Attributes = AttackAttributes.Gravity,
 			AttackAttributesValue = Owner.PercentRate()
 		};
