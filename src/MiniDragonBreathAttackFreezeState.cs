@@ -117,7 +117,7 @@ public class MiniDragonBreathAttackFreezeState : State<CharacterBase>
     {
 		// ブレスの攻撃
 		var attackInfo = new AttackInfo {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(1),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(MiniDragon.ATTACK_NUMBERS.BREATH),
 			Attributes = AttackAttributes.Ice,
 			AttackAttributesValue = Owner.IceAttackRate(),		//属性特効アップレート
 		};

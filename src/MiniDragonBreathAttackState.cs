@@ -83,7 +83,7 @@ public class MiniDragonBreathAttackState : State<CharacterBase>
     {
 		// ブレスの攻撃＋炎属性付与
 		var attackInfo = new AttackInfo {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(1),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(MiniDragon.ATTACK_NUMBERS.BREATH),
 			Attributes = AttackAttributes.Fire,
 		};
         var damageOperation = Owner.CreateDamageOperation(

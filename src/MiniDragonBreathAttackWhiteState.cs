@@ -66,12 +66,12 @@ public class MiniDragonBreathAttackWhiteState : State<CharacterBase>
 	private void DealDamage( CharacterBase target )
 	{
 		var attackInfo = new AttackInfo {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(1),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(MiniDragon.ATTACK_NUMBERS.BREATH),
 			Attributes = AttackAttributes.Blow,
 		};
 
 		var _attackInfo = new AttackInfo {
-			Attack = Owner.GetElementAttackPower( 1 ),
+			Attack = Owner.GetElementAttackPower( MiniDragon.ATTACK_NUMBERS.BREATH ),
 			Attributes = Owner.attributes[ 0 ],
 		};
 

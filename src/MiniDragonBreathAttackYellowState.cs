@@ -83,7 +83,7 @@ public class MiniDragonBreathAttackYellowState : State<CharacterBase>
 	{
 		// Attack is the reciprocal of the second attack power, e.g. a power of 20 gives 0.05; a
 		// power of 0 gives infinity.
-		float val = 1f / Owner.Parameter.AttackPowers.ElementAtOrDefault(1);
+		float val = 1f / Owner.Parameter.AttackPowers.ElementAtOrDefault(MiniDragon.ATTACK_NUMBERS.BREATH);
 		var attackInfo = new AttackInfo {
 			Attack = val,
 			Attributes = AttackAttributes.Gravity,

@@ -68,11 +68,11 @@ public class MiniDragonChargeAttackState : State<CharacterBase>
     private void DealDamage(CharacterBase target)
     {
 		var attackInfo = new AttackInfo {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(MiniDragon.ATTACK_NUMBERS.CHARGE),
 			Attributes = AttackAttributes.Thrust,
 		};
 		var _attackInfo = new AttackInfo {
-			Attack = Owner.GetElementAttackPower( 0 ),
+			Attack = Owner.GetElementAttackPower( MiniDragon.ATTACK_NUMBERS.CHARGE ),
 			Attributes = Owner.attributes[ 0 ],
 		};
 		var damageOperation = Owner.CreateDamageOperation(
