@@ -87,7 +87,7 @@ public class MushroomScatterAttackState : State<CharacterBase>
     {
         var attackInfo = new AttackInfo
             {
-                Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(1),
+                Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Mushroom.ATTACK_NUMBERS.SMALL_MUSHROOM_ATTACK),
                 Attributes = AttackAttributes.Blow,
             };
 

@@ -231,7 +231,7 @@ public class Plant : Monster
     /// <returns></returns>
     public AttackInfo GetPhysicalAttack()
     {
-        return new AttackInfo { Attack = Parameter.AttackPowers.ElementAtOrDefault(0) };
+        return new AttackInfo { Attack = Parameter.AttackPowers.ElementAtOrDefault(ATTACK_NUMBERS.EATING_ATTACK) };
     }
 
     /// <summary>
@@ -242,7 +242,7 @@ public class Plant : Monster
     {
         return new AttackInfo
             {
-                Attack      = GetElementAttackPower(0),
+                Attack      = GetElementAttackPower(ATTACK_NUMBERS.EATING_ATTACK),
                 Attributes  = attributes[0],
             };
     }

@@ -108,11 +108,11 @@ public class QueenSpreadPoisonState : StateWithSession
 	{
 		AttackInfo attackInfo = new AttackInfo
 		{
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(1)
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Queen.ATTACK_NUMBERS.SPREAD_POISON)
 		};
 		AttackInfo attackParam = new AttackInfo
 		{
-			Attack = Owner.GetElementAttackPower(1),
+			Attack = Owner.GetElementAttackPower(Queen.ATTACK_NUMBERS.SPREAD_POISON),
 			Attributes = Owner.attributes[0]
 		};
 		// With no attribute only the plain hit effect plays; otherwise the attribute effect gets
@@ -133,8 +133,8 @@ public class QueenSpreadPoisonState : StateWithSession
 		Operation[] operations = new Operation[1];
 		ToBePosionStatusOperation toBePosionStatusOperation = new ToBePosionStatusOperation();
 		toBePosionStatusOperation.type = 1;
-		toBePosionStatusOperation.damage = Owner.Parameter.AttackPowers.ElementAtOrDefault(4);
-		toBePosionStatusOperation.turn_count = Owner.Parameter.AttackPowers.ElementAtOrDefault(5);
+		toBePosionStatusOperation.damage = Owner.Parameter.AttackPowers.ElementAtOrDefault(Queen.ATTACK_NUMBERS.POISON);
+		toBePosionStatusOperation.turn_count = Owner.Parameter.AttackPowers.ElementAtOrDefault(Queen.ATTACK_NUMBERS.POISON_TURN_COUNT);
 		operations[0] = toBePosionStatusOperation;
 		@operator.ExecuteOperations(operations);
 	}

@@ -119,11 +119,11 @@ public class QueenSummonState : StateWithSession
 	{
 		AttackInfo attackInfo = new AttackInfo
 		{
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(2)
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Queen.ATTACK_NUMBERS.SUMMON)
 		};
 		AttackInfo attackParam = new AttackInfo
 		{
-			Attack = Owner.GetElementAttackPower(2),
+			Attack = Owner.GetElementAttackPower(Queen.ATTACK_NUMBERS.SUMMON),
 			Attributes = Owner.attributes[0]
 		};
 		if (Owner.attributes[0] == AttackAttributes.None)

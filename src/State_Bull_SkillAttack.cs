@@ -51,14 +51,14 @@ public class State_Bull_SkillAttack : RushAttackStateBase {
 	{
 		var attackInfos = new List<AttackInfo>();
 		attackInfos.Add(new AttackInfo(){
-			Attack = Owner.GetElementAttackPower(0),
+			Attack = Owner.GetElementAttackPower(Bull.ATTACK_NUMBERS.CHARGE),
 			Attributes = Owner.attributes[0],
 		});
 
 
 		// ElementAtOrDefault gives 0 when AttackPowers is shorter than the index.
 		var skillInfo = new AttackInfo() {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Bull.ATTACK_NUMBERS.CHARGE),
 			Attributes = AttackAttributes.Thrust,
 		};
 
@@ -76,8 +76,8 @@ public class State_Bull_SkillAttack : RushAttackStateBase {
 			var stateDowneOp = new ToBeReducedStatusOperation()
 			{
 				type = (int)REDUCED_PARAM_TYPE.BRAVE,
-				reduceRate = Owner.Parameter.AttackPowers.ElementAtOrDefault(3),
-				turnCount = Owner.Parameter.AttackPowers.ElementAtOrDefault(4),
+				reduceRate = Owner.Parameter.AttackPowers.ElementAtOrDefault(Bull.ATTACK_NUMBERS.DELAY_RATE),
+				turnCount = Owner.Parameter.AttackPowers.ElementAtOrDefault(Bull.ATTACK_NUMBERS.DELAY_TURN),
 			};	
 
 			Debug.LogError ("[BullSkillAttack]" + (REDUCED_PARAM_TYPE)stateDowneOp.type + "  rate=" + stateDowneOp.reduceRate + "  turn=" + stateDowneOp.turnCount);

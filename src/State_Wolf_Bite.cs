@@ -77,11 +77,11 @@ public class State_Wolf_Bite : State<CharacterBase> {
 	void DealDamage(CharacterBase target) {
 		var infos = new List<AttackInfo>();
 		infos.Add(new AttackInfo() {
-			Attack = Owner.GetElementAttackPower(1),
+			Attack = Owner.GetElementAttackPower(Wolf.ATTACK_NUMBERS.Bite),
 			Attributes = Owner.attributes[0],
 		});
 		var info = new AttackInfo() {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(1),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Wolf.ATTACK_NUMBERS.Bite),
 		};
 		// The bite uses attack slot 1, while the charge uses slot 0.
 		var operation = Owner.CreateDamageOperation(target, info, DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, 3f, 0.8f, infos.ToArray());

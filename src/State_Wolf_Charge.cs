@@ -146,11 +146,11 @@ public class State_Wolf_Charge : State<CharacterBase> {
 	void DealDamage(CharacterBase target) {
 		var infos = new List<AttackInfo>();
 		infos.Add(new AttackInfo() {
-			Attack = Owner.GetElementAttackPower(0),
+			Attack = Owner.GetElementAttackPower(Wolf.ATTACK_NUMBERS.Charge),
 			Attributes = Owner.attributes[0],
 		});
 		var info = new AttackInfo() {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Wolf.ATTACK_NUMBERS.Charge),
 			Attributes = AttackAttributes.Thrust,
 		};
 		// The charge gives no knock-back values, unlike the bite's 3 and 0.8.
