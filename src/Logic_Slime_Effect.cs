@@ -131,12 +131,11 @@ public class Logic_Slime_Effect : Logic_Character_Effect
 
 	public override HitEffectOperation CreateHitEffectParameter()
 	{
-		HitEffectOperation obj = new HitEffectOperation
+		return new HitEffectOperation
 		{
 			Attacker = Owner,
 			EffectPath = Parameter.Slime_Hit
 		};
-		return obj;
 	}
 
 	/// <summary>
