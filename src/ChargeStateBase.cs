@@ -108,10 +108,9 @@ public abstract class ChargeStateBase : StateWithSession, IKnockBackObserver, IC
 
 		if (_moving)
 		{
-			bool ret = Owner.Move.UpdateMove();
 			// When UpdateMove returns false, the move has ended with no collision, so the turn
 			// ends without an attack.
-			if (!ret)
+			if (!Owner.Move.UpdateMove())
 			{
 				_moving = false;
 				Owner.State.Change(Logic_Character_State.STATE.WAIT);
