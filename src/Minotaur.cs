@@ -280,10 +280,10 @@ public class Minotaur : Monster, IRestorationHandler
 	/// </summary>
 	public override string GetModelPath(CHARA_TYPE char_type)
 	{
-		string text = string.Empty;
-		if (this.model_paths.TryGetValue(char_type, out text))
+		string modelPath = string.Empty;
+		if (this.model_paths.TryGetValue(char_type, out modelPath))
 		{
-			return text;
+			return modelPath;
 		}
 		return this.model_paths[CHARA_TYPE.MINOTAUR];
 	}

@@ -11,13 +11,13 @@ public class MinotaurAI : MonoBehaviour, ICharacterAI
 	/// </summary>
 	public void Play()
 	{
-		CharacterBase characterBase = StageObjectUtils.NearestOpponent(this._owner);
-		if (characterBase == null)
+		CharacterBase nearestOpponent = StageObjectUtils.NearestOpponent(this._owner);
+		if (nearestOpponent == null)
 		{
 			this.SkipState();
 			return;
 		}
-		Vector3[] path = StageObjectUtils.FindPath(this._owner, characterBase);
+		Vector3[] path = StageObjectUtils.FindPath(this._owner, nearestOpponent);
 		int choice;
 		// When under the rage HP threshold and not yet raging, 80% rages. The 20% branch skips the
 		// turn only while guarding, otherwise it falls through.
@@ -65,7 +65,7 @@ public class MinotaurAI : MonoBehaviour, ICharacterAI
 					new MinotaurGuardOperation
 					{
 						Guard = !this._owner.Guard,
-						target = characterBase
+						target = nearestOpponent
 					}
 				});
 				this._owner.MyTurnCount = 0;
@@ -116,7 +116,7 @@ public class MinotaurAI : MonoBehaviour, ICharacterAI
 					new MinotaurGuardOperation
 					{
 						Guard = !this._owner.Guard,
-						target = characterBase
+						target = nearestOpponent
 					}
 				});
 				return;
@@ -125,7 +125,7 @@ public class MinotaurAI : MonoBehaviour, ICharacterAI
 		else
 		{
 			// Index 0 attacks, 1 raises guard.
-			this.PlayAttack(characterBase, path);
+			this.PlayAttack(nearestOpponent, path);
 		}
 	}
 

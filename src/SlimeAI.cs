@@ -7,13 +7,13 @@ public class SlimeAI : MonoBehaviour, ICharacterAI
 	public void Play()
 	{
 		// With no opponent the turn simply ends.
-		CharacterBase characterBase = StageObjectUtils.NearestOpponent(_owner);
-		if (null == characterBase)
+		CharacterBase nearestOpponent = StageObjectUtils.NearestOpponent(_owner);
+		if (null == nearestOpponent)
 		{
 			_owner.Operator.ExecuteOperations(new CharacterStateOperation(), new FinishTurnOperation());
 			return;
 		}
-		Vector3[] path = StageObjectUtils.FindPath(_owner, characterBase);
+		Vector3[] path = StageObjectUtils.FindPath(_owner, nearestOpponent);
 		// Charges toward the first step of the path after the start point; assumes the path has at
 		// least two points.
 		SlimeChargeOperation operation = new SlimeChargeOperation
