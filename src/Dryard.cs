@@ -468,18 +468,18 @@ public class Dryard : Monster, IRestorationHandler
 	/// Deactivation and return are delayed by the given seconds; once the pool holds 8, extra
 	/// objects are only deactivated, not kept.
 	/// </summary>
-	public void DestroyTentacle(GameObject obj, float time = 0f)
+	public void DestroyTentacle(GameObject tentacle, float time = 0f)
 	{
-		if (obj == null)
+		if (tentacle == null)
 		{
 			return;
 		}
 		UnityUtils.InvokeAfterSeconds(this, time, delegate
 		{
-			obj.SetActive(false);
+			tentacle.SetActive(false);
 			if (this.m_TentacleBuffer.Count < 8)
 			{
-				this.m_TentacleBuffer.Enqueue(obj);
+				this.m_TentacleBuffer.Enqueue(tentacle);
 			}
 		});
 	}
