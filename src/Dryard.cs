@@ -437,7 +437,7 @@ public class Dryard : Monster, IRestorationHandler
 		}
 		// Pre-warms the pool: each of the 8 instances is parented, has its shaders re-found by
 		// name, and is then returned through DestroyTentacle to deactivate and enqueue it.
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < tentaclenum; i++)
 		{
 			GameObject tentacle = UnityEngine.Object.Instantiate(this.TentaclePrefab) as GameObject;
 			if (tentacle != null)
@@ -477,7 +477,7 @@ public class Dryard : Monster, IRestorationHandler
 		UnityUtils.InvokeAfterSeconds(this, time, delegate
 		{
 			tentacle.SetActive(false);
-			if (this.m_TentacleBuffer.Count < 8)
+			if (this.m_TentacleBuffer.Count < tentaclenum)
 			{
 				this.m_TentacleBuffer.Enqueue(tentacle);
 			}
