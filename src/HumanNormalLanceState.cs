@@ -12,8 +12,7 @@ using SRPG;
 public class HumanNormalLanceState : WeaponAttackState
 {
 	/// <summary>
-	/// Speed and distance constants mirror the literals returned by the two getters below; change
-	/// both places together.
+	/// Running speed and distance for each weapon level, returned by the two getters below.
 	/// </summary>
 	private const float HIGH_RARITY_SPEED = 34f;
 
@@ -246,12 +245,12 @@ public class HumanNormalLanceState : WeaponAttackState
 	private static float GetRunningInitialSpeed (WeaponLevel weaponLevel)
 	{
 		if (weaponLevel == WeaponLevel.High) {
-			return 34f;
+			return HIGH_RARITY_SPEED;
 		}
 		if (weaponLevel != WeaponLevel.Middle) {
-			return 23f;
+			return LOW_RARITY_SPEED;
 		}
-		return 27.5f;
+		return MIDDLE_RARITY_SPEED;
 	}
 
 	/// <summary>
@@ -260,12 +259,12 @@ public class HumanNormalLanceState : WeaponAttackState
 	private static float GetRunningMaxDistance (WeaponLevel weaponLevel)
 	{
 		if (weaponLevel == WeaponLevel.High) {
-			return 55f;
+			return HIGH_MAX_DISTANCE;
 		}
 		if (weaponLevel != WeaponLevel.Middle) {
-			return 29f;
+			return LOW_MAX_DISTANCE;
 		}
-		return 37f;
+		return MIDDLE_MAX_DISTANCE;
 	}
 
 	/// <summary>
