@@ -82,7 +82,7 @@ public class CrabMove : CharacterActionBase
 		{
 			yield return null;
 			timer += Time.deltaTime;
-			if (timer >= 15f)
+			if (timer >= timeouttime)
 			{
 				break;
 			}

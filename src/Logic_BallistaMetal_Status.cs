@@ -215,7 +215,7 @@ public class Logic_BallistaMetal_Status : Logic_Monster_Status, IRestorationHand
 	/// </summary>
 	public int DropItemIndex()
 	{
-		int brokenSides = 4;
+		int brokenSides = BREAKDIRECTION;
 		if (IsLiveFront)
 		{
 			brokenSides--;
