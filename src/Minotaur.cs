@@ -476,8 +476,8 @@ public class Minotaur : Monster, IRestorationHandler
 	/// </summary>
 	public double[] AttackPercent()
 	{
-		Player[] source = StageObjectUtils.Alive<Player>(StageObjectUtils.Friends<Player>(StageObjectManager.I.Players)).Select((Player player) => player).ToArray<Player>();
-		int playerCount = source.Length;
+		Player[] alivePlayers = StageObjectUtils.Alive<Player>(StageObjectUtils.Friends<Player>(StageObjectManager.I.Players)).Select((Player player) => player).ToArray<Player>();
+		int playerCount = alivePlayers.Length;
 		if (playerCount >= 3)
 		{
 			return new double[]
