@@ -201,7 +201,7 @@ public class DragonFlyingFireBallState : State<CharacterBase>
 							{
 								var attack = new AttackInfo
 								{
-									Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(0),
+									Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Dragon.ATTACK_NUMBERS.FIRE_BALL),
 									Attributes = AttackAttributes.Magic
 								};
 								
@@ -212,7 +212,7 @@ public class DragonFlyingFireBallState : State<CharacterBase>
 								{
 									var elementAttack = new AttackInfo
 									{
-										Attack = Mathf.RoundToInt((float)Owner.GetElementAttackPower(0) / elementList.Count),
+										Attack = Mathf.RoundToInt((float)Owner.GetElementAttackPower(Dragon.ATTACK_NUMBERS.FIRE_BALL) / elementList.Count),
 										Attributes = element
 									};
 									elements.Add(elementAttack);

@@ -208,8 +208,8 @@ public class DragonMeteorState : State<CharacterBase>
 		{
 			// ElementAtOrDefault gives 0 when AttackPowers has fewer than two entries, so the
 			// physical part then deals nothing.
-			var damiAttackInfo = new AttackInfo { Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(1), Attributes = AttackAttributes.Magic };
-			var elemAttackInfo = new AttackInfo { Attack = Owner.GetElementAttackPower(1), Attributes = AttackAttributes.Fire };
+			var damiAttackInfo = new AttackInfo { Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault(Dragon.ATTACK_NUMBERS.METEOR), Attributes = AttackAttributes.Magic };
+			var elemAttackInfo = new AttackInfo { Attack = Owner.GetElementAttackPower(Dragon.ATTACK_NUMBERS.METEOR), Attributes = AttackAttributes.Fire };
 			if (Owner.CharacterType == CHARA_TYPE.BLUE_DRAGON)
 			{
 				elemAttackInfo.Attributes = AttackAttributes.Ice;

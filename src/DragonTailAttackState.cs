@@ -21,8 +21,8 @@ public class DragonTailAttackState : TailAttackStateBase
 	/// <summary>
 	/// 0 when the dragon has fewer than three attack powers.
 	/// </summary>
-	protected override int TailAttackPower { get { return Owner.Parameter.AttackPowers.ElementAtOrDefault(2); } }
-	protected override int TailElementAttackPower { get { return Owner.GetElementAttackPower(2); } }
+	protected override int TailAttackPower { get { return Owner.Parameter.AttackPowers.ElementAtOrDefault(Dragon.ATTACK_NUMBERS.TAIL_ATTACK); } }
+	protected override int TailElementAttackPower { get { return Owner.GetElementAttackPower(Dragon.ATTACK_NUMBERS.TAIL_ATTACK); } }
 
 	/// <summary>
 	/// 吹き飛ばしの速いと時間
