@@ -345,7 +345,7 @@ public class Minotaur : Monster, IRestorationHandler
 		}
 		if (this.CharacterType == CHARA_TYPE.MINOTAUR_GUARDS)
 		{
-			// GetParameter(8) is a resist percentage, defaulting to 99. For example, 30 gives a
+			// SKILL_RESIST is a resist percentage, defaulting to 99. For example, 30 gives a
 			// multiplier of 0.7.
 			stats.SkillDmgMultiplier = (float)(100 - this.GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
 		}
@@ -526,7 +526,7 @@ public class Minotaur : Monster, IRestorationHandler
 	}
 
 	/// <summary>
-	/// GetParameter(7) defaults to 50, giving 0.5.
+	/// SCALE_RATE defaults to 50, giving 0.5.
 	/// </summary>
 	public float ScaleRate()
 	{
