@@ -90,7 +90,7 @@ public class MoleGraveAttackState : StateWithSession
 
 		// Each target receives a thrust hit and a fire hit built from attack power slot 1.
 		var attackInfoForThrust = new AttackInfo {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault( 1 ),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault( Mole.ATTACK_NUMBERS.GRAVE_ATTACK ),
 			Attributes = AttackAttributes.Thrust
 		};
 

@@ -61,7 +61,7 @@ public class MoleScratchAttackState : StateWithSession
 	void DealDamage( CharacterBase target )
 	{
 		var attackInfo = new AttackInfo {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault( 0 ),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault( Mole.ATTACK_NUMBERS.SCRATCH_ATTACK ),
 		};
 
 		var attackInfoForElement = new AttackInfo {

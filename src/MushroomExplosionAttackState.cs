@@ -48,7 +48,7 @@ public class MushroomExplosionAttackState : State<CharacterBase>
 	void OnExplosionHit( CharacterBase target )
 	{
 		var attackInfo = new AttackInfo {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault( 1 ),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault( Mushroom.ATTACK_NUMBERS.SMALL_MUSHROOM_ATTACK ),
 			Attributes = AttackAttributes.Blow
 		};
 
