@@ -437,7 +437,7 @@ public class Dryard : Monster, IRestorationHandler
 		}
 		// Pre-warms the pool: each of the 8 instances is parented, has its shaders re-found by
 		// name, and is then returned through DestroyTentacle to deactivate and enqueue it.
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < tentaclenum; i++)
 		{
 			GameObject tentacle = UnityEngine.Object.Instantiate(this.TentaclePrefab) as GameObject;
 			if (tentacle != null)
@@ -468,18 +468,18 @@ public class Dryard : Monster, IRestorationHandler
 	/// Deactivation and return are delayed by the given seconds; once the pool holds 8, extra
 	/// objects are only deactivated, not kept.
 	/// </summary>
-	public void DestroyTentacle(GameObject obj, float time = 0f)
+	public void DestroyTentacle(GameObject tentacle, float time = 0f)
 	{
-		if (obj == null)
+		if (tentacle == null)
 		{
 			return;
 		}
 		UnityUtils.InvokeAfterSeconds(this, time, delegate
 		{
-			obj.SetActive(false);
-			if (this.m_TentacleBuffer.Count < 8)
+			tentacle.SetActive(false);
+			if (this.m_TentacleBuffer.Count < tentaclenum)
 			{
-				this.m_TentacleBuffer.Enqueue(obj);
+				this.m_TentacleBuffer.Enqueue(tentacle);
 			}
 		});
 	}

@@ -280,10 +280,10 @@ public class Minotaur : Monster, IRestorationHandler
 	/// </summary>
 	public override string GetModelPath(CHARA_TYPE char_type)
 	{
-		string text = string.Empty;
-		if (this.model_paths.TryGetValue(char_type, out text))
+		string modelPath = string.Empty;
+		if (this.model_paths.TryGetValue(char_type, out modelPath))
 		{
-			return text;
+			return modelPath;
 		}
 		return this.model_paths[CHARA_TYPE.MINOTAUR];
 	}
@@ -345,7 +345,7 @@ public class Minotaur : Monster, IRestorationHandler
 		}
 		if (this.CharacterType == CHARA_TYPE.MINOTAUR_GUARDS)
 		{
-			// GetParameter(8) is a resist percentage, defaulting to 99. For example, 30 gives a
+			// SKILL_RESIST is a resist percentage, defaulting to 99. For example, 30 gives a
 			// multiplier of 0.7.
 			stats.SkillDmgMultiplier = (100 - this.GetParameter(ATTACK_NUMBERS.SKILL_RESIST, 99)) / 100f;
 		}
@@ -476,8 +476,8 @@ public class Minotaur : Monster, IRestorationHandler
 	/// </summary>
 	public double[] AttackPercent()
 	{
-		Player[] source = StageObjectUtils.Alive<Player>(StageObjectUtils.Friends<Player>(StageObjectManager.I.Players)).Select((Player player) => player).ToArray<Player>();
-		int playerCount = source.Length;
+		Player[] alivePlayers = StageObjectUtils.Alive<Player>(StageObjectUtils.Friends<Player>(StageObjectManager.I.Players)).Select((Player player) => player).ToArray<Player>();
+		int playerCount = alivePlayers.Length;
 		if (playerCount >= 3)
 		{
 			return new double[]
@@ -526,7 +526,7 @@ public class Minotaur : Monster, IRestorationHandler
 	}
 
 	/// <summary>
-	/// GetParameter(7) defaults to 50, giving 0.5.
+	/// SCALE_RATE defaults to 50, giving 0.5.
 	/// </summary>
 	public float ScaleRate()
 	{

@@ -90,12 +90,12 @@ public class MoleGraveAttackState : StateWithSession
 
 		// Each target receives a thrust hit and a fire hit built from attack power slot 1.
 		var attackInfoForThrust = new AttackInfo {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault( 1 ),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault( Mole.ATTACK_NUMBERS.GRAVE_ATTACK ),
 			Attributes = AttackAttributes.Thrust
 		};
 
 		var attackInfoForFire = new AttackInfo {
-			Attack = Owner.GetElementAttackPower( 1 ),
+			Attack = Owner.GetElementAttackPower( Mole.ATTACK_NUMBERS.GRAVE_ATTACK ),
 			Attributes = Owner.attributes[ 0 ] // CharacterAttributeGridに依らず固定。
 		};
 

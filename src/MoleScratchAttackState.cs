@@ -61,11 +61,11 @@ public class MoleScratchAttackState : StateWithSession
 	void DealDamage( CharacterBase target )
 	{
 		var attackInfo = new AttackInfo {
-			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault( 0 ),
+			Attack = Owner.Parameter.AttackPowers.ElementAtOrDefault( Mole.ATTACK_NUMBERS.SCRATCH_ATTACK ),
 		};
 
 		var attackInfoForElement = new AttackInfo {
-			Attack = Owner.GetElementAttackPower( 0 ),
+			Attack = Owner.GetElementAttackPower( Mole.ATTACK_NUMBERS.SCRATCH_ATTACK ),
 			Attributes = Owner.attributes[ 0 ] // CharacterAttributeGridに依らず固定。
 		};
 
