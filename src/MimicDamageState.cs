@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class MimicDamageState : CharacterDamageState
 {
-	private KnockBackParameter _knockBackParameter;
+	private KnockBackParameter _knockBackParameter => KnockBackParameter;
 
 	public Mimic Owner => (Mimic)base.Owner;
 

@@ -362,4 +362,25 @@ public class EnemiesTests
 	{
 		Isolated.Run(typeof(EnemiesTests), nameof(GolemBreakdown));
 	}
+
+	/// The mimic, in its quest from the quest menu, hurt by a blow that knocks back (a hammer swing's:
+	/// speed 5 for 0.8 s) from its player's side: it is pushed away along the blow.
+	static void MimicKnockBack()
+	{
+		var mimic = EnterBattle("MIMIC");
+		UiTests.Until(() => BattleManager.I.State.CurrentStateNo == BATTLE_STATE.TURN_MAIN, 60); // the phase's opening played out
+		var player = Singleton<BattleManager>.I.StageObjectManager.NonReservePlayers.First();
+		Vector3 before = mimic.CacheTrans.position, blow = (before - player.CacheTrans.position).normalized;
+		mimic.Operator.ExecuteOperations(player.CreateDamageOperation(mimic, new AttackInfo { Attack = 1, Direction = blow, Attributes = AttackAttributes.Crush },
+			DAMAGE_FLAGS.CHANGE_INTO_DAMAGE_STATE, 5f, 0.8f));
+		for (int i = 0; i < 60; i++) Engine.Step();
+		Console.WriteLine("[test] mimic: from " + before + " to " + mimic.CacheTrans.position + "; states " + mimic.State.Prev + " " + mimic.State.Current);
+		Assert.True(Vector3.Dot(mimic.CacheTrans.position - before, blow) > 0.5f, "the blow never knocked it back");
+	}
+
+	[Fact]
+	public void AMimicIsKnockedBackByABlow()
+	{
+		Isolated.Run(typeof(EnemiesTests), nameof(MimicKnockBack));
+	}
 }
