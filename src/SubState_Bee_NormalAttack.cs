@@ -20,7 +20,7 @@ public class SubState_Bee_NormalAttack : State<CharacterBase>
 
     /// <summary>
     /// Update drives this field; WAIT does nothing, so a step that starts a coroutine sets WAIT and
-    /// the coroutine or its callback sets the next step. FINAL is never left once reached.
+    /// the coroutine or its callback sets the next step. FINAL ends the turn and goes back to WAIT.
     /// </summary>
     SUB_STATE m_SubState = SUB_STATE.WAIT;
 
@@ -102,6 +102,12 @@ public class SubState_Bee_NormalAttack : State<CharacterBase>
 
             case SUB_STATE.COME_BACK:
                 StartCoroutine(CameBackHome());
+                m_SubState = SUB_STATE.WAIT;
+                break;
+
+            case SUB_STATE.FINAL:
+                Owner.State.Change(Logic_Character_State.STATE.WAIT, true);
+                Owner.Operator.ExecuteOperations(new FinishTurnOperation());
                 m_SubState = SUB_STATE.WAIT;
                 break;
         }
