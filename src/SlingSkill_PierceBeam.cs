@@ -250,14 +250,13 @@ public abstract class SlingSkill_PierceBeam : SlingSkill_Blade
             from hit in Physics.SphereCastAll(User.CacheTrans.position.YReplacedBy(0), ATTACK_RADIUS, trans.forward, Mathf.Infinity, AIUtil.PLAYER_LAYER_MASK)
             select new { hit = hit, chara = hit.collider.GetComponent<StageObjectBase>() };
 
-        // distance is squared, so ATTACK_DISTANCE is compared as a squared length: 100 allows
-        // about 10 units.
+        // Only enemies within ATTACK_DISTANCE of the user are hit.
         return
             from a in allStageObjects
             where a.chara != null
             where a.chara.gameObject.activeInHierarchy
             where a.chara.PlayerType != User.PlayerType
-            select new { a, distance = (a.chara.CacheTrans.position - User.CacheTrans.position).sqrMagnitude } into a
+            select new { a, distance = (a.chara.CacheTrans.position - User.CacheTrans.position).magnitude } into a
             where a.distance <= ATTACK_DISTANCE
             select a.a.chara;
     }

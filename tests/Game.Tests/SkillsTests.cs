@@ -399,8 +399,8 @@ public class SkillsTests
 	/// on. In the quest picked in the quest menu, each at its turn, its gauge full, enters its sling skill through the face's
 	/// and the skill select's buttons, hits the slime (the hammer's sticky bomb sticks to it and goes off; the piercing beam
 	/// reaches it within its own distance; the gate's daggers fly at their own speed, one for each of its numbers) and ends
-	/// its turn.
-	static void SingleDrawnSlingSkillsHit(string drawnBefore, string classes)
+	/// its turn. With a distance other than 0, the slime first stands that far from the player, on its line.
+	static void SingleDrawnSlingSkillsHit(string drawnBefore, string classes, string distance)
 	{
 		Menu_Home home = UiTests.AtHome();
 		string[] names = classes.Split(',');
@@ -420,6 +420,7 @@ public class SkillsTests
 		{
 			var (player, slime, hp) = SlingSkillTurn("Player" + chara);
 			Assert.Equal("SlingSkill_" + names[chara], player.GetComponent<SlingSkillBase>().GetType().Name);
+			if (distance != "0") slime.CacheTrans.position = player.CacheTrans.position + (slime.CacheTrans.position - player.CacheTrans.position).normalized * float.Parse(distance);
 			BattleTests.Shoot(player, slime.CacheTrans.position, 10); // held a third of a second: a beam hurts only while pulled, from a tenth on
 			UiTests.Until(() => player.State.Current != Logic_Character_State.STATE.SLING_HOLD && slime.Status.HP < hp, 20);
 			Assert.NotEqual(Logic_Character_State.STATE.SLING_HOLD, player.State.Current);
@@ -430,12 +431,19 @@ public class SkillsTests
 	[Fact]
 	public void TheHammersStickyBombHitsAndEndsItsTurn()
 	{
-		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(SingleDrawnSlingSkillsHit), 300, null, "136", "Hammer"), line => line.Contains("Exception"));
+		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(SingleDrawnSlingSkillsHit), 300, null, "136", "Hammer", "0"), line => line.Contains("Exception"));
 	}
 
 	[Fact]
 	public void PiercingBeamAndGateOfBabylonHitAndEndTheirTurns()
 	{
-		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(SingleDrawnSlingSkillsHit), 300, null, "104,119", "DarkPierceBeam,GateOfBabylonDark"), line => line.Contains("Exception"));
+		Assert.DoesNotContain(Isolated.Run(typeof(SkillsTests), nameof(SingleDrawnSlingSkillsHit), 300, null, "104,119", "DarkPierceBeam,GateOfBabylonDark", "0"), line => line.Contains("Exception"));
+	}
+
+	/// The piercing beam's distance (its parameter's 100) is a plain length: a slime 11 away is hit.
+	[Fact]
+	public void APiercingBeamReachesItsWholeDistance()
+	{
+		Isolated.Run(typeof(SkillsTests), nameof(SingleDrawnSlingSkillsHit), 300, null, "104", "DarkPierceBeam", "11");
 	}
 }
