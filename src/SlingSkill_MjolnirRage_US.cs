@@ -200,8 +200,8 @@ public class SlingSkill_MjolnirRage_US : SlingSkill_PoursSword
     public override void Shoot(ICurve curve, int? randomSeed)
     {
         _is_pull_enabled = false;
-        // This count stays raised for the whole attack, so DontFinishSlingSkill stays true until
-        // InitFlags resets it.
+        // This count stays raised for the whole attack: OnCompleteRotateAxe lowers it through
+        // DestroyEffect once the charge effect is destroyed, so DontFinishSlingSkill stays true until then.
         _shootingBullets++;
         PlaySkillSE();
 
