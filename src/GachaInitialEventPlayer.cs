@@ -70,12 +70,13 @@ public class GachaInitialEventPlayer : MonoBehaviour
 		menu_gacha.GachaSlimeHige.StartOpen (() => {}, true);
 		menu_gacha.SetupGachaShowCases ();
 
-		// onFinished is passed to every show case, so it runs once per show case that finishes
-		// opening.
+		// onFinished is passed to every show case but runs once, for the first show case that
+		// finishes opening.
 		menu_gacha.ForAllGachaShowCases (showCase => {
 			showCase.StartOpen (() => {
 				if (onFinished != null) {
 					onFinished ();
+					onFinished = null;
 				}
 			}, true);
 		});
