@@ -330,6 +330,7 @@ public class Element_ScrollView : MonoBehaviour
                 }
 
                 item_cate.UpdateElement();
+                scrollView.Helper.AddItem(item_cate.gameObject, false, true);
             }
 
             // Yields after each category so building a long list is spread over several frames.
