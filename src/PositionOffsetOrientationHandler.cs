@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Adds to the current position instead of setting it, so every change, enable or Reposition moves
-/// it again.
+/// Moves the object by the current orientation's offset, taking back the offset applied before, so
+/// each change, enable or Reposition leaves it at that orientation's offset.
 /// </summary>
 public class PositionOffsetOrientationHandler : OrientationHandler {
 	[SerializeField]
@@ -10,9 +10,13 @@ public class PositionOffsetOrientationHandler : OrientationHandler {
 	[SerializeField]
 	private Vector3 portraitOffset;
 
+	private Vector3 appliedOffset;
+
 	protected override void OnChangedOrientation( OrientationManager.Orientation o )
 	{
-		transform.localPosition += offset;
+		m_CurrentOrientation = o;
+		transform.localPosition += offset - appliedOffset;
+		appliedOffset = offset;
 	}
 
 	private Vector3 offset
