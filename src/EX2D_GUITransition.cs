@@ -49,14 +49,15 @@ public static class EX2D_GUITransition
 
     public static void Delay(GameObject aObject)
     {
-        // The coroutine only waits and sends no completion message; the object needs a
-        // MonoBehaviour component or this throws.
-        aObject.GetComponent<MonoBehaviour>().StartCoroutine(Delay());
+        // The coroutine waits, then sends OnClosed to a closing panel and OnOpened otherwise; the
+        // object needs a MonoBehaviour component or this throws.
+        aObject.GetComponent<MonoBehaviour>().StartCoroutine(Delay(aObject.GetComponent<EX2D_GUIController>()));
     }
 
-    public static IEnumerator Delay()
+    private static IEnumerator Delay(EX2D_GUIController aPanel)
     {
         yield return new WaitForSeconds(0.5f);
+        aPanel.gameObject.SendMessage(aPanel.CurrentState == EX2D_GUIController.State.Closing ? OnClosed : OnOpened);
     }
 
     public static void FadeIn(GameObject aObject)

@@ -1217,6 +1217,22 @@ public class UiTests
 	[Fact]
 	public void ConfigShowsTheUsersSettings() { Isolated.Run(typeof(UiTests), nameof(Config)); }
 
+	/// The Delay transition: a screen opened and closed by it ends each after its wait.
+	static void DelayTransition()
+	{
+		LogIn();
+		Menu_Other other = GUIManager.GetMenu<Menu_Other>();
+		other.OpenPanel("Delay");
+		Until(() => other.CurrentState == EX2D_GUIController.State.Opened, 5);
+		Assert.True(other.ControllerEnabled);
+		other.ClosePanel("Delay");
+		Until(() => other.CurrentState == EX2D_GUIController.State.Closed, 5);
+		Assert.False(other.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheDelayTransitionEndsAScreensOpenAndClose() { Isolated.Run(typeof(UiTests), nameof(DelayTransition)); }
+
 	/// Config, from Home's header: the cache's button asks, clears the downloaded images and says
 	/// so; rotation on (a new user's) unlocks the screen, off locks it to the orientation it stands in and
 	/// stores it, which the login of the game's next start gives whichever way the device is held.
