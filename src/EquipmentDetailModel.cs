@@ -63,9 +63,9 @@ public class EquipmentDetailModel : MonoBehaviour {
 		var headModel = headModelToReplace == null ? cachedCharaModel.head : headModelToReplace;
 		var bodyModel = bodyModelToReplace == null ? cachedCharaModel.body : bodyModelToReplace;
 
-		// This writes the face-substituted name back into the head model, so the shared model
-		// string itself changes.
-		headModel.model = SetFaceType( cachedCharaModel,  headModel.model);
+		// The face-substituted name is kept apart, so the shared head model keeps its "%s" marker
+		// for the next face.
+		var headModelName = SetFaceType( cachedCharaModel,  headModel.model);
 
 		var loadList = new List<LoadCommand>();
 
@@ -74,9 +74,9 @@ public class EquipmentDetailModel : MonoBehaviour {
 		}
 		// Parts with an empty model name are left out of the load, and their resource stays null
 		// below.
-		if( !string.IsNullOrEmpty( headModel.model )) {
+		if( !string.IsNullOrEmpty( headModelName )) {
 
-			loadList.Add(new LoadCommand(headModel.model, headModel.modelVersion, false));
+			loadList.Add(new LoadCommand(headModelName, headModel.modelVersion, false));
 		}
 
 		if( !string.IsNullOrEmpty( bodyModel.model ) ) {
@@ -95,8 +95,8 @@ public class EquipmentDetailModel : MonoBehaviour {
 
 			Object headRes = null, bodyRes = null, weaponRes  = null;
 
-			if( resources.ContainsKey( headModel.model ) ) {
-				headRes = resources[ headModel.model ].Resource;
+			if( resources.ContainsKey( headModelName ) ) {
+				headRes = resources[ headModelName ].Resource;
 			}
 
 			if( resources.ContainsKey( bodyModel.model ) ) {

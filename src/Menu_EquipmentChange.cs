@@ -175,8 +175,8 @@ public class Menu_EquipmentChange : EX2D_GUIController
 			}
 			string face = gender + faceID;
 			m_EditingChatacterModel.avatar.face = face;
-			// The head model name embeds the face code, so swapping "m1" for "m2" in it points the
-			// preview at the matching head.
+			// A head model name that embeds the face code has "m1" swapped for "m2"; one holding the
+			// "%s" marker takes the new face when the preview loads it.
 			m_EditingChatacterModel.head.model = m_EditingChatacterModel.head.model.Replace(old_face, face);
 			RefreshCharacterModel();
 

@@ -348,6 +348,8 @@ public class UiEquipmentTests
 		Tap(home, "ShopButton");
 		Menu_EquipmentChange screen = change();
 		foreach (string look in new[] { "eye", "face", "gender" }) next(screen, look);
+		for (int i = 0; i < 30; i++) Engine.Step();
+		Console.WriteLine("[test] new look previewed");
 		iPhoneKeyboard.NextText = "Hero";
 		Tap(screen, "NamePlate");
 		Tap(screen, "ButtonCharaOK");
@@ -377,7 +379,12 @@ public class UiEquipmentTests
 	}
 
 	[Fact]
-	public void ACharactersNewLookIsKeptAndItsGemsSpent() { Isolated.Run(typeof(UiEquipmentTests), nameof(NewLook)); }
+	public void ACharactersNewLookIsKeptAndItsGemsSpent()
+	{
+		string[] log = Isolated.Run(typeof(UiEquipmentTests), nameof(NewLook));
+		// The preview loads the head of the new face and gender (the leader's head model is h_0001_%s).
+		Assert.Contains("[LC] Complete Load Path : h_0001_f2", log.TakeWhile(l => l != "[test] new look previewed"));
+	}
 
 	/// The gender change, from the spare head's detail (its list's tap): the dialog's change spends
 	/// a gender change item and the server makes the female piece male, which the detail then shows.
