@@ -537,10 +537,11 @@ public class Sounds : Singleton<Sounds>
     }
 
     private Dictionary<string, ResourceHolder> prepared_bgm = new Dictionary<string, ResourceHolder>();
+    private List<Coroutine> m_BGMCoroutines = new List<Coroutine>();
 
     public void PlayBGM(BGMClips clipIndex, Action onComplete = null)
     {
-        StartCoroutine(IEPlayBGM(clipIndex, onComplete));
+        m_BGMCoroutines.Add(StartCoroutine(IEPlayBGM(clipIndex, onComplete)));
     }
 
     IEnumerator IEPlayBGM(BGMClips clipIndex, Action onComplete)
@@ -634,8 +635,9 @@ public class Sounds : Singleton<Sounds>
     public void StopBGM()
     {
         // Also cancels any pending IEPlayBGM, so a track still waiting for its download never
-        // starts.
-        StopAllCoroutines();
+        // starts; the timers stopping looped sound effects run on.
+        m_BGMCoroutines.ForEach(StopCoroutine);
+        m_BGMCoroutines.Clear();
         m_BGMPlayer.Stop();
         m_BGMClip = null;
         m_CurrentBGMId = BGMClips.ERROR;

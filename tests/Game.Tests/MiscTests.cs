@@ -48,7 +48,7 @@ public class MiscTests
 	/// The battle's set-up prepares its music and switches the battle scene's Sounds to the battle
 	/// track; the downloadable track is absent, so its built-in fallback plays on the BGM source.
 	/// Twenty battle sound effects in a row each take a channel and end (their clips are empty), so
-	/// the eight channels never fill.
+	/// the eight channels never fill; a looped one given a length ends after it.
 	static void BattleStartSwitchesTheMusic()
 	{
 		StartBattle(false);
@@ -63,6 +63,11 @@ public class MiscTests
 			Assert.False(source.isPlaying);
 		}
 		Assert.True(Sounds.I.m_BGMPlayer.isPlaying);
+		// A looped sound given a length ends after it, though the music is turned off meanwhile.
+		AudioSource loop = Sounds.I.PlaySE(Sounds.I.BattleSE.GetClip("se_test_loop"), 1f, 1f, true, 0.1f);
+		Sounds.I.BGMEnabled = false;
+		for (int i = 0; i < 30; i++) Engine.Step();
+		Assert.False(loop.isPlaying);
 	}
 
 	[Fact]
