@@ -21,6 +21,7 @@ public class MeshAnimation : MonoBehaviour
 
 	float m_AnimateTimer;
 	int m_FrameCount;
+	int m_FrameStep;
 
 	void Awake()
 	{
@@ -62,10 +63,17 @@ public class MeshAnimation : MonoBehaviour
 			// The timer resets to zero rather than subtracting the frame time, so overshoot is
 			// dropped. At a 0.1 s frame and 0.03 s steps, each frame lasts 0.12 s.
 			m_AnimateTimer = 0.0f;
-			++m_FrameCount;
-			// Always wraps to the start whatever the clip's LoopType, which this class never
-			// reads.
-			if(m_FrameCount >= m_Current.ClipList.Count) {
+			// A once clip stops on its last frame and a ping-pong clip turns back at either end;
+			// a looping clip wraps to the start.
+			if(m_Current.LoopType == MeshAnimationClip.LOOP_TYPE.ONCE && m_FrameCount + 1 >= m_Current.ClipList.Count) {
+				m_IsPlay = false;
+				return;
+			}
+			if(m_Current.LoopType == MeshAnimationClip.LOOP_TYPE.PINGPONG && (m_FrameCount + m_FrameStep < 0 || m_FrameCount + m_FrameStep >= m_Current.ClipList.Count)) {
+				m_FrameStep = -m_FrameStep;
+			}
+			m_FrameCount += m_FrameStep;
+			if(m_FrameCount < 0 || m_FrameCount >= m_Current.ClipList.Count) {
 				m_FrameCount = 0;
 			}
 			SetMesh(m_Current.ClipList[m_FrameCount].mesh);
@@ -100,6 +108,7 @@ public class MeshAnimation : MonoBehaviour
 		m_IsPlay = true;
 		m_AnimateTimer = 0.0f;
 		m_FrameCount = 0;
+		m_FrameStep = 1;
 	}
 
 	/// <summary>
