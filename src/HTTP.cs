@@ -52,6 +52,7 @@ public class HTTP : Singleton<HTTP> {
 
 	List<HTTPRequest> RequestList = new List<HTTPRequest>();
 	List<HTTPRequest> MultiRequestList = new List<HTTPRequest>();
+	List<Coroutine> MultiRequestCoroutines = new List<Coroutine>();
 
 	public static readonly string HTTP_LOCALE_TYPE_KEY = "httplocale";
 
@@ -149,7 +150,7 @@ public class HTTP : Singleton<HTTP> {
 		foreach(string url in URLList)
 		{
 			HTTPRequest request = new HTTPRequest();
-			GetInstance().StartCoroutine(request.Request<object>(url, GetInstance().TryCount, null, null, null, null, null, time_out_time));
+			MultiRequestCoroutines.Add(GetInstance().StartCoroutine(request.Request<object>(url, GetInstance().TryCount, null, null, null, null, null, time_out_time)));
 			MultiRequestList.Add(request);
 		}
 		GetInstance().StartCoroutine(CheckMultiRequestStatus(wwwRequestIndexChanged, wwwMultiRequestProgress, wwwAllRequestCompleted));
@@ -175,12 +176,15 @@ public class HTTP : Singleton<HTTP> {
 	{
 		float totalProgress = 0f;
 		List<WWW> succeededWWWs = new List<WWW>();
+		ErrorCode errorCode = ErrorCode.NON_ERROR;
 		while(true)
 		{
 			// 一つでもエラーがあれば全て中断
 			if(MultiRequestList.Any(r => r.Status == RequestStatus.ERROR))
 			{
-				StopAllCoroutines();
+				errorCode = ErrorCode.ERR_UNCONNECTED;
+				MultiRequestCoroutines.ForEach(StopCoroutine);
+				MultiRequestCoroutines.Clear();
 				MultiRequestList.Clear();
 				break;
 			}
@@ -200,6 +204,7 @@ public class HTTP : Singleton<HTTP> {
 				}
 				if(MultiRequestList.Count <= 0)
 				{
+					MultiRequestCoroutines.Clear();
 					break;
 				}
 			}
@@ -211,7 +216,7 @@ public class HTTP : Singleton<HTTP> {
 		}
 		if(completed != null)
 		{
-			completed(succeededWWWs, ErrorCode.NON_ERROR);
+			completed(succeededWWWs, errorCode);
 		}
 	}
 

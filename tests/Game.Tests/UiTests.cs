@@ -164,6 +164,23 @@ public class UiTests
 	[Fact]
 	public void LoginEndsAtHomeShowingTheUsersStatus() { Isolated.Run(typeof(UiTests), nameof(Home)); }
 
+	/// An asset download whose server is down ends with an error, and the HTTP helper's other request
+	/// (retrying the same server) runs on to its own failure.
+	static void FailedDownload()
+	{
+		LogIn();
+		string failed = null;
+		ErrorCode? downloaded = null;
+		HTTP.Request("http://127.0.0.1:1/ajax/user/my", null, null, null, e => failed = e);
+		HTTP.RequestAssetBundles2(new List<string> { "http://127.0.0.1:1/assets/w_0001.unity3d" }, i => { }, p => { }, (wwws, e) => downloaded = e, 5f);
+		Until(() => downloaded != null && failed != null);
+		Assert.Equal(ErrorCode.ERR_UNCONNECTED, downloaded);
+		Assert.NotNull(failed);
+	}
+
+	[Fact]
+	public void AFailedDownloadEndsWithItsErrorAndStopsNoOtherRequest() { Isolated.Run(typeof(UiTests), nameof(FailedDownload)); }
+
 	/// Home's campaign timer: the login's running campaign shows on Home's face, its timer counting down; its open button opens it,
 	/// its campaign button the campaign's tips in the web view (whose Close closes them), and its close button closes it.
 	static void CampaignTimer()
