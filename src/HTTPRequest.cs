@@ -172,7 +172,7 @@ public class HTTPRequest
 					wwwResponce(www, www.bytes);
 
 				} else if (wwwJsonResponce != null) {
-					var jsonstr = System.Text.RegularExpressions.Regex.Unescape(www.text);
+					var jsonstr = www.text;
 
 					Debug.LogWarning("JSONResponce:" + jsonstr);
 

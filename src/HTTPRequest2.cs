@@ -361,7 +361,7 @@ public class HTTPRequest2 : Singleton<HTTPRequest2>
 	}
 	private void ReqesutAPISuccess<T>(WWW www, APISuccess<T> oncomplete) where T : BaseModel<T>, new () 
 	{
-		string json = Regex.Unescape(www.text);
+		string json = www.text;
 		T model;
 		if (json == "[]") {
 			model = new T();
@@ -384,7 +384,7 @@ public class HTTPRequest2 : Singleton<HTTPRequest2>
 				}
 				//--------
 				try {
-					json = Regex.Unescape(AES.Decrypt(json, m_UserKey, true));
+					json = AES.Decrypt(Regex.Unescape(json), m_UserKey, true);
 				} catch (Exception e) {
 					Debug.LogError(e);
 					model = CreateClientErrorResponse<T>(ErrorCode.ERR_UNKNOWN, Message.Client_error_msg.ERR_UNKNOWN);

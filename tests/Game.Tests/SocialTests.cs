@@ -188,9 +188,9 @@ public class SocialTests
 	[Fact]
 	public void AFollowedFriendOnTheQuestMapGivesItsGift() { Isolated.Run(typeof(SocialTests), nameof(MapFriend)); }
 
-	/// The pub: the comment field, after the age check, changes the profile comment; the
-	/// invitation screen opens over it with the invites left and the code, and on closing the
-	/// pub keeps the code.
+	/// The pub: the comment field, after the age check, changes the profile comment (a backslash
+	/// read back as typed, by the API's requests and the HTTP helper's); the invitation
+	/// screen opens over it with the invites left and the code, and on closing the pub keeps the code.
 	static void Pub()
 	{
 		LogIn();
@@ -198,12 +198,16 @@ public class SocialTests
 		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "");
 		GiveAge();
 		Until(() => iPhoneKeyboard.NextText == null, 5); // the age given, the comment's keyboard opens on the first text
-		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "Looking for friends");
+		Type(pub.transform.Find("KeyboardMessage").GetComponent<EX2D_Button>(), "Looking for friends \\o/");
 		Answer(d => d.ButtonYes);
 		Until(() => Answer<UserMyModel>("/user/my").my.appeal != "");
 		Answer(d => d.ButtonOK); // the change told
-		Assert.Equal("Looking for friends", Answer<UserMyModel>("/user/my").my.appeal);
-		Assert.Equal("Looking for friends", Field<TextMesh>(pub, "appealComment").text);
+		Assert.Equal("Looking for friends \\o/", Answer<UserMyModel>("/user/my").my.appeal);
+		Assert.Equal("Looking for friends \\o/", Field<TextMesh>(pub, "appealComment").text);
+		UserMyModel read = null;
+		HTTP.RequestJson<UserMyModel>("/ajax/user/my", false, null, null, (www, m) => read = m, null);
+		Until(() => read != null);
+		Assert.Equal("Looking for friends \\o/", read?.my.appeal);
 
 		Tap(pub, "ButtonInvitation");
 		Menu_Invitation invite = GUIManager.GetMenu<Menu_Invitation>();
