@@ -340,8 +340,7 @@ public class LoginManager : Singleton<LoginManager>
 				"token",			Singleton<DataTransferManager>.I.BattleToken
 			}),
 			(result) => {
-		         // If the server sends an error, only a dialog is shown, but the tutorial flag
-		         // below is still copied.
+		         // If the server sends an error, only a dialog is shown.
 		         if(result.error != null && result.error.Count > 0){
 		            Debug.Log("RESULTERROR : " + result.error);
 		            
@@ -362,8 +361,8 @@ public class LoginManager : Singleton<LoginManager>
 				        // A failed quest logs in again to refresh all cached data.
 				        Singleton<LoginManager>.I.Login(null);		    
 			        }
-				}
 		       Singleton<LocalCacheManager>.I.TutorialFlag = result.tutorialFlag;
+				}
 			}, null, false);
 	}
 

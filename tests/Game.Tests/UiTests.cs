@@ -181,6 +181,22 @@ public class UiTests
 	[Fact]
 	public void AFailedDownloadEndsWithItsErrorAndStopsNoOtherRequest() { Isolated.Run(typeof(UiTests), nameof(FailedDownload)); }
 
+	/// A quest result sent while the server is unreachable shows its error and keeps the lessons
+	/// the player has passed.
+	static void UnsentResult()
+	{
+		LogIn();
+		Singleton<LocalCacheManager>.I.TutorialFlag = -1; // every lesson passed
+		Server.Dispose();
+		Singleton<LoginManager>.I.ResultRequest("clear");
+		Until(() => Dialog.sInstance?.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(EX2D_GUIController.State.Opened, Dialog.sInstance.GetState());
+		Assert.Equal(-1, Singleton<LocalCacheManager>.I.TutorialFlag);
+	}
+
+	[Fact]
+	public void AnUnsentQuestResultKeepsThePassedLessons() { Isolated.Run(typeof(UiTests), nameof(UnsentResult)); }
+
 	/// Home's campaign timer: the login's running campaign shows on Home's face, its timer counting down; its open button opens it,
 	/// its campaign button the campaign's tips in the web view (whose Close closes them), and its close button closes it.
 	static void CampaignTimer()
