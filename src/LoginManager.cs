@@ -74,6 +74,8 @@ public class LoginManager : Singleton<LoginManager>
 	private int se_Assetbundle_Version;
 
 	List<AssetBundleModel>	m_DownloadAssetBundleList	= new List<AssetBundleModel>();
+	/// <summary>The last-login loop of the latest login.</summary>
+	Coroutine	m_UpdateLastLogin;
 	#endregion
 
 	#region UnityMethods
@@ -267,9 +269,11 @@ public class LoginManager : Singleton<LoginManager>
 				        
 				        // 過去の実績を解除
 				        NetworkNative.unlockAchievements(result.achievements);
-						// The last-login loop runs on GUIManager and never stops. Each successful
-						// login starts another loop.
-						Singleton<GUIManager>.I.StartCoroutine(UpdateLastLogin(result.my.updatingLastPlayInterval));
+						// The last-login loop runs on GUIManager; a later login replaces it.
+						if (m_UpdateLastLogin != null) {
+							Singleton<GUIManager>.I.StopCoroutine(m_UpdateLastLogin);
+						}
+						m_UpdateLastLogin = Singleton<GUIManager>.I.StartCoroutine(UpdateLastLogin(result.my.updatingLastPlayInterval));
 					}
 					break;
 

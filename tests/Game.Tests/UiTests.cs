@@ -197,6 +197,28 @@ public class UiTests
 	[Fact]
 	public void AnUnsentQuestResultKeepsThePassedLessons() { Isolated.Run(typeof(UiTests), nameof(UnsentResult)); }
 
+	/// The last login is told to the server once a login's interval (300 s) has passed, once
+	/// however often the player has logged in.
+	static void LastLogin()
+	{
+		LogIn();
+		ErrorCode? again = null;
+		Singleton<LoginManager>.I.Login(e => again = e);
+		Until(() => again != null);
+		int told = 0;
+		Server.Log = line => { if (line.Contains("/user/lastlogin")) Interlocked.Increment(ref told); };
+		Time.timeScale = 60; // two seconds a frame
+		for (int i = 0; i < 155; i++) Engine.Step();
+		Time.timeScale = 1;
+		Until(() => told > 0);
+		Thread.Sleep(1000);
+		Engine.Step();
+		Assert.Equal(1, told);
+	}
+
+	[Fact]
+	public void TheLastLoginIsToldOnceAnIntervalAfterLoggingInTwice() { Isolated.Run(typeof(UiTests), nameof(LastLogin)); }
+
 	/// Home's campaign timer: the login's running campaign shows on Home's face, its timer counting down; its open button opens it,
 	/// its campaign button the campaign's tips in the web view (whose Close closes them), and its close button closes it.
 	static void CampaignTimer()
