@@ -372,8 +372,8 @@ public class LoginManager : Singleton<LoginManager>
 
 	public bool IsRegistered()
 	{
-		// This returns true when no cookie is stored.
-		if (string.IsNullOrEmpty(Singleton<CookieManager>.I.Cookie))
+		// This returns true when a session cookie is stored.
+		if (!string.IsNullOrEmpty(Singleton<CookieManager>.I.Cookie))
 		{
 			return true;
 		}

@@ -147,11 +147,12 @@ public class UiTests
 		button.OnButtonPressedCallBack();
 	}
 
-	/// Home: from the login's end the title moves to Home; Home opens its header, and the face
-	/// shows the money and gems the server holds.
+	/// Home: the login leaves the device registered; from the login's end the title moves to Home;
+	/// Home opens its header, and the face shows the money and gems the server holds.
 	static void Home()
 	{
 		LogIn();
+		Assert.True(Singleton<LoginManager>.I.IsRegistered());
 		ToHome();
 		Assert.True(GUIManager.GetMenu<Menu_Header>().gameObject.activeSelf);
 		Menu_Face face = GUIManager.GetMenu<Menu_Face>();
