@@ -74,6 +74,8 @@ public class LoginManager : Singleton<LoginManager>
 	private int se_Assetbundle_Version;
 
 	List<AssetBundleModel>	m_DownloadAssetBundleList	= new List<AssetBundleModel>();
+	/// <summary>The last-login loop of the latest login.</summary>
+	Coroutine	m_UpdateLastLogin;
 	#endregion
 
 	#region UnityMethods
@@ -267,9 +269,11 @@ public class LoginManager : Singleton<LoginManager>
 				        
 				        // 過去の実績を解除
 				        NetworkNative.unlockAchievements(result.achievements);
-						// The last-login loop runs on GUIManager and never stops. Each successful
-						// login starts another loop.
-						Singleton<GUIManager>.I.StartCoroutine(UpdateLastLogin(result.my.updatingLastPlayInterval));
+						// The last-login loop runs on GUIManager; a later login replaces it.
+						if (m_UpdateLastLogin != null) {
+							Singleton<GUIManager>.I.StopCoroutine(m_UpdateLastLogin);
+						}
+						m_UpdateLastLogin = Singleton<GUIManager>.I.StartCoroutine(UpdateLastLogin(result.my.updatingLastPlayInterval));
 					}
 					break;
 
@@ -340,8 +344,7 @@ public class LoginManager : Singleton<LoginManager>
 				"token",			Singleton<DataTransferManager>.I.BattleToken
 			}),
 			(result) => {
-		         // If the server sends an error, only a dialog is shown, but the tutorial flag
-		         // below is still copied.
+		         // If the server sends an error, only a dialog is shown.
 		         if(result.error != null && result.error.Count > 0){
 		            Debug.Log("RESULTERROR : " + result.error);
 		            
@@ -362,15 +365,15 @@ public class LoginManager : Singleton<LoginManager>
 				        // A failed quest logs in again to refresh all cached data.
 				        Singleton<LoginManager>.I.Login(null);		    
 			        }
-				}
 		       Singleton<LocalCacheManager>.I.TutorialFlag = result.tutorialFlag;
+				}
 			}, null, false);
 	}
 
 	public bool IsRegistered()
 	{
-		// This returns true when no cookie is stored.
-		if (string.IsNullOrEmpty(Singleton<CookieManager>.I.Cookie))
+		// This returns true when a session cookie is stored.
+		if (!string.IsNullOrEmpty(Singleton<CookieManager>.I.Cookie))
 		{
 			return true;
 		}

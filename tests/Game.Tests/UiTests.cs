@@ -147,11 +147,12 @@ public class UiTests
 		button.OnButtonPressedCallBack();
 	}
 
-	/// Home: from the login's end the title moves to Home; Home opens its header, and the face
-	/// shows the money and gems the server holds.
+	/// Home: the login leaves the device registered; from the login's end the title moves to Home;
+	/// Home opens its header, and the face shows the money and gems the server holds.
 	static void Home()
 	{
 		LogIn();
+		Assert.True(Singleton<LoginManager>.I.IsRegistered());
 		ToHome();
 		Assert.True(GUIManager.GetMenu<Menu_Header>().gameObject.activeSelf);
 		Menu_Face face = GUIManager.GetMenu<Menu_Face>();
@@ -163,6 +164,61 @@ public class UiTests
 
 	[Fact]
 	public void LoginEndsAtHomeShowingTheUsersStatus() { Isolated.Run(typeof(UiTests), nameof(Home)); }
+
+	/// An asset download whose server is down ends with an error, and the HTTP helper's other request
+	/// (retrying the same server) runs on to its own failure.
+	static void FailedDownload()
+	{
+		LogIn();
+		string failed = null;
+		ErrorCode? downloaded = null;
+		HTTP.Request("http://127.0.0.1:1/ajax/user/my", null, null, null, e => failed = e);
+		HTTP.RequestAssetBundles2(new List<string> { "http://127.0.0.1:1/assets/w_0001.unity3d" }, i => { }, p => { }, (wwws, e) => downloaded = e, 5f);
+		Until(() => downloaded != null && failed != null);
+		Assert.Equal(ErrorCode.ERR_UNCONNECTED, downloaded);
+		Assert.NotNull(failed);
+	}
+
+	[Fact]
+	public void AFailedDownloadEndsWithItsErrorAndStopsNoOtherRequest() { Isolated.Run(typeof(UiTests), nameof(FailedDownload)); }
+
+	/// A quest result sent while the server is unreachable shows its error and keeps the lessons
+	/// the player has passed.
+	static void UnsentResult()
+	{
+		LogIn();
+		Singleton<LocalCacheManager>.I.TutorialFlag = -1; // every lesson passed
+		Server.Dispose();
+		Singleton<LoginManager>.I.ResultRequest("clear");
+		Until(() => Dialog.sInstance?.GetState() == EX2D_GUIController.State.Opened);
+		Assert.Equal(EX2D_GUIController.State.Opened, Dialog.sInstance.GetState());
+		Assert.Equal(-1, Singleton<LocalCacheManager>.I.TutorialFlag);
+	}
+
+	[Fact]
+	public void AnUnsentQuestResultKeepsThePassedLessons() { Isolated.Run(typeof(UiTests), nameof(UnsentResult)); }
+
+	/// The last login is told to the server once a login's interval (300 s) has passed, once
+	/// however often the player has logged in.
+	static void LastLogin()
+	{
+		LogIn();
+		ErrorCode? again = null;
+		Singleton<LoginManager>.I.Login(e => again = e);
+		Until(() => again != null);
+		int told = 0;
+		Server.Log = line => { if (line.Contains("/user/lastlogin")) Interlocked.Increment(ref told); };
+		Time.timeScale = 60; // two seconds a frame
+		for (int i = 0; i < 155; i++) Engine.Step();
+		Time.timeScale = 1;
+		Until(() => told > 0);
+		Thread.Sleep(1000);
+		Engine.Step();
+		Assert.Equal(1, told);
+	}
+
+	[Fact]
+	public void TheLastLoginIsToldOnceAnIntervalAfterLoggingInTwice() { Isolated.Run(typeof(UiTests), nameof(LastLogin)); }
 
 	/// Home's campaign timer: the login's running campaign shows on Home's face, its timer counting down; its open button opens it,
 	/// its campaign button the campaign's tips in the web view (whose Close closes them), and its close button closes it.
