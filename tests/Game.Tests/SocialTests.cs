@@ -312,7 +312,7 @@ public class SocialTests
 
 	/// A first clear's gift: the quest's first battle, started from the quest menu and won by the
 	/// player's shots, ends with the result the server answers; its gift (10 gems) goes with the
-	/// player from the result back to the quest menu, which shows it; its OK leaves the menu on the
+	/// player from the result back to the quest menu, which shows it; its OK, once the town has loaded behind it, leaves the menu on the
 	/// town's balloons under the dungeon's title, whose back key returns to the map. The gift waits in the present box (the
 	/// header's, at Home), where it is received.
 	static void FirstClearGift()
@@ -327,10 +327,11 @@ public class SocialTests
 		RewardModel gift = Field<SceneSettingModel>(giftMenu, "m_SettingModel").Reward;
 		Assert.Equal(RewardModel.TYPE.GEM, gift.Type);
 		Assert.Equal(10, gift.Gem);
-		UiTests.Tap(giftMenu, "ButtonOK");
 		Menu_Quest quest = GUIManager.GetMenu<Menu_Quest>();
+		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT, 60); // the player waits for the town to load behind the gift
+		UiTests.Tap(giftMenu, "ButtonOK");
 		QuestCaption title = Field<QuestCaption>(quest, "m_QuestTitle");
-		Until(() => quest.CurrentPage == Menu_Quest.Page.BALLOON_SELECT && quest.ControllerEnabled && title.gameObject.activeInHierarchy, 60); // once the town is loaded
+		Until(() => quest.ControllerEnabled && title.gameObject.activeInHierarchy, 60);
 		Assert.Equal(Menu_Quest.Page.BALLOON_SELECT, quest.CurrentPage);
 		Assert.Single(Shown<ListItemQuestBalloon>(quest));
 		Assert.True(title.gameObject.activeInHierarchy);
