@@ -54,6 +54,7 @@ public static class UIScene
 		Component tutorial = SceneBuilder.Add("UITutorialManager", "UITutorialManager");
 		foreach (string loaded in new[] { "m_Arrow", "m_ArrowSprite", "m_Frame", "m_FrameSprite" }) SceneBuilder.Set(tutorial, loaded, null);
 		SceneBuilder.Add("GameString", "GameString");
+		SceneBuilder.Add("LocalizationManager", "LocalizationManager"); // the language a talk's lines and names are read in
 		SceneBuilder.Add("DataTransferManager", "DataTransferManager");
 		SceneBuilder.Add("LoadingTipsWindow", "LoadingTipsWindow");
 		TitlePrefabs.Scene();

@@ -581,6 +581,9 @@ public class Menu_Talk : EX2D_GUIController
 					switch (item.Talk.Character.ChangePageAct)
 					{
 						case TALK_CHARACTER_ACT.FADE_IN:
+							// An id at or beyond the loaded portrait count shows no portrait (see
+							// EventTalk), so there is none to fade and the page ends at once.
+							if (id >= m_EventCharacter.Count()) break;
 				
 							// m_IsDoingEndEvent makes CheckAndDoEndTalkEvent return true until the
 							// fade's callback clears it. While it is set, UpdateEvent only sets
@@ -604,6 +607,7 @@ public class Menu_Talk : EX2D_GUIController
 							));
 							break;
 						case TALK_CHARACTER_ACT.FADE_OUT:
+							if (id >= m_EventCharacter.Count()) break;
 							m_IsDoingEndEvent = true;
 							ret = true;
 							m_EventCharacter[id].renderer.material.color = Color.white;
@@ -664,7 +668,7 @@ public class Menu_Talk : EX2D_GUIController
 						default:
 							// Colour is reset to opaque in case an earlier fade left the portrait
 							// transparent.
-							m_EventCharacter[id].renderer.material.color = Color.white;
+							if (id < m_EventCharacter.Count()) m_EventCharacter[id].renderer.material.color = Color.white;
 							ret = CheckAndDoCommonActionEvent(item.Talk.Character.ChangePageAct);
 							break;
 					}

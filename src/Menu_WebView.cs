@@ -162,7 +162,7 @@ public class Menu_WebView : EX2D_GUIController
 
 	void OnWebViewEvent(string msg)
 	{
-		int news_id = 0;
+		int news_id = -1;
 		string ret_url = string.Empty;
 		if(msg.StartsWith("mailto:"))
 		{

@@ -80,6 +80,8 @@ public class State_Battle_CoopLobby : State<BattleManager>
                     // This assumes the error array holds at least two entries.
                     Debug.LogError(result.error[0]);
                     Debug.LogError(result.error[1]);
+                    // The error is shown, and its OK leads back to the co-op lobby list.
+                    Dialog.ErrorDialog(result, (error) => Singleton<SceneManager>.I.Load(SceneManager.Scene.UIScene, new SceneSettingModel { NextPanel = SCENE_PANEL_NAME.COOP }));
                 }
             });
 
@@ -104,6 +106,8 @@ public class State_Battle_CoopLobby : State<BattleManager>
                 {
                     Debug.LogError(result.error[0]);
                     Debug.LogError(result.error[1]);
+                    // The error is shown, and its OK leads back to the co-op lobby list.
+                    Dialog.ErrorDialog(result, (error) => Singleton<SceneManager>.I.Load(SceneManager.Scene.UIScene, new SceneSettingModel { NextPanel = SCENE_PANEL_NAME.COOP }));
                 }
             });
     }

@@ -295,22 +295,43 @@ public class UiTests
 	/// face and eyes) and picks a weapon (the second, the lance), and whose registration refuses an
 	/// empty name and takes a name; Google's dialog closes, the talk logs in and Home opens on the quest
 	/// lesson, its leader as made and armed, whose talk a tap closes, and the news below it its Close
-	/// button. No screen's close pops another.
-	static void NewDevice() { NewPlayer(1); }
-
-	/// A new device's player, as above, whose leader wears the weapon the select shows after that many of its Next; returns Home.
-	internal static Menu_Home NewPlayer(int next)
+	/// button. No screen's close pops another. The story's talk opens here on a line whose speaker has
+	/// no portrait loaded and fades out at the page's end, which a tap passes.
+	static void NewDevice()
 	{
-		Press(NewDeviceTitle(), "ButtonStart");
+		var line = new TalkEventParam.TalkEvent();
+		line.Talk.Character.CharacterId = line.Talk.TalkingCharacterId = 0;
+		for (Language language = Language.JA; language < Language.MAX_NUM; language++) line.Talk.SetMessage(language, "Welcome.");
+		line.Talk.Character.ChangePageAct = TALK_CHARACTER_ACT.FADE_OUT;
+		NewPlayer(1, line);
+	}
+
+	/// A new device's player, as above, whose leader wears the weapon the select shows after that many
+	/// of its Next, and whose story's talk first says the line, if any; returns Home.
+	internal static Menu_Home NewPlayer(int next, TalkEventParam.TalkEvent line = null)
+	{
+		Menu_Opening title = NewDeviceTitle();
+		if (line != null) ((TalkEventParam)Resources.Load("Data/TalkEvent/TalkEvent0000", typeof(TalkEventParam))).EventArray.Insert(0, line);
+		Press(title, "ButtonStart");
 		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_FirstEvent>(false).CurrentState);
 		Until(() => Application.loadedLevelName == "Battle" && BattleManager.I != null && BattleManager.I.State.CurrentStateNo != BATTLE_STATE.SET_UP, 60);
 		Assert.True(DataTransferManager.I.IsFirstBattle);
 		BattleTests.Play(() => false, 60000);
 		Until(() => Application.loadedLevelName == "UIScene", 60);
 		Application.RegisterLogCallback(Record); // the battle's scene took the log
+		Menu_Talk story = GUIManager.GetMenu<Menu_Talk>(false);
 		Menu_InitializeCharaSelect leader = GUIManager.GetMenu<Menu_InitializeCharaSelect>(false);
+		if (line != null)
+		{
+			Until(() => story.CurrentState == EX2D_GUIController.State.Opened, 60);
+			for (int i = 0; i < 30 && leader.CurrentState == EX2D_GUIController.State.Closed; i++) // taps until the line is told and passed
+			{
+				for (int frame = 0; frame < 20; frame++) Engine.Step();
+				Touch(story.transform);
+			}
+		}
 		Until(() => leader.CurrentState == EX2D_GUIController.State.Opened, 60);
-		Assert.Equal(EX2D_GUIController.State.Opened, GUIManager.GetMenu<Menu_Talk>(false).CurrentState);
+		Assert.Equal(EX2D_GUIController.State.Opened, story.CurrentState);
 		Press(leader, "GenderNext");
 		Press(leader, "FaceNext");
 		Press(leader, "EyeNext");
